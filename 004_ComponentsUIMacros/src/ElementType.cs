@@ -1,0 +1,11 @@
+namespace Components.UI.Macros {
+    /// <summary>
+    /// Kinds of items in the macro tree; gestures are only assigned to Macro items.
+    /// </summary>
+    public enum ElementType {
+        SystemFolder,
+        SessionFolder,
+        Folder,
+        Macro
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.Win32;
+
+namespace PrisaDex.NdiSourceManager
+{
+    public class VaddioClearShotUsbCameraBrand : CameraBrand
+    {
+        public override string CameraType
+        {
+            get { return "Vaddio ClearSHOT USB"; }
+        }
+
+        public override string Manufacturer
+        {
+            get { return "Vaddio"; }
+        }
+
+        public override IpCameraModel CreateCameraModel()
+        {
+            return new VaddioClearShotUsbCameraModel();
+        }
+
+        /// <summary>
+        /// Rebuilds a saved source from the startup config. Every key read here must be present, or
+        /// the indexer throws. Convert.ToInt32 throws if "port" is not numeric.
+        /// </summary>
+        public override IpCameraModel CreateCameraModel(Dictionary<string, string> cameraConfig)
+        {
+            var port = Convert.ToInt32(cameraConfig["port"]);
+            return new VaddioClearShotUsbCameraModel(cameraConfig["name"], cameraConfig["memo"], cameraConfig["ip"], cameraConfig["username"], cameraConfig["password"], port, cameraConfig["cameraPath"]);
+        }
+    }
+}

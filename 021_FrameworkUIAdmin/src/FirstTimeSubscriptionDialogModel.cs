@@ -1,0 +1,9 @@
+using Framework.UI.Commands;
+
+namespace Framework.UI.Admin
+{
+    public class FirstTimeSubscriptionDialogModel : SubscriptionRenewalDialogModel
+    {
+        
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Windows.Input;
+
+using Framework.Publishing;
+using Framework.Publishing.Descriptors;
+using Framework.UI;
+
+namespace Components.UI.Publishing
+{
+	/// <summary>
+	/// Dialog for input on both DestinationConfiguration and SourceConfiguration
+	///  - File Transfers
+	/// </summary>
+	public sealed class FtpConfigurationDialogModel : DialogModel
+	{
+		public Account Account { get; set; }
+		public Site Site { get; set; }
+		public String TitleDescriptor
+		{
+			// Unlike the file-copy dialog, this title has no null guard, so a dialog built without
+			// a Site cannot produce its title.
+			get { return String.Format( "Configure {0} Preset", Site.Name ); }
+			set { }
+		}
+
+		public ICommand AcceptCommand { get; private set; }
+		public ICommand CancelCommand { get; private set; }
+
+		#region Constructors
+		public FtpConfigurationDialogModel( Site site = null, Account account = null ) : 
+			base()
+		{
+			this.AcceptCommand = new DialogCommand( this.Accept );
+			this.CancelCommand = new DialogCommand( this.Cancel );
+
+			this.Site = site;
+			this.Account = account;
+		}
+
+		/// <summary>
+		/// The clone shares the same Site and Account references.
+		/// </summary>
+		public override object Clone()
+		{
+			FtpConfigurationDialogModel model = new( this.Site, this.Account );
+			return model;
+		}
+		#endregion
+
+		#region Functionality
+		/// <summary>
+		/// Accept only closes the dialog when it is hosted in a templated dialog.
+		/// </summary>
+		private void Accept()
+		{
+			if ( this.TemplatedDialog is not null )
+			{
+				this.Ok();
+			}
+		}
+		#endregion
+	}
+}
