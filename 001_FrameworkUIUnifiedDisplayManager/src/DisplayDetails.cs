@@ -47,9 +47,12 @@ namespace Framework.UI.UnifiedDisplayManager
         }
         static DISPLAYCONFIG_MODE_INFO GetMode(DISPLAYCONFIG_PATH_INFO path)
         {
-            // Matches on the source ID alone, so the first mode with that ID is used whatever
-            // adapter it belongs to.
-            return _modes.First(x => x.ID == path.SourceInfo.ID);
+            return _modes[(int)path.SourceInfo.ModeInfoIdx];
+        }
+        public static int GetRefreshRate(Display disp)
+        {
+            var rate = GetPath(disp).TargetInfo.RefreshRate;
+            return rate.Denominator == 0 ? 0 : (int)Math.Round((double)rate.Numerator / rate.Denominator);
         }
         public static uint GetNativeArea(Display disp)
         {
@@ -169,12 +172,14 @@ namespace Framework.UI.UnifiedDisplayManager
                 }                
                 // Step 0 is the recommended scale and MinScaleRel is zero or negative, so adding
                 // its magnitude turns relative steps into indices from 0. For example, with min
-                // -2, current 1 and max 3, the indices are recommended 2, current 3 and maximum 5.
+                // -2, current 1 and max 3, the indices are minimum 0, recommended 2, current 3 and
+                // maximum 5.
                 int minabs = Math.Abs(sourceDPIScaleGet.MinScaleRel);
                 // When the table has too few entries for the reported range, the output is
                 // returned with all fields left at their defaults.
                 if (DPI.Count >= (minabs + sourceDPIScaleGet.MaxScaleRel + 1))
                 {                    
+                    output.Mininum = DPI.Map(minabs+sourceDPIScaleGet.MinScaleRel).Value;
                     output.Current = DPI.Map(minabs+sourceDPIScaleGet.CurrScaleRel).Value;
                     output.Recommended = DPI.Map(minabs).Value;
                     output.Maximum = DPI.Map(minabs+sourceDPIScaleGet.MaxScaleRel).Value;

@@ -15,7 +15,8 @@ namespace Framework.UI.UnifiedDisplayManager
     /// <summary>
     /// Lists the displays and adjusts their scaling when Windows supports it. When it does not, or
     /// it is disabled, the display lists come back empty and centring falls back to the
-    /// Graphics.DisplayManager primary display.
+    /// primary display of the plain list (PrimaryDisplay, AttachedDisplays, ...), which is filled
+    /// from the screens alone.
     /// </summary>
     public static class DisplayManager
     {
@@ -114,14 +115,8 @@ namespace Framework.UI.UnifiedDisplayManager
                 LaunchConfig.DisableUdm = true;
                 return;
             }
-            else
-            {
-                foreach (Screen s in Screen.AllScreens)
-                {
-                    displays.Add(new Display(s));
-                }
-            }
             isCompatableWithCurrentWindowsVersion = true;
+            UpdateDisplays();
         }
         public static bool IsCreatorsUpdateOrLater()
         {
@@ -181,19 +176,8 @@ namespace Framework.UI.UnifiedDisplayManager
             if (CanUseUdm)
             {
                 DisplayDetails.Refresh();
-                // Every display is deactivated first, so any display that is not matched in
-                // Screen.AllScreens stays inactive. Screens that are not already in the list are
-                // never added.
-                displays.ForEach(x => x.Deactivate());
-                foreach (Screen scrn in Screen.AllScreens)
-                {
-                    Display disp = displays.SingleOrDefault(x => x.DeviceName.Equals(scrn.DeviceName));
-                    if (disp != null)
-                    {
-                        disp.UpdateInfo(scrn);
-                    }
-                }
             }
+            UpdateDisplays();
             // Subscribers are told even when the feature cannot be used, so they can refresh their
             // fallback layouts.
             if (DisplaySettingsChanged != null)
@@ -212,10 +196,15 @@ namespace Framework.UI.UnifiedDisplayManager
         public static float DPIDiscrepancyCheck()
         {
             // 88 is passed to GetDeviceCaps and the result is divided by the standard 96, so 144
-            // gives a ratio of 1.5. This needs Application.Current.MainWindow to exist, and the DC
-            // and Graphics are never released.
-            float trueRatio = GetDeviceCaps(System.Drawing.Graphics.FromHwnd(new WindowInteropHelper(System.Windows.Application.Current.MainWindow).Handle).GetHdc(), 88)/96f;
-            float loggedRatio = Framework.UI.Graphics.DisplayManager.PrimaryDisplay.GetDPIDivisor();
+            // gives a ratio of 1.5. This needs Application.Current.MainWindow to exist.
+            float trueRatio;
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(new WindowInteropHelper(System.Windows.Application.Current.MainWindow).Handle))
+            {
+                IntPtr hdc = g.GetHdc();
+                trueRatio = GetDeviceCaps(hdc, 88)/96f;
+                g.ReleaseHdc(hdc);
+            }
+            float loggedRatio = PrimaryDisplay.GetDPIDivisor();
             // When the measured ratio and the recorded primary ratio differ, the measured one is
             // used.
             if (!trueRatio.Equals(loggedRatio))
@@ -238,7 +227,7 @@ namespace Framework.UI.UnifiedDisplayManager
             else
             {
                 wind.WindowStartupLocation = WindowStartupLocation.Manual;
-                var activeMode = Framework.UI.Graphics.DisplayManager.PrimaryDisplay.CurrentDisplayMode;
+                var activeMode = PrimaryDisplay.CurrentDisplayMode;
                 wind.Left = activeMode.Left + (activeMode.Width / 2) - (wind.Width / 2);                
                 wind.Top = activeMode.Top + (activeMode.Height / 2) - (wind.Height / 2);
             }
@@ -263,7 +252,7 @@ namespace Framework.UI.UnifiedDisplayManager
             }
             else
             {
-                float dpi = Framework.UI.Graphics.DisplayManager.PrimaryDisplay.GetDPI();
+                float dpi = PrimaryDisplay.GetDPI();
                 wind.WindowStartupLocation = WindowStartupLocation.Manual;
                 wind.Top = point.Y * dpi;
                 wind.Left= point.X * dpi;
@@ -271,7 +260,7 @@ namespace Framework.UI.UnifiedDisplayManager
         }
         public static System.Windows.Point CoercePointToScreen(System.Windows.Point TargetPoint, double DesiredWidth, double DesiredHeight)
         {
-            float primaryDpiScaling = Framework.UI.Graphics.Display.PrimaryDpi/100f;           
+            float primaryDpiScaling = Display.PrimaryDpi/100f;           
             
             //Normalize point
             Point pointNormalized = new Point((int)Math.Round(TargetPoint.X / primaryDpiScaling), (int)Math.Round(TargetPoint.Y / primaryDpiScaling));
@@ -334,20 +323,15 @@ namespace Framework.UI.UnifiedDisplayManager
         {
             //Find Highest Common DPI Between All Displays            
             check();
-            uint output = 0; 
-            // Whenever any display's maximum is greater than or equal to another's, output is
-            // assigned that maximum. The last display visited therefore decides the result.
-            foreach(Display disp in GetActiveDisplays)
-            {
-                uint tempDpi = disp.OriginalDPIValues.Maximum;
-                foreach(Display disp2 in GetActiveDisplays)
-                {
-                    if(disp2.OriginalDPIValues.Maximum <= tempDpi)
-                    {
-                        output = tempDpi;
-                    }
-                }
-            }
+            return GetHighestCommonDPI(GetActiveDisplays.Select(x => x.OriginalDPIValues.Maximum).ToList(), GetActiveDisplays.Select(x => x.Screen.WorkingArea.Size).ToList(), minXRes, minYRes);
+        }
+        /// <summary>
+        /// The highest scale every display supports (the lowest of their maximums), lowered step
+        /// by step until each working area divided by it meets both minimums.
+        /// </summary>
+        public static DPI GetHighestCommonDPI(IList<uint> maximums, IList<System.Drawing.Size> workingAreas, float? minXRes, float? minYRes)
+        {
+            uint output = maximums.Count == 0 ? 0 : maximums.Min();
             //If Resolution Constraints are given find a Common DPI Regardless of DPI restraints
             bool breakOut = false;
             DPI currentDpi;
@@ -357,14 +341,14 @@ namespace Framework.UI.UnifiedDisplayManager
             do
             {
                 breakOut = false;
-                foreach (Display disp in GetActiveDisplays)
+                foreach (System.Drawing.Size area in workingAreas)
                 {
                     float ratio = output / 100f;
                     // When either minimum is null, no constraint applies and the first DPI is
                     // accepted.
                     if (minXRes != null && minYRes != null)
                     {
-                        if (disp.Screen.WorkingArea.Width / ratio >= minXRes && disp. Screen.WorkingArea.Height / ratio >= minYRes)
+                        if (area.Width / ratio >= minXRes && area.Height / ratio >= minYRes)
                         {
                             //Pass
                         }
@@ -383,6 +367,104 @@ namespace Framework.UI.UnifiedDisplayManager
             }
             while (currentDpi != DPI.DPI_100);
             return currentDpi;
+        }
+    
+        static int caseDisplayCount;
+        /// <summary>
+        /// Raised with DisplaySettingsChanged.
+        /// </summary>
+        public static event EventHandler DisplaySettingChanged
+        {
+            add { DisplaySettingsChanged += value; }
+            remove { DisplaySettingsChanged -= value; }
+        }
+        public enum PanelPlacement
+        {
+            BelowRightSide
+        }
+        /// <summary>
+        /// Runs the static constructor and sets how many attached displays are case displays (the
+        /// last ones after the primary and multiview displays).
+        /// </summary>
+        public static void Initialize(int numCaseDisplays)
+        {
+            caseDisplayCount = numCaseDisplays;
+        }
+        /// <summary>
+        /// Every known display, filled from the screens on first use when the constructor did not
+        /// fill it.
+        /// </summary>
+        static List<Display> knownDisplays
+        {
+            get
+            {
+                if (displays.Count == 0)
+                {
+                    UpdateDisplays();
+                }
+                return displays;
+            }
+        }
+        public static List<Display> AttachedDisplays { get { return knownDisplays.Where(x => x.Active).ToList(); } }
+        public static List<Display> ActiveDisplays { get { return AttachedDisplays; } }
+        public static Display PrimaryDisplay { get { return knownDisplays.FirstOrDefault(x => x.IsPrimary); } }
+        /// <summary>
+        /// The first display that is neither primary nor a case display, attached or not.
+        /// </summary>
+        public static Display SecondaryDisplay { get { return knownDisplays.FirstOrDefault(x => !x.IsPrimary && !x.IsCaseDisplay()); } }
+        public static List<Display> MultiviewDisplays { get { return AttachedDisplays.Where(x => !x.IsPrimary && !x.IsCaseDisplay()).ToList(); } }
+        internal static bool IsCaseDisplay(Display display)
+        {
+            List<Display> others = AttachedDisplays.Where(x => !x.IsPrimary).ToList();
+            int index = others.IndexOf(display);
+            return index >= 0 && index >= others.Count - caseDisplayCount;
+        }
+        /// <summary>
+        /// Reads the screens again: known displays are updated or deactivated, new ones added.
+        /// </summary>
+        public static void UpdateDisplays()
+        {
+            displays.ForEach(x => x.Deactivate());
+            foreach (Screen scrn in Screen.AllScreens)
+            {
+                Display disp = displays.SingleOrDefault(x => x.DeviceName.Equals(scrn.DeviceName));
+                if (disp != null)
+                {
+                    disp.UpdateInfo(scrn);
+                }
+                else
+                {
+                    displays.Add(new Display(scrn));
+                }
+            }
+        }
+        /// <summary>
+        /// The attached display nearest to a point in device pixels.
+        /// </summary>
+        public static Display GetDisplayFromPoint(Point point)
+        {
+            Screen screen = Screen.FromPoint(point);
+            return AttachedDisplays.FirstOrDefault(x => x.DeviceName == screen.DeviceName);
+        }
+        public static Display GetDisplayFromPoint(System.Windows.Point point)
+        {
+            return GetDisplayFromPoint(new Point((int)point.X, (int)point.Y));
+        }
+        /// <summary>
+        /// The screen point at which the panel sits below the target, right edges aligned, kept
+        /// inside the working area of the target's display.
+        /// </summary>
+        public static System.Windows.Point GetPlacementPointForPanel(FrameworkElement target, FrameworkElement panel, PanelPlacement placement)
+        {
+            System.Windows.Point pt = target.PointToScreen(new System.Windows.Point(target.ActualWidth - panel.ActualWidth, target.ActualHeight));
+            Display display = GetDisplayFromPoint(pt);
+            if (display != null)
+            {
+                Rectangle work = display.WorkingArea;
+                pt.X = Math.Max(work.Left, Math.Min(work.Right - panel.ActualWidth, pt.X));
+                pt.Y = Math.Max(work.Top, Math.Min(work.Bottom - panel.ActualHeight, pt.Y));
+            }
+            return pt;
         }
     }
 }
