@@ -268,7 +268,7 @@ namespace Components.UI.Macros
         {
             // Without a primary display there are no bounds to clamp to, so Top, Left, Width,
             // Height and StartLocation keep their previous values.
-            if (session == null || Framework.UI.Graphics.DisplayManager.PrimaryDisplay == null)
+            if (session == null || Framework.UI.UnifiedDisplayManager.DisplayManager.PrimaryDisplay == null)
             {
                 return;
             }
@@ -276,7 +276,7 @@ namespace Components.UI.Macros
             // positions are written explicitly.
             this.StartLocation = WindowStartupLocation.Manual;
 
-            System.Drawing.Rectangle screenBounds = Framework.UI.Graphics.DisplayManager.PrimaryDisplay.CurrentDisplayMode.Bounds;
+            System.Drawing.Rectangle screenBounds = Framework.UI.UnifiedDisplayManager.DisplayManager.PrimaryDisplay.CurrentDisplayMode.Bounds;
             double top = screenBounds.Y;
             double left = screenBounds.X;
             double width = 640;

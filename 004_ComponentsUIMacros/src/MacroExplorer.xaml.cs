@@ -3,7 +3,7 @@ using Components.UI.Shortcuts;
 using Components.UI.Styles;
 using FrameWork.Versions.CLR;
 using Framework.UI;
-using Framework.UI.Graphics;
+using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Localization;
 using System;
 using System.Collections.Generic;
@@ -135,7 +135,7 @@ namespace Components.UI.Macros
 				CloseButton.Click += OnCloseButtonClicked;
 				PreviewKeyDown += OnPreviewKeyDown;
 
-				var mode = Framework.UI.Graphics.DisplayManager.PrimaryDisplay.CurrentDisplayMode;
+				var mode = Framework.UI.UnifiedDisplayManager.DisplayManager.PrimaryDisplay.CurrentDisplayMode;
 				// Centring uses MinWidth and MinHeight because the real size is not known yet; for
 				// a 1920-wide display with MinWidth 600, Left = 660.
 				this.Left = mode.Left + ((mode.Width - this.MinWidth) * 0.5);
@@ -424,7 +424,7 @@ namespace Components.UI.Macros
 
 		private void OnPositionerPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
-			var mode = Framework.UI.Graphics.DisplayManager.PrimaryDisplay.CurrentDisplayMode;
+			var mode = Framework.UI.UnifiedDisplayManager.DisplayManager.PrimaryDisplay.CurrentDisplayMode;
 			// Bounds are checked before clamping: a window that was partly off-screen is only
 			// pulled back inside, and dragging starts only on a later press.
 			var inBounds = this.Top >= mode.Top && this.Top + this.Height <= mode.Bottom &&

@@ -22,7 +22,6 @@ using Components.UI.WindowedControls;
 using FrameWork.Versions.CLR;
 
 using Framework.UI;
-using Framework.UI.Graphics;
 using Framework.UI.UnifiedDisplayManager;
 
 namespace Components.UI.RemoteStreaming

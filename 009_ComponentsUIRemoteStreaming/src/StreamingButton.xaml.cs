@@ -8,7 +8,6 @@ using Components.UI.VideoControls;
 using Components.UI.VideoControls.Interfaces;
 using Components.UI.WindowedControls;
 using Framework.UI;
-using Framework.UI.Graphics;
 using Framework.UI.Localization;
 using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Video.HardwareCodecs.Switcher;

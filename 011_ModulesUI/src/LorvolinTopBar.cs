@@ -17,7 +17,7 @@ using System.Windows.Resources;
 using System.Diagnostics;
 using System.Windows.Controls.Primitives;
 using Framework.UI;
-using Framework.UI.Graphics;
+using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Video;
 using Framework.UI.Video.Events;
 using Components.UI.AudioMixer;

@@ -11,7 +11,7 @@ using System.Windows.Resources;
 using Components.UI.Config;
 using Framework.UI;
 using Framework.UI.Admin;
-using Framework.UI.Graphics;
+using Framework.UI.UnifiedDisplayManager;
 using FrameWork.Debug.CLR;
 using FrameWork.Versions.Base.CLR;
 using FrameWork.Versions.CLR;

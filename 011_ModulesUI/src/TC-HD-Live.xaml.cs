@@ -354,7 +354,7 @@ namespace Modules.UI
 		private void RequestDisplaySettingsDialog(object sender, RoutedEventArgs e)
 		{
 			((UIElement)TheWorkspacesProcampPanel).Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
-			System.Drawing.Rectangle workingArea = Framework.UI.Graphics.DisplayManager.PrimaryDisplay.WorkingArea;
+			System.Drawing.Rectangle workingArea = Framework.UI.UnifiedDisplayManager.DisplayManager.PrimaryDisplay.WorkingArea;
 			// For example, a working area with Left 0 and Width 1920 and a panel 600 wide gives
 			// 960 - 300 = 660. The integer Width/2 drops the half, so a width of 1921 also gives
 			// 960.

@@ -2,7 +2,7 @@ using FrameWork.Communication3.CLR;
 using FrameWork.Versions.Base.CLR;
 using FrameWork.Versions.CLR;
 using Framework.UI;
-using Framework.UI.Graphics;
+using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Localization;
 using Framework.UI.Video;
 using Framework.UI.Video.Network;
@@ -173,25 +173,6 @@ namespace Modules.UI
             // SingleOrDefault throws if two displays cross-match the same one, so a match is
             // expected to be unique. Null entries are skipped.
             return disps.SingleOrDefault(item => item == null ? false : item.IsCrossMatchNewDisplay(disp));
-        }
-
-        /// <summary>
-        /// The display cross match.
-        /// </summary>
-        /// <param name="disp">
-        /// The disp.
-        /// </param>
-        /// <param name="disps">
-        /// The disps.
-        /// </param>
-        /// <returns>
-        /// The <see cref="Framework.UI.UnifiedDisplayManager.Display"/>.
-        /// </returns>
-        private  Framework.UI.UnifiedDisplayManager.Display DisplayCrossMatch(Display disp,
-           Framework.UI.UnifiedDisplayManager.Display[] disps)
-        {
-            // Same lookup in the opposite direction: unified display to legacy display.
-            return disps.SingleOrDefault(item => item != null && item.IsCrossMatchNewDisplay(disp));
         }
 
         /// <summary>
@@ -482,7 +463,7 @@ namespace Modules.UI
                     int crossIndex = orderedByLeft.IndexOf(disps[i]);
                     if (crossIndex > 0)
                     {
-                        Framework.UI.Graphics.Display prev = null;
+                        Framework.UI.UnifiedDisplayManager.Display prev = null;
                         for (int j = crossIndex - 1; j >= 0; j--)
                         {
                             // Walks left past detached displays to find the nearest attached

@@ -27,7 +27,7 @@ using FrameWork.Versions.CLR;
 using FrameWork.Win32Utilities;
 using Framework.UI;
 using Framework.UI.Admin;
-using Framework.UI.Graphics;
+using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Localization;
 using Framework.UI.Video;
 using Framework.UI.Video.WebServer;

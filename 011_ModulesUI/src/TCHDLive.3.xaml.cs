@@ -2,7 +2,7 @@ using FrameWork.Communication3.CLR;
 using FrameWork.Win32Utilities;
 using Framework.UI;
 using Framework.UI.Admin;
-using Framework.UI.Graphics;
+using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Localization;
 using Framework.UI.Localization.UI;
 using Framework.UI.Video.OpenGL;
@@ -71,7 +71,7 @@ namespace Modules.UI
 			}
 
 
-			Framework.UI.Graphics.DisplayManager.DisplaySettingChanged -= OnDisplaySettingsChanged;
+			Framework.UI.UnifiedDisplayManager.DisplayManager.DisplaySettingChanged -= OnDisplaySettingsChanged;
 
 			// Value 0 stops recording immediately, processed now and not queued, before the
 			// shortcut system shuts down on the next call.

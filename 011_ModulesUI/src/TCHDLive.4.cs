@@ -43,7 +43,7 @@ using Components.UI.WindowedControls;
 using Framework.Communication.Interop;
 using Framework.UI;
 using Framework.UI.Admin;
-using Framework.UI.Graphics;
+using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Video;
 using Microsoft.Win32;
 using Modules.UI.Common;

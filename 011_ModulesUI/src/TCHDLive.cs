@@ -284,7 +284,7 @@ namespace Modules.UI
 
         // The number of multiview workspaces is capped by both the attached multiview displays and
         // the three multiview controls. Two displays give 2, and five displays still give 3.
-        int numMultiviews = Math.Min(Framework.UI.Graphics.DisplayManager.MultiviewDisplays.Count, multiviews.Count());
+        int numMultiviews = Math.Min(Framework.UI.UnifiedDisplayManager.DisplayManager.MultiviewDisplays.Count, multiviews.Count());
 
         //limit number of multiviews if custom config specifies max
         int specifiedMaxMultis = int.MaxValue;
@@ -473,16 +473,16 @@ namespace Modules.UI
 
       // The procamp list is padded with defaults until it has one entry per attached display. The
       // case-display loop below indexes into it by display position.
-      while (_TcModel.DisplaySettings.WindowProcamps.Count() < Framework.UI.Graphics.DisplayManager.AttachedDisplays.Count())// this is ultra-hackish; but we want to initialize procamps window list to be proper size
+      while (_TcModel.DisplaySettings.WindowProcamps.Count() < Framework.UI.UnifiedDisplayManager.DisplayManager.AttachedDisplays.Count())// this is ultra-hackish; but we want to initialize procamps window list to be proper size
         _TcModel.DisplaySettings.AddDefaultItemToList("WindowProcamps");
 
       // The procamp entry is picked by the display's index among attached displays. Any index
       // outside the list is skipped. Case displays get fixed defaults: brightness .15, contrast .5
       // and saturation .8.
-      foreach (Framework.UI.Graphics.Display v in Framework.UI.Graphics.DisplayManager.AttachedDisplays.Where((Framework.UI.Graphics.Display disp) => disp.IsCaseDisplay()))
+      foreach (Framework.UI.UnifiedDisplayManager.Display v in Framework.UI.UnifiedDisplayManager.DisplayManager.AttachedDisplays.Where((Framework.UI.UnifiedDisplayManager.Display disp) => disp.IsCaseDisplay()))
       {
         //assumes that the procamps are ordered as the displays are.
-        int ind = Framework.UI.Graphics.DisplayManager.AttachedDisplays.IndexOf(v);
+        int ind = Framework.UI.UnifiedDisplayManager.DisplayManager.AttachedDisplays.IndexOf(v);
         if (ind >= _TcModel.DisplaySettings.WindowProcamps.Count() || ind < 0)
           continue;
         _TcModel.DisplaySettings.WindowProcamps[ind].IsModuleEnabled = true;

@@ -24,7 +24,7 @@ using Components.UI.VideoControls;
 using Framework.Communication.Wcf;
 using Framework.UI;
 using Framework.UI.Admin.Process;
-using Framework.UI.Graphics;
+using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Graphics.Viewport;
 using Framework.UI.Localization;
 using Framework.Versions;

@@ -12,7 +12,7 @@ using Components.UI.RemoteCapture;
 using FrameWork.Versions.Base.CLR;
 using FrameWork.Data.Launcher.configuration.Types;
 using FrameWork.Data.CLR;
-using Framework.UI.Graphics;
+using Framework.UI.UnifiedDisplayManager;
 
 using Framework.UI.Video.Network.Output;
 using Framework.UI.Video.AudioMixer;

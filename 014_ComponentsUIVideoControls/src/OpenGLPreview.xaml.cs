@@ -408,7 +408,7 @@ namespace Components.UI.VideoControls
                     System.Windows.Point screenPosition = this.PointToScreen(new System.Windows.Point(0, 0));
                     // Screen coordinates are truncated to whole pixels to look up the display. Any
                     // failure is treated as not a case display.
-                    Framework.UI.Graphics.Display display = Framework.UI.Graphics.DisplayManager.GetDisplayFromPoint(new System.Drawing.Point((int)screenPosition.X, (int)screenPosition.Y));
+                    Framework.UI.UnifiedDisplayManager.Display display = Framework.UI.UnifiedDisplayManager.DisplayManager.GetDisplayFromPoint(new System.Drawing.Point((int)screenPosition.X, (int)screenPosition.Y));
                     isCaseDisplay = display != null && display.IsCaseDisplay();
                 }
                 catch
@@ -420,11 +420,11 @@ namespace Components.UI.VideoControls
             }
         }
 
-        public Framework.UI.Graphics.Display ParentDisplay
+        public Framework.UI.UnifiedDisplayManager.Display ParentDisplay
         {
             get
             {
-                Framework.UI.Graphics.Display display = null;
+                Framework.UI.UnifiedDisplayManager.Display display = null;
 
                 // Slipped through the check for PresentationSource but it's not in the visual tree yet.
                 // This may be the only time we need the Display for this preview and if it's removed from the tree then the underlaying OpenGl may crash.
@@ -435,7 +435,7 @@ namespace Components.UI.VideoControls
                     if (PresentationSource.FromVisual(this) != null)
                     {
                         System.Windows.Point screenPosition = this.PointToScreen(new System.Windows.Point(0, 0));
-                        display = Framework.UI.Graphics.DisplayManager.GetDisplayFromPoint(new System.Drawing.Point((int)screenPosition.X, (int)screenPosition.Y));
+                        display = Framework.UI.UnifiedDisplayManager.DisplayManager.GetDisplayFromPoint(new System.Drawing.Point((int)screenPosition.X, (int)screenPosition.Y));
                     }
                 }
                 catch

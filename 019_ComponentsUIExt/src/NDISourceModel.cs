@@ -10,7 +10,7 @@ using Processing.Ndi.Interop;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Net;
-using Framework.UI.Graphics;
+using Framework.UI.UnifiedDisplayManager;
 using FrameWork.Win32Utilities;
 using FrameWork.Versions.CLR;
 

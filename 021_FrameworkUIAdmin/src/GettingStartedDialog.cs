@@ -12,7 +12,6 @@ using Microsoft.Win32;
 
 using Framework.UI;
 using Framework.UI.UnifiedDisplayManager;
-using Framework.UI.Graphics;
 using Framework.UI.Styles;
 
 namespace Framework.UI.Admin {
@@ -60,7 +59,7 @@ namespace Framework.UI.Admin {
 
             // The static event handler is never removed, so the display manager keeps a reference
             // to this window after it closes.
-            Framework.UI.Graphics.DisplayManager.DisplaySettingChanged += DisplayManager_DisplaySettingChanged;
+            Framework.UI.UnifiedDisplayManager.DisplayManager.DisplaySettingChanged += DisplayManager_DisplaySettingChanged;
         }        
 
         /// <summary>

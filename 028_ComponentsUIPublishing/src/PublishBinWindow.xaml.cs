@@ -25,7 +25,7 @@ using Components.UI.Styles;
 using Processing.QuickTime.CLR;
 using System.Windows.Controls;
 using Framework.UI;
-using Framework.UI.Graphics;
+using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Localization;
 using Components.UI.FileBrowsers;
 using NotificationSystem = Components.UI.Config.NotificationSystem;

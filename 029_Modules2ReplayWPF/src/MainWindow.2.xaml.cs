@@ -23,7 +23,7 @@ using FrameWork.Data.CLR;
 using FrameWork.Display.CLR;
 using FrameWork.Versions.CLR;
 using Framework.UI;
-using Framework.UI.Graphics;
+using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Video;
 using Framework.UI.Video.WebServer;
 using Interop.Shell32;

@@ -5,7 +5,7 @@ namespace Components.UI.FileBrowsers {
     using Framework.UI;
     using Framework.UI.Controls;
     using Framework.UI.Environment;
-    using Framework.UI.Graphics;
+    using Framework.UI.UnifiedDisplayManager;
     using Framework.UI.Localization;
     using Framework.UI.MVVM.CustomControls;
     using Framework.UI.Video;

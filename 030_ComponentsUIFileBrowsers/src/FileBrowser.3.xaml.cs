@@ -19,7 +19,7 @@ using Components.UI.Config;
 using Components.UI.WindowedControls;
 
 using Framework.UI;
-using Framework.UI.Graphics;
+using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Localization;
 using Framework.UI.Video;
 
@@ -85,7 +85,7 @@ namespace Components.UI.FileBrowsers
 			dialog.Owner = this;
 
 			dialog.WindowStartupLocation = WindowStartupLocation.Manual;
-			DisplayMode _targetDisplayMode = Framework.UI.Graphics.DisplayManager.PrimaryDisplay.CurrentDisplayMode;
+			DisplayMode _targetDisplayMode = Framework.UI.UnifiedDisplayManager.DisplayManager.PrimaryDisplay.CurrentDisplayMode;
 			dialog.Left = _targetDisplayMode.Left + _targetDisplayMode.Width / 2 - dialog.Width / 2;
 			dialog.Top = _targetDisplayMode.Top + _targetDisplayMode.Height / 2 - dialog.Height / 2;
 

@@ -6,7 +6,7 @@ using Components.UI.FileBrowsers.Properties;
 using Components.UI.Styles;
 using Components.UI.WindowedControls;
 using ConcurrentCollections;
-using Framework.UI.Graphics;
+using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Localization;
 using Framework.UI.Video;
 using Framework.UI.Windows;

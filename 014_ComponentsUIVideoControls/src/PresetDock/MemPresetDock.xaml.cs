@@ -23,7 +23,7 @@ using Framework.UI;
 using Framework.UI.Admin;
 using Framework.UI.Cards;
 using Framework.UI.FileBrowsers;
-using Framework.UI.Graphics;
+using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Mixer.Chains;
 using Framework.UI.Utilities;
 using Framework.UI.Video.Models;

@@ -1,5 +1,5 @@
 using Framework.UI;
-using Framework.UI.Graphics;
+using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Localization;
 using Framework.UI.Video;
 using FrameWork.Data.CLR;
