@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 
 namespace FrameWork.Versions.Base.CLR
 {
-    public class PluginFeature { }
+    public partial class PluginFeature { }
 
     /// <summary>
     /// Builds install, configuration, media and effects folder paths for a product kind; every path
