@@ -1,0 +1,135 @@
+// Stand-in for FrameWork.Communication4.CLR.StateData<> and StateDataNonblocking<>: a process-wide
+// store of named state records (serialized protocol buffers) with a version each. A StateData holds a
+// local builder of one record: Sync reads newer data into it, ChangedAndSync writes it back when no
+// one wrote in between (else it reads the newer data and answers false, so the caller edits again).
+// Each write sets the change events of the record's other holders.
+using System;
+using System.Collections.Generic;
+using Google.ProtocolBuffers;
+
+namespace FrameWork.Communication4.CLR
+{
+    internal sealed class StateRecord
+    {
+        private static readonly Dictionary<string, StateRecord> ms_records = new Dictionary<string, StateRecord>();
+
+        public byte[] Data;
+        public long Version;
+        public readonly List<ICallbackInterface> Callbacks = new List<ICallbackInterface>();
+
+        public static StateRecord Get(string name)
+        {
+            lock (ms_records)
+            {
+                StateRecord record;
+                if (!ms_records.TryGetValue(name, out record))
+                    ms_records[name] = record = new StateRecord();
+                return record;
+            }
+        }
+    }
+
+    public class StateData<T> : IDisposable where T : IBuilderLite
+    {
+        private readonly StateRecord m_record;
+        private readonly T m_data;
+        private readonly ICallbackInterface m_callback;
+        private long m_version;
+
+        public StateData(string name, IBuilderLite data)
+            : this(name, data, null)
+        {
+        }
+
+        public StateData(string name, IBuilderLite data, ICallbackInterface callback)
+        {
+            m_record = StateRecord.Get(name);
+            m_data = (T)data;
+            m_callback = callback;
+            lock (m_record)
+            {
+                if (callback != null)
+                    m_record.Callbacks.Add(callback);
+            }
+            Sync();
+        }
+
+        public T GetData()
+        {
+            return m_data;
+        }
+
+        public ICallbackInterface GetCallback()
+        {
+            return m_callback;
+        }
+
+        public bool SyncNeeded()
+        {
+            lock (m_record)
+                return m_version != m_record.Version;
+        }
+
+        /// <summary>Reads the record into the local data when it is newer; true when it was.</summary>
+        public bool Sync()
+        {
+            lock (m_record)
+            {
+                if (m_version == m_record.Version)
+                    return false;
+                m_data.WeakClear();
+                m_data.WeakMergeFrom(ByteString.CopyFrom(m_record.Data));
+                m_version = m_record.Version;
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Writes the local data as the record's new value, unless another holder wrote since the last
+        /// sync: then the newer data is read in and false is returned.
+        /// </summary>
+        public bool ChangedAndSync()
+        {
+            List<ICallbackInterface> others;
+            lock (m_record)
+            {
+                if (m_version != m_record.Version)
+                {
+                    Sync();
+                    return false;
+                }
+                m_record.Data = m_data.WeakBuildPartial().ToByteArray();
+                m_version = ++m_record.Version;
+                others = m_record.Callbacks.FindAll(c => c != m_callback);
+            }
+            foreach (ManagedEvent changed in others.FindAll(c => c is ManagedEvent))
+                NativeUtilities.SetEvent(changed.GetEventHandle());
+            return true;
+        }
+
+        /// <summary>True while no holder has written the record yet, so it still lacks its defaults.</summary>
+        public bool RequiresRestoreDefaults()
+        {
+            lock (m_record)
+                return m_record.Version == 0;
+        }
+
+        public void Dispose()
+        {
+            lock (m_record)
+            {
+                if (m_callback != null)
+                    m_record.Callbacks.Remove(m_callback);
+            }
+        }
+    }
+
+    /// <summary>The same record access as StateData.</summary>
+    public class StateDataNonblocking<T> : StateData<T> where T : IBuilderLite
+    {
+        public StateDataNonblocking(string name, IBuilderLite data)
+            : base(name, data)
+        {
+        }
+    }
+}
