@@ -26,9 +26,9 @@ namespace FrameWork.Versions.Base.CLR
         public static string GetApplicationName(ProductCategory productCategory)
         {
             string ReturnValue = "";
-            // Requires a managed entry assembly; when that is null, as under some hosts, this line
-            // throws.
-            DirectoryInfo CurrentDir = new DirectoryInfo(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location));
+            // Under a native host (the main program's launcher) there is no managed entry
+            // assembly; this assembly's own folder stands in for the program folder then.
+            DirectoryInfo CurrentDir = new DirectoryInfo(Path.GetDirectoryName((Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).Location));
 
             // Folder-name checks are case-sensitive substring matches, apply only to VMC, and the
             // first match wins, so a folder containing both "VMC1" and "Vectar" yields "VMC1".
