@@ -19,7 +19,6 @@ using FrameWork.Versions.Base.CLR;
 using Components.UI.LiveSetControls;
 using Components.UI.Switcher.Interfaces.Models;
 using Components.UI.Switcher.Models;
-using ConnectionStatus = Framework.UI.ConnectionStatus;
 
 namespace Components.UI.Switcher
 {

@@ -13,6 +13,7 @@ namespace Components.UI.AudioMixer
     using input_type = FrameWork.Data.AudioMixer.ui_configuration.Types.input_type;
     using Framework.UI.Video;
     using Framework.UI;
+    using Framework.UI.Commands;
     using Framework.UI.Video.AudioMixer;
     using Framework.UI.Video.External;
     using Components.UI.Switcher;

@@ -38,8 +38,6 @@ namespace Components.UI.DDR
 	using Framework.TimeCode;
 	using Framework.UI;
 	using Framework.UI.Localization;
-	using FileDropEventArgs = Framework.UI.FileDropEventArgs;
-	using FileDropEventHandler = Framework.UI.FileDropEventHandler;
 	using Processing.Text.Logging;
 	#endregion
 	
