@@ -47,5 +47,26 @@ namespace FrontEnd.Tests
             Assert.Equal("Program", LocalizedString.GetStringResourceIfInsideCurlies("{Program}"));
             Assert.Equal("Input 1", LocalizedString.GetStringResourceIfInsideCurlies("Input 1"));
         }
+        [Fact]
+        public void TimeCodeTextRoundTrips()
+        {
+            Assert.Equal("00:01:05:15", TimeCodeUtilities.ConvertSecondsToString(65.5, 30));
+            Assert.Equal("01:05:15", TimeCodeUtilities.TrimTimeString("00:01:05:15"));
+            Assert.Equal("05:12", TimeCodeUtilities.TrimTimeString("00:00:05:12"));
+            Assert.Equal(65.5, TimeCodeUtilities.ConvertStringToSeconds("00:01:05:15", 30), 6);
+            Assert.Equal(5.4, TimeCodeUtilities.ConvertStringToSeconds("5:12", 29.97), 6);
+            Assert.Equal(0, TimeCodeUtilities.ConvertStringToSeconds("1:x", 30));
+            Assert.Equal(2.0, TimeCodeUtilities.ConvertFramesToSeconds(120, 60));
+        }
+
+        [Fact]
+        public void PathsCompareAsWindowsNamesThem()
+        {
+            Assert.Equal(0, IoPathUtilities.ComparePaths(@"C:\Media\Clip.mov", "c:/media/CLIP.mov"));
+            Assert.Equal(0, IoPathUtilities.ComparePaths(@"D:\Media", @"D:\Media"));
+            Assert.NotEqual(0, IoPathUtilities.ComparePaths(@"D:\Media.mov", @"D:\Media.mov"));
+            Assert.True(IoPathUtilities.PathIsUNC(@"\\server\share\clip.mov"));
+            Assert.False(IoPathUtilities.PathIsUNC(@"C:\clip.mov"));
+        }
     }
 }
