@@ -36,7 +36,6 @@ using Utilities.ProtocolBuffers;
 using Components.UI.Publishing;
 using Components.UI.Ext;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
-using VideoChannelControlOld = Framework.UI.Graphics.VideoWebSource;
 
 // TEMPORARILY DISABLE COMPILER WARNINGS UNTIL DEVELOPERS CAN ENABLE THEM AGAIN, SEE NV-5618
 #pragma warning disable CA1416
