@@ -42,15 +42,16 @@ namespace System {
                             while (parent.GetType() != t) {
                                 parent = parent.GetType().GetProperty("VisualParent", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.CreateInstance | BindingFlags.Static).GetValue(parent, null) as DependencyObject;
 
+                                if (parent == null) {
+                                    break;
+                                }
+
                                 // After each visual step the walk moves back onto the logical tree
                                 // when it can, so the two trees are used in turn.
                                 parentHolder = LogicalTreeHelper.GetParent(parent);
 
                                 if (parentHolder != null) {
                                     parent = parentHolder;
-                                }
-                                if (parent == null) {
-                                    break;
                                 }
                             }
                         }

@@ -1,0 +1,9 @@
+using System.Xml.Linq;
+
+namespace System {
+    public static class XElementExtensions {
+        public static bool HasAttribute(this XElement element, XName name) {
+            return (element.Attribute(name) != null);
+        }
+    }
+}
