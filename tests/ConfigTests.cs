@@ -1,0 +1,88 @@
+using System.Collections.Specialized;
+using System.IO;
+using System.Xml.Linq;
+using Components.UI.Config;
+using Xunit;
+
+public class ConfigTests
+{
+    static string TempDir()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    [Fact]
+    public void SessionSettingsAreSavedAndReadBack()
+    {
+        string sessions = TempDir();
+        var session = new SessionHandler();
+        session.InitSessionHandler(sessions);
+        session.SetAttribute("Delay", "3", "input_1", false);
+        session.SetXmlElement(new XElement("output_config", new XAttribute("rows", 2)), true);
+
+        Assert.True(File.Exists(Path.Combine(sessions, "Default", "Default.session")));
+        var reopened = new SessionHandler();
+        reopened.InitSessionHandler(sessions);
+        Assert.Equal("3", reopened.GetAttribute("Delay", "input_1"));
+        Assert.Equal("2", (string)reopened.GetXmlElement("output_config").Attribute("rows"));
+        Assert.Null(reopened.GetAttribute("Delay"));
+    }
+
+    [Fact]
+    public void SessionIsNotWrittenWhileSavingIsSuppressed()
+    {
+        string sessions = TempDir();
+        var session = new SessionHandler();
+        session.InitSessionHandler(sessions, true);
+        session.SetAttribute("show_mes", "True", true);
+        Assert.False(session.SessionIsLoadable(null, null));
+
+        session.SuppressSaving = false;
+        session.SaveSession();
+        Assert.True(session.SessionIsLoadable(null, null));
+    }
+
+    [Fact]
+    public void UserSettingsWrittenAtExitAreKept()
+    {
+        string dir = TempDir();
+        var user = new UserHandler();
+        user.InitUserHandler(dir);
+        user.SaveForExit += (s, e) => user.SetAttribute("Folder", "Recent", "browser", false);
+        user.TriggerSaveForExit();
+
+        var reopened = new UserHandler();
+        reopened.InitUserHandler(dir);
+        Assert.Equal("Recent", reopened.GetAttribute("Folder", "browser"));
+    }
+
+    [Fact]
+    public void NotificationReachesListenersAndReplacesOldNewsOfTheSameFile()
+    {
+        var notifications = new NotificationSystem();
+        int changes = 0;
+        notifications.MessageQueue.CollectionChanged += (s, e) => changes++;
+
+        notifications.AddMessage("Disk full", PriorityLevel.Critical);
+        notifications.AddMessage("clip.mov imported", "c:\\clips\\clip.mov", new object());
+        notifications.AddMessage("clip.mov imported again", "C:\\Clips\\clip.mov", new object());
+
+        Assert.True(changes >= 3);
+        Assert.Equal(2, notifications.MessageQueue.Count);
+        Assert.Equal("clip.mov imported again", notifications.MessageQueue[0].Message);
+    }
+
+    [Fact]
+    public void FolderKindsDifferingInCaseOrPluralShareFolders()
+    {
+        string dir = TempDir();
+        DirectoryProperties.SetProperties(DirectoryProperties.GetShortcutType("ddrdirectory"), dir, "");
+        Assert.Equal(DirectoryProperties.ShortcutType.Unknown, DirectoryProperties.GetShortcutType("no such kind"));
+        Assert.Equal(dir + Path.DirectorySeparatorChar, DirectoryProperties.GetFirstDirectory(DirectoryProperties.ShortcutType.ddrdirectory));
+
+        DirectoryProperties.SetProperties(DirectoryProperties.ShortcutType.LIVESET, dir);
+        Assert.Single(DirectoryProperties.GetDirectories(DirectoryProperties.ShortcutType.LiveSets));
+    }
+}
