@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Xml.Linq;
+using Framework.Publishing;
+using Framework.Publishing.Descriptors;
+using Xunit;
+
+public class PublishingTests
+{
+    static string Helper(string lines)
+    {
+        string path = Path.Combine(Path.GetTempPath(), "publish-helper-" + Guid.NewGuid().ToString("N") + ".sh");
+        File.WriteAllText(path, "#!/bin/sh\nsleep 0.5\n" + string.Concat(lines.Split('|').Select(l => "echo '" + l + "'\n")));
+        Process.Start("chmod", "+x " + path).WaitForExit();
+        return path;
+    }
+
+    [Fact]
+    public void PluginReadsProgressErrorAndLink()
+    {
+        var progress = new ConcurrentQueue<double>();
+        var plugin = new Plugin();
+
+        Assert.False(plugin.Start(Helper("[10%]|[55%]|link:http://localhost/v/1|Error: 0000002a"), "", progress.Enqueue));
+        Assert.Equal(0x2au, plugin.ErrCode);
+        Assert.Equal("link:http://localhost/v/1", plugin.Link);
+        Thread.Sleep(200);
+        Assert.Equal(new[] { 10.0, 55.0 }, progress.OrderBy(p => p));
+
+        Assert.True(plugin.Start(Helper("[100%]|Error: 00000000"), "", p => { }));
+    }
+
+    [Fact]
+    public void AccountsAndImportItemsRoundTripThroughXml()
+    {
+        Guid id = Guid.NewGuid();
+        Guid ftp = SiteManager.Sites.First().Identifier;
+        AccountManager.Load(new XElement("Accounts",
+            new XElement("user", new XAttribute("id", id), new XAttribute("site_id", ftp), new XAttribute("media_type", "Clips")),
+            new XElement("user", new XAttribute("id", Guid.NewGuid()))));
+        AccountManager.Load(XElement.Parse(AccountManager.Serialize(SaveOptions.None)));
+
+        Account account = AccountManager.Accounts.Single();
+        Assert.Equal(id, account.ID);
+        Assert.Equal("FTP", account.SiteName);
+        Assert.Equal(MediaType.Clip, account.MediaType);
+        Assert.Same(account, AccountManager.GetClipAccounts().Single());
+        Assert.Empty(AccountManager.GetStillAccounts());
+
+        ImportManager.Load(new XElement("ImportItems",
+            new ImportItem("a.mov", "/tmp/out") { State = ProcessingState.Failed }.Serialize(),
+            new ImportItem("b.mov", "/tmp/out") { State = ProcessingState.Complete }.Serialize()));
+        ImportManager.Load(ImportManager.Serialize());
+
+        ImportItem item = ImportManager.ImportItems.Single();
+        Assert.Equal("a.mov", item.FileLocation);
+        Assert.Equal(ProcessingState.Failed, item.State);
+    }
+}
