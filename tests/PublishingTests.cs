@@ -42,12 +42,16 @@ public class PublishingTests
         AccountManager.Load(new XElement("Accounts",
             new XElement("user", new XAttribute("id", id), new XAttribute("site_id", ftp), new XAttribute("media_type", "Clips")),
             new XElement("user", new XAttribute("id", Guid.NewGuid()))));
-        AccountManager.Load(XElement.Parse(AccountManager.Serialize(SaveOptions.None)));
+        AccountManager.Accounts.Single().Auth = "secret";
+        string saved = AccountManager.Serialize(SaveOptions.None);
+        Assert.DoesNotContain("secret", saved);
+        AccountManager.Load(XElement.Parse(saved));
 
         Account account = AccountManager.Accounts.Single();
         Assert.Equal(id, account.ID);
         Assert.Equal("FTP", account.SiteName);
         Assert.Equal(MediaType.Clip, account.MediaType);
+        Assert.Equal("secret", account.Auth);
         Assert.Same(account, AccountManager.GetClipAccounts().Single());
         Assert.Empty(AccountManager.GetStillAccounts());
 

@@ -10,9 +10,9 @@ namespace Framework.Publishing {
     /// </summary>
     public static class SiteManager {
         static readonly List<Site> _Sites = new List<Site> {
-            new Site(new Guid("5a1d3f0e-7c2b-4e59-9a51-0f6e2d8b1c01"), "FTP", MediaType.Both),
-            new Site(new Guid("5a1d3f0e-7c2b-4e59-9a51-0f6e2d8b1c02"), "Email", MediaType.Both),
-            new Site(new Guid("5a1d3f0e-7c2b-4e59-9a51-0f6e2d8b1c03"), "File Copy", MediaType.Both)
+            new Site(new Guid("5a1d3f0e-7c2b-4e59-9a51-0f6e2d8b1c01"), "FTP", true),
+            new Site(new Guid("5a1d3f0e-7c2b-4e59-9a51-0f6e2d8b1c02"), "Email", false),
+            new Site(new Guid("5a1d3f0e-7c2b-4e59-9a51-0f6e2d8b1c03"), "File Copy", false)
         };
 
         public static IEnumerable<Site> Sites { get { return (_Sites); } }
@@ -22,11 +22,11 @@ namespace Framework.Publishing {
         }
 
         public static List<Site> GetClipSites() {
-            return _Sites.Where(site => (site.MediaType & MediaType.Clip) != 0).ToList();
+            return _Sites.Where(site => site.Formats.ClipsSupported).ToList();
         }
 
         public static List<Site> GetStillsSites() {
-            return _Sites.Where(site => (site.MediaType & MediaType.Still) != 0).ToList();
+            return _Sites.Where(site => site.Formats.StillsSupported).ToList();
         }
     }
 }
