@@ -14,8 +14,8 @@ namespace Components.UI.Config {
 
         public ObservableCollection<NotificationMessage> MessageQueue { get; } = new ObservableCollection<NotificationMessage>();
 
-        public void AddMessage(string message, PriorityLevel priority = PriorityLevel.Normal) {
-            Queue(new NotificationMessage(message, priority, null, null), false);
+        public void AddMessage(string message, PriorityLevel priority = PriorityLevel.Normal, object imageThumb = null) {
+            Queue(new NotificationMessage(message, priority, null, imageThumb), false);
         }
 
         /// <summary>
@@ -23,10 +23,10 @@ namespace Components.UI.Config {
         /// about the same file go. A file without a thumbnail is of a type the views cannot show
         /// and is only reported with showUnsupportedFileType.
         /// </summary>
-        public void AddMessage(string message, string filePath, object thumbnail, bool removeExisting = true, bool showUnsupportedFileType = false) {
-            if (thumbnail == null && !showUnsupportedFileType)
+        public void AddMessage(string message, string filePath, object imageThumb, bool removeExisting = true, bool showUnsupportedFileType = false) {
+            if (imageThumb == null && !showUnsupportedFileType)
                 return;
-            Queue(new NotificationMessage(message, PriorityLevel.Normal, filePath, thumbnail), removeExisting);
+            Queue(new NotificationMessage(message, PriorityLevel.Normal, filePath, imageThumb), removeExisting);
         }
 
         /// <summary>Reports how long the start-up took, with the product and its versions.</summary>
