@@ -1,7 +1,9 @@
 using System.Collections.Specialized;
 using System.IO;
 using System.Xml.Linq;
+using System.Collections.Generic;
 using Components.UI.Config;
+using Components.UI.Config.Config2;
 using Xunit;
 
 public class ConfigTests
@@ -84,5 +86,38 @@ public class ConfigTests
 
         DirectoryProperties.SetProperties(DirectoryProperties.ShortcutType.LIVESET, dir);
         Assert.Single(DirectoryProperties.GetDirectories(DirectoryProperties.ShortcutType.LiveSets));
+    }
+
+    [Fact]
+    public void ShowIsCreatedOnItsDrivesAndLoadedBack()
+    {
+        string sessions = TempDir(), driveE = TempDir(), driveF = TempDir();
+        var primary = new List<ShowDrive> { new ShowDrive { m_drive_name = driveE, m_camA = 2, m_camB = 1 } };
+        var backup = new List<ShowDrive> { new ShowDrive { m_drive_name = driveF, m_camA = 2 } };
+
+        Assert.True(Show.IsUniqueName(sessions, "Game1"));
+        Assert.NotNull(Show.New(sessions, "Game1", primary, backup, ""));
+        Assert.False(Show.IsUniqueName(sessions, "Game1"));
+
+        Show show = Show.Load(sessions, "Game1");
+        Assert.Equal(2, show.DriveCount);
+        Assert.True(show.ValidateDrives());
+        Assert.True(Directory.Exists(show.GetSessionPathOnDrive(1)));
+        Assert.Equal(new List<int> { 1, 2 }, show.GetRecordedInputs());
+        Assert.Null(Show.Load(sessions, "Game2"));
+    }
+
+    [Fact]
+    public void ExtensionsAreReadPerFilterAndAllIsTheirUnion()
+    {
+        string file = Path.Combine(TempDir(), "extensions.xml");
+        File.WriteAllText(file, "<extensions><filter type=\"Video\"><ext>.MOV</ext><ext>.mp4</ext></filter>" +
+                                "<filter type=\"Audio\"><ext>.wav</ext></filter><filter type=\"Bogus\"><ext>.x</ext></filter></extensions>");
+        var handler = ExtensionHandler.GetExtensionHandler();
+        handler.ParseExtensionsXML(file);
+
+        Assert.Equal(new[] { ".mov", ".mp4" }, handler.GetExtensions(ExtensionHandler.FilterType.Video).ToArray());
+        Assert.Equal(3, handler.GetExtensions(ExtensionHandler.FilterType.SYSTEM_ALL).Count);
+        Assert.Empty(handler.GetExtensions(ExtensionHandler.FilterType.Still));
     }
 }
