@@ -21,6 +21,9 @@ namespace Components.UI.Config {
         string m_SessionName;
         string m_SessionTag;
 
+        /// <summary>Raised once the session is opened and loaded.</summary>
+        public event EventHandler Initialized;
+
         /// <summary>While true, nothing is written to disk (set during start-up).</summary>
         public bool SuppressSaving { get; set; }
 
@@ -47,6 +50,7 @@ namespace Components.UI.Config {
             SuppressSaving = suppressSaving;
             m_Directory = WithSeparator(Path.Combine(sessionsDirectory, m_SessionName));
             Load();
+            Initialized?.Invoke(this, EventArgs.Empty);
         }
 
         public string GetSessionName() {
