@@ -16,7 +16,7 @@ namespace Components.UI.Config {
         public const string SessionExtension = ".session";
         const string TabElementName = "tab_element";
 
-        public static SessionHandler m_SessionHandlerSingleton = new SessionHandler();
+        public static readonly SessionHandler m_SessionHandlerSingleton = new SessionHandler();
 
         string m_SessionName;
         string m_SessionTag;
