@@ -113,33 +113,10 @@ namespace FrameWork.Data.PTZ {
         public static camera ParseFrom(pb::ByteString data) {
           return CreateBuilder().MergeFrom(data).BuildParsed();
         }
-        public static camera ParseFrom(pb::ByteString data, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-        }
         public static camera ParseFrom(byte[] data) {
           return CreateBuilder().MergeFrom(data).BuildParsed();
         }
-        public static camera ParseFrom(byte[] data, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-        }
-        public static camera ParseFrom(global::System.IO.Stream input) {
-          return CreateBuilder().MergeFrom(input).BuildParsed();
-        }
-        public static camera ParseFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-        }
-        public static camera ParseDelimitedFrom(global::System.IO.Stream input) {
-          return CreateBuilder().MergeDelimitedFrom(input).BuildParsed();
-        }
-        public static camera ParseDelimitedFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeDelimitedFrom(input, extensionRegistry).BuildParsed();
-        }
-        public static camera ParseFrom(pb::ICodedInputStream input) {
-          return CreateBuilder().MergeFrom(input).BuildParsed();
-        }
-        public static camera ParseFrom(pb::ICodedInputStream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-        }
+
         private camera MakeReadOnly() {
           return this;
         }
@@ -1199,33 +1176,10 @@ namespace FrameWork.Data.PTZ {
         public static auth_type ParseFrom(pb::ByteString data) {
           return CreateBuilder().MergeFrom(data).BuildParsed();
         }
-        public static auth_type ParseFrom(pb::ByteString data, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-        }
         public static auth_type ParseFrom(byte[] data) {
           return CreateBuilder().MergeFrom(data).BuildParsed();
         }
-        public static auth_type ParseFrom(byte[] data, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-        }
-        public static auth_type ParseFrom(global::System.IO.Stream input) {
-          return CreateBuilder().MergeFrom(input).BuildParsed();
-        }
-        public static auth_type ParseFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-        }
-        public static auth_type ParseDelimitedFrom(global::System.IO.Stream input) {
-          return CreateBuilder().MergeDelimitedFrom(input).BuildParsed();
-        }
-        public static auth_type ParseDelimitedFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeDelimitedFrom(input, extensionRegistry).BuildParsed();
-        }
-        public static auth_type ParseFrom(pb::ICodedInputStream input) {
-          return CreateBuilder().MergeFrom(input).BuildParsed();
-        }
-        public static auth_type ParseFrom(pb::ICodedInputStream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-        }
+
         private auth_type MakeReadOnly() {
           return this;
         }
@@ -1443,33 +1397,10 @@ namespace FrameWork.Data.PTZ {
         public static connection_setting ParseFrom(pb::ByteString data) {
           return CreateBuilder().MergeFrom(data).BuildParsed();
         }
-        public static connection_setting ParseFrom(pb::ByteString data, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-        }
         public static connection_setting ParseFrom(byte[] data) {
           return CreateBuilder().MergeFrom(data).BuildParsed();
         }
-        public static connection_setting ParseFrom(byte[] data, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-        }
-        public static connection_setting ParseFrom(global::System.IO.Stream input) {
-          return CreateBuilder().MergeFrom(input).BuildParsed();
-        }
-        public static connection_setting ParseFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-        }
-        public static connection_setting ParseDelimitedFrom(global::System.IO.Stream input) {
-          return CreateBuilder().MergeDelimitedFrom(input).BuildParsed();
-        }
-        public static connection_setting ParseDelimitedFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeDelimitedFrom(input, extensionRegistry).BuildParsed();
-        }
-        public static connection_setting ParseFrom(pb::ICodedInputStream input) {
-          return CreateBuilder().MergeFrom(input).BuildParsed();
-        }
-        public static connection_setting ParseFrom(pb::ICodedInputStream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-        }
+
         private connection_setting MakeReadOnly() {
           return this;
         }
@@ -1847,33 +1778,10 @@ namespace FrameWork.Data.PTZ {
         public static connection_serial_setting ParseFrom(pb::ByteString data) {
           return CreateBuilder().MergeFrom(data).BuildParsed();
         }
-        public static connection_serial_setting ParseFrom(pb::ByteString data, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-        }
         public static connection_serial_setting ParseFrom(byte[] data) {
           return CreateBuilder().MergeFrom(data).BuildParsed();
         }
-        public static connection_serial_setting ParseFrom(byte[] data, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-        }
-        public static connection_serial_setting ParseFrom(global::System.IO.Stream input) {
-          return CreateBuilder().MergeFrom(input).BuildParsed();
-        }
-        public static connection_serial_setting ParseFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-        }
-        public static connection_serial_setting ParseDelimitedFrom(global::System.IO.Stream input) {
-          return CreateBuilder().MergeDelimitedFrom(input).BuildParsed();
-        }
-        public static connection_serial_setting ParseDelimitedFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeDelimitedFrom(input, extensionRegistry).BuildParsed();
-        }
-        public static connection_serial_setting ParseFrom(pb::ICodedInputStream input) {
-          return CreateBuilder().MergeFrom(input).BuildParsed();
-        }
-        public static connection_serial_setting ParseFrom(pb::ICodedInputStream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-        }
+
         private connection_serial_setting MakeReadOnly() {
           return this;
         }
@@ -2179,33 +2087,10 @@ namespace FrameWork.Data.PTZ {
         public static connection_ip_setting ParseFrom(pb::ByteString data) {
           return CreateBuilder().MergeFrom(data).BuildParsed();
         }
-        public static connection_ip_setting ParseFrom(pb::ByteString data, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-        }
         public static connection_ip_setting ParseFrom(byte[] data) {
           return CreateBuilder().MergeFrom(data).BuildParsed();
         }
-        public static connection_ip_setting ParseFrom(byte[] data, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-        }
-        public static connection_ip_setting ParseFrom(global::System.IO.Stream input) {
-          return CreateBuilder().MergeFrom(input).BuildParsed();
-        }
-        public static connection_ip_setting ParseFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-        }
-        public static connection_ip_setting ParseDelimitedFrom(global::System.IO.Stream input) {
-          return CreateBuilder().MergeDelimitedFrom(input).BuildParsed();
-        }
-        public static connection_ip_setting ParseDelimitedFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeDelimitedFrom(input, extensionRegistry).BuildParsed();
-        }
-        public static connection_ip_setting ParseFrom(pb::ICodedInputStream input) {
-          return CreateBuilder().MergeFrom(input).BuildParsed();
-        }
-        public static connection_ip_setting ParseFrom(pb::ICodedInputStream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-        }
+
         private connection_ip_setting MakeReadOnly() {
           return this;
         }
@@ -2579,33 +2464,10 @@ namespace FrameWork.Data.PTZ {
         public static protocol_type ParseFrom(pb::ByteString data) {
           return CreateBuilder().MergeFrom(data).BuildParsed();
         }
-        public static protocol_type ParseFrom(pb::ByteString data, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-        }
         public static protocol_type ParseFrom(byte[] data) {
           return CreateBuilder().MergeFrom(data).BuildParsed();
         }
-        public static protocol_type ParseFrom(byte[] data, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-        }
-        public static protocol_type ParseFrom(global::System.IO.Stream input) {
-          return CreateBuilder().MergeFrom(input).BuildParsed();
-        }
-        public static protocol_type ParseFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-        }
-        public static protocol_type ParseDelimitedFrom(global::System.IO.Stream input) {
-          return CreateBuilder().MergeDelimitedFrom(input).BuildParsed();
-        }
-        public static protocol_type ParseDelimitedFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeDelimitedFrom(input, extensionRegistry).BuildParsed();
-        }
-        public static protocol_type ParseFrom(pb::ICodedInputStream input) {
-          return CreateBuilder().MergeFrom(input).BuildParsed();
-        }
-        public static protocol_type ParseFrom(pb::ICodedInputStream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-        }
+
         private protocol_type MakeReadOnly() {
           return this;
         }
@@ -3058,33 +2920,10 @@ namespace FrameWork.Data.PTZ {
     public static config ParseFrom(pb::ByteString data) {
       return CreateBuilder().MergeFrom(data).BuildParsed();
     }
-    public static config ParseFrom(pb::ByteString data, pb::ExtensionRegistry extensionRegistry) {
-      return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-    }
     public static config ParseFrom(byte[] data) {
       return CreateBuilder().MergeFrom(data).BuildParsed();
     }
-    public static config ParseFrom(byte[] data, pb::ExtensionRegistry extensionRegistry) {
-      return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-    }
-    public static config ParseFrom(global::System.IO.Stream input) {
-      return CreateBuilder().MergeFrom(input).BuildParsed();
-    }
-    public static config ParseFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-      return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-    }
-    public static config ParseDelimitedFrom(global::System.IO.Stream input) {
-      return CreateBuilder().MergeDelimitedFrom(input).BuildParsed();
-    }
-    public static config ParseDelimitedFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-      return CreateBuilder().MergeDelimitedFrom(input, extensionRegistry).BuildParsed();
-    }
-    public static config ParseFrom(pb::ICodedInputStream input) {
-      return CreateBuilder().MergeFrom(input).BuildParsed();
-    }
-    public static config ParseFrom(pb::ICodedInputStream input, pb::ExtensionRegistry extensionRegistry) {
-      return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-    }
+
     private config MakeReadOnly() {
       protocols_.MakeReadOnly();
       cameras_.MakeReadOnly();
@@ -3472,33 +3311,10 @@ namespace FrameWork.Data.PTZ {
     public static command_message ParseFrom(pb::ByteString data) {
       return CreateBuilder().MergeFrom(data).BuildParsed();
     }
-    public static command_message ParseFrom(pb::ByteString data, pb::ExtensionRegistry extensionRegistry) {
-      return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-    }
     public static command_message ParseFrom(byte[] data) {
       return CreateBuilder().MergeFrom(data).BuildParsed();
     }
-    public static command_message ParseFrom(byte[] data, pb::ExtensionRegistry extensionRegistry) {
-      return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-    }
-    public static command_message ParseFrom(global::System.IO.Stream input) {
-      return CreateBuilder().MergeFrom(input).BuildParsed();
-    }
-    public static command_message ParseFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-      return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-    }
-    public static command_message ParseDelimitedFrom(global::System.IO.Stream input) {
-      return CreateBuilder().MergeDelimitedFrom(input).BuildParsed();
-    }
-    public static command_message ParseDelimitedFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-      return CreateBuilder().MergeDelimitedFrom(input, extensionRegistry).BuildParsed();
-    }
-    public static command_message ParseFrom(pb::ICodedInputStream input) {
-      return CreateBuilder().MergeFrom(input).BuildParsed();
-    }
-    public static command_message ParseFrom(pb::ICodedInputStream input, pb::ExtensionRegistry extensionRegistry) {
-      return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-    }
+
     private command_message MakeReadOnly() {
       return this;
     }

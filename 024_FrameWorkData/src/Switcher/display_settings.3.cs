@@ -118,33 +118,10 @@ namespace FrameWork.Data.Switcher {
                 public static color_type ParseFrom(pb::ByteString data) {
                   return CreateBuilder().MergeFrom(data).BuildParsed();
                 }
-                public static color_type ParseFrom(pb::ByteString data, pb::ExtensionRegistry extensionRegistry) {
-                  return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-                }
                 public static color_type ParseFrom(byte[] data) {
                   return CreateBuilder().MergeFrom(data).BuildParsed();
                 }
-                public static color_type ParseFrom(byte[] data, pb::ExtensionRegistry extensionRegistry) {
-                  return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-                }
-                public static color_type ParseFrom(global::System.IO.Stream input) {
-                  return CreateBuilder().MergeFrom(input).BuildParsed();
-                }
-                public static color_type ParseFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-                  return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-                }
-                public static color_type ParseDelimitedFrom(global::System.IO.Stream input) {
-                  return CreateBuilder().MergeDelimitedFrom(input).BuildParsed();
-                }
-                public static color_type ParseDelimitedFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-                  return CreateBuilder().MergeDelimitedFrom(input, extensionRegistry).BuildParsed();
-                }
-                public static color_type ParseFrom(pb::ICodedInputStream input) {
-                  return CreateBuilder().MergeFrom(input).BuildParsed();
-                }
-                public static color_type ParseFrom(pb::ICodedInputStream input, pb::ExtensionRegistry extensionRegistry) {
-                  return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-                }
+
                 private color_type MakeReadOnly() {
                   return this;
                 }
@@ -827,33 +804,10 @@ namespace FrameWork.Data.Switcher {
         public static video_source_type ParseFrom(pb::ByteString data) {
           return CreateBuilder().MergeFrom(data).BuildParsed();
         }
-        public static video_source_type ParseFrom(pb::ByteString data, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-        }
         public static video_source_type ParseFrom(byte[] data) {
           return CreateBuilder().MergeFrom(data).BuildParsed();
         }
-        public static video_source_type ParseFrom(byte[] data, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-        }
-        public static video_source_type ParseFrom(global::System.IO.Stream input) {
-          return CreateBuilder().MergeFrom(input).BuildParsed();
-        }
-        public static video_source_type ParseFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-        }
-        public static video_source_type ParseDelimitedFrom(global::System.IO.Stream input) {
-          return CreateBuilder().MergeDelimitedFrom(input).BuildParsed();
-        }
-        public static video_source_type ParseDelimitedFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeDelimitedFrom(input, extensionRegistry).BuildParsed();
-        }
-        public static video_source_type ParseFrom(pb::ICodedInputStream input) {
-          return CreateBuilder().MergeFrom(input).BuildParsed();
-        }
-        public static video_source_type ParseFrom(pb::ICodedInputStream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-        }
+
         private video_source_type MakeReadOnly() {
           return this;
         }
@@ -1274,33 +1228,10 @@ namespace FrameWork.Data.Switcher {
         public static scopes_visual_type ParseFrom(pb::ByteString data) {
           return CreateBuilder().MergeFrom(data).BuildParsed();
         }
-        public static scopes_visual_type ParseFrom(pb::ByteString data, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-        }
         public static scopes_visual_type ParseFrom(byte[] data) {
           return CreateBuilder().MergeFrom(data).BuildParsed();
         }
-        public static scopes_visual_type ParseFrom(byte[] data, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-        }
-        public static scopes_visual_type ParseFrom(global::System.IO.Stream input) {
-          return CreateBuilder().MergeFrom(input).BuildParsed();
-        }
-        public static scopes_visual_type ParseFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-        }
-        public static scopes_visual_type ParseDelimitedFrom(global::System.IO.Stream input) {
-          return CreateBuilder().MergeDelimitedFrom(input).BuildParsed();
-        }
-        public static scopes_visual_type ParseDelimitedFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeDelimitedFrom(input, extensionRegistry).BuildParsed();
-        }
-        public static scopes_visual_type ParseFrom(pb::ICodedInputStream input) {
-          return CreateBuilder().MergeFrom(input).BuildParsed();
-        }
-        public static scopes_visual_type ParseFrom(pb::ICodedInputStream input, pb::ExtensionRegistry extensionRegistry) {
-          return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-        }
+
         private scopes_visual_type MakeReadOnly() {
           return this;
         }
@@ -1471,33 +1402,10 @@ namespace FrameWork.Data.Switcher {
     public static display_settings ParseFrom(pb::ByteString data) {
       return CreateBuilder().MergeFrom(data).BuildParsed();
     }
-    public static display_settings ParseFrom(pb::ByteString data, pb::ExtensionRegistry extensionRegistry) {
-      return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-    }
     public static display_settings ParseFrom(byte[] data) {
       return CreateBuilder().MergeFrom(data).BuildParsed();
     }
-    public static display_settings ParseFrom(byte[] data, pb::ExtensionRegistry extensionRegistry) {
-      return CreateBuilder().MergeFrom(data, extensionRegistry).BuildParsed();
-    }
-    public static display_settings ParseFrom(global::System.IO.Stream input) {
-      return CreateBuilder().MergeFrom(input).BuildParsed();
-    }
-    public static display_settings ParseFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-      return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-    }
-    public static display_settings ParseDelimitedFrom(global::System.IO.Stream input) {
-      return CreateBuilder().MergeDelimitedFrom(input).BuildParsed();
-    }
-    public static display_settings ParseDelimitedFrom(global::System.IO.Stream input, pb::ExtensionRegistry extensionRegistry) {
-      return CreateBuilder().MergeDelimitedFrom(input, extensionRegistry).BuildParsed();
-    }
-    public static display_settings ParseFrom(pb::ICodedInputStream input) {
-      return CreateBuilder().MergeFrom(input).BuildParsed();
-    }
-    public static display_settings ParseFrom(pb::ICodedInputStream input, pb::ExtensionRegistry extensionRegistry) {
-      return CreateBuilder().MergeFrom(input, extensionRegistry).BuildParsed();
-    }
+
     private display_settings MakeReadOnly() {
       return this;
     }
