@@ -96,17 +96,17 @@ namespace Modules2.Replay.WPF
                 // SourceNum -1 means no input when the system clock is in use.
                 if (clockType == ClockSourceType.eSystemclock)
                 {
-                    this.Input.Source = FrameWork.Data.Timecode.Input.configuration.Types.e_timecode_source.eSystem;
+                    this.Input.Source = FrameWork.Data.Timecode.Input.configuration.Types.e_timecode_source.system_time;
                     this.Input.SourceNum = -1;
                 }
                 else if (sdi_no == InputNum)
                 {
-                    this.Input.Source = FrameWork.Data.Timecode.Input.configuration.Types.e_timecode_source.eExtern;
+                    this.Input.Source = FrameWork.Data.Timecode.Input.configuration.Types.e_timecode_source.this_input;
                     this.Input.SourceNum = sdi_no;
                 }
                 else
                 {
-                    this.Input.Source = FrameWork.Data.Timecode.Input.configuration.Types.e_timecode_source.eFollow;
+                    this.Input.Source = FrameWork.Data.Timecode.Input.configuration.Types.e_timecode_source.other_input;
                     this.Input.SourceNum = sdi_no;
                 }
             }
@@ -114,7 +114,7 @@ namespace Modules2.Replay.WPF
             {
                 // Embedded timecode always reads this input's own signal, whatever production
                 // clock is chosen.
-                this.Input.Source = FrameWork.Data.Timecode.Input.configuration.Types.e_timecode_source.eExtern;
+                this.Input.Source = FrameWork.Data.Timecode.Input.configuration.Types.e_timecode_source.this_input;
                 this.Input.SourceNum = InputNum;
             }
 
