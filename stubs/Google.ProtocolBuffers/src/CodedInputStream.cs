@@ -142,6 +142,12 @@ namespace Google.ProtocolBuffers
 			return true;
 		}
 
+		public bool ReadUInt64(ref ulong value)
+		{
+			value = ReadRawVarint64();
+			return true;
+		}
+
 		public bool ReadFloat(ref float value)
 		{
 			value = BitConverter.ToSingle(LittleEndian(ReadRawBytes(4)), 0);
@@ -215,21 +221,51 @@ namespace Google.ProtocolBuffers
 		/// <summary>
 		/// Takes one element, or a whole packed run when the field came length-delimited.
 		/// </summary>
-		public void ReadInt32Array(uint fieldTag, string fieldName, ICollection<int> list)
+		private void ReadArray<T>(uint fieldTag, ICollection<T> list, Func<T> read)
 		{
-			int value = 0;
 			if (WireFormat.GetTagWireType(fieldTag) != WireFormat.WireType.LengthDelimited)
 			{
-				ReadInt32(ref value);
-				list.Add(value);
+				list.Add(read());
 				return;
 			}
 			int end = position + (int)ReadRawVarint32();
 			while (position < end)
 			{
-				ReadInt32(ref value);
-				list.Add(value);
+				list.Add(read());
 			}
+		}
+
+		public void ReadInt32Array(uint fieldTag, string fieldName, ICollection<int> list)
+		{
+			ReadArray(fieldTag, list, () => (int)ReadRawVarint64());
+		}
+
+		public void ReadFloatArray(uint fieldTag, string fieldName, ICollection<float> list)
+		{
+			float value = 0;
+			ReadArray(fieldTag, list, () => { ReadFloat(ref value); return value; });
+		}
+
+		/// <summary>
+		/// Numbers that name no member of T are collected in unknown instead of the list.
+		/// </summary>
+		public void ReadEnumArray<T>(uint fieldTag, string fieldName, ICollection<T> list, out ICollection<object> unknown) where T : struct, IComparable, IFormattable
+		{
+			List<object> unknownItems = null;
+			List<int> numbers = new List<int>();
+			ReadArray(fieldTag, numbers, () => (int)ReadRawVarint64());
+			foreach (int number in numbers)
+			{
+				if (Enum.IsDefined(typeof(T), number))
+				{
+					list.Add((T)Enum.ToObject(typeof(T), number));
+				}
+				else
+				{
+					(unknownItems = unknownItems ?? new List<object>()).Add(number);
+				}
+			}
+			unknown = unknownItems;
 		}
 
 		public void ReadStringArray(uint fieldTag, string fieldName, ICollection<string> list)

@@ -86,6 +86,12 @@ namespace Google.ProtocolBuffers
 			WriteRawVarint64(value);
 		}
 
+		public void WriteUInt64(int fieldNumber, string fieldName, ulong value)
+		{
+			WriteTag(fieldNumber, WireFormat.WireType.Varint);
+			WriteRawVarint64(value);
+		}
+
 		public void WriteFloat(int fieldNumber, string fieldName, float value)
 		{
 			WriteTag(fieldNumber, WireFormat.WireType.Fixed32);
@@ -144,6 +150,22 @@ namespace Google.ProtocolBuffers
 			}
 		}
 
+		public void WriteFloatArray(int fieldNumber, string fieldName, IEnumerable<float> list)
+		{
+			foreach (float value in list)
+			{
+				WriteFloat(fieldNumber, fieldName, value);
+			}
+		}
+
+		public void WriteEnumArray<T>(int fieldNumber, string fieldName, IEnumerable<T> list) where T : struct, IComparable, IFormattable
+		{
+			foreach (T value in list)
+			{
+				WriteInt32(fieldNumber, fieldName, Convert.ToInt32(value));
+			}
+		}
+
 		public static int ComputeRawVarint64Size(ulong value)
 		{
 			int size = 1;
@@ -176,6 +198,11 @@ namespace Google.ProtocolBuffers
 		}
 
 		public static int ComputeUInt32Size(int fieldNumber, uint value)
+		{
+			return ComputeTagSize(fieldNumber) + ComputeRawVarint64Size(value);
+		}
+
+		public static int ComputeUInt64Size(int fieldNumber, ulong value)
 		{
 			return ComputeTagSize(fieldNumber) + ComputeRawVarint64Size(value);
 		}
@@ -215,6 +242,11 @@ namespace Google.ProtocolBuffers
 		public static int ComputeInt32SizeNoTag(int value)
 		{
 			return ComputeRawVarint64Size((ulong)(long)value);
+		}
+
+		public static int ComputeEnumSizeNoTag(int value)
+		{
+			return ComputeInt32SizeNoTag(value);
 		}
 
 		public static int ComputeStringSizeNoTag(string value)

@@ -33,6 +33,7 @@ namespace Google.ProtocolBuffers
 		bool ReadInt32(ref int value);
 		bool ReadInt64(ref long value);
 		bool ReadUInt32(ref uint value);
+		bool ReadUInt64(ref ulong value);
 		bool ReadFloat(ref float value);
 		bool ReadDouble(ref double value);
 		bool ReadString(ref string value);
@@ -42,6 +43,8 @@ namespace Google.ProtocolBuffers
 		void ReadMessageArray<T>(uint fieldTag, string fieldName, ICollection<T> list, T messageType, ExtensionRegistry registry) where T : IMessageLite;
 		void ReadInt32Array(uint fieldTag, string fieldName, ICollection<int> list);
 		void ReadStringArray(uint fieldTag, string fieldName, ICollection<string> list);
+		void ReadFloatArray(uint fieldTag, string fieldName, ICollection<float> list);
+		void ReadEnumArray<T>(uint fieldTag, string fieldName, ICollection<T> list, out ICollection<object> unknown) where T : struct, System.IComparable, System.IFormattable;
 		bool SkipField();
 	}
 
@@ -51,6 +54,7 @@ namespace Google.ProtocolBuffers
 		void WriteInt32(int fieldNumber, string fieldName, int value);
 		void WriteInt64(int fieldNumber, string fieldName, long value);
 		void WriteUInt32(int fieldNumber, string fieldName, uint value);
+		void WriteUInt64(int fieldNumber, string fieldName, ulong value);
 		void WriteFloat(int fieldNumber, string fieldName, float value);
 		void WriteDouble(int fieldNumber, string fieldName, double value);
 		void WriteString(int fieldNumber, string fieldName, string value);
@@ -60,6 +64,8 @@ namespace Google.ProtocolBuffers
 		void WriteMessageArray<T>(int fieldNumber, string fieldName, IEnumerable<T> list) where T : IMessageLite;
 		void WriteInt32Array(int fieldNumber, string fieldName, IEnumerable<int> list);
 		void WriteStringArray(int fieldNumber, string fieldName, IEnumerable<string> list);
+		void WriteFloatArray(int fieldNumber, string fieldName, IEnumerable<float> list);
+		void WriteEnumArray<T>(int fieldNumber, string fieldName, IEnumerable<T> list) where T : struct, System.IComparable, System.IFormattable;
 		void Flush();
 	}
 }
