@@ -3089,6 +3089,12 @@ namespace FrameWork.Data.PTZ {
         result.protocols_[index] = value;
         return this;
       }
+      public Builder SetProtocols(int index, global::FrameWork.Data.PTZ.config.Types.protocol_type.Builder builderForValue) {
+        pb::ThrowHelper.ThrowIfNull(builderForValue, "builderForValue");
+        PrepareBuilder();
+        result.protocols_[index] = builderForValue.Build();
+        return this;
+      }
       public Builder AddProtocols(global::FrameWork.Data.PTZ.config.Types.protocol_type value) {
         pb::ThrowHelper.ThrowIfNull(value, "value");
         PrepareBuilder();
@@ -3125,6 +3131,12 @@ namespace FrameWork.Data.PTZ {
         pb::ThrowHelper.ThrowIfNull(value, "value");
         PrepareBuilder();
         result.cameras_[index] = value;
+        return this;
+      }
+      public Builder SetCameras(int index, global::FrameWork.Data.PTZ.config.Types.camera.Builder builderForValue) {
+        pb::ThrowHelper.ThrowIfNull(builderForValue, "builderForValue");
+        PrepareBuilder();
+        result.cameras_[index] = builderForValue.Build();
         return this;
       }
       public Builder AddCameras(global::FrameWork.Data.PTZ.config.Types.camera value) {
@@ -3523,6 +3535,241 @@ namespace FrameWork.Data.PTZ {
 
     }
     static command_message() {
+      object.ReferenceEquals(global::FrameWork.Data.PTZ.PTZConfig.Descriptor, null);
+    }
+  }
+
+  [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+  public sealed partial class camera_specs : pb::GeneratedMessageLite<camera_specs, camera_specs.Builder> {
+    private camera_specs() { }
+    private static readonly camera_specs defaultInstance = new camera_specs().MakeReadOnly();
+    private static readonly string[] _cameraSpecsFieldNames = new string[] { "number_of_hw_presets" };
+    private static readonly uint[] _cameraSpecsFieldTags = new uint[] { 8 };
+    public static camera_specs DefaultInstance {
+      get { return defaultInstance; }
+    }
+
+    public override camera_specs DefaultInstanceForType {
+      get { return DefaultInstance; }
+    }
+
+    protected override camera_specs ThisMessage {
+      get { return this; }
+    }
+
+    public const int NumberOfHwPresetsFieldNumber = 1;
+    private bool hasNumberOfHwPresets;
+    private int numberOfHwPresets_ = 0;
+    public bool HasNumberOfHwPresets {
+      get { return hasNumberOfHwPresets; }
+    }
+    public int NumberOfHwPresets {
+      get { return numberOfHwPresets_; }
+    }
+
+    public override bool IsInitialized {
+      get {
+        return true;
+      }
+    }
+
+    public override void WriteTo(pb::ICodedOutputStream output) {
+      int size = SerializedSize;
+      string[] field_names = _cameraSpecsFieldNames;
+      if (hasNumberOfHwPresets) {
+        output.WriteInt32(1, field_names[0], NumberOfHwPresets);
+      }
+    }
+
+    private int memoizedSerializedSize = -1;
+    public override int SerializedSize {
+      get {
+        int size = memoizedSerializedSize;
+        if (size != -1) return size;
+
+        size = 0;
+        if (hasNumberOfHwPresets) {
+          size += pb::CodedOutputStream.ComputeInt32Size(1, NumberOfHwPresets);
+        }
+        memoizedSerializedSize = size;
+        return size;
+      }
+    }
+
+    public override int GetHashCode() {
+      int hash = GetType().GetHashCode();
+      if (hasNumberOfHwPresets) hash ^= numberOfHwPresets_.GetHashCode();
+      return hash;
+    }
+
+    public override bool Equals(object obj) {
+      camera_specs other = obj as camera_specs;
+      if (other == null) return false;
+      if (hasNumberOfHwPresets != other.hasNumberOfHwPresets || (hasNumberOfHwPresets && !numberOfHwPresets_.Equals(other.numberOfHwPresets_))) return false;
+      return true;
+    }
+
+    public override void PrintTo(global::System.IO.TextWriter writer) {
+      PrintField("number_of_hw_presets", hasNumberOfHwPresets, numberOfHwPresets_, writer);
+    }
+
+    public static camera_specs ParseFrom(pb::ByteString data) {
+      return CreateBuilder().MergeFrom(data).BuildParsed();
+    }
+    public static camera_specs ParseFrom(byte[] data) {
+      return CreateBuilder().MergeFrom(data).BuildParsed();
+    }
+
+    private camera_specs MakeReadOnly() {
+      return this;
+    }
+
+    public static Builder CreateBuilder() { return new Builder(); }
+    public override Builder ToBuilder() { return CreateBuilder(this); }
+    public override Builder CreateBuilderForType() { return new Builder(); }
+    public static Builder CreateBuilder(camera_specs prototype) {
+      return new Builder(prototype);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    public sealed partial class Builder : pb::GeneratedBuilderLite<camera_specs, Builder> {
+      protected override Builder ThisBuilder {
+        get { return this; }
+      }
+      public Builder() {
+        result = DefaultInstance;
+        resultIsReadOnly = true;
+      }
+      internal Builder(camera_specs cloneFrom) {
+        result = cloneFrom;
+        resultIsReadOnly = true;
+      }
+
+      private bool resultIsReadOnly;
+      private camera_specs result;
+
+      private camera_specs PrepareBuilder() {
+        if (resultIsReadOnly) {
+          camera_specs original = result;
+          result = new camera_specs();
+          resultIsReadOnly = false;
+          MergeFrom(original);
+        }
+        return result;
+      }
+
+      public override bool IsInitialized {
+        get { return result.IsInitialized; }
+      }
+
+      protected override camera_specs MessageBeingBuilt {
+        get { return PrepareBuilder(); }
+      }
+
+      public override Builder Clear() {
+        result = DefaultInstance;
+        resultIsReadOnly = true;
+        return this;
+      }
+
+      public override Builder Clone() {
+        if (resultIsReadOnly) {
+          return new Builder(result);
+        } else {
+          return new Builder().MergeFrom(result);
+        }
+      }
+
+      public override camera_specs DefaultInstanceForType {
+        get { return global::FrameWork.Data.PTZ.camera_specs.DefaultInstance; }
+      }
+
+      public override camera_specs BuildPartial() {
+        if (resultIsReadOnly) {
+          return result;
+        }
+        resultIsReadOnly = true;
+        return result.MakeReadOnly();
+      }
+
+      public override Builder MergeFrom(pb::IMessageLite other) {
+        if (other is camera_specs) {
+          return MergeFrom((camera_specs) other);
+        } else {
+          base.MergeFrom(other);
+          return this;
+        }
+      }
+
+      public override Builder MergeFrom(camera_specs other) {
+        if (other == global::FrameWork.Data.PTZ.camera_specs.DefaultInstance) return this;
+        PrepareBuilder();
+        if (other.HasNumberOfHwPresets) {
+          NumberOfHwPresets = other.NumberOfHwPresets;
+        }
+        return this;
+      }
+
+      public override Builder MergeFrom(pb::ICodedInputStream input) {
+        return MergeFrom(input, pb::ExtensionRegistry.Empty);
+      }
+
+      public override Builder MergeFrom(pb::ICodedInputStream input, pb::ExtensionRegistry extensionRegistry) {
+        PrepareBuilder();
+        uint tag;
+        string field_name;
+        while (input.ReadTag(out tag, out field_name)) {
+          if(tag == 0 && field_name != null) {
+            int field_ordinal = global::System.Array.BinarySearch(_cameraSpecsFieldNames, field_name, global::System.StringComparer.Ordinal);
+            if(field_ordinal >= 0)
+              tag = _cameraSpecsFieldTags[field_ordinal];
+            else {
+              ParseUnknownField(input, extensionRegistry, tag, field_name);
+              continue;
+            }
+          }
+          switch (tag) {
+            case 0: {
+              throw pb::InvalidProtocolBufferException.InvalidTag();
+            }
+            default: {
+              if (pb::WireFormat.IsEndGroupTag(tag)) {
+                return this;
+              }
+              ParseUnknownField(input, extensionRegistry, tag, field_name);
+              break;
+            }
+            case 8: {
+              result.hasNumberOfHwPresets = input.ReadInt32(ref result.numberOfHwPresets_);
+              break;
+            }
+          }
+        }
+        return this;
+      }
+
+      public bool HasNumberOfHwPresets {
+        get { return result.hasNumberOfHwPresets; }
+      }
+      public int NumberOfHwPresets {
+        get { return result.NumberOfHwPresets; }
+        set { SetNumberOfHwPresets(value); }
+      }
+      public Builder SetNumberOfHwPresets(int value) {
+        PrepareBuilder();
+        result.hasNumberOfHwPresets = true;
+        result.numberOfHwPresets_ = value;
+        return this;
+      }
+      public Builder ClearNumberOfHwPresets() {
+        PrepareBuilder();
+        result.hasNumberOfHwPresets = false;
+        result.numberOfHwPresets_ = 0;
+        return this;
+      }
+
+    }
+    static camera_specs() {
       object.ReferenceEquals(global::FrameWork.Data.PTZ.PTZConfig.Descriptor, null);
     }
   }
