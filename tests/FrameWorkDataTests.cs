@@ -28,6 +28,19 @@ namespace FrontEnd.Tests
 		}
 
 		[Fact]
+		public void TimecodeInputDropsUnknownEnumNumberAndSkipsUnknownField()
+		{
+			// source = 7 (no such e_timecode_source), an unknown field 3 = "x", source_num = 5
+			byte[] bytes = { 80, 7, 26, 1, (byte)'x', 160, 1, 5 };
+
+			input_type got = input_type.ParseFrom(bytes);
+
+			Assert.False(got.HasSource);
+			Assert.Equal(e_timecode_source.system_time, got.Source);
+			Assert.Equal(5, got.SourceNum);
+		}
+
+		[Fact]
 		public void PtzCameraRoundTripsValuesAndDefaults()
 		{
 			config.Types.camera sent = config.Types.camera.CreateBuilder()

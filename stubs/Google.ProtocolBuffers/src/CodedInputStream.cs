@@ -175,12 +175,6 @@ namespace Google.ProtocolBuffers
 			return true;
 		}
 
-		public bool ReadBytes(ref ByteString value)
-		{
-			value = ByteString.AttachBytes(ReadRawBytes((int)ReadRawVarint32()));
-			return true;
-		}
-
 		/// <summary>
 		/// A number that names no member of T leaves value unchanged and comes back in unknown.
 		/// </summary>
@@ -233,11 +227,6 @@ namespace Google.ProtocolBuffers
 			{
 				list.Add(read());
 			}
-		}
-
-		public void ReadInt32Array(uint fieldTag, string fieldName, ICollection<int> list)
-		{
-			ReadArray(fieldTag, list, () => (int)ReadRawVarint64());
 		}
 
 		public void ReadFloatArray(uint fieldTag, string fieldName, ICollection<float> list)

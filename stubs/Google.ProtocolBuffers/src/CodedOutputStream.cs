@@ -109,11 +109,6 @@ namespace Google.ProtocolBuffers
 			WriteLengthDelimited(fieldNumber, Encoding.UTF8.GetBytes(value));
 		}
 
-		public void WriteBytes(int fieldNumber, string fieldName, ByteString value)
-		{
-			WriteLengthDelimited(fieldNumber, value.Bytes);
-		}
-
 		public void WriteEnum(int fieldNumber, string fieldName, int value, object rawValue)
 		{
 			WriteInt32(fieldNumber, fieldName, value);
@@ -131,14 +126,6 @@ namespace Google.ProtocolBuffers
 			foreach (T value in list)
 			{
 				WriteMessage(fieldNumber, fieldName, value);
-			}
-		}
-
-		public void WriteInt32Array(int fieldNumber, string fieldName, IEnumerable<int> list)
-		{
-			foreach (int value in list)
-			{
-				WriteInt32(fieldNumber, fieldName, value);
 			}
 		}
 
@@ -226,11 +213,6 @@ namespace Google.ProtocolBuffers
 		{
 			int length = Encoding.UTF8.GetByteCount(value);
 			return ComputeTagSize(fieldNumber) + ComputeRawVarint64Size((ulong)length) + length;
-		}
-
-		public static int ComputeBytesSize(int fieldNumber, ByteString value)
-		{
-			return ComputeTagSize(fieldNumber) + ComputeRawVarint64Size((ulong)value.Length) + value.Length;
 		}
 
 		public static int ComputeMessageSize(int fieldNumber, IMessageLite value)

@@ -84,10 +84,6 @@ namespace Google.ProtocolBuffers
 				{
 					writer.Write("\"" + ((string)item).Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"");
 				}
-				else if (item is ByteString)
-				{
-					writer.Write("\"" + ((ByteString)item).ToStringUtf8() + "\"");
-				}
 				else if (item is bool)
 				{
 					writer.Write((bool)item ? "true" : "false");

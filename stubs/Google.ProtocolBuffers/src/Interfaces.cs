@@ -6,19 +6,16 @@ namespace Google.ProtocolBuffers
 {
 	public interface IMessageLite
 	{
-		bool IsInitialized { get; }
 		int SerializedSize { get; }
 		void WriteTo(ICodedOutputStream output);
 		void PrintTo(TextWriter writer);
 		ByteString ToByteString();
-		byte[] ToByteArray();
 		IBuilderLite WeakCreateBuilderForType();
 		IBuilderLite WeakToBuilder();
 	}
 
 	public interface IBuilderLite
 	{
-		bool IsInitialized { get; }
 		IMessageLite WeakBuild();
 		IMessageLite WeakBuildPartial();
 		IBuilderLite WeakClear();
@@ -37,11 +34,9 @@ namespace Google.ProtocolBuffers
 		bool ReadFloat(ref float value);
 		bool ReadDouble(ref double value);
 		bool ReadString(ref string value);
-		bool ReadBytes(ref ByteString value);
 		bool ReadEnum<T>(ref T value, out object unknown) where T : struct, System.IComparable, System.IFormattable;
 		void ReadMessage(IBuilderLite builder, ExtensionRegistry extensionRegistry);
 		void ReadMessageArray<T>(uint fieldTag, string fieldName, ICollection<T> list, T messageType, ExtensionRegistry registry) where T : IMessageLite;
-		void ReadInt32Array(uint fieldTag, string fieldName, ICollection<int> list);
 		void ReadStringArray(uint fieldTag, string fieldName, ICollection<string> list);
 		void ReadFloatArray(uint fieldTag, string fieldName, ICollection<float> list);
 		void ReadEnumArray<T>(uint fieldTag, string fieldName, ICollection<T> list, out ICollection<object> unknown) where T : struct, System.IComparable, System.IFormattable;
@@ -58,11 +53,9 @@ namespace Google.ProtocolBuffers
 		void WriteFloat(int fieldNumber, string fieldName, float value);
 		void WriteDouble(int fieldNumber, string fieldName, double value);
 		void WriteString(int fieldNumber, string fieldName, string value);
-		void WriteBytes(int fieldNumber, string fieldName, ByteString value);
 		void WriteEnum(int fieldNumber, string fieldName, int value, object rawValue);
 		void WriteMessage(int fieldNumber, string fieldName, IMessageLite value);
 		void WriteMessageArray<T>(int fieldNumber, string fieldName, IEnumerable<T> list) where T : IMessageLite;
-		void WriteInt32Array(int fieldNumber, string fieldName, IEnumerable<int> list);
 		void WriteStringArray(int fieldNumber, string fieldName, IEnumerable<string> list);
 		void WriteFloatArray(int fieldNumber, string fieldName, IEnumerable<float> list);
 		void WriteEnumArray<T>(int fieldNumber, string fieldName, IEnumerable<T> list) where T : struct, System.IComparable, System.IFormattable;

@@ -1,6 +1,5 @@
 // Stands in for the Google.ProtocolBuffers 2.x lite runtime (protobuf-csharp-port), which no registry serves.
 using System;
-using System.Collections;
 
 namespace Google.ProtocolBuffers
 {
@@ -44,17 +43,6 @@ namespace Google.ProtocolBuffers
 			if (value == null)
 			{
 				throw new ArgumentNullException(name);
-			}
-		}
-
-		public static void ThrowIfAnyNull(IEnumerable sequence)
-		{
-			foreach (object item in sequence)
-			{
-				if (item == null)
-				{
-					throw new ArgumentNullException();
-				}
 			}
 		}
 	}
