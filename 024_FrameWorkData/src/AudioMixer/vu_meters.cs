@@ -328,11 +328,6 @@ namespace FrameWork.Data.AudioMixer {
             result.level_.Add(value);
             return this;
           }
-          public Builder AddRangeLevel(scg::IEnumerable<float> values) {
-            PrepareBuilder();
-            result.level_.Add(values);
-            return this;
-          }
           public Builder ClearLevel() {
             PrepareBuilder();
             result.level_.Clear();
@@ -610,11 +605,6 @@ namespace FrameWork.Data.AudioMixer {
         result.input_.Add(builderForValue.Build());
         return this;
       }
-      public Builder AddRangeInput(scg::IEnumerable<global::FrameWork.Data.AudioMixer.vu_meters.Types.vu_level> values) {
-        PrepareBuilder();
-        result.input_.Add(values);
-        return this;
-      }
       public Builder ClearInput() {
         PrepareBuilder();
         result.input_.Clear();
@@ -652,11 +642,6 @@ namespace FrameWork.Data.AudioMixer {
         pb::ThrowHelper.ThrowIfNull(builderForValue, "builderForValue");
         PrepareBuilder();
         result.output_.Add(builderForValue.Build());
-        return this;
-      }
-      public Builder AddRangeOutput(scg::IEnumerable<global::FrameWork.Data.AudioMixer.vu_meters.Types.vu_level> values) {
-        PrepareBuilder();
-        result.output_.Add(values);
         return this;
       }
       public Builder ClearOutput() {

@@ -277,11 +277,6 @@ namespace FrameWork.Data.AutoColor {
         result.inputType_.Add(value);
         return this;
       }
-      public Builder AddRangeInputType(scg::IEnumerable<global::FrameWork.Data.AutoColor.configuration.Types.input_enum> values) {
-        PrepareBuilder();
-        result.inputType_.Add(values);
-        return this;
-      }
       public Builder ClearInputType() {
         PrepareBuilder();
         result.inputType_.Clear();

@@ -681,11 +681,6 @@ namespace FrameWork.Data.DDR {
             result.presets_.Add(builderForValue.Build());
             return this;
           }
-          public Builder AddRangePresets(scg::IEnumerable<global::FrameWork.Data.DDR.all_ddrs.Types.ddr_type.Types.preset_type> values) {
-            PrepareBuilder();
-            result.presets_.Add(values);
-            return this;
-          }
           public Builder ClearPresets() {
             PrepareBuilder();
             result.presets_.Clear();
@@ -711,11 +706,6 @@ namespace FrameWork.Data.DDR {
             pb::ThrowHelper.ThrowIfNull(value, "value");
             PrepareBuilder();
             result.transitionPresets_.Add(value);
-            return this;
-          }
-          public Builder AddRangeTransitionPresets(scg::IEnumerable<string> values) {
-            PrepareBuilder();
-            result.transitionPresets_.Add(values);
             return this;
           }
           public Builder ClearTransitionPresets() {
@@ -961,11 +951,6 @@ namespace FrameWork.Data.DDR {
         pb::ThrowHelper.ThrowIfNull(builderForValue, "builderForValue");
         PrepareBuilder();
         result.ddrs_.Add(builderForValue.Build());
-        return this;
-      }
-      public Builder AddRangeDdrs(scg::IEnumerable<global::FrameWork.Data.DDR.all_ddrs.Types.ddr_type> values) {
-        PrepareBuilder();
-        result.ddrs_.Add(values);
         return this;
       }
       public Builder ClearDdrs() {

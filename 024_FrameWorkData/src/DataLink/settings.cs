@@ -560,11 +560,6 @@ namespace FrameWork.Data.DataLink {
         result.database_.Add(builderForValue.Build());
         return this;
       }
-      public Builder AddRangeDatabase(scg::IEnumerable<global::FrameWork.Data.DataLink.settings.Types.key_value_type> values) {
-        PrepareBuilder();
-        result.database_.Add(values);
-        return this;
-      }
       public Builder ClearDatabase() {
         PrepareBuilder();
         result.database_.Clear();

@@ -1309,11 +1309,6 @@ namespace FrameWork.Data.Launcher {
             result.paths_.Add(value);
             return this;
           }
-          public Builder AddRangePaths(scg::IEnumerable<string> values) {
-            PrepareBuilder();
-            result.paths_.Add(values);
-            return this;
-          }
           public Builder ClearPaths() {
             PrepareBuilder();
             result.paths_.Clear();
@@ -1699,11 +1694,6 @@ namespace FrameWork.Data.Launcher {
         pb::ThrowHelper.ThrowIfNull(builderForValue, "builderForValue");
         PrepareBuilder();
         result.directoryPair_.Add(builderForValue.Build());
-        return this;
-      }
-      public Builder AddRangeDirectoryPair(scg::IEnumerable<global::FrameWork.Data.Launcher.configuration.Types.directory_pair_type> values) {
-        PrepareBuilder();
-        result.directoryPair_.Add(values);
         return this;
       }
       public Builder ClearDirectoryPair() {

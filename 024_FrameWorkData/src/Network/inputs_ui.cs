@@ -559,11 +559,6 @@ namespace FrameWork.Data.Network {
         result.ndiSendCommand_.Add(builderForValue.Build());
         return this;
       }
-      public Builder AddRangeNdiSendCommand(scg::IEnumerable<global::FrameWork.Data.Network.inputs_ui.Types.ndi_send_command_type> values) {
-        PrepareBuilder();
-        result.ndiSendCommand_.Add(values);
-        return this;
-      }
       public Builder ClearNdiSendCommand() {
         PrepareBuilder();
         result.ndiSendCommand_.Clear();

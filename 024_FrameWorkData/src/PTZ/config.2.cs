@@ -3107,11 +3107,6 @@ namespace FrameWork.Data.PTZ {
         result.protocols_.Add(builderForValue.Build());
         return this;
       }
-      public Builder AddRangeProtocols(scg::IEnumerable<global::FrameWork.Data.PTZ.config.Types.protocol_type> values) {
-        PrepareBuilder();
-        result.protocols_.Add(values);
-        return this;
-      }
       public Builder ClearProtocols() {
         PrepareBuilder();
         result.protocols_.Clear();
@@ -3149,11 +3144,6 @@ namespace FrameWork.Data.PTZ {
         pb::ThrowHelper.ThrowIfNull(builderForValue, "builderForValue");
         PrepareBuilder();
         result.cameras_.Add(builderForValue.Build());
-        return this;
-      }
-      public Builder AddRangeCameras(scg::IEnumerable<global::FrameWork.Data.PTZ.config.Types.camera> values) {
-        PrepareBuilder();
-        result.cameras_.Add(values);
         return this;
       }
       public Builder ClearCameras() {

@@ -655,11 +655,6 @@ namespace FrameWork.Data.Playback {
             result.videoDestinations_.Add(value);
             return this;
           }
-          public Builder AddRangeVideoDestinations(scg::IEnumerable<string> values) {
-            PrepareBuilder();
-            result.videoDestinations_.Add(values);
-            return this;
-          }
           public Builder ClearVideoDestinations() {
             PrepareBuilder();
             result.videoDestinations_.Clear();
@@ -685,11 +680,6 @@ namespace FrameWork.Data.Playback {
             pb::ThrowHelper.ThrowIfNull(value, "value");
             PrepareBuilder();
             result.audioDestinations_.Add(value);
-            return this;
-          }
-          public Builder AddRangeAudioDestinations(scg::IEnumerable<string> values) {
-            PrepareBuilder();
-            result.audioDestinations_.Add(values);
             return this;
           }
           public Builder ClearAudioDestinations() {
@@ -935,11 +925,6 @@ namespace FrameWork.Data.Playback {
         pb::ThrowHelper.ThrowIfNull(builderForValue, "builderForValue");
         PrepareBuilder();
         result.players_.Add(builderForValue.Build());
-        return this;
-      }
-      public Builder AddRangePlayers(scg::IEnumerable<global::FrameWork.Data.Playback.configuration.Types.player_type> values) {
-        PrepareBuilder();
-        result.players_.Add(values);
         return this;
       }
       public Builder ClearPlayers() {

@@ -898,11 +898,6 @@ namespace FrameWork.Data.RemoteSource {
         result.sources_.Add(builderForValue.Build());
         return this;
       }
-      public Builder AddRangeSources(scg::IEnumerable<global::FrameWork.Data.RemoteSource.identify_sources.Types.source_type> values) {
-        PrepareBuilder();
-        result.sources_.Add(values);
-        return this;
-      }
       public Builder ClearSources() {
         PrepareBuilder();
         result.sources_.Clear();

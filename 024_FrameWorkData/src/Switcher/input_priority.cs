@@ -512,11 +512,6 @@ namespace FrameWork.Data.Switcher {
         result.inputs_.Add(builderForValue.Build());
         return this;
       }
-      public Builder AddRangeInputs(scg::IEnumerable<global::FrameWork.Data.Switcher.input_priority.Types.input_type> values) {
-        PrepareBuilder();
-        result.inputs_.Add(values);
-        return this;
-      }
       public Builder ClearInputs() {
         PrepareBuilder();
         result.inputs_.Clear();

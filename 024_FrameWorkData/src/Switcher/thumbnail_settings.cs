@@ -858,11 +858,6 @@ namespace FrameWork.Data.Switcher {
         result.thumbnails_.Add(builderForValue.Build());
         return this;
       }
-      public Builder AddRangeThumbnails(scg::IEnumerable<global::FrameWork.Data.Switcher.thumbnail_settings.Types.thumbnail_type> values) {
-        PrepareBuilder();
-        result.thumbnails_.Add(values);
-        return this;
-      }
       public Builder ClearThumbnails() {
         PrepareBuilder();
         result.thumbnails_.Clear();

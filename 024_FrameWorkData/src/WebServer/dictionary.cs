@@ -606,11 +606,6 @@ namespace FrameWork.Data.WebServer {
         result.pages_.Add(builderForValue.Build());
         return this;
       }
-      public Builder AddRangePages(scg::IEnumerable<global::FrameWork.Data.WebServer.dictionary.Types.entry> values) {
-        PrepareBuilder();
-        result.pages_.Add(values);
-        return this;
-      }
       public Builder ClearPages() {
         PrepareBuilder();
         result.pages_.Clear();

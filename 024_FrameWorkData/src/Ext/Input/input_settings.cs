@@ -687,11 +687,6 @@ namespace FrameWork.Data.Ext.Input {
         result.videoInputs_.Add(builderForValue.Build());
         return this;
       }
-      public Builder AddRangeVideoInputs(scg::IEnumerable<global::FrameWork.Data.Ext.Input.input_settings.Types.video_input_type> values) {
-        PrepareBuilder();
-        result.videoInputs_.Add(values);
-        return this;
-      }
       public Builder ClearVideoInputs() {
         PrepareBuilder();
         result.videoInputs_.Clear();
@@ -729,11 +724,6 @@ namespace FrameWork.Data.Ext.Input {
         pb::ThrowHelper.ThrowIfNull(builderForValue, "builderForValue");
         PrepareBuilder();
         result.audioInputs_.Add(builderForValue.Build());
-        return this;
-      }
-      public Builder AddRangeAudioInputs(scg::IEnumerable<global::FrameWork.Data.Ext.Input.input_settings.Types.audio_input_type> values) {
-        PrepareBuilder();
-        result.audioInputs_.Add(values);
         return this;
       }
       public Builder ClearAudioInputs() {

@@ -1276,11 +1276,6 @@ namespace FrameWork.Data.Ext.Output {
         result.videoOutputs_.Add(builderForValue.Build());
         return this;
       }
-      public Builder AddRangeVideoOutputs(scg::IEnumerable<global::FrameWork.Data.Ext.Output.input_settings.Types.video_output_type> values) {
-        PrepareBuilder();
-        result.videoOutputs_.Add(values);
-        return this;
-      }
       public Builder ClearVideoOutputs() {
         PrepareBuilder();
         result.videoOutputs_.Clear();
@@ -1318,11 +1313,6 @@ namespace FrameWork.Data.Ext.Output {
         pb::ThrowHelper.ThrowIfNull(builderForValue, "builderForValue");
         PrepareBuilder();
         result.audioOutputs_.Add(builderForValue.Build());
-        return this;
-      }
-      public Builder AddRangeAudioOutputs(scg::IEnumerable<global::FrameWork.Data.Ext.Output.input_settings.Types.audio_output_type> values) {
-        PrepareBuilder();
-        result.audioOutputs_.Add(values);
         return this;
       }
       public Builder ClearAudioOutputs() {

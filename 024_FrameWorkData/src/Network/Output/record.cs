@@ -512,11 +512,6 @@ namespace FrameWork.Data.Network.Output {
         result.recorders_.Add(builderForValue.Build());
         return this;
       }
-      public Builder AddRangeRecorders(scg::IEnumerable<global::FrameWork.Data.Network.Output.@record.Types.recorder_type> values) {
-        PrepareBuilder();
-        result.recorders_.Add(values);
-        return this;
-      }
       public Builder ClearRecorders() {
         PrepareBuilder();
         result.recorders_.Clear();

@@ -654,11 +654,6 @@ namespace FrameWork.Data.WebServer.ShortcutState {
         result.entries_.Add(builderForValue.Build());
         return this;
       }
-      public Builder AddRangeEntries(scg::IEnumerable<global::FrameWork.Data.WebServer.ShortcutState.configuration.Types.entry_type> values) {
-        PrepareBuilder();
-        result.entries_.Add(values);
-        return this;
-      }
       public Builder ClearEntries() {
         PrepareBuilder();
         result.entries_.Clear();

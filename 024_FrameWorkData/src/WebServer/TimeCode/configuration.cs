@@ -604,11 +604,6 @@ namespace FrameWork.Data.WebServer.TimeCode {
         result.entries_.Add(builderForValue.Build());
         return this;
       }
-      public Builder AddRangeEntries(scg::IEnumerable<global::FrameWork.Data.WebServer.TimeCode.configuration.Types.entry_type> values) {
-        PrepareBuilder();
-        result.entries_.Add(values);
-        return this;
-      }
       public Builder ClearEntries() {
         PrepareBuilder();
         result.entries_.Clear();

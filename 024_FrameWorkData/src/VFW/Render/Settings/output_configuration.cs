@@ -271,11 +271,6 @@ namespace FrameWork.Data.VFW.Render.Settings {
         result.outputs_.Add(builderForValue.Build());
         return this;
       }
-      public Builder AddRangeOutputs(scg::IEnumerable<global::FrameWork.Data.Launcher.configuration.Types.video_settings_type> values) {
-        PrepareBuilder();
-        result.outputs_.Add(values);
-        return this;
-      }
       public Builder ClearOutputs() {
         PrepareBuilder();
         result.outputs_.Clear();
