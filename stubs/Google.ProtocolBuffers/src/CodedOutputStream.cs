@@ -86,6 +86,12 @@ namespace Google.ProtocolBuffers
 			WriteRawVarint64(value);
 		}
 
+		public void WriteUInt64(int fieldNumber, string fieldName, ulong value)
+		{
+			WriteTag(fieldNumber, WireFormat.WireType.Varint);
+			WriteRawVarint64(value);
+		}
+
 		public void WriteFloat(int fieldNumber, string fieldName, float value)
 		{
 			WriteTag(fieldNumber, WireFormat.WireType.Fixed32);
@@ -101,11 +107,6 @@ namespace Google.ProtocolBuffers
 		public void WriteString(int fieldNumber, string fieldName, string value)
 		{
 			WriteLengthDelimited(fieldNumber, Encoding.UTF8.GetBytes(value));
-		}
-
-		public void WriteBytes(int fieldNumber, string fieldName, ByteString value)
-		{
-			WriteLengthDelimited(fieldNumber, value.Bytes);
 		}
 
 		public void WriteEnum(int fieldNumber, string fieldName, int value, object rawValue)
@@ -128,19 +129,27 @@ namespace Google.ProtocolBuffers
 			}
 		}
 
-		public void WriteInt32Array(int fieldNumber, string fieldName, IEnumerable<int> list)
-		{
-			foreach (int value in list)
-			{
-				WriteInt32(fieldNumber, fieldName, value);
-			}
-		}
-
 		public void WriteStringArray(int fieldNumber, string fieldName, IEnumerable<string> list)
 		{
 			foreach (string value in list)
 			{
 				WriteString(fieldNumber, fieldName, value);
+			}
+		}
+
+		public void WriteFloatArray(int fieldNumber, string fieldName, IEnumerable<float> list)
+		{
+			foreach (float value in list)
+			{
+				WriteFloat(fieldNumber, fieldName, value);
+			}
+		}
+
+		public void WriteEnumArray<T>(int fieldNumber, string fieldName, IEnumerable<T> list) where T : struct, IComparable, IFormattable
+		{
+			foreach (T value in list)
+			{
+				WriteInt32(fieldNumber, fieldName, Convert.ToInt32(value));
 			}
 		}
 
@@ -180,6 +189,11 @@ namespace Google.ProtocolBuffers
 			return ComputeTagSize(fieldNumber) + ComputeRawVarint64Size(value);
 		}
 
+		public static int ComputeUInt64Size(int fieldNumber, ulong value)
+		{
+			return ComputeTagSize(fieldNumber) + ComputeRawVarint64Size(value);
+		}
+
 		public static int ComputeFloatSize(int fieldNumber, float value)
 		{
 			return ComputeTagSize(fieldNumber) + 4;
@@ -201,11 +215,6 @@ namespace Google.ProtocolBuffers
 			return ComputeTagSize(fieldNumber) + ComputeRawVarint64Size((ulong)length) + length;
 		}
 
-		public static int ComputeBytesSize(int fieldNumber, ByteString value)
-		{
-			return ComputeTagSize(fieldNumber) + ComputeRawVarint64Size((ulong)value.Length) + value.Length;
-		}
-
 		public static int ComputeMessageSize(int fieldNumber, IMessageLite value)
 		{
 			int length = value.SerializedSize;
@@ -215,6 +224,11 @@ namespace Google.ProtocolBuffers
 		public static int ComputeInt32SizeNoTag(int value)
 		{
 			return ComputeRawVarint64Size((ulong)(long)value);
+		}
+
+		public static int ComputeEnumSizeNoTag(int value)
+		{
+			return ComputeInt32SizeNoTag(value);
 		}
 
 		public static int ComputeStringSizeNoTag(string value)
