@@ -5,9 +5,18 @@ using System;
 
 namespace FrameWork.Communication3.CLR
 {
-    public abstract class CommunicationsServerInterface
+    public abstract class CommunicationsServerInterface : IDisposable
     {
         public abstract void ProcessXml(Xml p_msg);
+
+        public void Dispose()
+        {
+            Dispose(true);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+        }
     }
 
     public class Server : IDisposable

@@ -19,7 +19,7 @@ namespace FrameWork.Communication3.CLR
 
         public bool Send(string destination)
         {
-            return Send(destination, 1000);
+            return Send(destination, 200);
         }
 
         public bool Send(string destination, int timeoutMs)

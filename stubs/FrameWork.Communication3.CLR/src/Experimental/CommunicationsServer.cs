@@ -36,7 +36,7 @@ namespace FrameWork.Communication3.CLR.Experimental
 
         public bool Send(string xml, string destination)
         {
-            return Mailbox.Post(destination, xml, 1000);
+            return Mailbox.Post(destination, xml, 200);
         }
 
         public void Dispose()
