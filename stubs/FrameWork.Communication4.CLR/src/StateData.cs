@@ -1,34 +1,14 @@
-// Stand-in for FrameWork.Communication4.CLR.StateData<> and StateDataNonblocking<>: a process-wide
-// store of named state records (serialized protocol buffers) with a version each. A StateData holds a
-// local builder of one record: Sync reads newer data into it, ChangedAndSync writes it back when no
-// one wrote in between (else it reads the newer data and answers false, so the caller edits again).
-// Each write sets the change events of the record's other holders.
+// Stand-in for FrameWork.Communication4.CLR.StateData<> and StateDataNonblocking<>: the holder of one
+// named state record (a serialized protocol buffer with a version, see StateRecord) as a local builder.
+// Sync reads newer data into it, ChangedAndSync writes it back when no one wrote in between (else it
+// reads the newer data and answers false, so the caller edits again). Each write sets the change
+// events of the record's other holders.
 using System;
 using System.Collections.Generic;
 using Google.ProtocolBuffers;
 
 namespace FrameWork.Communication4.CLR
 {
-    internal sealed class StateRecord
-    {
-        private static readonly Dictionary<string, StateRecord> ms_records = new Dictionary<string, StateRecord>();
-
-        public byte[] Data;
-        public long Version;
-        public readonly List<ICallbackInterface> Callbacks = new List<ICallbackInterface>();
-
-        public static StateRecord Get(string name)
-        {
-            lock (ms_records)
-            {
-                StateRecord record;
-                if (!ms_records.TryGetValue(name, out record))
-                    ms_records[name] = record = new StateRecord();
-                return record;
-            }
-        }
-    }
-
     public class StateData<T> : IDisposable where T : IBuilderLite
     {
         private readonly StateRecord m_record;
@@ -67,7 +47,10 @@ namespace FrameWork.Communication4.CLR
         public bool SyncNeeded()
         {
             lock (m_record)
+            {
+                m_record.Refresh();
                 return m_version != m_record.Version;
+            }
         }
 
         /// <summary>Reads the record into the local data when it is newer; true when it was.</summary>
@@ -75,6 +58,7 @@ namespace FrameWork.Communication4.CLR
         {
             lock (m_record)
             {
+                m_record.Refresh();
                 if (m_version == m_record.Version)
                     return false;
                 m_data.WeakClear();
@@ -93,17 +77,15 @@ namespace FrameWork.Communication4.CLR
             List<ICallbackInterface> others;
             lock (m_record)
             {
-                if (m_version != m_record.Version)
+                if (!m_record.Commit(m_data.WeakBuildPartial().ToByteArray(), m_version))
                 {
                     Sync();
                     return false;
                 }
-                m_record.Data = m_data.WeakBuildPartial().ToByteArray();
-                m_version = ++m_record.Version;
+                m_version = m_record.Version;
                 others = m_record.Callbacks.FindAll(c => c != m_callback);
             }
-            foreach (ManagedEvent changed in others.FindAll(c => c is ManagedEvent))
-                NativeUtilities.SetEvent(changed.GetEventHandle());
+            StateRecord.Signal(others);
             return true;
         }
 
@@ -111,7 +93,10 @@ namespace FrameWork.Communication4.CLR
         public bool RequiresRestoreDefaults()
         {
             lock (m_record)
+            {
+                m_record.Refresh();
                 return m_record.Version == 0;
+            }
         }
 
         public void Dispose()
