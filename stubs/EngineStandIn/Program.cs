@@ -11,7 +11,7 @@ namespace EngineStandIn
 {
     internal static class Program
     {
-        private sealed class Launcher : CommunicationsServerInterface
+        private sealed class ExitListener : CommunicationsServerInterface
         {
             public readonly ManualResetEvent Exit = new ManualResetEvent(false);
 
@@ -26,8 +26,9 @@ namespace EngineStandIn
         {
             string path = args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config.xml");
             string config = XElement.Load(path).ToString();
+            Launcher.WriteConfiguration(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "launcher.xml"));
 
-            var launcher = new Launcher();
+            var launcher = new ExitListener();
             using (new Server("Application.Launcher", launcher))
             {
                 Console.WriteLine("Sending {0} to UI:command ...", path);
