@@ -5,6 +5,8 @@ using Components.UI.Shortcuts;
 
 namespace Components.UI.Services.Services
 {
+	using Shortcuts = Components.UI.Shortcuts.Shortcuts;
+
 	/// <summary>
 	/// Singleton accessor for ControlSurface.
 	/// </summary>

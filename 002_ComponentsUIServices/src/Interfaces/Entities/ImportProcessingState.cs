@@ -11,6 +11,8 @@ namespace Components.UI.Services.Interfaces.Entities
 		ProcessingComplete,
 		Complete,
 		Failed,
-		Canceled
+		Canceled,
+		Cancelled = Canceled,
+		Corrupted
 	}
 }

@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+
+namespace Components.UI.Shortcuts
+{
+	/// <summary>
+	/// One firing of a shortcut: its name and value. Named parameters set through SetValue turn
+	/// Value into a Dictionary&lt;string, object&gt;.
+	/// </summary>
+	public class ShortcutEventArgs : EventArgs
+	{
+		public ShortcutEventArgs()
+		{
+			IsLogged = true;
+		}
+
+		public ShortcutEventArgs(string shortcutName) : this()
+		{
+			ShortcutName = shortcutName;
+		}
+
+		public ShortcutEventArgs(string shortcutName, object value) : this(shortcutName)
+		{
+			Value = value;
+		}
+
+		public string ShortcutName { get; set; }
+		public object Value { get; set; }
+		public string SenderName { get; set; }
+		/// <summary>
+		/// False keeps this firing out of the log and the macro recorder.
+		/// </summary>
+		public bool IsLogged { get; set; }
+		/// <summary>
+		/// Set by a filter or handler to stop the remaining handlers.
+		/// </summary>
+		public bool Handled { get; set; }
+		/// <summary>
+		/// Set when a delegate forwarded this shortcut to its selected options.
+		/// </summary>
+		public bool Delegated { get; set; }
+		/// <summary>
+		/// Set on the copies a delegate fires.
+		/// </summary>
+		public bool CreatedByDelegate { get; set; }
+		/// <summary>
+		/// The registration the shortcut was fired through; null before it reaches the hub.
+		/// </summary>
+		public ShortcutHandlerPair ShortcutHandlerPair { get; set; }
+
+		public bool HasValue(string name)
+		{
+			var values = Value as Dictionary<string, object>;
+			return values != null && values.ContainsKey(name);
+		}
+
+		public object GetValue(string name)
+		{
+			object value;
+			var values = Value as Dictionary<string, object>;
+			return values != null && values.TryGetValue(name, out value) ? value : null;
+		}
+
+		public void SetValue(string name, object value)
+		{
+			var values = Value as Dictionary<string, object>;
+			if (values == null)
+			{
+				Value = values = new Dictionary<string, object>();
+			}
+			values[name] = value;
+		}
+
+		/// <summary>
+		/// A copy whose parameter dictionary, if any, is its own.
+		/// </summary>
+		public ShortcutEventArgs Clone()
+		{
+			var copy = (ShortcutEventArgs)MemberwiseClone();
+			var values = Value as Dictionary<string, object>;
+			if (values != null)
+			{
+				copy.Value = new Dictionary<string, object>(values);
+			}
+			return copy;
+		}
+	}
+}

@@ -1,0 +1,472 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using System.Xml.Linq;
+
+namespace Components.UI.Shortcuts
+{
+	/// <summary>
+	/// The shortcut hub: handlers register for a shortcut name, firing the name reaches each of
+	/// them, and the last state set for a name reaches its state listeners. Names are compared
+	/// without regard to case.
+	/// </summary>
+	public class Shortcuts
+	{
+		private static readonly object ms_lock = new object();
+		private static Shortcuts ms_shortcuts;
+
+		private readonly Dictionary<string, ShortcutHandlerPair> _pairs = new Dictionary<string, ShortcutHandlerPair>(StringComparer.OrdinalIgnoreCase);
+		private readonly List<Filter> _filters = new List<Filter>();
+		private readonly SynchronizationContext _context;
+
+		/// <summary>
+		/// Raised with every shortcut sent to the macros.
+		/// </summary>
+		public event EventHandler<ShortcutEventArgs> RecordShortcut;
+		/// <summary>
+		/// Raised with every state change, after the state's own listeners.
+		/// </summary>
+		public event EventHandler<FeedbackEventArgs> UpdateStateWebPage;
+		/// <summary>
+		/// Raised when a whole block of states was loaded at once.
+		/// </summary>
+		public event EventHandler FullStateChanged;
+		/// <summary>
+		/// Raised when the surface's OLED displays ask to be redrawn.
+		/// </summary>
+		public event EventHandler SurfaceOledRequest;
+
+		private Shortcuts()
+		{
+			_context = SynchronizationContext.Current;
+		}
+
+		/// <summary>
+		/// The one hub, made on first use; asynchronous shortcuts run on the thread that made it
+		/// when that thread has a synchronization context.
+		/// </summary>
+		public static Shortcuts GetShortcuts()
+		{
+			lock (ms_lock)
+			{
+				if (ms_shortcuts == null)
+				{
+					ms_shortcuts = new Shortcuts();
+				}
+				return ms_shortcuts;
+			}
+		}
+
+		public bool IsInitialized { get; private set; }
+		public string InputName { get; private set; }
+		public string OutputName { get; private set; }
+		public string CurrentSurfaceName { get; set; }
+
+		/// <summary>
+		/// Names the link ends and declares the shortcuts listed in the configuration file, a
+		/// &lt;shortcut name= type= min= max= /&gt; list, when the file exists.
+		/// </summary>
+		public void InitShortcuts(string inputName, string outputName, string configPath)
+		{
+			InputName = inputName;
+			OutputName = outputName;
+			if (!string.IsNullOrEmpty(configPath) && System.IO.File.Exists(configPath))
+			{
+				foreach (var element in XDocument.Load(configPath).Descendants("shortcut"))
+				{
+					var name = (string)element.Attribute("name");
+					if (string.IsNullOrEmpty(name))
+						continue;
+					var typeName = (string)element.Attribute("type");
+					var type = string.IsNullOrEmpty(typeName) ? null : Type.GetType("System." + typeName, false, true) ?? Type.GetType(typeName, false, true);
+					var pair = Declare(name, type);
+					pair.Minimum = Convert((string)element.Attribute("min"), type);
+					pair.Maximum = Convert((string)element.Attribute("max"), type);
+				}
+			}
+			IsInitialized = true;
+		}
+
+		public void Shutdown()
+		{
+			IsInitialized = false;
+			lock (_pairs)
+			{
+				foreach (var pair in _pairs.Values)
+				{
+					pair.Handlers.Clear();
+					pair.StateHandlers.Clear();
+				}
+			}
+		}
+
+		#region registration
+
+		private ShortcutHandlerPair GetPair(string name)
+		{
+			lock (_pairs)
+			{
+				ShortcutHandlerPair pair;
+				if (!_pairs.TryGetValue(name, out pair))
+				{
+					_pairs[name] = pair = new ShortcutHandlerPair(name);
+				}
+				return pair;
+			}
+		}
+
+		private ShortcutHandlerPair Declare(string name, Type type)
+		{
+			var pair = GetPair(name);
+			pair.IsRegistered = true;
+			if (type != null)
+			{
+				pair.Properties.ShortcutType = new ShortcutValueType(type);
+			}
+			return pair;
+		}
+
+		/// <summary>
+		/// Declares a shortcut whose value is of the given type; values arriving as text are
+		/// converted to it.
+		/// </summary>
+		public void AddShortcut(string name, Type valueType, Type stateType)
+		{
+			Declare(name, valueType ?? stateType);
+		}
+
+		/// <summary>
+		/// Declares a shortcut that carries no particular value type.
+		/// </summary>
+		public void AddDynamicShortcut(string name)
+		{
+			Declare(name, null);
+		}
+
+		/// <summary>
+		/// The pair of a declared shortcut or one with handlers; with registeredOnly false, also
+		/// one that only holds a state. Null if there is none.
+		/// </summary>
+		public ShortcutHandlerPair FindShortcutHandlerPair(string name, bool registeredOnly)
+		{
+			if (name == null)
+				return null;
+			lock (_pairs)
+			{
+				ShortcutHandlerPair pair;
+				if (_pairs.TryGetValue(name, out pair) && (pair.IsRegistered || !registeredOnly))
+					return pair;
+				return null;
+			}
+		}
+
+		public void AttachToShortcut(string name, EventHandler<ShortcutEventArgs> handler)
+		{
+			var pair = GetPair(name);
+			lock (pair)
+			{
+				pair.IsRegistered = true;
+				pair.Handlers.Add(handler);
+			}
+		}
+
+		public void RemoveFromShortcut(string name, EventHandler<ShortcutEventArgs> handler)
+		{
+			var pair = FindShortcutHandlerPair(name, false);
+			if (pair == null)
+				return;
+			lock (pair)
+			{
+				pair.Handlers.Remove(handler);
+			}
+		}
+
+		public void AttachToStateChange(string name, EventHandler<FeedbackEventArgs> handler)
+		{
+			var pair = GetPair(name);
+			lock (pair)
+			{
+				pair.StateHandlers.Add(handler);
+			}
+		}
+
+		public void RemoveFromStateChange(string name, EventHandler<FeedbackEventArgs> handler)
+		{
+			var pair = FindShortcutHandlerPair(name, false);
+			if (pair == null)
+				return;
+			lock (pair)
+			{
+				pair.StateHandlers.Remove(handler);
+			}
+		}
+
+		public void AddFilter(Filter filter)
+		{
+			lock (_filters)
+			{
+				_filters.Add(filter);
+			}
+		}
+
+		#endregion
+
+		#region firing
+
+		public void TriggerShortcut(string name)
+		{
+			TriggerShortcut(name, new ShortcutEventArgs(name), ShortcutProcessing.Default, true);
+		}
+
+		public void TriggerShortcut(string name, object value)
+		{
+			TriggerShortcut(name, new ShortcutEventArgs(name, value), ShortcutProcessing.Default, true);
+		}
+
+		public void TriggerShortcut(string name, object value, bool isLogged)
+		{
+			TriggerShortcut(name, new ShortcutEventArgs(name, value), ShortcutProcessing.Default, isLogged);
+		}
+
+		public void TriggerShortcut(string name, ShortcutEventArgs args)
+		{
+			TriggerShortcut(name, args, ShortcutProcessing.Default, args == null || args.IsLogged);
+		}
+
+		public void TriggerShortcut(string name, ShortcutEventArgs args, bool isLogged)
+		{
+			TriggerShortcut(name, args, ShortcutProcessing.Default, isLogged);
+		}
+
+		public void TriggerShortcut(string name, ShortcutEventArgs args, ShortcutProcessing processing)
+		{
+			TriggerShortcut(name, args, processing, args == null || args.IsLogged);
+		}
+
+		/// <summary>
+		/// Fires name with args: the filters see it first (unless ByPass), then every handler
+		/// registered for the name, in order, until one sets Handled. A logged shortcut that is
+		/// not Local also reaches the macro recorder.
+		/// </summary>
+		public void TriggerShortcut(string name, ShortcutEventArgs args, ShortcutProcessing processing, bool isLogged)
+		{
+			args = args ?? new ShortcutEventArgs();
+			args.ShortcutName = name;
+			args.IsLogged = isLogged;
+			var pair = FindShortcutHandlerPair(name, false);
+			args.ShortcutHandlerPair = pair;
+			if (processing == ShortcutProcessing.None || processing == ShortcutProcessing.Default)
+			{
+				processing = pair != null && pair.Properties.DefaultProcessing != ShortcutProcessing.None ? pair.Properties.DefaultProcessing : ShortcutProcessing.Immediate;
+			}
+			if (processing == ShortcutProcessing.Asynchronous)
+			{
+				if (_context != null)
+					_context.Post(o => Dispatch(args, processing), null);
+				else
+					ThreadPool.QueueUserWorkItem(o => Dispatch(args, processing));
+				return;
+			}
+			Dispatch(args, processing);
+		}
+
+		public void TriggerShortcutNoLog(string name)
+		{
+			TriggerShortcut(name, new ShortcutEventArgs(name), ShortcutProcessing.Default, false);
+		}
+
+		public void TriggerShortcutNoLog(string name, object value)
+		{
+			TriggerShortcut(name, new ShortcutEventArgs(name, value), ShortcutProcessing.Default, false);
+		}
+
+		public void TriggerShortcutNoLog(string name, ShortcutEventArgs args)
+		{
+			TriggerShortcut(name, args, ShortcutProcessing.Default, false);
+		}
+
+		private void Dispatch(ShortcutEventArgs args, ShortcutProcessing processing)
+		{
+			if (processing != ShortcutProcessing.ByPass)
+			{
+				Filter[] filters;
+				lock (_filters)
+				{
+					filters = _filters.ToArray();
+				}
+				foreach (var filter in filters)
+				{
+					args = filter.FilterShortcut(args);
+					if (args == null || args.Handled)
+						return;
+				}
+			}
+
+			var pair = FindShortcutHandlerPair(args.ShortcutName, false);
+			if (pair != null)
+			{
+				args.ShortcutHandlerPair = pair;
+				if (args.Value is string && pair.Properties.ShortcutType.Type != null)
+				{
+					args.Value = Convert((string)args.Value, pair.Properties.ShortcutType.Type) ?? args.Value;
+				}
+				EventHandler<ShortcutEventArgs>[] handlers;
+				lock (pair)
+				{
+					handlers = pair.Handlers.ToArray();
+				}
+				foreach (var handler in handlers)
+				{
+					handler(pair, args);
+					if (args.Handled)
+						break;
+				}
+			}
+
+			if (args.IsLogged && processing != ShortcutProcessing.Local && (pair == null || pair.Properties.SupportsLogging))
+			{
+				var record = RecordShortcut;
+				if (record != null)
+					record(this, args);
+			}
+		}
+
+		/// <summary>
+		/// Hands a shortcut to the macro recorder without firing it; a ShortcutEventArgs value is
+		/// passed on as it is.
+		/// </summary>
+		public void SendShortcutToMacro(string name, object value)
+		{
+			var args = value as ShortcutEventArgs;
+			if (args == null)
+			{
+				args = new ShortcutEventArgs(name, value);
+			}
+			else
+			{
+				args.ShortcutName = name;
+			}
+			var record = RecordShortcut;
+			if (record != null)
+				record(this, args);
+		}
+
+		/// <summary>
+		/// Fires each &lt;shortcut name= value= /&gt; of a &lt;shortcuts sender= islogged= &gt;
+		/// block in order; entry children become named parameters.
+		/// </summary>
+		public void SendXmlDirectly(string xml)
+		{
+			var root = XElement.Parse(xml);
+			var sender = (string)root.Attribute("sender");
+			var isLogged = !string.Equals((string)root.Attribute("islogged"), "false", StringComparison.OrdinalIgnoreCase);
+			var shortcuts = root.Name.LocalName == "shortcut" ? new[] { root } : root.Elements("shortcut");
+			foreach (var element in shortcuts)
+			{
+				var name = (string)element.Attribute("name");
+				if (string.IsNullOrEmpty(name))
+					continue;
+				var args = new ShortcutEventArgs(name, (string)element.Attribute("value")) { SenderName = sender };
+				foreach (var entry in element.Elements("entry"))
+				{
+					args.SetValue((string)entry.Attribute("key"), (string)entry.Attribute("value"));
+				}
+				TriggerShortcut(name, args, ShortcutProcessing.Default, isLogged);
+			}
+		}
+
+		#endregion
+
+		#region state
+
+		public object GetState(string name)
+		{
+			var pair = FindShortcutHandlerPair(name, false);
+			return pair == null ? null : pair.GetState();
+		}
+
+		public void SetState(string name, object value)
+		{
+			SetState(name, value, null, false);
+		}
+
+		/// <summary>
+		/// Keeps value as the state of name; when it differs from the last one, or force is set,
+		/// the state's listeners and then UpdateStateWebPage hear of it.
+		/// </summary>
+		public void SetState(string name, object value, string senderName, bool force)
+		{
+			var pair = GetPair(name);
+			EventHandler<FeedbackEventArgs>[] handlers;
+			lock (pair)
+			{
+				if (!force && !pair.IsForcedUpdate && Equals(pair.State, value))
+					return;
+				pair.State = value;
+				handlers = pair.StateHandlers.ToArray();
+			}
+			var args = new FeedbackEventArgs { ShortcutName = name, Value = value, SenderName = senderName };
+			foreach (var handler in handlers)
+			{
+				handler(pair, args);
+			}
+			var web = UpdateStateWebPage;
+			if (web != null)
+				web(this, args);
+		}
+
+		/// <summary>
+		/// Sets the state and reports it even when it is unchanged.
+		/// </summary>
+		public void SetAndSendState(string name, object value)
+		{
+			SetState(name, value, null, true);
+		}
+
+		/// <summary>
+		/// Every state held, as &lt;states&gt;&lt;state name= value= /&gt;...&lt;/states&gt;.
+		/// </summary>
+		public XElement GetShortcutStatesInfo()
+		{
+			KeyValuePair<string, object>[] states;
+			lock (_pairs)
+			{
+				states = _pairs.Values.Select(p => new KeyValuePair<string, object>(p.Shortcut, p.GetState())).Where(s => s.Value != null).ToArray();
+			}
+			return new XElement("states", states.Select(s => new XElement("state", new XAttribute("name", s.Key), new XAttribute("value", s.Value))));
+		}
+
+		#endregion
+
+		#region surface
+
+		/// <summary>
+		/// Asks every listener to redraw the surface's OLED displays.
+		/// </summary>
+		public void HandleOledRequest()
+		{
+			var request = SurfaceOledRequest;
+			if (request != null)
+				request(this, EventArgs.Empty);
+		}
+
+		#endregion
+
+		private static object Convert(string text, Type type)
+		{
+			if (text == null || type == null || type == typeof(string))
+				return text;
+			try
+			{
+				return TypeDescriptor.GetConverter(type).ConvertFromString(null, CultureInfo.InvariantCulture, text);
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+	}
+}
