@@ -7,7 +7,7 @@ namespace Components.UI.Shortcuts
 	/// One firing of a shortcut: its name and value. Named parameters set through SetValue turn
 	/// Value into a Dictionary&lt;string, object&gt;.
 	/// </summary>
-	public class ShortcutEventArgs : EventArgs
+	public class ShortcutEventArgs : EventArgs, IUnityShortcutEventArgs
 	{
 		public ShortcutEventArgs()
 		{
@@ -52,6 +52,15 @@ namespace Components.UI.Shortcuts
 		{
 			var values = Value as Dictionary<string, object>;
 			return values != null && values.ContainsKey(name);
+		}
+
+		string IUnityShortcutEventArgs.this[string name]
+		{
+			get
+			{
+				var value = GetValue(name);
+				return value == null ? null : value.ToString();
+			}
 		}
 
 		public object GetValue(string name)

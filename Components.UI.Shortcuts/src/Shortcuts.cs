@@ -31,13 +31,17 @@ namespace Components.UI.Shortcuts
 		/// </summary>
 		public event EventHandler<FeedbackEventArgs> UpdateStateWebPage;
 		/// <summary>
-		/// Raised when a whole block of states was loaded at once.
+		/// Raised after every state change, for listeners that rebuild the whole state list.
 		/// </summary>
 		public event EventHandler FullStateChanged;
 		/// <summary>
 		/// Raised when the surface's OLED displays ask to be redrawn.
 		/// </summary>
 		public event EventHandler SurfaceOledRequest;
+		/// <summary>
+		/// Raised once InitShortcuts has run.
+		/// </summary>
+		public event EventHandler ShortcutsInitialized;
 
 		private Shortcuts()
 		{
@@ -88,6 +92,9 @@ namespace Components.UI.Shortcuts
 				}
 			}
 			IsInitialized = true;
+			var initialized = ShortcutsInitialized;
+			if (initialized != null)
+				initialized(this, EventArgs.Empty);
 		}
 
 		public void Shutdown()
@@ -388,16 +395,11 @@ namespace Components.UI.Shortcuts
 			return pair == null ? null : pair.GetState();
 		}
 
-		public void SetState(string name, object value)
-		{
-			SetState(name, value, null, false);
-		}
-
 		/// <summary>
 		/// Keeps value as the state of name; when it differs from the last one, or force is set,
 		/// the state's listeners and then UpdateStateWebPage hear of it.
 		/// </summary>
-		public void SetState(string name, object value, string senderName, bool force)
+		public void SetState(string name, object value, string senderName = null, bool force = false)
 		{
 			var pair = GetPair(name);
 			EventHandler<FeedbackEventArgs>[] handlers;
@@ -412,6 +414,34 @@ namespace Components.UI.Shortcuts
 			foreach (var handler in handlers)
 			{
 				handler(pair, args);
+			}
+			var web = UpdateStateWebPage;
+			if (web != null)
+				web(this, args);
+			var full = FullStateChanged;
+			if (full != null)
+				full(this, EventArgs.Empty);
+		}
+
+		/// <summary>
+		/// Tells the state listeners of command that it ran with these parameters, without
+		/// keeping them as its state.
+		/// </summary>
+		public void ReferCommandToStateListeners(string command, Dictionary<string, string> parameters)
+		{
+			var pair = FindShortcutHandlerPair(command, false);
+			var args = new FeedbackEventArgs { ShortcutName = command, Value = parameters };
+			if (pair != null)
+			{
+				EventHandler<FeedbackEventArgs>[] handlers;
+				lock (pair)
+				{
+					handlers = pair.StateHandlers.ToArray();
+				}
+				foreach (var handler in handlers)
+				{
+					handler(pair, args);
+				}
 			}
 			var web = UpdateStateWebPage;
 			if (web != null)
@@ -436,7 +466,7 @@ namespace Components.UI.Shortcuts
 			{
 				states = _pairs.Values.Select(p => new KeyValuePair<string, object>(p.Shortcut, p.GetState())).Where(s => s.Value != null).ToArray();
 			}
-			return new XElement("states", states.Select(s => new XElement("state", new XAttribute("name", s.Key), new XAttribute("value", s.Value))));
+			return new XElement("states", states.Select(s => ShortcutsServer.StateElement(s.Key, s.Value)));
 		}
 
 		#endregion
@@ -451,6 +481,25 @@ namespace Components.UI.Shortcuts
 			var request = SurfaceOledRequest;
 			if (request != null)
 				request(this, EventArgs.Empty);
+		}
+
+		/// <summary>
+		/// Sends a command to the control surfaces over the link named by InitShortcuts; while
+		/// exiting, or before the link is named, nothing is sent.
+		/// </summary>
+		public void SendSurfaceCommand(XElement command, bool exiting)
+		{
+			if (exiting || string.IsNullOrEmpty(OutputName))
+				return;
+			Send(new XElement("surface_command", command));
+		}
+
+		/// <summary>
+		/// The engine link (the host's communication wrapper) is not joined to this hub yet;
+		/// outgoing messages stop here until it is.
+		/// </summary>
+		private void Send(XElement message)
+		{
 		}
 
 		#endregion
