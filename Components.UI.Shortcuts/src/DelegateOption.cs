@@ -19,7 +19,7 @@ namespace Components.UI.Shortcuts
 		/// <summary>
 		/// False for an option that is only ever selected on its own.
 		/// </summary>
-		public bool CanBeMultiSelected { get; private set; }
+		public bool CanBeMultiSelected { get; set; }
 	}
 
 	public class DelegateSelectionChangedArgs : EventArgs

@@ -14,12 +14,12 @@ namespace Components.UI.Shortcuts
 			IsLogged = true;
 		}
 
-		public ShortcutEventArgs(string shortcutName) : this()
+		public ShortcutEventArgs(string key) : this()
 		{
-			ShortcutName = shortcutName;
+			ShortcutName = key;
 		}
 
-		public ShortcutEventArgs(string shortcutName, object value) : this(shortcutName)
+		public ShortcutEventArgs(string key, object value) : this(key)
 		{
 			Value = value;
 		}
@@ -78,6 +78,23 @@ namespace Components.UI.Shortcuts
 				Value = values = new Dictionary<string, object>();
 			}
 			values[name] = value;
+		}
+
+		/// <summary>
+		/// Reads the value of e as an int into value; false, leaving value alone, when it is not
+		/// a whole number.
+		/// </summary>
+		public static bool GetValueAsInteger(ShortcutEventArgs e, ref int value)
+		{
+			if (e == null || e.Value == null)
+				return false;
+			int result;
+			if (e.Value is int)
+				result = (int)e.Value;
+			else if (!int.TryParse(Convert.ToString(e.Value, System.Globalization.CultureInfo.InvariantCulture), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out result))
+				return false;
+			value = result;
+			return true;
 		}
 
 		/// <summary>

@@ -21,6 +21,8 @@ namespace Components.UI.Shortcuts
 		private readonly Dictionary<string, ShortcutHandlerPair> _pairs = new Dictionary<string, ShortcutHandlerPair>(StringComparer.OrdinalIgnoreCase);
 		private readonly List<Filter> _filters = new List<Filter>();
 		private readonly SynchronizationContext _context;
+		private readonly Queue<ShortcutEventArgs> _queue = new Queue<ShortcutEventArgs>();
+		private bool _queueRunning;
 
 		/// <summary>
 		/// Raised with every shortcut sent to the macros.
@@ -269,15 +271,42 @@ namespace Components.UI.Shortcuts
 			{
 				processing = pair != null && pair.Properties.DefaultProcessing != ShortcutProcessing.None ? pair.Properties.DefaultProcessing : ShortcutProcessing.Immediate;
 			}
-			if (processing == ShortcutProcessing.Asynchronous)
+			if (processing == ShortcutProcessing.Asynchronous || processing == ShortcutProcessing.NonInteractiveFIFO)
 			{
 				if (_context != null)
+				{
 					_context.Post(o => Dispatch(args, processing), null);
-				else
-					ThreadPool.QueueUserWorkItem(o => Dispatch(args, processing));
+					return;
+				}
+				lock (_queue)
+				{
+					_queue.Enqueue(args);
+					if (_queueRunning)
+						return;
+					_queueRunning = true;
+				}
+				ThreadPool.QueueUserWorkItem(o => RunQueue(processing));
 				return;
 			}
 			Dispatch(args, processing);
+		}
+
+		private void RunQueue(ShortcutProcessing processing)
+		{
+			while (true)
+			{
+				ShortcutEventArgs args;
+				lock (_queue)
+				{
+					if (_queue.Count == 0)
+					{
+						_queueRunning = false;
+						return;
+					}
+					args = _queue.Dequeue();
+				}
+				Dispatch(args, processing);
+			}
 		}
 
 		public void TriggerShortcutNoLog(string name)
@@ -333,7 +362,7 @@ namespace Components.UI.Shortcuts
 				}
 			}
 
-			if (args.IsLogged && processing != ShortcutProcessing.Local && (pair == null || pair.Properties.SupportsLogging))
+			if (args.IsLogged && processing != ShortcutProcessing.Local && processing != ShortcutProcessing.NoAsyncNoEvent && (pair == null || pair.Properties.SupportsLogging))
 			{
 				var record = RecordShortcut;
 				if (record != null)
@@ -345,7 +374,7 @@ namespace Components.UI.Shortcuts
 		/// Hands a shortcut to the macro recorder without firing it; a ShortcutEventArgs value is
 		/// passed on as it is.
 		/// </summary>
-		public void SendShortcutToMacro(string name, object value)
+		public void SendShortcutToMacro(string name, object value = null)
 		{
 			var args = value as ShortcutEventArgs;
 			if (args == null)

@@ -15,10 +15,21 @@ namespace Components.UI.Services.Interfaces.Entities
 			Name = name;
 			_handler = handler;
 			_stateSetter = stateSetter;
+			IsLogged = true;
+		}
+
+		/// <summary>
+		/// isLogged false keeps the command's firings out of the log and the macros.
+		/// </summary>
+		public Command(IShortcutProvider provider, string name, CommandHandler handler, bool isLogged)
+			: this(provider, name, handler)
+		{
+			IsLogged = isLogged;
 		}
 
 		public IShortcutProvider Provider { get; private set; }
 		public string Name { get; private set; }
+		public bool IsLogged { get; private set; }
 
 		public void Perform(ICommandState state)
 		{

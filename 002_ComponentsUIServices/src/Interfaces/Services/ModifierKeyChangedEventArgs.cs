@@ -7,10 +7,10 @@ namespace Components.UI.Services.Interfaces.Services
 		public ModifierKeyChangedEventArgs(string modifierKey, bool value)
 		{
 			ModifierKey = modifierKey;
-			Value = value;
+			NewValue = value;
 		}
 
 		public string ModifierKey { get; private set; }
-		public bool Value { get; private set; }
+		public bool NewValue { get; private set; }
 	}
 }
