@@ -1,3 +1,4 @@
+using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Services.Services;
 using Xunit;
@@ -61,6 +62,33 @@ namespace FrontEnd.Tests
             hub.SetAndSendState("test_state", 5);
             Assert.Equal(2, reported);
             Assert.Equal(5, hub.GetState("test_state"));
+        }
+        private class Provider : IShortcutProvider
+        {
+            public object Taken;
+            public IShortcutsService ShortcutsService { get; set; }
+            public IShortcutProvider ParentShortcutsProvider { get; set; }
+            public string ShortcutPrefix { get; set; }
+            public IShortcutProvider[] ShortcutProviderChildren { get; set; } = new IShortcutProvider[0];
+            public ICommand[] Commands => new ICommand[] { new Command(this, "take", s => Taken = s.Value) };
+            public void ShortcutsRegisterBegin() { }
+            public void ShortcutsRegisterEnd() { }
+        }
+
+        [Fact]
+        public void CommandsAnswerToTheirProviderChainName()
+        {
+            var main = new Provider { ShortcutPrefix = "svc_main" };
+            var dsk = new Provider { ShortcutPrefix = "background", ParentShortcutsProvider = main };
+            main.ShortcutProviderChildren = new IShortcutProvider[] { dsk };
+            var service = new ShortcutsService(Hub.GetShortcuts());
+            service.RegisterProvider(main, true);
+
+            Hub.GetShortcuts().TriggerShortcut("svc_main_background_take", 7);
+            Assert.Equal(7, dsk.Taken);
+            Assert.Null(main.Taken);
+            service.UpdateState(dsk, "take", true);
+            Assert.Equal(true, Hub.GetShortcuts().GetState("svc_main_background_take"));
         }
     }
 }
