@@ -22,6 +22,7 @@ using OSCUtils;
 
 namespace Components.UI.Macros
 {
+    using Shortcuts = Components.UI.Shortcuts.Shortcuts;
     public sealed partial class ConfigurationManager
     {
         private const bool EnableOSCFolders = false;

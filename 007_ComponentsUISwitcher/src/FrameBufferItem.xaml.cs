@@ -28,6 +28,7 @@ using Processing.Text.CLR;
 
 namespace Components.UI.Switcher
 {
+  using Shortcuts = Components.UI.Shortcuts.Shortcuts;
   using Framework.UI;
 
   /// <summary>

@@ -26,6 +26,7 @@ using Components.UI.Config.Interfcaes;
 
 namespace Components.UI.Switcher
 {
+    using Shortcuts = Components.UI.Shortcuts.Shortcuts;
     /// <summary>
     /// Object to hold information about a Simulated Input
     /// </summary>

@@ -39,6 +39,7 @@ using Stream = Components.UI.Services.Interfaces.Entities.Stream;
 
 namespace Components.UI.AudioMixer
 {
+	using Shortcuts = Components.UI.Shortcuts.Shortcuts;
 	public class AudioMixer4 : IAudioMixer, IConfiguresAudioOutputs, INotifyPropertyChanged
 	{
 		private class UpdateInfo

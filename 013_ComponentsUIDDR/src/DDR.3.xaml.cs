@@ -28,6 +28,7 @@ using System.Windows.Controls;
 
 namespace Components.UI.DDR
 {
+	using Shortcuts = Components.UI.Shortcuts.Shortcuts;
 	public partial class DDR: IHasDeck
 	{
 		/// <summary>

@@ -16,6 +16,7 @@ using Path = System.IO.Path;
 
 namespace Components.UI.Publishing.Data
 {
+    using Shortcuts = Components.UI.Shortcuts.Shortcuts;
     public static class ShortcutManager
     {
         public const string FileReaderDllName = "Processing.FileReader.Main.CLR.x64.dll";
