@@ -18,7 +18,6 @@ using System.Xml.Linq;
 using Components.UI.Config;
 using Components.UI.Macros.Input;
 using Components.UI.Shortcuts;
-using Components.UI.Shortcuts.Conditions;
 using FrameWork.Communication3.CLR;
 using FrameWork.Communication3.CLR.Experimental;
 using Framework.UI;

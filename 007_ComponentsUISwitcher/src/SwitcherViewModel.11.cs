@@ -238,7 +238,7 @@ public sealed partial class SwitcherViewModel :
     // The continuation runs off the UI thread, so the save is marshalled through the application
     // dispatcher after a delay of about a third of a second; the zero-based slot index travels as
     // the delegate argument.
-    Task.Delay(333).ContinueWith<object>((Func<Task, object>) (_ => Application.Current.Dispatcher.Invoke((Delegate) new Action<int>(compBinIndex =>
+    Task.Delay(333).ContinueWith<object>((Func<Task, object>) (_ => Application.Current.Dispatcher.Invoke((System.Delegate) new Action<int>(compBinIndex =>
     {
       // The slot count is checked again because the collection can change during the delay.
       if (compBinIndex < this.TheSwitcherPaneData.CompDataItems.Count)

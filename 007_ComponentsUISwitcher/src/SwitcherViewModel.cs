@@ -4,7 +4,6 @@ using Components.UI.Controls.BoundedSlider;
 using Components.UI.Services.Context.SwitcherPSD.Interfaces;
 using Components.UI.Services.Interfaces;
 using Components.UI.Services.Interfaces.Services;
-using Components.UI.Shortcuts.Interfaces;
 using Components.UI.Switcher.Interfaces;
 using Components.UI.Switcher.Interfaces.Models;
 using Components.UI.Switcher.Services.Interfaces.Entities;

@@ -26,6 +26,7 @@ using Framework.UI.Admin;
 using Components.UI.Macros;
 using Components.UI.Macros.Structure;
 using static Components.UI.Shortcuts.Delegate;
+using Delegate = Components.UI.Shortcuts.Delegate;
 using Components.UI.PTZ;
 using Components.UI.Switcher.ModelrGroup;
 using Components.UI.Switcher.Header;

@@ -6,6 +6,7 @@ using System.Windows.Threading;
 using System.Linq;
 using FrameWork.Win32Utilities;
 using System.Windows;
+using Delegate = Components.UI.Shortcuts.Delegate;
 
 namespace Modules.UI
 {

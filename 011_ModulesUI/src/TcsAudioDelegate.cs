@@ -11,7 +11,6 @@ using Components.UI.Switcher;
 using Components.UI.Controls;
 using Components.UI.Eig;
 using Components.UI.Shortcuts;
-using Components.UI.Shortcuts.Events;
 
 using Modules;
 using Modules.UI;

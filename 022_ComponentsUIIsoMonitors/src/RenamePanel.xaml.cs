@@ -1,6 +1,4 @@
-using Components.UI.Shortcuts.Editor;
 using Framework.UI.Behaviors;
-using Action = Components.UI.Shortcuts.Action;
 using System;
 using System.Runtime.CompilerServices;
 using System.Windows;
