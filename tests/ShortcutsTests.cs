@@ -90,5 +90,24 @@ namespace FrontEnd.Tests
             service.UpdateState(dsk, "take", true);
             Assert.Equal(true, Hub.GetShortcuts().GetState("svc_main_background_take"));
         }
+        [Fact]
+        public void XmlShortcutsArriveTypedWithParametersAndUnlogged()
+        {
+            var hub = Hub.GetShortcuts();
+            object number = null, param = null;
+            int recorded = 0;
+            hub.AddShortcut("xml_number", typeof(int), typeof(int));
+            hub.AttachToShortcut("xml_number", (s, e) => number = e.Value);
+            hub.AttachToShortcut("xml_params", (s, e) => param = e.GetValue("file"));
+            System.EventHandler<Components.UI.Shortcuts.ShortcutEventArgs> record = (s, e) => recorded++;
+            hub.RecordShortcut += record;
+            hub.SendXmlDirectly("<shortcuts sender='macros' islogged='false'><shortcut name='xml_number' value='5'/>"
+                + "<shortcut name='xml_params'><entry key='file' value='a.mov'/></shortcut></shortcuts>");
+            hub.RecordShortcut -= record;
+
+            Assert.Equal(5, number);
+            Assert.Equal("a.mov", param);
+            Assert.Equal(0, recorded);
+        }
     }
 }

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
+using FrameWork.Communication3.CLR;
 
 namespace Components.UI.Shortcuts
 {
@@ -23,6 +24,7 @@ namespace Components.UI.Shortcuts
 		private readonly SynchronizationContext _context;
 		private readonly Queue<ShortcutEventArgs> _queue = new Queue<ShortcutEventArgs>();
 		private bool _queueRunning;
+		private Server _server;
 
 		/// <summary>
 		/// Raised with every shortcut sent to the macros.
@@ -72,13 +74,19 @@ namespace Components.UI.Shortcuts
 		public string CurrentSurfaceName { get; set; }
 
 		/// <summary>
-		/// Names the link ends and declares the shortcuts listed in the configuration file, a
+		/// Opens the endpoint inputName of the engine's message bus, whose &lt;shortcuts&gt;
+		/// messages are fired here, names the endpoint outputName that states and surface commands
+		/// go to, and declares the shortcuts listed in the configuration file, a
 		/// &lt;shortcut name= type= min= max= /&gt; list, when the file exists.
 		/// </summary>
 		public void InitShortcuts(string inputName, string outputName, string configPath)
 		{
 			InputName = inputName;
 			OutputName = outputName;
+			if (_server == null && !string.IsNullOrEmpty(inputName))
+			{
+				_server = new Server(inputName, new Receiver(this));
+			}
 			if (!string.IsNullOrEmpty(configPath) && System.IO.File.Exists(configPath))
 			{
 				foreach (var element in XDocument.Load(configPath).Descendants("shortcut"))
@@ -102,6 +110,11 @@ namespace Components.UI.Shortcuts
 		public void Shutdown()
 		{
 			IsInitialized = false;
+			if (_server != null)
+			{
+				_server.Dispose();
+				_server = null;
+			}
 			lock (_pairs)
 			{
 				foreach (var pair in _pairs.Values)
@@ -478,11 +491,13 @@ namespace Components.UI.Shortcuts
 		}
 
 		/// <summary>
-		/// Sets the state and reports it even when it is unchanged.
+		/// Sets the state, reports it even when it is unchanged, and sends it to the output
+		/// endpoint as &lt;states&gt;&lt;state name= value= /&gt;&lt;/states&gt;.
 		/// </summary>
 		public void SetAndSendState(string name, object value)
 		{
 			SetState(name, value, null, true);
+			Send(new XElement("states", ShortcutsServer.StateElement(name, value)));
 		}
 
 		/// <summary>
@@ -513,22 +528,52 @@ namespace Components.UI.Shortcuts
 		}
 
 		/// <summary>
-		/// Sends a command to the control surfaces over the link named by InitShortcuts; while
-		/// exiting, or before the link is named, nothing is sent.
+		/// Sends a command to the control surfaces through the output endpoint; while exiting,
+		/// nothing is sent.
 		/// </summary>
 		public void SendSurfaceCommand(XElement command, bool exiting)
 		{
-			if (exiting || string.IsNullOrEmpty(OutputName))
+			if (exiting)
 				return;
-			Send(new XElement("surface_command", command));
+			Send(command);
 		}
 
 		/// <summary>
-		/// The engine link (the host's communication wrapper) is not joined to this hub yet;
-		/// outgoing messages stop here until it is.
+		/// Posts message to the output endpoint; nothing is sent before InitShortcuts named one.
 		/// </summary>
 		private void Send(XElement message)
 		{
+			if (string.IsNullOrEmpty(OutputName))
+				return;
+			using (var xml = new Xml(message.ToString()))
+			{
+				xml.Send(OutputName);
+			}
+		}
+
+		/// <summary>
+		/// Fires the shortcuts of each message that reaches the input endpoint.
+		/// </summary>
+		private sealed class Receiver : CommunicationsServerInterface
+		{
+			private readonly Shortcuts _shortcuts;
+
+			public Receiver(Shortcuts shortcuts)
+			{
+				_shortcuts = shortcuts;
+			}
+
+			/// <summary>
+			/// Runs on the thread that made the hub when it has a synchronization context.
+			/// </summary>
+			public override void ProcessXml(Xml p_msg)
+			{
+				var data = p_msg.GetDataString();
+				if (_shortcuts._context != null)
+					_shortcuts._context.Post(o => _shortcuts.SendXmlDirectly(data), null);
+				else
+					_shortcuts.SendXmlDirectly(data);
+			}
 		}
 
 		#endregion
