@@ -25,6 +25,7 @@ namespace Components.UI.Shortcuts
 		private readonly Queue<ShortcutEventArgs> _queue = new Queue<ShortcutEventArgs>();
 		private bool _queueRunning;
 		private Server _server;
+		private string _outputName;
 
 		/// <summary>
 		/// Raised with every shortcut sent to the macros.
@@ -69,8 +70,6 @@ namespace Components.UI.Shortcuts
 		}
 
 		public bool IsInitialized { get; private set; }
-		public string InputName { get; private set; }
-		public string OutputName { get; private set; }
 		public string CurrentSurfaceName { get; set; }
 
 		/// <summary>
@@ -81,8 +80,7 @@ namespace Components.UI.Shortcuts
 		/// </summary>
 		public void InitShortcuts(string inputName, string outputName, string configPath)
 		{
-			InputName = inputName;
-			OutputName = outputName;
+			_outputName = outputName;
 			if (_server == null && !string.IsNullOrEmpty(inputName))
 			{
 				_server = new Server(inputName, new Receiver(this));
@@ -543,11 +541,11 @@ namespace Components.UI.Shortcuts
 		/// </summary>
 		private void Send(XElement message)
 		{
-			if (string.IsNullOrEmpty(OutputName))
+			if (string.IsNullOrEmpty(_outputName))
 				return;
 			using (var xml = new Xml(message.ToString()))
 			{
-				xml.Send(OutputName);
+				xml.Send(_outputName);
 			}
 		}
 
