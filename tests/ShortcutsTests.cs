@@ -109,5 +109,33 @@ namespace FrontEnd.Tests
             Assert.Equal("a.mov", param);
             Assert.Equal(0, recorded);
         }
+        private class TwoBusDelegate : Components.UI.Shortcuts.Delegate
+        {
+            public TwoBusDelegate() : base("tbd", "tbd_delegate") { Init(); }
+            public override string[] Options => new[] { "tbd1", "tbd2" };
+            public override string[] ClientShortcuts => new[] { "tbd_select" };
+        }
+
+        [Fact]
+        public void DelegateForwardsToSelectedOptionsAndMirrorsTheirState()
+        {
+            var hub = Hub.GetShortcuts();
+            var del = new TwoBusDelegate();
+            var got = new System.Collections.Generic.List<string>();
+            hub.AttachToShortcut("tbd1_select", (s, e) => got.Add("1:" + e.Value));
+            hub.AttachToShortcut("tbd2_select", (s, e) => got.Add("2:" + e.Value));
+
+            Assert.Equal("tbd1", hub.GetState("tbd_delegate"));
+            hub.TriggerShortcut("tbd_delegate_flags", 3L);
+            Assert.Equal(3L, hub.GetState("tbd_delegate_flags"));
+            hub.TriggerShortcut("tbd_select", 4);
+            Assert.Equal(new[] { "1:4", "2:4" }, got);
+
+            hub.SetState("tbd1_select", 4);
+            hub.SetState("tbd2_select", 4);
+            Assert.Equal(4, hub.GetState("tbd_select"));
+            hub.SetState("tbd2_select", 5);
+            Assert.Equal(-1, hub.GetState("tbd_select"));
+        }
     }
 }
