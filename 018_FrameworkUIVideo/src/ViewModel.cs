@@ -845,7 +845,7 @@ namespace Framework.UI.Video
 							var mobj = _buffers.First(b => b.GetType() == binding.DataType);
 							IList dlist = (IList)PropertyGet(binding.DataProperty, mobj);
 							IList mlist = PropertyGet(binding.ViewModelProperty, this) as IList;
-							if (index < 0)
+							if (index < 0 || index > dlist.Count)
 							{
 								index = dlist.Count;
 							}
@@ -855,12 +855,12 @@ namespace Framework.UI.Video
 							object val = genType == typeof(string) ? string.Empty : Activator.CreateInstance(genType);
 							do
 							{
-								dlist.Add(val);
+								dlist.Insert(index, val);
 								RequiresSync = true;
 							} while (!_owner.ChangedAndSync());
 							if (mlist != null)
 							{
-								mlist.Add(val);
+								mlist.Insert(Math.Min(index, mlist.Count), val);
 							}
 							newObj = val;
 						}
@@ -1103,7 +1103,7 @@ namespace Framework.UI.Video
 		public bool RestoreDefault(string propertyName, bool isNewViewModel = false)
 		{
 			var match = _bindings.Where(binding => binding.ViewModelProperty != null && !(binding.ViewModelProperty is DependencyPropertyDescriptor)).Select(binding => binding.ViewModelProperty).Where(p => string.Equals(p.Name, propertyName)).FirstOrDefault();
-			return match != null && RestoreDefault(match);
+			return match != null && RestoreDefault(match, isNewViewModel);
 		}
 
 		public bool RestoreDefault(PropertyDescriptor normalProp, bool isNewViewModel = false)

@@ -167,8 +167,7 @@ namespace Framework.UI.Video.DataLink
 		}
 
 		/// <summary>
-		/// Gives up after three attempts, and does not refresh the cache or raise events
-		/// afterwards.
+		/// Gives up after three attempts, then refreshes the cache and raises events.
 		/// </summary>
 		public void RemoveKey(string key)
 		{
@@ -196,6 +195,7 @@ namespace Framework.UI.Video.DataLink
 				}
 				while (num < 3 && !m_dataLinkData.ChangedAndSync());
 			}
+			ProcessDataLinkChange();
 		}
 
 		/// <summary>
@@ -338,8 +338,8 @@ namespace Framework.UI.Video.DataLink
 		}
 
 		/// <summary>
-		/// Compares the synced list with the cache and raises all-keys and per-key events for new
-		/// or changed entries. Keys removed from the store remain in the cache.
+		/// Compares the synced list with the cache and raises all-keys and per-key events for new,
+		/// changed or removed entries. A removed key reports a null new value.
 		/// </summary>
 		protected void ProcessDataLinkChange()
 		{
@@ -374,6 +374,16 @@ namespace Framework.UI.Video.DataLink
 						{
 							m_DataLinkChangeEvents[dataLink.Key].TriggerChange(dataLink.Key, text, dataLink.Value);
 						}
+					}
+				}
+				foreach (string key in m_DataLinkCache.Keys.Except(m_dataLinkData.GetData().DatabaseList.Select(x => x.Key)).ToList())
+				{
+					string text = m_DataLinkCache[key];
+					m_DataLinkCache.Remove(key);
+					this.Handler?.Invoke(this, new DataLinkChangeEventArgs(key, text, null));
+					if (m_DataLinkChangeEvents.ContainsKey(key))
+					{
+						m_DataLinkChangeEvents[key].TriggerChange(key, text, null);
 					}
 				}
 			}
