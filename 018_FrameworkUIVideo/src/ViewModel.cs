@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using Components.UI.Controls;
+using Framework.UI.Commands;
 using Components.UI.Config;
 using Components.UI.Shortcuts;
 using Google.ProtocolBuffers;
