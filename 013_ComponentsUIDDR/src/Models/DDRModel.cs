@@ -4729,7 +4729,7 @@ namespace Components.UI.DDR.Models
                     if (cols == null)
                         return;
 
-                    using (var change = new RootViewModel.ChangeBlock(_playbackConfig))
+                    using (var change = new Framework.UI.Video.RootViewModel.ChangeBlock(_playbackConfig))
                         do
                         {
                             int i = 0;
