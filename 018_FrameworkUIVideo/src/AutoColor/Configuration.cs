@@ -1,7 +1,7 @@
 using Framework.UI.Video.External;
 using Components.UI.Controls;
-using FrameWork.Data.AutoColor.configuration;
-using FrameWork.Data.AutoColor.configuration.Types;
+using static FrameWork.Data.AutoColor.configuration;
+using static FrameWork.Data.AutoColor.configuration.Types;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,5 +1,5 @@
 using Framework.UI.Video.External;
-using FrameWork.Data.AutoColor.configuration.Types;
+using static FrameWork.Data.AutoColor.configuration.Types;
 using System;
 using System.ComponentModel;
 using System.Windows;

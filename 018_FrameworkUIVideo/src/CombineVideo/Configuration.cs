@@ -1,6 +1,6 @@
 using Framework.UI.Video.External;
 using Components.UI.Controls;
-using FrameWork.Data.CombineVideo.configuration;
+using static FrameWork.Data.CombineVideo.configuration;
 
 namespace Framework.UI.Video.CombineVideo
 {

@@ -1,5 +1,5 @@
 using FrameWork.Communication4.CLR;
-using FrameWork.Data.DataLink.settings.Types;
+using static FrameWork.Data.DataLink.settings.Types;
 using System;
 using System.Collections.Generic;
 using System.Linq;

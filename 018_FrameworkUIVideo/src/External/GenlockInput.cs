@@ -1,4 +1,4 @@
-using FrameWork.Data.Ext.Output.input_settings.Types;
+using static FrameWork.Data.Ext.Output.input_settings.Types;
 
 namespace Framework.UI.Video.External
 {

@@ -1,4 +1,4 @@
-using FrameWork.Data.Ext.Input.input_settings;
+using static FrameWork.Data.Ext.Input.input_settings;
 
 namespace Framework.UI.Video.External
 {

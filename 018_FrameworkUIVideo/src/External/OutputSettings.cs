@@ -1,4 +1,4 @@
-using FrameWork.Data.Ext.Output.input_settings;
+using static FrameWork.Data.Ext.Output.input_settings;
 
 namespace Framework.UI.Video.External
 {

@@ -1,4 +1,4 @@
-using FrameWork.Data.Launcher.configuration.Types;
+using static FrameWork.Data.Launcher.configuration.Types;
 
 namespace Framework.UI.Video.Launcher
 {

@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Threading;
 using Framework.UI.Video;
 using FrameWork.Communication4.CLR;
-using FrameWork.Data.WebServer.dictionary.Types;
+using static FrameWork.Data.WebServer.dictionary.Types;
 
 namespace Framework.UI.Video.WebServer
 {

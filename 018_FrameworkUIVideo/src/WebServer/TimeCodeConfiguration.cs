@@ -1,6 +1,6 @@
 using Framework.UI.Video;
 using FrameWork.Data.FC4RoutedShortcuts;
-using FrameWork.Data.WebServer.TimeCode.configuration.Types;
+using static FrameWork.Data.WebServer.TimeCode.configuration.Types;
 
 namespace Framework.UI.Video.WebServer
 {

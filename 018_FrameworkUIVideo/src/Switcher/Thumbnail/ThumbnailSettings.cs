@@ -1,5 +1,5 @@
 using Framework.UI.Video;
-using FrameWork.Data.Switcher.thumbnail_settings.Types;
+using static FrameWork.Data.Switcher.thumbnail_settings.Types;
 using FrameWork.Data.FC4RoutedShortcuts;
 
 namespace Framework.UI.Video.Switcher.Thumbnail
