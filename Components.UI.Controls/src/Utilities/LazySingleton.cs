@@ -1,0 +1,15 @@
+using System;
+
+namespace Components.UI.Controls.Utilities
+{
+    /// <summary>One shared instance of T, made on first use (thread safe).</summary>
+    public class LazySingleton<T> where T : class, new()
+    {
+        private static readonly Lazy<T> _instance = new Lazy<T>(() => new T());
+
+        public static T Instance
+        {
+            get { return _instance.Value; }
+        }
+    }
+}
