@@ -1,5 +1,4 @@
 using static FrameWork.Data.Playback.configuration;
-using static FrameWork.Components.UI.Utilities.Options;
 
 namespace Framework.UI.Video.Playback
 {

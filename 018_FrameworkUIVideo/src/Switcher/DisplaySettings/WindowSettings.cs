@@ -1,7 +1,6 @@
 using System;
 using System.Timers;
 using FrameWork.Components.UI.Controls;
-using static FrameWork.Components.UI.Utilities.Options;
 
 namespace Framework.UI.Video.Switcher.DisplaySettings
 {
