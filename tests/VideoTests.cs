@@ -1,0 +1,105 @@
+using System;
+using Components.UI.Shortcuts;
+using Framework.UI.Video;
+using Framework.UI.Video.DataLink;
+using FrameWork.Communication4.CLR;
+using Xunit;
+using TcConfig = FrameWork.Data.Timecode.Input.configuration;
+
+namespace FrontEnd.Tests
+{
+    public class VideoTests
+    {
+        public class TcInput : ViewModel
+        {
+            private int _sourceNum;
+            public TcInput(RootViewModel owner, ViewModel parent) : base(owner, parent) { }
+
+            [VmBinding]
+            [Fc4Default(Fc4Default.DefaultType.UseProtoDefault)]
+            public int SourceNum
+            {
+                get { return _sourceNum; }
+                set { if (_sourceNum == value) return; _sourceNum = value; NotifyPropertyChanged("SourceNum"); }
+            }
+        }
+
+        public class TcRoot : RootViewModel<TcConfig.Builder>
+        {
+            private ThreadSafeObservableCollection<TcInput> _inputs;
+            public TcRoot(string fcName) : base(fcName) { }
+
+            [VmBinding("InputsList")]
+            public ThreadSafeObservableCollection<TcInput> Inputs
+            {
+                get { return _inputs; }
+                set { if (_inputs == value) return; _inputs = value; NotifyPropertyChanged("Inputs"); }
+            }
+        }
+
+        public class Probe : ViewModel<TcConfig.Builder>
+        {
+            public Probe(RootViewModel owner) : base(owner, null)
+            {
+                AddRoutedShortcut("level", GetType().GetProperty("Level"), () => this);
+            }
+
+            public int Level { get; set; }
+        }
+
+        private static StateData<TcConfig.Builder> Seed(string name, int sourceNum)
+        {
+            var state = new StateData<TcConfig.Builder>(name, TcConfig.CreateBuilder());
+            state.GetData().AddInputs(TcConfig.Types.input_type.CreateBuilder().SetSourceNum(sourceNum).Build());
+            Assert.True(state.ChangedAndSync());
+            return state;
+        }
+
+        [Fact]
+        public void ViewModelTakesRecordAndWritesEditBack()
+        {
+            string name = "Timecode.Input.configuration." + Guid.NewGuid();
+            var engine = Seed(name, 3);
+            var root = new TcRoot(name);
+            Assert.Equal(3, root.Inputs[0].SourceNum);
+
+            root.Inputs[0].SourceNum = 9;
+            engine.Sync();
+            Assert.Equal(9, engine.GetData().InputsList[0].SourceNum);
+        }
+
+        [Fact]
+        public void RestoreDefaultKeepsNewViewModelValue()
+        {
+            var root = new TcRoot("Timecode.Input.configuration." + Guid.NewGuid());
+            root.AddDefaultItemToList("Inputs");
+            root.Inputs[0].SourceNum = 5;
+            Assert.False(root.Inputs[0].RestoreDefault("SourceNum", true));
+            Assert.Equal(5, root.Inputs[0].SourceNum);
+            Assert.True(root.Inputs[0].RestoreDefault("SourceNum"));
+            Assert.Equal(0, root.Inputs[0].SourceNum);
+        }
+
+        [Fact]
+        public void ShortcutWithPrefixSetsProperty()
+        {
+            var probe = new Probe(new TcRoot("Timecode.Input.configuration." + Guid.NewGuid()));
+            probe.ShortcutsPrefix = "video_probe1_";
+            Shortcuts.GetShortcuts().TriggerShortcut("video_probe2_level", "7");
+            Shortcuts.GetShortcuts().TriggerShortcut("video_probe1_level", "42");
+            Assert.Equal(42, probe.Level);
+        }
+
+        [Fact]
+        public void DataLinkSubstitutesKeysAndForgetsRemovedOnes()
+        {
+            var dataLink = DataLinkStateData.GetDataLinkStateData();
+            string key = "name" + Guid.NewGuid().ToString("N");
+            dataLink.SetKey(key, "Cam");
+            Assert.Equal("Hi Cam 50%", dataLink.GetFinalString("Hi %" + key.ToUpper() + "% 50%%"));
+
+            dataLink.RemoveKey(key);
+            Assert.Equal("Hi !", dataLink.GetFinalString("Hi %" + key + "%!"));
+        }
+    }
+}
