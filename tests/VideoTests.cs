@@ -77,7 +77,7 @@ namespace FrontEnd.Tests
             Assert.False(root.Inputs[0].RestoreDefault("SourceNum", true));
             Assert.Equal(5, root.Inputs[0].SourceNum);
             Assert.True(root.Inputs[0].RestoreDefault("SourceNum"));
-            Assert.Equal(0, root.Inputs[0].SourceNum);
+            Assert.Equal(-1, root.Inputs[0].SourceNum);
         }
 
         [Fact]
