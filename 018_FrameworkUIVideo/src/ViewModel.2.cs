@@ -100,6 +100,15 @@ namespace Framework.UI.Video
 			UseProtoDefault = 0,
 			UseCustomDefault,
 			None,
+			// Another name for UseCustomDefault.
+			Value = UseCustomDefault,
+		}
+
+		/// <summary>
+		/// Takes the default from the protobuf definition.
+		/// </summary>
+		public Fc4Default()
+		{
 		}
 
 		public Fc4Default(DefaultType defaultType, object customDefault)
