@@ -1,7 +1,6 @@
 using Framework.Communication;
 using Framework.UI.Video;
 using static FrameWork.Data.Timecode.Input.configuration.Types;
-using FrameWork.Data.FC4RoutedShortcuts;
 
 namespace Framework.UI.Video.Timecode
 {

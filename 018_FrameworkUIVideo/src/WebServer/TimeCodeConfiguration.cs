@@ -1,5 +1,4 @@
 using Framework.UI.Video;
-using FrameWork.Data.FC4RoutedShortcuts;
 using static FrameWork.Data.WebServer.TimeCode.configuration.Types;
 
 namespace Framework.UI.Video.WebServer

@@ -1,6 +1,5 @@
 using Framework.UI.Video;
 using static FrameWork.Data.Switcher.thumbnail_settings.Types;
-using FrameWork.Data.FC4RoutedShortcuts;
 
 namespace Framework.UI.Video.Switcher.Thumbnail
 {
