@@ -10,7 +10,6 @@ using Components.UI.Shortcuts;
 using FrameWork;
 using FrameWork.Communication4.CLR;
 using Google.ProtocolBuffers;
-using Utilities.ProtocolBuffers;
 
 namespace Framework.UI.Video
 {

@@ -1,5 +1,5 @@
 using static FrameWork.Data.RemoteSource.identify_sources;
-using static FrameWork.Data.RemoteSource.identify_sources.Types.source_type;
+using static FrameWork.Data.RemoteSource.identify_sources.Types.source_type.Types;
 
 namespace Framework.UI.Video.RemoteSource
 {

@@ -1,4 +1,4 @@
-using static FrameWork.Data.RemoteSource.identify_sources.Types.source_type;
+using static FrameWork.Data.RemoteSource.identify_sources.Types.source_type.Types;
 
 namespace Framework.UI.Video.RemoteSource
 {

@@ -1,4 +1,3 @@
-using Framework.Communication;
 using Framework.UI.Video;
 using static FrameWork.Data.Timecode.Input.configuration.Types;
 

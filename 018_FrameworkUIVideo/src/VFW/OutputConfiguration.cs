@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using Framework.UI.Video;
 using Framework.UI.Video.Launcher;
-using static FrameWork.Data.VFW.Render.Settings.output_configuration.Types;
 
 namespace Framework.UI.Video.VFW
 {
