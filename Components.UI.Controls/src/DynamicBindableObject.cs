@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
+namespace Components.UI.Controls
+{
+    /// <summary>
+    /// A bindable object whose properties keep their values in one dictionary by name;
+    /// setting a value that differs raises PropertyChanged for it.
+    /// </summary>
+    public abstract class DynamicBindableObject : INotifyPropertyChanged
+    {
+        protected Dictionary<string, object> m_DictonaryValues = new Dictionary<string, object>();
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>The stored value, or default(T) when the property was never set.</summary>
+        public T GetPropertyValue<T>([CallerMemberName] string propertyName = null)
+        {
+            object value;
+            return m_DictonaryValues.TryGetValue(propertyName, out value) && value != null ? (T)value : default(T);
+        }
+
+        protected void SetPropertyValue<T>(string propertyName, T value)
+        {
+            object old;
+            if (m_DictonaryValues.TryGetValue(propertyName, out old) && Equals(old, value))
+                return;
+            m_DictonaryValues[propertyName] = value;
+            NotifyPropertyChanged(propertyName);
+        }
+
+        protected void SetPropertyValue(object value, [CallerMemberName] string propertyName = null)
+        {
+            SetPropertyValue<object>(propertyName, value);
+        }
+
+        protected virtual void NotifyPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+}
