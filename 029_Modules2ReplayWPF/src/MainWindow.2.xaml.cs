@@ -23,7 +23,7 @@ using FrameWork.Data.CLR;
 using FrameWork.Display.CLR;
 using FrameWork.Versions.CLR;
 using Framework.UI;
-using Framework.UI.Graphics;
+using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Video;
 using Framework.UI.Video.WebServer;
 using Interop.Shell32;
@@ -36,7 +36,6 @@ using Utilities.ProtocolBuffers;
 using Components.UI.Publishing;
 using Components.UI.Ext;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
-using VideoChannelControlOld = Framework.UI.Graphics.VideoWebSource;
 
 // TEMPORARILY DISABLE COMPILER WARNINGS UNTIL DEVELOPERS CAN ENABLE THEM AGAIN, SEE NV-5618
 #pragma warning disable CA1416
