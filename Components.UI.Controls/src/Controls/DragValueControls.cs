@@ -118,7 +118,7 @@ namespace Components.UI.Controls
     {
         private double _default;
 
-        public new event EventHandler<RangeAnimatorChangedEventArgs> ValueChanged;
+        public event EventHandler<RangeAnimatorChangedEventArgs> ValueChanged;
         public event EventHandler FinishedEditing;
         public event EventHandler RequestDefault;
 
@@ -170,7 +170,7 @@ namespace Components.UI.Controls
     /// <summary>A value shown as text that the user drags left or right to change.</summary>
     public class TextSlider : DragValueControl
     {
-        public new event EventHandler<TextSliderValueChangedEventArgs> ValueChanged;
+        public event EventHandler<TextSliderValueChangedEventArgs> ValueChanged;
         public event EventHandler<TextSliderFinishedEditingEventArgs> FinishedEditing;
 
         protected override bool Horizontal

@@ -1,0 +1,122 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
+using System.Windows.Media;
+
+namespace Components.UI.Styles
+{
+    /// <summary>The application's standard push button.</summary>
+    public class OnyxButton : Button
+    {
+    }
+
+    /// <summary>A button the switcher pulses to draw attention to it.</summary>
+    public class PulseButton : Button
+    {
+    }
+
+    /// <summary>
+    /// The application's toggle button: its background is <see cref="OnColor"/> while checked and
+    /// <see cref="OffColor"/> otherwise (when set); <see cref="IsExtSrcBlack"/> marks an external source showing black.
+    /// </summary>
+    public class OnyxToggleButton : ToggleButton
+    {
+        public static readonly DependencyProperty OnColorProperty = DependencyProperty.Register("OnColor", typeof(Brush), typeof(OnyxToggleButton),
+            new PropertyMetadata(null, (d, e) => ((OnyxToggleButton)d).UpdateBackground()));
+        public static readonly DependencyProperty OffColorProperty = DependencyProperty.Register("OffColor", typeof(Brush), typeof(OnyxToggleButton),
+            new PropertyMetadata(null, (d, e) => ((OnyxToggleButton)d).UpdateBackground()));
+        public static readonly DependencyProperty IsExtSrcBlackProperty = DependencyProperty.Register("IsExtSrcBlack", typeof(bool), typeof(OnyxToggleButton),
+            new PropertyMetadata(false, (d, e) => ((OnyxToggleButton)d).UpdateBackground()));
+        public static readonly DependencyProperty RadiusXProperty = DependencyProperty.Register("RadiusX", typeof(double), typeof(OnyxToggleButton), new PropertyMetadata(0.0));
+        public static readonly DependencyProperty RadiusYProperty = DependencyProperty.Register("RadiusY", typeof(double), typeof(OnyxToggleButton), new PropertyMetadata(0.0));
+
+        public Brush OnColor
+        {
+            get { return (Brush)GetValue(OnColorProperty); }
+            set { SetValue(OnColorProperty, value); }
+        }
+
+        public Brush OffColor
+        {
+            get { return (Brush)GetValue(OffColorProperty); }
+            set { SetValue(OffColorProperty, value); }
+        }
+
+        /// <summary>Shows the button black, whatever its state, while an external source sends black.</summary>
+        public bool IsExtSrcBlack
+        {
+            get { return (bool)GetValue(IsExtSrcBlackProperty); }
+            set { SetValue(IsExtSrcBlackProperty, value); }
+        }
+
+        /// <summary>Corner radii for templates that draw the button as a rounded rectangle.</summary>
+        public double RadiusX
+        {
+            get { return (double)GetValue(RadiusXProperty); }
+            set { SetValue(RadiusXProperty, value); }
+        }
+
+        public double RadiusY
+        {
+            get { return (double)GetValue(RadiusYProperty); }
+            set { SetValue(RadiusYProperty, value); }
+        }
+
+        protected override void OnChecked(RoutedEventArgs e)
+        {
+            base.OnChecked(e);
+            UpdateBackground();
+        }
+
+        protected override void OnUnchecked(RoutedEventArgs e)
+        {
+            base.OnUnchecked(e);
+            UpdateBackground();
+        }
+
+        private void UpdateBackground()
+        {
+            Brush brush = IsExtSrcBlack ? Brushes.Black : IsChecked == true ? OnColor : OffColor;
+            if (brush != null)
+                Background = brush;
+            else
+                ClearValue(BackgroundProperty);
+        }
+    }
+
+    public class OnyxCheckbox : CheckBox
+    {
+    }
+
+    public class OnyxTabItem : TabItem
+    {
+    }
+
+    /// <summary>A tab of the lower tab rows.</summary>
+    public class OnyxLowerTabItem : TabItem
+    {
+    }
+
+    public class AdvancedExpander : Expander
+    {
+    }
+
+    public class SafeContextMenu : ContextMenu
+    {
+    }
+
+    /// <summary>Visible for false, collapsed for true.</summary>
+    public class InverseBooleanToVisibilityConverter : IValueConverter
+    {
+        public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return value is bool && (bool)value ? Visibility.Collapsed : Visibility.Visible;
+        }
+
+        public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return !(value is Visibility && (Visibility)value == Visibility.Visible);
+        }
+    }
+}
