@@ -1,0 +1,38 @@
+using Framework.UI;
+
+namespace Components.UI.WindowedControls
+{
+    /// <summary>A message with an OK button, shown through DialogModel.OpenDialog.</summary>
+    public class MessageDialogModel : DialogModel
+    {
+        public MessageDialogModel(string title, string message)
+        {
+            Title = title;
+            Message = message;
+        }
+
+        public string Title { get; private set; }
+
+        public string Message { get; private set; }
+
+        public override object Clone()
+        {
+            return MemberwiseClone();
+        }
+    }
+
+    /// <summary>A question answered with OK (DialogResult true) or Cancel; null button texts keep "OK" and "Cancel".</summary>
+    public class OkCancelDialog : MessageDialogModel
+    {
+        public OkCancelDialog(string message, string title, string okText, string cancelText)
+            : base(title, message)
+        {
+            OkText = okText ?? "OK";
+            CancelText = cancelText ?? "Cancel";
+        }
+
+        public string OkText { get; private set; }
+
+        public string CancelText { get; private set; }
+    }
+}
