@@ -531,7 +531,7 @@ namespace Framework.UI.Video
 				// The getter is read through a delegate made for the property's own type, so any
 				// message class with a ViewModelClass property works without a shared interface.
 				// An empty or unresolvable name falls back to defaultType.
-				string vmc = Delegate.CreateDelegate(typeof(Func<>).MakeGenericType(vcp.PropertyType), msg, vcp.GetGetMethod()).Method.Invoke(msg, new object[0]) as string;
+				string vmc = System.Delegate.CreateDelegate(typeof(Func<>).MakeGenericType(vcp.PropertyType), msg, vcp.GetGetMethod()).Method.Invoke(msg, new object[0]) as string;
 				if (!string.IsNullOrEmpty(vmc))
 				{
 					Type vmcType = Type.GetType(vmc);
