@@ -10,7 +10,6 @@ using Components.UI.Shortcuts;
 using FrameWork;
 using FrameWork.Communication4.CLR;
 using Google.ProtocolBuffers;
-using Utilities.ProtocolBuffers;
 
 namespace Framework.UI.Video
 {
@@ -100,6 +99,15 @@ namespace Framework.UI.Video
 			UseProtoDefault = 0,
 			UseCustomDefault,
 			None,
+			// Another name for UseCustomDefault.
+			Value = UseCustomDefault,
+		}
+
+		/// <summary>
+		/// Takes the default from the protobuf definition.
+		/// </summary>
+		public Fc4Default()
+		{
 		}
 
 		public Fc4Default(DefaultType defaultType, object customDefault)

@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using Components.UI.Controls;
+using Framework.UI.Commands;
 using Components.UI.Config;
 using Components.UI.Shortcuts;
 using Google.ProtocolBuffers;
@@ -530,7 +531,7 @@ namespace Framework.UI.Video
 				// The getter is read through a delegate made for the property's own type, so any
 				// message class with a ViewModelClass property works without a shared interface.
 				// An empty or unresolvable name falls back to defaultType.
-				string vmc = Delegate.CreateDelegate(typeof(Func<>).MakeGenericType(vcp.PropertyType), msg, vcp.GetGetMethod()).Method.Invoke(msg, new object[0]) as string;
+				string vmc = System.Delegate.CreateDelegate(typeof(Func<>).MakeGenericType(vcp.PropertyType), msg, vcp.GetGetMethod()).Method.Invoke(msg, new object[0]) as string;
 				if (!string.IsNullOrEmpty(vmc))
 				{
 					Type vmcType = Type.GetType(vmc);
@@ -845,7 +846,7 @@ namespace Framework.UI.Video
 							var mobj = _buffers.First(b => b.GetType() == binding.DataType);
 							IList dlist = (IList)PropertyGet(binding.DataProperty, mobj);
 							IList mlist = PropertyGet(binding.ViewModelProperty, this) as IList;
-							if (index < 0)
+							if (index < 0 || index > dlist.Count)
 							{
 								index = dlist.Count;
 							}
@@ -855,12 +856,12 @@ namespace Framework.UI.Video
 							object val = genType == typeof(string) ? string.Empty : Activator.CreateInstance(genType);
 							do
 							{
-								dlist.Add(val);
+								dlist.Insert(index, val);
 								RequiresSync = true;
 							} while (!_owner.ChangedAndSync());
 							if (mlist != null)
 							{
-								mlist.Add(val);
+								mlist.Insert(Math.Min(index, mlist.Count), val);
 							}
 							newObj = val;
 						}
@@ -1103,7 +1104,7 @@ namespace Framework.UI.Video
 		public bool RestoreDefault(string propertyName, bool isNewViewModel = false)
 		{
 			var match = _bindings.Where(binding => binding.ViewModelProperty != null && !(binding.ViewModelProperty is DependencyPropertyDescriptor)).Select(binding => binding.ViewModelProperty).Where(p => string.Equals(p.Name, propertyName)).FirstOrDefault();
-			return match != null && RestoreDefault(match);
+			return match != null && RestoreDefault(match, isNewViewModel);
 		}
 
 		public bool RestoreDefault(PropertyDescriptor normalProp, bool isNewViewModel = false)

@@ -1,7 +1,5 @@
-using Framework.Communication;
 using Framework.UI.Video;
-using FrameWork.Data.Timecode.Input.configuration.Types;
-using FrameWork.Data.FC4RoutedShortcuts;
+using static FrameWork.Data.Timecode.Input.configuration.Types;
 
 namespace Framework.UI.Video.Timecode
 {

@@ -1,6 +1,5 @@
 using Framework.UI.Video;
-using FrameWork.Data.Switcher.thumbnail_settings.Types;
-using FrameWork.Data.FC4RoutedShortcuts;
+using static FrameWork.Data.Switcher.thumbnail_settings.Types;
 
 namespace Framework.UI.Video.Switcher.Thumbnail
 {
