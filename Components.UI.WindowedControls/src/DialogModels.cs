@@ -36,3 +36,15 @@ namespace Components.UI.WindowedControls
         public string CancelText { get; private set; }
     }
 }
+
+namespace Components.UI.WindowedControls
+{
+    /// <summary>A "please wait" message with no buttons; the work that opened it closes it with Ok().</summary>
+    public class WaitDialogModel : MessageDialogModel
+    {
+        public WaitDialogModel(string title, string message)
+            : base(title, message)
+        {
+        }
+    }
+}
