@@ -28,7 +28,7 @@ namespace Components.UI.Controls
             MinWidth = 18;
         }
 
-        public event EventHandler DeltaChanged;
+        public event EventHandler<DeltaEventArgs> DeltaChanged;
 
         public double Value
         {
@@ -75,7 +75,7 @@ namespace Components.UI.Controls
             if (pixels == 0)
                 return;
             Value += pixels * MouseSensitivity / 100.0;
-            DeltaChanged?.Invoke(this, EventArgs.Empty);
+            DeltaChanged?.Invoke(this, new DeltaEventArgs());
         }
 
         protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
@@ -98,6 +98,11 @@ namespace Components.UI.Controls
                 new Typeface(FontFamily, FontStyle, FontWeight, FontStretch), FontSize, Foreground ?? Brushes.White, 1.0);
             dc.DrawText(text, new Point((ActualWidth - text.Width) / 2, (ActualHeight - text.Height) / 2));
         }
+    }
+
+    /// <summary>Raised for each step of a drag.</summary>
+    public class DeltaEventArgs : EventArgs
+    {
     }
 
     public class RangeAnimatorChangedEventArgs : EventArgs

@@ -17,7 +17,7 @@ namespace Components.UI.Controls
     /// <summary>A combo box that also tells when the user, not code, changed the selection.</summary>
     public class UserChangedComboBox : ComboBox
     {
-        public event EventHandler SelectionChangedByUser;
+        public event EventHandler<EventArgs> SelectionChangedByUser;
 
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)
         {
