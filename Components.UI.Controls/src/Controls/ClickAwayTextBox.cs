@@ -113,7 +113,7 @@ namespace Components.UI.Controls
         private readonly TextBlock _label = new TextBlock { VerticalAlignment = VerticalAlignment.Center, TextTrimming = TextTrimming.CharacterEllipsis };
         private readonly ClickAwayTextBox _box = new ClickAwayTextBox { Visibility = Visibility.Collapsed };
 
-        public event EventHandler TextChanged;
+        public event DependencyPropertyChangedEventHandler TextChanged;
 
         public EditableLabel()
         {
@@ -159,7 +159,7 @@ namespace Components.UI.Controls
         private void OnTextChanged(DependencyPropertyChangedEventArgs e)
         {
             _label.Text = (string)e.NewValue;
-            TextChanged?.Invoke(this, EventArgs.Empty);
+            TextChanged?.Invoke(this, e);
         }
 
         private void OnIsEditingChanged(bool editing)
