@@ -66,7 +66,8 @@ namespace FrontEnd.Tests
         [Fact]
         public void WrappedValueOfAnotherTypeIsNotFound()
         {
-            var values = new Dictionary<int, IValueWrapper> { { 1, new ValueWrapper<string>("0.4,1") } };
+            var values = new Dictionary<int, IValueWrapper>();
+            values.AddOrUpdate(1, "0.4,1");
             Assert.True(values.TryGetWrappedValue(1, out ValueWrapper<string> text));
             Assert.Equal("0.4,1", text.Value);
             Assert.False(values.TryGetWrappedValue(1, out ValueWrapper<double> number));

@@ -25,6 +25,12 @@ namespace Components.UI.Controls.Utilities
 
     public static class ValueWrapperExtensions
     {
+        /// <summary>Stores <paramref name="value"/> under <paramref name="key"/>, wrapped unless it is a wrapper already.</summary>
+        public static void AddOrUpdate<TKey, T>(this IDictionary<TKey, IValueWrapper> values, TKey key, T value)
+        {
+            values[key] = value as IValueWrapper ?? new ValueWrapper<T>(value);
+        }
+
         /// <summary>True when <paramref name="key"/> is present and holds a value of type T.</summary>
         public static bool TryGetWrappedValue<TKey, T>(this IDictionary<TKey, IValueWrapper> values, TKey key, out ValueWrapper<T> value)
         {
