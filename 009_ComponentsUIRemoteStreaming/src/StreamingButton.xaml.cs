@@ -1,5 +1,5 @@
 using Components.UI.Config;
-using Components.UI.Controls.ControlsHelper;
+using static Components.UI.Controls.ControlsHelper;
 using Components.UI.RemoteStreaming.ViewModels;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Shortcuts;

@@ -3,7 +3,7 @@ using Components.UI.CG;
 using Components.UI.CG.ReadOut;
 using Components.UI.Config;
 using Components.UI.Controls;
-using Components.UI.Controls.ControlsHelper;
+using static Components.UI.Controls.ControlsHelper;
 using Components.UI.DDR;
 using Components.UI.DDR.DdrInterfaces;
 using Components.UI.IsoMonitors;

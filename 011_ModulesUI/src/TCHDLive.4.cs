@@ -19,7 +19,7 @@ using System.Windows.Threading;
 using Components.UI.AudioMixer;
 using Components.UI.Config;
 using Components.UI.Controls;
-using Components.UI.Controls.ControlsHelper;
+using static Components.UI.Controls.ControlsHelper;
 using Components.UI.DDR;
 using Components.UI.DDR.Models;
 using Components.UI.Ext;

@@ -11,7 +11,7 @@ using System.Xml.Linq;
 using Components.UI.AudioMixer;
 using Components.UI.CG;
 using Components.UI.Config;
-using Components.UI.Controls.ControlsHelper;
+using static Components.UI.Controls.ControlsHelper;
 using Components.UI.Ext;
 using Components.UI.IsoMonitors;
 using Components.UI.Services.Interfaces.Entities;

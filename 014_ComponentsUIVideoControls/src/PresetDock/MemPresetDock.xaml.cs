@@ -14,7 +14,7 @@ using System.Windows.Threading;
 using Components.UI.Config;
 using Components.UI.Config.Admin.SwitcherConfig;
 using Components.UI.Controls;
-using Components.UI.Controls.ControlsHelper;
+using static Components.UI.Controls.ControlsHelper;
 using Components.UI.Macros;
 using Components.UI.VideoControls;
 
