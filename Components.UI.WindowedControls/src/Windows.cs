@@ -31,6 +31,13 @@ namespace Components.UI.WindowedControls
         {
             ShowInTaskbar = false;
         }
+
+        /// <summary>Redraws the window now (after its content changed behind a native child).</summary>
+        public void ForceRepaint()
+        {
+            InvalidateVisual();
+            UpdateLayout();
+        }
     }
 
     /// <summary>A small "i" that shows its <see cref="Text"/> as a tool tip.</summary>
