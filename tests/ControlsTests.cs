@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Windows.Threading;
 using System.ComponentModel;
 using System.Xml.Linq;
 using Components.UI.Controls;
@@ -61,6 +63,21 @@ namespace FrontEnd.Tests
             Assert.False(element.TryGetValueFromAttribute<string>("location", ref location));
             Assert.Equal("kept", location);
             Assert.Equal(1.0, element.Attribute("missing").GetXAttrValueOrDefault(1.0));
+        }
+
+        [Fact]
+        public void DebounceRunsOnlyTheLastCallOnceCallsStop()
+        {
+            var debounce = new DebounceDispatcher();
+            var seen = new List<object>();
+            for (int i = 0; i < 3; i++)
+                debounce.Debounce(30, p => seen.Add(p), i, DispatcherPriority.Normal);
+            var frame = new DispatcherFrame();
+            var stop = new DispatcherTimer(TimeSpan.FromMilliseconds(300), DispatcherPriority.Normal, (s, e) => frame.Continue = false, Dispatcher.CurrentDispatcher);
+            stop.Start();
+            Dispatcher.PushFrame(frame);
+            stop.Stop();
+            Assert.Equal(new object[] { 2 }, seen);
         }
 
         [Fact]
