@@ -78,7 +78,8 @@ namespace Components.UI.Controls
             if (cancel)
                 Text = _textAtStart;
             FinishedEditing?.Invoke(this, new FinishedEditingEventArgs(!string.Equals(Text, _textAtStart)));
-            Keyboard.ClearFocus();
+            if (IsKeyboardFocusWithin)
+                Keyboard.ClearFocus();
         }
     }
 
