@@ -78,7 +78,8 @@ namespace Components.UI.Controls
             if (cancel)
                 Text = _textAtStart;
             FinishedEditing?.Invoke(this, new FinishedEditingEventArgs(!string.Equals(Text, _textAtStart)));
-            Keyboard.ClearFocus();
+            if (IsKeyboardFocusWithin)
+                Keyboard.ClearFocus();
         }
     }
 
@@ -113,7 +114,7 @@ namespace Components.UI.Controls
         private readonly TextBlock _label = new TextBlock { VerticalAlignment = VerticalAlignment.Center, TextTrimming = TextTrimming.CharacterEllipsis };
         private readonly ClickAwayTextBox _box = new ClickAwayTextBox { Visibility = Visibility.Collapsed };
 
-        public event EventHandler TextChanged;
+        public event DependencyPropertyChangedEventHandler TextChanged;
 
         public EditableLabel()
         {
@@ -159,7 +160,7 @@ namespace Components.UI.Controls
         private void OnTextChanged(DependencyPropertyChangedEventArgs e)
         {
             _label.Text = (string)e.NewValue;
-            TextChanged?.Invoke(this, EventArgs.Empty);
+            TextChanged?.Invoke(this, e);
         }
 
         private void OnIsEditingChanged(bool editing)
