@@ -477,10 +477,5 @@ namespace Components.UI.Controls
             value = found;
             return true;
         }
-
-        public static bool HasAttribute(this XElement element, string name)
-        {
-            return element.Attribute(name) != null;
-        }
     }
 }

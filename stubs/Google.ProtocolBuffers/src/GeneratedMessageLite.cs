@@ -109,6 +109,11 @@ namespace Google.ProtocolBuffers
 
 		public abstract TMessage DefaultInstanceForType { get; }
 
+		public IMessageLite WeakDefaultInstanceForType
+		{
+			get { return DefaultInstanceForType; }
+		}
+
 		public abstract TBuilder Clear();
 
 		public abstract TBuilder Clone();

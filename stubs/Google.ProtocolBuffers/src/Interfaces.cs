@@ -10,6 +10,7 @@ namespace Google.ProtocolBuffers
 		void WriteTo(ICodedOutputStream output);
 		void PrintTo(TextWriter writer);
 		ByteString ToByteString();
+		byte[] ToByteArray();
 		IBuilderLite WeakCreateBuilderForType();
 		IBuilderLite WeakToBuilder();
 	}
@@ -18,6 +19,7 @@ namespace Google.ProtocolBuffers
 	{
 		IMessageLite WeakBuild();
 		IMessageLite WeakBuildPartial();
+		IMessageLite WeakDefaultInstanceForType { get; }
 		IBuilderLite WeakClear();
 		IBuilderLite WeakMergeFrom(ByteString data);
 		IBuilderLite WeakMergeFrom(ICodedInputStream input, ExtensionRegistry registry);

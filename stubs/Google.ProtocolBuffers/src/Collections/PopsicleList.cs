@@ -13,7 +13,7 @@ namespace Google.ProtocolBuffers.Collections
 	/// <summary>
 	/// A list that can be frozen once: after MakeReadOnly every change throws.
 	/// </summary>
-	public sealed class PopsicleList<T> : IPopsicleList<T>
+	public sealed class PopsicleList<T> : IPopsicleList<T>, IList
 	{
 		private readonly List<T> items = new List<T>();
 		private bool readOnly;
@@ -111,6 +111,61 @@ namespace Google.ProtocolBuffers.Collections
 		{
 			ValidateModification();
 			items.RemoveAt(index);
+		}
+	
+		bool IList.IsFixedSize
+		{
+			get { return readOnly; }
+		}
+
+		object IList.this[int index]
+		{
+			get { return this[index]; }
+			set { this[index] = (T)value; }
+		}
+
+		int IList.Add(object value)
+		{
+			Add((T)value);
+			return items.Count - 1;
+		}
+
+		bool IList.Contains(object value)
+		{
+			return value is T && Contains((T)value);
+		}
+
+		int IList.IndexOf(object value)
+		{
+			return value is T ? IndexOf((T)value) : -1;
+		}
+
+		void IList.Insert(int index, object value)
+		{
+			Insert(index, (T)value);
+		}
+
+		void IList.Remove(object value)
+		{
+			if (value is T)
+			{
+				Remove((T)value);
+			}
+		}
+
+		bool ICollection.IsSynchronized
+		{
+			get { return false; }
+		}
+
+		object ICollection.SyncRoot
+		{
+			get { return items; }
+		}
+
+		void ICollection.CopyTo(Array array, int index)
+		{
+			((ICollection)items).CopyTo(array, index);
 		}
 	}
 }
