@@ -82,7 +82,7 @@ namespace PrisaDex.NdiSourceManager
 
         public override object Clone()
         {
-            return new LorvolinHandheldCameraModel(CameraName, Memo, Ip, Username, Password, Port);
+            return CopyModes(new LorvolinHandheldCameraModel(CameraName, Memo, Ip, Username, Password, Port));
         }
     }
 }

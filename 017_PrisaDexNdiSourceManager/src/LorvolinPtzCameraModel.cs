@@ -29,13 +29,13 @@ namespace PrisaDex.NdiSourceManager
         public int SelectedStreamIndex { get; set; }
 
         /// <summary>
-        /// A new source defaults to port 554 and stream index 0. SelectedStream stays unset until
-        /// it is assigned.
+        /// A new source defaults to port 554 and stream 0.
         /// </summary>
         public LorvolinPtzCameraModel()
         {
             Port = 554;
             SelectedStreamIndex = 0;
+            SelectedStream = new LorvolinPtzStream(0);
         }
 
         public LorvolinPtzCameraModel(string cameraName, string memo, string ip, string username, string password, int port, int streamIndex)
@@ -47,8 +47,7 @@ namespace PrisaDex.NdiSourceManager
             Password = password;
             Port = port;
             SelectedStreamIndex = streamIndex;
-            // Url dereferences SelectedStream, so it must be set before Url is read. Only this
-            // constructor sets it.
+            // Url dereferences SelectedStream, so it must be set before Url is read.
             SelectedStream = new LorvolinPtzStream(streamIndex);
         }
 
@@ -104,7 +103,7 @@ namespace PrisaDex.NdiSourceManager
 
         public override object Clone()
         {
-            return new LorvolinPtzCameraModel(CameraName, Memo, Ip, Username, Password, Port, SelectedStreamIndex);
+            return CopyModes(new LorvolinPtzCameraModel(CameraName, Memo, Ip, Username, Password, Port, SelectedStreamIndex));
         }
     }
 }

@@ -18,81 +18,20 @@ namespace PrisaDex.NdiSourceManager
     /// </summary>
     public partial class MainWindow : Window
     {
-        public PrisaDex.ndiSourceManager.App theApp { get { return Application.Current as PrisaDex.ndiSourceManager.App; } }
+        public PrisaDex.NdiSourceManager.App theApp { get { return Application.Current as PrisaDex.NdiSourceManager.App; } }
 
         /// <summary>
-        /// Runs before InitializeComponent so the data exists when bindings attach. Subkeys whose
-        /// CameraType matches no brand are not loaded and not added to cameraKeyNames, so saving
-        /// never deletes them.
+        /// Runs before InitializeComponent so the data exists when bindings attach.
         /// </summary>
         private void _initData()
         {
-            cameraKey = Registry.CurrentUser.OpenSubKey(regPath, true);
-
-            if (cameraKey != null)
-            {
-                var subKeys = cameraKey.GetSubKeyNames();
-                for (int i = 0; i < subKeys.Length; i++)
-                {
-                    var cameraRegKey = Registry.CurrentUser.OpenSubKey(regPath + "\\" + subKeys[i], false);
-                    if (cameraRegKey != null)
-                    {
-                        var cameraConfig = new Dictionary<string, string>();
-                        // String values default to "" when absent. A value stored with a different
-                        // registry type makes these casts throw.
-                        cameraConfig["cameraType"] = (string)cameraRegKey.GetValue("CameraType", "");
-                        cameraConfig["name"] = (string)cameraRegKey.GetValue("Name", "");
-                        cameraConfig["memo"] = (string)cameraRegKey.GetValue("Memo", "");
-                        cameraConfig["ip"] = (string)cameraRegKey.GetValue("IP", "");
-                        // An absent Port reads as 554 and an absent StreamIndex as -1. These
-                        // values must be DWORDs or the int cast throws.
-                        cameraConfig["port"] = ((int)cameraRegKey.GetValue("Port", 554)).ToString();
-                        cameraConfig["username"] = (string)cameraRegKey.GetValue("Username", "");
-                        cameraConfig["password"] = (string)cameraRegKey.GetValue("Password", "");
-                        cameraConfig["cameraPath"] = (string)cameraRegKey.GetValue("CameraPath", "");
-                        cameraConfig["streamIndex"] = ((int)cameraRegKey.GetValue("StreamIndex", -1)).ToString();
-                        // An absent value counts as 1, so it reads as "True". Any stored value
-                        // other than 1 reads as "False".
-                        cameraConfig["previewMode"] = (int)cameraRegKey.GetValue("PreviewMode", 1) == 1 ? "True" : "False";
-                        cameraConfig["udpMode"] = (int)cameraRegKey.GetValue("UdpMode", 1) == 1 ? "True" : "False";
-
-                        // The first brand whose CameraType matches wins, so CameraType strings
-                        // must be unique across brands.
-                        CameraBrand matchingBrand = null;
-                        foreach (var brand in ndiSourceManager.CameraBrands)
-                        {
-                            if (null != brand && brand.CameraType == cameraConfig["cameraType"])
-                            {
-                                matchingBrand = brand;
-                                break;
-                            }
-                        }
-                        if (null != matchingBrand)
-                        {
-                            ndiSourceManager.CameraList.Add(matchingBrand.CreateCameraModel(cameraConfig));
-                            cameraKeyNames.Add(subKeys[i]);
-                        }
-                    }
-                }
-            }
-            else
-            {
-                // On first run this creates the key, so saving always has a parent key to write
-                // under.
-                cameraKey = Registry.CurrentUser.CreateSubKey(regPath);
-            }
+            ndiSourceManager.LoadFromRegistry(regPath);
 
             DataContext = ndiSourceManager;
         }
 
         public NdiSourceManager ndiSourceManager = new NdiSourceManager();
         private string regPath = "SOFTWARE\\NDI\\URLs";
-        /// <summary>
-        /// Names of the subkeys loaded at startup. Saving deletes exactly these before it writes
-        /// the current list.
-        /// </summary>
-        private List<string> cameraKeyNames = new List<string>();
-        private RegistryKey cameraKey;
 
         public MainWindow()
         {
@@ -202,27 +141,9 @@ namespace PrisaDex.NdiSourceManager
             ndiSourceManager.CameraList.Remove(model);
         }
 
-        /// <summary>
-        /// Order matters here. All subkeys loaded at startup are deleted first, then the list is
-        /// written as Camera0 to CameraN-1 in list order. Deletions and reordering are therefore
-        /// reflected by renumbering. Each model closes its own subkey.
-        /// </summary>
         private void SaveCameraDataToRegistry()
         {
-            while (cameraKeyNames.Count > 0)
-            {
-                string keyName = cameraKeyNames[0];
-                cameraKey.DeleteSubKey(keyName);
-                cameraKeyNames.RemoveAt(0);
-            }
-
-            for (int i = 0; i < ndiSourceManager.CameraList.Count; i++)
-            {
-                IpCameraModel model = ndiSourceManager.CameraList[i];
-                string subKeyName = "Camera" + i;
-                RegistryKey subKey = cameraKey.CreateSubKey(subKeyName);
-                model.SaveToRegistry(subKey);
-            }
+            ndiSourceManager.SaveToRegistry();
         }
 
         public void OnMinimizeClicked(object sender, System.Windows.RoutedEventArgs args)
@@ -274,7 +195,7 @@ namespace PrisaDex.NdiSourceManager
                 // Only a focused ListViewItem qualifies. Focus anywhere else gives null and the
                 // key is ignored.
                 ListView listview = GetAncestorOfType<ListView>(focusedItem as ListViewItem);
-                if (listview == null)
+                if (listview == null || listview.SelectedIndex < 0)
                     return;
                 else
                 {

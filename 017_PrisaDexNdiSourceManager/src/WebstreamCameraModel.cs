@@ -68,7 +68,7 @@ namespace PrisaDex.NdiSourceManager
 
         public override object Clone()
         {
-            return new WebstreamCameraModel(CameraName, Memo, Ip);
+            return CopyModes(new WebstreamCameraModel(CameraName, Memo, Ip));
         }
     }
 }
