@@ -33,7 +33,14 @@ namespace Framework.UI
         /// <summary>
         /// The window showing this model while it is open, otherwise null.
         /// </summary>
-        public Window TemplatedDialog { get; private set; }
+        public Window TemplatedDialog
+        {
+            get { return (Window)_templatedDialog; }
+            private set { _templatedDialog = value; }
+        }
+
+        // Held as object, so a model's type loads where WPF is absent (the tests under Mono).
+        private object _templatedDialog;
 
         public abstract object Clone();
 
