@@ -1,4 +1,5 @@
 using Framework.UI;
+using UnifiedDisplayManager = Framework.UI.UnifiedDisplayManager;
 using System;
 using System.Linq;
 using System.Windows;
@@ -261,7 +262,7 @@ namespace PrisaDex.NdiGroupEditor
 			{
 				switch(GroupType)
 				{
-					case GroupType.Sender:
+					case GroupType.Output:
 						return Framework.UI.Localization.LocalizedString.GetStringResource("ConfigureNDIOutputGroup");
 
 					default:

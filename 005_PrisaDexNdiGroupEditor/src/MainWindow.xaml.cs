@@ -515,7 +515,7 @@ namespace PrisaDex.NdiGroupEditor
                 // Devices other than NDI and Vaddio sources go to the plugin JSON only when that
                 // file exists; otherwise they are written to the memo file and the IP list like
                 // the others.
-                if (deviceModel.Device.DeviceType != NetworkDeviceType.NdiSource &&
+                if (deviceModel.Device.DeviceType != NetworkDeviceType.NDISource &&
                     deviceModel.Device.DeviceType != NetworkDeviceType.VaddioSource &&
                     networkConfigExists)
                 {
