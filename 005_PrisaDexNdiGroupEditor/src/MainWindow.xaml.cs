@@ -175,10 +175,10 @@ namespace PrisaDex.NdiGroupEditor
                         int.TryParse(element?.Attribute("device_type")?.Value, out int deviceType);
 
                         _ = bool.TryParse(element?.Attribute("use_security")?.Value, out useSecurityData);
-                        // For secure entries the stored ip is also kept as the encoded address;
-                        // otherwise the encoded address is null.
+                        // For secure entries the stored ip is the encoded address and display_ip the
+                        // shown one; otherwise the encoded address is null.
                         string encodedDeviceIp = useSecurityData ? ipData : null;
-                        ndiGroupManager.NetworkList.Add(new NetworkModel(ipData, deviceNameData, deviceChan, (NetworkDeviceType)deviceType, useSecurityData, encodedDeviceIp));
+                        ndiGroupManager.NetworkList.Add(new NetworkModel(useSecurityData ? displayIp : ipData, deviceNameData, deviceChan, (NetworkDeviceType)deviceType, useSecurityData, encodedDeviceIp));
                     }
                 }
                 catch (Exception)
@@ -538,7 +538,10 @@ namespace PrisaDex.NdiGroupEditor
                 {
                     string networkIP = deviceModel.Ip;
                     networkIPs = networkIPs + networkIP + ",";
-                    networkElem.Add(new XElement("memo", new XAttribute("ip", networkIP), new XAttribute("device_name", networkName), new XAttribute("device_channel", networkChannel), new XAttribute("device_type", deviceType)));
+                    // As in the plugin file, a secure device with an encoded address stores that
+                    // address as ip and the visible one as display_ip.
+                    string memoIP = useSecurityConnection && !string.IsNullOrEmpty(deviceModel.EncodedDeviceIp) ? deviceModel.EncodedDeviceIp : networkIP;
+                    networkElem.Add(new XElement("memo", new XAttribute("ip", memoIP), new XAttribute("display_ip", networkIP), new XAttribute("device_name", networkName), new XAttribute("device_channel", networkChannel), new XAttribute("device_type", deviceType), new XAttribute("use_security", useSecurityConnection)));
                 }
             }
 
