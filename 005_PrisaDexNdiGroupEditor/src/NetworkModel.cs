@@ -405,7 +405,7 @@ namespace PrisaDex.NdiGroupEditor
             var pwBox = parameter as PasswordBox;
             if (this.UseSecureConnection && pwBox != null)
             {
-                if (this.Username?.Length < 3)
+                if ((this.Username?.Length ?? 0) < 3)
                 {
                     System.Windows.Forms.MessageBox.Show("Username must be at least 3 characters long.");
                     return;

@@ -31,9 +31,16 @@ namespace Framework.UI
         public bool? DialogResult { get; set; }
 
         /// <summary>
-        /// The window showing this model while it is open, otherwise null.
+        /// The window showing this model while it is open, otherwise null. Held as an object so
+        /// that models load where WPF is absent (the tests under Mono).
         /// </summary>
-        public Window TemplatedDialog { get; private set; }
+        public Window TemplatedDialog
+        {
+            get { return (Window)_templatedDialog; }
+            private set { _templatedDialog = value; }
+        }
+
+        private object _templatedDialog;
 
         public abstract object Clone();
 
