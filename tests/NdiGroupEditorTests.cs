@@ -31,11 +31,14 @@ namespace FrontEnd.Tests
         public void GroupsComeBackFromTheFileAndFromTheRegistryAlone()
         {
             Reset();
+            File.WriteAllText(Constants.NET_CONFIG_PATH, "{\"ndi\":{\"rudp\":{\"recv\":{\"enable\":true}}}}");
             var config = NdiConfig.Load();
             config.ndi.groups.send = "Public," + new GroupModel("St,udio", "", GroupType.Output).Name + ",";
             config.ndi.groups.recv = "Public,";
             config.Save(false);
             Assert.Equal("Public,Studio,", NdiConfig.Load().ndi.groups.send);
+            // Keys under "ndi" that the program does not know are kept.
+            Assert.Contains("rudp", File.ReadAllText(Constants.NET_CONFIG_PATH));
 
             File.Delete(Constants.NET_CONFIG_PATH);
             var fromRegistry = NdiConfig.Load();
