@@ -314,7 +314,7 @@ namespace Components.UI.LiveStory
             }
         }
 
-        public String FindFile(String fileName, DirectoryProperties.ShortcutType type)
+        public String FindFile(String fileName, DirectoryProperties.ShortcutType type = DirectoryProperties.ShortcutType.Unknown)
         {
             if (_parser == null)
                 return String.Empty;

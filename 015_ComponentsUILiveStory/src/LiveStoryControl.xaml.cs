@@ -18,8 +18,6 @@ using System.Xml.Linq;
 using Components.UI.AudioMixer;
 using Components.UI.Config;
 using Components.UI.Controls;
-using Components.UI.Controls.DynamicValue;
-using Components.UI.Controls.Generated;
 using Components.UI.Controls.Utilities;
 using Components.UI.DDR;
 using Components.UI.Shortcuts;
@@ -29,14 +27,10 @@ using Components.UI.Services;
 using Components.UI.Macros.Actions;
 using Components.UI.WindowedControls;
 using Components.UI.Macros.MacroScript;
-using Components.Strings.Tools;
 using Framework.UI;
 using Framework.UI.Localization;
-using Framework.UI.Resources;
 using FrameWork.Versions.CLR;
-using Framework.Debug;
 using Microsoft.Win32;
-using WindowsOpenXML;
 
 namespace Components.UI.LiveStory
 {

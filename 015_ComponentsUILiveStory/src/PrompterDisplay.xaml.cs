@@ -21,7 +21,6 @@ using Components.UI.Config;
 using Components.UI.Shortcuts;
 using Components.UI.Styles;
 using Components.UI.Switcher;
-using Framework.Debug.CLR;
 using Framework.UI;
 using Framework.UI.Localization;
 using Framework.UI.Video.DataLink;

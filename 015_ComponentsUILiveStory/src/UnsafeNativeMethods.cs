@@ -1,4 +1,3 @@
-using Framework.Versions;
 using System;
 using System.Runtime.InteropServices;
 using System.Security;
