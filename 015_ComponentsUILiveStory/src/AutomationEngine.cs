@@ -13,6 +13,7 @@ using Components.UI.Shortcuts;
 using Components.UI.Switcher;
 using Components.UI.Switcher.Interfaces;
 using Framework.UI;
+using Framework.Publishing;
 using Framework.UI.Video.DataLink;
 using Processing.FuzzyCommands.CLR;
 namespace Components.UI.LiveStory {

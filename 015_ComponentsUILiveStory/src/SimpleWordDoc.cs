@@ -15,6 +15,7 @@ using Components.UI.Macros;
 using Components.UI.Shortcuts;
 using Components.UI.Config;
 using Processing.FuzzyCommands.CLR;
+using Framework.Publishing;
 using System.Windows.Data;
 using Processing.Text.CLR;
 
@@ -252,12 +253,12 @@ namespace Components.UI.LiveStory
             catch (IOException ioEx)
             {
                 NotificationSystem.Instance.AddMessage(ioEx.Message, PriorityLevel.Critical);
-                Controls.ExceptionLogger.LogException(ioEx);
+                ExceptionLogger.LogException(ioEx);
                 Error = true;
             }
             catch (Exception ex)
             {
-                Controls.ExceptionLogger.LogException(ex);
+                ExceptionLogger.LogException(ex);
                 Error = true;
             }
 

@@ -70,6 +70,14 @@ namespace Components.UI.Shortcuts
 			return values != null && values.TryGetValue(name, out value) ? value : null;
 		}
 
+		/// <summary>
+		/// Sets the plain value, replacing any named values.
+		/// </summary>
+		public void SetValue(object value)
+		{
+			Value = value;
+		}
+
 		public void SetValue(string name, object value)
 		{
 			var values = Value as Dictionary<string, object>;
