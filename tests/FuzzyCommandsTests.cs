@@ -11,7 +11,7 @@ public class FuzzyCommandsTests
     {
         var parser = new FuzzyParser("en", null);
         string dir = Path.GetTempPath();
-        parser.AssignFiles(new List<FileInfo> { new FileInfo(Path.Combine(dir, "Intro Package.mp4")), new FileInfo(Path.Combine(dir, "Weather 2024.mov")) }, DirectoryProperties.ShortcutType.Video);
+        parser.AssignFiles(new List<FileInfo> { new FileInfo(Path.Combine(dir, "Intro Package.mp4")), new FileInfo(Path.Combine(dir, "Weather 2024.mov")), new FileInfo(Path.Combine(dir, "Roll Call.mp4")) }, DirectoryProperties.ShortcutType.Video);
         parser.AssignFiles(new List<FileInfo> { new FileInfo(Path.Combine(dir, "Slanted Broadcast.livegfx")) }, DirectoryProperties.ShortcutType.CGMedia);
         parser.AssignMacros(new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("{7}", "Opening Titles") });
         parser.AssignPtzPresets(new List<PtzData> { new PtzData { Alias = "Camera 2 Wide", Index = 3, InputSwitcherId = "input2", InputShortcutPrefix = "ptz2" } });
@@ -48,6 +48,7 @@ public class FuzzyCommandsTests
         Assert.EndsWith("Intro Package.mp4", c.Filename);
         Assert.Equal(new[] { "ddr2_select_clip=1", "ddr2_play=" }, Names(c));
         Assert.Equal("main_background_take", (string)c.AfterMediaShortcuts.Last().Attribute("name"));
+        Assert.EndsWith("Roll Call.mp4", parser.Parse("play roll call").Filename);
     }
 
     [Fact]
@@ -76,6 +77,7 @@ public class FuzzyCommandsTests
         Assert.Equal("Bob Smith", alias.InputAlias);
         parser.AssignInputAlias(alias.InputID, alias.InputAlias);
         Assert.Equal("input1", parser.FindInput("smith").SwitcherId);
+        Assert.False(parser.Parse(" ").Error);
         var unknown = parser.Parse("someone waves");
         Assert.True(unknown.Error);
         Assert.Empty(unknown.Shortcuts);

@@ -140,28 +140,14 @@ namespace Processing.FuzzyCommands.CLR
         public AutomationCommand Parse(String text)
         {
             AutomationCommand command = new AutomationCommand() { OriginalText = text.Trim() };
-
-            // What follows "after" is a command of its own, sent when the played clip ends.
-            String afterText = null;
-            Match after = Regex.Match(text, @"\s+after(wards)?\s+", RegexOptions.IgnoreCase);
-            if (after.Success)
-            {
-                afterText = text.Substring(after.Index + after.Length);
-                text = text.Substring(0, after.Index);
-            }
-
-            // An alias or description is the original text after "as".
-            String asText = null;
-            Match asMatch = Regex.Match(text, @"\s+as\s+", RegexOptions.IgnoreCase);
-            if (asMatch.Success)
-            {
-                asText = text.Substring(asMatch.Index + asMatch.Length).Trim();
-                text = text.Substring(0, asMatch.Index);
-            }
-
             List<String> words = Words(text);
 
-            // The leading command words, fillers among them, give the verb; a noun wins over a verb.
+            // Blank text (as between two separators) asks for nothing.
+            if (words.Count == 0)
+                return command;
+
+            // The leading command words, fillers among them, give the verb; a noun wins over a
+            // verb, and a second verb already belongs to the name ("play roll call").
             Verb? verb = null, noun = null;
             double verbScore = 1.0, nounScore = 1.0;
             int start = 0;
@@ -169,13 +155,15 @@ namespace Processing.FuzzyCommands.CLR
             {
                 double score;
                 Verb found;
-                if (BestWord(words[start], _nouns, out found, out score))
+                if (noun == null && BestWord(words[start], _nouns, out found, out score))
                 {
-                    if (noun == null) { noun = found; nounScore = score; }
+                    noun = found;
+                    nounScore = score;
                 }
-                else if (BestWord(words[start], _verbs, out found, out score))
+                else if (verb == null && BestWord(words[start], _verbs, out found, out score))
                 {
-                    if (verb == null) { verb = found; verbScore = score; }
+                    verb = found;
+                    verbScore = score;
                 }
                 else if (!_fillers.Contains(words[start]))
                     break;
@@ -184,6 +172,21 @@ namespace Processing.FuzzyCommands.CLR
             {
                 verb = noun;
                 verbScore = nounScore;
+            }
+
+            // What follows "after" in a play command is a command of its own, sent when the clip
+            // ends; what follows "as" is the alias or description, as written.
+            String afterText = null, asText = null;
+            Match split = verb == Verb.Play ? Regex.Match(text, @"\s+after(wards)?\s+", RegexOptions.IgnoreCase)
+                : verb == Verb.Alias || verb == Verb.Describe ? Regex.Match(text, @"\s+as\s+", RegexOptions.IgnoreCase) : Match.Empty;
+            if (split.Success)
+            {
+                String tail = text.Substring(split.Index + split.Length).Trim();
+                if (verb == Verb.Play)
+                    afterText = tail;
+                else
+                    asText = tail;
+                words = Words(text.Substring(0, split.Index));
             }
             List<String> rest = words.Skip(start).ToList();
 
