@@ -77,6 +77,8 @@ public class FuzzyCommandsTests
         Assert.Equal("Bob Smith", alias.InputAlias);
         parser.AssignInputAlias(alias.InputID, alias.InputAlias);
         Assert.Equal("input1", parser.FindInput("smith").SwitcherId);
+        parser.AssignInputAlias("input4", "Bob Smith");
+        Assert.Equal("input4", parser.FindInput("bob").SwitcherId);
         Assert.False(parser.Parse(" ").Error);
         var unknown = parser.Parse("someone waves");
         Assert.True(unknown.Error);

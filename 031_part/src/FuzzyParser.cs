@@ -104,8 +104,10 @@ namespace Processing.FuzzyCommands.CLR
                 _comps.SplitAndAddIfUnique(comp.Alias, comp);
         }
 
+        /// <summary>An input has one alias and an alias one input, so earlier pairings of either give way.</summary>
         public void AssignInputAlias(String switcherID, String alias)
         {
+            _aliases.RemoveAll(a => a.Key == switcherID || String.Equals(a.Value, alias, StringComparison.OrdinalIgnoreCase));
             _aliases.SplitAndAddIfUnique(alias, new KeyValuePair<String, String>(switcherID, alias));
         }
 
@@ -537,6 +539,18 @@ namespace Processing.FuzzyCommands.CLR
             {
                 _names.Clear();
                 _owners.Clear();
+            }
+
+            public void RemoveAll(Func<T, bool> owned)
+            {
+                for (int i = _names.Count - 1; i >= 0; i--)
+                {
+                    if (owned(_owners[i]))
+                    {
+                        _names.RemoveAt(i);
+                        _owners.RemoveAt(i);
+                    }
+                }
             }
 
             /// <summary>
