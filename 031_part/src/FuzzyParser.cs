@@ -45,11 +45,11 @@ namespace Processing.FuzzyCommands.CLR
             { "macro", Verb.Macro }, { "preset", Verb.Preset }, { "ptz", Verb.Preset }, { "comp", Verb.Comp }, { "transition", Verb.Transition },
         };
 
-        /// <summary>Input kinds: "camera 2" and "cam2" name input2, "ddr 1" ddr1, "buffer 3" bfr3.</summary>
+        /// <summary>Input kinds: "camera 2" and "cam2" name input2, "ddr 1" ddr1, "buffer 3" bfr3, "me 1" and "v1" v1.</summary>
         private static readonly Dictionary<String, String> _inputKinds = new Dictionary<String, String>
         {
             { "input", "input" }, { "camera", "input" }, { "cam", "input" }, { "ddr", "ddr" }, { "buffer", "bfr" }, { "bfr", "bfr" },
-            { "network", "net" }, { "net", "net" }, { "me", "v" },
+            { "network", "net" }, { "net", "net" }, { "me", "v" }, { "v", "v" },
         };
 
         private static readonly HashSet<String> _fillers = new HashSet<String>
