@@ -6,16 +6,12 @@ using System.Windows.Controls;
 using Components.UI.Config;
 using Components.UI.Controls;
 using Components.UI.Macros.Controls;
-using Components.UI.Macros.Extensions;
-using Components.UI.ScriptLibrary;
 using Components.UI.Shortcuts;
-using Components.UI.UserInterface;
 using Framework.UI.Localization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NeoSmart.AsyncLock;
 using System.IO;
-using Components.UI.Macros.Helpers;
 using System.Data;
 using System.Windows.Input;
 

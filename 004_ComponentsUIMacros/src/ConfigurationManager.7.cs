@@ -16,13 +16,6 @@ namespace Components.UI.Macros
     {
         private enum ExportFileFormat { Xdm = 1, Xlsx, Json, JavaScript }
 
-        private static List<IMacroManagerComponent> ManagerComponents;
-        private static List<IMacroWebInterface> WebInterfaceComponents;
-        private static MacroController LastSelectedItem;
-        internal static List<Gesture> Gestures;
-        private static List<MacroExplorerController> Editors;
-        private static List<Gesture> NonbindableGestures;
-
         /// <summary>
         /// Publishes every enabled surface gesture value to both surface shortcut states as one
         /// "|"-joined list, without duplicates. With no enabled surface gestures, both states are

@@ -2,7 +2,6 @@ using Components.UI.Shortcuts;
 using FrameWork.Communication3.CLR.Experimental;
 using FrameWork.Versions.CLR;
 using NeoSmart.AsyncLock;
-using PI.DMX;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -16,9 +15,6 @@ using System.Windows;
 using System.Xml.Linq;
 using Components.UI.Config;
 using Components.UI.Macros.Input;
-using Framework.Business;
-using Framework.Logic;
-using OSCUtils;
 
 namespace Components.UI.Macros
 {

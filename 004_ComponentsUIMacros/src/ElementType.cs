@@ -3,9 +3,11 @@ namespace Components.UI.Macros {
     /// Kinds of items in the macro tree; gestures are only assigned to Macro items.
     /// </summary>
     public enum ElementType {
+        None,
         SystemFolder,
         SessionFolder,
         Folder,
-        Macro
+        Macro,
+        Search
     }
 }

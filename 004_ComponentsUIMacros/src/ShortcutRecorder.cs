@@ -8,8 +8,6 @@ using System.Xml.Linq;
 
 namespace Components.UI.Macros
 {
-    internal delegate void ShortcutRecorderEventHandler(double time, CommunicationsMessage message);
-
     /// <summary>
     /// Recording is shared across instances: IsRecording means membership in the static Recorders
     /// list, and every recorder in it receives each recorded shortcut.

@@ -9,7 +9,6 @@ using System.Collections.Specialized;
 using System.Windows.Data;
 using System.Linq;
 using System.Windows.Threading;
-using FrameWork.Communication.CLR;
 
 namespace Components.UI.Macros.ViewModels
 {
