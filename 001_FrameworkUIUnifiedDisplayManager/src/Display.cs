@@ -167,6 +167,8 @@ namespace Framework.UI.UnifiedDisplayManager
         public int Top { get { return Bounds.Top; } }
         public int Width { get { return Bounds.Width; } }
         public int Height { get { return Bounds.Height; } }
+        public int Right { get { return Bounds.Right; } }
+        public int Bottom { get { return Bounds.Bottom; } }
         public int Frequency { get; private set; }
 
         public DisplayMode(Rectangle bounds, int frequency)

@@ -16,6 +16,12 @@ namespace Components.UI.Macros
         public bool ForceNotification { get; set; }
         public Dispatcher Dispatcher { get; private set; }
 
+        /// <summary>
+        /// Set while the object only moves within a collection: RemoveNotificationHandler then
+        /// keeps the handlers.
+        /// </summary>
+        public bool IgnoreRemoveHandlers { get; set; }
+
         protected BaseNotifier()
         {
             this.SyncObject = new object();
@@ -42,10 +48,14 @@ namespace Components.UI.Macros
         }
 
         /// <summary>
-        /// Detaches every PropertyChanged handler.
+        /// Detaches every PropertyChanged handler, unless IgnoreRemoveHandlers is set.
         /// </summary>
         public void RemoveNotificationHandler()
         {
+            if (this.IgnoreRemoveHandlers)
+            {
+                return;
+            }
             this.PropertyChanged = null;
         }
     }

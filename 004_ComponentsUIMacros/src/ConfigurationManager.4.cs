@@ -914,7 +914,7 @@ public sealed partial class ConfigurationManager
                     SelectedItems.Remove(controller);
                     // Control-click on a selected item toggles it off, and the anchor falls back
                     // to the last remaining selection, or null.
-                    LastSelectedItem = System.Extensions.LastOrDefault(SelectedItems);
+                    LastSelectedItem = SelectedItems.LastOrDefault();
                 }
                 else
                 {

@@ -1033,7 +1033,7 @@ namespace Components.UI.Macros
                             else
                             {
                                 // Only the current format keeps favorite flags on import.
-                                controller = MacroController.Parse(element, allowFavorite: true);
+                                controller = MacroController.Parse(element);
                             }
                             if (controller != null)
                             {

@@ -87,7 +87,7 @@ namespace Components.UI.Macros
 				{
 					foreach (MacroController item in Controller.Items)
 					{
-						if (item.Type == ItemTypes.Folder)
+						if (item.Type == ElementType.Folder)
 						{
 							ConfigurationManager.SelectFolder(item, true);
 							break;
@@ -305,7 +305,7 @@ namespace Components.UI.Macros
 			// else already handled stops here.
 			if (!e.Handled || systemEventHandled)
 			{
-				e.Handled = InputHandler.ProcessKeyCombo(e) > 0;
+				e.Handled = Macros.InputHandler.ProcessKeyCombo(e) > 0;
 			}
 		}
 
