@@ -66,7 +66,7 @@ namespace Framework.UI.Video.Launcher
 			}
 		}
 
-		[VmBinding("DirectoriesList")]
+		[VmBinding("DirectoryPairList")]
 		public ThreadSafeObservableCollection<Directory> Directories
 		{
 			get { return _Directories; }
@@ -217,7 +217,7 @@ namespace Framework.UI.Video.Launcher
 			: base(owner, parent)
 		{ }
 
-		[VmBinding]
+		[VmBinding("NoChannels")]
 		public int NumChannels
 		{
 			get { return _NumChannels; }

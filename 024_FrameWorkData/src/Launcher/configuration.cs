@@ -27,8 +27,8 @@ namespace FrameWork.Data.Launcher {
   public sealed partial class configuration : pb::GeneratedMessageLite<configuration, configuration.Builder> {
     private configuration() { }
     private static readonly configuration defaultInstance = new configuration().MakeReadOnly();
-    private static readonly string[] _configurationFieldNames = new string[] { "audio_settings", "directory_pair", "video_settings" };
-    private static readonly uint[] _configurationFieldTags = new uint[] { 18, 26, 10 };
+    private static readonly string[] _configurationFieldNames = new string[] { "audio_settings", "directory_pair", "session_name", "session_tag", "video_settings" };
+    private static readonly uint[] _configurationFieldTags = new uint[] { 18, 26, 34, 42, 10 };
     public static configuration DefaultInstance {
       get { return defaultInstance; }
     }
@@ -48,8 +48,8 @@ namespace FrameWork.Data.Launcher {
       public sealed partial class video_settings_type : pb::GeneratedMessageLite<video_settings_type, video_settings_type.Builder> {
         private video_settings_type() { }
         private static readonly video_settings_type defaultInstance = new video_settings_type().MakeReadOnly();
-        private static readonly string[] _videoSettingsTypeFieldNames = new string[] { "aspect_ratio", "color_coding", "fielded", "frame_rate", "yres" };
-        private static readonly uint[] _videoSettingsTypeFieldTags = new uint[] { 37, 40, 16, 26, 8 };
+        private static readonly string[] _videoSettingsTypeFieldNames = new string[] { "aspect_ratio", "color_coding", "fielded", "frame_rate", "xres", "yres" };
+        private static readonly uint[] _videoSettingsTypeFieldTags = new uint[] { 37, 40, 16, 26, 48, 8 };
         public static video_settings_type DefaultInstance {
           get { return defaultInstance; }
         }
@@ -406,6 +406,16 @@ namespace FrameWork.Data.Launcher {
           get { return colorCoding_; }
         }
 
+        public const int XresFieldNumber = 6;
+        private bool hasXres;
+        private int xres_ = 0;
+        public bool HasXres {
+          get { return hasXres; }
+        }
+        public int Xres {
+          get { return xres_; }
+        }
+
         public override bool IsInitialized {
           get {
             return true;
@@ -416,7 +426,7 @@ namespace FrameWork.Data.Launcher {
           int size = SerializedSize;
           string[] field_names = _videoSettingsTypeFieldNames;
           if (hasYres) {
-            output.WriteInt32(1, field_names[4], Yres);
+            output.WriteInt32(1, field_names[5], Yres);
           }
           if (hasFielded) {
             output.WriteBool(2, field_names[2], Fielded);
@@ -429,6 +439,9 @@ namespace FrameWork.Data.Launcher {
           }
           if (hasColorCoding) {
             output.WriteEnum(5, field_names[1], (int) ColorCoding, ColorCoding);
+          }
+          if (hasXres) {
+            output.WriteInt32(6, field_names[4], Xres);
           }
         }
 
@@ -454,6 +467,9 @@ namespace FrameWork.Data.Launcher {
             if (hasColorCoding) {
               size += pb::CodedOutputStream.ComputeEnumSize(5, (int) ColorCoding);
             }
+            if (hasXres) {
+              size += pb::CodedOutputStream.ComputeInt32Size(6, Xres);
+            }
             memoizedSerializedSize = size;
             return size;
           }
@@ -466,6 +482,7 @@ namespace FrameWork.Data.Launcher {
           if (hasFrameRate) hash ^= frameRate_.GetHashCode();
           if (hasAspectRatio) hash ^= aspectRatio_.GetHashCode();
           if (hasColorCoding) hash ^= colorCoding_.GetHashCode();
+          if (hasXres) hash ^= xres_.GetHashCode();
           return hash;
         }
 
@@ -477,6 +494,7 @@ namespace FrameWork.Data.Launcher {
           if (hasFrameRate != other.hasFrameRate || (hasFrameRate && !frameRate_.Equals(other.frameRate_))) return false;
           if (hasAspectRatio != other.hasAspectRatio || (hasAspectRatio && !aspectRatio_.Equals(other.aspectRatio_))) return false;
           if (hasColorCoding != other.hasColorCoding || (hasColorCoding && !colorCoding_.Equals(other.colorCoding_))) return false;
+          if (hasXres != other.hasXres || (hasXres && !xres_.Equals(other.xres_))) return false;
           return true;
         }
 
@@ -486,6 +504,7 @@ namespace FrameWork.Data.Launcher {
           PrintField("frame_rate", hasFrameRate, frameRate_, writer);
           PrintField("aspect_ratio", hasAspectRatio, aspectRatio_, writer);
           PrintField("color_coding", hasColorCoding, colorCoding_, writer);
+          PrintField("xres", hasXres, xres_, writer);
         }
 
         public static video_settings_type ParseFrom(pb::ByteString data) {
@@ -594,6 +613,9 @@ namespace FrameWork.Data.Launcher {
             if (other.HasColorCoding) {
               ColorCoding = other.ColorCoding;
             }
+            if (other.HasXres) {
+              Xres = other.Xres;
+            }
             return this;
           }
 
@@ -653,6 +675,10 @@ namespace FrameWork.Data.Launcher {
                     result.hasColorCoding = true;
                   } else if(unknown is int) {
                   }
+                  break;
+                }
+                case 48: {
+                  result.hasXres = input.ReadInt32(ref result.xres_);
                   break;
                 }
               }
@@ -780,6 +806,26 @@ namespace FrameWork.Data.Launcher {
             return this;
           }
 
+          public bool HasXres {
+            get { return result.hasXres; }
+          }
+          public int Xres {
+            get { return result.Xres; }
+            set { SetXres(value); }
+          }
+          public Builder SetXres(int value) {
+            PrepareBuilder();
+            result.hasXres = true;
+            result.xres_ = value;
+            return this;
+          }
+          public Builder ClearXres() {
+            PrepareBuilder();
+            result.hasXres = false;
+            result.xres_ = 0;
+            return this;
+          }
+
         }
         static video_settings_type() {
           object.ReferenceEquals(global::FrameWork.Data.Launcher.LauncherConfiguration.Descriptor, null);
@@ -790,8 +836,8 @@ namespace FrameWork.Data.Launcher {
       public sealed partial class audio_settings_type : pb::GeneratedMessageLite<audio_settings_type, audio_settings_type.Builder> {
         private audio_settings_type() { }
         private static readonly audio_settings_type defaultInstance = new audio_settings_type().MakeReadOnly();
-        private static readonly string[] _audioSettingsTypeFieldNames = new string[] { "no_channels" };
-        private static readonly uint[] _audioSettingsTypeFieldTags = new uint[] { 8 };
+        private static readonly string[] _audioSettingsTypeFieldNames = new string[] { "no_channels", "sample_rate" };
+        private static readonly uint[] _audioSettingsTypeFieldTags = new uint[] { 8, 16 };
         public static audio_settings_type DefaultInstance {
           get { return defaultInstance; }
         }
@@ -814,6 +860,16 @@ namespace FrameWork.Data.Launcher {
           get { return noChannels_; }
         }
 
+        public const int SampleRateFieldNumber = 2;
+        private bool hasSampleRate;
+        private int sampleRate_ = 0;
+        public bool HasSampleRate {
+          get { return hasSampleRate; }
+        }
+        public int SampleRate {
+          get { return sampleRate_; }
+        }
+
         public override bool IsInitialized {
           get {
             return true;
@@ -825,6 +881,9 @@ namespace FrameWork.Data.Launcher {
           string[] field_names = _audioSettingsTypeFieldNames;
           if (hasNoChannels) {
             output.WriteInt32(1, field_names[0], NoChannels);
+          }
+          if (hasSampleRate) {
+            output.WriteInt32(2, field_names[1], SampleRate);
           }
         }
 
@@ -838,6 +897,9 @@ namespace FrameWork.Data.Launcher {
             if (hasNoChannels) {
               size += pb::CodedOutputStream.ComputeInt32Size(1, NoChannels);
             }
+            if (hasSampleRate) {
+              size += pb::CodedOutputStream.ComputeInt32Size(2, SampleRate);
+            }
             memoizedSerializedSize = size;
             return size;
           }
@@ -846,6 +908,7 @@ namespace FrameWork.Data.Launcher {
         public override int GetHashCode() {
           int hash = GetType().GetHashCode();
           if (hasNoChannels) hash ^= noChannels_.GetHashCode();
+          if (hasSampleRate) hash ^= sampleRate_.GetHashCode();
           return hash;
         }
 
@@ -853,11 +916,13 @@ namespace FrameWork.Data.Launcher {
           audio_settings_type other = obj as audio_settings_type;
           if (other == null) return false;
           if (hasNoChannels != other.hasNoChannels || (hasNoChannels && !noChannels_.Equals(other.noChannels_))) return false;
+          if (hasSampleRate != other.hasSampleRate || (hasSampleRate && !sampleRate_.Equals(other.sampleRate_))) return false;
           return true;
         }
 
         public override void PrintTo(global::System.IO.TextWriter writer) {
           PrintField("no_channels", hasNoChannels, noChannels_, writer);
+          PrintField("sample_rate", hasSampleRate, sampleRate_, writer);
         }
 
         public static audio_settings_type ParseFrom(pb::ByteString data) {
@@ -954,6 +1019,9 @@ namespace FrameWork.Data.Launcher {
             if (other.HasNoChannels) {
               NoChannels = other.NoChannels;
             }
+            if (other.HasSampleRate) {
+              SampleRate = other.SampleRate;
+            }
             return this;
           }
 
@@ -990,6 +1058,10 @@ namespace FrameWork.Data.Launcher {
                   result.hasNoChannels = input.ReadInt32(ref result.noChannels_);
                   break;
                 }
+                case 16: {
+                  result.hasSampleRate = input.ReadInt32(ref result.sampleRate_);
+                  break;
+                }
               }
             }
             return this;
@@ -1012,6 +1084,26 @@ namespace FrameWork.Data.Launcher {
             PrepareBuilder();
             result.hasNoChannels = false;
             result.noChannels_ = 0;
+            return this;
+          }
+
+          public bool HasSampleRate {
+            get { return result.hasSampleRate; }
+          }
+          public int SampleRate {
+            get { return result.SampleRate; }
+            set { SetSampleRate(value); }
+          }
+          public Builder SetSampleRate(int value) {
+            PrepareBuilder();
+            result.hasSampleRate = true;
+            result.sampleRate_ = value;
+            return this;
+          }
+          public Builder ClearSampleRate() {
+            PrepareBuilder();
+            result.hasSampleRate = false;
+            result.sampleRate_ = 0;
             return this;
           }
 
@@ -1356,6 +1448,26 @@ namespace FrameWork.Data.Launcher {
       return directoryPair_[index];
     }
 
+    public const int SessionNameFieldNumber = 4;
+    private bool hasSessionName;
+    private string sessionName_ = "";
+    public bool HasSessionName {
+      get { return hasSessionName; }
+    }
+    public string SessionName {
+      get { return sessionName_; }
+    }
+
+    public const int SessionTagFieldNumber = 5;
+    private bool hasSessionTag;
+    private string sessionTag_ = "";
+    public bool HasSessionTag {
+      get { return hasSessionTag; }
+    }
+    public string SessionTag {
+      get { return sessionTag_; }
+    }
+
     public override bool IsInitialized {
       get {
         return true;
@@ -1366,13 +1478,19 @@ namespace FrameWork.Data.Launcher {
       int size = SerializedSize;
       string[] field_names = _configurationFieldNames;
       if (hasVideoSettings) {
-        output.WriteMessage(1, field_names[2], VideoSettings);
+        output.WriteMessage(1, field_names[4], VideoSettings);
       }
       if (hasAudioSettings) {
         output.WriteMessage(2, field_names[0], AudioSettings);
       }
       if (directoryPair_.Count > 0) {
         output.WriteMessageArray(3, field_names[1], directoryPair_);
+      }
+      if (hasSessionName) {
+        output.WriteString(4, field_names[2], SessionName);
+      }
+      if (hasSessionTag) {
+        output.WriteString(5, field_names[3], SessionTag);
       }
     }
 
@@ -1392,6 +1510,12 @@ namespace FrameWork.Data.Launcher {
         foreach (global::FrameWork.Data.Launcher.configuration.Types.directory_pair_type element in DirectoryPairList) {
           size += pb::CodedOutputStream.ComputeMessageSize(3, element);
         }
+        if (hasSessionName) {
+          size += pb::CodedOutputStream.ComputeStringSize(4, SessionName);
+        }
+        if (hasSessionTag) {
+          size += pb::CodedOutputStream.ComputeStringSize(5, SessionTag);
+        }
         memoizedSerializedSize = size;
         return size;
       }
@@ -1403,6 +1527,8 @@ namespace FrameWork.Data.Launcher {
       if (hasAudioSettings) hash ^= audioSettings_.GetHashCode();
       foreach(global::FrameWork.Data.Launcher.configuration.Types.directory_pair_type i in directoryPair_)
         hash ^= i.GetHashCode();
+      if (hasSessionName) hash ^= sessionName_.GetHashCode();
+      if (hasSessionTag) hash ^= sessionTag_.GetHashCode();
       return hash;
     }
 
@@ -1414,6 +1540,8 @@ namespace FrameWork.Data.Launcher {
       if(directoryPair_.Count != other.directoryPair_.Count) return false;
       for(int ix=0; ix < directoryPair_.Count; ix++)
         if(!directoryPair_[ix].Equals(other.directoryPair_[ix])) return false;
+      if (hasSessionName != other.hasSessionName || (hasSessionName && !sessionName_.Equals(other.sessionName_))) return false;
+      if (hasSessionTag != other.hasSessionTag || (hasSessionTag && !sessionTag_.Equals(other.sessionTag_))) return false;
       return true;
     }
 
@@ -1421,6 +1549,8 @@ namespace FrameWork.Data.Launcher {
       PrintField("video_settings", hasVideoSettings, videoSettings_, writer);
       PrintField("audio_settings", hasAudioSettings, audioSettings_, writer);
       PrintField("directory_pair", directoryPair_, writer);
+      PrintField("session_name", hasSessionName, sessionName_, writer);
+      PrintField("session_tag", hasSessionTag, sessionTag_, writer);
     }
 
     public static configuration ParseFrom(pb::ByteString data) {
@@ -1524,6 +1654,12 @@ namespace FrameWork.Data.Launcher {
         if (other.directoryPair_.Count != 0) {
           result.directoryPair_.Add(other.directoryPair_);
         }
+        if (other.HasSessionName) {
+          SessionName = other.SessionName;
+        }
+        if (other.HasSessionTag) {
+          SessionTag = other.SessionTag;
+        }
         return this;
       }
 
@@ -1576,6 +1712,14 @@ namespace FrameWork.Data.Launcher {
             }
             case 26: {
               input.ReadMessageArray(tag, field_name, result.directoryPair_, global::FrameWork.Data.Launcher.configuration.Types.directory_pair_type.DefaultInstance, extensionRegistry);
+              break;
+            }
+            case 34: {
+              result.hasSessionName = input.ReadString(ref result.sessionName_);
+              break;
+            }
+            case 42: {
+              result.hasSessionTag = input.ReadString(ref result.sessionTag_);
               break;
             }
           }
@@ -1699,6 +1843,48 @@ namespace FrameWork.Data.Launcher {
       public Builder ClearDirectoryPair() {
         PrepareBuilder();
         result.directoryPair_.Clear();
+        return this;
+      }
+
+      public bool HasSessionName {
+        get { return result.hasSessionName; }
+      }
+      public string SessionName {
+        get { return result.SessionName; }
+        set { SetSessionName(value); }
+      }
+      public Builder SetSessionName(string value) {
+        pb::ThrowHelper.ThrowIfNull(value, "value");
+        PrepareBuilder();
+        result.hasSessionName = true;
+        result.sessionName_ = value;
+        return this;
+      }
+      public Builder ClearSessionName() {
+        PrepareBuilder();
+        result.hasSessionName = false;
+        result.sessionName_ = "";
+        return this;
+      }
+
+      public bool HasSessionTag {
+        get { return result.hasSessionTag; }
+      }
+      public string SessionTag {
+        get { return result.SessionTag; }
+        set { SetSessionTag(value); }
+      }
+      public Builder SetSessionTag(string value) {
+        pb::ThrowHelper.ThrowIfNull(value, "value");
+        PrepareBuilder();
+        result.hasSessionTag = true;
+        result.sessionTag_ = value;
+        return this;
+      }
+      public Builder ClearSessionTag() {
+        PrepareBuilder();
+        result.hasSessionTag = false;
+        result.sessionTag_ = "";
         return this;
       }
 

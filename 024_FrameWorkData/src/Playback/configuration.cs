@@ -44,10 +44,470 @@ namespace FrameWork.Data.Playback {
     #region Nested types
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     public static partial class Types {
-      public enum State {
-        Stopped = 0,
-        Playing = 1,
-        Paused = 2,
+      [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+      public sealed partial class state_type : pb::GeneratedMessageLite<state_type, state_type.Builder> {
+        private state_type() { }
+        private static readonly state_type defaultInstance = new state_type().MakeReadOnly();
+        private static readonly string[] _stateTypeFieldNames = new string[] { "duration", "file_name", "is_playing", "position", "start_timecode", "timecode" };
+        private static readonly uint[] _stateTypeFieldTags = new uint[] { 24, 10, 16, 32, 48, 40 };
+        public static state_type DefaultInstance {
+          get { return defaultInstance; }
+        }
+
+        public override state_type DefaultInstanceForType {
+          get { return DefaultInstance; }
+        }
+
+        protected override state_type ThisMessage {
+          get { return this; }
+        }
+
+        public const int FileNameFieldNumber = 1;
+        private bool hasFileName;
+        private string fileName_ = "";
+        public bool HasFileName {
+          get { return hasFileName; }
+        }
+        public string FileName {
+          get { return fileName_; }
+        }
+
+        public const int IsPlayingFieldNumber = 2;
+        private bool hasIsPlaying;
+        private bool isPlaying_ = false;
+        public bool HasIsPlaying {
+          get { return hasIsPlaying; }
+        }
+        public bool IsPlaying {
+          get { return isPlaying_; }
+        }
+
+        public const int DurationFieldNumber = 3;
+        private bool hasDuration;
+        private long duration_ = 0L;
+        public bool HasDuration {
+          get { return hasDuration; }
+        }
+        public long Duration {
+          get { return duration_; }
+        }
+
+        public const int PositionFieldNumber = 4;
+        private bool hasPosition;
+        private long position_ = 0L;
+        public bool HasPosition {
+          get { return hasPosition; }
+        }
+        public long Position {
+          get { return position_; }
+        }
+
+        public const int TimecodeFieldNumber = 5;
+        private bool hasTimecode;
+        private long timecode_ = 0L;
+        public bool HasTimecode {
+          get { return hasTimecode; }
+        }
+        public long Timecode {
+          get { return timecode_; }
+        }
+
+        public const int StartTimecodeFieldNumber = 6;
+        private bool hasStartTimecode;
+        private long startTimecode_ = 0L;
+        public bool HasStartTimecode {
+          get { return hasStartTimecode; }
+        }
+        public long StartTimecode {
+          get { return startTimecode_; }
+        }
+
+        public override bool IsInitialized {
+          get {
+            return true;
+          }
+        }
+
+        public override void WriteTo(pb::ICodedOutputStream output) {
+          int size = SerializedSize;
+          string[] field_names = _stateTypeFieldNames;
+          if (hasFileName) {
+            output.WriteString(1, field_names[1], FileName);
+          }
+          if (hasIsPlaying) {
+            output.WriteBool(2, field_names[2], IsPlaying);
+          }
+          if (hasDuration) {
+            output.WriteInt64(3, field_names[0], Duration);
+          }
+          if (hasPosition) {
+            output.WriteInt64(4, field_names[3], Position);
+          }
+          if (hasTimecode) {
+            output.WriteInt64(5, field_names[5], Timecode);
+          }
+          if (hasStartTimecode) {
+            output.WriteInt64(6, field_names[4], StartTimecode);
+          }
+        }
+
+        private int memoizedSerializedSize = -1;
+        public override int SerializedSize {
+          get {
+            int size = memoizedSerializedSize;
+            if (size != -1) return size;
+
+            size = 0;
+            if (hasFileName) {
+              size += pb::CodedOutputStream.ComputeStringSize(1, FileName);
+            }
+            if (hasIsPlaying) {
+              size += pb::CodedOutputStream.ComputeBoolSize(2, IsPlaying);
+            }
+            if (hasDuration) {
+              size += pb::CodedOutputStream.ComputeInt64Size(3, Duration);
+            }
+            if (hasPosition) {
+              size += pb::CodedOutputStream.ComputeInt64Size(4, Position);
+            }
+            if (hasTimecode) {
+              size += pb::CodedOutputStream.ComputeInt64Size(5, Timecode);
+            }
+            if (hasStartTimecode) {
+              size += pb::CodedOutputStream.ComputeInt64Size(6, StartTimecode);
+            }
+            memoizedSerializedSize = size;
+            return size;
+          }
+        }
+
+        public override int GetHashCode() {
+          int hash = GetType().GetHashCode();
+          if (hasFileName) hash ^= fileName_.GetHashCode();
+          if (hasIsPlaying) hash ^= isPlaying_.GetHashCode();
+          if (hasDuration) hash ^= duration_.GetHashCode();
+          if (hasPosition) hash ^= position_.GetHashCode();
+          if (hasTimecode) hash ^= timecode_.GetHashCode();
+          if (hasStartTimecode) hash ^= startTimecode_.GetHashCode();
+          return hash;
+        }
+
+        public override bool Equals(object obj) {
+          state_type other = obj as state_type;
+          if (other == null) return false;
+          if (hasFileName != other.hasFileName || (hasFileName && !fileName_.Equals(other.fileName_))) return false;
+          if (hasIsPlaying != other.hasIsPlaying || (hasIsPlaying && !isPlaying_.Equals(other.isPlaying_))) return false;
+          if (hasDuration != other.hasDuration || (hasDuration && !duration_.Equals(other.duration_))) return false;
+          if (hasPosition != other.hasPosition || (hasPosition && !position_.Equals(other.position_))) return false;
+          if (hasTimecode != other.hasTimecode || (hasTimecode && !timecode_.Equals(other.timecode_))) return false;
+          if (hasStartTimecode != other.hasStartTimecode || (hasStartTimecode && !startTimecode_.Equals(other.startTimecode_))) return false;
+          return true;
+        }
+
+        public override void PrintTo(global::System.IO.TextWriter writer) {
+          PrintField("file_name", hasFileName, fileName_, writer);
+          PrintField("is_playing", hasIsPlaying, isPlaying_, writer);
+          PrintField("duration", hasDuration, duration_, writer);
+          PrintField("position", hasPosition, position_, writer);
+          PrintField("timecode", hasTimecode, timecode_, writer);
+          PrintField("start_timecode", hasStartTimecode, startTimecode_, writer);
+        }
+
+        public static state_type ParseFrom(pb::ByteString data) {
+          return CreateBuilder().MergeFrom(data).BuildParsed();
+        }
+        public static state_type ParseFrom(byte[] data) {
+          return CreateBuilder().MergeFrom(data).BuildParsed();
+        }
+
+        private state_type MakeReadOnly() {
+          return this;
+        }
+
+        public static Builder CreateBuilder() { return new Builder(); }
+        public override Builder ToBuilder() { return CreateBuilder(this); }
+        public override Builder CreateBuilderForType() { return new Builder(); }
+        public static Builder CreateBuilder(state_type prototype) {
+          return new Builder(prototype);
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public sealed partial class Builder : pb::GeneratedBuilderLite<state_type, Builder> {
+          protected override Builder ThisBuilder {
+            get { return this; }
+          }
+          public Builder() {
+            result = DefaultInstance;
+            resultIsReadOnly = true;
+          }
+          internal Builder(state_type cloneFrom) {
+            result = cloneFrom;
+            resultIsReadOnly = true;
+          }
+
+          private bool resultIsReadOnly;
+          private state_type result;
+
+          private state_type PrepareBuilder() {
+            if (resultIsReadOnly) {
+              state_type original = result;
+              result = new state_type();
+              resultIsReadOnly = false;
+              MergeFrom(original);
+            }
+            return result;
+          }
+
+          public override bool IsInitialized {
+            get { return result.IsInitialized; }
+          }
+
+          protected override state_type MessageBeingBuilt {
+            get { return PrepareBuilder(); }
+          }
+
+          public override Builder Clear() {
+            result = DefaultInstance;
+            resultIsReadOnly = true;
+            return this;
+          }
+
+          public override Builder Clone() {
+            if (resultIsReadOnly) {
+              return new Builder(result);
+            } else {
+              return new Builder().MergeFrom(result);
+            }
+          }
+
+          public override state_type DefaultInstanceForType {
+            get { return global::FrameWork.Data.Playback.configuration.Types.state_type.DefaultInstance; }
+          }
+
+          public override state_type BuildPartial() {
+            if (resultIsReadOnly) {
+              return result;
+            }
+            resultIsReadOnly = true;
+            return result.MakeReadOnly();
+          }
+
+          public override Builder MergeFrom(pb::IMessageLite other) {
+            if (other is state_type) {
+              return MergeFrom((state_type) other);
+            } else {
+              base.MergeFrom(other);
+              return this;
+            }
+          }
+
+          public override Builder MergeFrom(state_type other) {
+            if (other == global::FrameWork.Data.Playback.configuration.Types.state_type.DefaultInstance) return this;
+            PrepareBuilder();
+            if (other.HasFileName) {
+              FileName = other.FileName;
+            }
+            if (other.HasIsPlaying) {
+              IsPlaying = other.IsPlaying;
+            }
+            if (other.HasDuration) {
+              Duration = other.Duration;
+            }
+            if (other.HasPosition) {
+              Position = other.Position;
+            }
+            if (other.HasTimecode) {
+              Timecode = other.Timecode;
+            }
+            if (other.HasStartTimecode) {
+              StartTimecode = other.StartTimecode;
+            }
+            return this;
+          }
+
+          public override Builder MergeFrom(pb::ICodedInputStream input) {
+            return MergeFrom(input, pb::ExtensionRegistry.Empty);
+          }
+
+          public override Builder MergeFrom(pb::ICodedInputStream input, pb::ExtensionRegistry extensionRegistry) {
+            PrepareBuilder();
+            uint tag;
+            string field_name;
+            while (input.ReadTag(out tag, out field_name)) {
+              if(tag == 0 && field_name != null) {
+                int field_ordinal = global::System.Array.BinarySearch(_stateTypeFieldNames, field_name, global::System.StringComparer.Ordinal);
+                if(field_ordinal >= 0)
+                  tag = _stateTypeFieldTags[field_ordinal];
+                else {
+                  ParseUnknownField(input, extensionRegistry, tag, field_name);
+                  continue;
+                }
+              }
+              switch (tag) {
+                case 0: {
+                  throw pb::InvalidProtocolBufferException.InvalidTag();
+                }
+                default: {
+                  if (pb::WireFormat.IsEndGroupTag(tag)) {
+                    return this;
+                  }
+                  ParseUnknownField(input, extensionRegistry, tag, field_name);
+                  break;
+                }
+                case 10: {
+                  result.hasFileName = input.ReadString(ref result.fileName_);
+                  break;
+                }
+                case 16: {
+                  result.hasIsPlaying = input.ReadBool(ref result.isPlaying_);
+                  break;
+                }
+                case 24: {
+                  result.hasDuration = input.ReadInt64(ref result.duration_);
+                  break;
+                }
+                case 32: {
+                  result.hasPosition = input.ReadInt64(ref result.position_);
+                  break;
+                }
+                case 40: {
+                  result.hasTimecode = input.ReadInt64(ref result.timecode_);
+                  break;
+                }
+                case 48: {
+                  result.hasStartTimecode = input.ReadInt64(ref result.startTimecode_);
+                  break;
+                }
+              }
+            }
+            return this;
+          }
+
+          public bool HasFileName {
+            get { return result.hasFileName; }
+          }
+          public string FileName {
+            get { return result.FileName; }
+            set { SetFileName(value); }
+          }
+          public Builder SetFileName(string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.hasFileName = true;
+            result.fileName_ = value;
+            return this;
+          }
+          public Builder ClearFileName() {
+            PrepareBuilder();
+            result.hasFileName = false;
+            result.fileName_ = "";
+            return this;
+          }
+
+          public bool HasIsPlaying {
+            get { return result.hasIsPlaying; }
+          }
+          public bool IsPlaying {
+            get { return result.IsPlaying; }
+            set { SetIsPlaying(value); }
+          }
+          public Builder SetIsPlaying(bool value) {
+            PrepareBuilder();
+            result.hasIsPlaying = true;
+            result.isPlaying_ = value;
+            return this;
+          }
+          public Builder ClearIsPlaying() {
+            PrepareBuilder();
+            result.hasIsPlaying = false;
+            result.isPlaying_ = false;
+            return this;
+          }
+
+          public bool HasDuration {
+            get { return result.hasDuration; }
+          }
+          public long Duration {
+            get { return result.Duration; }
+            set { SetDuration(value); }
+          }
+          public Builder SetDuration(long value) {
+            PrepareBuilder();
+            result.hasDuration = true;
+            result.duration_ = value;
+            return this;
+          }
+          public Builder ClearDuration() {
+            PrepareBuilder();
+            result.hasDuration = false;
+            result.duration_ = 0L;
+            return this;
+          }
+
+          public bool HasPosition {
+            get { return result.hasPosition; }
+          }
+          public long Position {
+            get { return result.Position; }
+            set { SetPosition(value); }
+          }
+          public Builder SetPosition(long value) {
+            PrepareBuilder();
+            result.hasPosition = true;
+            result.position_ = value;
+            return this;
+          }
+          public Builder ClearPosition() {
+            PrepareBuilder();
+            result.hasPosition = false;
+            result.position_ = 0L;
+            return this;
+          }
+
+          public bool HasTimecode {
+            get { return result.hasTimecode; }
+          }
+          public long Timecode {
+            get { return result.Timecode; }
+            set { SetTimecode(value); }
+          }
+          public Builder SetTimecode(long value) {
+            PrepareBuilder();
+            result.hasTimecode = true;
+            result.timecode_ = value;
+            return this;
+          }
+          public Builder ClearTimecode() {
+            PrepareBuilder();
+            result.hasTimecode = false;
+            result.timecode_ = 0L;
+            return this;
+          }
+
+          public bool HasStartTimecode {
+            get { return result.hasStartTimecode; }
+          }
+          public long StartTimecode {
+            get { return result.StartTimecode; }
+            set { SetStartTimecode(value); }
+          }
+          public Builder SetStartTimecode(long value) {
+            PrepareBuilder();
+            result.hasStartTimecode = true;
+            result.startTimecode_ = value;
+            return this;
+          }
+          public Builder ClearStartTimecode() {
+            PrepareBuilder();
+            result.hasStartTimecode = false;
+            result.startTimecode_ = 0L;
+            return this;
+          }
+
+        }
+        static state_type() {
+          object.ReferenceEquals(global::FrameWork.Data.Playback.PlaybackConfiguration.Descriptor, null);
+        }
       }
 
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -55,7 +515,7 @@ namespace FrameWork.Data.Playback {
         private player_type() { }
         private static readonly player_type defaultInstance = new player_type().MakeReadOnly();
         private static readonly string[] _playerTypeFieldNames = new string[] { "audio_destinations", "file_name", "loop", "play", "recue", "resend", "state", "stop", "video_destinations" };
-        private static readonly uint[] _playerTypeFieldTags = new uint[] { 74, 10, 32, 16, 40, 48, 56, 24, 66 };
+        private static readonly uint[] _playerTypeFieldTags = new uint[] { 74, 10, 32, 16, 40, 48, 58, 24, 66 };
         public static player_type DefaultInstance {
           get { return defaultInstance; }
         }
@@ -130,12 +590,12 @@ namespace FrameWork.Data.Playback {
 
         public const int StateFieldNumber = 7;
         private bool hasState;
-        private global::FrameWork.Data.Playback.configuration.Types.State state_ = global::FrameWork.Data.Playback.configuration.Types.State.Stopped;
+        private global::FrameWork.Data.Playback.configuration.Types.state_type state_;
         public bool HasState {
           get { return hasState; }
         }
-        public global::FrameWork.Data.Playback.configuration.Types.State State {
-          get { return state_; }
+        public global::FrameWork.Data.Playback.configuration.Types.state_type State {
+          get { return state_ ?? global::FrameWork.Data.Playback.configuration.Types.state_type.DefaultInstance; }
         }
 
         public const int VideoDestinationsFieldNumber = 8;
@@ -190,7 +650,7 @@ namespace FrameWork.Data.Playback {
             output.WriteBool(6, field_names[5], Resend);
           }
           if (hasState) {
-            output.WriteEnum(7, field_names[6], (int) State, State);
+            output.WriteMessage(7, field_names[6], State);
           }
           if (videoDestinations_.Count > 0) {
             output.WriteStringArray(8, field_names[8], videoDestinations_);
@@ -226,7 +686,7 @@ namespace FrameWork.Data.Playback {
               size += pb::CodedOutputStream.ComputeBoolSize(6, Resend);
             }
             if (hasState) {
-              size += pb::CodedOutputStream.ComputeEnumSize(7, (int) State);
+              size += pb::CodedOutputStream.ComputeMessageSize(7, State);
             }
             {
               int dataSize = 0;
@@ -408,7 +868,7 @@ namespace FrameWork.Data.Playback {
               Resend = other.Resend;
             }
             if (other.HasState) {
-              State = other.State;
+              MergeState(other.State);
             }
             if (other.videoDestinations_.Count != 0) {
               result.videoDestinations_.Add(other.videoDestinations_);
@@ -472,12 +932,13 @@ namespace FrameWork.Data.Playback {
                   result.hasResend = input.ReadBool(ref result.resend_);
                   break;
                 }
-                case 56: {
-                  object unknown;
-                  if(input.ReadEnum(ref result.state_, out unknown)) {
-                    result.hasState = true;
-                  } else if(unknown is int) {
+                case 58: {
+                  global::FrameWork.Data.Playback.configuration.Types.state_type.Builder subBuilder = global::FrameWork.Data.Playback.configuration.Types.state_type.CreateBuilder();
+                  if (result.hasState) {
+                    subBuilder.MergeFrom(State);
                   }
+                  input.ReadMessage(subBuilder, extensionRegistry);
+                  State = subBuilder.BuildPartial();
                   break;
                 }
                 case 66: {
@@ -617,20 +1078,40 @@ namespace FrameWork.Data.Playback {
           public bool HasState {
             get { return result.hasState; }
           }
-          public global::FrameWork.Data.Playback.configuration.Types.State State {
+          public global::FrameWork.Data.Playback.configuration.Types.state_type State {
             get { return result.State; }
             set { SetState(value); }
           }
-          public Builder SetState(global::FrameWork.Data.Playback.configuration.Types.State value) {
+          public Builder SetState(global::FrameWork.Data.Playback.configuration.Types.state_type value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
             PrepareBuilder();
             result.hasState = true;
             result.state_ = value;
             return this;
           }
+          public Builder SetState(global::FrameWork.Data.Playback.configuration.Types.state_type.Builder builderForValue) {
+            pb::ThrowHelper.ThrowIfNull(builderForValue, "builderForValue");
+            PrepareBuilder();
+            result.hasState = true;
+            result.state_ = builderForValue.Build();
+            return this;
+          }
+          public Builder MergeState(global::FrameWork.Data.Playback.configuration.Types.state_type value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            if (result.hasState &&
+              result.state_ != global::FrameWork.Data.Playback.configuration.Types.state_type.DefaultInstance) {
+                result.state_ = global::FrameWork.Data.Playback.configuration.Types.state_type.CreateBuilder(result.state_).MergeFrom(value).BuildPartial();
+            } else {
+              result.state_ = value;
+            }
+            result.hasState = true;
+            return this;
+          }
           public Builder ClearState() {
             PrepareBuilder();
             result.hasState = false;
-            result.state_ = global::FrameWork.Data.Playback.configuration.Types.State.Stopped;
+            result.state_ = null;
             return this;
           }
 

@@ -45,8 +45,8 @@ namespace FrameWork.Data.Switcher {
       public sealed partial class video_source_type : pb::GeneratedMessageLite<video_source_type, video_source_type.Builder> {
         private video_source_type() { }
         private static readonly video_source_type defaultInstance = new video_source_type().MakeReadOnly();
-        private static readonly string[] _videoSourceTypeFieldNames = new string[] { "audio_row_number", "audio_type", "enabled", "video_row_number", "video_type", "window_procamp_number", "window_settings" };
-        private static readonly uint[] _videoSourceTypeFieldTags = new uint[] { 40, 32, 8, 24, 16, 56, 50 };
+        private static readonly string[] _videoSourceTypeFieldNames = new string[] { "audio_row_number", "audio_type", "enabled", "rect", "video_row_number", "video_type", "window_procamp_number", "window_settings" };
+        private static readonly uint[] _videoSourceTypeFieldTags = new uint[] { 40, 32, 8, 66, 24, 16, 56, 50 };
         public static video_source_type DefaultInstance {
           get { return defaultInstance; }
         }
@@ -61,6 +61,379 @@ namespace FrameWork.Data.Switcher {
 
         #region Nested types
         public static partial class Types {
+          [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+          public sealed partial class rect_type : pb::GeneratedMessageLite<rect_type, rect_type.Builder> {
+            private rect_type() { }
+            private static readonly rect_type defaultInstance = new rect_type().MakeReadOnly();
+            private static readonly string[] _rectTypeFieldNames = new string[] { "bottom", "left", "right", "top" };
+            private static readonly uint[] _rectTypeFieldTags = new uint[] { 32, 8, 24, 16 };
+            public static rect_type DefaultInstance {
+              get { return defaultInstance; }
+            }
+
+            public override rect_type DefaultInstanceForType {
+              get { return DefaultInstance; }
+            }
+
+            protected override rect_type ThisMessage {
+              get { return this; }
+            }
+
+            public const int LeftFieldNumber = 1;
+            private bool hasLeft;
+            private int left_ = 0;
+            public bool HasLeft {
+              get { return hasLeft; }
+            }
+            public int Left {
+              get { return left_; }
+            }
+
+            public const int TopFieldNumber = 2;
+            private bool hasTop;
+            private int top_ = 0;
+            public bool HasTop {
+              get { return hasTop; }
+            }
+            public int Top {
+              get { return top_; }
+            }
+
+            public const int RightFieldNumber = 3;
+            private bool hasRight;
+            private int right_ = 0;
+            public bool HasRight {
+              get { return hasRight; }
+            }
+            public int Right {
+              get { return right_; }
+            }
+
+            public const int BottomFieldNumber = 4;
+            private bool hasBottom;
+            private int bottom_ = 0;
+            public bool HasBottom {
+              get { return hasBottom; }
+            }
+            public int Bottom {
+              get { return bottom_; }
+            }
+
+            public override bool IsInitialized {
+              get {
+                return true;
+              }
+            }
+
+            public override void WriteTo(pb::ICodedOutputStream output) {
+              int size = SerializedSize;
+              string[] field_names = _rectTypeFieldNames;
+              if (hasLeft) {
+                output.WriteInt32(1, field_names[1], Left);
+              }
+              if (hasTop) {
+                output.WriteInt32(2, field_names[3], Top);
+              }
+              if (hasRight) {
+                output.WriteInt32(3, field_names[2], Right);
+              }
+              if (hasBottom) {
+                output.WriteInt32(4, field_names[0], Bottom);
+              }
+            }
+
+            private int memoizedSerializedSize = -1;
+            public override int SerializedSize {
+              get {
+                int size = memoizedSerializedSize;
+                if (size != -1) return size;
+
+                size = 0;
+                if (hasLeft) {
+                  size += pb::CodedOutputStream.ComputeInt32Size(1, Left);
+                }
+                if (hasTop) {
+                  size += pb::CodedOutputStream.ComputeInt32Size(2, Top);
+                }
+                if (hasRight) {
+                  size += pb::CodedOutputStream.ComputeInt32Size(3, Right);
+                }
+                if (hasBottom) {
+                  size += pb::CodedOutputStream.ComputeInt32Size(4, Bottom);
+                }
+                memoizedSerializedSize = size;
+                return size;
+              }
+            }
+
+            public override int GetHashCode() {
+              int hash = GetType().GetHashCode();
+              if (hasLeft) hash ^= left_.GetHashCode();
+              if (hasTop) hash ^= top_.GetHashCode();
+              if (hasRight) hash ^= right_.GetHashCode();
+              if (hasBottom) hash ^= bottom_.GetHashCode();
+              return hash;
+            }
+
+            public override bool Equals(object obj) {
+              rect_type other = obj as rect_type;
+              if (other == null) return false;
+              if (hasLeft != other.hasLeft || (hasLeft && !left_.Equals(other.left_))) return false;
+              if (hasTop != other.hasTop || (hasTop && !top_.Equals(other.top_))) return false;
+              if (hasRight != other.hasRight || (hasRight && !right_.Equals(other.right_))) return false;
+              if (hasBottom != other.hasBottom || (hasBottom && !bottom_.Equals(other.bottom_))) return false;
+              return true;
+            }
+
+            public override void PrintTo(global::System.IO.TextWriter writer) {
+              PrintField("left", hasLeft, left_, writer);
+              PrintField("top", hasTop, top_, writer);
+              PrintField("right", hasRight, right_, writer);
+              PrintField("bottom", hasBottom, bottom_, writer);
+            }
+
+            public static rect_type ParseFrom(pb::ByteString data) {
+              return CreateBuilder().MergeFrom(data).BuildParsed();
+            }
+            public static rect_type ParseFrom(byte[] data) {
+              return CreateBuilder().MergeFrom(data).BuildParsed();
+            }
+
+            private rect_type MakeReadOnly() {
+              return this;
+            }
+
+            public static Builder CreateBuilder() { return new Builder(); }
+            public override Builder ToBuilder() { return CreateBuilder(this); }
+            public override Builder CreateBuilderForType() { return new Builder(); }
+            public static Builder CreateBuilder(rect_type prototype) {
+              return new Builder(prototype);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            public sealed partial class Builder : pb::GeneratedBuilderLite<rect_type, Builder> {
+              protected override Builder ThisBuilder {
+                get { return this; }
+              }
+              public Builder() {
+                result = DefaultInstance;
+                resultIsReadOnly = true;
+              }
+              internal Builder(rect_type cloneFrom) {
+                result = cloneFrom;
+                resultIsReadOnly = true;
+              }
+
+              private bool resultIsReadOnly;
+              private rect_type result;
+
+              private rect_type PrepareBuilder() {
+                if (resultIsReadOnly) {
+                  rect_type original = result;
+                  result = new rect_type();
+                  resultIsReadOnly = false;
+                  MergeFrom(original);
+                }
+                return result;
+              }
+
+              public override bool IsInitialized {
+                get { return result.IsInitialized; }
+              }
+
+              protected override rect_type MessageBeingBuilt {
+                get { return PrepareBuilder(); }
+              }
+
+              public override Builder Clear() {
+                result = DefaultInstance;
+                resultIsReadOnly = true;
+                return this;
+              }
+
+              public override Builder Clone() {
+                if (resultIsReadOnly) {
+                  return new Builder(result);
+                } else {
+                  return new Builder().MergeFrom(result);
+                }
+              }
+
+              public override rect_type DefaultInstanceForType {
+                get { return global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.rect_type.DefaultInstance; }
+              }
+
+              public override rect_type BuildPartial() {
+                if (resultIsReadOnly) {
+                  return result;
+                }
+                resultIsReadOnly = true;
+                return result.MakeReadOnly();
+              }
+
+              public override Builder MergeFrom(pb::IMessageLite other) {
+                if (other is rect_type) {
+                  return MergeFrom((rect_type) other);
+                } else {
+                  base.MergeFrom(other);
+                  return this;
+                }
+              }
+
+              public override Builder MergeFrom(rect_type other) {
+                if (other == global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.rect_type.DefaultInstance) return this;
+                PrepareBuilder();
+                if (other.HasLeft) {
+                  Left = other.Left;
+                }
+                if (other.HasTop) {
+                  Top = other.Top;
+                }
+                if (other.HasRight) {
+                  Right = other.Right;
+                }
+                if (other.HasBottom) {
+                  Bottom = other.Bottom;
+                }
+                return this;
+              }
+
+              public override Builder MergeFrom(pb::ICodedInputStream input) {
+                return MergeFrom(input, pb::ExtensionRegistry.Empty);
+              }
+
+              public override Builder MergeFrom(pb::ICodedInputStream input, pb::ExtensionRegistry extensionRegistry) {
+                PrepareBuilder();
+                uint tag;
+                string field_name;
+                while (input.ReadTag(out tag, out field_name)) {
+                  if(tag == 0 && field_name != null) {
+                    int field_ordinal = global::System.Array.BinarySearch(_rectTypeFieldNames, field_name, global::System.StringComparer.Ordinal);
+                    if(field_ordinal >= 0)
+                      tag = _rectTypeFieldTags[field_ordinal];
+                    else {
+                      ParseUnknownField(input, extensionRegistry, tag, field_name);
+                      continue;
+                    }
+                  }
+                  switch (tag) {
+                    case 0: {
+                      throw pb::InvalidProtocolBufferException.InvalidTag();
+                    }
+                    default: {
+                      if (pb::WireFormat.IsEndGroupTag(tag)) {
+                        return this;
+                      }
+                      ParseUnknownField(input, extensionRegistry, tag, field_name);
+                      break;
+                    }
+                    case 8: {
+                      result.hasLeft = input.ReadInt32(ref result.left_);
+                      break;
+                    }
+                    case 16: {
+                      result.hasTop = input.ReadInt32(ref result.top_);
+                      break;
+                    }
+                    case 24: {
+                      result.hasRight = input.ReadInt32(ref result.right_);
+                      break;
+                    }
+                    case 32: {
+                      result.hasBottom = input.ReadInt32(ref result.bottom_);
+                      break;
+                    }
+                  }
+                }
+                return this;
+              }
+
+              public bool HasLeft {
+                get { return result.hasLeft; }
+              }
+              public int Left {
+                get { return result.Left; }
+                set { SetLeft(value); }
+              }
+              public Builder SetLeft(int value) {
+                PrepareBuilder();
+                result.hasLeft = true;
+                result.left_ = value;
+                return this;
+              }
+              public Builder ClearLeft() {
+                PrepareBuilder();
+                result.hasLeft = false;
+                result.left_ = 0;
+                return this;
+              }
+
+              public bool HasTop {
+                get { return result.hasTop; }
+              }
+              public int Top {
+                get { return result.Top; }
+                set { SetTop(value); }
+              }
+              public Builder SetTop(int value) {
+                PrepareBuilder();
+                result.hasTop = true;
+                result.top_ = value;
+                return this;
+              }
+              public Builder ClearTop() {
+                PrepareBuilder();
+                result.hasTop = false;
+                result.top_ = 0;
+                return this;
+              }
+
+              public bool HasRight {
+                get { return result.hasRight; }
+              }
+              public int Right {
+                get { return result.Right; }
+                set { SetRight(value); }
+              }
+              public Builder SetRight(int value) {
+                PrepareBuilder();
+                result.hasRight = true;
+                result.right_ = value;
+                return this;
+              }
+              public Builder ClearRight() {
+                PrepareBuilder();
+                result.hasRight = false;
+                result.right_ = 0;
+                return this;
+              }
+
+              public bool HasBottom {
+                get { return result.hasBottom; }
+              }
+              public int Bottom {
+                get { return result.Bottom; }
+                set { SetBottom(value); }
+              }
+              public Builder SetBottom(int value) {
+                PrepareBuilder();
+                result.hasBottom = true;
+                result.bottom_ = value;
+                return this;
+              }
+              public Builder ClearBottom() {
+                PrepareBuilder();
+                result.hasBottom = false;
+                result.bottom_ = 0;
+                return this;
+              }
+
+            }
+            static rect_type() {
+              object.ReferenceEquals(global::FrameWork.Data.Switcher.SwitcherDisplaySettings.Descriptor, null);
+            }
+          }
+
           public enum video_source_enum {
             Smpte = 0,
             OUTPUT = 1,
@@ -701,6 +1074,16 @@ namespace FrameWork.Data.Switcher {
           get { return windowProcampNumber_; }
         }
 
+        public const int RectFieldNumber = 8;
+        private bool hasRect;
+        private global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.rect_type rect_;
+        public bool HasRect {
+          get { return hasRect; }
+        }
+        public global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.rect_type Rect {
+          get { return rect_ ?? global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.rect_type.DefaultInstance; }
+        }
+
         public override bool IsInitialized {
           get {
             return true;
@@ -714,10 +1097,10 @@ namespace FrameWork.Data.Switcher {
             output.WriteBool(1, field_names[2], Enabled);
           }
           if (hasVideoType) {
-            output.WriteEnum(2, field_names[4], (int) VideoType, VideoType);
+            output.WriteEnum(2, field_names[5], (int) VideoType, VideoType);
           }
           if (hasVideoRowNumber) {
-            output.WriteInt32(3, field_names[3], VideoRowNumber);
+            output.WriteInt32(3, field_names[4], VideoRowNumber);
           }
           if (hasAudioType) {
             output.WriteEnum(4, field_names[1], (int) AudioType, AudioType);
@@ -726,10 +1109,13 @@ namespace FrameWork.Data.Switcher {
             output.WriteInt32(5, field_names[0], AudioRowNumber);
           }
           if (hasWindowSettings) {
-            output.WriteMessage(6, field_names[6], WindowSettings);
+            output.WriteMessage(6, field_names[7], WindowSettings);
           }
           if (hasWindowProcampNumber) {
-            output.WriteInt32(7, field_names[5], WindowProcampNumber);
+            output.WriteInt32(7, field_names[6], WindowProcampNumber);
+          }
+          if (hasRect) {
+            output.WriteMessage(8, field_names[3], Rect);
           }
         }
 
@@ -761,6 +1147,9 @@ namespace FrameWork.Data.Switcher {
             if (hasWindowProcampNumber) {
               size += pb::CodedOutputStream.ComputeInt32Size(7, WindowProcampNumber);
             }
+            if (hasRect) {
+              size += pb::CodedOutputStream.ComputeMessageSize(8, Rect);
+            }
             memoizedSerializedSize = size;
             return size;
           }
@@ -775,6 +1164,7 @@ namespace FrameWork.Data.Switcher {
           if (hasAudioRowNumber) hash ^= audioRowNumber_.GetHashCode();
           if (hasWindowSettings) hash ^= windowSettings_.GetHashCode();
           if (hasWindowProcampNumber) hash ^= windowProcampNumber_.GetHashCode();
+          if (hasRect) hash ^= rect_.GetHashCode();
           return hash;
         }
 
@@ -788,6 +1178,7 @@ namespace FrameWork.Data.Switcher {
           if (hasAudioRowNumber != other.hasAudioRowNumber || (hasAudioRowNumber && !audioRowNumber_.Equals(other.audioRowNumber_))) return false;
           if (hasWindowSettings != other.hasWindowSettings || (hasWindowSettings && !windowSettings_.Equals(other.windowSettings_))) return false;
           if (hasWindowProcampNumber != other.hasWindowProcampNumber || (hasWindowProcampNumber && !windowProcampNumber_.Equals(other.windowProcampNumber_))) return false;
+          if (hasRect != other.hasRect || (hasRect && !rect_.Equals(other.rect_))) return false;
           return true;
         }
 
@@ -799,6 +1190,7 @@ namespace FrameWork.Data.Switcher {
           PrintField("audio_row_number", hasAudioRowNumber, audioRowNumber_, writer);
           PrintField("window_settings", hasWindowSettings, windowSettings_, writer);
           PrintField("window_procamp_number", hasWindowProcampNumber, windowProcampNumber_, writer);
+          PrintField("rect", hasRect, rect_, writer);
         }
 
         public static video_source_type ParseFrom(pb::ByteString data) {
@@ -912,6 +1304,9 @@ namespace FrameWork.Data.Switcher {
             if (other.HasWindowProcampNumber) {
               WindowProcampNumber = other.WindowProcampNumber;
             }
+            if (other.HasRect) {
+              MergeRect(other.Rect);
+            }
             return this;
           }
 
@@ -983,6 +1378,15 @@ namespace FrameWork.Data.Switcher {
                 }
                 case 56: {
                   result.hasWindowProcampNumber = input.ReadInt32(ref result.windowProcampNumber_);
+                  break;
+                }
+                case 66: {
+                  global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.rect_type.Builder subBuilder = global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.rect_type.CreateBuilder();
+                  if (result.hasRect) {
+                    subBuilder.MergeFrom(Rect);
+                  }
+                  input.ReadMessage(subBuilder, extensionRegistry);
+                  Rect = subBuilder.BuildPartial();
                   break;
                 }
               }
@@ -1147,6 +1551,46 @@ namespace FrameWork.Data.Switcher {
             PrepareBuilder();
             result.hasWindowProcampNumber = false;
             result.windowProcampNumber_ = -1;
+            return this;
+          }
+
+          public bool HasRect {
+            get { return result.hasRect; }
+          }
+          public global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.rect_type Rect {
+            get { return result.Rect; }
+            set { SetRect(value); }
+          }
+          public Builder SetRect(global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.rect_type value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.hasRect = true;
+            result.rect_ = value;
+            return this;
+          }
+          public Builder SetRect(global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.rect_type.Builder builderForValue) {
+            pb::ThrowHelper.ThrowIfNull(builderForValue, "builderForValue");
+            PrepareBuilder();
+            result.hasRect = true;
+            result.rect_ = builderForValue.Build();
+            return this;
+          }
+          public Builder MergeRect(global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.rect_type value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            if (result.hasRect &&
+              result.rect_ != global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.rect_type.DefaultInstance) {
+                result.rect_ = global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.rect_type.CreateBuilder(result.rect_).MergeFrom(value).BuildPartial();
+            } else {
+              result.rect_ = value;
+            }
+            result.hasRect = true;
+            return this;
+          }
+          public Builder ClearRect() {
+            PrepareBuilder();
+            result.hasRect = false;
+            result.rect_ = null;
             return this;
           }
 

@@ -48,8 +48,8 @@ namespace FrameWork.Data.Switcher {
       public sealed partial class input_type : pb::GeneratedMessageLite<input_type, input_type.Builder> {
         private input_type() { }
         private static readonly input_type defaultInstance = new input_type().MakeReadOnly();
-        private static readonly string[] _inputTypeFieldNames = new string[] { "display_ref_count" };
-        private static readonly uint[] _inputTypeFieldTags = new uint[] { 8 };
+        private static readonly string[] _inputTypeFieldNames = new string[] { "display_ref_count", "force_low_bandwidth" };
+        private static readonly uint[] _inputTypeFieldTags = new uint[] { 8, 16 };
         public static input_type DefaultInstance {
           get { return defaultInstance; }
         }
@@ -72,6 +72,16 @@ namespace FrameWork.Data.Switcher {
           get { return displayRefCount_; }
         }
 
+        public const int ForceLowBandwidthFieldNumber = 2;
+        private bool hasForceLowBandwidth;
+        private bool forceLowBandwidth_ = false;
+        public bool HasForceLowBandwidth {
+          get { return hasForceLowBandwidth; }
+        }
+        public bool ForceLowBandwidth {
+          get { return forceLowBandwidth_; }
+        }
+
         public override bool IsInitialized {
           get {
             return true;
@@ -83,6 +93,9 @@ namespace FrameWork.Data.Switcher {
           string[] field_names = _inputTypeFieldNames;
           if (hasDisplayRefCount) {
             output.WriteInt32(1, field_names[0], DisplayRefCount);
+          }
+          if (hasForceLowBandwidth) {
+            output.WriteBool(2, field_names[1], ForceLowBandwidth);
           }
         }
 
@@ -96,6 +109,9 @@ namespace FrameWork.Data.Switcher {
             if (hasDisplayRefCount) {
               size += pb::CodedOutputStream.ComputeInt32Size(1, DisplayRefCount);
             }
+            if (hasForceLowBandwidth) {
+              size += pb::CodedOutputStream.ComputeBoolSize(2, ForceLowBandwidth);
+            }
             memoizedSerializedSize = size;
             return size;
           }
@@ -104,6 +120,7 @@ namespace FrameWork.Data.Switcher {
         public override int GetHashCode() {
           int hash = GetType().GetHashCode();
           if (hasDisplayRefCount) hash ^= displayRefCount_.GetHashCode();
+          if (hasForceLowBandwidth) hash ^= forceLowBandwidth_.GetHashCode();
           return hash;
         }
 
@@ -111,11 +128,13 @@ namespace FrameWork.Data.Switcher {
           input_type other = obj as input_type;
           if (other == null) return false;
           if (hasDisplayRefCount != other.hasDisplayRefCount || (hasDisplayRefCount && !displayRefCount_.Equals(other.displayRefCount_))) return false;
+          if (hasForceLowBandwidth != other.hasForceLowBandwidth || (hasForceLowBandwidth && !forceLowBandwidth_.Equals(other.forceLowBandwidth_))) return false;
           return true;
         }
 
         public override void PrintTo(global::System.IO.TextWriter writer) {
           PrintField("display_ref_count", hasDisplayRefCount, displayRefCount_, writer);
+          PrintField("force_low_bandwidth", hasForceLowBandwidth, forceLowBandwidth_, writer);
         }
 
         public static input_type ParseFrom(pb::ByteString data) {
@@ -212,6 +231,9 @@ namespace FrameWork.Data.Switcher {
             if (other.HasDisplayRefCount) {
               DisplayRefCount = other.DisplayRefCount;
             }
+            if (other.HasForceLowBandwidth) {
+              ForceLowBandwidth = other.ForceLowBandwidth;
+            }
             return this;
           }
 
@@ -248,6 +270,10 @@ namespace FrameWork.Data.Switcher {
                   result.hasDisplayRefCount = input.ReadInt32(ref result.displayRefCount_);
                   break;
                 }
+                case 16: {
+                  result.hasForceLowBandwidth = input.ReadBool(ref result.forceLowBandwidth_);
+                  break;
+                }
               }
             }
             return this;
@@ -270,6 +296,26 @@ namespace FrameWork.Data.Switcher {
             PrepareBuilder();
             result.hasDisplayRefCount = false;
             result.displayRefCount_ = 0;
+            return this;
+          }
+
+          public bool HasForceLowBandwidth {
+            get { return result.hasForceLowBandwidth; }
+          }
+          public bool ForceLowBandwidth {
+            get { return result.ForceLowBandwidth; }
+            set { SetForceLowBandwidth(value); }
+          }
+          public Builder SetForceLowBandwidth(bool value) {
+            PrepareBuilder();
+            result.hasForceLowBandwidth = true;
+            result.forceLowBandwidth_ = value;
+            return this;
+          }
+          public Builder ClearForceLowBandwidth() {
+            PrepareBuilder();
+            result.hasForceLowBandwidth = false;
+            result.forceLowBandwidth_ = false;
             return this;
           }
 

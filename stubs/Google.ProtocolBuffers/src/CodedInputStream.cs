@@ -229,6 +229,12 @@ namespace Google.ProtocolBuffers
 			}
 		}
 
+		public void ReadInt32Array(uint fieldTag, string fieldName, ICollection<int> list)
+		{
+			int value = 0;
+			ReadArray(fieldTag, list, () => { ReadInt32(ref value); return value; });
+		}
+
 		public void ReadFloatArray(uint fieldTag, string fieldName, ICollection<float> list)
 		{
 			float value = 0;

@@ -137,6 +137,14 @@ namespace Google.ProtocolBuffers
 			}
 		}
 
+		public void WriteInt32Array(int fieldNumber, string fieldName, IEnumerable<int> list)
+		{
+			foreach (int value in list)
+			{
+				WriteInt32(fieldNumber, fieldName, value);
+			}
+		}
+
 		public void WriteFloatArray(int fieldNumber, string fieldName, IEnumerable<float> list)
 		{
 			foreach (float value in list)

@@ -40,6 +40,7 @@ namespace Google.ProtocolBuffers
 		void ReadMessage(IBuilderLite builder, ExtensionRegistry extensionRegistry);
 		void ReadMessageArray<T>(uint fieldTag, string fieldName, ICollection<T> list, T messageType, ExtensionRegistry registry) where T : IMessageLite;
 		void ReadStringArray(uint fieldTag, string fieldName, ICollection<string> list);
+		void ReadInt32Array(uint fieldTag, string fieldName, ICollection<int> list);
 		void ReadFloatArray(uint fieldTag, string fieldName, ICollection<float> list);
 		void ReadEnumArray<T>(uint fieldTag, string fieldName, ICollection<T> list, out ICollection<object> unknown) where T : struct, System.IComparable, System.IFormattable;
 		bool SkipField();
@@ -59,6 +60,7 @@ namespace Google.ProtocolBuffers
 		void WriteMessage(int fieldNumber, string fieldName, IMessageLite value);
 		void WriteMessageArray<T>(int fieldNumber, string fieldName, IEnumerable<T> list) where T : IMessageLite;
 		void WriteStringArray(int fieldNumber, string fieldName, IEnumerable<string> list);
+		void WriteInt32Array(int fieldNumber, string fieldName, IEnumerable<int> list);
 		void WriteFloatArray(int fieldNumber, string fieldName, IEnumerable<float> list);
 		void WriteEnumArray<T>(int fieldNumber, string fieldName, IEnumerable<T> list) where T : struct, System.IComparable, System.IFormattable;
 		void Flush();

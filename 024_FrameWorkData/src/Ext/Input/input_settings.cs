@@ -48,8 +48,8 @@ namespace FrameWork.Data.Ext.Input {
       public sealed partial class video_input_type : pb::GeneratedMessageLite<video_input_type, video_input_type.Builder> {
         private video_input_type() { }
         private static readonly video_input_type defaultInstance = new video_input_type().MakeReadOnly();
-        private static readonly string[] _videoInputTypeFieldNames = new string[] {  };
-        private static readonly uint[] _videoInputTypeFieldTags = new uint[] {  };
+        private static readonly string[] _videoInputTypeFieldNames = new string[] { "available", "fc3_destination", "format_names", "format_no", "manufacturer", "name", "switcher_rows" };
+        private static readonly uint[] _videoInputTypeFieldTags = new uint[] { 24, 50, 42, 32, 18, 10, 56 };
         public static video_input_type DefaultInstance {
           get { return defaultInstance; }
         }
@@ -62,6 +62,82 @@ namespace FrameWork.Data.Ext.Input {
           get { return this; }
         }
 
+        public const int NameFieldNumber = 1;
+        private bool hasName;
+        private string name_ = "";
+        public bool HasName {
+          get { return hasName; }
+        }
+        public string Name {
+          get { return name_; }
+        }
+
+        public const int ManufacturerFieldNumber = 2;
+        private bool hasManufacturer;
+        private string manufacturer_ = "";
+        public bool HasManufacturer {
+          get { return hasManufacturer; }
+        }
+        public string Manufacturer {
+          get { return manufacturer_; }
+        }
+
+        public const int AvailableFieldNumber = 3;
+        private bool hasAvailable;
+        private bool available_ = false;
+        public bool HasAvailable {
+          get { return hasAvailable; }
+        }
+        public bool Available {
+          get { return available_; }
+        }
+
+        public const int FormatNoFieldNumber = 4;
+        private bool hasFormatNo;
+        private int formatNo_ = 0;
+        public bool HasFormatNo {
+          get { return hasFormatNo; }
+        }
+        public int FormatNo {
+          get { return formatNo_; }
+        }
+
+        public const int FormatNamesFieldNumber = 5;
+        private pbc::PopsicleList<string> formatNames_ = new pbc::PopsicleList<string>();
+        public scg::IList<string> FormatNamesList {
+          get { return formatNames_; }
+        }
+        public int FormatNamesCount {
+          get { return formatNames_.Count; }
+        }
+        public string GetFormatNames(int index) {
+          return formatNames_[index];
+        }
+
+        public const int Fc3DestinationFieldNumber = 6;
+        private pbc::PopsicleList<string> fc3Destination_ = new pbc::PopsicleList<string>();
+        public scg::IList<string> Fc3DestinationList {
+          get { return fc3Destination_; }
+        }
+        public int Fc3DestinationCount {
+          get { return fc3Destination_.Count; }
+        }
+        public string GetFc3Destination(int index) {
+          return fc3Destination_[index];
+        }
+
+        public const int SwitcherRowsFieldNumber = 7;
+        private pbc::PopsicleList<int> switcherRows_ = new pbc::PopsicleList<int>();
+        public scg::IList<int> SwitcherRowsList {
+          get { return switcherRows_; }
+        }
+        public int SwitcherRowsCount {
+          get { return switcherRows_.Count; }
+        }
+        public int GetSwitcherRows(int index) {
+          return switcherRows_[index];
+        }
+
         public override bool IsInitialized {
           get {
             return true;
@@ -71,6 +147,27 @@ namespace FrameWork.Data.Ext.Input {
         public override void WriteTo(pb::ICodedOutputStream output) {
           int size = SerializedSize;
           string[] field_names = _videoInputTypeFieldNames;
+          if (hasName) {
+            output.WriteString(1, field_names[5], Name);
+          }
+          if (hasManufacturer) {
+            output.WriteString(2, field_names[4], Manufacturer);
+          }
+          if (hasAvailable) {
+            output.WriteBool(3, field_names[0], Available);
+          }
+          if (hasFormatNo) {
+            output.WriteInt32(4, field_names[3], FormatNo);
+          }
+          if (formatNames_.Count > 0) {
+            output.WriteStringArray(5, field_names[2], formatNames_);
+          }
+          if (fc3Destination_.Count > 0) {
+            output.WriteStringArray(6, field_names[1], fc3Destination_);
+          }
+          if (switcherRows_.Count > 0) {
+            output.WriteInt32Array(7, field_names[6], switcherRows_);
+          }
         }
 
         private int memoizedSerializedSize = -1;
@@ -80,6 +177,42 @@ namespace FrameWork.Data.Ext.Input {
             if (size != -1) return size;
 
             size = 0;
+            if (hasName) {
+              size += pb::CodedOutputStream.ComputeStringSize(1, Name);
+            }
+            if (hasManufacturer) {
+              size += pb::CodedOutputStream.ComputeStringSize(2, Manufacturer);
+            }
+            if (hasAvailable) {
+              size += pb::CodedOutputStream.ComputeBoolSize(3, Available);
+            }
+            if (hasFormatNo) {
+              size += pb::CodedOutputStream.ComputeInt32Size(4, FormatNo);
+            }
+            {
+              int dataSize = 0;
+              foreach (string element in FormatNamesList) {
+                dataSize += pb::CodedOutputStream.ComputeStringSizeNoTag(element);
+              }
+              size += dataSize;
+              size += 1 * formatNames_.Count;
+            }
+            {
+              int dataSize = 0;
+              foreach (string element in Fc3DestinationList) {
+                dataSize += pb::CodedOutputStream.ComputeStringSizeNoTag(element);
+              }
+              size += dataSize;
+              size += 1 * fc3Destination_.Count;
+            }
+            {
+              int dataSize = 0;
+              foreach (int element in SwitcherRowsList) {
+                dataSize += pb::CodedOutputStream.ComputeInt32SizeNoTag(element);
+              }
+              size += dataSize;
+              size += 1 * switcherRows_.Count;
+            }
             memoizedSerializedSize = size;
             return size;
           }
@@ -87,16 +220,46 @@ namespace FrameWork.Data.Ext.Input {
 
         public override int GetHashCode() {
           int hash = GetType().GetHashCode();
+          if (hasName) hash ^= name_.GetHashCode();
+          if (hasManufacturer) hash ^= manufacturer_.GetHashCode();
+          if (hasAvailable) hash ^= available_.GetHashCode();
+          if (hasFormatNo) hash ^= formatNo_.GetHashCode();
+          foreach(string i in formatNames_)
+            hash ^= i.GetHashCode();
+          foreach(string i in fc3Destination_)
+            hash ^= i.GetHashCode();
+          foreach(int i in switcherRows_)
+            hash ^= i.GetHashCode();
           return hash;
         }
 
         public override bool Equals(object obj) {
           video_input_type other = obj as video_input_type;
           if (other == null) return false;
+          if (hasName != other.hasName || (hasName && !name_.Equals(other.name_))) return false;
+          if (hasManufacturer != other.hasManufacturer || (hasManufacturer && !manufacturer_.Equals(other.manufacturer_))) return false;
+          if (hasAvailable != other.hasAvailable || (hasAvailable && !available_.Equals(other.available_))) return false;
+          if (hasFormatNo != other.hasFormatNo || (hasFormatNo && !formatNo_.Equals(other.formatNo_))) return false;
+          if(formatNames_.Count != other.formatNames_.Count) return false;
+          for(int ix=0; ix < formatNames_.Count; ix++)
+            if(!formatNames_[ix].Equals(other.formatNames_[ix])) return false;
+          if(fc3Destination_.Count != other.fc3Destination_.Count) return false;
+          for(int ix=0; ix < fc3Destination_.Count; ix++)
+            if(!fc3Destination_[ix].Equals(other.fc3Destination_[ix])) return false;
+          if(switcherRows_.Count != other.switcherRows_.Count) return false;
+          for(int ix=0; ix < switcherRows_.Count; ix++)
+            if(!switcherRows_[ix].Equals(other.switcherRows_[ix])) return false;
           return true;
         }
 
         public override void PrintTo(global::System.IO.TextWriter writer) {
+          PrintField("name", hasName, name_, writer);
+          PrintField("manufacturer", hasManufacturer, manufacturer_, writer);
+          PrintField("available", hasAvailable, available_, writer);
+          PrintField("format_no", hasFormatNo, formatNo_, writer);
+          PrintField("format_names", formatNames_, writer);
+          PrintField("fc3_destination", fc3Destination_, writer);
+          PrintField("switcher_rows", switcherRows_, writer);
         }
 
         public static video_input_type ParseFrom(pb::ByteString data) {
@@ -107,6 +270,9 @@ namespace FrameWork.Data.Ext.Input {
         }
 
         private video_input_type MakeReadOnly() {
+          formatNames_.MakeReadOnly();
+          fc3Destination_.MakeReadOnly();
+          switcherRows_.MakeReadOnly();
           return this;
         }
 
@@ -190,6 +356,27 @@ namespace FrameWork.Data.Ext.Input {
           public override Builder MergeFrom(video_input_type other) {
             if (other == global::FrameWork.Data.Ext.Input.input_settings.Types.video_input_type.DefaultInstance) return this;
             PrepareBuilder();
+            if (other.HasName) {
+              Name = other.Name;
+            }
+            if (other.HasManufacturer) {
+              Manufacturer = other.Manufacturer;
+            }
+            if (other.HasAvailable) {
+              Available = other.Available;
+            }
+            if (other.HasFormatNo) {
+              FormatNo = other.FormatNo;
+            }
+            if (other.formatNames_.Count != 0) {
+              result.formatNames_.Add(other.formatNames_);
+            }
+            if (other.fc3Destination_.Count != 0) {
+              result.fc3Destination_.Add(other.fc3Destination_);
+            }
+            if (other.switcherRows_.Count != 0) {
+              result.switcherRows_.Add(other.switcherRows_);
+            }
             return this;
           }
 
@@ -222,8 +409,197 @@ namespace FrameWork.Data.Ext.Input {
                   ParseUnknownField(input, extensionRegistry, tag, field_name);
                   break;
                 }
+                case 10: {
+                  result.hasName = input.ReadString(ref result.name_);
+                  break;
+                }
+                case 18: {
+                  result.hasManufacturer = input.ReadString(ref result.manufacturer_);
+                  break;
+                }
+                case 24: {
+                  result.hasAvailable = input.ReadBool(ref result.available_);
+                  break;
+                }
+                case 32: {
+                  result.hasFormatNo = input.ReadInt32(ref result.formatNo_);
+                  break;
+                }
+                case 42: {
+                  input.ReadStringArray(tag, field_name, result.formatNames_);
+                  break;
+                }
+                case 50: {
+                  input.ReadStringArray(tag, field_name, result.fc3Destination_);
+                  break;
+                }
+                case 56: {
+                  input.ReadInt32Array(tag, field_name, result.switcherRows_);
+                  break;
+                }
               }
             }
+            return this;
+          }
+
+          public bool HasName {
+            get { return result.hasName; }
+          }
+          public string Name {
+            get { return result.Name; }
+            set { SetName(value); }
+          }
+          public Builder SetName(string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.hasName = true;
+            result.name_ = value;
+            return this;
+          }
+          public Builder ClearName() {
+            PrepareBuilder();
+            result.hasName = false;
+            result.name_ = "";
+            return this;
+          }
+
+          public bool HasManufacturer {
+            get { return result.hasManufacturer; }
+          }
+          public string Manufacturer {
+            get { return result.Manufacturer; }
+            set { SetManufacturer(value); }
+          }
+          public Builder SetManufacturer(string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.hasManufacturer = true;
+            result.manufacturer_ = value;
+            return this;
+          }
+          public Builder ClearManufacturer() {
+            PrepareBuilder();
+            result.hasManufacturer = false;
+            result.manufacturer_ = "";
+            return this;
+          }
+
+          public bool HasAvailable {
+            get { return result.hasAvailable; }
+          }
+          public bool Available {
+            get { return result.Available; }
+            set { SetAvailable(value); }
+          }
+          public Builder SetAvailable(bool value) {
+            PrepareBuilder();
+            result.hasAvailable = true;
+            result.available_ = value;
+            return this;
+          }
+          public Builder ClearAvailable() {
+            PrepareBuilder();
+            result.hasAvailable = false;
+            result.available_ = false;
+            return this;
+          }
+
+          public bool HasFormatNo {
+            get { return result.hasFormatNo; }
+          }
+          public int FormatNo {
+            get { return result.FormatNo; }
+            set { SetFormatNo(value); }
+          }
+          public Builder SetFormatNo(int value) {
+            PrepareBuilder();
+            result.hasFormatNo = true;
+            result.formatNo_ = value;
+            return this;
+          }
+          public Builder ClearFormatNo() {
+            PrepareBuilder();
+            result.hasFormatNo = false;
+            result.formatNo_ = 0;
+            return this;
+          }
+
+          public pbc::IPopsicleList<string> FormatNamesList {
+            get { return PrepareBuilder().formatNames_; }
+          }
+          public int FormatNamesCount {
+            get { return result.FormatNamesCount; }
+          }
+          public string GetFormatNames(int index) {
+            return result.GetFormatNames(index);
+          }
+          public Builder SetFormatNames(int index, string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.formatNames_[index] = value;
+            return this;
+          }
+          public Builder AddFormatNames(string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.formatNames_.Add(value);
+            return this;
+          }
+          public Builder ClearFormatNames() {
+            PrepareBuilder();
+            result.formatNames_.Clear();
+            return this;
+          }
+
+          public pbc::IPopsicleList<string> Fc3DestinationList {
+            get { return PrepareBuilder().fc3Destination_; }
+          }
+          public int Fc3DestinationCount {
+            get { return result.Fc3DestinationCount; }
+          }
+          public string GetFc3Destination(int index) {
+            return result.GetFc3Destination(index);
+          }
+          public Builder SetFc3Destination(int index, string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.fc3Destination_[index] = value;
+            return this;
+          }
+          public Builder AddFc3Destination(string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.fc3Destination_.Add(value);
+            return this;
+          }
+          public Builder ClearFc3Destination() {
+            PrepareBuilder();
+            result.fc3Destination_.Clear();
+            return this;
+          }
+
+          public pbc::IPopsicleList<int> SwitcherRowsList {
+            get { return PrepareBuilder().switcherRows_; }
+          }
+          public int SwitcherRowsCount {
+            get { return result.SwitcherRowsCount; }
+          }
+          public int GetSwitcherRows(int index) {
+            return result.GetSwitcherRows(index);
+          }
+          public Builder SetSwitcherRows(int index, int value) {
+            PrepareBuilder();
+            result.switcherRows_[index] = value;
+            return this;
+          }
+          public Builder AddSwitcherRows(int value) {
+            PrepareBuilder();
+            result.switcherRows_.Add(value);
+            return this;
+          }
+          public Builder ClearSwitcherRows() {
+            PrepareBuilder();
+            result.switcherRows_.Clear();
             return this;
           }
 
@@ -237,8 +613,8 @@ namespace FrameWork.Data.Ext.Input {
       public sealed partial class audio_input_type : pb::GeneratedMessageLite<audio_input_type, audio_input_type.Builder> {
         private audio_input_type() { }
         private static readonly audio_input_type defaultInstance = new audio_input_type().MakeReadOnly();
-        private static readonly string[] _audioInputTypeFieldNames = new string[] {  };
-        private static readonly uint[] _audioInputTypeFieldTags = new uint[] {  };
+        private static readonly string[] _audioInputTypeFieldNames = new string[] { "audio_gain_db", "audio_gain_db_left", "audio_gain_db_right", "available", "fc3_destination", "format_names", "format_no", "manufacturer", "name", "windows_device_level", "windows_device_mic_gain" };
+        private static readonly uint[] _audioInputTypeFieldTags = new uint[] { 61, 69, 77, 24, 50, 42, 32, 18, 10, 80, 88 };
         public static audio_input_type DefaultInstance {
           get { return defaultInstance; }
         }
@@ -251,6 +627,120 @@ namespace FrameWork.Data.Ext.Input {
           get { return this; }
         }
 
+        public const int NameFieldNumber = 1;
+        private bool hasName;
+        private string name_ = "";
+        public bool HasName {
+          get { return hasName; }
+        }
+        public string Name {
+          get { return name_; }
+        }
+
+        public const int ManufacturerFieldNumber = 2;
+        private bool hasManufacturer;
+        private string manufacturer_ = "";
+        public bool HasManufacturer {
+          get { return hasManufacturer; }
+        }
+        public string Manufacturer {
+          get { return manufacturer_; }
+        }
+
+        public const int AvailableFieldNumber = 3;
+        private bool hasAvailable;
+        private bool available_ = false;
+        public bool HasAvailable {
+          get { return hasAvailable; }
+        }
+        public bool Available {
+          get { return available_; }
+        }
+
+        public const int FormatNoFieldNumber = 4;
+        private bool hasFormatNo;
+        private int formatNo_ = 0;
+        public bool HasFormatNo {
+          get { return hasFormatNo; }
+        }
+        public int FormatNo {
+          get { return formatNo_; }
+        }
+
+        public const int FormatNamesFieldNumber = 5;
+        private pbc::PopsicleList<string> formatNames_ = new pbc::PopsicleList<string>();
+        public scg::IList<string> FormatNamesList {
+          get { return formatNames_; }
+        }
+        public int FormatNamesCount {
+          get { return formatNames_.Count; }
+        }
+        public string GetFormatNames(int index) {
+          return formatNames_[index];
+        }
+
+        public const int Fc3DestinationFieldNumber = 6;
+        private pbc::PopsicleList<string> fc3Destination_ = new pbc::PopsicleList<string>();
+        public scg::IList<string> Fc3DestinationList {
+          get { return fc3Destination_; }
+        }
+        public int Fc3DestinationCount {
+          get { return fc3Destination_.Count; }
+        }
+        public string GetFc3Destination(int index) {
+          return fc3Destination_[index];
+        }
+
+        public const int AudioGainDbFieldNumber = 7;
+        private bool hasAudioGainDb;
+        private float audioGainDb_ = 0F;
+        public bool HasAudioGainDb {
+          get { return hasAudioGainDb; }
+        }
+        public float AudioGainDb {
+          get { return audioGainDb_; }
+        }
+
+        public const int AudioGainDbLeftFieldNumber = 8;
+        private bool hasAudioGainDbLeft;
+        private float audioGainDbLeft_ = 0F;
+        public bool HasAudioGainDbLeft {
+          get { return hasAudioGainDbLeft; }
+        }
+        public float AudioGainDbLeft {
+          get { return audioGainDbLeft_; }
+        }
+
+        public const int AudioGainDbRightFieldNumber = 9;
+        private bool hasAudioGainDbRight;
+        private float audioGainDbRight_ = 0F;
+        public bool HasAudioGainDbRight {
+          get { return hasAudioGainDbRight; }
+        }
+        public float AudioGainDbRight {
+          get { return audioGainDbRight_; }
+        }
+
+        public const int WindowsDeviceLevelFieldNumber = 10;
+        private bool hasWindowsDeviceLevel;
+        private int windowsDeviceLevel_ = 0;
+        public bool HasWindowsDeviceLevel {
+          get { return hasWindowsDeviceLevel; }
+        }
+        public int WindowsDeviceLevel {
+          get { return windowsDeviceLevel_; }
+        }
+
+        public const int WindowsDeviceMicGainFieldNumber = 11;
+        private bool hasWindowsDeviceMicGain;
+        private int windowsDeviceMicGain_ = 0;
+        public bool HasWindowsDeviceMicGain {
+          get { return hasWindowsDeviceMicGain; }
+        }
+        public int WindowsDeviceMicGain {
+          get { return windowsDeviceMicGain_; }
+        }
+
         public override bool IsInitialized {
           get {
             return true;
@@ -260,6 +750,39 @@ namespace FrameWork.Data.Ext.Input {
         public override void WriteTo(pb::ICodedOutputStream output) {
           int size = SerializedSize;
           string[] field_names = _audioInputTypeFieldNames;
+          if (hasName) {
+            output.WriteString(1, field_names[8], Name);
+          }
+          if (hasManufacturer) {
+            output.WriteString(2, field_names[7], Manufacturer);
+          }
+          if (hasAvailable) {
+            output.WriteBool(3, field_names[3], Available);
+          }
+          if (hasFormatNo) {
+            output.WriteInt32(4, field_names[6], FormatNo);
+          }
+          if (formatNames_.Count > 0) {
+            output.WriteStringArray(5, field_names[5], formatNames_);
+          }
+          if (fc3Destination_.Count > 0) {
+            output.WriteStringArray(6, field_names[4], fc3Destination_);
+          }
+          if (hasAudioGainDb) {
+            output.WriteFloat(7, field_names[0], AudioGainDb);
+          }
+          if (hasAudioGainDbLeft) {
+            output.WriteFloat(8, field_names[1], AudioGainDbLeft);
+          }
+          if (hasAudioGainDbRight) {
+            output.WriteFloat(9, field_names[2], AudioGainDbRight);
+          }
+          if (hasWindowsDeviceLevel) {
+            output.WriteInt32(10, field_names[9], WindowsDeviceLevel);
+          }
+          if (hasWindowsDeviceMicGain) {
+            output.WriteInt32(11, field_names[10], WindowsDeviceMicGain);
+          }
         }
 
         private int memoizedSerializedSize = -1;
@@ -269,6 +792,49 @@ namespace FrameWork.Data.Ext.Input {
             if (size != -1) return size;
 
             size = 0;
+            if (hasName) {
+              size += pb::CodedOutputStream.ComputeStringSize(1, Name);
+            }
+            if (hasManufacturer) {
+              size += pb::CodedOutputStream.ComputeStringSize(2, Manufacturer);
+            }
+            if (hasAvailable) {
+              size += pb::CodedOutputStream.ComputeBoolSize(3, Available);
+            }
+            if (hasFormatNo) {
+              size += pb::CodedOutputStream.ComputeInt32Size(4, FormatNo);
+            }
+            {
+              int dataSize = 0;
+              foreach (string element in FormatNamesList) {
+                dataSize += pb::CodedOutputStream.ComputeStringSizeNoTag(element);
+              }
+              size += dataSize;
+              size += 1 * formatNames_.Count;
+            }
+            {
+              int dataSize = 0;
+              foreach (string element in Fc3DestinationList) {
+                dataSize += pb::CodedOutputStream.ComputeStringSizeNoTag(element);
+              }
+              size += dataSize;
+              size += 1 * fc3Destination_.Count;
+            }
+            if (hasAudioGainDb) {
+              size += pb::CodedOutputStream.ComputeFloatSize(7, AudioGainDb);
+            }
+            if (hasAudioGainDbLeft) {
+              size += pb::CodedOutputStream.ComputeFloatSize(8, AudioGainDbLeft);
+            }
+            if (hasAudioGainDbRight) {
+              size += pb::CodedOutputStream.ComputeFloatSize(9, AudioGainDbRight);
+            }
+            if (hasWindowsDeviceLevel) {
+              size += pb::CodedOutputStream.ComputeInt32Size(10, WindowsDeviceLevel);
+            }
+            if (hasWindowsDeviceMicGain) {
+              size += pb::CodedOutputStream.ComputeInt32Size(11, WindowsDeviceMicGain);
+            }
             memoizedSerializedSize = size;
             return size;
           }
@@ -276,16 +842,55 @@ namespace FrameWork.Data.Ext.Input {
 
         public override int GetHashCode() {
           int hash = GetType().GetHashCode();
+          if (hasName) hash ^= name_.GetHashCode();
+          if (hasManufacturer) hash ^= manufacturer_.GetHashCode();
+          if (hasAvailable) hash ^= available_.GetHashCode();
+          if (hasFormatNo) hash ^= formatNo_.GetHashCode();
+          foreach(string i in formatNames_)
+            hash ^= i.GetHashCode();
+          foreach(string i in fc3Destination_)
+            hash ^= i.GetHashCode();
+          if (hasAudioGainDb) hash ^= audioGainDb_.GetHashCode();
+          if (hasAudioGainDbLeft) hash ^= audioGainDbLeft_.GetHashCode();
+          if (hasAudioGainDbRight) hash ^= audioGainDbRight_.GetHashCode();
+          if (hasWindowsDeviceLevel) hash ^= windowsDeviceLevel_.GetHashCode();
+          if (hasWindowsDeviceMicGain) hash ^= windowsDeviceMicGain_.GetHashCode();
           return hash;
         }
 
         public override bool Equals(object obj) {
           audio_input_type other = obj as audio_input_type;
           if (other == null) return false;
+          if (hasName != other.hasName || (hasName && !name_.Equals(other.name_))) return false;
+          if (hasManufacturer != other.hasManufacturer || (hasManufacturer && !manufacturer_.Equals(other.manufacturer_))) return false;
+          if (hasAvailable != other.hasAvailable || (hasAvailable && !available_.Equals(other.available_))) return false;
+          if (hasFormatNo != other.hasFormatNo || (hasFormatNo && !formatNo_.Equals(other.formatNo_))) return false;
+          if(formatNames_.Count != other.formatNames_.Count) return false;
+          for(int ix=0; ix < formatNames_.Count; ix++)
+            if(!formatNames_[ix].Equals(other.formatNames_[ix])) return false;
+          if(fc3Destination_.Count != other.fc3Destination_.Count) return false;
+          for(int ix=0; ix < fc3Destination_.Count; ix++)
+            if(!fc3Destination_[ix].Equals(other.fc3Destination_[ix])) return false;
+          if (hasAudioGainDb != other.hasAudioGainDb || (hasAudioGainDb && !audioGainDb_.Equals(other.audioGainDb_))) return false;
+          if (hasAudioGainDbLeft != other.hasAudioGainDbLeft || (hasAudioGainDbLeft && !audioGainDbLeft_.Equals(other.audioGainDbLeft_))) return false;
+          if (hasAudioGainDbRight != other.hasAudioGainDbRight || (hasAudioGainDbRight && !audioGainDbRight_.Equals(other.audioGainDbRight_))) return false;
+          if (hasWindowsDeviceLevel != other.hasWindowsDeviceLevel || (hasWindowsDeviceLevel && !windowsDeviceLevel_.Equals(other.windowsDeviceLevel_))) return false;
+          if (hasWindowsDeviceMicGain != other.hasWindowsDeviceMicGain || (hasWindowsDeviceMicGain && !windowsDeviceMicGain_.Equals(other.windowsDeviceMicGain_))) return false;
           return true;
         }
 
         public override void PrintTo(global::System.IO.TextWriter writer) {
+          PrintField("name", hasName, name_, writer);
+          PrintField("manufacturer", hasManufacturer, manufacturer_, writer);
+          PrintField("available", hasAvailable, available_, writer);
+          PrintField("format_no", hasFormatNo, formatNo_, writer);
+          PrintField("format_names", formatNames_, writer);
+          PrintField("fc3_destination", fc3Destination_, writer);
+          PrintField("audio_gain_db", hasAudioGainDb, audioGainDb_, writer);
+          PrintField("audio_gain_db_left", hasAudioGainDbLeft, audioGainDbLeft_, writer);
+          PrintField("audio_gain_db_right", hasAudioGainDbRight, audioGainDbRight_, writer);
+          PrintField("windows_device_level", hasWindowsDeviceLevel, windowsDeviceLevel_, writer);
+          PrintField("windows_device_mic_gain", hasWindowsDeviceMicGain, windowsDeviceMicGain_, writer);
         }
 
         public static audio_input_type ParseFrom(pb::ByteString data) {
@@ -296,6 +901,8 @@ namespace FrameWork.Data.Ext.Input {
         }
 
         private audio_input_type MakeReadOnly() {
+          formatNames_.MakeReadOnly();
+          fc3Destination_.MakeReadOnly();
           return this;
         }
 
@@ -379,6 +986,39 @@ namespace FrameWork.Data.Ext.Input {
           public override Builder MergeFrom(audio_input_type other) {
             if (other == global::FrameWork.Data.Ext.Input.input_settings.Types.audio_input_type.DefaultInstance) return this;
             PrepareBuilder();
+            if (other.HasName) {
+              Name = other.Name;
+            }
+            if (other.HasManufacturer) {
+              Manufacturer = other.Manufacturer;
+            }
+            if (other.HasAvailable) {
+              Available = other.Available;
+            }
+            if (other.HasFormatNo) {
+              FormatNo = other.FormatNo;
+            }
+            if (other.formatNames_.Count != 0) {
+              result.formatNames_.Add(other.formatNames_);
+            }
+            if (other.fc3Destination_.Count != 0) {
+              result.fc3Destination_.Add(other.fc3Destination_);
+            }
+            if (other.HasAudioGainDb) {
+              AudioGainDb = other.AudioGainDb;
+            }
+            if (other.HasAudioGainDbLeft) {
+              AudioGainDbLeft = other.AudioGainDbLeft;
+            }
+            if (other.HasAudioGainDbRight) {
+              AudioGainDbRight = other.AudioGainDbRight;
+            }
+            if (other.HasWindowsDeviceLevel) {
+              WindowsDeviceLevel = other.WindowsDeviceLevel;
+            }
+            if (other.HasWindowsDeviceMicGain) {
+              WindowsDeviceMicGain = other.WindowsDeviceMicGain;
+            }
             return this;
           }
 
@@ -411,8 +1051,288 @@ namespace FrameWork.Data.Ext.Input {
                   ParseUnknownField(input, extensionRegistry, tag, field_name);
                   break;
                 }
+                case 10: {
+                  result.hasName = input.ReadString(ref result.name_);
+                  break;
+                }
+                case 18: {
+                  result.hasManufacturer = input.ReadString(ref result.manufacturer_);
+                  break;
+                }
+                case 24: {
+                  result.hasAvailable = input.ReadBool(ref result.available_);
+                  break;
+                }
+                case 32: {
+                  result.hasFormatNo = input.ReadInt32(ref result.formatNo_);
+                  break;
+                }
+                case 42: {
+                  input.ReadStringArray(tag, field_name, result.formatNames_);
+                  break;
+                }
+                case 50: {
+                  input.ReadStringArray(tag, field_name, result.fc3Destination_);
+                  break;
+                }
+                case 61: {
+                  result.hasAudioGainDb = input.ReadFloat(ref result.audioGainDb_);
+                  break;
+                }
+                case 69: {
+                  result.hasAudioGainDbLeft = input.ReadFloat(ref result.audioGainDbLeft_);
+                  break;
+                }
+                case 77: {
+                  result.hasAudioGainDbRight = input.ReadFloat(ref result.audioGainDbRight_);
+                  break;
+                }
+                case 80: {
+                  result.hasWindowsDeviceLevel = input.ReadInt32(ref result.windowsDeviceLevel_);
+                  break;
+                }
+                case 88: {
+                  result.hasWindowsDeviceMicGain = input.ReadInt32(ref result.windowsDeviceMicGain_);
+                  break;
+                }
               }
             }
+            return this;
+          }
+
+          public bool HasName {
+            get { return result.hasName; }
+          }
+          public string Name {
+            get { return result.Name; }
+            set { SetName(value); }
+          }
+          public Builder SetName(string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.hasName = true;
+            result.name_ = value;
+            return this;
+          }
+          public Builder ClearName() {
+            PrepareBuilder();
+            result.hasName = false;
+            result.name_ = "";
+            return this;
+          }
+
+          public bool HasManufacturer {
+            get { return result.hasManufacturer; }
+          }
+          public string Manufacturer {
+            get { return result.Manufacturer; }
+            set { SetManufacturer(value); }
+          }
+          public Builder SetManufacturer(string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.hasManufacturer = true;
+            result.manufacturer_ = value;
+            return this;
+          }
+          public Builder ClearManufacturer() {
+            PrepareBuilder();
+            result.hasManufacturer = false;
+            result.manufacturer_ = "";
+            return this;
+          }
+
+          public bool HasAvailable {
+            get { return result.hasAvailable; }
+          }
+          public bool Available {
+            get { return result.Available; }
+            set { SetAvailable(value); }
+          }
+          public Builder SetAvailable(bool value) {
+            PrepareBuilder();
+            result.hasAvailable = true;
+            result.available_ = value;
+            return this;
+          }
+          public Builder ClearAvailable() {
+            PrepareBuilder();
+            result.hasAvailable = false;
+            result.available_ = false;
+            return this;
+          }
+
+          public bool HasFormatNo {
+            get { return result.hasFormatNo; }
+          }
+          public int FormatNo {
+            get { return result.FormatNo; }
+            set { SetFormatNo(value); }
+          }
+          public Builder SetFormatNo(int value) {
+            PrepareBuilder();
+            result.hasFormatNo = true;
+            result.formatNo_ = value;
+            return this;
+          }
+          public Builder ClearFormatNo() {
+            PrepareBuilder();
+            result.hasFormatNo = false;
+            result.formatNo_ = 0;
+            return this;
+          }
+
+          public pbc::IPopsicleList<string> FormatNamesList {
+            get { return PrepareBuilder().formatNames_; }
+          }
+          public int FormatNamesCount {
+            get { return result.FormatNamesCount; }
+          }
+          public string GetFormatNames(int index) {
+            return result.GetFormatNames(index);
+          }
+          public Builder SetFormatNames(int index, string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.formatNames_[index] = value;
+            return this;
+          }
+          public Builder AddFormatNames(string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.formatNames_.Add(value);
+            return this;
+          }
+          public Builder ClearFormatNames() {
+            PrepareBuilder();
+            result.formatNames_.Clear();
+            return this;
+          }
+
+          public pbc::IPopsicleList<string> Fc3DestinationList {
+            get { return PrepareBuilder().fc3Destination_; }
+          }
+          public int Fc3DestinationCount {
+            get { return result.Fc3DestinationCount; }
+          }
+          public string GetFc3Destination(int index) {
+            return result.GetFc3Destination(index);
+          }
+          public Builder SetFc3Destination(int index, string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.fc3Destination_[index] = value;
+            return this;
+          }
+          public Builder AddFc3Destination(string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.fc3Destination_.Add(value);
+            return this;
+          }
+          public Builder ClearFc3Destination() {
+            PrepareBuilder();
+            result.fc3Destination_.Clear();
+            return this;
+          }
+
+          public bool HasAudioGainDb {
+            get { return result.hasAudioGainDb; }
+          }
+          public float AudioGainDb {
+            get { return result.AudioGainDb; }
+            set { SetAudioGainDb(value); }
+          }
+          public Builder SetAudioGainDb(float value) {
+            PrepareBuilder();
+            result.hasAudioGainDb = true;
+            result.audioGainDb_ = value;
+            return this;
+          }
+          public Builder ClearAudioGainDb() {
+            PrepareBuilder();
+            result.hasAudioGainDb = false;
+            result.audioGainDb_ = 0F;
+            return this;
+          }
+
+          public bool HasAudioGainDbLeft {
+            get { return result.hasAudioGainDbLeft; }
+          }
+          public float AudioGainDbLeft {
+            get { return result.AudioGainDbLeft; }
+            set { SetAudioGainDbLeft(value); }
+          }
+          public Builder SetAudioGainDbLeft(float value) {
+            PrepareBuilder();
+            result.hasAudioGainDbLeft = true;
+            result.audioGainDbLeft_ = value;
+            return this;
+          }
+          public Builder ClearAudioGainDbLeft() {
+            PrepareBuilder();
+            result.hasAudioGainDbLeft = false;
+            result.audioGainDbLeft_ = 0F;
+            return this;
+          }
+
+          public bool HasAudioGainDbRight {
+            get { return result.hasAudioGainDbRight; }
+          }
+          public float AudioGainDbRight {
+            get { return result.AudioGainDbRight; }
+            set { SetAudioGainDbRight(value); }
+          }
+          public Builder SetAudioGainDbRight(float value) {
+            PrepareBuilder();
+            result.hasAudioGainDbRight = true;
+            result.audioGainDbRight_ = value;
+            return this;
+          }
+          public Builder ClearAudioGainDbRight() {
+            PrepareBuilder();
+            result.hasAudioGainDbRight = false;
+            result.audioGainDbRight_ = 0F;
+            return this;
+          }
+
+          public bool HasWindowsDeviceLevel {
+            get { return result.hasWindowsDeviceLevel; }
+          }
+          public int WindowsDeviceLevel {
+            get { return result.WindowsDeviceLevel; }
+            set { SetWindowsDeviceLevel(value); }
+          }
+          public Builder SetWindowsDeviceLevel(int value) {
+            PrepareBuilder();
+            result.hasWindowsDeviceLevel = true;
+            result.windowsDeviceLevel_ = value;
+            return this;
+          }
+          public Builder ClearWindowsDeviceLevel() {
+            PrepareBuilder();
+            result.hasWindowsDeviceLevel = false;
+            result.windowsDeviceLevel_ = 0;
+            return this;
+          }
+
+          public bool HasWindowsDeviceMicGain {
+            get { return result.hasWindowsDeviceMicGain; }
+          }
+          public int WindowsDeviceMicGain {
+            get { return result.WindowsDeviceMicGain; }
+            set { SetWindowsDeviceMicGain(value); }
+          }
+          public Builder SetWindowsDeviceMicGain(int value) {
+            PrepareBuilder();
+            result.hasWindowsDeviceMicGain = true;
+            result.windowsDeviceMicGain_ = value;
+            return this;
+          }
+          public Builder ClearWindowsDeviceMicGain() {
+            PrepareBuilder();
+            result.hasWindowsDeviceMicGain = false;
+            result.windowsDeviceMicGain_ = 0;
             return this;
           }
 

@@ -48,8 +48,8 @@ namespace FrameWork.Data.Ext.Output {
       public sealed partial class video_output_type : pb::GeneratedMessageLite<video_output_type, video_output_type.Builder> {
         private video_output_type() { }
         private static readonly video_output_type defaultInstance = new video_output_type().MakeReadOnly();
-        private static readonly string[] _videoOutputTypeFieldNames = new string[] {  };
-        private static readonly uint[] _videoOutputTypeFieldTags = new uint[] {  };
+        private static readonly string[] _videoOutputTypeFieldNames = new string[] { "available", "clocked", "fc3_destination", "format_names", "format_no", "manufacturer", "name" };
+        private static readonly uint[] _videoOutputTypeFieldTags = new uint[] { 24, 56, 50, 42, 32, 18, 10 };
         public static video_output_type DefaultInstance {
           get { return defaultInstance; }
         }
@@ -62,6 +62,78 @@ namespace FrameWork.Data.Ext.Output {
           get { return this; }
         }
 
+        public const int NameFieldNumber = 1;
+        private bool hasName;
+        private string name_ = "";
+        public bool HasName {
+          get { return hasName; }
+        }
+        public string Name {
+          get { return name_; }
+        }
+
+        public const int ManufacturerFieldNumber = 2;
+        private bool hasManufacturer;
+        private string manufacturer_ = "";
+        public bool HasManufacturer {
+          get { return hasManufacturer; }
+        }
+        public string Manufacturer {
+          get { return manufacturer_; }
+        }
+
+        public const int AvailableFieldNumber = 3;
+        private bool hasAvailable;
+        private bool available_ = false;
+        public bool HasAvailable {
+          get { return hasAvailable; }
+        }
+        public bool Available {
+          get { return available_; }
+        }
+
+        public const int FormatNoFieldNumber = 4;
+        private bool hasFormatNo;
+        private int formatNo_ = 0;
+        public bool HasFormatNo {
+          get { return hasFormatNo; }
+        }
+        public int FormatNo {
+          get { return formatNo_; }
+        }
+
+        public const int FormatNamesFieldNumber = 5;
+        private pbc::PopsicleList<string> formatNames_ = new pbc::PopsicleList<string>();
+        public scg::IList<string> FormatNamesList {
+          get { return formatNames_; }
+        }
+        public int FormatNamesCount {
+          get { return formatNames_.Count; }
+        }
+        public string GetFormatNames(int index) {
+          return formatNames_[index];
+        }
+
+        public const int Fc3DestinationFieldNumber = 6;
+        private bool hasFc3Destination;
+        private string fc3Destination_ = "";
+        public bool HasFc3Destination {
+          get { return hasFc3Destination; }
+        }
+        public string Fc3Destination {
+          get { return fc3Destination_; }
+        }
+
+        public const int ClockedFieldNumber = 7;
+        private bool hasClocked;
+        private bool clocked_ = false;
+        public bool HasClocked {
+          get { return hasClocked; }
+        }
+        public bool Clocked {
+          get { return clocked_; }
+        }
+
         public override bool IsInitialized {
           get {
             return true;
@@ -71,6 +143,27 @@ namespace FrameWork.Data.Ext.Output {
         public override void WriteTo(pb::ICodedOutputStream output) {
           int size = SerializedSize;
           string[] field_names = _videoOutputTypeFieldNames;
+          if (hasName) {
+            output.WriteString(1, field_names[6], Name);
+          }
+          if (hasManufacturer) {
+            output.WriteString(2, field_names[5], Manufacturer);
+          }
+          if (hasAvailable) {
+            output.WriteBool(3, field_names[0], Available);
+          }
+          if (hasFormatNo) {
+            output.WriteInt32(4, field_names[4], FormatNo);
+          }
+          if (formatNames_.Count > 0) {
+            output.WriteStringArray(5, field_names[3], formatNames_);
+          }
+          if (hasFc3Destination) {
+            output.WriteString(6, field_names[2], Fc3Destination);
+          }
+          if (hasClocked) {
+            output.WriteBool(7, field_names[1], Clocked);
+          }
         }
 
         private int memoizedSerializedSize = -1;
@@ -80,6 +173,32 @@ namespace FrameWork.Data.Ext.Output {
             if (size != -1) return size;
 
             size = 0;
+            if (hasName) {
+              size += pb::CodedOutputStream.ComputeStringSize(1, Name);
+            }
+            if (hasManufacturer) {
+              size += pb::CodedOutputStream.ComputeStringSize(2, Manufacturer);
+            }
+            if (hasAvailable) {
+              size += pb::CodedOutputStream.ComputeBoolSize(3, Available);
+            }
+            if (hasFormatNo) {
+              size += pb::CodedOutputStream.ComputeInt32Size(4, FormatNo);
+            }
+            {
+              int dataSize = 0;
+              foreach (string element in FormatNamesList) {
+                dataSize += pb::CodedOutputStream.ComputeStringSizeNoTag(element);
+              }
+              size += dataSize;
+              size += 1 * formatNames_.Count;
+            }
+            if (hasFc3Destination) {
+              size += pb::CodedOutputStream.ComputeStringSize(6, Fc3Destination);
+            }
+            if (hasClocked) {
+              size += pb::CodedOutputStream.ComputeBoolSize(7, Clocked);
+            }
             memoizedSerializedSize = size;
             return size;
           }
@@ -87,16 +206,40 @@ namespace FrameWork.Data.Ext.Output {
 
         public override int GetHashCode() {
           int hash = GetType().GetHashCode();
+          if (hasName) hash ^= name_.GetHashCode();
+          if (hasManufacturer) hash ^= manufacturer_.GetHashCode();
+          if (hasAvailable) hash ^= available_.GetHashCode();
+          if (hasFormatNo) hash ^= formatNo_.GetHashCode();
+          foreach(string i in formatNames_)
+            hash ^= i.GetHashCode();
+          if (hasFc3Destination) hash ^= fc3Destination_.GetHashCode();
+          if (hasClocked) hash ^= clocked_.GetHashCode();
           return hash;
         }
 
         public override bool Equals(object obj) {
           video_output_type other = obj as video_output_type;
           if (other == null) return false;
+          if (hasName != other.hasName || (hasName && !name_.Equals(other.name_))) return false;
+          if (hasManufacturer != other.hasManufacturer || (hasManufacturer && !manufacturer_.Equals(other.manufacturer_))) return false;
+          if (hasAvailable != other.hasAvailable || (hasAvailable && !available_.Equals(other.available_))) return false;
+          if (hasFormatNo != other.hasFormatNo || (hasFormatNo && !formatNo_.Equals(other.formatNo_))) return false;
+          if(formatNames_.Count != other.formatNames_.Count) return false;
+          for(int ix=0; ix < formatNames_.Count; ix++)
+            if(!formatNames_[ix].Equals(other.formatNames_[ix])) return false;
+          if (hasFc3Destination != other.hasFc3Destination || (hasFc3Destination && !fc3Destination_.Equals(other.fc3Destination_))) return false;
+          if (hasClocked != other.hasClocked || (hasClocked && !clocked_.Equals(other.clocked_))) return false;
           return true;
         }
 
         public override void PrintTo(global::System.IO.TextWriter writer) {
+          PrintField("name", hasName, name_, writer);
+          PrintField("manufacturer", hasManufacturer, manufacturer_, writer);
+          PrintField("available", hasAvailable, available_, writer);
+          PrintField("format_no", hasFormatNo, formatNo_, writer);
+          PrintField("format_names", formatNames_, writer);
+          PrintField("fc3_destination", hasFc3Destination, fc3Destination_, writer);
+          PrintField("clocked", hasClocked, clocked_, writer);
         }
 
         public static video_output_type ParseFrom(pb::ByteString data) {
@@ -107,6 +250,7 @@ namespace FrameWork.Data.Ext.Output {
         }
 
         private video_output_type MakeReadOnly() {
+          formatNames_.MakeReadOnly();
           return this;
         }
 
@@ -190,6 +334,27 @@ namespace FrameWork.Data.Ext.Output {
           public override Builder MergeFrom(video_output_type other) {
             if (other == global::FrameWork.Data.Ext.Output.input_settings.Types.video_output_type.DefaultInstance) return this;
             PrepareBuilder();
+            if (other.HasName) {
+              Name = other.Name;
+            }
+            if (other.HasManufacturer) {
+              Manufacturer = other.Manufacturer;
+            }
+            if (other.HasAvailable) {
+              Available = other.Available;
+            }
+            if (other.HasFormatNo) {
+              FormatNo = other.FormatNo;
+            }
+            if (other.formatNames_.Count != 0) {
+              result.formatNames_.Add(other.formatNames_);
+            }
+            if (other.HasFc3Destination) {
+              Fc3Destination = other.Fc3Destination;
+            }
+            if (other.HasClocked) {
+              Clocked = other.Clocked;
+            }
             return this;
           }
 
@@ -222,8 +387,186 @@ namespace FrameWork.Data.Ext.Output {
                   ParseUnknownField(input, extensionRegistry, tag, field_name);
                   break;
                 }
+                case 10: {
+                  result.hasName = input.ReadString(ref result.name_);
+                  break;
+                }
+                case 18: {
+                  result.hasManufacturer = input.ReadString(ref result.manufacturer_);
+                  break;
+                }
+                case 24: {
+                  result.hasAvailable = input.ReadBool(ref result.available_);
+                  break;
+                }
+                case 32: {
+                  result.hasFormatNo = input.ReadInt32(ref result.formatNo_);
+                  break;
+                }
+                case 42: {
+                  input.ReadStringArray(tag, field_name, result.formatNames_);
+                  break;
+                }
+                case 50: {
+                  result.hasFc3Destination = input.ReadString(ref result.fc3Destination_);
+                  break;
+                }
+                case 56: {
+                  result.hasClocked = input.ReadBool(ref result.clocked_);
+                  break;
+                }
               }
             }
+            return this;
+          }
+
+          public bool HasName {
+            get { return result.hasName; }
+          }
+          public string Name {
+            get { return result.Name; }
+            set { SetName(value); }
+          }
+          public Builder SetName(string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.hasName = true;
+            result.name_ = value;
+            return this;
+          }
+          public Builder ClearName() {
+            PrepareBuilder();
+            result.hasName = false;
+            result.name_ = "";
+            return this;
+          }
+
+          public bool HasManufacturer {
+            get { return result.hasManufacturer; }
+          }
+          public string Manufacturer {
+            get { return result.Manufacturer; }
+            set { SetManufacturer(value); }
+          }
+          public Builder SetManufacturer(string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.hasManufacturer = true;
+            result.manufacturer_ = value;
+            return this;
+          }
+          public Builder ClearManufacturer() {
+            PrepareBuilder();
+            result.hasManufacturer = false;
+            result.manufacturer_ = "";
+            return this;
+          }
+
+          public bool HasAvailable {
+            get { return result.hasAvailable; }
+          }
+          public bool Available {
+            get { return result.Available; }
+            set { SetAvailable(value); }
+          }
+          public Builder SetAvailable(bool value) {
+            PrepareBuilder();
+            result.hasAvailable = true;
+            result.available_ = value;
+            return this;
+          }
+          public Builder ClearAvailable() {
+            PrepareBuilder();
+            result.hasAvailable = false;
+            result.available_ = false;
+            return this;
+          }
+
+          public bool HasFormatNo {
+            get { return result.hasFormatNo; }
+          }
+          public int FormatNo {
+            get { return result.FormatNo; }
+            set { SetFormatNo(value); }
+          }
+          public Builder SetFormatNo(int value) {
+            PrepareBuilder();
+            result.hasFormatNo = true;
+            result.formatNo_ = value;
+            return this;
+          }
+          public Builder ClearFormatNo() {
+            PrepareBuilder();
+            result.hasFormatNo = false;
+            result.formatNo_ = 0;
+            return this;
+          }
+
+          public pbc::IPopsicleList<string> FormatNamesList {
+            get { return PrepareBuilder().formatNames_; }
+          }
+          public int FormatNamesCount {
+            get { return result.FormatNamesCount; }
+          }
+          public string GetFormatNames(int index) {
+            return result.GetFormatNames(index);
+          }
+          public Builder SetFormatNames(int index, string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.formatNames_[index] = value;
+            return this;
+          }
+          public Builder AddFormatNames(string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.formatNames_.Add(value);
+            return this;
+          }
+          public Builder ClearFormatNames() {
+            PrepareBuilder();
+            result.formatNames_.Clear();
+            return this;
+          }
+
+          public bool HasFc3Destination {
+            get { return result.hasFc3Destination; }
+          }
+          public string Fc3Destination {
+            get { return result.Fc3Destination; }
+            set { SetFc3Destination(value); }
+          }
+          public Builder SetFc3Destination(string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.hasFc3Destination = true;
+            result.fc3Destination_ = value;
+            return this;
+          }
+          public Builder ClearFc3Destination() {
+            PrepareBuilder();
+            result.hasFc3Destination = false;
+            result.fc3Destination_ = "";
+            return this;
+          }
+
+          public bool HasClocked {
+            get { return result.hasClocked; }
+          }
+          public bool Clocked {
+            get { return result.Clocked; }
+            set { SetClocked(value); }
+          }
+          public Builder SetClocked(bool value) {
+            PrepareBuilder();
+            result.hasClocked = true;
+            result.clocked_ = value;
+            return this;
+          }
+          public Builder ClearClocked() {
+            PrepareBuilder();
+            result.hasClocked = false;
+            result.clocked_ = false;
             return this;
           }
 
@@ -237,8 +580,8 @@ namespace FrameWork.Data.Ext.Output {
       public sealed partial class audio_output_type : pb::GeneratedMessageLite<audio_output_type, audio_output_type.Builder> {
         private audio_output_type() { }
         private static readonly audio_output_type defaultInstance = new audio_output_type().MakeReadOnly();
-        private static readonly string[] _audioOutputTypeFieldNames = new string[] { "audio_gain_db", "clocked", "fc3_destination", "windows_device_level" };
-        private static readonly uint[] _audioOutputTypeFieldTags = new uint[] { 21, 24, 10, 32 };
+        private static readonly string[] _audioOutputTypeFieldNames = new string[] { "audio_gain_db", "available", "clocked", "fc3_destination", "format_names", "format_no", "manufacturer", "name", "windows_device_level" };
+        private static readonly uint[] _audioOutputTypeFieldTags = new uint[] { 21, 56, 24, 10, 74, 64, 50, 42, 32 };
         public static audio_output_type DefaultInstance {
           get { return defaultInstance; }
         }
@@ -291,6 +634,58 @@ namespace FrameWork.Data.Ext.Output {
           get { return windowsDeviceLevel_; }
         }
 
+        public const int NameFieldNumber = 5;
+        private bool hasName;
+        private string name_ = "";
+        public bool HasName {
+          get { return hasName; }
+        }
+        public string Name {
+          get { return name_; }
+        }
+
+        public const int ManufacturerFieldNumber = 6;
+        private bool hasManufacturer;
+        private string manufacturer_ = "";
+        public bool HasManufacturer {
+          get { return hasManufacturer; }
+        }
+        public string Manufacturer {
+          get { return manufacturer_; }
+        }
+
+        public const int AvailableFieldNumber = 7;
+        private bool hasAvailable;
+        private bool available_ = false;
+        public bool HasAvailable {
+          get { return hasAvailable; }
+        }
+        public bool Available {
+          get { return available_; }
+        }
+
+        public const int FormatNoFieldNumber = 8;
+        private bool hasFormatNo;
+        private int formatNo_ = 0;
+        public bool HasFormatNo {
+          get { return hasFormatNo; }
+        }
+        public int FormatNo {
+          get { return formatNo_; }
+        }
+
+        public const int FormatNamesFieldNumber = 9;
+        private pbc::PopsicleList<string> formatNames_ = new pbc::PopsicleList<string>();
+        public scg::IList<string> FormatNamesList {
+          get { return formatNames_; }
+        }
+        public int FormatNamesCount {
+          get { return formatNames_.Count; }
+        }
+        public string GetFormatNames(int index) {
+          return formatNames_[index];
+        }
+
         public override bool IsInitialized {
           get {
             return true;
@@ -301,16 +696,31 @@ namespace FrameWork.Data.Ext.Output {
           int size = SerializedSize;
           string[] field_names = _audioOutputTypeFieldNames;
           if (hasFc3Destination) {
-            output.WriteString(1, field_names[2], Fc3Destination);
+            output.WriteString(1, field_names[3], Fc3Destination);
           }
           if (hasAudioGainDb) {
             output.WriteFloat(2, field_names[0], AudioGainDb);
           }
           if (hasClocked) {
-            output.WriteBool(3, field_names[1], Clocked);
+            output.WriteBool(3, field_names[2], Clocked);
           }
           if (hasWindowsDeviceLevel) {
-            output.WriteInt32(4, field_names[3], WindowsDeviceLevel);
+            output.WriteInt32(4, field_names[8], WindowsDeviceLevel);
+          }
+          if (hasName) {
+            output.WriteString(5, field_names[7], Name);
+          }
+          if (hasManufacturer) {
+            output.WriteString(6, field_names[6], Manufacturer);
+          }
+          if (hasAvailable) {
+            output.WriteBool(7, field_names[1], Available);
+          }
+          if (hasFormatNo) {
+            output.WriteInt32(8, field_names[5], FormatNo);
+          }
+          if (formatNames_.Count > 0) {
+            output.WriteStringArray(9, field_names[4], formatNames_);
           }
         }
 
@@ -333,6 +743,26 @@ namespace FrameWork.Data.Ext.Output {
             if (hasWindowsDeviceLevel) {
               size += pb::CodedOutputStream.ComputeInt32Size(4, WindowsDeviceLevel);
             }
+            if (hasName) {
+              size += pb::CodedOutputStream.ComputeStringSize(5, Name);
+            }
+            if (hasManufacturer) {
+              size += pb::CodedOutputStream.ComputeStringSize(6, Manufacturer);
+            }
+            if (hasAvailable) {
+              size += pb::CodedOutputStream.ComputeBoolSize(7, Available);
+            }
+            if (hasFormatNo) {
+              size += pb::CodedOutputStream.ComputeInt32Size(8, FormatNo);
+            }
+            {
+              int dataSize = 0;
+              foreach (string element in FormatNamesList) {
+                dataSize += pb::CodedOutputStream.ComputeStringSizeNoTag(element);
+              }
+              size += dataSize;
+              size += 1 * formatNames_.Count;
+            }
             memoizedSerializedSize = size;
             return size;
           }
@@ -344,6 +774,12 @@ namespace FrameWork.Data.Ext.Output {
           if (hasAudioGainDb) hash ^= audioGainDb_.GetHashCode();
           if (hasClocked) hash ^= clocked_.GetHashCode();
           if (hasWindowsDeviceLevel) hash ^= windowsDeviceLevel_.GetHashCode();
+          if (hasName) hash ^= name_.GetHashCode();
+          if (hasManufacturer) hash ^= manufacturer_.GetHashCode();
+          if (hasAvailable) hash ^= available_.GetHashCode();
+          if (hasFormatNo) hash ^= formatNo_.GetHashCode();
+          foreach(string i in formatNames_)
+            hash ^= i.GetHashCode();
           return hash;
         }
 
@@ -354,6 +790,13 @@ namespace FrameWork.Data.Ext.Output {
           if (hasAudioGainDb != other.hasAudioGainDb || (hasAudioGainDb && !audioGainDb_.Equals(other.audioGainDb_))) return false;
           if (hasClocked != other.hasClocked || (hasClocked && !clocked_.Equals(other.clocked_))) return false;
           if (hasWindowsDeviceLevel != other.hasWindowsDeviceLevel || (hasWindowsDeviceLevel && !windowsDeviceLevel_.Equals(other.windowsDeviceLevel_))) return false;
+          if (hasName != other.hasName || (hasName && !name_.Equals(other.name_))) return false;
+          if (hasManufacturer != other.hasManufacturer || (hasManufacturer && !manufacturer_.Equals(other.manufacturer_))) return false;
+          if (hasAvailable != other.hasAvailable || (hasAvailable && !available_.Equals(other.available_))) return false;
+          if (hasFormatNo != other.hasFormatNo || (hasFormatNo && !formatNo_.Equals(other.formatNo_))) return false;
+          if(formatNames_.Count != other.formatNames_.Count) return false;
+          for(int ix=0; ix < formatNames_.Count; ix++)
+            if(!formatNames_[ix].Equals(other.formatNames_[ix])) return false;
           return true;
         }
 
@@ -362,6 +805,11 @@ namespace FrameWork.Data.Ext.Output {
           PrintField("audio_gain_db", hasAudioGainDb, audioGainDb_, writer);
           PrintField("clocked", hasClocked, clocked_, writer);
           PrintField("windows_device_level", hasWindowsDeviceLevel, windowsDeviceLevel_, writer);
+          PrintField("name", hasName, name_, writer);
+          PrintField("manufacturer", hasManufacturer, manufacturer_, writer);
+          PrintField("available", hasAvailable, available_, writer);
+          PrintField("format_no", hasFormatNo, formatNo_, writer);
+          PrintField("format_names", formatNames_, writer);
         }
 
         public static audio_output_type ParseFrom(pb::ByteString data) {
@@ -372,6 +820,7 @@ namespace FrameWork.Data.Ext.Output {
         }
 
         private audio_output_type MakeReadOnly() {
+          formatNames_.MakeReadOnly();
           return this;
         }
 
@@ -467,6 +916,21 @@ namespace FrameWork.Data.Ext.Output {
             if (other.HasWindowsDeviceLevel) {
               WindowsDeviceLevel = other.WindowsDeviceLevel;
             }
+            if (other.HasName) {
+              Name = other.Name;
+            }
+            if (other.HasManufacturer) {
+              Manufacturer = other.Manufacturer;
+            }
+            if (other.HasAvailable) {
+              Available = other.Available;
+            }
+            if (other.HasFormatNo) {
+              FormatNo = other.FormatNo;
+            }
+            if (other.formatNames_.Count != 0) {
+              result.formatNames_.Add(other.formatNames_);
+            }
             return this;
           }
 
@@ -513,6 +977,26 @@ namespace FrameWork.Data.Ext.Output {
                 }
                 case 32: {
                   result.hasWindowsDeviceLevel = input.ReadInt32(ref result.windowsDeviceLevel_);
+                  break;
+                }
+                case 42: {
+                  result.hasName = input.ReadString(ref result.name_);
+                  break;
+                }
+                case 50: {
+                  result.hasManufacturer = input.ReadString(ref result.manufacturer_);
+                  break;
+                }
+                case 56: {
+                  result.hasAvailable = input.ReadBool(ref result.available_);
+                  break;
+                }
+                case 64: {
+                  result.hasFormatNo = input.ReadInt32(ref result.formatNo_);
+                  break;
+                }
+                case 74: {
+                  input.ReadStringArray(tag, field_name, result.formatNames_);
                   break;
                 }
               }
@@ -598,6 +1082,115 @@ namespace FrameWork.Data.Ext.Output {
             PrepareBuilder();
             result.hasWindowsDeviceLevel = false;
             result.windowsDeviceLevel_ = 0;
+            return this;
+          }
+
+          public bool HasName {
+            get { return result.hasName; }
+          }
+          public string Name {
+            get { return result.Name; }
+            set { SetName(value); }
+          }
+          public Builder SetName(string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.hasName = true;
+            result.name_ = value;
+            return this;
+          }
+          public Builder ClearName() {
+            PrepareBuilder();
+            result.hasName = false;
+            result.name_ = "";
+            return this;
+          }
+
+          public bool HasManufacturer {
+            get { return result.hasManufacturer; }
+          }
+          public string Manufacturer {
+            get { return result.Manufacturer; }
+            set { SetManufacturer(value); }
+          }
+          public Builder SetManufacturer(string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.hasManufacturer = true;
+            result.manufacturer_ = value;
+            return this;
+          }
+          public Builder ClearManufacturer() {
+            PrepareBuilder();
+            result.hasManufacturer = false;
+            result.manufacturer_ = "";
+            return this;
+          }
+
+          public bool HasAvailable {
+            get { return result.hasAvailable; }
+          }
+          public bool Available {
+            get { return result.Available; }
+            set { SetAvailable(value); }
+          }
+          public Builder SetAvailable(bool value) {
+            PrepareBuilder();
+            result.hasAvailable = true;
+            result.available_ = value;
+            return this;
+          }
+          public Builder ClearAvailable() {
+            PrepareBuilder();
+            result.hasAvailable = false;
+            result.available_ = false;
+            return this;
+          }
+
+          public bool HasFormatNo {
+            get { return result.hasFormatNo; }
+          }
+          public int FormatNo {
+            get { return result.FormatNo; }
+            set { SetFormatNo(value); }
+          }
+          public Builder SetFormatNo(int value) {
+            PrepareBuilder();
+            result.hasFormatNo = true;
+            result.formatNo_ = value;
+            return this;
+          }
+          public Builder ClearFormatNo() {
+            PrepareBuilder();
+            result.hasFormatNo = false;
+            result.formatNo_ = 0;
+            return this;
+          }
+
+          public pbc::IPopsicleList<string> FormatNamesList {
+            get { return PrepareBuilder().formatNames_; }
+          }
+          public int FormatNamesCount {
+            get { return result.FormatNamesCount; }
+          }
+          public string GetFormatNames(int index) {
+            return result.GetFormatNames(index);
+          }
+          public Builder SetFormatNames(int index, string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.formatNames_[index] = value;
+            return this;
+          }
+          public Builder AddFormatNames(string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.formatNames_.Add(value);
+            return this;
+          }
+          public Builder ClearFormatNames() {
+            PrepareBuilder();
+            result.formatNames_.Clear();
             return this;
           }
 
