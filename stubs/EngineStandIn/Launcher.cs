@@ -25,13 +25,14 @@ namespace EngineStandIn
                     configuration.Builder data = record.GetData();
                     data.Clear();
                     data.SetVideoSettings(video_settings_type.CreateBuilder()
+                        .SetXres((int)video.Attribute("xres"))
                         .SetYres((int)video.Attribute("yres"))
                         .SetFielded((bool)video.Attribute("fielded"))
                         .SetFrameRate(video_settings_type.Types.rational_type.CreateBuilder()
                             .SetN((int)video.Attribute("frame_rate_n"))
                             .SetD((int)video.Attribute("frame_rate_d")))
                         .SetAspectRatio((float)video.Attribute("aspect_ratio")));
-                    data.SetAudioSettings(audio_settings_type.CreateBuilder().SetNoChannels((int)audio.Attribute("no_channels")));
+                    data.SetAudioSettings(audio_settings_type.CreateBuilder().SetNoChannels((int)audio.Attribute("no_channels")).SetSampleRate((int)audio.Attribute("sample_rate")));
                     foreach (XElement directory in launcher.Elements("directory"))
                     {
                         directory_pair_type.Builder pair = directory_pair_type.CreateBuilder().SetTag((string)directory.Attribute("tag"));
