@@ -48,8 +48,8 @@ namespace FrameWork.Data.Network.Output {
       public sealed partial class recorder_type : pb::GeneratedMessageLite<recorder_type, recorder_type.Builder> {
         private recorder_type() { }
         private static readonly recorder_type defaultInstance = new recorder_type().MakeReadOnly();
-        private static readonly string[] _recorderTypeFieldNames = new string[] { "enabled" };
-        private static readonly uint[] _recorderTypeFieldTags = new uint[] { 8 };
+        private static readonly string[] _recorderTypeFieldNames = new string[] { "enabled", "is_recording", "path" };
+        private static readonly uint[] _recorderTypeFieldTags = new uint[] { 8, 24, 18 };
         public static recorder_type DefaultInstance {
           get { return defaultInstance; }
         }
@@ -72,6 +72,26 @@ namespace FrameWork.Data.Network.Output {
           get { return enabled_; }
         }
 
+        public const int PathFieldNumber = 2;
+        private bool hasPath;
+        private string path_ = "";
+        public bool HasPath {
+          get { return hasPath; }
+        }
+        public string Path {
+          get { return path_; }
+        }
+
+        public const int IsRecordingFieldNumber = 3;
+        private bool hasIsRecording;
+        private bool isRecording_ = false;
+        public bool HasIsRecording {
+          get { return hasIsRecording; }
+        }
+        public bool IsRecording {
+          get { return isRecording_; }
+        }
+
         public override bool IsInitialized {
           get {
             return true;
@@ -83,6 +103,12 @@ namespace FrameWork.Data.Network.Output {
           string[] field_names = _recorderTypeFieldNames;
           if (hasEnabled) {
             output.WriteBool(1, field_names[0], Enabled);
+          }
+          if (hasPath) {
+            output.WriteString(2, field_names[2], Path);
+          }
+          if (hasIsRecording) {
+            output.WriteBool(3, field_names[1], IsRecording);
           }
         }
 
@@ -96,6 +122,12 @@ namespace FrameWork.Data.Network.Output {
             if (hasEnabled) {
               size += pb::CodedOutputStream.ComputeBoolSize(1, Enabled);
             }
+            if (hasPath) {
+              size += pb::CodedOutputStream.ComputeStringSize(2, Path);
+            }
+            if (hasIsRecording) {
+              size += pb::CodedOutputStream.ComputeBoolSize(3, IsRecording);
+            }
             memoizedSerializedSize = size;
             return size;
           }
@@ -104,6 +136,8 @@ namespace FrameWork.Data.Network.Output {
         public override int GetHashCode() {
           int hash = GetType().GetHashCode();
           if (hasEnabled) hash ^= enabled_.GetHashCode();
+          if (hasPath) hash ^= path_.GetHashCode();
+          if (hasIsRecording) hash ^= isRecording_.GetHashCode();
           return hash;
         }
 
@@ -111,11 +145,15 @@ namespace FrameWork.Data.Network.Output {
           recorder_type other = obj as recorder_type;
           if (other == null) return false;
           if (hasEnabled != other.hasEnabled || (hasEnabled && !enabled_.Equals(other.enabled_))) return false;
+          if (hasPath != other.hasPath || (hasPath && !path_.Equals(other.path_))) return false;
+          if (hasIsRecording != other.hasIsRecording || (hasIsRecording && !isRecording_.Equals(other.isRecording_))) return false;
           return true;
         }
 
         public override void PrintTo(global::System.IO.TextWriter writer) {
           PrintField("enabled", hasEnabled, enabled_, writer);
+          PrintField("path", hasPath, path_, writer);
+          PrintField("is_recording", hasIsRecording, isRecording_, writer);
         }
 
         public static recorder_type ParseFrom(pb::ByteString data) {
@@ -212,6 +250,12 @@ namespace FrameWork.Data.Network.Output {
             if (other.HasEnabled) {
               Enabled = other.Enabled;
             }
+            if (other.HasPath) {
+              Path = other.Path;
+            }
+            if (other.HasIsRecording) {
+              IsRecording = other.IsRecording;
+            }
             return this;
           }
 
@@ -248,6 +292,14 @@ namespace FrameWork.Data.Network.Output {
                   result.hasEnabled = input.ReadBool(ref result.enabled_);
                   break;
                 }
+                case 18: {
+                  result.hasPath = input.ReadString(ref result.path_);
+                  break;
+                }
+                case 24: {
+                  result.hasIsRecording = input.ReadBool(ref result.isRecording_);
+                  break;
+                }
               }
             }
             return this;
@@ -270,6 +322,47 @@ namespace FrameWork.Data.Network.Output {
             PrepareBuilder();
             result.hasEnabled = false;
             result.enabled_ = false;
+            return this;
+          }
+
+          public bool HasPath {
+            get { return result.hasPath; }
+          }
+          public string Path {
+            get { return result.Path; }
+            set { SetPath(value); }
+          }
+          public Builder SetPath(string value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.hasPath = true;
+            result.path_ = value;
+            return this;
+          }
+          public Builder ClearPath() {
+            PrepareBuilder();
+            result.hasPath = false;
+            result.path_ = "";
+            return this;
+          }
+
+          public bool HasIsRecording {
+            get { return result.hasIsRecording; }
+          }
+          public bool IsRecording {
+            get { return result.IsRecording; }
+            set { SetIsRecording(value); }
+          }
+          public Builder SetIsRecording(bool value) {
+            PrepareBuilder();
+            result.hasIsRecording = true;
+            result.isRecording_ = value;
+            return this;
+          }
+          public Builder ClearIsRecording() {
+            PrepareBuilder();
+            result.hasIsRecording = false;
+            result.isRecording_ = false;
             return this;
           }
 
