@@ -196,7 +196,7 @@ namespace Components.UI.Macros {
             // sees a list that is changing. Binary search and conflict detection both depend on
             // this order.
             Gesture[] gestureArray = Gestures.ToArray();
-            Array.Sort(gestureArray, (left, right) => { return left.Value.CompareTo(right.Value); });
+            Array.Sort(gestureArray, (left, right) => { return String.Compare(left.Value, right.Value, StringComparison.OrdinalIgnoreCase); });
             Gestures.Clear();
             Gestures.AddRange(gestureArray);
         }
