@@ -26,8 +26,8 @@ namespace FrameWork.Data.Switcher {
   public sealed partial class display_settings : pb::GeneratedMessageLite<display_settings, display_settings.Builder> {
     private display_settings() { }
     private static readonly display_settings defaultInstance = new display_settings().MakeReadOnly();
-    private static readonly string[] _displaySettingsFieldNames = new string[] {  };
-    private static readonly uint[] _displaySettingsFieldTags = new uint[] {  };
+    private static readonly string[] _displaySettingsFieldNames = new string[] { "developer_mode", "hwnd_container", "hwnd_previews", "hwnd_to_use", "scopes", "window_procamps", "windows" };
+    private static readonly uint[] _displaySettingsFieldTags = new uint[] { 40, 56, 48, 32, 26, 18, 10 };
     public static display_settings DefaultInstance {
       get { return defaultInstance; }
     }
@@ -42,6 +42,778 @@ namespace FrameWork.Data.Switcher {
 
     #region Nested types
     public static partial class Types {
+      [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+      public sealed partial class window_procamp_type : pb::GeneratedMessageLite<window_procamp_type, window_procamp_type.Builder> {
+        private window_procamp_type() { }
+        private static readonly window_procamp_type defaultInstance = new window_procamp_type().MakeReadOnly();
+        private static readonly string[] _windowProcampTypeFieldNames = new string[] { "brightness", "contrast", "is_module_enabled", "is_ui_enabled", "saturation" };
+        private static readonly uint[] _windowProcampTypeFieldTags = new uint[] { 29, 37, 8, 16, 45 };
+        public static window_procamp_type DefaultInstance {
+          get { return defaultInstance; }
+        }
+
+        public override window_procamp_type DefaultInstanceForType {
+          get { return DefaultInstance; }
+        }
+
+        protected override window_procamp_type ThisMessage {
+          get { return this; }
+        }
+
+        public const int IsModuleEnabledFieldNumber = 1;
+        private bool hasIsModuleEnabled;
+        private bool isModuleEnabled_ = false;
+        public bool HasIsModuleEnabled {
+          get { return hasIsModuleEnabled; }
+        }
+        public bool IsModuleEnabled {
+          get { return isModuleEnabled_; }
+        }
+
+        public const int IsUiEnabledFieldNumber = 2;
+        private bool hasIsUiEnabled;
+        private bool isUiEnabled_ = false;
+        public bool HasIsUiEnabled {
+          get { return hasIsUiEnabled; }
+        }
+        public bool IsUiEnabled {
+          get { return isUiEnabled_; }
+        }
+
+        public const int BrightnessFieldNumber = 3;
+        private bool hasBrightness;
+        private float brightness_ = 0F;
+        public bool HasBrightness {
+          get { return hasBrightness; }
+        }
+        public float Brightness {
+          get { return brightness_; }
+        }
+
+        public const int ContrastFieldNumber = 4;
+        private bool hasContrast;
+        private float contrast_ = 0F;
+        public bool HasContrast {
+          get { return hasContrast; }
+        }
+        public float Contrast {
+          get { return contrast_; }
+        }
+
+        public const int SaturationFieldNumber = 5;
+        private bool hasSaturation;
+        private float saturation_ = 0F;
+        public bool HasSaturation {
+          get { return hasSaturation; }
+        }
+        public float Saturation {
+          get { return saturation_; }
+        }
+
+        public override bool IsInitialized {
+          get {
+            return true;
+          }
+        }
+
+        public override void WriteTo(pb::ICodedOutputStream output) {
+          int size = SerializedSize;
+          string[] field_names = _windowProcampTypeFieldNames;
+          if (hasIsModuleEnabled) {
+            output.WriteBool(1, field_names[2], IsModuleEnabled);
+          }
+          if (hasIsUiEnabled) {
+            output.WriteBool(2, field_names[3], IsUiEnabled);
+          }
+          if (hasBrightness) {
+            output.WriteFloat(3, field_names[0], Brightness);
+          }
+          if (hasContrast) {
+            output.WriteFloat(4, field_names[1], Contrast);
+          }
+          if (hasSaturation) {
+            output.WriteFloat(5, field_names[4], Saturation);
+          }
+        }
+
+        private int memoizedSerializedSize = -1;
+        public override int SerializedSize {
+          get {
+            int size = memoizedSerializedSize;
+            if (size != -1) return size;
+
+            size = 0;
+            if (hasIsModuleEnabled) {
+              size += pb::CodedOutputStream.ComputeBoolSize(1, IsModuleEnabled);
+            }
+            if (hasIsUiEnabled) {
+              size += pb::CodedOutputStream.ComputeBoolSize(2, IsUiEnabled);
+            }
+            if (hasBrightness) {
+              size += pb::CodedOutputStream.ComputeFloatSize(3, Brightness);
+            }
+            if (hasContrast) {
+              size += pb::CodedOutputStream.ComputeFloatSize(4, Contrast);
+            }
+            if (hasSaturation) {
+              size += pb::CodedOutputStream.ComputeFloatSize(5, Saturation);
+            }
+            memoizedSerializedSize = size;
+            return size;
+          }
+        }
+
+        public override int GetHashCode() {
+          int hash = GetType().GetHashCode();
+          if (hasIsModuleEnabled) hash ^= isModuleEnabled_.GetHashCode();
+          if (hasIsUiEnabled) hash ^= isUiEnabled_.GetHashCode();
+          if (hasBrightness) hash ^= brightness_.GetHashCode();
+          if (hasContrast) hash ^= contrast_.GetHashCode();
+          if (hasSaturation) hash ^= saturation_.GetHashCode();
+          return hash;
+        }
+
+        public override bool Equals(object obj) {
+          window_procamp_type other = obj as window_procamp_type;
+          if (other == null) return false;
+          if (hasIsModuleEnabled != other.hasIsModuleEnabled || (hasIsModuleEnabled && !isModuleEnabled_.Equals(other.isModuleEnabled_))) return false;
+          if (hasIsUiEnabled != other.hasIsUiEnabled || (hasIsUiEnabled && !isUiEnabled_.Equals(other.isUiEnabled_))) return false;
+          if (hasBrightness != other.hasBrightness || (hasBrightness && !brightness_.Equals(other.brightness_))) return false;
+          if (hasContrast != other.hasContrast || (hasContrast && !contrast_.Equals(other.contrast_))) return false;
+          if (hasSaturation != other.hasSaturation || (hasSaturation && !saturation_.Equals(other.saturation_))) return false;
+          return true;
+        }
+
+        public override void PrintTo(global::System.IO.TextWriter writer) {
+          PrintField("is_module_enabled", hasIsModuleEnabled, isModuleEnabled_, writer);
+          PrintField("is_ui_enabled", hasIsUiEnabled, isUiEnabled_, writer);
+          PrintField("brightness", hasBrightness, brightness_, writer);
+          PrintField("contrast", hasContrast, contrast_, writer);
+          PrintField("saturation", hasSaturation, saturation_, writer);
+        }
+
+        public static window_procamp_type ParseFrom(pb::ByteString data) {
+          return CreateBuilder().MergeFrom(data).BuildParsed();
+        }
+        public static window_procamp_type ParseFrom(byte[] data) {
+          return CreateBuilder().MergeFrom(data).BuildParsed();
+        }
+
+        private window_procamp_type MakeReadOnly() {
+          return this;
+        }
+
+        public static Builder CreateBuilder() { return new Builder(); }
+        public override Builder ToBuilder() { return CreateBuilder(this); }
+        public override Builder CreateBuilderForType() { return new Builder(); }
+        public static Builder CreateBuilder(window_procamp_type prototype) {
+          return new Builder(prototype);
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public sealed partial class Builder : pb::GeneratedBuilderLite<window_procamp_type, Builder> {
+          protected override Builder ThisBuilder {
+            get { return this; }
+          }
+          public Builder() {
+            result = DefaultInstance;
+            resultIsReadOnly = true;
+          }
+          internal Builder(window_procamp_type cloneFrom) {
+            result = cloneFrom;
+            resultIsReadOnly = true;
+          }
+
+          private bool resultIsReadOnly;
+          private window_procamp_type result;
+
+          private window_procamp_type PrepareBuilder() {
+            if (resultIsReadOnly) {
+              window_procamp_type original = result;
+              result = new window_procamp_type();
+              resultIsReadOnly = false;
+              MergeFrom(original);
+            }
+            return result;
+          }
+
+          public override bool IsInitialized {
+            get { return result.IsInitialized; }
+          }
+
+          protected override window_procamp_type MessageBeingBuilt {
+            get { return PrepareBuilder(); }
+          }
+
+          public override Builder Clear() {
+            result = DefaultInstance;
+            resultIsReadOnly = true;
+            return this;
+          }
+
+          public override Builder Clone() {
+            if (resultIsReadOnly) {
+              return new Builder(result);
+            } else {
+              return new Builder().MergeFrom(result);
+            }
+          }
+
+          public override window_procamp_type DefaultInstanceForType {
+            get { return global::FrameWork.Data.Switcher.display_settings.Types.window_procamp_type.DefaultInstance; }
+          }
+
+          public override window_procamp_type BuildPartial() {
+            if (resultIsReadOnly) {
+              return result;
+            }
+            resultIsReadOnly = true;
+            return result.MakeReadOnly();
+          }
+
+          public override Builder MergeFrom(pb::IMessageLite other) {
+            if (other is window_procamp_type) {
+              return MergeFrom((window_procamp_type) other);
+            } else {
+              base.MergeFrom(other);
+              return this;
+            }
+          }
+
+          public override Builder MergeFrom(window_procamp_type other) {
+            if (other == global::FrameWork.Data.Switcher.display_settings.Types.window_procamp_type.DefaultInstance) return this;
+            PrepareBuilder();
+            if (other.HasIsModuleEnabled) {
+              IsModuleEnabled = other.IsModuleEnabled;
+            }
+            if (other.HasIsUiEnabled) {
+              IsUiEnabled = other.IsUiEnabled;
+            }
+            if (other.HasBrightness) {
+              Brightness = other.Brightness;
+            }
+            if (other.HasContrast) {
+              Contrast = other.Contrast;
+            }
+            if (other.HasSaturation) {
+              Saturation = other.Saturation;
+            }
+            return this;
+          }
+
+          public override Builder MergeFrom(pb::ICodedInputStream input) {
+            return MergeFrom(input, pb::ExtensionRegistry.Empty);
+          }
+
+          public override Builder MergeFrom(pb::ICodedInputStream input, pb::ExtensionRegistry extensionRegistry) {
+            PrepareBuilder();
+            uint tag;
+            string field_name;
+            while (input.ReadTag(out tag, out field_name)) {
+              if(tag == 0 && field_name != null) {
+                int field_ordinal = global::System.Array.BinarySearch(_windowProcampTypeFieldNames, field_name, global::System.StringComparer.Ordinal);
+                if(field_ordinal >= 0)
+                  tag = _windowProcampTypeFieldTags[field_ordinal];
+                else {
+                  ParseUnknownField(input, extensionRegistry, tag, field_name);
+                  continue;
+                }
+              }
+              switch (tag) {
+                case 0: {
+                  throw pb::InvalidProtocolBufferException.InvalidTag();
+                }
+                default: {
+                  if (pb::WireFormat.IsEndGroupTag(tag)) {
+                    return this;
+                  }
+                  ParseUnknownField(input, extensionRegistry, tag, field_name);
+                  break;
+                }
+                case 8: {
+                  result.hasIsModuleEnabled = input.ReadBool(ref result.isModuleEnabled_);
+                  break;
+                }
+                case 16: {
+                  result.hasIsUiEnabled = input.ReadBool(ref result.isUiEnabled_);
+                  break;
+                }
+                case 29: {
+                  result.hasBrightness = input.ReadFloat(ref result.brightness_);
+                  break;
+                }
+                case 37: {
+                  result.hasContrast = input.ReadFloat(ref result.contrast_);
+                  break;
+                }
+                case 45: {
+                  result.hasSaturation = input.ReadFloat(ref result.saturation_);
+                  break;
+                }
+              }
+            }
+            return this;
+          }
+
+          public bool HasIsModuleEnabled {
+            get { return result.hasIsModuleEnabled; }
+          }
+          public bool IsModuleEnabled {
+            get { return result.IsModuleEnabled; }
+            set { SetIsModuleEnabled(value); }
+          }
+          public Builder SetIsModuleEnabled(bool value) {
+            PrepareBuilder();
+            result.hasIsModuleEnabled = true;
+            result.isModuleEnabled_ = value;
+            return this;
+          }
+          public Builder ClearIsModuleEnabled() {
+            PrepareBuilder();
+            result.hasIsModuleEnabled = false;
+            result.isModuleEnabled_ = false;
+            return this;
+          }
+
+          public bool HasIsUiEnabled {
+            get { return result.hasIsUiEnabled; }
+          }
+          public bool IsUiEnabled {
+            get { return result.IsUiEnabled; }
+            set { SetIsUiEnabled(value); }
+          }
+          public Builder SetIsUiEnabled(bool value) {
+            PrepareBuilder();
+            result.hasIsUiEnabled = true;
+            result.isUiEnabled_ = value;
+            return this;
+          }
+          public Builder ClearIsUiEnabled() {
+            PrepareBuilder();
+            result.hasIsUiEnabled = false;
+            result.isUiEnabled_ = false;
+            return this;
+          }
+
+          public bool HasBrightness {
+            get { return result.hasBrightness; }
+          }
+          public float Brightness {
+            get { return result.Brightness; }
+            set { SetBrightness(value); }
+          }
+          public Builder SetBrightness(float value) {
+            PrepareBuilder();
+            result.hasBrightness = true;
+            result.brightness_ = value;
+            return this;
+          }
+          public Builder ClearBrightness() {
+            PrepareBuilder();
+            result.hasBrightness = false;
+            result.brightness_ = 0F;
+            return this;
+          }
+
+          public bool HasContrast {
+            get { return result.hasContrast; }
+          }
+          public float Contrast {
+            get { return result.Contrast; }
+            set { SetContrast(value); }
+          }
+          public Builder SetContrast(float value) {
+            PrepareBuilder();
+            result.hasContrast = true;
+            result.contrast_ = value;
+            return this;
+          }
+          public Builder ClearContrast() {
+            PrepareBuilder();
+            result.hasContrast = false;
+            result.contrast_ = 0F;
+            return this;
+          }
+
+          public bool HasSaturation {
+            get { return result.hasSaturation; }
+          }
+          public float Saturation {
+            get { return result.Saturation; }
+            set { SetSaturation(value); }
+          }
+          public Builder SetSaturation(float value) {
+            PrepareBuilder();
+            result.hasSaturation = true;
+            result.saturation_ = value;
+            return this;
+          }
+          public Builder ClearSaturation() {
+            PrepareBuilder();
+            result.hasSaturation = false;
+            result.saturation_ = 0F;
+            return this;
+          }
+
+        }
+        static window_procamp_type() {
+          object.ReferenceEquals(global::FrameWork.Data.Switcher.SwitcherDisplaySettings.Descriptor, null);
+        }
+      }
+
+
+      [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+      public sealed partial class scope_type : pb::GeneratedMessageLite<scope_type, scope_type.Builder> {
+        private scope_type() { }
+        private static readonly scope_type defaultInstance = new scope_type().MakeReadOnly();
+        private static readonly string[] _scopeTypeFieldNames = new string[] { "brightness", "color", "show_source_video_colors" };
+        private static readonly uint[] _scopeTypeFieldTags = new uint[] { 13, 26, 16 };
+        public static scope_type DefaultInstance {
+          get { return defaultInstance; }
+        }
+
+        public override scope_type DefaultInstanceForType {
+          get { return DefaultInstance; }
+        }
+
+        protected override scope_type ThisMessage {
+          get { return this; }
+        }
+
+        public const int BrightnessFieldNumber = 1;
+        private bool hasBrightness;
+        private float brightness_ = 0F;
+        public bool HasBrightness {
+          get { return hasBrightness; }
+        }
+        public float Brightness {
+          get { return brightness_; }
+        }
+
+        public const int ShowSourceVideoColorsFieldNumber = 2;
+        private bool hasShowSourceVideoColors;
+        private bool showSourceVideoColors_ = false;
+        public bool HasShowSourceVideoColors {
+          get { return hasShowSourceVideoColors; }
+        }
+        public bool ShowSourceVideoColors {
+          get { return showSourceVideoColors_; }
+        }
+
+        public const int ColorFieldNumber = 3;
+        private bool hasColor;
+        private global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.window_settings_type.Types.color_type color_;
+        public bool HasColor {
+          get { return hasColor; }
+        }
+        public global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.window_settings_type.Types.color_type Color {
+          get { return color_ ?? global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.window_settings_type.Types.color_type.DefaultInstance; }
+        }
+
+        public override bool IsInitialized {
+          get {
+            return true;
+          }
+        }
+
+        public override void WriteTo(pb::ICodedOutputStream output) {
+          int size = SerializedSize;
+          string[] field_names = _scopeTypeFieldNames;
+          if (hasBrightness) {
+            output.WriteFloat(1, field_names[0], Brightness);
+          }
+          if (hasShowSourceVideoColors) {
+            output.WriteBool(2, field_names[2], ShowSourceVideoColors);
+          }
+          if (hasColor) {
+            output.WriteMessage(3, field_names[1], Color);
+          }
+        }
+
+        private int memoizedSerializedSize = -1;
+        public override int SerializedSize {
+          get {
+            int size = memoizedSerializedSize;
+            if (size != -1) return size;
+
+            size = 0;
+            if (hasBrightness) {
+              size += pb::CodedOutputStream.ComputeFloatSize(1, Brightness);
+            }
+            if (hasShowSourceVideoColors) {
+              size += pb::CodedOutputStream.ComputeBoolSize(2, ShowSourceVideoColors);
+            }
+            if (hasColor) {
+              size += pb::CodedOutputStream.ComputeMessageSize(3, Color);
+            }
+            memoizedSerializedSize = size;
+            return size;
+          }
+        }
+
+        public override int GetHashCode() {
+          int hash = GetType().GetHashCode();
+          if (hasBrightness) hash ^= brightness_.GetHashCode();
+          if (hasShowSourceVideoColors) hash ^= showSourceVideoColors_.GetHashCode();
+          if (hasColor) hash ^= color_.GetHashCode();
+          return hash;
+        }
+
+        public override bool Equals(object obj) {
+          scope_type other = obj as scope_type;
+          if (other == null) return false;
+          if (hasBrightness != other.hasBrightness || (hasBrightness && !brightness_.Equals(other.brightness_))) return false;
+          if (hasShowSourceVideoColors != other.hasShowSourceVideoColors || (hasShowSourceVideoColors && !showSourceVideoColors_.Equals(other.showSourceVideoColors_))) return false;
+          if (hasColor != other.hasColor || (hasColor && !color_.Equals(other.color_))) return false;
+          return true;
+        }
+
+        public override void PrintTo(global::System.IO.TextWriter writer) {
+          PrintField("brightness", hasBrightness, brightness_, writer);
+          PrintField("show_source_video_colors", hasShowSourceVideoColors, showSourceVideoColors_, writer);
+          PrintField("color", hasColor, color_, writer);
+        }
+
+        public static scope_type ParseFrom(pb::ByteString data) {
+          return CreateBuilder().MergeFrom(data).BuildParsed();
+        }
+        public static scope_type ParseFrom(byte[] data) {
+          return CreateBuilder().MergeFrom(data).BuildParsed();
+        }
+
+        private scope_type MakeReadOnly() {
+          return this;
+        }
+
+        public static Builder CreateBuilder() { return new Builder(); }
+        public override Builder ToBuilder() { return CreateBuilder(this); }
+        public override Builder CreateBuilderForType() { return new Builder(); }
+        public static Builder CreateBuilder(scope_type prototype) {
+          return new Builder(prototype);
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public sealed partial class Builder : pb::GeneratedBuilderLite<scope_type, Builder> {
+          protected override Builder ThisBuilder {
+            get { return this; }
+          }
+          public Builder() {
+            result = DefaultInstance;
+            resultIsReadOnly = true;
+          }
+          internal Builder(scope_type cloneFrom) {
+            result = cloneFrom;
+            resultIsReadOnly = true;
+          }
+
+          private bool resultIsReadOnly;
+          private scope_type result;
+
+          private scope_type PrepareBuilder() {
+            if (resultIsReadOnly) {
+              scope_type original = result;
+              result = new scope_type();
+              resultIsReadOnly = false;
+              MergeFrom(original);
+            }
+            return result;
+          }
+
+          public override bool IsInitialized {
+            get { return result.IsInitialized; }
+          }
+
+          protected override scope_type MessageBeingBuilt {
+            get { return PrepareBuilder(); }
+          }
+
+          public override Builder Clear() {
+            result = DefaultInstance;
+            resultIsReadOnly = true;
+            return this;
+          }
+
+          public override Builder Clone() {
+            if (resultIsReadOnly) {
+              return new Builder(result);
+            } else {
+              return new Builder().MergeFrom(result);
+            }
+          }
+
+          public override scope_type DefaultInstanceForType {
+            get { return global::FrameWork.Data.Switcher.display_settings.Types.scope_type.DefaultInstance; }
+          }
+
+          public override scope_type BuildPartial() {
+            if (resultIsReadOnly) {
+              return result;
+            }
+            resultIsReadOnly = true;
+            return result.MakeReadOnly();
+          }
+
+          public override Builder MergeFrom(pb::IMessageLite other) {
+            if (other is scope_type) {
+              return MergeFrom((scope_type) other);
+            } else {
+              base.MergeFrom(other);
+              return this;
+            }
+          }
+
+          public override Builder MergeFrom(scope_type other) {
+            if (other == global::FrameWork.Data.Switcher.display_settings.Types.scope_type.DefaultInstance) return this;
+            PrepareBuilder();
+            if (other.HasBrightness) {
+              Brightness = other.Brightness;
+            }
+            if (other.HasShowSourceVideoColors) {
+              ShowSourceVideoColors = other.ShowSourceVideoColors;
+            }
+            if (other.HasColor) {
+              MergeColor(other.Color);
+            }
+            return this;
+          }
+
+          public override Builder MergeFrom(pb::ICodedInputStream input) {
+            return MergeFrom(input, pb::ExtensionRegistry.Empty);
+          }
+
+          public override Builder MergeFrom(pb::ICodedInputStream input, pb::ExtensionRegistry extensionRegistry) {
+            PrepareBuilder();
+            uint tag;
+            string field_name;
+            while (input.ReadTag(out tag, out field_name)) {
+              if(tag == 0 && field_name != null) {
+                int field_ordinal = global::System.Array.BinarySearch(_scopeTypeFieldNames, field_name, global::System.StringComparer.Ordinal);
+                if(field_ordinal >= 0)
+                  tag = _scopeTypeFieldTags[field_ordinal];
+                else {
+                  ParseUnknownField(input, extensionRegistry, tag, field_name);
+                  continue;
+                }
+              }
+              switch (tag) {
+                case 0: {
+                  throw pb::InvalidProtocolBufferException.InvalidTag();
+                }
+                default: {
+                  if (pb::WireFormat.IsEndGroupTag(tag)) {
+                    return this;
+                  }
+                  ParseUnknownField(input, extensionRegistry, tag, field_name);
+                  break;
+                }
+                case 13: {
+                  result.hasBrightness = input.ReadFloat(ref result.brightness_);
+                  break;
+                }
+                case 16: {
+                  result.hasShowSourceVideoColors = input.ReadBool(ref result.showSourceVideoColors_);
+                  break;
+                }
+                case 26: {
+                  global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.window_settings_type.Types.color_type.Builder subBuilder = global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.window_settings_type.Types.color_type.CreateBuilder();
+                  if (result.hasColor) {
+                    subBuilder.MergeFrom(Color);
+                  }
+                  input.ReadMessage(subBuilder, extensionRegistry);
+                  Color = subBuilder.BuildPartial();
+                  break;
+                }
+              }
+            }
+            return this;
+          }
+
+          public bool HasBrightness {
+            get { return result.hasBrightness; }
+          }
+          public float Brightness {
+            get { return result.Brightness; }
+            set { SetBrightness(value); }
+          }
+          public Builder SetBrightness(float value) {
+            PrepareBuilder();
+            result.hasBrightness = true;
+            result.brightness_ = value;
+            return this;
+          }
+          public Builder ClearBrightness() {
+            PrepareBuilder();
+            result.hasBrightness = false;
+            result.brightness_ = 0F;
+            return this;
+          }
+
+          public bool HasShowSourceVideoColors {
+            get { return result.hasShowSourceVideoColors; }
+          }
+          public bool ShowSourceVideoColors {
+            get { return result.ShowSourceVideoColors; }
+            set { SetShowSourceVideoColors(value); }
+          }
+          public Builder SetShowSourceVideoColors(bool value) {
+            PrepareBuilder();
+            result.hasShowSourceVideoColors = true;
+            result.showSourceVideoColors_ = value;
+            return this;
+          }
+          public Builder ClearShowSourceVideoColors() {
+            PrepareBuilder();
+            result.hasShowSourceVideoColors = false;
+            result.showSourceVideoColors_ = false;
+            return this;
+          }
+
+          public bool HasColor {
+            get { return result.hasColor; }
+          }
+          public global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.window_settings_type.Types.color_type Color {
+            get { return result.Color; }
+            set { SetColor(value); }
+          }
+          public Builder SetColor(global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.window_settings_type.Types.color_type value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.hasColor = true;
+            result.color_ = value;
+            return this;
+          }
+          public Builder SetColor(global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.window_settings_type.Types.color_type.Builder builderForValue) {
+            pb::ThrowHelper.ThrowIfNull(builderForValue, "builderForValue");
+            PrepareBuilder();
+            result.hasColor = true;
+            result.color_ = builderForValue.Build();
+            return this;
+          }
+          public Builder MergeColor(global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.window_settings_type.Types.color_type value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            if (result.hasColor &&
+              result.color_ != global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.window_settings_type.Types.color_type.DefaultInstance) {
+                result.color_ = global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.window_settings_type.Types.color_type.CreateBuilder(result.color_).MergeFrom(value).BuildPartial();
+            } else {
+              result.color_ = value;
+            }
+            result.hasColor = true;
+            return this;
+          }
+          public Builder ClearColor() {
+            PrepareBuilder();
+            result.hasColor = false;
+            result.color_ = null;
+            return this;
+          }
+
+        }
+        static scope_type() {
+          object.ReferenceEquals(global::FrameWork.Data.Switcher.SwitcherDisplaySettings.Descriptor, null);
+        }
+      }
+
       public sealed partial class video_source_type : pb::GeneratedMessageLite<video_source_type, video_source_type.Builder> {
         private video_source_type() { }
         private static readonly video_source_type defaultInstance = new video_source_type().MakeReadOnly();
@@ -1604,8 +2376,8 @@ namespace FrameWork.Data.Switcher {
       public sealed partial class scopes_visual_type : pb::GeneratedMessageLite<scopes_visual_type, scopes_visual_type.Builder> {
         private scopes_visual_type() { }
         private static readonly scopes_visual_type defaultInstance = new scopes_visual_type().MakeReadOnly();
-        private static readonly string[] _scopesVisualTypeFieldNames = new string[] {  };
-        private static readonly uint[] _scopesVisualTypeFieldTags = new uint[] {  };
+        private static readonly string[] _scopesVisualTypeFieldNames = new string[] { "output_num", "scopes_row_number", "scopes_type", "vectorscope", "waveform" };
+        private static readonly uint[] _scopesVisualTypeFieldTags = new uint[] { 40, 32, 24, 18, 10 };
         public static scopes_visual_type DefaultInstance {
           get { return defaultInstance; }
         }
@@ -1632,6 +2404,56 @@ namespace FrameWork.Data.Switcher {
         }
         #endregion
 
+        public const int WaveformFieldNumber = 1;
+        private bool hasWaveform;
+        private global::FrameWork.Data.Switcher.display_settings.Types.scope_type waveform_;
+        public bool HasWaveform {
+          get { return hasWaveform; }
+        }
+        public global::FrameWork.Data.Switcher.display_settings.Types.scope_type Waveform {
+          get { return waveform_ ?? global::FrameWork.Data.Switcher.display_settings.Types.scope_type.DefaultInstance; }
+        }
+
+        public const int VectorscopeFieldNumber = 2;
+        private bool hasVectorscope;
+        private global::FrameWork.Data.Switcher.display_settings.Types.scope_type vectorscope_;
+        public bool HasVectorscope {
+          get { return hasVectorscope; }
+        }
+        public global::FrameWork.Data.Switcher.display_settings.Types.scope_type Vectorscope {
+          get { return vectorscope_ ?? global::FrameWork.Data.Switcher.display_settings.Types.scope_type.DefaultInstance; }
+        }
+
+        public const int ScopesTypeFieldNumber = 3;
+        private bool hasScopesType;
+        private global::FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type.Types.scopes_source_enum scopesType_ = global::FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type.Types.scopes_source_enum.PREVIEW;
+        public bool HasScopesType {
+          get { return hasScopesType; }
+        }
+        public global::FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type.Types.scopes_source_enum ScopesType {
+          get { return scopesType_; }
+        }
+
+        public const int ScopesRowNumberFieldNumber = 4;
+        private bool hasScopesRowNumber;
+        private int scopesRowNumber_ = 0;
+        public bool HasScopesRowNumber {
+          get { return hasScopesRowNumber; }
+        }
+        public int ScopesRowNumber {
+          get { return scopesRowNumber_; }
+        }
+
+        public const int OutputNumFieldNumber = 5;
+        private bool hasOutputNum;
+        private int outputNum_ = 0;
+        public bool HasOutputNum {
+          get { return hasOutputNum; }
+        }
+        public int OutputNum {
+          get { return outputNum_; }
+        }
+
         public override bool IsInitialized {
           get {
             return true;
@@ -1641,6 +2463,21 @@ namespace FrameWork.Data.Switcher {
         public override void WriteTo(pb::ICodedOutputStream output) {
           int size = SerializedSize;
           string[] field_names = _scopesVisualTypeFieldNames;
+          if (hasWaveform) {
+            output.WriteMessage(1, field_names[4], Waveform);
+          }
+          if (hasVectorscope) {
+            output.WriteMessage(2, field_names[3], Vectorscope);
+          }
+          if (hasScopesType) {
+            output.WriteEnum(3, field_names[2], (int) ScopesType, ScopesType);
+          }
+          if (hasScopesRowNumber) {
+            output.WriteInt32(4, field_names[1], ScopesRowNumber);
+          }
+          if (hasOutputNum) {
+            output.WriteInt32(5, field_names[0], OutputNum);
+          }
         }
 
         private int memoizedSerializedSize = -1;
@@ -1650,6 +2487,21 @@ namespace FrameWork.Data.Switcher {
             if (size != -1) return size;
 
             size = 0;
+            if (hasWaveform) {
+              size += pb::CodedOutputStream.ComputeMessageSize(1, Waveform);
+            }
+            if (hasVectorscope) {
+              size += pb::CodedOutputStream.ComputeMessageSize(2, Vectorscope);
+            }
+            if (hasScopesType) {
+              size += pb::CodedOutputStream.ComputeEnumSize(3, (int) ScopesType);
+            }
+            if (hasScopesRowNumber) {
+              size += pb::CodedOutputStream.ComputeInt32Size(4, ScopesRowNumber);
+            }
+            if (hasOutputNum) {
+              size += pb::CodedOutputStream.ComputeInt32Size(5, OutputNum);
+            }
             memoizedSerializedSize = size;
             return size;
           }
@@ -1657,16 +2509,31 @@ namespace FrameWork.Data.Switcher {
 
         public override int GetHashCode() {
           int hash = GetType().GetHashCode();
+          if (hasWaveform) hash ^= waveform_.GetHashCode();
+          if (hasVectorscope) hash ^= vectorscope_.GetHashCode();
+          if (hasScopesType) hash ^= scopesType_.GetHashCode();
+          if (hasScopesRowNumber) hash ^= scopesRowNumber_.GetHashCode();
+          if (hasOutputNum) hash ^= outputNum_.GetHashCode();
           return hash;
         }
 
         public override bool Equals(object obj) {
           scopes_visual_type other = obj as scopes_visual_type;
           if (other == null) return false;
+          if (hasWaveform != other.hasWaveform || (hasWaveform && !waveform_.Equals(other.waveform_))) return false;
+          if (hasVectorscope != other.hasVectorscope || (hasVectorscope && !vectorscope_.Equals(other.vectorscope_))) return false;
+          if (hasScopesType != other.hasScopesType || (hasScopesType && !scopesType_.Equals(other.scopesType_))) return false;
+          if (hasScopesRowNumber != other.hasScopesRowNumber || (hasScopesRowNumber && !scopesRowNumber_.Equals(other.scopesRowNumber_))) return false;
+          if (hasOutputNum != other.hasOutputNum || (hasOutputNum && !outputNum_.Equals(other.outputNum_))) return false;
           return true;
         }
 
         public override void PrintTo(global::System.IO.TextWriter writer) {
+          PrintField("waveform", hasWaveform, waveform_, writer);
+          PrintField("vectorscope", hasVectorscope, vectorscope_, writer);
+          PrintField("scopes_type", hasScopesType, scopesType_, writer);
+          PrintField("scopes_row_number", hasScopesRowNumber, scopesRowNumber_, writer);
+          PrintField("output_num", hasOutputNum, outputNum_, writer);
         }
 
         public static scopes_visual_type ParseFrom(pb::ByteString data) {
@@ -1760,6 +2627,21 @@ namespace FrameWork.Data.Switcher {
           public override Builder MergeFrom(scopes_visual_type other) {
             if (other == global::FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type.DefaultInstance) return this;
             PrepareBuilder();
+            if (other.HasWaveform) {
+              MergeWaveform(other.Waveform);
+            }
+            if (other.HasVectorscope) {
+              MergeVectorscope(other.Vectorscope);
+            }
+            if (other.HasScopesType) {
+              ScopesType = other.ScopesType;
+            }
+            if (other.HasScopesRowNumber) {
+              ScopesRowNumber = other.ScopesRowNumber;
+            }
+            if (other.HasOutputNum) {
+              OutputNum = other.OutputNum;
+            }
             return this;
           }
 
@@ -1792,8 +2674,182 @@ namespace FrameWork.Data.Switcher {
                   ParseUnknownField(input, extensionRegistry, tag, field_name);
                   break;
                 }
+                case 10: {
+                  global::FrameWork.Data.Switcher.display_settings.Types.scope_type.Builder subBuilder = global::FrameWork.Data.Switcher.display_settings.Types.scope_type.CreateBuilder();
+                  if (result.hasWaveform) {
+                    subBuilder.MergeFrom(Waveform);
+                  }
+                  input.ReadMessage(subBuilder, extensionRegistry);
+                  Waveform = subBuilder.BuildPartial();
+                  break;
+                }
+                case 18: {
+                  global::FrameWork.Data.Switcher.display_settings.Types.scope_type.Builder subBuilder = global::FrameWork.Data.Switcher.display_settings.Types.scope_type.CreateBuilder();
+                  if (result.hasVectorscope) {
+                    subBuilder.MergeFrom(Vectorscope);
+                  }
+                  input.ReadMessage(subBuilder, extensionRegistry);
+                  Vectorscope = subBuilder.BuildPartial();
+                  break;
+                }
+                case 24: {
+                  object unknown;
+                  if(input.ReadEnum(ref result.scopesType_, out unknown)) {
+                    result.hasScopesType = true;
+                  } else if(unknown is int) {
+                  }
+                  break;
+                }
+                case 32: {
+                  result.hasScopesRowNumber = input.ReadInt32(ref result.scopesRowNumber_);
+                  break;
+                }
+                case 40: {
+                  result.hasOutputNum = input.ReadInt32(ref result.outputNum_);
+                  break;
+                }
               }
             }
+            return this;
+          }
+
+          public bool HasWaveform {
+            get { return result.hasWaveform; }
+          }
+          public global::FrameWork.Data.Switcher.display_settings.Types.scope_type Waveform {
+            get { return result.Waveform; }
+            set { SetWaveform(value); }
+          }
+          public Builder SetWaveform(global::FrameWork.Data.Switcher.display_settings.Types.scope_type value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.hasWaveform = true;
+            result.waveform_ = value;
+            return this;
+          }
+          public Builder SetWaveform(global::FrameWork.Data.Switcher.display_settings.Types.scope_type.Builder builderForValue) {
+            pb::ThrowHelper.ThrowIfNull(builderForValue, "builderForValue");
+            PrepareBuilder();
+            result.hasWaveform = true;
+            result.waveform_ = builderForValue.Build();
+            return this;
+          }
+          public Builder MergeWaveform(global::FrameWork.Data.Switcher.display_settings.Types.scope_type value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            if (result.hasWaveform &&
+              result.waveform_ != global::FrameWork.Data.Switcher.display_settings.Types.scope_type.DefaultInstance) {
+                result.waveform_ = global::FrameWork.Data.Switcher.display_settings.Types.scope_type.CreateBuilder(result.waveform_).MergeFrom(value).BuildPartial();
+            } else {
+              result.waveform_ = value;
+            }
+            result.hasWaveform = true;
+            return this;
+          }
+          public Builder ClearWaveform() {
+            PrepareBuilder();
+            result.hasWaveform = false;
+            result.waveform_ = null;
+            return this;
+          }
+
+          public bool HasVectorscope {
+            get { return result.hasVectorscope; }
+          }
+          public global::FrameWork.Data.Switcher.display_settings.Types.scope_type Vectorscope {
+            get { return result.Vectorscope; }
+            set { SetVectorscope(value); }
+          }
+          public Builder SetVectorscope(global::FrameWork.Data.Switcher.display_settings.Types.scope_type value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            result.hasVectorscope = true;
+            result.vectorscope_ = value;
+            return this;
+          }
+          public Builder SetVectorscope(global::FrameWork.Data.Switcher.display_settings.Types.scope_type.Builder builderForValue) {
+            pb::ThrowHelper.ThrowIfNull(builderForValue, "builderForValue");
+            PrepareBuilder();
+            result.hasVectorscope = true;
+            result.vectorscope_ = builderForValue.Build();
+            return this;
+          }
+          public Builder MergeVectorscope(global::FrameWork.Data.Switcher.display_settings.Types.scope_type value) {
+            pb::ThrowHelper.ThrowIfNull(value, "value");
+            PrepareBuilder();
+            if (result.hasVectorscope &&
+              result.vectorscope_ != global::FrameWork.Data.Switcher.display_settings.Types.scope_type.DefaultInstance) {
+                result.vectorscope_ = global::FrameWork.Data.Switcher.display_settings.Types.scope_type.CreateBuilder(result.vectorscope_).MergeFrom(value).BuildPartial();
+            } else {
+              result.vectorscope_ = value;
+            }
+            result.hasVectorscope = true;
+            return this;
+          }
+          public Builder ClearVectorscope() {
+            PrepareBuilder();
+            result.hasVectorscope = false;
+            result.vectorscope_ = null;
+            return this;
+          }
+
+          public bool HasScopesType {
+            get { return result.hasScopesType; }
+          }
+          public global::FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type.Types.scopes_source_enum ScopesType {
+            get { return result.ScopesType; }
+            set { SetScopesType(value); }
+          }
+          public Builder SetScopesType(global::FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type.Types.scopes_source_enum value) {
+            PrepareBuilder();
+            result.hasScopesType = true;
+            result.scopesType_ = value;
+            return this;
+          }
+          public Builder ClearScopesType() {
+            PrepareBuilder();
+            result.hasScopesType = false;
+            result.scopesType_ = global::FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type.Types.scopes_source_enum.PREVIEW;
+            return this;
+          }
+
+          public bool HasScopesRowNumber {
+            get { return result.hasScopesRowNumber; }
+          }
+          public int ScopesRowNumber {
+            get { return result.ScopesRowNumber; }
+            set { SetScopesRowNumber(value); }
+          }
+          public Builder SetScopesRowNumber(int value) {
+            PrepareBuilder();
+            result.hasScopesRowNumber = true;
+            result.scopesRowNumber_ = value;
+            return this;
+          }
+          public Builder ClearScopesRowNumber() {
+            PrepareBuilder();
+            result.hasScopesRowNumber = false;
+            result.scopesRowNumber_ = 0;
+            return this;
+          }
+
+          public bool HasOutputNum {
+            get { return result.hasOutputNum; }
+          }
+          public int OutputNum {
+            get { return result.OutputNum; }
+            set { SetOutputNum(value); }
+          }
+          public Builder SetOutputNum(int value) {
+            PrepareBuilder();
+            result.hasOutputNum = true;
+            result.outputNum_ = value;
+            return this;
+          }
+          public Builder ClearOutputNum() {
+            PrepareBuilder();
+            result.hasOutputNum = false;
+            result.outputNum_ = 0;
             return this;
           }
 
@@ -1806,6 +2862,80 @@ namespace FrameWork.Data.Switcher {
     }
     #endregion
 
+    public const int WindowsFieldNumber = 1;
+    private pbc::PopsicleList<global::FrameWork.Data.Switcher.display_settings.Types.video_source_type> windows_ = new pbc::PopsicleList<global::FrameWork.Data.Switcher.display_settings.Types.video_source_type>();
+    public scg::IList<global::FrameWork.Data.Switcher.display_settings.Types.video_source_type> WindowsList {
+      get { return windows_; }
+    }
+    public int WindowsCount {
+      get { return windows_.Count; }
+    }
+    public global::FrameWork.Data.Switcher.display_settings.Types.video_source_type GetWindows(int index) {
+      return windows_[index];
+    }
+
+    public const int WindowProcampsFieldNumber = 2;
+    private pbc::PopsicleList<global::FrameWork.Data.Switcher.display_settings.Types.window_procamp_type> windowProcamps_ = new pbc::PopsicleList<global::FrameWork.Data.Switcher.display_settings.Types.window_procamp_type>();
+    public scg::IList<global::FrameWork.Data.Switcher.display_settings.Types.window_procamp_type> WindowProcampsList {
+      get { return windowProcamps_; }
+    }
+    public int WindowProcampsCount {
+      get { return windowProcamps_.Count; }
+    }
+    public global::FrameWork.Data.Switcher.display_settings.Types.window_procamp_type GetWindowProcamps(int index) {
+      return windowProcamps_[index];
+    }
+
+    public const int ScopesFieldNumber = 3;
+    private bool hasScopes;
+    private global::FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type scopes_;
+    public bool HasScopes {
+      get { return hasScopes; }
+    }
+    public global::FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type Scopes {
+      get { return scopes_ ?? global::FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type.DefaultInstance; }
+    }
+
+    public const int HwndToUseFieldNumber = 4;
+    private bool hasHwndToUse;
+    private long hwndToUse_ = 0L;
+    public bool HasHwndToUse {
+      get { return hasHwndToUse; }
+    }
+    public long HwndToUse {
+      get { return hwndToUse_; }
+    }
+
+    public const int DeveloperModeFieldNumber = 5;
+    private bool hasDeveloperMode;
+    private bool developerMode_ = false;
+    public bool HasDeveloperMode {
+      get { return hasDeveloperMode; }
+    }
+    public bool DeveloperMode {
+      get { return developerMode_; }
+    }
+
+    public const int HwndPreviewsFieldNumber = 6;
+    private bool hasHwndPreviews;
+    private long hwndPreviews_ = 0L;
+    public bool HasHwndPreviews {
+      get { return hasHwndPreviews; }
+    }
+    public long HwndPreviews {
+      get { return hwndPreviews_; }
+    }
+
+    public const int HwndContainerFieldNumber = 7;
+    private bool hasHwndContainer;
+    private long hwndContainer_ = 0L;
+    public bool HasHwndContainer {
+      get { return hasHwndContainer; }
+    }
+    public long HwndContainer {
+      get { return hwndContainer_; }
+    }
+
     public override bool IsInitialized {
       get {
         return true;
@@ -1815,6 +2945,27 @@ namespace FrameWork.Data.Switcher {
     public override void WriteTo(pb::ICodedOutputStream output) {
       int size = SerializedSize;
       string[] field_names = _displaySettingsFieldNames;
+      if (windows_.Count > 0) {
+        output.WriteMessageArray(1, field_names[6], windows_);
+      }
+      if (windowProcamps_.Count > 0) {
+        output.WriteMessageArray(2, field_names[5], windowProcamps_);
+      }
+      if (hasScopes) {
+        output.WriteMessage(3, field_names[4], Scopes);
+      }
+      if (hasHwndToUse) {
+        output.WriteInt64(4, field_names[3], HwndToUse);
+      }
+      if (hasDeveloperMode) {
+        output.WriteBool(5, field_names[0], DeveloperMode);
+      }
+      if (hasHwndPreviews) {
+        output.WriteInt64(6, field_names[2], HwndPreviews);
+      }
+      if (hasHwndContainer) {
+        output.WriteInt64(7, field_names[1], HwndContainer);
+      }
     }
 
     private int memoizedSerializedSize = -1;
@@ -1824,6 +2975,27 @@ namespace FrameWork.Data.Switcher {
         if (size != -1) return size;
 
         size = 0;
+        foreach (global::FrameWork.Data.Switcher.display_settings.Types.video_source_type element in WindowsList) {
+          size += pb::CodedOutputStream.ComputeMessageSize(1, element);
+        }
+        foreach (global::FrameWork.Data.Switcher.display_settings.Types.window_procamp_type element in WindowProcampsList) {
+          size += pb::CodedOutputStream.ComputeMessageSize(2, element);
+        }
+        if (hasScopes) {
+          size += pb::CodedOutputStream.ComputeMessageSize(3, Scopes);
+        }
+        if (hasHwndToUse) {
+          size += pb::CodedOutputStream.ComputeInt64Size(4, HwndToUse);
+        }
+        if (hasDeveloperMode) {
+          size += pb::CodedOutputStream.ComputeBoolSize(5, DeveloperMode);
+        }
+        if (hasHwndPreviews) {
+          size += pb::CodedOutputStream.ComputeInt64Size(6, HwndPreviews);
+        }
+        if (hasHwndContainer) {
+          size += pb::CodedOutputStream.ComputeInt64Size(7, HwndContainer);
+        }
         memoizedSerializedSize = size;
         return size;
       }
@@ -1831,16 +3003,43 @@ namespace FrameWork.Data.Switcher {
 
     public override int GetHashCode() {
       int hash = GetType().GetHashCode();
+      foreach(global::FrameWork.Data.Switcher.display_settings.Types.video_source_type i in windows_)
+        hash ^= i.GetHashCode();
+      foreach(global::FrameWork.Data.Switcher.display_settings.Types.window_procamp_type i in windowProcamps_)
+        hash ^= i.GetHashCode();
+      if (hasScopes) hash ^= scopes_.GetHashCode();
+      if (hasHwndToUse) hash ^= hwndToUse_.GetHashCode();
+      if (hasDeveloperMode) hash ^= developerMode_.GetHashCode();
+      if (hasHwndPreviews) hash ^= hwndPreviews_.GetHashCode();
+      if (hasHwndContainer) hash ^= hwndContainer_.GetHashCode();
       return hash;
     }
 
     public override bool Equals(object obj) {
       display_settings other = obj as display_settings;
       if (other == null) return false;
+      if(windows_.Count != other.windows_.Count) return false;
+      for(int ix=0; ix < windows_.Count; ix++)
+        if(!windows_[ix].Equals(other.windows_[ix])) return false;
+      if(windowProcamps_.Count != other.windowProcamps_.Count) return false;
+      for(int ix=0; ix < windowProcamps_.Count; ix++)
+        if(!windowProcamps_[ix].Equals(other.windowProcamps_[ix])) return false;
+      if (hasScopes != other.hasScopes || (hasScopes && !scopes_.Equals(other.scopes_))) return false;
+      if (hasHwndToUse != other.hasHwndToUse || (hasHwndToUse && !hwndToUse_.Equals(other.hwndToUse_))) return false;
+      if (hasDeveloperMode != other.hasDeveloperMode || (hasDeveloperMode && !developerMode_.Equals(other.developerMode_))) return false;
+      if (hasHwndPreviews != other.hasHwndPreviews || (hasHwndPreviews && !hwndPreviews_.Equals(other.hwndPreviews_))) return false;
+      if (hasHwndContainer != other.hasHwndContainer || (hasHwndContainer && !hwndContainer_.Equals(other.hwndContainer_))) return false;
       return true;
     }
 
     public override void PrintTo(global::System.IO.TextWriter writer) {
+      PrintField("windows", windows_, writer);
+      PrintField("window_procamps", windowProcamps_, writer);
+      PrintField("scopes", hasScopes, scopes_, writer);
+      PrintField("hwnd_to_use", hasHwndToUse, hwndToUse_, writer);
+      PrintField("developer_mode", hasDeveloperMode, developerMode_, writer);
+      PrintField("hwnd_previews", hasHwndPreviews, hwndPreviews_, writer);
+      PrintField("hwnd_container", hasHwndContainer, hwndContainer_, writer);
     }
 
     public static display_settings ParseFrom(pb::ByteString data) {
@@ -1851,6 +3050,8 @@ namespace FrameWork.Data.Switcher {
     }
 
     private display_settings MakeReadOnly() {
+      windows_.MakeReadOnly();
+      windowProcamps_.MakeReadOnly();
       return this;
     }
 
@@ -1933,6 +3134,27 @@ namespace FrameWork.Data.Switcher {
       public override Builder MergeFrom(display_settings other) {
         if (other == global::FrameWork.Data.Switcher.display_settings.DefaultInstance) return this;
         PrepareBuilder();
+        if (other.windows_.Count != 0) {
+          result.windows_.Add(other.windows_);
+        }
+        if (other.windowProcamps_.Count != 0) {
+          result.windowProcamps_.Add(other.windowProcamps_);
+        }
+        if (other.HasScopes) {
+          MergeScopes(other.Scopes);
+        }
+        if (other.HasHwndToUse) {
+          HwndToUse = other.HwndToUse;
+        }
+        if (other.HasDeveloperMode) {
+          DeveloperMode = other.DeveloperMode;
+        }
+        if (other.HasHwndPreviews) {
+          HwndPreviews = other.HwndPreviews;
+        }
+        if (other.HasHwndContainer) {
+          HwndContainer = other.HwndContainer;
+        }
         return this;
       }
 
@@ -1965,8 +3187,227 @@ namespace FrameWork.Data.Switcher {
               ParseUnknownField(input, extensionRegistry, tag, field_name);
               break;
             }
+            case 10: {
+              input.ReadMessageArray(tag, field_name, result.windows_, global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.DefaultInstance, extensionRegistry);
+              break;
+            }
+            case 18: {
+              input.ReadMessageArray(tag, field_name, result.windowProcamps_, global::FrameWork.Data.Switcher.display_settings.Types.window_procamp_type.DefaultInstance, extensionRegistry);
+              break;
+            }
+            case 26: {
+              global::FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type.Builder subBuilder = global::FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type.CreateBuilder();
+              if (result.hasScopes) {
+                subBuilder.MergeFrom(Scopes);
+              }
+              input.ReadMessage(subBuilder, extensionRegistry);
+              Scopes = subBuilder.BuildPartial();
+              break;
+            }
+            case 32: {
+              result.hasHwndToUse = input.ReadInt64(ref result.hwndToUse_);
+              break;
+            }
+            case 40: {
+              result.hasDeveloperMode = input.ReadBool(ref result.developerMode_);
+              break;
+            }
+            case 48: {
+              result.hasHwndPreviews = input.ReadInt64(ref result.hwndPreviews_);
+              break;
+            }
+            case 56: {
+              result.hasHwndContainer = input.ReadInt64(ref result.hwndContainer_);
+              break;
+            }
           }
         }
+        return this;
+      }
+
+      public pbc::IPopsicleList<global::FrameWork.Data.Switcher.display_settings.Types.video_source_type> WindowsList {
+        get { return PrepareBuilder().windows_; }
+      }
+      public int WindowsCount {
+        get { return result.WindowsCount; }
+      }
+      public global::FrameWork.Data.Switcher.display_settings.Types.video_source_type GetWindows(int index) {
+        return result.GetWindows(index);
+      }
+      public Builder SetWindows(int index, global::FrameWork.Data.Switcher.display_settings.Types.video_source_type value) {
+        pb::ThrowHelper.ThrowIfNull(value, "value");
+        PrepareBuilder();
+        result.windows_[index] = value;
+        return this;
+      }
+      public Builder AddWindows(global::FrameWork.Data.Switcher.display_settings.Types.video_source_type value) {
+        pb::ThrowHelper.ThrowIfNull(value, "value");
+        PrepareBuilder();
+        result.windows_.Add(value);
+        return this;
+      }
+      public Builder AddWindows(global::FrameWork.Data.Switcher.display_settings.Types.video_source_type.Builder builderForValue) {
+        pb::ThrowHelper.ThrowIfNull(builderForValue, "builderForValue");
+        PrepareBuilder();
+        result.windows_.Add(builderForValue.Build());
+        return this;
+      }
+      public Builder ClearWindows() {
+        PrepareBuilder();
+        result.windows_.Clear();
+        return this;
+      }
+
+      public pbc::IPopsicleList<global::FrameWork.Data.Switcher.display_settings.Types.window_procamp_type> WindowProcampsList {
+        get { return PrepareBuilder().windowProcamps_; }
+      }
+      public int WindowProcampsCount {
+        get { return result.WindowProcampsCount; }
+      }
+      public global::FrameWork.Data.Switcher.display_settings.Types.window_procamp_type GetWindowProcamps(int index) {
+        return result.GetWindowProcamps(index);
+      }
+      public Builder SetWindowProcamps(int index, global::FrameWork.Data.Switcher.display_settings.Types.window_procamp_type value) {
+        pb::ThrowHelper.ThrowIfNull(value, "value");
+        PrepareBuilder();
+        result.windowProcamps_[index] = value;
+        return this;
+      }
+      public Builder AddWindowProcamps(global::FrameWork.Data.Switcher.display_settings.Types.window_procamp_type value) {
+        pb::ThrowHelper.ThrowIfNull(value, "value");
+        PrepareBuilder();
+        result.windowProcamps_.Add(value);
+        return this;
+      }
+      public Builder AddWindowProcamps(global::FrameWork.Data.Switcher.display_settings.Types.window_procamp_type.Builder builderForValue) {
+        pb::ThrowHelper.ThrowIfNull(builderForValue, "builderForValue");
+        PrepareBuilder();
+        result.windowProcamps_.Add(builderForValue.Build());
+        return this;
+      }
+      public Builder ClearWindowProcamps() {
+        PrepareBuilder();
+        result.windowProcamps_.Clear();
+        return this;
+      }
+
+      public bool HasScopes {
+        get { return result.hasScopes; }
+      }
+      public global::FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type Scopes {
+        get { return result.Scopes; }
+        set { SetScopes(value); }
+      }
+      public Builder SetScopes(global::FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type value) {
+        pb::ThrowHelper.ThrowIfNull(value, "value");
+        PrepareBuilder();
+        result.hasScopes = true;
+        result.scopes_ = value;
+        return this;
+      }
+      public Builder SetScopes(global::FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type.Builder builderForValue) {
+        pb::ThrowHelper.ThrowIfNull(builderForValue, "builderForValue");
+        PrepareBuilder();
+        result.hasScopes = true;
+        result.scopes_ = builderForValue.Build();
+        return this;
+      }
+      public Builder MergeScopes(global::FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type value) {
+        pb::ThrowHelper.ThrowIfNull(value, "value");
+        PrepareBuilder();
+        if (result.hasScopes &&
+          result.scopes_ != global::FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type.DefaultInstance) {
+            result.scopes_ = global::FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type.CreateBuilder(result.scopes_).MergeFrom(value).BuildPartial();
+        } else {
+          result.scopes_ = value;
+        }
+        result.hasScopes = true;
+        return this;
+      }
+      public Builder ClearScopes() {
+        PrepareBuilder();
+        result.hasScopes = false;
+        result.scopes_ = null;
+        return this;
+      }
+
+      public bool HasHwndToUse {
+        get { return result.hasHwndToUse; }
+      }
+      public long HwndToUse {
+        get { return result.HwndToUse; }
+        set { SetHwndToUse(value); }
+      }
+      public Builder SetHwndToUse(long value) {
+        PrepareBuilder();
+        result.hasHwndToUse = true;
+        result.hwndToUse_ = value;
+        return this;
+      }
+      public Builder ClearHwndToUse() {
+        PrepareBuilder();
+        result.hasHwndToUse = false;
+        result.hwndToUse_ = 0L;
+        return this;
+      }
+
+      public bool HasDeveloperMode {
+        get { return result.hasDeveloperMode; }
+      }
+      public bool DeveloperMode {
+        get { return result.DeveloperMode; }
+        set { SetDeveloperMode(value); }
+      }
+      public Builder SetDeveloperMode(bool value) {
+        PrepareBuilder();
+        result.hasDeveloperMode = true;
+        result.developerMode_ = value;
+        return this;
+      }
+      public Builder ClearDeveloperMode() {
+        PrepareBuilder();
+        result.hasDeveloperMode = false;
+        result.developerMode_ = false;
+        return this;
+      }
+
+      public bool HasHwndPreviews {
+        get { return result.hasHwndPreviews; }
+      }
+      public long HwndPreviews {
+        get { return result.HwndPreviews; }
+        set { SetHwndPreviews(value); }
+      }
+      public Builder SetHwndPreviews(long value) {
+        PrepareBuilder();
+        result.hasHwndPreviews = true;
+        result.hwndPreviews_ = value;
+        return this;
+      }
+      public Builder ClearHwndPreviews() {
+        PrepareBuilder();
+        result.hasHwndPreviews = false;
+        result.hwndPreviews_ = 0L;
+        return this;
+      }
+
+      public bool HasHwndContainer {
+        get { return result.hasHwndContainer; }
+      }
+      public long HwndContainer {
+        get { return result.HwndContainer; }
+        set { SetHwndContainer(value); }
+      }
+      public Builder SetHwndContainer(long value) {
+        PrepareBuilder();
+        result.hasHwndContainer = true;
+        result.hwndContainer_ = value;
+        return this;
+      }
+      public Builder ClearHwndContainer() {
+        PrepareBuilder();
+        result.hasHwndContainer = false;
+        result.hwndContainer_ = 0L;
         return this;
       }
 
