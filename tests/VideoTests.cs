@@ -91,6 +91,19 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void DisplaySettingsTakesEngineWindowHandleFromUiRecord()
+        {
+            string name = "Switcher.display_settings." + Guid.NewGuid();
+            var engine = new StateData<FrameWork.Data.Switcher.display_settings.Builder>(name + ".UI", FrameWork.Data.Switcher.display_settings.CreateBuilder());
+            engine.GetData().SetHwndContainer(0x1234);
+            Assert.True(engine.ChangedAndSync());
+
+            var settings = new Framework.UI.Video.Switcher.DisplaySettings.DisplaySettings(name, name + ".UI");
+            Assert.Equal(0x1234, settings.SwitcherWindows.HwndContainer);
+            Assert.Equal(0, settings.HwndToUse);
+        }
+
+        [Fact]
         public void DataLinkSubstitutesKeysAndForgetsRemovedOnes()
         {
             var dataLink = DataLinkStateData.GetDataLinkStateData();
