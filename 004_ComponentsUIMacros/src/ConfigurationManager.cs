@@ -265,6 +265,15 @@ namespace Components.UI.Macros
             if (!Editors.Contains(editor)) Editors.Add(editor);
         }
 
+        /// <summary>
+        /// Loads the key mappings and the macro library (see Load), for callers that load them
+        /// once the main window is up.
+        /// </summary>
+        public static void LoadShortcutConfigurations()
+        {
+            Load();
+        }
+
         public static void Load()
         {
             // Re-entry guard: a second call while loading or after a successful load returns at
