@@ -119,5 +119,9 @@ namespace FrameWork.Versions.Base.CLR
         kAtem2MeSuiteSoftPanel,
         skype_1080p25_fx,
         skype_1080p30_fx,
+        TC2Pro,
+        TC2Core,
+        TC2Elite,
+        NC1IOIP,
     }
 }

@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Xml.Linq;
 using Components.UI.WindowedControls;
-using FrameWork.Win32Utilities.CLR.x64;
 using Framework.UI.Commands;
 using Framework.UI.Localization;
 using Newtonsoft.Json.Linq;

@@ -6,13 +6,11 @@ using System.Windows.Threading;
 using System.Windows.Automation.Peers;
 using System.Windows.Automation.Provider;
 
-using Components.UI.Interfaces;
 
 using Microsoft.Win32;
 
 using Framework.UI;
 using Framework.UI.UnifiedDisplayManager;
-using Framework.UI.Styles;
 
 namespace Framework.UI.Admin {
     public partial class GettingStartedDialog : Window {

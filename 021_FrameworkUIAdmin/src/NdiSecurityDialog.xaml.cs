@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Input;
-using Components.UI.Interfaces;
 
 namespace Framework.UI.Admin
 {

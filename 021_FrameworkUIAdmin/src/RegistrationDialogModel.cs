@@ -238,6 +238,7 @@ namespace Framework.UI.Admin
                 string errorMessage = null;
 
                 bool bypassLRS = false;
+                bool settledLocally = false;
 
                 Mouse.OverrideCursor = Cursors.Wait;
 
@@ -257,12 +258,14 @@ namespace Framework.UI.Admin
                         else
                         {
                             _Registration.NukeRegistration();
+                            settledLocally = true;
                             OpenMsgBox("Hardware Not Detected", "ZennoNia Hardware Not Detected. Please contact ZennoNia customer support. http://www.vendor.example/contact-us.html");
                         }
                     }
                     else if (_Registration.IsRegistered() && !WindowsLock.ShouldWindowsBeLocked())
                     {
                         _Registration.SetSerialNumber(EnteredSerial);
+                        settledLocally = true;
                     }
                     else
                     {
@@ -299,6 +302,11 @@ namespace Framework.UI.Admin
                 {
                     MessageBox.Show("AV Test Mode.");
                     Ok();
+                }
+                else if (settledLocally)
+                {
+                    if (_Registration.IsRegistered())
+                        Ok();
                 }
                 else if (errorCode == ZennoNiaLrsError.LicenseNotValidForDevice)
                 {

@@ -142,6 +142,7 @@ namespace Framework.UI.Admin
         {
             get { return false; }
         }
+        public override bool SupportsHevc => true;
 
         /// <summary>
         /// This launcher script is shared with the SDI-I/O entry.

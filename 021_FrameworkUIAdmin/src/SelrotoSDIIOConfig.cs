@@ -143,6 +143,7 @@ namespace Framework.UI.Admin
         {
             get { return false; }
         }
+        public override bool SupportsHevc => true;
 
         /// <summary>
         /// This launcher script is shared with the 2110-I/O entry.

@@ -5,6 +5,7 @@ using System.Security.AccessControl;
 using System.Windows.Forms;
 using Components.UI.Controls;
 using FrameWork.Win32Utilities;
+using Framework.Publishing;
 using Microsoft.Win32;
 
 namespace Framework.UI.Admin

@@ -71,10 +71,8 @@ namespace Framework.UI.Admin
             var b = new WSHttpBinding(SecurityMode.None);
 
             b.Security.Transport.ClientCredentialType = HttpClientCredentialType.None;
-            // TimeSpan.Add returns a new value and this result is discarded, so the binding
-            // timeouts stay at their defaults.
-            b.SendTimeout.Add(new TimeSpan(0, 1, 0));
-            b.ReceiveTimeout.Add(new TimeSpan(0, 1, 0));
+            b.SendTimeout = b.SendTimeout.Add(new TimeSpan(0, 1, 0));
+            b.ReceiveTimeout = b.ReceiveTimeout.Add(new TimeSpan(0, 1, 0));
 
             var address = new EndpointAddress(endPointAddress);
 

@@ -26,5 +26,6 @@ namespace Framework.UI.Admin
         ZennoNia,
         Wowza,
         All,
+        Both = All,
     }
 }

@@ -74,7 +74,12 @@ namespace Framework.UI.Admin
                 { "hardware_id", hardwareId },
                 { "first_name", userInfo.FirstName },
                 { "last_name", userInfo.LastName },
-                { "email", userInfo.Email }
+                { "email", userInfo.Email },
+                { "street_address", userInfo.StreetAddress },
+                { "city", userInfo.City },
+                { "state", userInfo.State },
+                { "postal_code", userInfo.PostalCode },
+                { "phone", userInfo.PhoneNumber }
             };
             try
             {

@@ -117,6 +117,25 @@ namespace Components.UI.Config.Config2 {
             return allMounted;
         }
 
+        /// <summary>Whether the drive records the input (camera, from 1).</summary>
+        public bool IsDriveRecordingInputNo(int index, int input) {
+            return m_Drives[index].m_camA == input || m_Drives[index].m_camB == input;
+        }
+
+        /// <summary>
+        /// The file name of a recording: the show's name, {0} the input and {1} the recorder's
+        /// clip number.
+        /// </summary>
+        public string RecordedFilenameFormat {
+            get { return Path.GetFileName(m_RelativePath) + " - CAM{0} - {1}.mov"; }
+        }
+
+        /// <summary>The drive kept for thumbnails, "" when none (or, with mountedOnly, when it is not mounted).</summary>
+        public string GetDedicatedThumbnailDrive(bool mountedOnly) {
+            ShowDrive drive = m_Drives.FirstOrDefault(d => d.m_thumbnails);
+            return drive == null || (mountedOnly && !Directory.Exists(drive.m_drive_name)) ? "" : drive.m_drive_name;
+        }
+
         /// <summary>The inputs (cameras) recorded on the drives, in order.</summary>
         public List<int> GetRecordedInputs() {
             return m_Drives.SelectMany(d => new[] { d.m_camA, d.m_camB }).Where(c => c > 0).Distinct().OrderBy(c => c).ToList();

@@ -5,7 +5,7 @@ namespace FrameWork.Debug.CLR
 {
     public static class DebugOut
     {
-        public static void FrameworkDebugOutput(string text, string category)
+        public static void FrameworkDebugOutput(string text, string category = null)
         {
             Trace.WriteLine(text, category);
         }
