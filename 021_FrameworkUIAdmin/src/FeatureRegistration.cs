@@ -397,7 +397,7 @@ namespace Framework.UI.Admin
                             {
                                 string displayName = (string)item.Value["display_name"];
                                 string featureId = item.Key;
-                                if (!string.Equals((string)item.Value["expiry_notified"], "true"))
+                                if (!string.Equals((string)_jsonObject[unlockCode]["expiry_notified"], "true"))
                                 {
                                     if (!string.IsNullOrEmpty(displayName) && !CurrentlyInstalledFeatures.Any(feature => feature.Item2 == serial))
                                     {

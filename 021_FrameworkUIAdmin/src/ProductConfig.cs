@@ -173,12 +173,11 @@ namespace Framework.UI.Admin
                 // throws.
                 var directory = System.IO.Path.GetDirectoryName(AppSplashPath);
                 var fileNameWithoutExt = System.IO.Path.GetFileNameWithoutExtension(AppSplashPath);
-                // Under the invariant culture Name is "", so the result is "X..bmp" with a doubled
-                // dot.
+                // Under the invariant culture Name is "" and no culture part is inserted.
                 var culture = System.Threading.Thread.CurrentThread.CurrentUICulture.Name;
                 var fileExt = System.IO.Path.GetExtension(AppSplashPath);
 
-                return (System.IO.Path.Combine(directory, fileNameWithoutExt) + "." + culture + fileExt);
+                return (System.IO.Path.Combine(directory, fileNameWithoutExt) + (culture.Length > 0 ? "." + culture : "") + fileExt);
             }
         }
         public abstract string BrandingPath { get; }
