@@ -10,7 +10,7 @@ namespace Framework.UI.Video
 	/// under one lock; the change notice is raised after the lock is let go, so a handler that
 	/// takes locks of its own cannot deadlock against another thread's change.
 	/// </summary>
-	public class ThreadSafeObservableCollection<T> : ObservableCollection<T>
+	public class ThreadSafeObservableCollection<T> : ObservableCollection<T>, System.IDisposable
 	{
 		private readonly object _lock = new object();
 
@@ -67,6 +67,16 @@ namespace Framework.UI.Video
 		{
 			lock (_lock) { Items.Clear(); }
 			Notify(true, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+		}
+
+		/// <summary>
+		/// Set once the owner lets the collection go; workers still filling it check it and stop.
+		/// </summary>
+		public bool IsDisposed { get; private set; }
+
+		public void Dispose()
+		{
+			IsDisposed = true;
 		}
 
 		private void Notify(bool countChanged, NotifyCollectionChangedEventArgs e)

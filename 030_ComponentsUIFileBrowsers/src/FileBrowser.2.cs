@@ -3,13 +3,9 @@ namespace Components.UI.FileBrowsers {
     #region Using Directives
 
     using Framework.UI;
-    using Framework.UI.Controls;
-    using Framework.UI.Environment;
     using Framework.UI.UnifiedDisplayManager;
     using Framework.UI.Localization;
-    using Framework.UI.MVVM.CustomControls;
     using Framework.UI.Video;
-    using Framework.Versions;
     using FrameWork.Win32Utilities;
     using System;
     using System.Collections;
@@ -34,14 +30,8 @@ namespace Components.UI.FileBrowsers {
     using System.Threading.Tasks;
     using System.Windows.Data;
     using Components.UI.Config;
-    using Components.UI.Controls.ItemsControlUtilities;
-    using Components.UI.Controls.StyleBags;
     using Components.UI.Controls;
-    using Components.UI.Controls.ResourceHelpers;
     using Components.UI.Controls.Utilities;
-    using Components.UI.Controls.VirtualizingCollection;
-    using Components.UI.Features;
-    using Components.UI.Messages;
     using Components.UI.WindowedControls;
     using ConcurrentCollections;
 

@@ -2,6 +2,7 @@ namespace Components.UI.FileBrowsers {
     using Components.UI.Config;
     using Components.UI.Controls;
     using Components.UI.Services;
+    using Components.UI.WindowedControls;
     using Framework.UI;
     using Framework.UI.Localization;
     using Framework.UI.Video;

@@ -4,7 +4,6 @@ using Framework.UI;
 using Framework.UI.Localization;
 
 using Components.UI.Config;
-using Components.UI.Config.ChannelConfigInfo;
 using Components.UI.WindowedControls;
 
 using System;
@@ -19,10 +18,7 @@ using Components.UI.Controls;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Controls.Primitives;
-using VideoFile;
 using Components.UI.Services;
-using ManagedInfo;
-using Framework.UI.Video.Utilities;
 
 namespace Components.UI.FileBrowsers
 {
@@ -419,7 +415,7 @@ namespace Components.UI.FileBrowsers
 				}
 			}
 			// Items whose IsRecording equals the default RMS_Status value get no menu.
-			if (e.OriginalSource is FrameworkElement && ((FrameworkElement)e.OriginalSource).DataContext is FileIconSource && ((FileIconSource)((FrameworkElement)e.OriginalSource).DataContext).IsRecording == default(RMS_Status))
+			if (e.OriginalSource is FrameworkElement && ((FrameworkElement)e.OriginalSource).DataContext is FileIconSource && ((FileIconSource)((FrameworkElement)e.OriginalSource).DataContext).IsRecording == default(Visibility))
 			{
 				e.Handled = true;
 				return;

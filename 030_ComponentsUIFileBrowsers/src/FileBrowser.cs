@@ -1,16 +1,9 @@
 using Components.UI.Config;
-using Components.UI.Controls.Converters;
-using Components.UI.Models.ServiceInts;
 using Components.UI.Services;
 using Components.UI.Styles;
 using Components.UI.WindowedControls;
 using Framework.UI;
-using Framework.UI.Helpers.Common;
 using Framework.UI.Localization;
-using Framework.Utilities;
-using Framework.Win32.Helpers;
-using Framework.Win32.Native.Win32.DllImports;
-using Framework.Win32.Native.Win32.Types;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -17,11 +17,9 @@ using Framework.UI;
 using Framework.UI.Video;
 using Components.UI.Config;
 using Components.UI.Controls;
-using Components.UI.FrameworkHelpers;
 using Components.UI.Services;
 using Components.UI.Styles;
 using Components.UI.WindowedControls;
-using FileIconHelper = Components.UI.Config.FileIconHelper;
 using Timer = System.Timers.Timer;
 
 namespace Components.UI.FileBrowsers

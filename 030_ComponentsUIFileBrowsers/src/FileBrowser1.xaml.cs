@@ -2,14 +2,12 @@
 using Components.UI.Config;
 using Components.UI.Controls;
 using Components.UI.Controls.Utilities;
-using Components.UI.FileBrowsers.Properties;
 using Components.UI.Styles;
 using Components.UI.WindowedControls;
 using ConcurrentCollections;
 using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Localization;
 using Framework.UI.Video;
-using Framework.UI.Windows;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -34,13 +32,9 @@ namespace Components.UI.FileBrowsers
 {
     using static Components.UI.Config.DirectoryProperties;
     using static Components.UI.Controls.ControlsHelper;
-    using static Components.UI.WindowedControls.ExceptionBox;
-    using static ConcurrentCollections.StringCollections;
     using static FileBrowser.eCameFrom;
-    using static Framework.UI.Systems.SystemHelper;
-    using static Framework.UI.Windows.TrialAndActivationsDisplayer;
 
-    public partial class FileBrowser : ModalWindow, IDisposable
+    public partial class FileBrowser
     {
         private void AddLocation_Button_Click(object sender, RoutedEventArgs e)
         {

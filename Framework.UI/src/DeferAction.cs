@@ -63,3 +63,29 @@ namespace Framework.UI
         }
     }
 }
+
+namespace Framework.UI
+{
+    /// <summary>
+    /// DeferAction with three arguments: the action runs with the arguments of the last Defer call.
+    /// </summary>
+    public class DeferAction<T1, T2, T3> : IDisposable
+    {
+        private readonly DeferAction<Tuple<T1, T2, T3>> _deferAction;
+
+        public DeferAction(Action<T1, T2, T3> action)
+        {
+            _deferAction = new DeferAction<Tuple<T1, T2, T3>>(t => action(t.Item1, t.Item2, t.Item3));
+        }
+
+        public void Defer(TimeSpan delay, T1 value1, T2 value2, T3 value3)
+        {
+            _deferAction.Defer(delay, Tuple.Create(value1, value2, value3));
+        }
+
+        public void Dispose()
+        {
+            _deferAction.Dispose();
+        }
+    }
+}

@@ -1,0 +1,103 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+
+namespace Components.UI.FileBrowsers
+{
+    /// <summary>
+    /// A file shown as a thumbnail in the browser: its path and file info, the thumbnail image once
+    /// made, and the badges (recording, newly received) and states (selected, filtered) the item
+    /// template binds to.
+    /// </summary>
+    public class FileIconSource : INotifyPropertyChanged
+    {
+        private const int ThumbnailWidth = 210;
+
+        private ImageSource _iconImageSource;
+        private Visibility _isRecording = Visibility.Collapsed;
+        private Visibility _isNewlyReceived = Visibility.Collapsed;
+        private bool _isSelected;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public FileIconSource(FileInfo fileInfo)
+        {
+            TheFileInfo = fileInfo;
+            Filename = fileInfo.FullName;
+        }
+
+        public FileIconSource(string filename)
+            : this(new FileInfo(filename))
+        {
+        }
+
+        public FileInfo TheFileInfo { get; private set; }
+
+        public string Filename { get; private set; }
+
+        /// <summary>The image the thumbnail is made from (the file, its .png sidecar or a cached copy).</summary>
+        public string ThumbnailFile { get; set; }
+
+        public bool IsFiltered { get; set; }
+
+        public ImageSource IconImageSource
+        {
+            get { return _iconImageSource; }
+            set { _iconImageSource = value; OnPropertyChanged("IconImageSource"); }
+        }
+
+        public Visibility IsRecording
+        {
+            get { return _isRecording; }
+            set { _isRecording = value; OnPropertyChanged("IsRecording"); }
+        }
+
+        public Visibility IsNewlyReceived
+        {
+            get { return _isNewlyReceived; }
+            set { _isNewlyReceived = value; OnPropertyChanged("IsNewlyReceived"); }
+        }
+
+        public bool IsSelected
+        {
+            get { return _isSelected; }
+            set { _isSelected = value; OnPropertyChanged("IsSelected"); }
+        }
+
+        /// <summary>
+        /// Decodes ThumbnailFile at thumbnail width into IconImageSource (frozen, so any thread may
+        /// make it). A file that is no image leaves the thumbnail empty.
+        /// </summary>
+        public void GenerateThumbnail()
+        {
+            string file = ThumbnailFile ?? Filename;
+            if (!File.Exists(file))
+                return;
+            try
+            {
+                var image = new BitmapImage();
+                image.BeginInit();
+                image.CacheOption = BitmapCacheOption.OnLoad;
+                image.DecodePixelWidth = ThumbnailWidth;
+                image.UriSource = new Uri(file);
+                image.EndInit();
+                image.Freeze();
+                IconImageSource = image;
+            }
+            catch (NotSupportedException)
+            {
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        private void OnPropertyChanged(string name)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        }
+    }
+}
