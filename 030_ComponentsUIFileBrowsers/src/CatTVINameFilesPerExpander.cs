@@ -105,18 +105,19 @@ namespace Components.UI.FileBrowsers
     /// <summary>A file type of the browser: its extension, folder, and whether it is shown by a .png icon.</summary>
     public class FileType
     {
-        public FileType(string suffix, string directoryname, string pngicon, bool isLiveSet)
+        public FileType(string suffix, string directoryname, string pngicon, bool dontAllowRename)
         {
             this.suffix = suffix;
             this.directoryname = directoryname;
             this.pngicon = !string.IsNullOrEmpty(pngicon);
-            IsLiveSet = isLiveSet;
+            this.dontAllowRename = dontAllowRename;
         }
 
         public string suffix;
         public string directoryname;
         public bool pngicon;
-        public bool IsLiveSet { get; private set; }
+        /// <summary>Files of this type (and their .png icon) are not renamed.</summary>
+        public bool dontAllowRename;
     }
 
     /// <summary>A queue that drops its oldest items beyond a size.</summary>

@@ -5,6 +5,7 @@ namespace Components.UI.FileBrowsers {
     using Components.UI.WindowedControls;
     using Framework.UI;
     using Framework.UI.Localization;
+    using Framework.Publishing;
     using Framework.UI.Video;
     using System;
     using System.Collections.Concurrent;

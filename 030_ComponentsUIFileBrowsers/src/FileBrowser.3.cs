@@ -218,7 +218,7 @@ namespace Components.UI.FileBrowsers
                         string endToken = strToRemove.EndsWith("\\") ? strToRemove.TrimEnd('\\') : strToRemove + "\\";
                         if (DictCategoryMappedToDirectory[DirectoryProperties.ShortcutType.CategoryAddedMedia].Remove(endToken) == false)
                         {
-                            string strDirectoryNameWoEnd = Path.GetDirectoryName(strToRemove);
+                            string strDirectoryNameWoEnd = System.IO.Path.GetDirectoryName(strToRemove);
                             if (DictCategoryMappedToDirectory[DirectoryProperties.ShortcutType.CategoryAddedMedia].Remove(strDirectoryNameWoEnd) == false)
                             {
                                 DictCategoryMappedToDirectory[DirectoryProperties.ShortcutType.CategoryAddedMedia].Remove(strDirectoryNameWoEnd + "\\");

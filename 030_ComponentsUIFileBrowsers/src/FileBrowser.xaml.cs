@@ -14,6 +14,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Framework.UI;
+using Framework.Publishing;
 using Framework.UI.Video;
 using Components.UI.Config;
 using Components.UI.Controls;

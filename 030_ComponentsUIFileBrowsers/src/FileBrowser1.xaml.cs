@@ -133,7 +133,7 @@ namespace Components.UI.FileBrowsers
                         // recorded through AddMedia. FolderName is stored without its trailing
                         // backslash.
                         CurrentCategory = DirectoryProperties.ShortcutType.DVDISOBURN; FolderName = fd.SelectedPath.TrimIfEndsWith("\\");
-                        ClearControls(treeSView: true, lbresetonly: false);
+                        ClearControls(true, false);
                         ProcessNewMedia(CurrentCategory, fd.SelectedPath);
                         AddMedia(eCameFrom.CameFromAddMediaDlg, fd.SelectedPath);
                     }
@@ -384,7 +384,7 @@ namespace Components.UI.FileBrowsers
                             ves1 = Path.GetDirectoryName(ves1);
                             ves1Capture = Path.GetFileName(ves1!).Equals(_capture);
                         }
-                        if (IsNOTNullOrEmptyOrEmptySpace(ves1) && ves1Capture && (LookUpMotherListByTreeViewItemName != null) && LookUpMotherListByTreeViewItemName.Contains(CurrentTreeViewItemName!))
+                        if (ves1.IsNOTNullOrEmptyOrEmptySpace() && ves1Capture && (LookUpMotherListByTreeViewItemName != null) && LookUpMotherListByTreeViewItemName.Contains(CurrentTreeViewItemName!))
                         {
                             CatTVINameFilesPerExpander? ccc = LookUpMotherListByTreeViewItemName[CurrentTreeViewItemName!]!.FirstOrDefault(ccc => ccc!.TheCat == CurrentCategory);
                             if (ccc != null && ccc.TheFilesPerExpander != null)

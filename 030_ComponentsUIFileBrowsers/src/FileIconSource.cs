@@ -36,7 +36,7 @@ namespace Components.UI.FileBrowsers
 
         public FileInfo TheFileInfo { get; private set; }
 
-        public string Filename { get; private set; }
+        public string Filename { get; set; }
 
         /// <summary>The image the thumbnail is made from (the file, its .png sidecar or a cached copy).</summary>
         public string ThumbnailFile { get; set; }

@@ -52,6 +52,11 @@ namespace Components.UI.Controls
             return !string.IsNullOrWhiteSpace(s);
         }
 
+        public static bool NotNullAndEmpty(this string s)
+        {
+            return !string.IsNullOrEmpty(s);
+        }
+
         public static bool NotNullEmptyWhiteSpace(this string s)
         {
             return !string.IsNullOrWhiteSpace(s);
@@ -170,6 +175,21 @@ namespace Components.UI.Controls
             if (!dictionary.TryGetValue(key, out list))
                 dictionary[key] = list = new List<TValue>();
             list.Add(value);
+        }
+
+        /// <summary>Adds <paramref name="value"/> to the set kept under <paramref name="key"/>, creating the set when needed.</summary>
+        public static void AddOrUpdateList<TKey, TValue>(this IDictionary<TKey, HashSet<TValue>> dictionary, TKey key, TValue value)
+        {
+            HashSet<TValue> set;
+            if (!dictionary.TryGetValue(key, out set))
+                dictionary[key] = set = new HashSet<TValue>();
+            set.Add(value);
+        }
+
+        /// <summary>The items ordered as in <paramref name="order"/>; items not in it come last, in their own order.</summary>
+        public static List<T> OrderByUsingIndexOf<T>(this List<T> items, IList<T> order)
+        {
+            return items.OrderBy(i => order.IndexOf(i) < 0 ? int.MaxValue : order.IndexOf(i)).ToList();
         }
 
         public static Dictionary<HashSet<TKey>, TValue> CreateHashSetAsKeyDictionary<TKey, TValue>()
@@ -388,7 +408,7 @@ namespace Components.UI.Controls
             }
         }
 
-        public static void FindAllCntrlsOfTypeTAndDoAction<T>(DependencyObject parent, Action<T> action) where T : DependencyObject
+        public static void FindAllCntrlsOfTypeTAndDoAction<T>(this DependencyObject parent, Action<T> action) where T : DependencyObject
         {
             foreach (T child in FindAllChildren<T>(parent).ToList())
                 action(child);
@@ -439,6 +459,21 @@ namespace Components.UI.Controls
             window.WindowStartupLocation = WindowStartupLocation.Manual;
             window.Left = topLeft.X + Math.Max(0, (size.X - width) / 2);
             window.Top = topLeft.Y + Math.Max(0, (size.Y - height) / 2);
+        }
+
+        /// <summary>The first visual descendant of type T, or null.</summary>
+        public static T GetDescendantByType<T>(this Visual element) where T : Visual
+        {
+            return FindAllChildren<T>(element).FirstOrDefault();
+        }
+
+        /// <summary>Whether any part of the element lies within the container's visible area.</summary>
+        public static bool IsUserControlPartiallyVisible(this FrameworkElement element, FrameworkElement container)
+        {
+            if (!element.IsVisible)
+                return false;
+            Rect bounds = element.TransformToAncestor(container).TransformBounds(new Rect(0, 0, element.ActualWidth, element.ActualHeight));
+            return new Rect(0, 0, container.ActualWidth, container.ActualHeight).IntersectsWith(bounds);
         }
 
         /// <summary>Runs a file system enumeration; false when it hit a folder it may not read or that went away.</summary>

@@ -14,10 +14,10 @@ namespace Components.UI.Controls.Utilities
         public static bool IsGetOpenFileNameAlreadyOpened { get; private set; }
 
         /// <summary>
-        /// Shows the dialog; the chosen files go to onOk, a cancel calls onCancel (false, false)
+        /// Shows the dialog; the chosen files go to onOk, a cancel calls onCancel
         /// when given. Does nothing while another such dialog is open.
         /// </summary>
-        public static void ShowOpenFileDialog(string title, string initialDirectory, string filter, bool multiselect, Action<List<string>> onOk, Action<bool, bool> onCancel, Window owner)
+        public static void ShowOpenFileDialog(string title, string initialDirectory, string filter, bool multiselect, Action<List<string>> onOk, Action onCancel, Window owner)
         {
             if (IsGetOpenFileNameAlreadyOpened)
                 return;
@@ -35,7 +35,7 @@ namespace Components.UI.Controls.Utilities
             if (result == true)
                 onOk?.Invoke(dialog.FileNames.ToList());
             else
-                onCancel?.Invoke(false, false);
+                onCancel?.Invoke();
         }
     }
 }
