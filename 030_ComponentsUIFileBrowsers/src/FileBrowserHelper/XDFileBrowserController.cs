@@ -1027,7 +1027,7 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
                 }
                 // The parent handle is passed to the plugin in hexadecimal, for example
                 // "/parent=1a2b3c".
-                var xdHandle = Convert.ToString((int) new WindowInteropHelper(pWin).Handle, 16);
+                var xdHandle = Convert.ToString(new WindowInteropHelper(pWin).Handle.ToInt64(), 16);
 
                 var psi = new ProcessStartInfo(pluginLocation, @"/parent=" + xdHandle);
                 // Shell execute is turned off because standard output can only be redirected
@@ -1059,8 +1059,9 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
 
                 Task.Run(() =>
                 {
-                    // This waits for exit before reading all output. If the plugin writes more
-                    // than the pipe buffer holds, both sides can wait for each other.
+                    // The output is read before waiting for exit, so a plugin writing more than
+                    // the pipe buffer holds is not left waiting on a full pipe.
+                    var output = proc.StandardOutput.ReadToEnd();
                     proc.WaitForExit();
                     // The result is marshalled to the UI thread, because handlers and
                     // IsHitTestVisible touch WPF objects.
@@ -1071,7 +1072,7 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
                     {
                         // The expected output is <clips><clip filename=".." name markin markout
                         // notes/></clips>; clips without a filename are skipped.
-                        var xml = XElement.Parse(proc.StandardOutput.ReadToEnd());
+                        var xml = XElement.Parse(output);
                         if (xml.Name == "clips" && xml.HasElements)
                         {
                             results.AddRange(
