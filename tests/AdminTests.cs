@@ -64,4 +64,12 @@ public class AdminTests
             Assert.Equal(TimeSpan.FromMinutes(11), register.ReceiveTimeOut);
         }
     }
+
+    [Fact]
+    public void FormatEntryGivesRoundedRateAndHd()
+    {
+        var format = new XDFormat(XElement.Parse("<format format_name='1080p 59.94' short_tag='1080p5994' xres='1920' yres='1080' interlaced='false' aspect_ratio='16:9' color_space='ccir_709' frame_rate_numerator='60000' frame_rate_denominator='1001' encoding_system='ntsc' audio_latency='0'/>"));
+        Assert.Equal(60, format.Framerate);
+        Assert.True(format.HD && format.IsNTSC);
+    }
 }
