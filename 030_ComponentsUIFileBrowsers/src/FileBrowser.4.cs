@@ -414,8 +414,8 @@ namespace Components.UI.FileBrowsers
 					return;
 				}
 			}
-			// Items whose IsRecording equals the default RMS_Status value get no menu.
-			if (e.OriginalSource is FrameworkElement && ((FrameworkElement)e.OriginalSource).DataContext is FileIconSource && ((FileIconSource)((FrameworkElement)e.OriginalSource).DataContext).IsRecording == default(Visibility))
+			// Items still recording get no menu.
+			if (e.OriginalSource is FrameworkElement && ((FrameworkElement)e.OriginalSource).DataContext is FileIconSource && ((FileIconSource)((FrameworkElement)e.OriginalSource).DataContext).IsRecording == Visibility.Visible)
 			{
 				e.Handled = true;
 				return;
