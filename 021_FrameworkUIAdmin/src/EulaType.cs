@@ -9,5 +9,8 @@ namespace Framework.UI.Admin {
         Wowza,
         SELROTOHardwareAndSoftware,
         SELROTOSoftware,
+        TriCasterX,
+        Includes400OnlyCall,
+        ZennoNiaCameraPTZ,
     }
 }
