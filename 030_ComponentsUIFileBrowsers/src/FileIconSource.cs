@@ -69,30 +69,21 @@ namespace Components.UI.FileBrowsers
 
         /// <summary>
         /// Decodes ThumbnailFile at thumbnail width into IconImageSource (frozen, so any thread may
-        /// make it). A file that is no image leaves the thumbnail empty.
+        /// make it). A missing file leaves the thumbnail empty; a file that is no image throws.
         /// </summary>
         public void GenerateThumbnail()
         {
             string file = ThumbnailFile ?? Filename;
             if (!File.Exists(file))
                 return;
-            try
-            {
-                var image = new BitmapImage();
-                image.BeginInit();
-                image.CacheOption = BitmapCacheOption.OnLoad;
-                image.DecodePixelWidth = ThumbnailWidth;
-                image.UriSource = new Uri(file);
-                image.EndInit();
-                image.Freeze();
-                IconImageSource = image;
-            }
-            catch (NotSupportedException)
-            {
-            }
-            catch (IOException)
-            {
-            }
+            var image = new BitmapImage();
+            image.BeginInit();
+            image.CacheOption = BitmapCacheOption.OnLoad;
+            image.DecodePixelWidth = ThumbnailWidth;
+            image.UriSource = new Uri(file);
+            image.EndInit();
+            image.Freeze();
+            IconImageSource = image;
         }
 
         private void OnPropertyChanged(string name)
