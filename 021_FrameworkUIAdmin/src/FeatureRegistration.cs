@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Xml.Linq;
 using Components.UI.WindowedControls;
-using FrameWork.Win32Utilities.CLR.x64;
 using Framework.UI.Commands;
 using Framework.UI.Localization;
 using Newtonsoft.Json.Linq;
@@ -398,7 +397,7 @@ namespace Framework.UI.Admin
                             {
                                 string displayName = (string)item.Value["display_name"];
                                 string featureId = item.Key;
-                                if (!string.Equals((string)item.Value["expiry_notified"], "true"))
+                                if (!string.Equals((string)_jsonObject[unlockCode]["expiry_notified"], "true"))
                                 {
                                     if (!string.IsNullOrEmpty(displayName) && !CurrentlyInstalledFeatures.Any(feature => feature.Item2 == serial))
                                     {

@@ -2,8 +2,10 @@ namespace Components.UI.FileBrowsers {
     using Components.UI.Config;
     using Components.UI.Controls;
     using Components.UI.Services;
+    using Components.UI.WindowedControls;
     using Framework.UI;
     using Framework.UI.Localization;
+    using Framework.Publishing;
     using Framework.UI.Video;
     using System;
     using System.Collections.Concurrent;

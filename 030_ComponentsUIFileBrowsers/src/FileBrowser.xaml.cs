@@ -14,14 +14,13 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Framework.UI;
+using Framework.Publishing;
 using Framework.UI.Video;
 using Components.UI.Config;
 using Components.UI.Controls;
-using Components.UI.FrameworkHelpers;
 using Components.UI.Services;
 using Components.UI.Styles;
 using Components.UI.WindowedControls;
-using FileIconHelper = Components.UI.Config.FileIconHelper;
 using Timer = System.Timers.Timer;
 
 namespace Components.UI.FileBrowsers
