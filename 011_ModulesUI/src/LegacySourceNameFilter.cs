@@ -37,8 +37,7 @@ namespace Modules.UI
 		};
 
 		/// <summary>
-		/// Suffixes joined to each prefix; "_mono" and "_solo" appear more than once, so handlers
-		/// for those names are attached repeatedly and each event is forwarded once per copy.
+		/// Suffixes joined to each prefix; each appears once, so each event is forwarded once.
 		/// </summary>
 		List<string> _Shortcuts = new List<string>()
 		{
@@ -152,7 +151,6 @@ namespace Modules.UI
 			"_mic2_balance",
             "_mic1_adjust_balance",
             "_mic2_adjust_balance",
-			"_mono",
             "_mic1_adjust_volume",
             "_mic2_adjust_volume",
 			"_mic1_volume",
@@ -165,8 +163,6 @@ namespace Modules.UI
 			"_input_type",
 			"_follow",
 			"_follow_sources",
-			"_mono",
-			"_solo",
 			"_talk",
 			"_color_group",
 			"_name",
