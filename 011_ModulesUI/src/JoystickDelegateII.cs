@@ -503,7 +503,7 @@ namespace Modules.UI
         {
             while (!m_IsExiting)
             {
-                Components.UI.Controls.ExceptionLogger.PerformActionAndLogExceptions(UpdateDeltas);
+                Framework.Publishing.ExceptionLogger.PerformActionAndLogExceptions(UpdateDeltas);
             }
         }
 

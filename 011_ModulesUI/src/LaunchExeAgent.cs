@@ -1,6 +1,7 @@
 using Components.UI.Config;
 using Components.UI.Controls;
 using Components.UI.Shortcuts;
+using Framework.Publishing;
 using System;
 using System.Diagnostics;
 using System.IO;

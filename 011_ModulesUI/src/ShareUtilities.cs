@@ -34,7 +34,7 @@ namespace Modules.UI
                         if (!Directory.Exists(fullPath)) Directory.CreateDirectory(fullPath);
                     }
                     catch (System.Exception e)
-                    { Utilities.FrameworkDebugOutput($"Failed to share {shareName} at {Path} due to exception: {e.Message}", "SHARE"); return; }
+                    { FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput($"Failed to share {shareName} at {Path} due to exception: {e.Message}", "SHARE"); return; }
 
                     Process proc1;
                     proc1 = new Process();
@@ -58,7 +58,7 @@ namespace Modules.UI
                 }
                 catch
                 {
-                    Utilities.FrameworkDebugOutput("Failed to share " + shareName);
+                    FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput("Failed to share " + shareName);
                 }
 
             });
@@ -80,7 +80,7 @@ namespace Modules.UI
             }
             catch
             {
-                Utilities.FrameworkDebugOutput("Failed to unshare " + shareName);
+                FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput("Failed to unshare " + shareName);
             }
         }
     }

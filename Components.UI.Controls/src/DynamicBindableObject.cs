@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using System.Windows.Threading;
 
 namespace Components.UI.Controls
 {
@@ -13,6 +14,9 @@ namespace Components.UI.Controls
         protected Dictionary<string, object> m_DictonaryValues = new Dictionary<string, object>();
 
         public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>The dispatcher of the thread that made the object.</summary>
+        public Dispatcher Dispatcher { get; } = Dispatcher.CurrentDispatcher;
 
         /// <summary>The stored value, or default(T) when the property was never set.</summary>
         public T GetPropertyValue<T>([CallerMemberName] string propertyName = null)
