@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Modules.UI;
 using Xunit;
 using Hub = Components.UI.Shortcuts.Shortcuts;
@@ -19,6 +20,22 @@ namespace FrontEnd.Tests
             hub.TriggerShortcut("titles_mono", true);
             Assert.Equal(1, solo);
             Assert.Equal(1, mono);
+        }
+
+        [Fact]
+        public void RowToggleForwardsToItsRowsAndReselectingTheColorGroupClearsIt()
+        {
+            var hub = Hub.GetShortcuts();
+            new RowToggleDelegate("t9_rowtoggle_ac", new[] { "_a", "_c" }, "_rowtoggle_ac");
+            var got = new List<string>();
+            hub.AttachToShortcut("t9_a_select_color_group", (s, e) => got.Add("a:" + e.Value));
+            hub.AttachToShortcut("t9_c_select_color_group", (s, e) => got.Add("c:" + e.Value));
+
+            hub.TriggerShortcut("t9_rowtoggle_ac_delegate", "t9_a|t9_c");
+            hub.TriggerShortcut("t9_rowtoggle_ac_select_color_group", 2);
+            hub.SetState("t9_a_select_color_group", 2);
+            hub.TriggerShortcut("t9_rowtoggle_ac_select_color_group", 2);
+            Assert.Equal(new[] { "a:2", "c:2", "a:-1", "c:-1" }, got);
         }
     }
 }
