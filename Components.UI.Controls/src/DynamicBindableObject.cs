@@ -15,7 +15,7 @@ namespace Components.UI.Controls
 
         public event PropertyChangedEventHandler PropertyChanged;
 
-        /// <summary>The dispatcher of the thread that made the object.</summary>
+        /// <summary>The dispatcher of the thread that built the object.</summary>
         public Dispatcher Dispatcher { get; } = Dispatcher.CurrentDispatcher;
 
         /// <summary>The stored value, or default(T) when the property was never set.</summary>
