@@ -8,9 +8,7 @@ using Components.UI.Controls;
 
 using Components.UI.Shortcuts;
 
-using Framework.UI.Controls.ViewModels;
 using Framework.UI.Localization;
-using Components.UI.Controls.Listboxonium.ViewModels.BaseLineItems;
 
 namespace Modules.UI
 {

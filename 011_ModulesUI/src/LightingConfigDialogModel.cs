@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using LEDControl;
+using static Modules.UI.LEDControl;
 using Framework.UI.Localization;
 using Framework.UI;
 
