@@ -1024,7 +1024,7 @@ namespace Modules.UI
         /// </summary>
         private void DiscoverLEDDisplay()
         {
-            Utilities.FrameworkDebugOutput("Discovery - wait", "LED");
+            FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput("Discovery - wait", "LED");
             // Discovery waits up to 5 s for the system to load before probing any port.
             SpinWait.SpinUntil(()=>SystemLoaded, 5000);
 
@@ -1035,7 +1035,7 @@ namespace Modules.UI
             // four times within about 1 s and waits for a known ID.
             for (int i = 1; i < 100; i++)
             {
-                Utilities.FrameworkDebugOutput("trying com port " + i, "LED");
+                FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput("trying com port " + i, "LED");
 
                 try
                 {
@@ -1080,7 +1080,7 @@ namespace Modules.UI
 
             if (_display_found != 1)
             {
-                Utilities.FrameworkDebugOutput("no display found.", "LED");
+                FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput("no display found.", "LED");
                 Interlocked.Exchange(ref _exit_readthread, 1);
                 return;
             }
@@ -1123,7 +1123,7 @@ namespace Modules.UI
 
             Interlocked.Exchange(ref _display_found, 1);
 
-            Utilities.FrameworkDebugOutput(String.Format("found on port {0} ID: {1} firmware version: {2}", _serialPort.PortName, _display_ID, _display_Vers), "LED");
+            FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput(String.Format("found on port {0} ID: {1} firmware version: {2}", _serialPort.PortName, _display_ID, _display_Vers), "LED");
 
             // After discovery, only the handshake reader owns the serial input; it sets
             // _display_ready on each ">" line.
@@ -1240,7 +1240,7 @@ namespace Modules.UI
                                 {
                                     Interlocked.Exchange(ref _display_ready, 1);
                                 }
-                                else Utilities.FrameworkDebugOutput("Msg: " + temp, "LED");
+                                else FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput("Msg: " + temp, "LED");
                             }
                         }
                         Thread.Sleep(1);

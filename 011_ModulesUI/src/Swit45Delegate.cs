@@ -251,7 +251,7 @@ namespace Modules.UI
                 else if ((e.Value.GetType() == typeof(string)))
                     double.TryParse((string)e.Value, out dvalue);
                 
-                Utilities.FrameworkDebugOutput($"tbar: {dvalue}", "TBAR");
+                FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput($"tbar: {dvalue}", "TBAR");
                 // Very Well, the Position. moving everything else!
                 foreach (TransitionDelegate x in _TransitionDelegatesOnMes)
                 {

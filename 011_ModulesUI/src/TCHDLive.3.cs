@@ -128,7 +128,7 @@ namespace Modules.UI
 
             m_TCHDCommand = new TCHDCommand("UI:command", this);
 
-            Utilities.FrameworkDebugOutput("Created TCHDCommand Server: " + System.DateTime.Now.Second.ToString() +
+            FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput("Created TCHDCommand Server: " + System.DateTime.Now.Second.ToString() +
                                            " " + System.DateTime.Now.Millisecond.ToString(), "STARTUP");
             _StartupTime = DateTime.Now;
 
@@ -175,7 +175,7 @@ namespace Modules.UI
 
             bool setEventReturn = NativeMethods.SetEvent(m_ConfiguredEvent);
 
-            Utilities.FrameworkDebugOutput("WELLEDEX_UI_CONFIGURED SetEvent returned " +
+            FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput("WELLEDEX_UI_CONFIGURED SetEvent returned " +
                                            setEventReturn.ToString());
 
 

@@ -567,13 +567,13 @@ namespace Modules.UI
 		{
 			if (TheOutputConfigPanel != null)
 			{
-                Utilities.FrameworkDebugOutput(" OnHWOutRefreshRequested: sending", "AUXoutUI");
+                FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput(" OnHWOutRefreshRequested: sending", "AUXoutUI");
 
                 TheOutputConfigPanel.UpdatePhysicalOutputs();
 			}
 			else
 			{
-                Utilities.FrameworkDebugOutput(" OnHWOutRefreshRequested: null detected!", "AUXoutUI");
+                FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput(" OnHWOutRefreshRequested: null detected!", "AUXoutUI");
             }
 		}
 
@@ -632,7 +632,7 @@ namespace Modules.UI
 			var productName = FrameWork.Versions.CLR.Access.Setting("/product/verbose_name");
 			var productVersion = FrameWork.Versions.CLR.Access.Setting("/product/version_id");
 			string sessionTag = SessionHandler.GetSessionHandler().GetSessionTag();
-			Utilities.FrameworkDebugOutput(productName + " " + BuildNumber.GetBuildNumber() + " " + sessionTag, "VERS");
+			FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput(productName + " " + BuildNumber.GetBuildNumber() + " " + sessionTag, "VERS");
 		}
 
 		private void OnDisplayVersion(object sender, ShortcutEventArgs e)

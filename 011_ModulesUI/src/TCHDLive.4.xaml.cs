@@ -51,7 +51,7 @@ namespace Modules.UI
 					}
 					catch (Exception ex)
 					{
-						Utilities.FrameworkDebugOutput("HTTP Request Exception: " + ex.Message.ToString(), "HTTP");
+						FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput("HTTP Request Exception: " + ex.Message.ToString(), "HTTP");
 					}
 				}
 			});
@@ -218,11 +218,11 @@ namespace Modules.UI
 			List<Column> list3 = new List<Column>();
 			if (columnList == null)
 			{
-				Utilities.FrameworkDebugOutput("OnTCHDLoaded() has a null columnList", "STARTUP");
+				FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput("OnTCHDLoaded() has a null columnList", "STARTUP");
 			}
 			else
 			{
-				Utilities.FrameworkDebugOutput(string.Format("OnTCHDLoaded() has {0} columns", columnList.Count), "STARTUP");
+				FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput(string.Format("OnTCHDLoaded() has {0} columns", columnList.Count), "STARTUP");
 			}
 			
 			// A null column list is treated as empty, so no netout names or net shortcuts get
@@ -242,9 +242,9 @@ namespace Modules.UI
 					list3.Add(item);
 				}
 			}
-			Utilities.FrameworkDebugOutput(string.Format("OnTCHDLoaded() has {0} buffer columns", list.Count), "STARTUP");
-			Utilities.FrameworkDebugOutput(string.Format("OnTCHDLoaded() has {0} ddr columns", list2.Count), "STARTUP");
-			Utilities.FrameworkDebugOutput(string.Format("OnTCHDLoaded() has {0} input columns", list3.Count), "STARTUP");
+			FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput(string.Format("OnTCHDLoaded() has {0} buffer columns", list.Count), "STARTUP");
+			FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput(string.Format("OnTCHDLoaded() has {0} ddr columns", list2.Count), "STARTUP");
+			FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput(string.Format("OnTCHDLoaded() has {0} input columns", list3.Count), "STARTUP");
 			for (int i = 0; i < list.Count; i++)
 			{
 				// The loop variable is copied so each ShortNameChanged handler keeps its own
@@ -562,7 +562,7 @@ namespace Modules.UI
 					timer.Stop();
 					Task.Delay(3000).ContinueWith(delegate
 					{
-						Utilities.FrameworkDebugOutput("RefreshListView()", "OWNER");
+						FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput("RefreshListView()", "OWNER");
 						foreach (Components.UI.DDR.DDR item3 in m_LowerTabPane.DdrList.Select((DdrData data) => data.Ddr))
 						{
 							item3.RefreshListView();
@@ -570,7 +570,7 @@ namespace Modules.UI
 					});
 				}
 				_LastParentWindow = windowHandle;
-				Utilities.FrameworkDebugOutput(windowHandle.ToString() + " Switcher wind is: " + intPtr.ToString(), "OWNER");
+				FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput(windowHandle.ToString() + " Switcher wind is: " + intPtr.ToString(), "OWNER");
 			};
 			timer.Start();
 		}
