@@ -16,8 +16,8 @@ namespace FrontEnd.Tests
             hub.AttachToShortcut("ddr1_solo", (s, e) => solo++);
             hub.AttachToShortcut("gfx2_mono", (s, e) => mono++);
 
-            hub.TriggerShortcut("ddr_solo", true);
-            hub.TriggerShortcut("titles_mono", true);
+            hub.TriggerShortcut("ddr_solo", true, false);
+            hub.TriggerShortcut("titles_mono", true, false);
             Assert.Equal(1, solo);
             Assert.Equal(1, mono);
         }
@@ -31,10 +31,10 @@ namespace FrontEnd.Tests
             hub.AttachToShortcut("t9_a_select_color_group", (s, e) => got.Add("a:" + e.Value));
             hub.AttachToShortcut("t9_c_select_color_group", (s, e) => got.Add("c:" + e.Value));
 
-            hub.TriggerShortcut("t9_rowtoggle_ac_delegate", "t9_a|t9_c");
-            hub.TriggerShortcut("t9_rowtoggle_ac_select_color_group", 2);
+            hub.TriggerShortcut("t9_rowtoggle_ac_delegate", "t9_a|t9_c", false);
+            hub.TriggerShortcut("t9_rowtoggle_ac_select_color_group", 2, false);
             hub.SetState("t9_a_select_color_group", 2);
-            hub.TriggerShortcut("t9_rowtoggle_ac_select_color_group", 2);
+            hub.TriggerShortcut("t9_rowtoggle_ac_select_color_group", 2, false);
             Assert.Equal(new[] { "a:2", "c:2", "a:-1", "c:-1" }, got);
         }
     }
