@@ -16,14 +16,9 @@ using System.Reflection;
 using System.Windows.Markup;
 using System.Windows.Interop;
 
-using Framework.Versions.CLR;
-using FrameWork.Data.CLR;
 using Framework.UI;
 using Framework.UI.Localization;
 using Framework.UI.Video;
-using Framework.Communication.CLR;
-using Components.UI.Config.ConfigXML;
-using Components.UI.CG.ConfigClasses;
 
 using Components.UI.Controls;
 using Components.UI.Config;

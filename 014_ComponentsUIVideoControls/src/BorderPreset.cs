@@ -9,7 +9,6 @@ using System.Windows.Controls.Primitives;
 using System.Threading;
 using Framework.UI;
 using Components.UI.Styles;
-using Framework.UI.AlternateStreams;
 
 namespace Components.UI.VideoControls
 {

@@ -1,4 +1,3 @@
-using Router.Tools;
 
 namespace Components.UI.VideoControls
 {

@@ -4,16 +4,12 @@ using System.Xml.Linq;
 using System.IO;
 using System.Windows;
 using System.Windows.Documents;
-using FrameWork.Data.CLR.Access;
-using FrameWork.NativeWindowHelper.CLR.Layers;
 using FrameWork.Win32Utilities;
-using Framework.Communication.CLR.Adaptors;
 using Framework.UI.Video.WebServer;
 
 using Components.UI.Config;
 using Components.UI.Shortcuts;
 using System.Collections.Generic;
-using FrameWork.Communication.CLR;
 
 namespace Components.UI.VideoControls
 {

@@ -9,6 +9,7 @@ namespace Components.UI.VideoControls
     [FlagsAttribute]
     public enum FormatFlags
     {
+        None = 0,
         FourKp60 = 1,
         FourKp30 = 2,
         Hd1080p60 = 4,

@@ -4,8 +4,6 @@ using System.Xml.Linq;
 using System.Windows;
 using Components.UI.VideoControls.PresetDock;
 using Components.UI.Controls;
-using Framework.Log;
-using Framework.Log.Entities;
 using System.Windows.Media.Animation;
 
 namespace Components.UI.VideoControls

@@ -4,8 +4,6 @@ using System.Windows.Media;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using Components.UI.Config;
-using Framework.UI.Settings;
-using Framework.Communication.CLR;
 using Components.UI.Controls;
 using System.Collections.Generic;
 

@@ -580,34 +580,34 @@ namespace Components.UI.VideoControls
                 _FormatPresets.Add(_4kp30);
 
             // The 3840x1080 and 1920x2160 presets also need SupportsAdvancedAspectRatio.
-            if ((tmpExcludedFormatsPal & FormatFlags.Exceptional3840x1080p60) == 0 && SupportsAdvancedAspectRatio && _3840x1080 != null)
+            if ((tmpExcludedFormatsPal & FormatFlags.Uhd3840x1080p) == 0 && SupportsAdvancedAspectRatio && _3840x1080 != null)
                 _FormatPresets.Add(_3840x1080);
 
-            if ((tmpExcludedFormatsPal & FormatFlags.Exceptional1920x2160p60) == 0 && SupportsAdvancedAspectRatio && _1920x2160 != null)
+            if ((tmpExcludedFormatsPal & FormatFlags.Uhd1920x2160p) == 0 && SupportsAdvancedAspectRatio && _1920x2160 != null)
                 _FormatPresets.Add(_1920x2160);
 
-            if ((tmpExcludedFormatsPal & FormatFlags.TwoK30) == 0 && _1440p != null)
+            if ((tmpExcludedFormatsPal & FormatFlags.Hd1440p) == 0 && _1440p != null)
                 _FormatPresets.Add(_1440p);
 
             if ((tmpExcludedFormatsPal & FormatFlags.Hd1080p60) == 0 && _1080p60 != null)
                 _FormatPresets.Add(_1080p60);
 
-            if ((tmpExcludedFormatsPal & FormatFlags.Hd1080p30) == 0 && _1080p != null)
+            if ((tmpExcludedFormatsPal & FormatFlags.Hd1080p) == 0 && _1080p != null)
                 _FormatPresets.Add(_1080p);
 
-            if ((tmpExcludedFormatsPal & FormatFlags.Hd1080p30Psf) == 0 && _1080psf30 != null)
+            if ((tmpExcludedFormatsPal & FormatFlags.Hd1080psf30) == 0 && _1080psf30 != null)
                 _FormatPresets.Add(_1080psf30);
 
             if ((tmpExcludedFormatsPal & FormatFlags.Hd1080p24) == 0 && _1080p24 != null)
                 _FormatPresets.Add(_1080p24);
 
-            if ((tmpExcludedFormatsPal & FormatFlags.Hd1080p24Psf) == 0 && _1080psf24 != null)
+            if ((tmpExcludedFormatsPal & FormatFlags.Hd1080psf24) == 0 && _1080psf24 != null)
                 _FormatPresets.Add(_1080psf24);
 
-            if ((tmpExcludedFormatsPal & FormatFlags.Hd1080i60) == 0 && _1080i != null)
+            if ((tmpExcludedFormatsPal & FormatFlags.Hd1080i) == 0 && _1080i != null)
                 _FormatPresets.Add(_1080i);
 
-            if ((tmpExcludedFormatsPal & FormatFlags.Hd720p60) == 0 && _720p != null)
+            if ((tmpExcludedFormatsPal & FormatFlags.Hd720p) == 0 && _720p != null)
                 _FormatPresets.Add(_720p);
 
             if ((tmpExcludedFormatsPal & FormatFlags.Hd720p30) == 0 && _720p30 != null)
@@ -616,10 +616,10 @@ namespace Components.UI.VideoControls
             if ((tmpExcludedFormatsPal & FormatFlags.Hd720p24) == 0 && _720p24 != null)
                 _FormatPresets.Add(_720p24);
 
-            if ((tmpExcludedFormatsPal & FormatFlags.SdAspect) == 0 && _Sd43 != null)
+            if ((tmpExcludedFormatsPal & FormatFlags.Sd43) == 0 && _Sd43 != null)
                 _FormatPresets.Add(_Sd43);
 
-            if ((tmpExcludedFormatsPal & FormatFlags.SdWideScreen) == 0 && _Sd != null)
+            if ((tmpExcludedFormatsPal & FormatFlags.Sd) == 0 && _Sd != null)
                 _FormatPresets.Add(_Sd);
 
             NotifyPropertyChanged("FormatPresets");

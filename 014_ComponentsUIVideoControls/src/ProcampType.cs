@@ -1,11 +1,5 @@
 using System.Windows;
-using Router.Tools;
 using Components.UI.Controls;
-using Framework.Audio;
-using Framework.Log;
-using FrameWork.Comm;
-using Framework.Log.Entities;
-using Utilities.FrameRateConverter;
 
 namespace Components.UI.VideoControls
 {

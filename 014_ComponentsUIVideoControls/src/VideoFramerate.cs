@@ -65,7 +65,7 @@ namespace Components.UI.VideoControls
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (this.Numerator * 397) ^ this.Denominator;
         }
     }
 }

@@ -1,7 +1,5 @@
 using Components.UI.Config;
 using Components.UI.Shortcuts;
-using Components.UI.VideoControls.VideoPlayer;
-using Framework.Data.CLR;
 using Framework.UI;
 using Framework.UI.Video;
 using Microsoft.Win32;

@@ -1,7 +1,5 @@
 using System;
 using System.Windows;
-using Framework.Communication;
-using Framework.Script;
 using System.Windows.Data;
 using Components.UI.VideoControls.Interfaces;
 

@@ -1,12 +1,7 @@
 using FrameWork.Communication3.CLR;
-using Utilities.ApplicationSingleton.WPF;
-using FrameWork.Utilities.CLR;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.PresetDock;
-using Components.UI.VideoControls.PresetDock.InternalComponents;
 using System.Windows;
-using Framework.Log.Entities;
-using Framework.Log;
 
 namespace Components.UI.VideoControls.PresetDock
 {

@@ -1,11 +1,5 @@
-using FrameWork.Utilities.CLR;
-using Framework.Log;
 using NLog;
-using Framework.Data;
 using System.Windows;
-using Framework.Log.Entities;
-using Utilities.FrameRateConverter;
-using Components.UI.CapturePanel.Entities;
 
 namespace Components.UI.VideoControls.PresetDock
 {

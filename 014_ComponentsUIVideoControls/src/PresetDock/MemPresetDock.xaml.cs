@@ -12,26 +12,16 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 
 using Components.UI.Config;
-using Components.UI.Config.Admin.SwitcherConfig;
 using Components.UI.Controls;
 using static Components.UI.Controls.ControlsHelper;
 using Components.UI.Macros;
 using Components.UI.VideoControls;
 
-using Framework.Communication.CLR;
 using Framework.UI;
 using Framework.UI.Admin;
-using Framework.UI.Cards;
-using Framework.UI.FileBrowsers;
 using Framework.UI.UnifiedDisplayManager;
-using Framework.UI.Mixer.Chains;
-using Framework.UI.Utilities;
-using Framework.UI.Video.Models;
-using Framework.UI.Video.Models.Samplers;
-using Framework.UI.Video.Widgets;
 using FrameWork.Versions.CLR;
 
-using FrameWork.Win32.Api;
 
 using Components.UI.WindowedControls;
 

@@ -509,17 +509,13 @@ namespace Components.UI.VideoControls.PresetDock
 		public void SetOnRight(Boolean right)
 		{
 			m_OnRight = right;
-			if (right)
+			// The loop goes to 19 because the XAML declares slots Preset0 to Preset19.
+			for (int i = 0; i <= 19; i++)
 			{
-				// The loop goes to 19 because the XAML declares slots Preset0 to Preset19. Passing
-				// false never restores left alignment.
-				for (int i = 0; i <= 19; i++)
-				{
-					String number = i.ToString();
-					Preset preset = (Preset)this.FindName("Preset" + number);
-					preset.HorizontalAlignment = System.Windows.HorizontalAlignment.Right;
-					preset.SetOnRight(right);
-				}
+				String number = i.ToString();
+				Preset preset = (Preset)this.FindName("Preset" + number);
+				preset.HorizontalAlignment = right ? System.Windows.HorizontalAlignment.Right : System.Windows.HorizontalAlignment.Left;
+				preset.SetOnRight(right);
 			}
 		}
 

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
+using FrameWork.NativeWindowHelper.CLR;
 
 namespace Components.UI.VideoControls.Verdi
 {

@@ -1,4 +1,5 @@
 using Framework.UI.UnifiedDisplayManager;
+using FrameWork.NativeWindowHelper.CLR;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -147,10 +148,11 @@ namespace Components.UI.VideoControls.Verdi
         public async Task Normalize(Window requester, bool maximize = false)
         {
             Process runningProcess = GetRunningProcess(AppName);
+            if (runningProcess == null)
+                return;
 
             // Waits at most about 5 s for input idle, and then up to another 5 s in steps of 200
-            // ms for the main window. runningProcess is not null-checked before WaitForInputIdle,
-            // so a process that is not running throws there.
+            // ms for the main window.
             IntPtr appWindow =
                 await Task.Run(() => {
                     runningProcess.WaitForInputIdle(5000);

@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using System.Windows.Threading;
+
+namespace Components.UI.VideoControls
+{
+    /// <summary>
+    /// Makes the icons of thumbnail items, one at a time at background priority on the thread
+    /// that queued them.
+    /// </summary>
+    public static class ThumbnailGenerator
+    {
+        public const int ThumbnailWidth = 160;
+        public const int ThumbnailHeight = 90;
+
+        public static void Add(IThumbnail item)
+        {
+            if (item == null)
+                return;
+            Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => Generate(item)));
+        }
+
+        private static void Generate(IThumbnail item)
+        {
+            if (item.HasCustomRender && item.CustomRender(ThumbnailWidth, ThumbnailHeight))
+                return;
+
+            string source = File.Exists(item.ThumbnailFile) ? item.ThumbnailFile : item.Filename;
+            item.IconImageSource = Load(source, item.CacheThumbnails);
+        }
+
+        // Files that are not images (clips, titles) give no icon.
+        private static ImageSource Load(string path, bool cache)
+        {
+            if (string.IsNullOrEmpty(path) || !File.Exists(path))
+                return null;
+            try
+            {
+                var image = new BitmapImage();
+                image.BeginInit();
+                image.UriSource = new Uri(Path.GetFullPath(path));
+                image.DecodePixelWidth = ThumbnailWidth;
+                image.CacheOption = BitmapCacheOption.OnLoad;
+                if (!cache)
+                    image.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
+                image.EndInit();
+                image.Freeze();
+                return image;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+    }
+}
