@@ -97,6 +97,11 @@ namespace Components.UI.Shortcuts
 			return true;
 		}
 
+		public bool GetValueAsInteger(ref int value)
+		{
+			return GetValueAsInteger(this, ref value);
+		}
+
 		/// <summary>
 		/// A copy whose parameter dictionary, if any, is its own.
 		/// </summary>
