@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Xml.Linq;
 using Framework.UI;
 using Components.UI.Config;
-using Framework.UI.Video;
 using System.Collections.ObjectModel;
 using Components.UI.VideoControls.CG;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Data;
 using System.IO.Compression;
-using Components.UI.Macros;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

@@ -388,6 +388,11 @@ namespace Components.UI.Controls
             }
         }
 
+        public static IEnumerable<T> FindVisualChildren<T>(this DependencyObject parent) where T : DependencyObject
+        {
+            return FindAllChildren<T>(parent);
+        }
+
         public static void FindAllCntrlsOfTypeTAndDoAction<T>(DependencyObject parent, Action<T> action) where T : DependencyObject
         {
             foreach (T child in FindAllChildren<T>(parent).ToList())

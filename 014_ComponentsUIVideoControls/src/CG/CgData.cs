@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.ComponentModel;
 
 namespace Components.UI.VideoControls.CG
@@ -11,6 +10,7 @@ namespace Components.UI.VideoControls.CG
   public class CgData : INotifyPropertyChanged
   {
     private string _name = string.Empty;
+    private List<string> _textData = new List<string>();
 
     public CgData(string scutsPrefix, int index)
     {
@@ -28,7 +28,11 @@ namespace Components.UI.VideoControls.CG
       set { if (value != _name) { _name = value; NotifyPropertyChanged("Name"); } }
     }
 
-    public ObservableCollection<string> TextData { get; } = new ObservableCollection<string>();
+    public List<string> TextData
+    {
+      get { return _textData; }
+      set { if (value != _textData) { _textData = value; NotifyPropertyChanged("TextData"); } }
+    }
 
     public List<string> ImageData { get; } = new List<string>();
 

@@ -1,7 +1,6 @@
 using Components.UI.Config;
 using Components.UI.Shortcuts;
 using Framework.UI;
-using Framework.UI.Video;
 using Microsoft.Win32;
 using System;
 using System.Collections.ObjectModel;

@@ -1,7 +1,6 @@
 using Framework.UI;
 using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Localization;
-using Framework.UI.Video;
 using FrameWork.Versions.CLR;
 using Ionic.Zip;
 using System;

@@ -1,4 +1,5 @@
 using Components.UI.Config;
+using Components.UI.Controls;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
