@@ -18,7 +18,6 @@ using System.Windows.Interop;
 
 using Framework.UI;
 using Framework.UI.Localization;
-using Framework.UI.Video;
 
 using Components.UI.Controls;
 using Components.UI.Config;
