@@ -170,6 +170,7 @@ namespace Components.UI.CG {
                         inputpopup = new Popup();
                     }
                     inputpopup.PlacementTarget = this;
+                    inputpopup.Opened -= new EventHandler(Components.UI.Controls.AsiaPopupFix.PopupOpened);
                     inputpopup.Opened += new EventHandler(Components.UI.Controls.AsiaPopupFix.PopupOpened);
                     inputpopup.Child = grid;
                     // With StaysOpen false, a click outside the popup closes it, which also

@@ -189,6 +189,8 @@ namespace Components.UI.CG
 		private void AliasEditFinished(object sender)
 		{
 			// Exact type comparison: subclasses of CgState or CgData fire no rename shortcut.
+			if (sender == null)
+				return;
 			if (sender.GetType() == typeof(CgState))
 			{
 				var preset = (CgState)sender;
@@ -393,6 +395,7 @@ namespace Components.UI.CG
 
             // Removed again in OnTextEntryFinishedEditing, so each rename holds at most one
             // subscription.
+            text.FinishedEditing -= OnTextEntryFinishedEditing;
             text.FinishedEditing += OnTextEntryFinishedEditing;
             
 			text.Visibility = Visibility.Visible;
