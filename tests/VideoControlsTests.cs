@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Threading;
+using System.Xml.Linq;
 using Components.UI.CG;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.PresetDock;
@@ -37,6 +39,28 @@ namespace FrontEnd.Tests
             var title = new TitleWindow();
             new DataLinkCallback(title).Changed<vu_meters.Builder>(null);
             Assert.Equal(1, title.Changes);
+        }
+
+        private class Inbox : IXmlMessageReceiver
+        {
+            public XElement Got;
+            public int Count;
+            public readonly ManualResetEventSlim Seen = new ManualResetEventSlim();
+            public void ReceiveXml(XElement xml) { Got = xml; Count++; Seen.Set(); }
+        }
+
+        [Fact]
+        public void BusMessagesArriveParsedAndBadOnesAreDropped()
+        {
+            var inbox = new Inbox();
+            using (var server = new XmlCommunicationServer(inbox, "tests:xml_receiver"))
+            {
+                server.Send("tests:xml_receiver", true, "<unclosed");
+                server.Send("tests:xml_receiver", true, new XElement("exit", new XAttribute("code", 3)));
+                Assert.True(inbox.Seen.Wait(5000));
+                Assert.Equal("exit", inbox.Got.Name.LocalName);
+                Assert.Equal(1, inbox.Count);
+            }
         }
     }
 }
