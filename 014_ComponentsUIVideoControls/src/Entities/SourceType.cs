@@ -29,7 +29,25 @@ namespace Components.UI.VideoControls.Entities
         ext_output_audio_ddr,
         ext_output_audio_sound,
         ext_output_audio_effects,
-        black
+        black,
+        // Names the other parts use; added last so the stored numbers above stay as they are.
+        StinputBank,
+        DDR,
+        Simulatedinput,
+        FrameBuffer,
+        MixEffect,
+        Output,
+        INPUT_AUDIO_INDEX,
+        ddr_clean_feed,
+        switcher_in_clean_feed,
+        video_effects_clean_feed,
+        sound_effects_clean_feed,
+        output_audio,
+        output_audio_ddr,
+        output_audio_svfx,
+        output_audio_aefx,
+        None = undefined,
+        NONE = undefined
     }
 
     public enum TeeElementType
