@@ -12,8 +12,8 @@ namespace Components.UI.VideoControls
     /// </summary>
     public static class ThumbnailGenerator
     {
-        public const int ThumbnailWidth = 160;
-        public const int ThumbnailHeight = 90;
+        private const int ThumbnailWidth = 160;
+        private const int ThumbnailHeight = 90;
 
         public static void Add(IThumbnail item)
         {

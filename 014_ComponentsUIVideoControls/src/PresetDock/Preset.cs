@@ -116,7 +116,7 @@ namespace Components.UI.VideoControls.PresetDock
 			}
 		}
 
-		public string ThumbnailFilename
+		private string ThumbnailFilename
 		{
 			get { return Filename == null ? null : Path.ChangeExtension(Filename, "png"); }
 		}
