@@ -16,14 +16,8 @@ using System.Reflection;
 using System.Windows.Markup;
 using System.Windows.Interop;
 
-using Framework.Versions.CLR;
-using FrameWork.Data.CLR;
 using Framework.UI;
 using Framework.UI.Localization;
-using Framework.UI.Video;
-using Framework.Communication.CLR;
-using Components.UI.Config.ConfigXML;
-using Components.UI.CG.ConfigClasses;
 
 using Components.UI.Controls;
 using Components.UI.Config;
@@ -176,6 +170,7 @@ namespace Components.UI.CG {
                         inputpopup = new Popup();
                     }
                     inputpopup.PlacementTarget = this;
+                    inputpopup.Opened -= new EventHandler(Components.UI.Controls.AsiaPopupFix.PopupOpened);
                     inputpopup.Opened += new EventHandler(Components.UI.Controls.AsiaPopupFix.PopupOpened);
                     inputpopup.Child = grid;
                     // With StaysOpen false, a click outside the popup closes it, which also

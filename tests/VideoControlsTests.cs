@@ -1,0 +1,66 @@
+using System.Linq;
+using System.Threading;
+using System.Xml.Linq;
+using Components.UI.CG;
+using Components.UI.VideoControls;
+using Components.UI.VideoControls.PresetDock;
+using FrameWork.Data.AudioMixer;
+using Xunit;
+
+namespace FrontEnd.Tests
+{
+    public class VideoControlsTests
+    {
+        [Fact]
+        public void EqualFrameRatesHashAlike()
+        {
+            var rates = new[] { new VideoFramerate(30000, 1001), new VideoFramerate(30000, 1001), new VideoFramerate(60, 2) };
+            Assert.Equal(2, rates.Distinct().Count());
+            Assert.Equal(rates[0].GetHashCode(), rates[1].GetHashCode());
+        }
+
+        [Fact]
+        public void MemPresetChangesReadAsWords()
+        {
+            Assert.Equal("new", MemPresetChangeType.Added.ToFriendlyString());
+            Assert.Equal("deleted", MemPresetChangeType.Removed.ToFriendlyString());
+            Assert.Equal("", MemPresetChangeType.Renamed.ToFriendlyString());
+        }
+
+        private class TitleWindow : IHasDatalink
+        {
+            public int Changes;
+            public void OnDataLinkChanged() { Changes++; }
+        }
+
+        [Fact]
+        public void DataLinkChangeRefreshesTheTitle()
+        {
+            var title = new TitleWindow();
+            new DataLinkCallback(title).Changed<vu_meters.Builder>(null);
+            Assert.Equal(1, title.Changes);
+        }
+
+        private class Inbox : IXmlMessageReceiver
+        {
+            public XElement Got;
+            public int Count;
+            public readonly ManualResetEventSlim Seen = new ManualResetEventSlim();
+            public void ReceiveXml(XElement xml) { Got = xml; Count++; Seen.Set(); }
+        }
+
+        [Fact]
+        public void BusMessagesArriveParsedAndBadOnesAreDropped()
+        {
+            var inbox = new Inbox();
+            using (var server = new XmlCommunicationServer(inbox, "tests:xml_receiver"))
+            {
+                server.Send("tests:xml_receiver", true, "<unclosed");
+                server.Send("tests:xml_receiver", true, new XElement("exit", new XAttribute("code", 3)));
+                Assert.True(inbox.Seen.Wait(5000));
+                Assert.Equal("exit", inbox.Got.Name.LocalName);
+                Assert.Equal(1, inbox.Count);
+            }
+        }
+    }
+}
