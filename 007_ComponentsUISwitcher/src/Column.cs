@@ -9,7 +9,6 @@ using Components.UI.Services.Interfaces.Services;
 using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Switcher.Interfaces.Entities;
 using Components.UI.VideoControls;
-using FrameWork.Communication.CLR;
 using Framework.UI;
 using Framework.UI.Commands;
 using Framework.UI.Localization;

@@ -1,9 +1,6 @@
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Switcher.Interfaces.Models;
-using FrameWork.Linq;
-using FrameWork.Logging;
-using FrameWork.Logging.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -18,8 +18,6 @@ using System.Windows.Input;
 
 namespace Components.UI.Switcher
 {
-    using Services.Interfaces.Entities;
-    using Shortcutics;
     using System;
     using System.Collections.ObjectModel;
     using System.ComponentModel;

@@ -24,7 +24,6 @@ using Switcher = Components.UI.Switcher.Switcher;
 using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Switcher.Models;
 using Framework.UI.Localization;
-using FrameWork.Data.Switcher.display_settings.Types;
 
 namespace Components.UI.Switcher
 {

@@ -14,7 +14,6 @@ using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Switcher.Interfaces.Models;
 using Components.UI.Switcher.Models;
 using Components.UI.VideoControls;
-using FrameWork.Data.Switcher.display_settings.Types;
 using Framework.UI;
 using System.Windows.Input;
 using System.ComponentModel;

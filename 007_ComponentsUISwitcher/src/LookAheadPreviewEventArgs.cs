@@ -1,4 +1,3 @@
-using LiveSetParser.ComponentsUIData;
 using System;
 using System.Collections.Generic;
 

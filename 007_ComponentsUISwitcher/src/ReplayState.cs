@@ -1,11 +1,7 @@
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Switcher.Entities;
 using Components.UI.Switcher.Interfaces.Models;
-using Components.UI.Switcher.ViewModels;
 using FrameWork.Data;
-using FrameWork.Logging;
-using LiveSetUtiliites;
-using LiveSetUtiliites.Options;
 using System.ComponentModel;
 
 namespace Components.UI.Switcher

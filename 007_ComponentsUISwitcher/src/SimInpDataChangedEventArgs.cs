@@ -1,4 +1,3 @@
-using cspsal;
 using System;
 
 namespace Components.UI.Switcher

@@ -1,5 +1,3 @@
-using cspsal;
-using Framework.Communication;
 using Components.UI.Controls;
 using Components.UI.Controls.Utilities;
 using Components.UI.Switcher.Interfaces.Constants;

@@ -1,18 +1,14 @@
 using System;
 using System.Linq;
 
-using Components.UI.Case;
 using Components.UI.Controls;
 using Components.UI.Shortcuts;
 using Components.UI.Switcher.Interfaces.Properties;
-using Components.UI.Switcher.Random;
 using Components.UI.Switcher.SimulatedInputNS;
-using Components.UI.Switcher.Tags;
 
 using Framework.UI.Models;
 using Framework.UI.Models.Commands;
 
-using Utilities.LiveSet;
 
 namespace Components.UI.Switcher
 {

@@ -4,7 +4,6 @@ using System.Xml.Linq;
 using Components.UI.Controls;
 using Components.UI.Shortcuts;
 using Components.UI.Config;
-using Utilities.LiveSet.Compiler;
 using Components.UI.Switcher.SimulatedInputNS;
 
 

@@ -2,26 +2,15 @@ using System;
 using System.Linq;
 using System.Xml.Linq;
 
-using Components.UI.Switcher.Bank;
-using Components.UI.Switcher.Driver;
 using Components.UI.Switcher.SimulatedInputNS;
-using gvs = Components.UI.Switcher.Globals.SimulatedInputGlobal;
 using Components.UI.Switcher.Entities;
 using Components.UI.Switcher.SimulatedInputNS.Classes;
-using Components.UI.Switcher.Globals;
 using Components.UI.Controls;
-using Framework.Win32Utilities;
-using CG;
-using Framework.Win32Utilities.CG.v3;
 
-using FontToolbarData = CG.FontToolbarData;
-using TrackDirection = CG.TrackDirection;
-using FontEditData = CG.FontEditData;
 
 using System.Xml.Serialization;
 using Components.UI.Controls.Net;
 using Bank = Components.UI.Switcher.Bank;
-using InputSource = Framework.Win32Utilities.CG.InputSource;
 
 namespace Components.UI.Switcher
 {

@@ -1,6 +1,6 @@
 using System;
 using Components.UI.Switcher.SimulatedInputNS;
-using static Components.UI.Switcher.Interfaces.Constants;
+using Components.UI.Switcher.Interfaces.Constants;
 
 namespace Components.UI.Switcher
 {

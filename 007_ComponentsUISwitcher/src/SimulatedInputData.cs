@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Components.UI.Shortcuts;
 using System.Linq;
 using Components.UI.Config;
-using ProcessText = Processing.Text.CLR.x64.ProcessText;
 using Components.UI.Controls.Utilities;
 
 using System.Collections.Concurrent;
@@ -15,14 +14,7 @@ using Components.UI.Switcher.Interfaces;
 using Components.UI.Switcher.Models;
 using Components.UI.Switcher.Models.DsksModels;
 using Components.UI.Switcher.SimulatedInputNS;
-using Components.UI.Switcher.TBars;
-using Components.UI.Switcher.ViewModels;
-using FrameWork.Data.CLR;
-using Framework.Versions.Base.CLR;
-using FrameWork.Win32Utilities.CLR;
 using Components.UI.VideoControls;
-using Utilities.LiveSet.Compiler.CLR;
-using Components.UI.Config.Interfcaes;
 
 namespace Components.UI.Switcher
 {

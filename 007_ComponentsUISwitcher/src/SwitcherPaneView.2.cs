@@ -6,9 +6,6 @@ using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Switcher.Interfaces.Utilities;
 using Components.UI.Switcher.Interfaces.Views;
 using Components.UI.Switcher.Models;
-using Components.UI.Switcher.ViewModels;
-using Components.UI.Switcher.Views;
-using Components.UI.Switcher.Views.Container;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.Interfaces;
 using Components.UI.WindowedControls;
@@ -23,7 +20,6 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Utilities.LiveSet.Compiler;
 using WindowsInput;
 using WindowsInput.Native;
 using Framework.UI;
@@ -32,7 +28,6 @@ using Components.UI.Controls.Extensions;
 using Components.UI.Controls.Utilities;
 using Components.UI.Controls;
 using Components.UI.Config;
-using Components.UI.Config.Interfaces;
 
 namespace Components.UI.Switcher
 {

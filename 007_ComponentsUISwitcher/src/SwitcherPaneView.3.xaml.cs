@@ -2,13 +2,8 @@ namespace Components.UI.Switcher
 {
     using Components.UI.Config;
     using Components.UI.Controls;
-    using Components.UI.Quickstore;
     using Components.UI.Services;
     using Components.UI.Shortcuts;
-    using Components.UI.Switcher.Common.Imp;
-    using Components.UI.Switcher.Configuration;
-    using Components.UI.Switcher.Controls;
-    using Components.UI.Switcher.Enums;
     using Components.UI.Switcher.Interfaces.Constants;
     using Components.UI.Switcher.Interfaces.Models;
     using Components.UI.Switcher.Interfaces.Testing;
@@ -17,7 +12,6 @@ namespace Components.UI.Switcher
     using Components.UI.VideoControls;
     using Components.UI.VideoControls.PresetDock;
     using Components.UI.VideoControls.PresetDock.ImportPsetVisualCues;
-    using FrameWork.StringUtilities;
     using Framework.UI;
     using Framework.UI.Localization;
     using Processing.Text;

@@ -1,14 +1,10 @@
-using CG.UI;
 using Components.UI.Config;
 using Components.UI.Controls;
 using Components.UI.Services;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Shortcuts;
 using Components.UI.Styles;
-using Components.UI.Switcher.ChromaKey;
 using Components.UI.Switcher.Interfaces.Constants;
-using Components.UI.Switcher.KeyFrameSubMixers.Controls;
-using Components.UI.Switcher.TransitionHelpers;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.Interfaces;
 using Components.UI.VideoControls.PresetDock;
@@ -28,7 +24,6 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Xml.Linq;
-using Utilities.LiveSet.Compiler.Utilities;
 
 #nullable disable
 namespace Components.UI.Switcher;

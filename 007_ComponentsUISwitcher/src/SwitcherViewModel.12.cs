@@ -10,7 +10,6 @@ using Components.UI.LiveSetControls;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Stores;
 using Components.UI.Shortcuts;
-using Components.UI.Switcher.DialogWindows;
 using Components.UI.Switcher.Interfaces;
 using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Switcher.Interfaces.Presets;

@@ -1,16 +1,11 @@
 using System.ComponentModel;
 using Components.UI.CG;
-using Components.UI.Logger;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Shortcuts;
-using Components.UI.Switcher.Controls.Video;
 using Components.UI.Switcher.Interfaces;
 using Components.UI.Switcher.Interfaces.Models;
-using Components.UI.Switcher.Properties;
 using Components.UI.VideoControls.Interfaces;
 using FrameWork.Data;
-using Framework.DataService;
-using Framework.LiveSetPersistency.CLR;
 using Framework.UI;
 using Framework.UI.Video;
 using System;

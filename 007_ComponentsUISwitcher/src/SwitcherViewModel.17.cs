@@ -1,4 +1,3 @@
-using Framework.Communication.CLR;
 using Framework.UI;
 using Framework.UI.Video;
 using FrameWork.Versions.Base.CLR;

@@ -5,19 +5,14 @@ using Components.UI.CG.ViewModels;
 using Components.UI.Config;
 using Components.UI.Controls;
 using Components.UI.Controls.Utilities;
-using Components.UI.Extensions;
 using Components.UI.FileBrowsers;
 using Components.UI.LiveSetControls;
-using Components.UI.Localization;
 using Components.UI.Services;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Shortcuts;
-using Components.UI.Switcher.Components.MediaSourceSelect;
 using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Switcher.Models;
-using Components.UI.Switcher.ViewModels;
 using Components.UI.VideoControls.Interfaces;
-using Framework.Extentions;
 using Framework.UI;
 using Framework.UI.Commands;
 using Framework.UI.Dialogs;
@@ -30,8 +25,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using Utilities.LiveSet.Compiler;
-using Utilities.LiveSet.Compiler.Enums;
 
 #endregion Using Directives
 

@@ -22,7 +22,6 @@ using Components.UI.LiveSetControls;
 using System.Xml.Serialization;
 using Components.UI.Switcher.Interfaces;
 using Components.UI.Switcher.Interfaces.Constants;
-using Components.UI.Switcher.Custom_Configuration;
 
 namespace Components.UI.Switcher
 {

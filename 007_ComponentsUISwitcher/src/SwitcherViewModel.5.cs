@@ -1,7 +1,6 @@
 using Components.UI.CG;
 using Components.UI.Config;
 using Components.UI.Controls.Logger;
-using Components.UI.Fields;
 using Components.UI.LiveSetControls;
 using Components.UI.LiveSetControls.Entities;
 using Components.UI.Services.Entities;
@@ -11,7 +10,6 @@ using Components.UI.Shortcuts;
 using Components.UI.Switcher.Entities;
 using Components.UI.Switcher.Entities.Settings;
 using Components.UI.Switcher.Interfaces.Constants;
-using Components.UI.Switcher.Utils;
 using Components.UI.VideoControls.Entities;
 using Components.UI.VideoControls.Interfaces;
 using Framework.UI.MVVM;

@@ -7,8 +7,6 @@ using Components.UI.Services.Interfaces;
 using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Switcher.Interfaces.Models;
 using Components.UI.Switcher.Interfaces.Views;
-using Components.UI.Switcher.Resources;
-using Components.UI.WindowedControls.Entities;
 using Framework.UI.Localization;
 using Components.UI.Shortcuts;
 using Framework.UI;
@@ -26,12 +24,9 @@ using Components.UI.CG;
 using System.Windows;
 using Components.UI.Controls.Utilities;
 using System.Drawing.Imaging;
-using Components.UI.Entities;
 using Components.UI.Services;
-using FileManager = Components.UI.Entities.FileManager;
 using Components.UI.Switcher.Entities;
 using Components.UI.FileBrowsers;
-using Components.UI.Switcher.DirectTakeTransitions;
 
 namespace Components.UI.Switcher
 {

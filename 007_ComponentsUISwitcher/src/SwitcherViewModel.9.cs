@@ -16,18 +16,13 @@ namespace Components.UI.Switcher {
 	using Components.UI.Controls;
 
 
-	using Components.UI.Switcher.Collections;
 	using Components.UI.Switcher.Interfaces;
 	using Components.UI.Switcher.Interfaces.Models;
 	using Components.UI.Switcher.Models;
-	using Components.UI.Switcher.Views;
 
-	using Xml.Serialization;
-	using Router = Router.Interface;
 
 	using Results = global::VideoSwitcher.Results;
 	using CompleteStatus = global::VideoSwitcher.CompleteStatus;
-	using Utilities.Config;
 	using Components.UI.Shortcuts;
 	using Components.UI.Switcher.Models.FXMix;
 	using Components.UI.Switcher.Interfaces.Views;
@@ -36,7 +31,6 @@ namespace Components.UI.Switcher {
 	using Framework.UI.Services;
 	using Components.UI.Switcher.Entities;
 	using Components.UI.Controls.Dialogs;
-	using static Components.UI.Switcher.Views.SwitcherView;
 	
 	public sealed partial class SwitcherViewModel : ViewModelBase,ISwitcherViewModel {
 		#region Public Functions

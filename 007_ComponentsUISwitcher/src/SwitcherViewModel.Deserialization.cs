@@ -12,7 +12,6 @@ using Components.UI.Switcher.Entities.SwitcherShortcuts;
 using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.VideoControls.Entities;
 using Components.UI.VideoControls.PresetDock;
-using FrameWork.FrameWorkObject;
 
 namespace Components.UI.Switcher
 {

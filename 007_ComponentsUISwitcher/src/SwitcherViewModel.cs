@@ -1,4 +1,3 @@
-using Components.UI.Config.Interfaces;
 using Components.UI.CG.Interfaces.Models;
 using Components.UI.Controls.BoundedSlider;
 using Components.UI.Services.Context.SwitcherPSD.Interfaces;
@@ -6,13 +5,9 @@ using Components.UI.Services.Interfaces;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Switcher.Interfaces;
 using Components.UI.Switcher.Interfaces.Models;
-using Components.UI.Switcher.Services.Interfaces.Entities;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.Interfaces;
 using Components.UI.VideoControls.PresetDock;
-using FrameWork.Communication;
-using FrameWork.Communication.Connection;
-using FrameWork.Data.SimTypeDefinitions;
 using FrameWork.Win32Utilities;
 using Framework.UI;
 using Framework.UI.Localization;
@@ -32,7 +27,6 @@ using System.Windows.Media;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Schema;
-using Utilities.LiveSet.Compiler;
 
 namespace Components.UI.Switcher
 {

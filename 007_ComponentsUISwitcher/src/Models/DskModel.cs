@@ -23,8 +23,6 @@ using Components.UI.Switcher.Interfaces.Models;
 using Components.UI.Switcher.Interfaces.Views;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.Interfaces;
-using Framework.Communication;
-using Framework.Data;
 using Framework.UI;
 using Switcher = DSK_Control.Switcher;
 

@@ -1,5 +1,4 @@
 using Components.UI.Switcher.Interfaces.Models;
-using Framework.Versions.CLR;
 
 namespace Components.UI.Switcher.Models
 {

@@ -6,7 +6,6 @@ using Components.UI.Services.Models;
 using Components.UI.Switcher.Interfaces.Models;
 using Components.UI.VideoControls;
 using Framework.UI;
-using Components.UI.Switcher.Data;
 using System.IO;
 
 namespace Components.UI.Switcher.Models

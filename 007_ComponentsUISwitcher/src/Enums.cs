@@ -1,0 +1,87 @@
+namespace Components.UI.Switcher
+{
+    /// <summary>The layers of each M/E: background, the four keyers and fade to black.</summary>
+    public enum eDSK
+    {
+        Bkgd, Dsk1, Dsk2, Dsk3, Dsk4, FTB,
+        V1_Bkgd, V1_Dsk1, V1_Dsk2, V1_Dsk3, V1_Dsk4, V1_FTB,
+        V2_Bkgd, V2_Dsk1, V2_Dsk2, V2_Dsk3, V2_Dsk4, V2_FTB,
+        V3_Bkgd, V3_Dsk1, V3_Dsk2, V3_Dsk3, V3_Dsk4, V3_FTB,
+        V4_Bkgd, V4_Dsk1, V4_Dsk2, V4_Dsk3, V4_Dsk4, V4_FTB,
+        V5_Bkgd, V5_Dsk1, V5_Dsk2, V5_Dsk3, V5_Dsk4, V5_FTB,
+        V6_Bkgd, V6_Dsk1, V6_Dsk2, V6_Dsk3, V6_Dsk4, V6_FTB,
+        V7_Bkgd, V7_Dsk1, V7_Dsk2, V7_Dsk3, V7_Dsk4, V7_FTB,
+        V8_Bkgd, V8_Dsk1, V8_Dsk2, V8_Dsk3, V8_Dsk4, V8_FTB,
+        Previz_Bkgd, Previz_Dsk1, Previz_Dsk2, Previz_Dsk3, Previz_Dsk4, Previz_FTB,
+        BKGD = Bkgd, DSK1 = Dsk1, DSK2 = Dsk2, DSK3 = Dsk3, DSK4 = Dsk4
+    }
+
+    /// <summary>Which part of an M/E's state changed.</summary>
+    public enum eSimInpDataChanged
+    {
+        None,
+        SourceASource,
+        SourceBSource,
+        SourceCSource,
+        SourceDSource,
+        SourceBColumnId,
+        SourceBName,
+        Active_Input_Value,
+        TBarPosition,
+        BkgdEffect,
+        BkgdTBarPos,
+        BkgdTBarSpd,
+        Dsk1Source,
+        Dsk1Effect,
+        Dsk1TBarPos,
+        Dsk1TBarSpd,
+        Dsk1Positioning,
+        Dsk1PositioningBorder,
+        Dsk1PositioningLayerPriority,
+        Dsk1PositioningTrackFrom,
+        Dsk1UpdateWithTransition,
+        Dsk2Source,
+        Dsk2Effect,
+        Dsk2TBarPos,
+        Dsk2TBarSpd,
+        Dsk2Positioning,
+        Dsk2PositioningBorder,
+        Dsk2PositioningLayerPriority,
+        Dsk2PositioningTrackFrom,
+        Dsk2UpdateWithTransition,
+        Dsk3Source,
+        Dsk3Effect,
+        Dsk3TBarPos,
+        Dsk3TBarSpd,
+        Dsk3Positioning,
+        Dsk3PositioningBorder,
+        Dsk3PositioningLayerPriority,
+        Dsk3PositioningTrackFrom,
+        Dsk3UpdateWithTransition,
+        Dsk4Source,
+        Dsk4Effect,
+        Dsk4TBarPos,
+        Dsk4TBarSpd,
+        Dsk4Positioning,
+        Dsk4PositioningBorder,
+        Dsk4PositioningLayerPriority,
+        Dsk4PositioningTrackFrom,
+        Dsk4UpdateWithTransition,
+        FtbTBarPos,
+        FtbTBarSpd
+    }
+
+    /// <summary>Where a column is on air: a flag per output.</summary>
+    [System.Flags]
+    public enum SourceActive
+    {
+        None = 0,
+        ActiveOnMain = 1,
+        ActiveOnPreview = 2,
+        Off = None,
+        Main = ActiveOnMain,
+        OnAir = ActiveOnMain,
+        Preview = ActiveOnPreview,
+        Main_AND_Preview = ActiveOnMain | ActiveOnPreview
+    }
+}

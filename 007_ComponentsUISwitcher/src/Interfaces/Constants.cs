@@ -1,0 +1,80 @@
+namespace Components.UI.Switcher.Interfaces.Constants
+{
+    /// <summary>The kind of source a column is; Count stands for "any type" in lookups.</summary>
+    public enum ColumnType
+    {
+        Other,
+        Audio,
+        HardwareInput,
+        RawDdr,
+        DDR,
+        PhysicalDdr,
+        Network,
+        VirtualInput,
+        FrameBuffer,
+        Previews,
+        AV,
+        COMP,
+        Color,
+        DVE,
+        Ddr,
+        ExtraCamera,
+        FB,
+        Fixed,
+        HDD,
+        HDMux,
+        HDSdi,
+        Input,
+        InternalOutput,
+        ME,
+        MPEG,
+        Media,
+        Memory,
+        Mix,
+        MonitorIso,
+        MultiViewer,
+        MultiWindow,
+        NETOUT_ddr,
+        NETOUT_input,
+        NetInput,
+        Normal,
+        OutputPane,
+        PisteNumber,
+        RMTSTREAMSRC,
+        Source,
+        StillStore,
+        VCLP_SIM_DDR_1,
+        VIRTUAL_INPUT,
+        Video,
+        Wipe,
+        input,
+        input_graphics,
+        input_preview,
+        RecordedContent,
+        NDIContent,
+        Count
+    }
+
+    /// <summary>What the switcher panel is set up to drive.</summary>
+    public enum SwitcherConfigurationMode
+    {
+        None,
+        Background,
+        Dsk,
+        Key,
+        LiveSet,
+        Split,
+        Submaster,
+        LIVESET = LiveSet
+    }
+
+    /// <summary>Which switcher numbering an input number belongs to.</summary>
+    public enum SwitcherType
+    {
+        Physical,
+        Simulated,
+        Network,
+        Video,
+        SWITCHER_XPT
+    }
+}
