@@ -14,7 +14,6 @@ using Framework.UI.Commands;
 using Framework.UI.Localization;
 using Framework.UI.Video;
 using Framework.UI.Video.AutoColor;
-using Framework.UI.Video.InputTallyMacros;
 using FrameWork.Win32Utilities;
 using Components.UI.Config;
 using Components.UI.Shortcuts;

@@ -1,6 +1,3 @@
-using Components.UI.CG.Interfaces;
-using Components.UI.CG.LayerScript;
-using Framework.UI.Drawing;
 using System;
 using System.Windows;
 

@@ -9,7 +9,6 @@ using Components.UI.Controls;
 using Components.UI.Switcher.Interfaces;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.Interfaces;
-using Framework.UI.Video.Network.Output;
 using NeoSmart.AsyncLock;
 
 namespace Components.UI.Switcher

@@ -15,7 +15,6 @@ using System.Windows.Media.Animation;
 using Components.UI.Controls;
 using Components.UI.Services.Interfaces.Constants;
 using Components.UI.Services.Interfaces.Entities;
-using Components.UI.Services.Helpers;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.Interfaces;

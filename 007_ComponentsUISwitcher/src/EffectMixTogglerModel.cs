@@ -1,5 +1,4 @@
 using Components.UI.Config;
-using Components.UI.LiveSetControls;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Services.Views;

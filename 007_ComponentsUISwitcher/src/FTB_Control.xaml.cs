@@ -9,7 +9,6 @@ using Components.UI.Switcher.Interfaces.Models;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Views;
 using Components.UI.Switcher.Interfaces.Constants;
-using Components.UI.Switcher.Interfaces.Services;
 using Components.UI.Services.Interfaces.Services;
 using System.Windows.Markup;
 using Components.UI.Switcher.Interfaces.Views;

@@ -1,9 +1,9 @@
 using Components.UI.Config;
+using Framework.UI;
 using Components.UI.Controls;
 using Components.UI.Shortcuts;
 using Components.UI.Switcher.Entities;
 using Components.UI.Switcher.Interfaces;
-using Framework.UI.Video.Switcher.PlaybackSettings;
 using Framework.UI.Video.WebServer;
 using FrameWork.Communication3.CLR;
 using System;

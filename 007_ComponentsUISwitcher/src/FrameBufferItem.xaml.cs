@@ -13,7 +13,6 @@ using System.Windows.Threading;
 using System.Xml.Linq;
 
 using Components.UI.CG;
-using Components.UI.CG.Commands;
 using Components.UI.Config;
 using Components.UI.Controls;
 using Components.UI.FileBrowsers.FileBrowserHelper;

@@ -1,4 +1,5 @@
 using System;
+using Framework.UI;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,13 +1,11 @@
 using System;
+using Framework.UI;
 using System.Linq;
 
 using Components.UI.Controls;
 using Components.UI.Shortcuts;
-using Components.UI.Switcher.Interfaces.Properties;
 using Components.UI.Switcher.SimulatedInputNS;
 
-using Framework.UI.Models;
-using Framework.UI.Models.Commands;
 
 
 namespace Components.UI.Switcher

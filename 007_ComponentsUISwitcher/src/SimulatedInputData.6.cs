@@ -9,7 +9,6 @@ using Components.UI.Controls;
 
 
 using System.Xml.Serialization;
-using Components.UI.Controls.Net;
 using Bank = Components.UI.Switcher.Bank;
 
 namespace Components.UI.Switcher

@@ -1,14 +1,8 @@
 using Components.UI.CG;
 using Components.UI.Config;
 using Components.UI.Controls;
-using Components.UI.Controls.LiveSet.Utilities;
 using Utils = Components.UI.Controls.Utilities;
-using Components.UI.Controls.Models;
-using Components.UI.Controls.PreReq.BaseTypes;
-using Components.UI.Controls.RemoveOnUpdate;
-using Components.UI.LiveSetControls;
 using Components.UI.Shortcuts;
-using Components.UI.Switcher.Entities.SDVE;
 using Components.UI.Switcher.Interfaces;
 using Components.UI.Switcher.SimulatedInputNS;
 using Components.UI.VideoControls;

@@ -12,7 +12,6 @@ using Components.UI.Controls;
 using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Switcher.Interfaces;
 using Components.UI.Switcher.Models;
-using Components.UI.Switcher.Models.DsksModels;
 using Components.UI.Switcher.SimulatedInputNS;
 using Components.UI.VideoControls;
 

@@ -1,11 +1,12 @@
 using Framework.UI.Commands;
+using Framework.UI;
 using NeoSmart.AsyncLock;
+using AsyncAutoResetEvent = Nito.AsyncEx.AsyncAutoResetEvent;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 
 namespace Components.UI.Switcher
 {
-	using Components.UI.LiveSetControls;
 	using Components.UI.VideoControls.Interfaces;
 
 

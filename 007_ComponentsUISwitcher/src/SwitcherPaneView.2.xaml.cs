@@ -8,8 +8,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using Components.UI.Controls;
-using Framework.UI.Controls;
-using Components.UI.Services.Utilities;
 using Components.UI.Shortcuts;
 using Components.UI.Styles;
 using Components.UI.Switcher.Interfaces.Constants;
@@ -19,9 +17,7 @@ using Components.UI.Switcher.Entities;
 using Components.UI.Switcher.Models;
 using Components.UI.VideoControls.Interfaces;
 using Framework.UI.Localization;
-using Components.UI.Switcher.Interfaces.Services;
 using Components.UI.Services.Interfaces.Entities;
-using Components.UI.LiveSetControls;
 using Components.UI.CG;
 
 namespace Components.UI.Switcher

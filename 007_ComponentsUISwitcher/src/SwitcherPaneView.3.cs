@@ -11,9 +11,6 @@ using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Switcher.Models;
 using System.Linq;
 using System.Collections.Generic;
-using Components.UI.Switcher.Entities.Helpers;
-using Components.UI.CG.ViewModels;
-using Components.UI.Switcher.Entities.LiveSetMode;
 using Components.UI.Switcher.Interfaces.Entities;
 
 namespace Components.UI.Switcher

@@ -6,12 +6,10 @@ namespace Components.UI.Switcher
     using Components.UI.Shortcuts;
     using Components.UI.Switcher.Interfaces.Constants;
     using Components.UI.Switcher.Interfaces.Models;
-    using Components.UI.Switcher.Interfaces.Testing;
     using Components.UI.Switcher.Interfaces.Views;
     using Components.UI.Switcher.Models;
     using Components.UI.VideoControls;
     using Components.UI.VideoControls.PresetDock;
-    using Components.UI.VideoControls.PresetDock.ImportPsetVisualCues;
     using Framework.UI;
     using Framework.UI.Localization;
     using Processing.Text;

@@ -6,25 +6,18 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Xml.Linq;
 using Components.UI.Controls;
-using Components.UI.LiveSetControls.Entities;
-using Components.UI.LiveSetControls.Entities.SettingsCollections;
-using Components.UI.LiveSetControls.Enums;
-using Components.UI.LiveSetControls.Helpers;
 using Components.UI.Services.Views;
 using Components.UI.Shortcuts;
 using Components.UI.VideoControls.PresetDock;
 using Components.UI.Switcher.Entities;
 using Components.UI.Switcher.Interfaces.Constants;
-using Components.UI.Switcher.Interfaces.Delegates;
 using Components.UI.Switcher.Interfaces.Views;
 using Framework.UI;
-using Framework.UI.CustomControls.DataGridExtended;
 using Label = System.Windows.Controls.Label;
 using Linq = System.Linq;
 using StringBuilder = System.Text.StringBuilder;
 using Environment = System.Environment;
 using Framework.UI.Localization;
-using Framework.UI.Xml;
 using Components.UI.Config;
 
 namespace Components.UI.Switcher

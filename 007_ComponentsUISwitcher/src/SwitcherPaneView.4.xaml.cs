@@ -1,12 +1,9 @@
 using Components.UI.Config;
 using Components.UI.Controls;
 using Components.UI.CG;
-using Components.UI.CG.Classes;
 using Components.UI.Services;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
-using Components.UI.Services.KeyframeMonitoring.Customizations;
-using Components.UI.Services.Servers;
 using Components.UI.Shortcuts;
 using Components.UI.Styles;
 using Components.UI.Switcher.Entities;

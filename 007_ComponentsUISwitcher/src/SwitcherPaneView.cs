@@ -14,7 +14,6 @@ using Framework.UI;
 using Framework.UI.Localization;
 using Framework.UI.Video;
 using FrameWork.Versions.Base.CLR;
-using Components.UI.LiveSetControls;
 using Components.UI.Switcher.Interfaces.Models;
 using Components.UI.Switcher.Models;
 

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Threading;
 using Components.UI.Controls;
-using Components.UI.Services.Actions;
 using Components.UI.Services.Views;
 using Components.UI.Shortcuts;
 using Components.UI.Styles;
@@ -9,21 +8,15 @@ using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Switcher.Interfaces.Models;
 using Components.UI.Switcher.Interfaces.Views;
 using Components.UI.Switcher.Models;
-using Framework.UI.Services.Actions;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Framework.UI;
-using Framework.UI.Shapes;
-using Framework.UI.Utilities;
 using System.Windows.Data;
-using Framework.UI.Native;
 using System.Linq;
 using System.Windows.Media;
 using System.Runtime.CompilerServices;
 using System.Windows.Markup;
 using Components.UI.Config;
-using Components.UI.LiveSetControls;
-using Components.UI.Services.Presets;
 
 namespace Components.UI.Switcher {
 	public sealed partial class SwitcherPaneView : BaseSwitcherPaneView, ISwitcherView, ISwitcherPaneShortCuts, IVirtualInput, ISwticherViewPane {

@@ -8,7 +8,6 @@ using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.Interfaces;
 using Components.UI.VideoControls.PresetDock;
-using Components.UI.VideoControls.SourceButton.Interfaces;
 using Components.UI.WindowedControls;
 using Framework.UI;
 using Framework.UI.Video.Switcher.Thumbnail;

@@ -1,9 +1,5 @@
 using Components.UI.Controls;
-using Components.UI.CG.Entities;
-using Components.UI.CG.Interfaces;
 using Components.UI.FileBrowsers;
-using Components.UI.FileBrowsers.Interfaces;
-using Components.UI.LiveSetControls;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Shortcuts;
 using Components.UI.Styles;

@@ -4,7 +4,6 @@ using FrameWork.Versions.Base.CLR;
 using Components.UI.Config;
 using Components.UI.Controls;
 using Components.UI.Controls.Utilities;
-using Components.UI.LiveSetControls;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Shortcuts;
@@ -21,7 +20,6 @@ using System.Threading.Tasks;
 using System.Windows.Media;
 using System.Xml.Linq;
 using System.Windows;
-using Components.UI.Controls.Interfaces;
 using System.Threading;
 using NeoSmart.AsyncLock;
 

@@ -1,12 +1,9 @@
 #region Using Directives
 
-using Components.UI.CG.Constants;
-using Components.UI.CG.ViewModels;
 using Components.UI.Config;
 using Components.UI.Controls;
 using Components.UI.Controls.Utilities;
 using Components.UI.FileBrowsers;
-using Components.UI.LiveSetControls;
 using Components.UI.Services;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Shortcuts;
@@ -15,8 +12,6 @@ using Components.UI.Switcher.Models;
 using Components.UI.VideoControls.Interfaces;
 using Framework.UI;
 using Framework.UI.Commands;
-using Framework.UI.Dialogs;
-using Framework.UI.Types;
 using Processing.Text;
 using System;
 using System.Collections.Generic;

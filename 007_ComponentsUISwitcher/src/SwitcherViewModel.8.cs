@@ -1,8 +1,6 @@
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Config;
 using Components.UI.Controls;
-using Components.UI.LiveSetControls;
-using Components.UI.LiveSetControls.Entities;
 using Components.UI.Services.Interfaces;
 using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Switcher.Interfaces.Models;

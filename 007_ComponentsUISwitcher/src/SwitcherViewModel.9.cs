@@ -24,13 +24,10 @@ namespace Components.UI.Switcher {
 	using Results = global::VideoSwitcher.Results;
 	using CompleteStatus = global::VideoSwitcher.CompleteStatus;
 	using Components.UI.Shortcuts;
-	using Components.UI.Switcher.Models.FXMix;
 	using Components.UI.Switcher.Interfaces.Views;
 	using Framework.UI.Localization;
 	using Button = Components.UI.Switcher.Models.Button;
-	using Framework.UI.Services;
 	using Components.UI.Switcher.Entities;
-	using Components.UI.Controls.Dialogs;
 	
 	public sealed partial class SwitcherViewModel : ViewModelBase,ISwitcherViewModel {
 		#region Public Functions

@@ -1,6 +1,3 @@
-using Components.UI.CG.Interfaces.Models;
-using Components.UI.Controls.BoundedSlider;
-using Components.UI.Services.Context.SwitcherPSD.Interfaces;
 using Components.UI.Services.Interfaces;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Switcher.Interfaces;
@@ -12,7 +9,6 @@ using FrameWork.Win32Utilities;
 using Framework.UI;
 using Framework.UI.Localization;
 using Framework.UI.Video;
-using Framework.UI.Video.Configuration;
 using NeoSmart.AsyncLock;
 using Processing.Text;
 using System;

@@ -52,6 +52,18 @@ namespace Components.UI.Controls
             return !string.IsNullOrWhiteSpace(s);
         }
 
+        public static bool NotNullAndEmpty(this string s)
+        {
+            return !string.IsNullOrEmpty(s);
+        }
+
+        /// <summary>True when the numbers step by one; with inOrder false they are sorted first.</summary>
+        public static bool IsConsecutive(this IEnumerable<int> numbers, bool inOrder)
+        {
+            List<int> list = inOrder ? numbers.ToList() : numbers.OrderBy(n => n).ToList();
+            return list.Zip(list.Skip(1), (a, b) => b - a == 1).All(step => step);
+        }
+
         public static bool NotNullEmptyWhiteSpace(this string s)
         {
             return !string.IsNullOrWhiteSpace(s);

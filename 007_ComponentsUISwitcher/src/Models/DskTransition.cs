@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using Components.UI.Services.Interfaces;
 using Components.UI.Services.Interfaces.Entities;
-using Components.UI.Services.Models;
 using Components.UI.Switcher.Interfaces.Models;
 using Components.UI.VideoControls;
 using Framework.UI;
