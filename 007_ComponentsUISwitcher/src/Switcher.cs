@@ -332,7 +332,7 @@ namespace Components.UI.Switcher
 
         #region External Message Tags - They could be unchanged, changed, or added
         public enum previewIncTBarAttrMsg { speed, position };
-        public enum eSwitcherCache { gpu_ready, gpu_cache, mem_cache, mem_upload, error };
+        public enum eSwitcherCache { gpu_ready, gpu_cache, mem_cache, mem_upload, error, mem_download };
         public enum previewIncTBarElemMsg { tbar, overlay1, overlay2, overlay3, overlay4 };
         #endregion External Message Tags - They could be constant, changed, or added
 

@@ -467,7 +467,7 @@ namespace Components.UI.Switcher
 
             // The PreLoad flag is cleared after the first outgoing batch that finishes with it
             // set. The clear runs in its own change bracket ended by FinishChangesSilently.
-            if (e.Direction == Direction.Out && m_ViewModel != null && m_ViewModel.TheSwitcherPaneData.OutSimInpData.PreLoad)
+            if (e.Direction == ProcessSourceChanges.xml_direction.Outgoing && m_ViewModel != null && m_ViewModel.TheSwitcherPaneData.OutSimInpData.PreLoad)
             {
                 SwitcherOutXmlMsg.BeginChanges();
                 m_ViewModel.TheSwitcherPaneData.OutSimInpData.PreLoad = false;

@@ -154,7 +154,7 @@ namespace Components.UI.Switcher {
     /// one side never counts as a change. An entry whose first value carries the "1st" annotation
     /// is never removed, so the initial state always survives.
     /// </summary>
-    private void RemoveUndoRedoDuplicate(StackSizeLimited<Dictionary<int, XElement>> stack) {
+    private void RemoveUndoRedoDuplicate(Switcher.FixedSizeStack<Dictionary<int, XElement>> stack) {
         //StartMinXml: We need all stack objects as a precondition
         bool AnyObjectInStackNull = stack.Any(stk => stk == null);
 

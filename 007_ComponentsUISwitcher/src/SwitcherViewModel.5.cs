@@ -379,7 +379,7 @@ namespace Components.UI.Switcher
                     {
                         int? dskDir = (int?)shortCuts.GetState( PList.Key + "_direction" );
                         dsk2TbarLoc = PList.Value;
-                        double tbarPosAfterBackgroundTBarRelease = TheSwitcherPaneData.OutSimInpData.DSK1TBarPosition;
+                        double tbarPosAfterBackgroundTBarRelease = TheSwitcherPaneData.OutSimInpData.DSK2TBarPosition;
 
                         if ( ( TheSwitcherPaneData.OutSimInpData.ShouldDskInRossModeAndNOTInTransitionWithBackgroundTBarValuesBeReversed( PList.Key ) || handlingTBarAtTopButFromBottom ) && dsk2TbarLoc > tbarPosAfterBackgroundTBarRelease )
                         {
@@ -413,7 +413,7 @@ namespace Components.UI.Switcher
                     {
                         int? dskDir = (int?)shortCuts.GetState( PList.Key + "_direction" );
                         dsk3TbarLoc = PList.Value;
-                        double tbarPosAfterBackgroundTBarRelease = TheSwitcherPaneData.OutSimInpData.DSK1TBarPosition;
+                        double tbarPosAfterBackgroundTBarRelease = TheSwitcherPaneData.OutSimInpData.DSK3TBarPosition;
 
                         if ( ( TheSwitcherPaneData.OutSimInpData.ShouldDskInRossModeAndNOTInTransitionWithBackgroundTBarValuesBeReversed( PList.Key ) || handlingTBarAtTopButFromBottom ) && dsk3TbarLoc > tbarPosAfterBackgroundTBarRelease )
                         {
@@ -448,7 +448,7 @@ namespace Components.UI.Switcher
                     {
                         int? dskDir = (int?)shortCuts.GetState( PList.Key + "_direction" );
                         dsk4TbarLoc = PList.Value;
-                        double tbarPosAfterBackgroundTBarRelease = TheSwitcherPaneData.OutSimInpData.DSK1TBarPosition;
+                        double tbarPosAfterBackgroundTBarRelease = TheSwitcherPaneData.OutSimInpData.DSK4TBarPosition;
 
                         if ( ( TheSwitcherPaneData.OutSimInpData.ShouldDskInRossModeAndNOTInTransitionWithBackgroundTBarValuesBeReversed( PList.Key ) || handlingTBarAtTopButFromBottom ) && dsk4TbarLoc > tbarPosAfterBackgroundTBarRelease )
                         {

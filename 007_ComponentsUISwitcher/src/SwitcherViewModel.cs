@@ -110,9 +110,9 @@ namespace Components.UI.Switcher
         /// Undo and redo history is static, so it is shared by every switcher instance rather than
         /// kept per switcher.
         /// </summary>
-        internal static StackSizeLimited<Dictionary<int, XElement>> UndoStack { get; set; }
+        internal static Switcher.FixedSizeStack<Dictionary<int, XElement>> UndoStack { get; set; }
 
-        internal static StackSizeLimited<Dictionary<int, XElement>> RedoStack { get; set; }
+        internal static Switcher.FixedSizeStack<Dictionary<int, XElement>> RedoStack { get; set; }
 
         internal static bool AnyMainMEPresetChanged { get; set; }
 
@@ -485,9 +485,9 @@ namespace Components.UI.Switcher
 
                 // Both stacks are created with MAX_UNDO_REDO_STACK_SIZE, 100 entries each, and
                 // each entry maps an int key to an XElement.
-                RedoStack = new StackSizeLimited<Dictionary<int, XElement>>(MAX_UNDO_REDO_STACK_SIZE);
+                RedoStack = new Switcher.FixedSizeStack<Dictionary<int, XElement>>(MAX_UNDO_REDO_STACK_SIZE);
 
-                UndoStack = new StackSizeLimited<Dictionary<int, XElement>>(MAX_UNDO_REDO_STACK_SIZE);
+                UndoStack = new Switcher.FixedSizeStack<Dictionary<int, XElement>>(MAX_UNDO_REDO_STACK_SIZE);
 
                 #endregion
 
