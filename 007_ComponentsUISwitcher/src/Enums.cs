@@ -85,3 +85,36 @@ namespace Components.UI.Switcher
         Main_AND_Preview = ActiveOnMain | ActiveOnPreview
     }
 }
+
+namespace Components.UI.Switcher
+{
+    /// <summary>Which M/E a switcher pane drives: the main one, a virtual input or Previz.</summary>
+    public enum eSwitcherPaneType
+    {
+        NORMAL,
+        SwitcherMain,
+        SwitcherVI,
+        PreGalvavik
+    }
+
+    /// <summary>Which copy of an M/E's state is meant: program, preview, Previz or a follower.</summary>
+    public enum eSimInpDataType
+    {
+        Main,
+        PREVIEW,
+        PREVIZ,
+        ME_PREVIEW,
+        ME_FOLLOW,
+        WEB_FOLLOW
+    }
+
+    /// <summary>The state of a keyer that follows the background T-bar.</summary>
+    public enum GardadexMode
+    {
+        /// <summary>The default: the keyer does not follow the background T-bar.</summary>
+        NotInGardadexMode,
+        InGardadexMode_NormalOnOutput,
+        InGardadexMode_WillBeTakenOff,
+        InGardadexMode_WillBeIgnored
+    }
+}

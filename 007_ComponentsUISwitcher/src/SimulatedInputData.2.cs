@@ -17,7 +17,6 @@ namespace Components.UI.Switcher
 
     public partial class SimulatedInputData
     {
-        public int iDSKCount;
 
         #region other Constructors
 

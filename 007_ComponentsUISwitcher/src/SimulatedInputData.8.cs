@@ -16,7 +16,7 @@ namespace Components.UI.Switcher
         /// before the write, and the new value is copied to the twin when the data is outgoing.
         /// Passing the current value does nothing.
         /// </summary>
-        private void SetTBarPosition(eElements TBarName, double? TBarValue, string strTBarValue, bool Silent = false)
+        private void SetTBarPosition(eElements TBarName, double? TBarValue, string strTBarValue = null, bool Silent = false)
         {
             if (TBarName.Equals(eElements.bkgd))
             {
@@ -339,7 +339,7 @@ namespace Components.UI.Switcher
         /// Sets a lever speed with the same rules as the position setter. The background speed can
         /// be given as a number or as text.
         /// </summary>
-        private void SetTBarSpeed(eElements TBarName, double? TBarValue, string strTBarValue, bool Silent = false)
+        private void SetTBarSpeed(eElements TBarName, double? TBarValue, string strTBarValue = null, bool Silent = false)
         {
             if (TBarName.Equals(eElements.bkgd))
             {

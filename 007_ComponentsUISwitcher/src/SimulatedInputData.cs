@@ -168,6 +168,13 @@ namespace Components.UI.Switcher
         /// </summary>
         public List<RossMode> ListOfDsksInRossMode { get { return new List<RossMode>() { RossMode.NotInRossMode, Dsk1_InRossMode, Dsk2_InRossMode, Dsk3_InRossMode, Dsk4_InRossMode }; } }
 
+        public List<GardadexMode> ListOfDsksInGardadexMode { get { return new List<GardadexMode>() { GardadexMode.NotInGardadexMode, Dsk1_InGardadexMode, Dsk2_InGardadexMode, Dsk3_InGardadexMode, Dsk4_InGardadexMode }; } }
+
+        public RossMode Dsk1_InRossMode { get { return _dsk1_InRossMode; } set { Twin._dsk1_InRossMode = _dsk1_InRossMode = value; } }
+        public RossMode Dsk2_InRossMode { get { return _dsk2_InRossMode; } set { Twin._dsk2_InRossMode = _dsk2_InRossMode = value; } }
+        public RossMode Dsk3_InRossMode { get { return _dsk3_InRossMode; } set { Twin._dsk3_InRossMode = _dsk3_InRossMode = value; } }
+        public RossMode Dsk4_InRossMode { get { return _dsk4_InRossMode; } set { Twin._dsk4_InRossMode = _dsk4_InRossMode = value; } }
+
         public List<TBarDirection> ListOfTBarDIrections
         {
             get
@@ -248,6 +255,10 @@ namespace Components.UI.Switcher
         private RossMode _dsk2_InRossMode = RossMode.NotInRossMode;
         private RossMode _dsk3_InRossMode = RossMode.NotInRossMode;
         private RossMode _dsk4_InRossMode = RossMode.NotInRossMode;
+        private GardadexMode _dsk1_InGardadexMode;
+        private GardadexMode _dsk2_InGardadexMode;
+        private GardadexMode _dsk3_InGardadexMode;
+        private GardadexMode _dsk4_InGardadexMode;
         private List<string> _tempListOfDelegatesInRossMode = new List<string>();
 
         public SimulatedInputData(Column col, ProcessSourceChanges.xml_direction dir)
