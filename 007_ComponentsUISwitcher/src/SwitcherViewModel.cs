@@ -47,16 +47,9 @@ namespace Components.UI.Switcher
         internal bool _ignoreSaveToPreset = false;
         public bool? ShouldBeAutoing = null;
         public bool? ShouldBeTaking = null;
-        public enum TakeComplete
-        {
-            TakeBegin,
-            TakeEnd,
-            TakeNothing
-        }
-        public TakeComplete IsTakeComplete = TakeComplete.TakeNothing;
+        public TakeComplete IsTakeComplete;
         private IShortcutsService m_ShortcutsService;
 
-        public SwitcherPaneData TheSwitcherPaneData { get; set; }
         internal bool IsSwapping = false;
 
         /// <summary>
@@ -66,7 +59,6 @@ namespace Components.UI.Switcher
 
         private bool _DisableLiveSetAndDskModels;
 
-        public eLayerPrefix SwitcherName { get; set; }
         public bool? IsAUTOing
         {
             get;
@@ -249,6 +241,18 @@ namespace Components.UI.Switcher
         #endregion
 
         private DeferredAction _deferUpdatingFXBingPage;
+
+        /// <summary>Saves the pane's state to its preset once changes have paused.</summary>
+        internal void DeferSaveToPreset() => DeferSaveToPresetAction(150);
+
+        private void DeferSaveToPresetAction(int milliseconds)
+        {
+            if (!_ignoreSaveToPreset)
+                _deferSaveToPresetAction.Defer(TimeSpan.FromMilliseconds(milliseconds));
+        }
+
+        /// <summary>Refreshes the effect bin page once changes have paused.</summary>
+        public void UpdateEffectBingPage() => _deferUpdatingFXBingPage?.Defer(TimeSpan.FromMilliseconds(250.0));
 
         private bool _positioningDataChanged = false;
 
