@@ -118,3 +118,15 @@ namespace Components.UI.Switcher
         InGardadexMode_WillBeIgnored
     }
 }
+
+namespace Components.UI.Switcher
+{
+    /// <summary>The default key sources of keyers 1-4, in keyer order; each name is a column name.</summary>
+    public enum SwitcherColumn
+    {
+        Stills,
+        Titles,
+        DDR,
+        DDR2
+    }
+}

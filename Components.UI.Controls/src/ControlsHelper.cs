@@ -52,9 +52,10 @@ namespace Components.UI.Controls
             return !string.IsNullOrWhiteSpace(s);
         }
 
-        public static bool NotNullAndEmpty(this string s)
+        /// <summary>True for an object that is not null; a string or a collection must also not be empty.</summary>
+        public static bool NotNullAndEmpty(this object o)
         {
-            return !string.IsNullOrEmpty(s);
+            return o != null && !(o is string s && s.Length == 0) && !(o is System.Collections.ICollection c && c.Count == 0);
         }
 
         /// <summary>True when the numbers step by one; with inOrder false they are sorted first.</summary>
