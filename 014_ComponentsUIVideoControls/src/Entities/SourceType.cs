@@ -29,7 +29,9 @@ namespace Components.UI.VideoControls.Entities
         ext_output_audio_ddr,
         ext_output_audio_sound,
         ext_output_audio_effects,
-        black
+        black,
+        // The switcher's source kinds for a tee.
+        None, DDR, FrameBuffer, Simulatedinput, StinputBank
     }
 
     public enum TeeElementType

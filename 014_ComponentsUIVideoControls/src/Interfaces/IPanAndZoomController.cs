@@ -8,6 +8,8 @@ namespace Components.UI.VideoControls.Interfaces
         Add,
         Remove,
         ToggleAdd,
+        // How a switcher layer's delegate acts.
+        None, Manual, Automatic, CommandRollback
     }
 
     public interface IPanAndZoomController

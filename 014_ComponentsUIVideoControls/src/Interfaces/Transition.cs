@@ -23,7 +23,10 @@ namespace Components.UI.VideoControls.Interfaces
         v7, v7_dsk1, v7_dsk2, v7_dsk3, v7_dsk4,
         v8, v8_dsk1, v8_dsk2, v8_dsk3, v8_dsk4,
         previz, previz_dsk1, previz_dsk2, previz_dsk3, previz_dsk4,
-        NADA
+        NADA,
+        // The switcher panes' own names (one per M/E), after the layer groups.
+        Switcher, Switcher_V1, Switcher_V2, Switcher_V3, Switcher_V4, Switcher_V5, Switcher_V6, Switcher_V7, Switcher_V8,
+        PREVIZ, PreGalvavik, PrimaryLayer, Main, NONE, none
     };
 
     public enum eTransitionTypes
@@ -33,7 +36,9 @@ namespace Components.UI.VideoControls.Interfaces
         DSK,
         FTB,
         VI_OVERLAY,
-        BACKGROUND_AND_ANIMATION
+        BACKGROUND_AND_ANIMATION,
+        // The switcher's layer and transition kinds.
+        BKGD, Background, BaseLayer, Cut, Dsk, Effect, KeyDownstream, MIX, Mix
     }
 }
 
