@@ -1,4 +1,7 @@
 using System;
+using System.ComponentModel;
+using System.Xml.Linq;
+using Components.UI.VideoControls.Interfaces;
 
 namespace Components.UI.Switcher
 {
@@ -27,5 +30,59 @@ namespace Components.UI.Switcher
         public string strEFXPath { get; set; }
 
         public Switcher.eSwitcherCache eSC { get; set; }
+    }
+
+    /// <summary>A frame buffer's .lnkxml changed; LnkXml is a copy of the new document.</summary>
+    public class UpdateBufferXmlEventArgs : EventArgs
+    {
+        public XElement LnkXml { get; set; }
+    }
+
+    /// <summary>A keyer asks its M/E to delegate it.</summary>
+    public class DelegatedEventArgs : EventArgs
+    {
+        public DelegatedEventArgs(DelegateAction action)
+        {
+            Action = action;
+        }
+
+        public DelegateAction Action { get; private set; }
+    }
+
+    /// <summary>A keyer is about to switch its effect bin page; a handler that takes it over sets Handled.</summary>
+    public class SwitchBinEventArgs : HandledEventArgs
+    {
+        public int Seed { get; set; }
+    }
+
+    /// <summary>
+    /// A keyer is about to apply a transition preset; a handler that takes it over sets Handled
+    /// and gives back the index to restore in SavePresetIndex.
+    /// </summary>
+    public class UpdatingTransitionEventArgs : HandledEventArgs
+    {
+        public int PresetIndex { get; set; }
+
+        public int SavePresetIndex { get; set; }
+    }
+
+    /// <summary>Zoom and pan speeds from a LiveSet controller.</summary>
+    public class TBarSpeedChangedEventArgs : EventArgs
+    {
+        public TBarSpeedChangedEventArgs(bool isHoloset, double zoomSpeed, double panXSpeed, double panYSpeed)
+        {
+            IsHoloset = isHoloset;
+            ZoomSpeed = zoomSpeed;
+            PanXSpeed = panXSpeed;
+            PanYSpeed = panYSpeed;
+        }
+
+        public bool IsHoloset { get; private set; }
+
+        public double ZoomSpeed { get; private set; }
+
+        public double PanXSpeed { get; private set; }
+
+        public double PanYSpeed { get; private set; }
     }
 }
