@@ -24,14 +24,6 @@ namespace Components.UI.Switcher
         public int VirtualIndex { get; set; }
     }
 
-    /// <summary>An effect file reached a cache state on the engine.</summary>
-    public class SwitcherEffectLoaded : EventArgs
-    {
-        public string strEFXPath { get; set; }
-
-        public Switcher.eSwitcherCache eSC { get; set; }
-    }
-
     /// <summary>A frame buffer's .lnkxml changed; LnkXml is a copy of the new document.</summary>
     public class UpdateBufferXmlEventArgs : EventArgs
     {
