@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using Components.UI.Switcher.SimulatedInputNS;
+using Xunit;
+
+namespace FrontEnd.Tests
+{
+    public class SwitcherTests
+    {
+        // M/E state as XML: a change names its path, as the pane's change table keys it, and the
+        // full XML carries the new value.
+        [Fact]
+        public void MEStateChangeReportsItsPathAndReachesTheXml()
+        {
+            var me = new SimulatedInputME(3, "cam1", "cam2", "cam3", "cam4", "k1", "k2", "k3", "k4", "black");
+            var changes = new List<AttributeChangedEventArgs>();
+            me.AttributeChanged += (s, e) => changes.Add(e);
+
+            me.overlay[1].tbar.position = 0.5;
+            me.source_b.source = "ddr1";
+
+            Assert.Equal(new[] { "simulated_input.overlay#1.tbar.position", "simulated_input.source_b.source" }, changes.Select(c => c.attrChgd));
+            Assert.Equal(0.5, changes[0].NewValue);
+            XElement xml = me.ToXElement();
+            Assert.Equal("3", (string)xml.Attribute("simulated_input_number"));
+            Assert.Equal("ddr1", (string)xml.Element("source_b").Attribute("source"));
+            XElement dsk2 = xml.Elements("overlay").Single(o => (string)o.Attribute("z_order_position") == "1");
+            Assert.Equal(0.5, (double)dsk2.Element("tbar").Attribute("position"));
+        }
+
+        // A silent set changes the value but is marked so it stays out of the change message.
+        [Fact]
+        public void SilentSetIsMarked()
+        {
+            var main = new SimulatedInputMain("cam1", "cam2", "k1", "k2", "k3", "k4", "black");
+            string path = null;
+            main.AttributeChanged += (s, e) => path = e.attrChgd;
+
+            main.tbar.positionSilent = "0.25";
+
+            Assert.Equal("simulated_input.tbar.position_silent", path);
+            Assert.Equal("0.25", main.tbar.position);
+        }
+
+        // Fade to black is the overlay after the keyers, so with two keyers it sits at z-order 2,
+        // where the pane's change table looks for it.
+        [Fact]
+        public void FadeToBlackFollowsTheKeyersThatExist()
+        {
+            var main = new SimulatedInputMain("cam1", "cam2", "k1", "k2", null, null, "black");
+
+            Assert.Equal(3, main.overlay.Count);
+            Assert.Equal("black", main.overlay[2].source);
+            Assert.Equal(2, main.overlay[2].z_order_position);
+        }
+    }
+}
