@@ -130,3 +130,35 @@ namespace Components.UI.Switcher
         DDR2
     }
 }
+
+namespace Components.UI.Switcher
+{
+    /// <summary>What started a keyer's follow-the-background ("upstream") transition.</summary>
+    public enum eUpstreamModeOriginatingFrom
+    {
+        NotSet,
+        ManualTBar,
+        Auto,
+        AutoCompleted,
+        BGKDSnappedBackToTop,
+        Take_Start,
+        Take_Finished
+    }
+
+    /// <summary>Which part of a layer's positioning changed.</summary>
+    public enum PositioningChangeType
+    {
+        Position,
+        Scale,
+        Rotation,
+        Crop,
+        Border,
+        ZIndex,
+        TrackingSource,
+        IsTrackingEnabled,
+        Parallex,
+        LockedToVirtualSet,
+        Checkerboard,
+        ApplyToComps
+    }
+}

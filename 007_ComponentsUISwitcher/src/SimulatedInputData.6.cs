@@ -4,7 +4,6 @@ using System.Xml.Linq;
 
 using Components.UI.Switcher.SimulatedInputNS;
 using Components.UI.Switcher.Entities;
-using Components.UI.Switcher.SimulatedInputNS.Classes;
 using Components.UI.Controls;
 
 
