@@ -19,7 +19,7 @@ namespace Components.UI.Switcher
 	/// <summary>
 	/// Interaction logic for FTB_Control.xaml
 	/// </summary>
-	public partial class FTB_Control : UserControl, IFTB, ITBarSupport, IPreviewModeSupport, IShortcutProvider
+	public partial class FTB_Control : System.Windows.Controls.UserControl, IFTB, ITBarSupport, IPreviewModeSupport, IShortcutProvider
     {
         private readonly dskTBar _tbar;
         public FTB_Control()
