@@ -3,28 +3,13 @@
 using Components.UI.CG;
 using Components.UI.Config;
 using Components.UI.Controls;
-using Components.UI.Controls.Handlers;
-using Components.UI.Controls.UIElements;
-using Components.UI.Controls.Views;
-using Components.UI.FileBrowsers.FileBrowser.Core;
-using Components.UI.FileBrowsers.FileBrowser.Core.Collections;
-using Components.UI.FileBrowsers.FileBrowser.Core.Entities;
-using Components.UI.FileBrowsers.FileBrowser.Graphics.UndoRedo;
-using Components.UI.FileBrowsers.FileBrowser.LiveSetControls;
 using Components.UI.Services;
 using Components.UI.Switcher.Entities;
-using Components.UI.Switcher.Entities.Animation;
-using Components.UI.Switcher.Entities.Enums;
-using Components.UI.Switcher.Interfaces.Arguments;
 using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.VideoControls.Interfaces;
-using Components.UI.VideoControls.Prompters;
 using Components.UI.WindowedControls;
 using Framework.UI;
 using Framework.UI.Video;
-using FrameWork.Communication.Connection;
-using FrameWork.Communication.Interfaces;
-using FrameWork.Communication.Messaging.MessageTags;
 using FrameWork.Data;
 using FrameWork.Win32Utilities;
 using NeoSmart.AsyncLock;
@@ -169,7 +154,7 @@ namespace Components.UI.Switcher {
     /// one side never counts as a change. An entry whose first value carries the "1st" annotation
     /// is never removed, so the initial state always survives.
     /// </summary>
-    private void RemoveUndoRedoDuplicate(StackSizeLimited<Dictionary<int, XElement>> stack) {
+    private void RemoveUndoRedoDuplicate(Switcher.FixedSizeStack<Dictionary<int, XElement>> stack) {
         //StartMinXml: We need all stack objects as a precondition
         bool AnyObjectInStackNull = stack.Any(stk => stk == null);
 

@@ -15,14 +15,11 @@ using Framework.UI;
 using Framework.UI.Video;
 using Components.UI.Shortcuts;
 using Components.UI.Controls;
-using Components.UI.Controls.CommandBinding;
 using Components.UI.Controls.Utilities;
 using Components.UI.Config;
-using Components.UI.LiveSetControls;
 using System.Xml.Serialization;
 using Components.UI.Switcher.Interfaces;
 using Components.UI.Switcher.Interfaces.Constants;
-using Components.UI.Switcher.Custom_Configuration;
 
 namespace Components.UI.Switcher
 {

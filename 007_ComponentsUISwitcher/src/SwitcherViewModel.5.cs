@@ -1,21 +1,12 @@
 using Components.UI.CG;
 using Components.UI.Config;
-using Components.UI.Controls.Logger;
-using Components.UI.Fields;
-using Components.UI.LiveSetControls;
-using Components.UI.LiveSetControls.Entities;
-using Components.UI.Services.Entities;
 using Components.UI.Services.Interfaces;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Shortcuts;
 using Components.UI.Switcher.Entities;
-using Components.UI.Switcher.Entities.Settings;
 using Components.UI.Switcher.Interfaces.Constants;
-using Components.UI.Switcher.Utils;
 using Components.UI.VideoControls.Entities;
 using Components.UI.VideoControls.Interfaces;
-using Framework.UI.MVVM;
-using Framework.UI.Presets;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -388,7 +379,7 @@ namespace Components.UI.Switcher
                     {
                         int? dskDir = (int?)shortCuts.GetState( PList.Key + "_direction" );
                         dsk2TbarLoc = PList.Value;
-                        double tbarPosAfterBackgroundTBarRelease = TheSwitcherPaneData.OutSimInpData.DSK1TBarPosition;
+                        double tbarPosAfterBackgroundTBarRelease = TheSwitcherPaneData.OutSimInpData.DSK2TBarPosition;
 
                         if ( ( TheSwitcherPaneData.OutSimInpData.ShouldDskInRossModeAndNOTInTransitionWithBackgroundTBarValuesBeReversed( PList.Key ) || handlingTBarAtTopButFromBottom ) && dsk2TbarLoc > tbarPosAfterBackgroundTBarRelease )
                         {
@@ -422,7 +413,7 @@ namespace Components.UI.Switcher
                     {
                         int? dskDir = (int?)shortCuts.GetState( PList.Key + "_direction" );
                         dsk3TbarLoc = PList.Value;
-                        double tbarPosAfterBackgroundTBarRelease = TheSwitcherPaneData.OutSimInpData.DSK1TBarPosition;
+                        double tbarPosAfterBackgroundTBarRelease = TheSwitcherPaneData.OutSimInpData.DSK3TBarPosition;
 
                         if ( ( TheSwitcherPaneData.OutSimInpData.ShouldDskInRossModeAndNOTInTransitionWithBackgroundTBarValuesBeReversed( PList.Key ) || handlingTBarAtTopButFromBottom ) && dsk3TbarLoc > tbarPosAfterBackgroundTBarRelease )
                         {
@@ -457,7 +448,7 @@ namespace Components.UI.Switcher
                     {
                         int? dskDir = (int?)shortCuts.GetState( PList.Key + "_direction" );
                         dsk4TbarLoc = PList.Value;
-                        double tbarPosAfterBackgroundTBarRelease = TheSwitcherPaneData.OutSimInpData.DSK1TBarPosition;
+                        double tbarPosAfterBackgroundTBarRelease = TheSwitcherPaneData.OutSimInpData.DSK4TBarPosition;
 
                         if ( ( TheSwitcherPaneData.OutSimInpData.ShouldDskInRossModeAndNOTInTransitionWithBackgroundTBarValuesBeReversed( PList.Key ) || handlingTBarAtTopButFromBottom ) && dsk4TbarLoc > tbarPosAfterBackgroundTBarRelease )
                         {

@@ -5,14 +5,11 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using Components.UI.Controls;
-using Components.UI.LiveSetControls;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Switcher.Entities;
-using Components.UI.Switcher.Entities.SwitcherShortcuts;
 using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.VideoControls.Entities;
 using Components.UI.VideoControls.PresetDock;
-using FrameWork.FrameWorkObject;
 
 namespace Components.UI.Switcher
 {

@@ -2,11 +2,9 @@ using System;
 using System.Windows;
 using Components.UI.Services.Interfaces;
 using Components.UI.Services.Interfaces.Entities;
-using Components.UI.Services.Models;
 using Components.UI.Switcher.Interfaces.Models;
 using Components.UI.VideoControls;
 using Framework.UI;
-using Components.UI.Switcher.Data;
 using System.IO;
 
 namespace Components.UI.Switcher.Models
