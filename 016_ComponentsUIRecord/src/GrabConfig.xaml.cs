@@ -43,13 +43,13 @@ namespace Components.UI.Record
             // StaysOpen is held true while the modal dialog runs so the popup does not close when
             // it loses focus.
             var popup = ControlsHelper.FindSpecificParent<Popup>(this);
+            bool originalStaysOpen = popup != null && popup.StaysOpen;
             if (popup != null)
                 popup.StaysOpen = true;
 
             var dialogResult = dlg.ShowDialog();
-            // StaysOpen is set back to false immediately rather than to its earlier value.
             if (popup != null)
-                popup.StaysOpen = false;
+                popup.StaysOpen = originalStaysOpen;
             
             // If folder selection occurred, select the folder
             if (dialogResult == System.Windows.Forms.DialogResult.OK)

@@ -844,7 +844,7 @@ namespace Components.UI.Record
                     if (outputPanel == null) { continue; }
                     GrabSourceTypeEnum type = default(GrabSourceTypeEnum);
                     object column = null;
-                    outputPanel.GetOutputVideoSource(tsource.OutputIndex.Value, ref type, ref column);
+                    outputPanel.GetOutputVideoSource(tsource.OutputIndex.Value, out type, out column);
                     lsource = new GrabSourceItem(type);
                     if (type == GrabSourceTypeEnum.Column)
                     {

@@ -1606,9 +1606,10 @@ namespace Components.UI.Record
 			var popup = ControlsHelper.FindSpecificParent<Popup>(this);
 			// The popup stays open while the modal folder dialog has focus, otherwise clicking in
 			// the dialog would close it.
+			bool originalStaysOpen = popup != null && popup.StaysOpen;
 			if (popup != null) popup.StaysOpen = true;
 			var result = dialog.ShowDialog();
-			if (popup != null) popup.StaysOpen = false;
+			if (popup != null) popup.StaysOpen = originalStaysOpen;
 			if (result == System.Windows.Forms.DialogResult.OK)
 			{
 				row.Folder = dialog.SelectedPath;

@@ -1,5 +1,6 @@
 using Components.UI.Config;
 using Components.UI.Record.Interfaces;
+using IRecordRow = Components.UI.Record.Interfaces.IRecordRow;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Switcher;

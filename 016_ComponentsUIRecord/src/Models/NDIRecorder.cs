@@ -1,4 +1,5 @@
 using Components.UI.Record.Interfaces;
+using IRecordRow = Components.UI.Record.Interfaces.IRecordRow;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.VideoControls;
 using System.Windows;

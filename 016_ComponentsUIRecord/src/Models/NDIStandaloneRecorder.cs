@@ -1,5 +1,6 @@
 using Components.UI.Config;
 using Components.UI.Record.Interfaces;
+using IRecordRow = Components.UI.Record.Interfaces.IRecordRow;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Switcher;
@@ -414,7 +415,7 @@ namespace Components.UI.Record.Models
                 // 3 frames gives about 100.1.
                 double offsetMilleseconds = (double)_config.VideoSettings.FrameRate.D / (double)_config.VideoSettings.FrameRate.N * 1000;
                 offsetMilleseconds = offsetFrames * offsetMilleseconds;
-                args += string.Format(" -offset \"{0}\"", offsetMilleseconds);
+                args += string.Format(System.Globalization.CultureInfo.InvariantCulture, " -offset \"{0}\"", offsetMilleseconds);
             }
 
             ProcessStartInfo processStartInfo = new ProcessStartInfo(fileName, args)

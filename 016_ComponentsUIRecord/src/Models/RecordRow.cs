@@ -5,11 +5,8 @@ using System.Linq;
 using System.Collections.ObjectModel;
 
 using Components.UI.Record.Interfaces;
-using Components.UI.Record.Interfaces.Processes;
-using Components.UI.Record.Interfaces.Statistics;
 using Components.UI.Record.Transcoding;
 using Components.UI.Services.Interfaces.Services;
-using Framework.UI.Localization.CLR;
 using FrameWork.Versions.CLR;
 
 namespace Components.UI.Record.Models
@@ -38,12 +35,11 @@ namespace Components.UI.Record.Models
     {
       get
       {
-        // A missing or empty setting leaves instant replay enabled. Only the exact, case-sensitive
-        // text "false" turns it off, so "False" still counts as enabled.
+        // A missing or empty setting leaves instant replay enabled; "false" in any case turns it off.
         var setting = Access.Setting("/recording/instant_replay");
         if (String.IsNullOrEmpty(setting))
           return true;
-        return String.Compare(setting, "false") != 0;
+        return String.Compare(setting, "false", true) != 0;
       }
     }
 

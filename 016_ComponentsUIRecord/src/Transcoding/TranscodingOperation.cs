@@ -77,7 +77,7 @@ namespace Components.UI.Record.Transcoding
         public event EventHandler OnStateChanged;
 
         private double mProgress;
-        private Mutex mCancelMutex;
+        private ManualResetEvent mCancelMutex;
         private TranscodingState mState;
 
         private PresetConfiguration mConfiguration;
@@ -134,7 +134,7 @@ namespace Components.UI.Record.Transcoding
             IsActive = false; //The transcoder is not active
             State = TranscodingState.Waiting; //The state is waiting
             Progress = 0; //The progress is at a point of 0.
-            mCancelMutex = new Mutex(); //The mutex used when canceling
+            mCancelMutex = new ManualResetEvent(false); //Set when the processing ends; Cancel waits for it
             mConfiguration = configuration; //The transcode configuration
         }
 
@@ -148,7 +148,7 @@ namespace Components.UI.Record.Transcoding
             {
                 // This blocks the calling thread until the mutex can be acquired. CancelAsync
                 // exists to keep that wait off the caller's thread.
-                mCancelMutex.WaitOne(); //When the processing ends, the mutex will release
+                mCancelMutex.WaitOne(); //Returns when the processing ends
                 mCancelMutex.Close(); //The operation is complete and no longer needed
                 mCancelMutex.Dispose(); //Cleanup the resources
             }
@@ -193,7 +193,7 @@ namespace Components.UI.Record.Transcoding
 
         private void StartOperation(string transcodeLocation)
         {
-            mCancelMutex.ReleaseMutex();
+            mCancelMutex.Set();
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using System.Windows;
-using Framework.Data;
 using Framework.Publishing;
 using Framework.Publishing.Descriptors;
 

@@ -20,6 +20,11 @@ namespace Components.UI.Services.Interfaces.Services
 		/// The index of the output showing the column, or null if none does.
 		/// </summary>
 		int? GetOutputIndexByColumnId(string colId);
+
+		/// <summary>
+		/// What the output shows; sourceData is its column when sourceType is Column.
+		/// </summary>
+		void GetOutputVideoSource(int outputIndex, out GrabSourceTypeEnum sourceType, out object sourceData);
 	}
 
 	public interface IInputConfigPanel

@@ -8,7 +8,8 @@ namespace Components.UI.Services.Interfaces.Services
     /// </summary>
     public enum GetRecorderTypeEnum
     {
-        OnlyInput, OnlyOutput, InputThenOutput
+        OnlyInput, OnlyOutput, InputThenOutput,
+        Input = OnlyInput, Output = OnlyOutput, OutputOrInput = InputThenOutput
     }
 
     public interface IRecordService
