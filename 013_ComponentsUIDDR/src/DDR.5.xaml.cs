@@ -142,9 +142,9 @@ namespace Components.UI.DDR
             if (pres == null) return;
             NetUtilities.InvokeIfNecessary(() =>
             {
-                // This indexes Presets with the dock index without checking for -1, unlike
-                // DeserializePreset and SerializePreset.
-                var presetModelForPreset = Model.Presets[Preset_Dock.GetPresetIndex(pres)];
+                var index = Preset_Dock.GetPresetIndex(pres);
+                if (index < 0) return;
+                var presetModelForPreset = Model.Presets[index];
                 // The thumbnail is taken from the first clip only; an empty preset yields null,
                 // which deletes any thumbnail on disk.
                 var rootPanelFromItem = presetModelForPreset.Clips.Count > 0 ? GetRootPanelFromItem(presetModelForPreset.Clips[0]) : null;
@@ -186,9 +186,9 @@ namespace Components.UI.DDR
                             return fileInfo.FullName.Contains(presetDirectoryInfo.FullName) ? fileInfo.FullName.Replace(presetDirectoryInfo.FullName.TrimEnd('\\'), "%preset%") : path;
                         });
 
-                    // Clips are loaded for CurrentPreset, not presetModel. The first clip is
-                    // selected only if the user is still on the same preset when loading finishes.
-                    Model.CurrentPreset.LoadClipsInfo(Model.CurrentPreset.Clips, t => { if (Model.SelectedPresetIndex == index) MyListBox.SelectedIndex = 0; });
+                    // The first clip is selected only if the user is still on the same preset
+                    // when loading finishes.
+                    presetModel.LoadClipsInfo(presetModel.Clips, t => { if (Model.SelectedPresetIndex == index) MyListBox.SelectedIndex = 0; });
                     return true;
                 }
             }
@@ -213,8 +213,7 @@ namespace Components.UI.DDR
                 var presetDirectoryInfo = new DirectoryInfo(Path.Combine(presetDirPath, presetFolder));
 
                 var r = new XElement("preset");
-                // The if guards only the try block. ExistsOnDisk, Nametag and the thumbnail save
-                // run even when GetXML returns false or the write fails.
+                // ExistsOnDisk, Nametag and the thumbnail save run only once the preset is written.
                 if (presetModel.GetXML(r, path => {
                     if (string.IsNullOrEmpty(path)) return path;
                         var fileInfo = new FileInfo(path);
@@ -226,11 +225,11 @@ namespace Components.UI.DDR
                     {
                         if (!presetDirectoryInfo.Exists) presetDirectoryInfo.Create();
                         r.Save(filename);
+                        pres.ExistsOnDisk = true;
+                        if (string.IsNullOrEmpty(pres.Nametag)) pres.Nametag = (string) pres.Tag;
+                        pres.SaveThumbnailToDisk();
                     }
                     catch { }
-                pres.ExistsOnDisk = true;
-                if (string.IsNullOrEmpty(pres.Nametag)) pres.Nametag = (string) pres.Tag;
-                pres.SaveThumbnailToDisk();
             }
         }
 

@@ -140,7 +140,7 @@ namespace Components.UI.DDR
         static DDR()
         {
             /// If this is in Designer mode, bail now
-            if (DesignerProperties.GetIsInDesignMode(Application.Current.MainWindow))
+            if (Application.Current?.MainWindow != null && DesignerProperties.GetIsInDesignMode(Application.Current.MainWindow))
             {
                 return;
             }

@@ -72,7 +72,7 @@ namespace Components.UI.DDR.Models
         {
             // Each new clip takes the next value of the shared counter, which keeps ids unique
             // across all presets.
-            Id = _globalIndex++;
+            Id = System.Threading.Interlocked.Increment(ref _globalIndex) - 1;
             m_SelectedOnEvent = new DDREventTrigger() { Name = "OnEvent", IsGloballyEnabled = true };
             m_SelectedOffEvent = new DDREventTrigger() { Name = "OffEvent", IsGloballyEnabled = true };
        }
@@ -669,7 +669,7 @@ namespace Components.UI.DDR.Models
                             // Only when a path replaces an earlier one: the clip gets a fresh id,
                             // so the playlist treats it as a different clip, and its thumbnail is
                             // refreshed.
-                            Id = _globalIndex++;
+                            Id = System.Threading.Interlocked.Increment(ref _globalIndex) - 1;
                             Preset.UpdatePlaylist(this, false);
                             Preset.DDR.OnThumbnailChanged(this);
                         }

@@ -3762,7 +3762,7 @@ namespace Components.UI.DDR.Models
 
 
                 //Attempt to coerce near 0, near n
-                if (((clip == null ? 0 : Math.Abs(currentTime - clip.ClipIn)) < (1.0 / maxTimecodesPerSecond)) || ((clip == null ? 0 : Math.Abs(currentTime - clip.ClipOut)) < (1.0 / maxTimecodesPerSecond)))
+                if (((clip == null ? 0 : Math.Abs(currentTime - clip.ClipIn)) < (1.0 / maxTimecodesPerSecond)) || ((clip == null ? 0 : Math.Abs(currentTime - clip.SafeClipOut)) < (1.0 / maxTimecodesPerSecond)))
                 {
                     updatedTime.IsMandatory = true;
 
