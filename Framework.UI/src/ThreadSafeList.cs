@@ -25,6 +25,11 @@ namespace Framework.UI
             lock (_items) return _items.Remove(item);
         }
 
+        public void Clear()
+        {
+            lock (_items) _items.Clear();
+        }
+
         public bool Contains(T item)
         {
             lock (_items) return _items.Contains(item);

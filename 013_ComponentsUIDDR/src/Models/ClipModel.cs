@@ -12,7 +12,7 @@ using Components.UI.Macros;
 using Framework.UI.Video;
 using System.IO;
 using Framework.UI;
-using Components.UI.DDR.QuickTimeStubs;
+using Processing.QuickTime.CLR;
 using FrameWork.Win32Utilities;
 using BrivaVik.Macros;
 using Components.UI.Controls;

@@ -16,7 +16,7 @@ using Components.UI.CG;
 using Components.UI.Config;
 using Components.UI.Controls;
 using Components.UI.DDR.Interfaces;
-using Components.UI.DDR.QuickTimeStubs;
+using Processing.QuickTime.CLR;
 using Components.UI.Macros;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
@@ -32,7 +32,7 @@ using Framework.UI.Video;
 using Framework.UI.Video.DataLink;
 using Framework.UI.Video.Playback;
 using Framework.UI.Video.Switcher.Thumbnail;
-using FrameWork.Data.DDR.all_ddrs.Types.ddr_type.Types.preset_type.Types;
+using static FrameWork.Data.DDR.all_ddrs.Types.ddr_type.Types.preset_type.Types;
 using API;
 using ShortcutType = Components.UI.Config.DirectoryProperties.ShortcutType;
 

@@ -5,5 +5,9 @@ namespace System {
         public static bool HasAttribute(this XElement element, XName name) {
             return (element.Attribute(name) != null);
         }
+
+        public static bool HasElement(this XElement element, XName name) {
+            return (element.Element(name) != null);
+        }
     }
 }
