@@ -1,4 +1,4 @@
-using Components.UI.Config.DirectoryProperties;
+using static Components.UI.Config.DirectoryProperties;
 using Components.UI.DDR.Interfaces;
 using Components.UI.DDR.Models;
 using Components.UI.Shortcuts;
@@ -13,7 +13,7 @@ using System.Windows.Controls;
 
 namespace Components.UI.DDR
 {
-    using FrameWork.Data.DDR.all_ddrs.Types.ddr_type.Types.preset_type.Types;
+    using static FrameWork.Data.DDR.all_ddrs.Types.ddr_type.Types.preset_type.Types;
     using static Components.UI.DDR.Models.RootViewModel;
     using Shortcuts = CommonControls.Shortcuts;
 
