@@ -232,7 +232,6 @@ namespace Components.UI.DDR
             public bool FileExits { get; set; }
         }
 
-        [Serializable]
         public partial class PresetDataObject
         {
             public PresetDataObject()

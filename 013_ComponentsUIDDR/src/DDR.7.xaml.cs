@@ -28,7 +28,7 @@ namespace Components.UI.DDR
         /// restore it onto another.
         /// </summary>
         [Serializable]
-        public class PresetDataObject
+        public partial class PresetDataObject
         {
             public ClipDataObject[] Clips { get; set; }
 
