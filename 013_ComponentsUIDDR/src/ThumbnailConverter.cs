@@ -1,4 +1,3 @@
-using Components.UI.Config.Theme;
 using Components.UI.Config;
 using Components.UI.DDR.Models;
 using Components.UI.Styles;

@@ -379,8 +379,9 @@ namespace Components.UI.DDR.Models
 
         /// <summary>
         /// Numbers the tiles 1, 2, ... in list order. A transition right after a clip is bound to
-        /// it: it is drawn between that clip and the next and takes that clip's number. With
-        /// updatePlaylist the list is sent again afterwards.
+        /// it: it is drawn between that clip and the next, takes that clip's number and is counted
+        /// in the clip's CountOfBoundTransitionsToThisClip. With updatePlaylist the list is sent
+        /// again afterwards.
         /// </summary>
         public void UpdateDisplayIndices(bool updatePlaylist = false)
         {
@@ -388,10 +389,12 @@ namespace Components.UI.DDR.Models
             for (int i = 0; i < _clips.Count; i++)
             {
                 var clip = _clips[i];
-                if (clip.IsTransition)
-                    clip.IsBoundTransition = i > 0 && !_clips[i - 1].IsTransition;
+                clip.CountOfBoundTransitionsToThisClip = 0;
+                clip.IsBoundTransition = clip.IsTransition && i > 0 && !_clips[i - 1].IsTransition;
 
-                if (!clip.IsBoundTransition)
+                if (clip.IsBoundTransition)
+                    _clips[i - 1].CountOfBoundTransitionsToThisClip++;
+                else
                     displayIndex++;
                 clip.DisplayIndex = displayIndex;
             }
