@@ -595,8 +595,8 @@ namespace Components.UI.RemoteCapture
             try
             {
                // When no serial number is stored, a fixed serial string is passed instead of an
-               // empty one; the error code and text come back through the ref parameters.
-               int num_days_till_expire = ZennoNiaSubscriptionCheck.GetDaysLeft( string.IsNullOrEmpty( regMdl.RegistrationObject.SerialNumber() ) ? "DEADBEEF" : regMdl.RegistrationObject.SerialNumber(), regMdl.RegistrationObject.HardwareId(), ref ret_err_code, ref err_string );
+               // empty one; the error code and text come back through the out parameters.
+               int num_days_till_expire = ZennoNiaSubscriptionCheck.GetDaysLeft( string.IsNullOrEmpty( regMdl.RegistrationObject.SerialNumber() ) ? "DEADBEEF" : regMdl.RegistrationObject.SerialNumber(), regMdl.RegistrationObject.HardwareId(), out ret_err_code, out err_string );
 
                Utilities.FrameworkDebugOutput( string.Format( "1) ZennoNia registration -  error_code: {0}, error_string: {1}", ret_err_code.ToString(), err_string ) );
 

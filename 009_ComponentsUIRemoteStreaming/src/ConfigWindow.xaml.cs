@@ -12,7 +12,6 @@ using System.Windows.Interop;
 using System.Windows.Markup;
 
 using Components.UI.Controls;
-using Components.UI.Media;
 using Components.UI.RemoteStreaming.Controls;
 using Components.UI.RemoteStreaming.ViewModels;
 using Components.UI.Styles;

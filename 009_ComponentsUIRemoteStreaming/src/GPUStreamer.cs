@@ -11,14 +11,14 @@ using System.Xml.Linq;
 using Components.UI.Config;
 using Components.UI.RemoteStreaming.ViewModels;
 using FrameWork.Communication3.CLR;
-using FrameWork.Data.HardwareCodecs.switcher.Types.@record.Types.settings.Types.output_type.Types.muxer_type.Types.status_type.Types;
+using static FrameWork.Data.HardwareCodecs.switcher.Types.@record.Types.settings.Types.output_type.Types.muxer_type.Types.status_type.Types;
 using Framework.UI.Localization;
 using Framework.UI.Video;
 using FrameWork.Versions.CLR;
 using FrameWork.Win32Utilities;
 using HardwareCodecs = Framework.UI.Video.HardwareCodecs;
 using RecordOutput = Framework.UI.Video.HardwareCodecs.Switcher.RecordOutput;
-using FrameWork.Data.HardwareCodecs.muxer.Types.settings.Types;
+using static FrameWork.Data.HardwareCodecs.muxer.Types.settings.Types;
 
 using static Framework.UI.Video.HardwareCodecs.Switcher.RecordOutput;
 

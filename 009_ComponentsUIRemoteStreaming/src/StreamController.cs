@@ -13,7 +13,6 @@ using System.Xml.Linq;
 
 using EnvConfig = Components.UI.Config;
 
-using Framework.Data.CLR;
 
 namespace Components.UI.RemoteStreaming
 {

@@ -1,6 +1,4 @@
 using Components.UI.RemoteStreaming.ViewModels;
-using FrameWork.Communication.CLR;
-using FrameWork.Data.CLR;
 using Microsoft.WindowsAzure.MediaServices.Client;
 using System;
 using System.Collections.Concurrent;

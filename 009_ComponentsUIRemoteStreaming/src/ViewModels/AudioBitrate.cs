@@ -9,7 +9,7 @@ namespace Components.UI.RemoteStreaming.ViewModels
     /// <summary>
     ///     Provides a bitrate view model. 
     /// </summary>
-    public sealed class Bitrate : Controls.DynamicBindableObject, IEquatable<Bitrate>
+    public sealed class Bitrate : Components.UI.Controls.DynamicBindableObject, IEquatable<Bitrate>
     {
         #region [ Properties ]
 

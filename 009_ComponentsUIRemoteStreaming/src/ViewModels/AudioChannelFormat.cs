@@ -5,7 +5,7 @@ namespace Components.UI.RemoteStreaming.ViewModels
     /// <summary>
     ///     Describes the audio channel format.
     /// </summary>
-    public sealed class AudioChannelFormat : Controls.DynamicBindableObject, IEquatable<AudioChannelFormat>
+    public sealed class AudioChannelFormat : Components.UI.Controls.DynamicBindableObject, IEquatable<AudioChannelFormat>
     {
         #region [ Events ]
 

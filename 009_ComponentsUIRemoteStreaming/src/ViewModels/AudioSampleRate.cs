@@ -5,7 +5,7 @@ namespace Components.UI.RemoteStreaming.ViewModels
     /// <summary>
     ///     Describes the audio sample rate.
     /// </summary>
-    public sealed class AudioSampleRate : Controls.DynamicBindableObject, IEquatable<AudioSampleRate>
+    public sealed class AudioSampleRate : Components.UI.Controls.DynamicBindableObject, IEquatable<AudioSampleRate>
     {
         #region [ Events ]
 
