@@ -243,7 +243,7 @@ namespace Components.UI.RemoteStreaming
                 // on afterwards.
                 controller.CurrentFormat.IgnoreNotificationChanges = true;
                 controller.CurrentFormat.IsInterlaced = !selectedProfile.IsProgressive;
-                controller.CurrentFormat.BroadcastFormat = selectedProfile.BroadcastFormat;
+                controller.CurrentFormat.BroadcastFormat = (BroadcastFormatType)selectedProfile.BroadcastFormat;
                 // Any profile value with no exact match in the format's list falls back to a fixed
                 // default: 160 audio bitrate, stereo, 44.1k sample rate and NTSC framerate.
                 controller.CurrentFormat.SelectedAudioBitrate = abitrates.Where(item => item.Value == selectedProfile.AudioBitrate).FirstOrDefault() ?? defaultAudioBitrate;
@@ -273,7 +273,7 @@ namespace Components.UI.RemoteStreaming
                     currentController.SelectedProfile.AudioBitrate = dialog.Controller.CurrentFormat.SelectedAudioBitrate.Value;
                     currentController.SelectedProfile.AudioChannels = dialog.Controller.CurrentFormat.SelectedAudioChannelFormat.NumberOfChannels;
                     currentController.SelectedProfile.SampleRate = dialog.Controller.CurrentFormat.SelectedAudioSampleRate.SampleRate;
-                    currentController.SelectedProfile.BroadcastFormat = dialog.Controller.CurrentFormat.BroadcastFormat;
+                    currentController.SelectedProfile.BroadcastFormat = (BroadcastFormat)dialog.Controller.CurrentFormat.BroadcastFormat;
                     // New Framerate and Framesize objects are built, so the profile does not share
                     // objects with the dialog's format.
                     currentController.SelectedProfile.Framerate = new VideoFramerate(dialog.Controller.CurrentFormat.Framerate.Numerator, dialog.Controller.CurrentFormat.Framerate.Denominator);

@@ -287,7 +287,7 @@ namespace Components.UI.RemoteStreaming
                 }
             }));
 
-            if ((selectedRecordItems.Count + selectedStreamItems.Count) > 0)
+            if ((selectedRecordItems.Count + selectedStreamItems.Count) > 1)
                 message = LocalizedString.GetStringResource("StartingStreamsWithPresets") + " \"" + items + "\"";
             else
                 message = LocalizedString.GetStringResource("StartingStreamWithPreset") + " \"" + items + "\"";

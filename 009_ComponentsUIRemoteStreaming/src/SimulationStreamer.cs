@@ -365,7 +365,7 @@ namespace Components.UI.RemoteStreaming
 			};
 			_process.ErrorDataReceived += delegate(object sender, DataReceivedEventArgs dataArgs)
 			{
-				ExceptionLogger.PerformActionAndLogExceptions(delegate
+				Framework.Publishing.ExceptionLogger.PerformActionAndLogExceptions(delegate ()
 				{
 					if (dataArgs.Data != null)
 					{
@@ -409,7 +409,7 @@ namespace Components.UI.RemoteStreaming
 									_error = $"{stringResource} {_controller.Index + 1}: {_error}";
 									
 									// encoder error: stop streaming
-									Thread thread = new Thread(delegate
+									Thread thread = new Thread(delegate ()
 									{
 										StopStreaming(controller, true);
 									});

@@ -830,7 +830,7 @@ namespace Components.UI.RemoteStreaming
                     StreamingConfiguration.StreamControllerCollection[(int)StreamType.Aux].IsStreaming = StreamingConfiguration.ToggleStreaming(StreamingConfiguration.StreamControllerCollection[(int)StreamType.Aux], true, EncoderType.eSimulation);
                     Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, (Action)delegate ()
                     {
-                        IsStreaming = StreamingConfiguration.StreamControllerCollection[(int)StreamType.Main].IsStreaming;
+                        IsStreaming = StreamingConfiguration.StreamControllerCollection[(int)StreamType.Aux].IsStreaming;
                     });
                 }
             }

@@ -572,8 +572,7 @@ namespace Components.UI.RemoteStreaming
                         using (FileStream file = new FileStream(storageLocation, FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite, System.IO.FileShare.None))
                         {
                             // The compressed bytes are written in reverse order, and
-                            // LoadConfiguration depends on that to undo it and to find the gzip
-                            // size trailer at offset zero.
+                            // LoadConfiguration depends on that to undo it.
                             Array.Reverse(outBuffer);
                             // Truncating before the write stops a shorter payload from leaving old
                             // bytes at the end of the file.
@@ -652,6 +651,25 @@ namespace Components.UI.RemoteStreaming
                 writer.Write(value);
                 writer.Write((byte)11);
             }
+        }
+
+        /// <summary>
+        /// Undoes Save's compression: the file holds the gzip bytes in reverse order. Once they are
+        /// turned back, the gzip trailer's last four bytes give the uncompressed size, and the
+        /// stream is read until that many bytes have come.
+        /// </summary>
+        private static byte[] DecompressSettings(byte[] reversedGzip)
+        {
+            Array.Reverse(reversedGzip);
+            byte[] result = new byte[BitConverter.ToInt32(reversedGzip, reversedGzip.Length - 4)];
+            using (MemoryStream outputStream = new MemoryStream(reversedGzip))
+            using (GZipStream gZipStream = new GZipStream(outputStream, System.IO.Compression.CompressionMode.Decompress))
+            {
+                int read = 0, count;
+                while (read < result.Length && (count = gZipStream.Read(result, read, result.Length - read)) > 0)
+                    read += count;
+            }
+            return result;
         }
 
         /// <summary>
@@ -757,21 +775,9 @@ namespace Components.UI.RemoteStreaming
                         byte[] outputDeflateBuffer = new byte[file.Length];
 
                         file.Read(outputDeflateBuffer, 0, outputDeflateBuffer.Length);
-                        // Save reverses the whole compressed buffer before writing it, so reading
-                        // must reverse it again before the bytes form a valid gzip stream.
-                        Array.Reverse(outputDeflateBuffer);
+                        byte[] inputDecompressBuffer = DecompressSettings(outputDeflateBuffer);
 
-                        // The first four bytes of the reversed buffer are the gzip trailer's
-                        // uncompressed-size field, so they give the exact size to allocate for the
-                        // decompressed record.
-                        byte[] inputDecompressBuffer = new byte[(int)BitConverter.ToInt32(outputDeflateBuffer, 0)];
-
-                        using (MemoryStream outputStream = new MemoryStream(outputDeflateBuffer))
                         {
-                            using (GZipStream gZipStream = new GZipStream(outputStream, System.IO.Compression.CompressionMode.Decompress, true))
-                                gZipStream.Read(inputDecompressBuffer, 0, inputDecompressBuffer.Length);
-                            outputStream.Seek(0, SeekOrigin.Begin);
-
                             using (MemoryStream inputStream = new MemoryStream(inputDecompressBuffer))
                             {
                                 int length = (int)inputStream.Length;
@@ -1638,7 +1644,8 @@ namespace Components.UI.RemoteStreaming
                     string elementName = element.Name.ToString();
                     switch (elementName)
                     {
-                        // Status
+                        // Status; a refresh request carries the id and is answered below
+                        case "refresh":
                         case "stream":
                             {
                                 // No matter what, these will generate a notification

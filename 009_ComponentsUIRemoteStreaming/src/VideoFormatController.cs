@@ -114,6 +114,15 @@ namespace Components.UI.RemoteStreaming
         private bool _IgnorePropertyChanges = true;
 
         /// <summary>
+        /// While true, edits to CurrentFormat do not re-match the presets.
+        /// </summary>
+        public bool IgnoreNotifications
+        {
+            get { return _IgnorePropertyChanges; }
+            set { _IgnorePropertyChanges = value; }
+        }
+
+        /// <summary>
         /// Private so that instances come only from CreateController, which runs SetupDefaults
         /// after construction; a bare instance holds only placeholder formats with no event
         /// handlers attached.

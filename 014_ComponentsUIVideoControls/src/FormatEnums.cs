@@ -18,6 +18,8 @@ namespace Components.UI.VideoControls
         NTSCJ = 2,
         PAL = 4,
         Custom = 8,
+        Ntsc = NTSC,
+        Pal = PAL,
     }
 
     /// <summary>

@@ -62,6 +62,14 @@ namespace Framework.UI
                 TemplatedDialog.Close();
         }
 
+        /// <summary>
+        /// Opens this model in a dialog owned by owner; see the static OpenDialog.
+        /// </summary>
+        public DialogModel OpenDialog(Window owner)
+        {
+            return OpenDialog(this, owner);
+        }
+
         /// <param name="owner">The owning window; without one (or for the previews window) the
         /// dialog is owned by ownerHandle, else by previewsWindow.</param>
         /// <param name="startPosition">The top left corner in screen units; without it the dialog

@@ -534,7 +534,7 @@ namespace Components.UI.RemoteStreaming.Plugins
           GetVersionInfo.Start();
           // The handler is attached after Start, but no data is delivered until
           // BeginOutputReadLine.
-          GetVersionInfo.OutputDataReceived += (object sender, DataReceivedEventArgs e) => ExceptionLogger.PerformActionAndLogExceptions<string>(ProcessResponse, e.Data);
+          GetVersionInfo.OutputDataReceived += (object sender, DataReceivedEventArgs e) => Framework.Publishing.ExceptionLogger.PerformActionAndLogExceptions<string>(ProcessResponse, e.Data);
           GetVersionInfo.BeginOutputReadLine();
           GetVersionInfo.WaitForExit();
 

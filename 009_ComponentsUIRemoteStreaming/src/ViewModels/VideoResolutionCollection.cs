@@ -19,5 +19,7 @@ namespace Components.UI.RemoteStreaming.ViewModels
         /// </summary>
         public static readonly VideoResolution QHD  =   new VideoResolution(2560, 1440, false, true, true);       
         public static readonly VideoResolution UQHD =   new VideoResolution(3840, 2160, false, true, true);
+
+        public VideoResolutionCollection() : base(new[] { SD, SDPAL, HD, FHD, QHD, UQHD }) { }
     }
 }
