@@ -292,13 +292,13 @@ namespace RemoteStream
             {
                 case video_settings_type.Types.e_color_coding.YCbCr601:
                     HD = false;
-                    YCbCr709 = true;
-                    RGB = true;				// RGB is not legal in SD!
+                    YCbCr709 = false;
+                    RGB = false;				// RGB is not legal in SD!
                     break;
                 case video_settings_type.Types.e_color_coding.YCbCr709:
                     HD = true;
-                    YCbCr709 = false;
-                    RGB = false;
+                    YCbCr709 = true;
+                    RGB = true;
                     break;
                 default:
                     System.Diagnostics.Debug.Assert(false);

@@ -109,7 +109,7 @@ namespace RemoteStream
                                     try
                                     {
                                         if (float.TryParse(dlyElement.Attribute("delay").Value, out delay))
-                                            ExtInputVideoSourceController.AudioDelay = delay;
+                                            ExtInputVideoSourceController.VideoDelay = delay;
                                     }
                                     catch { }
                                 }
@@ -144,7 +144,7 @@ namespace RemoteStream
                     ExtInputVideoSourceController.VideoDelay > 0)
                 {
                     element.Add(new XElement("input_video",
-                                             new XAttribute("delay", ExtInputAudioSourceController.AudioDelay)));
+                                             new XAttribute("delay", ExtInputVideoSourceController.VideoDelay)));
                 }
             }
             return element;
