@@ -621,9 +621,7 @@ namespace Components.UI.RemoteCapture
                     VectorscopeWorkspace workSpace = workspace as VectorscopeWorkspace;
                     if (workSpace != null)
                     {
-                        // First throws when no colour button is checked, so the null test after it
-                        // never sees a null.
-                        RadioButton button = workSpace.ScopesColorPanel.Children.Cast<RadioButton>().First(x => x != null && x.IsChecked == true);
+                        RadioButton button = workSpace.ScopesColorPanel.Children.Cast<RadioButton>().FirstOrDefault(x => x != null && x.IsChecked == true);
                         if (button != null)
                         {
                             sessionHandler.SetAttribute("ScopeColorTag", button.Tag.ToString(), settingsName, true);

@@ -248,9 +248,7 @@ namespace Components.UI.RemoteCapture
         {
             try
             {
-                // OpenSubKey without the writable flag returns a read-only key, so SetValue on
-                // this fallback throws, and nothing here catches it.
-                key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(KVM_REGISTRY_PATH);
+                key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(KVM_REGISTRY_PATH, true);
             }
             catch
             {
@@ -305,7 +303,7 @@ namespace Components.UI.RemoteCapture
                 {
                     try
                     {
-                        key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(KVM_REGISTRY_PATH);
+                        key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(KVM_REGISTRY_PATH, true);
                     }
                     catch
                     {

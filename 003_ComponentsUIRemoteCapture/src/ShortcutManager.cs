@@ -279,11 +279,8 @@ namespace Components.UI.RemoteCapture
                 return channel;
             }
              
-            // Cuts the name down to "input" plus the first character after it, two characters
-            // shorter than the format string. For example, "input3_play" becomes "input3". The
-            // match is only correct for inputs 1 to 9. For "input12_play" the prefix is "input1",
-            // so input 12 resolves to channel 0.
-            string prefix = name.Substring(0, _InputPrefixFormat.Length - 2);
+            // The prefix is the name up to its first '_': "input12_play" gives "input12".
+            string prefix = name.Split('_')[0];
             
             for(int i = 0; i < _InputChannelPrefixes.Count; i++)
             {
@@ -552,9 +549,8 @@ namespace Components.UI.RemoteCapture
             if (record.HasValue && _App != null && _Window != null)
             {
                 int channel = GetInputChannelIndex(e.ShortcutName);
-                // The channel is checked against NDIRecorderList even when the network output
-                // recorders are in use.
-                if (channel >= 0 && channel < _App.NDIRecorderList.Count)
+                // The channel is checked against the recorder list in use.
+                if (channel >= 0 && channel < (_App.UsingNDIRecorder ? _App.NDIRecorderList.Count : _App.RecordConfiguration.Recorders.Count))
                 {
                     StartStopRecording(record.Value, channel);
 
@@ -571,7 +567,7 @@ namespace Components.UI.RemoteCapture
             {
                 // When starting, if any NDI recorder has no model or has an empty path, the user
                 // is warned first. A null result from the dialog is also treated as "continue".
-                if (!_App.NDIRecorderList.All(o => o.NDIRecordModel != null && o.NDIRecordModel.RecordPath != string.Empty)
+                if (_App.UsingNDIRecorder && !_App.NDIRecorderList.All(o => o.NDIRecordModel != null && o.NDIRecordModel.RecordPath != string.Empty)
                     && record.Value)
                 {
                     bool? isYful = _Window.ShowRecordPathNotSetWarningDialog(-1);

@@ -70,7 +70,7 @@ namespace Components.UI.RemoteCapture
                     _NdiRecordPaths.Add(mdl.RecordPath);
                     break;
                 }
-                else
+                else if (forChannel < 0)
                 {
                     _NdiRecordPaths.Add(mdl.RecordPath);
                 }
@@ -90,7 +90,7 @@ namespace Components.UI.RemoteCapture
                     _NetworkOutputRecordPaths.Add(_App.RecordConfiguration.Recorders[ch].Path);
                     break;
                 }
-                else
+                else if (forChannel < 0)
                 {
                     _NetworkOutputRecordPaths.Add(_App.RecordConfiguration.Recorders[ch].Path);
                 }
