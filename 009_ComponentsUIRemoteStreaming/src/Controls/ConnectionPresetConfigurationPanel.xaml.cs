@@ -18,6 +18,7 @@ namespace Components.UI.RemoteStreaming.Controls
         public ConnectionPresetConfigurationPanel()
         {
             InitializeComponent();
+            CommandBindings.Add(new System.Windows.Input.CommandBinding(RecordPathCommands.BrowseFileCommand, (s, e) => (DataContext as StreamConnectionPreset)?.OpenDirectoryPicker()));
         }
 
         /// <summary>

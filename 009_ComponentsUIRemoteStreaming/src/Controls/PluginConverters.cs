@@ -1,0 +1,74 @@
+namespace Components.UI.RemoteStreaming.Controls
+{
+    using Components.UI.RemoteStreaming.Plugins;
+    using Components.UI.RemoteStreaming.ViewModels;
+    using System;
+    using System.Globalization;
+    using System.Windows.Data;
+
+    /// <summary>
+    /// Base of the one-way converters that tell what kind of plugin a connection uses.
+    /// </summary>
+    public abstract class PluginTestConverter : IValueConverter
+    {
+        protected abstract bool Test(Plugin plugin);
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value is Plugin plugin && Test(plugin);
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return Binding.DoNothing;
+        }
+    }
+
+    /// <summary>
+    /// True for a plugin loaded from an SDK library, which brings its own settings.
+    /// </summary>
+    public sealed class HybridPluginConverter : PluginTestConverter
+    {
+        public static readonly HybridPluginConverter Instance = new HybridPluginConverter();
+        protected override bool Test(Plugin plugin) { return plugin.IsSDKPlugin; }
+    }
+
+    /// <summary>
+    /// True for the network (SRT) connection, which shows port, address and passphrase.
+    /// </summary>
+    public sealed class NDIPluginConverter : PluginTestConverter
+    {
+        public static readonly NDIPluginConverter Instance = new NDIPluginConverter();
+        protected override bool Test(Plugin plugin) { return plugin is SRTPlugin; }
+    }
+
+    public sealed class YouTubePluginConverter : PluginTestConverter
+    {
+        public static readonly YouTubePluginConverter Instance = new YouTubePluginConverter();
+        protected override bool Test(Plugin plugin) { return plugin is YoutubePlugin; }
+    }
+
+    public sealed class RecordPluginConverter : PluginTestConverter
+    {
+        public static readonly RecordPluginConverter Instance = new RecordPluginConverter();
+        protected override bool Test(Plugin plugin) { return plugin.IsRecorder; }
+    }
+
+    /// <summary>
+    /// The SRT plugin's message to the user (what the far end should connect to).
+    /// </summary>
+    public sealed class SRTToMessageConverter : IValueConverter
+    {
+        public static readonly SRTToMessageConverter Instance = new SRTToMessageConverter();
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return (value as SRTPlugin)?.UserMessage ?? string.Empty;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return Binding.DoNothing;
+        }
+    }
+}
