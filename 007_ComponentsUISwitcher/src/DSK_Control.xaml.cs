@@ -15,7 +15,6 @@ using System.Windows.Media.Animation;
 using Components.UI.Controls;
 using Components.UI.Services.Interfaces.Constants;
 using Components.UI.Services.Interfaces.Entities;
-using Components.UI.Services.Helpers;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.Interfaces;
@@ -24,7 +23,6 @@ using Switcher = Components.UI.Switcher.Switcher;
 using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Switcher.Models;
 using Framework.UI.Localization;
-using FrameWork.Data.Switcher.display_settings.Types;
 
 namespace Components.UI.Switcher
 {

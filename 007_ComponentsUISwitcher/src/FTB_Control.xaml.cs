@@ -9,7 +9,6 @@ using Components.UI.Switcher.Interfaces.Models;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Views;
 using Components.UI.Switcher.Interfaces.Constants;
-using Components.UI.Switcher.Interfaces.Services;
 using Components.UI.Services.Interfaces.Services;
 using System.Windows.Markup;
 using Components.UI.Switcher.Interfaces.Views;
@@ -20,7 +19,7 @@ namespace Components.UI.Switcher
 	/// <summary>
 	/// Interaction logic for FTB_Control.xaml
 	/// </summary>
-	public partial class FTB_Control : UserControl, IFTB, ITBarSupport, IPreviewModeSupport, IShortcutProvider
+	public partial class FTB_Control : System.Windows.Controls.UserControl, IFTB, ITBarSupport, IPreviewModeSupport, IShortcutProvider
     {
         private readonly dskTBar _tbar;
         public FTB_Control()

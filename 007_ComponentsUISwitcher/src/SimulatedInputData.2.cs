@@ -1,4 +1,5 @@
 using System;
+using Framework.UI;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +17,6 @@ namespace Components.UI.Switcher
 
     public partial class SimulatedInputData
     {
-        public int iDSKCount;
 
         #region other Constructors
 

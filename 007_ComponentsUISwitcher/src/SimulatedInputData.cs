@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Components.UI.Shortcuts;
 using System.Linq;
 using Components.UI.Config;
-using ProcessText = Processing.Text.CLR.x64.ProcessText;
 using Components.UI.Controls.Utilities;
 
 using System.Collections.Concurrent;
@@ -13,16 +12,8 @@ using Components.UI.Controls;
 using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Switcher.Interfaces;
 using Components.UI.Switcher.Models;
-using Components.UI.Switcher.Models.DsksModels;
 using Components.UI.Switcher.SimulatedInputNS;
-using Components.UI.Switcher.TBars;
-using Components.UI.Switcher.ViewModels;
-using FrameWork.Data.CLR;
-using Framework.Versions.Base.CLR;
-using FrameWork.Win32Utilities.CLR;
 using Components.UI.VideoControls;
-using Utilities.LiveSet.Compiler.CLR;
-using Components.UI.Config.Interfcaes;
 
 namespace Components.UI.Switcher
 {
@@ -177,6 +168,13 @@ namespace Components.UI.Switcher
         /// </summary>
         public List<RossMode> ListOfDsksInRossMode { get { return new List<RossMode>() { RossMode.NotInRossMode, Dsk1_InRossMode, Dsk2_InRossMode, Dsk3_InRossMode, Dsk4_InRossMode }; } }
 
+        public List<GardadexMode> ListOfDsksInGardadexMode { get { return new List<GardadexMode>() { GardadexMode.NotInGardadexMode, Dsk1_InGardadexMode, Dsk2_InGardadexMode, Dsk3_InGardadexMode, Dsk4_InGardadexMode }; } }
+
+        public RossMode Dsk1_InRossMode { get { return _dsk1_InRossMode; } set { Twin._dsk1_InRossMode = _dsk1_InRossMode = value; } }
+        public RossMode Dsk2_InRossMode { get { return _dsk2_InRossMode; } set { Twin._dsk2_InRossMode = _dsk2_InRossMode = value; } }
+        public RossMode Dsk3_InRossMode { get { return _dsk3_InRossMode; } set { Twin._dsk3_InRossMode = _dsk3_InRossMode = value; } }
+        public RossMode Dsk4_InRossMode { get { return _dsk4_InRossMode; } set { Twin._dsk4_InRossMode = _dsk4_InRossMode = value; } }
+
         public List<TBarDirection> ListOfTBarDIrections
         {
             get
@@ -257,6 +255,10 @@ namespace Components.UI.Switcher
         private RossMode _dsk2_InRossMode = RossMode.NotInRossMode;
         private RossMode _dsk3_InRossMode = RossMode.NotInRossMode;
         private RossMode _dsk4_InRossMode = RossMode.NotInRossMode;
+        private GardadexMode _dsk1_InGardadexMode;
+        private GardadexMode _dsk2_InGardadexMode;
+        private GardadexMode _dsk3_InGardadexMode;
+        private GardadexMode _dsk4_InGardadexMode;
         private List<string> _tempListOfDelegatesInRossMode = new List<string>();
 
         public SimulatedInputData(Column col, ProcessSourceChanges.xml_direction dir)

@@ -3,17 +3,12 @@ using Components.UI.CG;
 using Components.UI.Shortcuts;
 using Components.UI.Styles;
 using Components.UI.Switcher.Interfaces.Constants;
-using Components.UI.Switcher.Interfaces.Utilities;
 using Components.UI.Switcher.Interfaces.Views;
 using Components.UI.Switcher.Models;
-using Components.UI.Switcher.ViewModels;
-using Components.UI.Switcher.Views;
-using Components.UI.Switcher.Views.Container;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.Interfaces;
 using Components.UI.WindowedControls;
 using Framework.UI.Localization;
-using Framework.UI.Localization.Resources;
 using FrameWork.Win32Utilities;
 using Processing.Text;
 using System;
@@ -23,16 +18,12 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Utilities.LiveSet.Compiler;
 using WindowsInput;
 using WindowsInput.Native;
 using Framework.UI;
-using Components.UI.LiveSetControls;
-using Components.UI.Controls.Extensions;
 using Components.UI.Controls.Utilities;
 using Components.UI.Controls;
 using Components.UI.Config;
-using Components.UI.Config.Interfaces;
 
 namespace Components.UI.Switcher
 {

@@ -5,18 +5,12 @@ using System.Windows.Input;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Shortcuts;
 using Components.UI.Switcher.Interfaces.Views;
-using Components.UI.Switcher.ViewModels;
 using Components.UI.Controls;
 using Components.UI.Switcher.Entities;
 using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Switcher.Models;
-using Framework.Versions.Base.Util;
 using System.Linq;
 using System.Collections.Generic;
-using Components.UI.Switcher.Entities.Helpers;
-using Components.UI.Buttons;
-using Components.UI.CG.ViewModels;
-using Components.UI.Switcher.Entities.LiveSetMode;
 using Components.UI.Switcher.Interfaces.Entities;
 
 namespace Components.UI.Switcher

@@ -7,16 +7,13 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using Components.UI.Controls;
-using Components.UI.Switcher.Enums;
 using Components.UI.Switcher.Interfaces.Views;
 using Components.UI.VideoControls.PresetDock;
-using FrameWork.Communication.CLR;
 using FrameWork.Versions.CLR;
 using Framework.UI;
 using Framework.UI.Localization;
 using Framework.UI.Video;
 using FrameWork.Versions.Base.CLR;
-using Components.UI.LiveSetControls;
 using Components.UI.Switcher.Interfaces.Models;
 using Components.UI.Switcher.Models;
 
@@ -470,7 +467,7 @@ namespace Components.UI.Switcher
 
             // The PreLoad flag is cleared after the first outgoing batch that finishes with it
             // set. The clear runs in its own change bracket ended by FinishChangesSilently.
-            if (e.Direction == Direction.Out && m_ViewModel != null && m_ViewModel.TheSwitcherPaneData.OutSimInpData.PreLoad)
+            if (e.Direction == ProcessSourceChanges.xml_direction.Outgoing && m_ViewModel != null && m_ViewModel.TheSwitcherPaneData.OutSimInpData.PreLoad)
             {
                 SwitcherOutXmlMsg.BeginChanges();
                 m_ViewModel.TheSwitcherPaneData.OutSimInpData.PreLoad = false;

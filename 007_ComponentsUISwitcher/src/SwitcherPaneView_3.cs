@@ -1,43 +1,22 @@
 using System.Windows;
 using System.Windows.Threading;
 using Components.UI.Controls;
-using Components.UI.Services.Actions;
 using Components.UI.Services.Views;
 using Components.UI.Shortcuts;
 using Components.UI.Styles;
-using Components.UI.Switcher.Helpers;
 using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Switcher.Interfaces.Models;
 using Components.UI.Switcher.Interfaces.Views;
 using Components.UI.Switcher.Models;
-using Framework.Communication;
-using Framework.UI.Services.Actions;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Components.UI.Switcher.Handlers;
-using Components.UI.Switcher.Properties;
 using Framework.UI;
-using Framework.UI.Shapes;
-using Framework.UI.Utilities;
-using Processing.Shortcuts;
 using System.Windows.Data;
-using Components.UI.Switcher.Constants;
-using Framework.UI.Native;
 using System.Linq;
 using System.Windows.Media;
 using System.Runtime.CompilerServices;
 using System.Windows.Markup;
-using Framework.Diagnostics;
 using Components.UI.Config;
-using LSCompiler.Parameters;
-using Components.UI.LiveSetControls;
-using Components.UI.Services.Presets;
-using Components.UI.Switcher.InputSourceMapping;
-using Framework.Communication.ConnectionPoints;
-using Utilities.Proxies;
-using Utilities.Observable;
-using Framework.Communication.Configuration;
-using Utilities.ProtocolBuffers.Executer;
 
 namespace Components.UI.Switcher {
 	public sealed partial class SwitcherPaneView : BaseSwitcherPaneView, ISwitcherView, ISwitcherPaneShortCuts, IVirtualInput, ISwticherViewPane {

@@ -1,23 +1,14 @@
-using Components.UI.Config.Interfaces;
-using Components.UI.CG.Interfaces.Models;
-using Components.UI.Controls.BoundedSlider;
-using Components.UI.Services.Context.SwitcherPSD.Interfaces;
 using Components.UI.Services.Interfaces;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Switcher.Interfaces;
 using Components.UI.Switcher.Interfaces.Models;
-using Components.UI.Switcher.Services.Interfaces.Entities;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.Interfaces;
 using Components.UI.VideoControls.PresetDock;
-using FrameWork.Communication;
-using FrameWork.Communication.Connection;
-using FrameWork.Data.SimTypeDefinitions;
 using FrameWork.Win32Utilities;
 using Framework.UI;
 using Framework.UI.Localization;
 using Framework.UI.Video;
-using Framework.UI.Video.Configuration;
 using NeoSmart.AsyncLock;
 using Processing.Text;
 using System;
@@ -32,7 +23,6 @@ using System.Windows.Media;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Schema;
-using Utilities.LiveSet.Compiler;
 
 namespace Components.UI.Switcher
 {
@@ -57,16 +47,9 @@ namespace Components.UI.Switcher
         internal bool _ignoreSaveToPreset = false;
         public bool? ShouldBeAutoing = null;
         public bool? ShouldBeTaking = null;
-        public enum TakeComplete
-        {
-            TakeBegin,
-            TakeEnd,
-            TakeNothing
-        }
-        public TakeComplete IsTakeComplete = TakeComplete.TakeNothing;
+        public TakeComplete IsTakeComplete;
         private IShortcutsService m_ShortcutsService;
 
-        public SwitcherPaneData TheSwitcherPaneData { get; set; }
         internal bool IsSwapping = false;
 
         /// <summary>
@@ -76,7 +59,6 @@ namespace Components.UI.Switcher
 
         private bool _DisableLiveSetAndDskModels;
 
-        public eLayerPrefix SwitcherName { get; set; }
         public bool? IsAUTOing
         {
             get;
@@ -120,9 +102,9 @@ namespace Components.UI.Switcher
         /// Undo and redo history is static, so it is shared by every switcher instance rather than
         /// kept per switcher.
         /// </summary>
-        internal static StackSizeLimited<Dictionary<int, XElement>> UndoStack { get; set; }
+        internal static Switcher.FixedSizeStack<Dictionary<int, XElement>> UndoStack { get; set; }
 
-        internal static StackSizeLimited<Dictionary<int, XElement>> RedoStack { get; set; }
+        internal static Switcher.FixedSizeStack<Dictionary<int, XElement>> RedoStack { get; set; }
 
         internal static bool AnyMainMEPresetChanged { get; set; }
 
@@ -259,6 +241,18 @@ namespace Components.UI.Switcher
         #endregion
 
         private DeferredAction _deferUpdatingFXBingPage;
+
+        /// <summary>Saves the pane's state to its preset once changes have paused.</summary>
+        internal void DeferSaveToPreset() => DeferSaveToPresetAction(150);
+
+        private void DeferSaveToPresetAction(int milliseconds)
+        {
+            if (!_ignoreSaveToPreset)
+                _deferSaveToPresetAction.Defer(TimeSpan.FromMilliseconds(milliseconds));
+        }
+
+        /// <summary>Refreshes the effect bin page once changes have paused.</summary>
+        public void UpdateEffectBingPage() => _deferUpdatingFXBingPage?.Defer(TimeSpan.FromMilliseconds(250.0));
 
         private bool _positioningDataChanged = false;
 
@@ -495,9 +489,9 @@ namespace Components.UI.Switcher
 
                 // Both stacks are created with MAX_UNDO_REDO_STACK_SIZE, 100 entries each, and
                 // each entry maps an int key to an XElement.
-                RedoStack = new StackSizeLimited<Dictionary<int, XElement>>(MAX_UNDO_REDO_STACK_SIZE);
+                RedoStack = new Switcher.FixedSizeStack<Dictionary<int, XElement>>(MAX_UNDO_REDO_STACK_SIZE);
 
-                UndoStack = new StackSizeLimited<Dictionary<int, XElement>>(MAX_UNDO_REDO_STACK_SIZE);
+                UndoStack = new Switcher.FixedSizeStack<Dictionary<int, XElement>>(MAX_UNDO_REDO_STACK_SIZE);
 
                 #endregion
 

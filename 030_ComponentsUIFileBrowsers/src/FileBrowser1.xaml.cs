@@ -2,14 +2,12 @@
 using Components.UI.Config;
 using Components.UI.Controls;
 using Components.UI.Controls.Utilities;
-using Components.UI.FileBrowsers.Properties;
 using Components.UI.Styles;
 using Components.UI.WindowedControls;
 using ConcurrentCollections;
 using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Localization;
 using Framework.UI.Video;
-using Framework.UI.Windows;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -34,13 +32,9 @@ namespace Components.UI.FileBrowsers
 {
     using static Components.UI.Config.DirectoryProperties;
     using static Components.UI.Controls.ControlsHelper;
-    using static Components.UI.WindowedControls.ExceptionBox;
-    using static ConcurrentCollections.StringCollections;
     using static FileBrowser.eCameFrom;
-    using static Framework.UI.Systems.SystemHelper;
-    using static Framework.UI.Windows.TrialAndActivationsDisplayer;
 
-    public partial class FileBrowser : ModalWindow, IDisposable
+    public partial class FileBrowser
     {
         private void AddLocation_Button_Click(object sender, RoutedEventArgs e)
         {
@@ -139,7 +133,7 @@ namespace Components.UI.FileBrowsers
                         // recorded through AddMedia. FolderName is stored without its trailing
                         // backslash.
                         CurrentCategory = DirectoryProperties.ShortcutType.DVDISOBURN; FolderName = fd.SelectedPath.TrimIfEndsWith("\\");
-                        ClearControls(treeSView: true, lbresetonly: false);
+                        ClearControls(true, false);
                         ProcessNewMedia(CurrentCategory, fd.SelectedPath);
                         AddMedia(eCameFrom.CameFromAddMediaDlg, fd.SelectedPath);
                     }
@@ -390,7 +384,7 @@ namespace Components.UI.FileBrowsers
                             ves1 = Path.GetDirectoryName(ves1);
                             ves1Capture = Path.GetFileName(ves1!).Equals(_capture);
                         }
-                        if (IsNOTNullOrEmptyOrEmptySpace(ves1) && ves1Capture && (LookUpMotherListByTreeViewItemName != null) && LookUpMotherListByTreeViewItemName.Contains(CurrentTreeViewItemName!))
+                        if (ves1.IsNOTNullOrEmptyOrEmptySpace() && ves1Capture && (LookUpMotherListByTreeViewItemName != null) && LookUpMotherListByTreeViewItemName.Contains(CurrentTreeViewItemName!))
                         {
                             CatTVINameFilesPerExpander? ccc = LookUpMotherListByTreeViewItemName[CurrentTreeViewItemName!]!.FirstOrDefault(ccc => ccc!.TheCat == CurrentCategory);
                             if (ccc != null && ccc.TheFilesPerExpander != null)

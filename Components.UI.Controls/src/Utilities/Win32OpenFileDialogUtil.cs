@@ -7,31 +7,33 @@ using Microsoft.Win32;
 namespace Components.UI.Controls.Utilities
 {
     /// <summary>
-    /// Shows the system open-file dialog and hands the chosen files to onSuccess, or calls
-    /// onCancel when nothing is chosen. The call returns after the dialog closes.
+    /// The system's open-file dialog, shown modally; one at a time.
     /// </summary>
     public static class Win32OpenFileDialogUtil
     {
-        /// <summary>
-        /// True while a dialog opened here is showing.
-        /// </summary>
         public static bool IsGetOpenFileNameAlreadyOpened { get; private set; }
 
-        public static void ShowOpenFileDialog(string title, string initialDirectory, string filter, bool multiselect, Action<List<string>> onSuccess, Action onCancel, Window owner)
+        /// <summary>
+        /// Shows the dialog; the chosen files go to onOk, a cancel calls onCancel
+        /// when given. Does nothing while another such dialog is open.
+        /// </summary>
+        public static void ShowOpenFileDialog(string title, string initialDirectory, string filter, bool multiselect, Action<List<string>> onOk, Action onCancel, Window owner)
         {
+            if (IsGetOpenFileNameAlreadyOpened)
+                return;
             var dialog = new OpenFileDialog { Title = title, InitialDirectory = initialDirectory, Filter = filter, Multiselect = multiselect };
-            bool? chosen;
             IsGetOpenFileNameAlreadyOpened = true;
+            bool? result;
             try
             {
-                chosen = owner != null ? dialog.ShowDialog(owner) : dialog.ShowDialog();
+                result = owner != null ? dialog.ShowDialog(owner) : dialog.ShowDialog();
             }
             finally
             {
                 IsGetOpenFileNameAlreadyOpened = false;
             }
-            if (chosen == true)
-                onSuccess?.Invoke(dialog.FileNames.ToList());
+            if (result == true)
+                onOk?.Invoke(dialog.FileNames.ToList());
             else
                 onCancel?.Invoke();
         }
