@@ -777,15 +777,13 @@ namespace Components.UI.RemoteStreaming
                         file.Read(outputDeflateBuffer, 0, outputDeflateBuffer.Length);
                         byte[] inputDecompressBuffer = DecompressSettings(outputDeflateBuffer);
 
+                        using (MemoryStream inputStream = new MemoryStream(inputDecompressBuffer))
                         {
-                            using (MemoryStream inputStream = new MemoryStream(inputDecompressBuffer))
+                            int length = (int)inputStream.Length;
+                            // inputLimit is never read; parsing goes through inputStream.
+                            using (MemoryStream inputLimit = new MemoryStream(inputStream.ToArray(), 0, length, false, true))
                             {
-                                int length = (int)inputStream.Length;
-                                // inputLimit is never read; parsing goes through inputStream.
-                                using (MemoryStream inputLimit = new MemoryStream(inputStream.ToArray(), 0, length, false, true))
-                                {
-                                    XML = XElement.Parse(ReadSerializedString(inputStream));
-                                }
+                                XML = XElement.Parse(ReadSerializedString(inputStream));
                             }
                         }
                     }
