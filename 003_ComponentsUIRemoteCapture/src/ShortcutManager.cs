@@ -58,11 +58,10 @@ namespace Components.UI.RemoteCapture
                 //listen for changes in all gain levels
                 for (int g = 0; g < _App.AudioControlConfiguration.Input[i].AudioLevel.Count; g++)
                 {
-                    // There is one gain shortcut per audio level, seeded with the current level.
-                    // Note that the handler treats incoming values as dB, whereas this seed is the
-                    // stored ratio.
+                    // There is one gain shortcut per audio level, seeded with the current level in
+                    // dB, as the handler reads and echoes it.
                     shortcuts.AttachToShortcut($"{prefix}_gain_{g}", OnGainShortcutTriggered);
-                    shortcuts.SetState($"{prefix}_gain_{g}", _App.AudioControlConfiguration.Input[i].AudioLevel[g]);
+                    shortcuts.SetState($"{prefix}_gain_{g}", ToDecibels(_App.AudioControlConfiguration.Input[i].AudioLevel[g]));
                 }
             }
         }
@@ -300,12 +299,10 @@ namespace Components.UI.RemoteCapture
             if (string.IsNullOrEmpty(name)) { return false; }
 
             string[] _name = name.Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
-            if(_name != null && _name.Length > 1) { name = _name[1]; }
+            if(_name != null && _name.Length > 0) { name = _name[0]; }
 
-            // Only the last character of the second underscore-separated token is parsed. For
-            // example, "input3_play" splits to {"input3","play"}, so "play" is parsed and fails. A
-            // name with no underscore is parsed directly from its own last digit.
-            if (!int.TryParse(name.Substring(name.Length-1, 1), out int ch))
+            // The channel number is the digits that end the first token: "input12_play" gives 12.
+            if (!int.TryParse(new string(name.Reverse().TakeWhile(char.IsDigit).Reverse().ToArray()), out int ch))
             {
                 return false;
             }
