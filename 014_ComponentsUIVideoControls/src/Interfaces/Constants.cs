@@ -11,5 +11,9 @@ namespace Components.UI.VideoControls.Interfaces
         /// Mix outputs (MIX1..MIX4).
         /// </summary>
         public const int NumberOfNetworkOutputs = 4;
+
+        public const double NUMBER_ONE_HUNDRED_DOUBLE = 100.0;
+        public const double NUMBER_HUNDRED_FIFTY_DOUBLE = 150.0;
+        public const double NUMBER_TWO_HUNDRED_FIFTY_DOUBLE = 250.0;
     }
 }
