@@ -17,6 +17,9 @@ namespace Framework.UI.Admin
         InvalidRegistrationData,
         InvalidSerial,
         OK,
+        AUTHORIZATION_ERROR,
+        INVALID_SERIAL = InvalidSerial,
+        NO_ERROR = OK,
     }
 
     /// <summary>
