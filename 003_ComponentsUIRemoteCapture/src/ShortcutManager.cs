@@ -58,11 +58,10 @@ namespace Components.UI.RemoteCapture
                 //listen for changes in all gain levels
                 for (int g = 0; g < _App.AudioControlConfiguration.Input[i].AudioLevel.Count; g++)
                 {
-                    // There is one gain shortcut per audio level, seeded with the current level.
-                    // Note that the handler treats incoming values as dB, whereas this seed is the
-                    // stored ratio.
+                    // There is one gain shortcut per audio level, seeded with the current level in
+                    // dB, as the handler reads and echoes it.
                     shortcuts.AttachToShortcut($"{prefix}_gain_{g}", OnGainShortcutTriggered);
-                    shortcuts.SetState($"{prefix}_gain_{g}", _App.AudioControlConfiguration.Input[i].AudioLevel[g]);
+                    shortcuts.SetState($"{prefix}_gain_{g}", ToDecibels(_App.AudioControlConfiguration.Input[i].AudioLevel[g]));
                 }
             }
         }
@@ -279,11 +278,8 @@ namespace Components.UI.RemoteCapture
                 return channel;
             }
              
-            // Cuts the name down to "input" plus the first character after it, two characters
-            // shorter than the format string. For example, "input3_play" becomes "input3". The
-            // match is only correct for inputs 1 to 9. For "input12_play" the prefix is "input1",
-            // so input 12 resolves to channel 0.
-            string prefix = name.Substring(0, _InputPrefixFormat.Length - 2);
+            // The prefix is the name up to its first '_': "input12_play" gives "input12".
+            string prefix = name.Split('_')[0];
             
             for(int i = 0; i < _InputChannelPrefixes.Count; i++)
             {
@@ -303,12 +299,10 @@ namespace Components.UI.RemoteCapture
             if (string.IsNullOrEmpty(name)) { return false; }
 
             string[] _name = name.Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
-            if(_name != null && _name.Length > 1) { name = _name[1]; }
+            if(_name != null && _name.Length > 0) { name = _name[0]; }
 
-            // Only the last character of the second underscore-separated token is parsed. For
-            // example, "input3_play" splits to {"input3","play"}, so "play" is parsed and fails. A
-            // name with no underscore is parsed directly from its own last digit.
-            if (!int.TryParse(name.Substring(name.Length-1, 1), out int ch))
+            // The channel number is the digits that end the first token: "input12_play" gives 12.
+            if (!int.TryParse(new string(name.Reverse().TakeWhile(char.IsDigit).Reverse().ToArray()), out int ch))
             {
                 return false;
             }
@@ -552,9 +546,8 @@ namespace Components.UI.RemoteCapture
             if (record.HasValue && _App != null && _Window != null)
             {
                 int channel = GetInputChannelIndex(e.ShortcutName);
-                // The channel is checked against NDIRecorderList even when the network output
-                // recorders are in use.
-                if (channel >= 0 && channel < _App.NDIRecorderList.Count)
+                // The channel is checked against the recorder list in use.
+                if (channel >= 0 && channel < (_App.UsingNDIRecorder ? _App.NDIRecorderList.Count : _App.RecordConfiguration.Recorders.Count))
                 {
                     StartStopRecording(record.Value, channel);
 
@@ -571,7 +564,7 @@ namespace Components.UI.RemoteCapture
             {
                 // When starting, if any NDI recorder has no model or has an empty path, the user
                 // is warned first. A null result from the dialog is also treated as "continue".
-                if (!_App.NDIRecorderList.All(o => o.NDIRecordModel != null && o.NDIRecordModel.RecordPath != string.Empty)
+                if (_App.UsingNDIRecorder && !_App.NDIRecorderList.All(o => o.NDIRecordModel != null && o.NDIRecordModel.RecordPath != string.Empty)
                     && record.Value)
                 {
                     bool? isYful = _Window.ShowRecordPathNotSetWarningDialog(-1);

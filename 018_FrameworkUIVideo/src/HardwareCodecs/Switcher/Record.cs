@@ -427,6 +427,40 @@ namespace Framework.UI.Video.HardwareCodecs.Switcher
 						NotifyPropertyChanged("NumFrames");
 					}
 				}
+
+				private string _codecError;
+				private string _codecMessage;
+
+				/// <summary>
+				/// The encoder's error text (a string-resource key or raw text). The record has no
+				/// field for it, so it is set in this process only.
+				/// </summary>
+				[LocalOnly]
+				public string CodecError
+				{
+					get { return _codecError; }
+					set
+					{
+						if (value == _codecError) { return; }
+						_codecError = value;
+						NotifyPropertyChanged("CodecError");
+					}
+				}
+
+				/// <summary>
+				/// The encoder's notice (a string-resource key); in this process only, as CodecError.
+				/// </summary>
+				[LocalOnly]
+				public string CodecMessage
+				{
+					get { return _codecMessage; }
+					set
+					{
+						if (value == _codecMessage) { return; }
+						_codecMessage = value;
+						NotifyPropertyChanged("CodecMessage");
+					}
+				}
 			}
 
 			[VmBinding]
