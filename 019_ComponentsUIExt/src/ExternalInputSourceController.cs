@@ -1,15 +1,9 @@
-using APIObjectsCLR;
-using FrameWork.Communication.CLR.x64;
 using FrameWork.Data;
 using FrameWork.Data.Network;
-using FrameWork.Data.Network.inputs_ui;
+using static FrameWork.Data.Network.inputs_ui;
 using FrameWork.Versions.CLR;
 using Framework.UI;
-using Framework.UI.Graphics.Overlays;
-using Framework.UI.Live.Audio;
 using Framework.UI.Localization;
-using Framework.UI.NDIServices.Interfaces;
-using Framework.UI.NDIServices.Interfaces.Entities;
 using Framework.UI.Video;
 using Framework.UI.Video.CombineVideo;
 using Framework.UI.Video.External;
@@ -1439,7 +1433,7 @@ namespace Components.UI.Ext
             // localized "Local" category.
             const ExternalSourceModel.TypeEnum blackType = ExternalSourceModel.TypeEnum.Disconnect;
 
-            this.m_ExtInputVM.ExtInSourceList.Add(new NDISourceModel(blackType, "")
+            m_ExtInputVM.ExtInSourceList.Add(new NDISourceModel(blackType, "")
             {
                 DisplayCategory = LocalizedString.GetStringResource("Local"),
                 IsVideoSource = true
@@ -1450,7 +1444,7 @@ namespace Components.UI.Ext
         {
             const ExternalSourceModel.TypeEnum silenceType = ExternalSourceModel.TypeEnum.Silence;
 
-            this.m_ExtInputVM.ExtInSourceList.Add(new NDISourceModel(silenceType, "")
+            m_ExtInputVM.ExtInSourceList.Add(new NDISourceModel(silenceType, "")
             {
                 DisplayCategory = LocalizedString.GetStringResource("Local"),
                 IsVideoSource = false
@@ -1467,7 +1461,7 @@ namespace Components.UI.Ext
                 var numInputs = m_App.GetNumTotalIOChannels() + (SupportOverlays ? m_App.NumOverlayInputs : 0) + (HasNDIMonitor ? 1 : 0);
                 if (numInputs > i)
                 {
-                    this.m_ExtInputVM.ExtInSourceList.Add(new FollowInputModel(LocalizedString.GetStringResource("FollowVideoSource"), i, InputSourceType.FollowSource)
+                    m_ExtInputVM.ExtInSourceList.Add(new FollowInputModel(LocalizedString.GetStringResource("FollowVideoSource"), i, InputSourceType.FollowSource)
                     {
                         DisplayCategory = LocalizedString.GetStringResource("Follow"),
                         DisplayItemLabel = LocalizedString.GetStringResource("VideoSource"),
@@ -1499,12 +1493,12 @@ namespace Components.UI.Ext
 
                     if (!String.IsNullOrEmpty(path))
                     {
-                        this.m_ExtInputVM.ExtInSourceList.Add(new MediaFileModel(path)
+                        m_ExtInputVM.ExtInSourceList.Add(new MediaFileModel(path)
                         {
                             IsVideoSource = true
                         });
 
-                        var thumbnailsRequired = this.m_ExtInputVM.ExtInSourceList.Last() as MediaFileModel;
+                        var thumbnailsRequired = m_ExtInputVM.ExtInSourceList.Last() as MediaFileModel;
                         if (thumbnailsRequired != null && SupportOverlays)
                         {
                             thumbnailsRequired.AddThumbnail();
@@ -1594,7 +1588,7 @@ namespace Components.UI.Ext
                             {
                                 // Calls SetNDISource, which assigns the source with m_send_xml off
                                 // and then sends the source once.
-                                if (indx < this.m_ActiveNDISources.Count)
+                                if (indx < m_ActiveNDISources.Count)
                                 {
                                     SetNDISource(serializedObj.MappingIndex, ndiSource[i] as NDISourceModel);
                                 }

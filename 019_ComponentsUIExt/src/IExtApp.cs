@@ -1,11 +1,8 @@
-using FrameWork.Data.CLR.DataStructures;
 using Framework.UI;
 using Framework.UI.Video;
 using Framework.UI.Video.Network.Output;
 using Framework.UI.Video.Playback;
 using Framework.UI.Video.Switcher.InputPriority;
-using Framework.VersionInfo;
-using Processing.Ndi.UiContracts;
 using System.Collections.Generic;
 
 
@@ -43,6 +40,9 @@ namespace Components.UI.Ext
         /// </summary>
         AddMedia,//Media File was used
         AddIpCamera,
+        ADD,
+        Playback,
+        HttpCamera,
     }
 
     public enum ComboFormatType
@@ -65,5 +65,6 @@ namespace Components.UI.Ext
         MediaSource,
         FollowSource,
         Separator,
+        VOID_VOIP,
     }
 }

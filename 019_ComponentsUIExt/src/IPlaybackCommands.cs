@@ -1,4 +1,4 @@
-using FrameWork.Data.CLR.DataStructures;
+using Components.UI.DDR.Models;
 
 namespace Components.UI.Ext
 {

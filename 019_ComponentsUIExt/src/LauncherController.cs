@@ -140,12 +140,7 @@ namespace Components.UI.Ext
                     }
                     else if (xPart.Name == "mappable_hardware_config")
                     {
-                        // Iterates the root's own mappable_hardware_config children, so with two
-                        // such sections each is applied once per section, i.e. twice.
-                        foreach (XElement mapInputConfig in xml.Elements("mappable_hardware_config"))
-                        {
-                            HwInputList.Instance.InitializeWithConfig(mapInputConfig);
-                        }
+                        HwInputList.Instance.InitializeWithConfig(xPart);
                     }
                     else if (xPart.Name == "audio_config")
                     {

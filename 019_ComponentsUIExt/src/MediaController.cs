@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Components.UI.DDR.Models;
 
 namespace Components.UI.Ext
 {

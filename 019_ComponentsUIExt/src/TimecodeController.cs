@@ -143,8 +143,7 @@ namespace Components.UI.Ext
                 {
                     if (xPart.Name == "ds_input")
                     {
-                        // A ds_input without a name attribute casts to null and throws here.
-                        if (((string)xPart.Attribute("name")).StartsWith("Line"))
+                        if (((string)xPart.Attribute("name") ?? string.Empty).StartsWith("Line"))
                         {
                             ds_line_ID = (string)xPart.Attribute("id");
                         }

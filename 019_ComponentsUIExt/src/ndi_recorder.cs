@@ -40,7 +40,7 @@ namespace Components.UI.Ext
         enum fourcc_type :UInt32
         {
             uncompressed = 0x32514853,
-            h264 = 0x59565955,
+            h264 = 0x34363248, // "H264"
             hevc = 0x43564548
         }
 

@@ -130,7 +130,7 @@ namespace Components.UI.PTZ.Models
     /// Network connection settings. Address and port changes are sent to macros and refresh
     /// thumbnail paths.
     /// </summary>
-    public class Connection_IP : ViewModel<FrameWork.Data.PTZ.config.Types.connection_serial_setting.Builder>
+    public class Connection_IP : ViewModel<FrameWork.Data.PTZ.config.Types.connection_ip_setting.Builder>
     {
         private String _address;
         private Int32 _port;
