@@ -11,11 +11,10 @@ using System.Linq;
 using Framework.UI.Video;
 
 using FrameWork.Data.PTZ;
-using FrameWork.Data.PTZ.config;
-using FrameWork.Data.PTZ.config.Types;
+using static FrameWork.Data.PTZ.config;
+using static FrameWork.Data.PTZ.config.Types;
 using FrameWork.Communication4.CLR;
 using FrameWork.Data.Switcher;
-using FrameWork.Data.Switcher.Resource;
 
 
 using FrameWork.Data.Network;
@@ -24,7 +23,7 @@ using FrameWork.Versions.CLR;
 using Google.ProtocolBuffers;
 using Framework.UI.Localization;
 using Framework.UI;
-using FrameWork.Data.Network.inputs_ui.Types;
+using static FrameWork.Data.Network.inputs_ui.Types;
 using System.Xml;
 using System.Threading;
 using Components.UI.Services.Interfaces;
@@ -1852,9 +1851,8 @@ namespace Components.UI.PTZ.Models
             if (Column.ColumnIndex == column_map[0].ColumnIndexOnProgramRow) rows.Add("PGM");
             if (Column.ColumnIndex == column_map[0].ColumnIndexOnPreviewRow) rows.Add("PREV");
 
-            // The index is clamped to 0..16, but with one page, index 16 gives page 1. Past the
-            // array, the ?. operator does not catch an out-of-range index.
-            int selected_preset = Math.Max(0, Math.Min(16, _selectedPresetIndex));
+            // The index is clamped to the presets of the one page, 0..15.
+            int selected_preset = Math.Max(0, Math.Min(15, _selectedPresetIndex));
             int page = selected_preset / 16;
             int idx = selected_preset % 16;
             var selected_mem_preset = MemPresetDockModels?[page]?.MemPresets?[idx] as MemPreset;

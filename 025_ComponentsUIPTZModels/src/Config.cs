@@ -411,7 +411,8 @@ namespace Components.UI.PTZ.Models
             List<IPreset> list = new List<IPreset>(); 
             foreach (Camera camera in Cameras)
             {
-                _Source source = new _Source() { SwitcherId = camera?.Column.Id, ShortcutPrefix = camera.ShortcutPrefix };
+                if (camera == null) continue;
+                _Source source = new _Source() { SwitcherId = camera.Column?.Id, ShortcutPrefix = camera.ShortcutPrefix };
                 for(int i = 0; i < camera.MemPresetDockModels.Length; ++i)
                 {
                     foreach (MemPreset preset in camera.MemPresetDockModels[i].MemPresets)

@@ -26,7 +26,7 @@ namespace Framework.UI
     /// drawn by the DataTemplate for the model's type, and edits it in place: an accepted dialog
     /// returns the model, a cancelled one a copy taken before the edit.
     /// </summary>
-    public abstract class DialogModel : ICloneable
+    public abstract class DialogModel : DependencyObject, ICloneable
     {
         public bool? DialogResult { get; set; }
 
