@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Data;
-using FrameWork.Data.PTZ.config;
+using static FrameWork.Data.PTZ.config;
 using Framework.UI.Localization;
 using Framework.UI;
 

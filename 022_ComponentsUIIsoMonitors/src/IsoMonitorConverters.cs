@@ -7,7 +7,7 @@ using Components.UI.Services.Enums;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.PTZ.Models;
 using Components.UI.Switcher;
-using FrameWork.Data.Switcher.input_settings.Types.physical_input_type.Types;
+using static FrameWork.Data.Switcher.input_settings.Types.physical_input_type.Types;
 using FrameWork.Communication3.CLR;
 using Framework.UI.Video;
 using System.ComponentModel;
