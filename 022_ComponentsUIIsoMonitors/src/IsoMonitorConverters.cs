@@ -155,22 +155,19 @@ namespace Components.UI.IsoMonitors
 
         public object Convert(object value, Type TargetType, object param, System.Globalization.CultureInfo Culture)
         {
-            // A missing collection, a missing index or an index that is not an int gives null.
+            // A missing collection or an index that is not a number (an int, or text from XAML)
+            // gives null.
             if (value != null && param != null)
             {
-                int? x = param as int?;
+                int parsed;
+                int? x = param is int ? (int)param : int.TryParse(param as string, out parsed) ? parsed : (int?)null;
                 ObservableCollection<bool> y = value as ObservableCollection<bool>;
 
-                if (x.HasValue && y != null)
+                if (x.HasValue && x.Value >= 0 && y != null)
                 {
-                    // Reading an index past the end grows the shared collection with false
-                    // entries. Binding to a monitor index therefore also adds that input to the
-                    // list the freeze commands send.
-                    while (x.Value >= y.Count)
-                        y.Add(false);
-
-                    // Gives true when the input is live, false when it is frozen.
-                    return !y[x.Value];
+                    // Gives true when the input is live, false when it is frozen; an input not yet
+                    // in the list has never been frozen.
+                    return x.Value >= y.Count || !y[x.Value];
                 }
             }
             return null;

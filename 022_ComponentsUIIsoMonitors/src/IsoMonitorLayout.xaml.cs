@@ -711,7 +711,7 @@ namespace Components.UI.IsoMonitors
         public void ProcessOutputChanged(int outputNum, Source newSource = null)
         {
             // Only output slots 0 to 3 exist in the shared table.
-            if (outputNum >= m_outputSources.Length)
+            if (outputNum < 0 || outputNum >= m_outputSources.Length)
             {
                 return;
             }
