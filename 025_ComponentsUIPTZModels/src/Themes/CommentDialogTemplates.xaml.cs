@@ -1,0 +1,21 @@
+using System.Windows;
+using Framework.UI;
+
+namespace Components.UI.PTZ.Models
+{
+	/// <summary>
+	/// The dialog's buttons answer the model it shows.
+	/// </summary>
+	public partial class CommentDialogTemplates : ResourceDictionary
+	{
+		private void OnOk(object sender, RoutedEventArgs e)
+		{
+			((DialogModel)((FrameworkElement)sender).DataContext).Ok();
+		}
+
+		private void OnCancel(object sender, RoutedEventArgs e)
+		{
+			((DialogModel)((FrameworkElement)sender).DataContext).Cancel();
+		}
+	}
+}
