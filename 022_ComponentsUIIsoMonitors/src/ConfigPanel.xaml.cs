@@ -35,7 +35,7 @@ using Framework.UI.Video.AutoColor;
 using Framework.UI.Converters;
 using FrameWork.Versions.Base.CLR;
 using FrameWork.Versions.CLR;
-using FrameWork.Data.Switcher.input_settings.Types.physical_input_type.Types.image_transform_type.Types;
+using static FrameWork.Data.Switcher.input_settings.Types.physical_input_type.Types.image_transform_type.Types;
 using Components.UI.Switcher.Interfaces.Constants;
 using static Components.UI.Switcher.ColumnList;
 

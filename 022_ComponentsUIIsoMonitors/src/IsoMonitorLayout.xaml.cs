@@ -26,7 +26,7 @@ using Components.UI.Styles;
 using Framework.UI.Converters;
 using Framework.UI.Audio;
 using Framework.UI.Video.Switcher.DisplaySettings;
-using FrameWork.Data.Switcher.display_settings.Types;
+using static FrameWork.Data.Switcher.display_settings.Types;
 using NetServer = Components.UI.VideoControls.NetServer;
 using Framework.UI;
 using Framework.UI.Localization;

@@ -1,4 +1,4 @@
-using FrameWork.Data.PTZ.config;
+using static FrameWork.Data.PTZ.config;
 using FrameWork.Versions.CLR;
 using Components.UI.Switcher;
 using Components.UI.Switcher.Interfaces;

@@ -1,4 +1,3 @@
-using Framework.UI.Behaviors;
 using System;
 using System.Runtime.CompilerServices;
 using System.Windows;
