@@ -31,6 +31,7 @@ using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Shortcuts;
 using Components.UI.Switcher;
+using Components.UI.VideoControls.PresetDock;
 
 namespace Components.UI.PTZ.Models
 {

@@ -12,6 +12,7 @@ using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Shortcuts;
 using Components.UI.Switcher;
+using Components.UI.VideoControls.PresetDock;
 using Framework.UI.Video;
 using Framework.UI.Video.DataLink;
 using Framework.UI.Video.WebServer;

@@ -7,6 +7,8 @@ namespace Components.UI.PTZ.Constants
     /// </summary>
     public static class Commands
     {
+        /// <summary>The one shortcut of the whole PTZ set (no camera prefix).</summary>
+        public const String FollowPreview = "ptz_follow_preview";
         public const String SetEnabled = "set_enabled";
         public const String SetProtocol = "set_protocol";
         public const String SetInput = "set_input";

@@ -89,6 +89,12 @@ namespace FrameWork.Communication4.CLR
             return true;
         }
 
+        /// <summary>Publishes the local data, as ChangedAndSync does; false when another holder wrote first.</summary>
+        public bool Changed()
+        {
+            return ChangedAndSync();
+        }
+
         /// <summary>True while no holder has written the record yet, so it still lacks its defaults.</summary>
         public bool RequiresRestoreDefaults()
         {
