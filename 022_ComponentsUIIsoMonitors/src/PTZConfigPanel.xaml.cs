@@ -14,6 +14,7 @@ using System.IO.Ports;
 
 namespace Components.UI.IsoMonitors
 {
+    using Config = Components.UI.PTZ.Models.Config;
     /// <summary>
     /// Interaction logic for PTZConfigPanel.xaml
     /// </summary>

@@ -23,6 +23,7 @@ using System.Linq;
 
 namespace Components.UI.IsoMonitors
 {
+    using Config = Components.UI.PTZ.Models.Config;
     public partial class PTZPresetsPanel : UserControl, INotifyPropertyChanged
     {
 
