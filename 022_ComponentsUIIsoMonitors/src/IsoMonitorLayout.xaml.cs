@@ -26,7 +26,7 @@ using Components.UI.Styles;
 using Framework.UI.Converters;
 using Framework.UI.Audio;
 using Framework.UI.Video.Switcher.DisplaySettings;
-using FrameWork.Data.Switcher.display_settings.Types;
+using static FrameWork.Data.Switcher.display_settings.Types;
 using NetServer = Components.UI.VideoControls.NetServer;
 using Framework.UI;
 using Framework.UI.Localization;
@@ -711,7 +711,7 @@ namespace Components.UI.IsoMonitors
         public void ProcessOutputChanged(int outputNum, Source newSource = null)
         {
             // Only output slots 0 to 3 exist in the shared table.
-            if (outputNum >= m_outputSources.Length)
+            if (outputNum < 0 || outputNum >= m_outputSources.Length)
             {
                 return;
             }

@@ -1,4 +1,4 @@
-using FrameWork.Data.PTZ.config;
+using static FrameWork.Data.PTZ.config;
 using FrameWork.Versions.CLR;
 using Components.UI.Switcher;
 using Components.UI.Switcher.Interfaces;
@@ -14,6 +14,7 @@ using System.IO.Ports;
 
 namespace Components.UI.IsoMonitors
 {
+    using Config = Components.UI.PTZ.Models.Config;
     /// <summary>
     /// Interaction logic for PTZConfigPanel.xaml
     /// </summary>

@@ -12,8 +12,8 @@ using Components.UI.PTZ.Graphics;
 using System.Windows.Controls;
 using Components.UI.Switcher;
 using Components.UI.Styles;
-using FrameWork.Data.PTZ.config;
-using FrameWork.Data.PTZ.config.Types;
+using static FrameWork.Data.PTZ.config;
+using static FrameWork.Data.PTZ.config.Types;
 using System.ComponentModel;
 using System.Windows.Data;
 using Components.UI.Controls.CustomButtons;
@@ -23,6 +23,7 @@ using System.Linq;
 
 namespace Components.UI.IsoMonitors
 {
+    using Config = Components.UI.PTZ.Models.Config;
     public partial class PTZPresetsPanel : UserControl, INotifyPropertyChanged
     {
 

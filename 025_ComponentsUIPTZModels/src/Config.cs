@@ -12,6 +12,7 @@ using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Shortcuts;
 using Components.UI.Switcher;
+using Components.UI.VideoControls.PresetDock;
 using Framework.UI.Video;
 using Framework.UI.Video.DataLink;
 using Framework.UI.Video.WebServer;
@@ -411,7 +412,8 @@ namespace Components.UI.PTZ.Models
             List<IPreset> list = new List<IPreset>(); 
             foreach (Camera camera in Cameras)
             {
-                _Source source = new _Source() { SwitcherId = camera?.Column.Id, ShortcutPrefix = camera.ShortcutPrefix };
+                if (camera == null) continue;
+                _Source source = new _Source() { SwitcherId = camera.Column?.Id, ShortcutPrefix = camera.ShortcutPrefix };
                 for(int i = 0; i < camera.MemPresetDockModels.Length; ++i)
                 {
                     foreach (MemPreset preset in camera.MemPresetDockModels[i].MemPresets)
