@@ -17,6 +17,8 @@ namespace Framework.Publishing {
 
         public static event EventHandler ProcessingStateChanged;
 
+        public static event EventHandler UpdateErrorState;
+
         public static bool AutoShutOff { get; set; }
 
         public static bool IsProcessing {
@@ -50,6 +52,7 @@ namespace Framework.Publishing {
 
                     AccountManager.Load(root.Element("Accounts"));
                     ImportManager.Load(root.Element("ImportItems"));
+                    QueueManager.Load(root.Element("QueueItems"));
                 }
             });
 
@@ -60,11 +63,20 @@ namespace Framework.Publishing {
 
         public static void Save() {
             ExceptionLogger.PerformActionAndLogExceptions(() => {
-                XElement root = new XElement("Publishing", AccountManager.Serialize(), ImportManager.Serialize());
+                XElement root = new XElement("Publishing", AccountManager.Serialize(), ImportManager.Serialize(), QueueManager.Serialize());
 
                 Directory.CreateDirectory(Path.GetDirectoryName(SettingsFile));
                 root.Save(SettingsFile);
             });
+        }
+
+        /// <summary>
+        /// Tells the listeners that an item's account error flag changed.
+        /// </summary>
+        public static void TriggerUpdateErrorState() {
+            if (UpdateErrorState != null) {
+                UpdateErrorState(null, EventArgs.Empty);
+            }
         }
 
         /// <summary>

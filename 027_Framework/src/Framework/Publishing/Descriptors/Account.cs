@@ -12,7 +12,10 @@ namespace Framework.Publishing.Descriptors {
     public sealed class Account : BaseNotifier {
         string _SiteName, _UserName, _Auth, _PresetName, _RemoteMediaLocation, _ErrorMessage;
         MediaType _MediaType = MediaType.Both;
-        bool _IsDefault, _IsAuthenticated, _IsAuthorized, _IsAuthorizing, _HasError;
+        bool _IsDefault, _IsAuthenticated, _IsAuthorized, _IsAuthorizing, _HasError, _CanSetMediaType, _RequiresClipsPreset;
+        EncodingPreset _SelectedEncoding;
+        EncodingGroup _SelectedEncodingGroup;
+        Guid _SelectedClipsDependency;
 
         Account(Guid id, Guid siteID) {
             ID = id;
@@ -35,6 +38,15 @@ namespace Framework.Publishing.Descriptors {
         public bool IsAuthorizing { get { return (_IsAuthorizing); } set { Set(ref _IsAuthorizing, value, "IsAuthorizing"); } }
         public bool HasError { get { return (_HasError); } set { Set(ref _HasError, value, "HasError"); } }
         public string ErrorMessage { get { return (_ErrorMessage); } set { Set(ref _ErrorMessage, value, "ErrorMessage"); } }
+        public EncodingPreset SelectedEncoding { get { return (_SelectedEncoding); } set { Set(ref _SelectedEncoding, value, "SelectedEncoding"); } }
+        public EncodingGroup SelectedEncodingGroup { get { return (_SelectedEncodingGroup); } set { Set(ref _SelectedEncodingGroup, value, "SelectedEncodingGroup"); } }
+        public bool CanSetMediaType { get { return (_CanSetMediaType); } set { Set(ref _CanSetMediaType, value, "CanSetMediaType"); } }
+        /// <summary>
+        /// The site publishes clips only through another (clips) account, chosen as SelectedClipsDependency.
+        /// </summary>
+        public bool RequiresClipsPreset { get { return (_RequiresClipsPreset); } set { Set(ref _RequiresClipsPreset, value, "RequiresClipsPreset"); } }
+        public Guid SelectedClipsDependency { get { return (_SelectedClipsDependency); } set { Set(ref _SelectedClipsDependency, value, "SelectedClipsDependency"); } }
+        public bool ClipsMediaTypeSelected { get { return ((MediaType & MediaType.Clips) != 0); } }
 
         void Set<T>(ref T field, T value, string propertyName) {
             if (!EqualityComparer<T>.Default.Equals(field, value)) {
