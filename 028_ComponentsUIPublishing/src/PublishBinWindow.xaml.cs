@@ -324,7 +324,7 @@ namespace Components.UI.Publishing
             {
                 // Only .mov sources are probed; the probe runs off the UI thread because opening
                 // the file info may be slow.
-                if (Path.GetExtension(item.MediaInfo.SourceLocation) == ".mov")
+                if (string.Equals(Path.GetExtension(item.MediaInfo.SourceLocation), ".mov", StringComparison.OrdinalIgnoreCase))
                 {
                     RecordingItem recordingItem = new RecordingItem(item);
 
@@ -615,7 +615,7 @@ namespace Components.UI.Publishing
 					
 					// Only .mov files are checked for ongoing recording, matching the test inside
 					// CheckForRecording.
-					if (Path.GetExtension(fileLocation) == ".mov")
+					if (string.Equals(Path.GetExtension(fileLocation), ".mov", StringComparison.OrdinalIgnoreCase))
 					{
 						CheckForRecording(item);
 					}

@@ -44,7 +44,7 @@ namespace Components.UI.Publishing.Controls
 		{
 			// FirstOrDefault gives null when no site matches the SiteID. The cursor and button
 			// still change below, but no authentication starts.
-			var site = SiteManager.Sites.Where(aSite => aSite.Identifier == Account.SiteID).FirstOrDefault();
+			var site = Account == null ? null : SiteManager.Sites.Where(aSite => aSite.Identifier == Account.SiteID).FirstOrDefault();
 			if (Account != null)
 			{
 				Account.HasError = false;

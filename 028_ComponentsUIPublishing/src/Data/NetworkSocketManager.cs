@@ -11,7 +11,7 @@ namespace Components.UI.Publishing.Data
 	{
 		/// <summary>
 		/// Reports whether the server answers the SMTP greeting with 220 and HELO with 250. Any
-		/// exception, a failed lookup, or a connect that takes longer than 2 seconds gives false.
+		/// exception, a failed lookup, or a connect or reply that takes longer than 2 seconds gives false.
 		/// </summary>
 		public static Task<Boolean> TestSMTP_Async( SMTPData data )
 		{
@@ -32,18 +32,16 @@ namespace Components.UI.Publishing.Data
 								var ipEndPoint = new IPEndPoint( Dns.GetHostEntry( smtpData.Host ).AddressList[0], smtpData.Port );
 								using ( Socket socket = new Socket( ipEndPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp ) )
 								{
-									// SendTimeout is in milliseconds, so this is 2 ms, not the
-									// 2-second connect wait below.
-									socket.SendTimeout = 2;
+									socket.SendTimeout = 2000;
+									socket.ReceiveTimeout = 2000;
 									var asyncConnection = socket.BeginConnect( ipEndPoint, null, null );
 									if ( asyncConnection.AsyncWaitHandle.WaitOne( TimeSpan.FromSeconds( 2 ), true ) )
 									{
 										socket.EndConnect( asyncConnection );
 
-										// These polls have no timeout, so a server that accepts
-										// the connection but never sends anything keeps this task
-										// waiting indefinitely.
-										while ( socket.Available == 0 ) 
+										// A server that sends nothing within 2 seconds makes the
+										// read below time out, and the probe gives false.
+										for ( int waited = 0; socket.Available == 0 && waited < 2000; waited += 100 )
 										{
 											Task.Delay( 100 ).Wait( );
 										}
@@ -57,7 +55,7 @@ namespace Components.UI.Publishing.Data
 										{
 											Byte[] clientData = ASCIIEncoding.ASCII.GetBytes( String.Format( "HELO {0}\r\n", Dns.GetHostName( ) ) );
 											socket.Send( clientData, 0, clientData.Length, SocketFlags.None );
-											while ( socket.Available == 0 )
+											for ( int waited = 0; socket.Available == 0 && waited < 2000; waited += 100 )
 											{
 												Task.Delay( 100 ).Wait( );
 											}

@@ -140,13 +140,13 @@ namespace Components.UI.Publishing.Data
                             {
                                 char[] reverseChars = Uri.UnescapeDataString(paramValue).Reverse().ToArray();
                                 byte[] encodedData = Convert.FromBase64CharArray(reverseChars, 0, reverseChars.Length);
-                                data.Username = Uri.UnescapeDataString(Encoding.UTF8.GetString(encodedData));
+                                data.Username = Encoding.UTF8.GetString(encodedData);
                             }
                             else if (string.Compare(paramKey, "credentials", true) == 0)
                             {
                                 char[] reverseChars = Uri.UnescapeDataString(paramValue).Reverse().ToArray();
                                 byte[] encodedData = Convert.FromBase64CharArray(reverseChars, 0, reverseChars.Length);
-                                data.Password = Uri.UnescapeDataString(Encoding.UTF8.GetString(encodedData));
+                                data.Password = Encoding.UTF8.GetString(encodedData);
                             }
                         }
                     }

@@ -342,7 +342,7 @@ namespace Components.UI.Publishing.Data
         {
             Task.Run(()=>
             {
-                if (Path.GetExtension(item.MediaInfo.SourceLocation) == ".mov")
+                if (string.Equals(Path.GetExtension(item.MediaInfo.SourceLocation), ".mov", StringComparison.OrdinalIgnoreCase))
                 {
                     RecordingItem recordingItem = new RecordingItem(item);
                     recordingItem.Update();
