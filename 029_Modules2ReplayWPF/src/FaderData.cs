@@ -125,7 +125,10 @@ namespace Modules2.Replay.WPF
         public bool FilterSurfaceTbar(double prevSurfaceValue, double currSurfaceValue)
         {
             if (Inverse)
+            {
                 prevSurfaceValue = 100 - prevSurfaceValue;
+                currSurfaceValue = 100 - currSurfaceValue;
+            }
             double prev;
             double curr;
             // Orders the range low to high whichever way the bar moved; for example prev 40.6 and

@@ -63,7 +63,7 @@ namespace Modules2.Replay.WPF
 
         /// <summary>
         /// The table index is the frame-rate code from the header; a code above 8 throws
-        /// IndexOutOfRangeException. Only the 29.97 rate is reported as drop frame.
+        /// IndexOutOfRangeException. The 29.97 and 59.94 rates are drop frame.
         /// </summary>
         public static double GetFrameRate(FrameRateValueType frv, out bool isDropFrame)
         {
@@ -76,7 +76,7 @@ namespace Modules2.Replay.WPF
                 new { FrameRate = 29.970029970029973, IsDropFrame = true, },
                 new { FrameRate = 30.0, IsDropFrame = false, },
                 new { FrameRate = 50.0, IsDropFrame = false, },
-                new { FrameRate = 59.940059940059946, IsDropFrame = false, },
+                new { FrameRate = 59.940059940059946, IsDropFrame = true, },
                 new { FrameRate = 60.0, IsDropFrame = false, },
             };
 

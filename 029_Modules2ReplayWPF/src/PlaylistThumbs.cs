@@ -2,7 +2,6 @@
 
 using System;
 using System.Runtime.InteropServices;
-using FrameWork.Data.CLR;
 
 namespace Modules2.Replay.WPF
 {
