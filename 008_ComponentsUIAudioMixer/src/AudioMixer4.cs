@@ -607,9 +607,9 @@ namespace Components.UI.AudioMixer
 			XElement xelement3 = audioMixerConfig.Element("logical_output_config");
 			XElement xelement4 = audioMixerConfig.Element("physical_inputs");
 			XElement xelement5 = audioMixerConfig.Element("physical_output_config");
-			// If num_channels is missing or not a number, TryParse sets the channel count to 0,
-			// not to the field default of 4.
-			int.TryParse((string)audioMixerConfig.Attribute("num_channels"), out AudioMixer4._NumChannels);
+			// A missing or unreadable num_channels keeps the default of 4.
+			int numChannels;
+			if (int.TryParse((string)audioMixerConfig.Attribute("num_channels"), out numChannels)) AudioMixer4._NumChannels = numChannels;
 			if (xelement5 != null)
 			{
 				foreach (XElement xelement6 in xelement5.Elements("physical_audio_output"))
@@ -2411,7 +2411,7 @@ namespace Components.UI.AudioMixer
 						double value2 = num4;
 						if (this.m_VuMeters.GetData().InputList[num3].LevelCount >= 2)
 						{
-							value2 = AudioUtilities.RatioToDB((double)this.m_VuMeters.GetData().InputList[num3].GetLevel(2));
+							value2 = AudioUtilities.RatioToDB((double)this.m_VuMeters.GetData().InputList[num3].GetLevel(1));
 						}
 						this.VuLookup[text] = new ValueTuple<double, double>(num4, value2);
 					}
@@ -2627,7 +2627,7 @@ namespace Components.UI.AudioMixer
 						this.SendXMLCommand(this.GetAllMappingsXML().ToString());
 						return;
 					}
-					if (args.Type == AudioConfigChangedEventArgs.ChangedType.Advanced)
+					if (args.Type == AudioConfigChangedEventArgs.ChangedType.AdvancedAudio)
 					{
 						this.SendAdvAudioSettings();
 						return;

@@ -2,7 +2,6 @@ namespace Components.UI.AudioMixer
 {
   using System.Windows.Controls;
   using Components.UI.Services;
-  using FrameWork.Data.CLR;
 
   /// <summary>
   /// Forwards every state change to the mixer's VU thread; the payload type and contents are
