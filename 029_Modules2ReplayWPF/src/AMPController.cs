@@ -323,18 +323,16 @@ namespace Modules2.Replay.WPF
 
         public static Int32 GetOutputIndexForShortcut(String shortcutName)
         {
-            // Unknown prefixes, and outputs beyond the second, all map to output 0.
+            // Unknown prefixes map to output 0; "outN_" names map to output N-1.
             int outputIndex = 0;
-            
-            // "prev" and "prog" map to outputs 0 and 1 like the numbered names.
-            if (shortcutName.StartsWith("prev") || 
-                shortcutName.StartsWith("out1") || 
-                shortcutName.StartsWith("amp_vtr1"))
+            int outputNumber;
+
+            // "prev" and "prog" map to outputs 0 and 1 like the deck names.
+            if (shortcutName.StartsWith("out") && int.TryParse(shortcutName.Substring(3).Split('_')[0], out outputNumber) && outputNumber > 0)
             {
-                outputIndex = 0;
+                outputIndex = outputNumber - 1;
             }
             else if (shortcutName.StartsWith("prog") || 
-                     shortcutName.StartsWith("out2") ||
                      shortcutName.StartsWith("amp_vtr2"))
             {
                 outputIndex = 1;
