@@ -1,7 +1,6 @@
 using Components.UI.Config;
 using Components.UI.Controls;
 using Components.UI.Ext;
-using Components.UI.Services.Interfaces.Base;
 using Components.UI.Services.Interfaces.Constants;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Shortcuts;
@@ -35,7 +34,6 @@ using System.Threading.Tasks;
 using System.Windows.Controls;
 using System.Xml.Linq;
 using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
-using Stream = Components.UI.Services.Interfaces.Entities.Stream;
 
 namespace Components.UI.AudioMixer
 {

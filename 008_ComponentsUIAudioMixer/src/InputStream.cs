@@ -480,7 +480,7 @@ namespace Components.UI.AudioMixer
         }
 
         [VmBinding]
-        [Fc4Default(Fc4Default.DefaultType.Float, -100f)]
+        [Fc4Default(Fc4Default.DefaultType.UseCustomDefault, -100f)]
         [ShortcutsSuffix("_pan_0")]
         public float Pan0
         {
@@ -503,7 +503,7 @@ namespace Components.UI.AudioMixer
         }
 
         [VmBinding]
-        [Fc4Default(Fc4Default.DefaultType.Float, 100f)]
+        [Fc4Default(Fc4Default.DefaultType.UseCustomDefault, 100f)]
         [ShortcutsSuffix("_pan_1")]
         public float Pan1
         {
@@ -544,7 +544,7 @@ namespace Components.UI.AudioMixer
             }
         }
 
-        [Fc4Default(Fc4Default.DefaultType.Float, -50f)]
+        [Fc4Default(Fc4Default.DefaultType.UseCustomDefault, -50f)]
         [VmBinding]
         [ShortcutsSuffix("_noisegate_level")]
         public float NoiseGateThreshold
@@ -571,7 +571,7 @@ namespace Components.UI.AudioMixer
         }
 
         #region Noise Gate
-        [Fc4Default(Fc4Default.DefaultType.Float, false)]
+        [Fc4Default(Fc4Default.DefaultType.UseCustomDefault, false)]
         [VmBinding]
         [ShortcutsSuffix("_enable_noisegate")]
         public bool IsNoiseGateEnabled
@@ -1377,7 +1377,7 @@ namespace Components.UI.AudioMixer
 
         private Dictionary<int, SourceFollowInfo> _FollowInfo = new Dictionary<int,SourceFollowInfo>();
 
-        public event EventHandler<ClearSoloEventArgs> ClearAllSolosButThis;
+        public EventHandler<ClearSoloEventArgs> ClearAllSolosButThis;
 
         public event EventHandler<AudioConfigRequestEventArgs> RequestAudioConfig;
 
