@@ -28,7 +28,7 @@ public class PublishingTests
         Assert.False(plugin.Start(Helper("[10%]|[55%]|link:http://localhost/v/1|Error: 0000002a"), "", progress.Enqueue));
         Assert.Equal(0x2au, plugin.ErrCode);
         Assert.Equal("link:http://localhost/v/1", plugin.Link);
-        Thread.Sleep(200);
+        SpinWait.SpinUntil(() => progress.Count == 2, 5000);
         Assert.Equal(new[] { 10.0, 55.0 }, progress.OrderBy(p => p));
 
         Assert.True(plugin.Start(Helper("[100%]|Error: 00000000"), "", p => { }));

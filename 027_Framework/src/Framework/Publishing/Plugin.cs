@@ -139,9 +139,8 @@ namespace Framework.Publishing {
                         }
                     }
 
-                    // Gives the asynchronous output reader time to deliver the last lines before
-                    // the result is read.
-                    Thread.Sleep(250);
+                    // Waits until the asynchronous output reader has delivered the last lines.
+                    p.WaitForExit();
 
                     result = !error && IsRunning;
                 }
