@@ -30,17 +30,6 @@ namespace Components.UI.Switcher
         public XElement LnkXml { get; set; }
     }
 
-    /// <summary>A keyer asks its M/E to delegate it.</summary>
-    public class DelegatedEventArgs : EventArgs
-    {
-        public DelegatedEventArgs(DelegateAction action)
-        {
-            Action = action;
-        }
-
-        public DelegateAction Action { get; private set; }
-    }
-
     /// <summary>A keyer is about to switch its effect bin page; a handler that takes it over sets Handled.</summary>
     public class SwitchBinEventArgs : HandledEventArgs
     {
@@ -56,25 +45,5 @@ namespace Components.UI.Switcher
         public int PresetIndex { get; set; }
 
         public int SavePresetIndex { get; set; }
-    }
-
-    /// <summary>Zoom and pan speeds from a LiveSet controller.</summary>
-    public class TBarSpeedChangedEventArgs : EventArgs
-    {
-        public TBarSpeedChangedEventArgs(bool isHoloset, double zoomSpeed, double panXSpeed, double panYSpeed)
-        {
-            IsHoloset = isHoloset;
-            ZoomSpeed = zoomSpeed;
-            PanXSpeed = panXSpeed;
-            PanYSpeed = panYSpeed;
-        }
-
-        public bool IsHoloset { get; private set; }
-
-        public double ZoomSpeed { get; private set; }
-
-        public double PanXSpeed { get; private set; }
-
-        public double PanYSpeed { get; private set; }
     }
 }
