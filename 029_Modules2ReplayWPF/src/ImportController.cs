@@ -8,6 +8,7 @@ using System.Windows.Threading;
 
 using Components.UI.Config;
 using Components.UI.FileBrowsers;
+using FileBrowserHelper = Components.UI.FileBrowsers.FileBrowserHelper;
 
 using FrameWork.Communication3.CLR;
 

@@ -1,4 +1,5 @@
 using Components.UI.Config;
+using Components.UI.VideoControls;
 using Framework.UI;
 using FrameWork.Communication3.CLR;
 using System;
