@@ -41,4 +41,38 @@ public class ReplayTests
         Assert.Equal(ClockSourceType.eSystemclock, ProductionClockModel.GetValueFromDescription<ClockSourceType>(name));
         Assert.Throws<ArgumentException>(() => ProductionClockModel.GetValueFromDescription<ClockSourceType>("nothing"));
     }
+
+    [Fact]
+    public void RecordingStatusStartsWhereTheRecordingHadGot()
+    {
+        var model = new MainModel(4, 2);
+        model.RecordingUpdate(4, 10.0);
+        model.Recording = true;
+        model.RecordingUpdate(4, 12.5);
+
+        model.GetRecordingStatus(out int tracks, out double start, out double reached);
+        Assert.Equal(new[] { 4.0, 10.0, 12.5 }, new[] { tracks, start, reached });
+    }
+
+    [Fact]
+    public void ImportedClipsAreNumberedPastTheClipBefore()
+    {
+        var clips = new ClipsModel();
+        clips.Add(new Clip(1, 25.0, 0, 10, 0, 10) { ID = 7 });
+        clips.Add(new Clip("a.mov", 25.0, 0, 10, 0, 10, "a"));
+        clips.Add(new Clip("b.mov", 25.0, 0, 10, 0, 10, "b"));
+        clips.ReSyncID(1, 2);
+        Assert.Equal(new[] { 7, 8, 9 }, new[] { clips[0].ID, clips[1].ID, clips[2].ID });
+    }
+
+    [Fact]
+    public void NewPlaylistIsAppendedWithTheNextId()
+    {
+        var model = new MainModel(4, 2);
+        model.AddNewPlaylist();
+        model.AddNewPlaylist();
+        model.Playlists.RemoveAt(0);
+        model.AddNewPlaylist();
+        Assert.Equal(3, model.Playlists[model.Playlists.Count - 1].ID);
+    }
 }
