@@ -58,6 +58,32 @@ namespace Modules.UI
             m_par = par;
         }
 
+        /// <summary>
+        /// Opens the input config panel of the column with this name (the PTZ tab's input).
+        /// </summary>
+        public void RequestConfig(String columnName)
+        {
+            Switcher.RequestInputConfig(columnName, null, false);
+        }
+
+        /// <summary>
+        /// Opens the input config panel of a crosspoint's column, next to the element that asked.
+        /// </summary>
+        public void RequestConfig(object sender, ColumnEventArgs args)
+        {
+            Switcher.RequestInputConfig(args.Column, sender as System.Windows.FrameworkElement);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && m_server != null)
+            {
+                m_server.Dispose();
+                m_server = null;
+            }
+            base.Dispose(disposing);
+        }
+
         public override void ProcessXml(Xml p_msg)
         {
             XElement xmlElem = XElement.Parse(p_msg.GetDataString());
