@@ -1,4 +1,4 @@
-namespace Modules.UI.Constants
+namespace Modules.UI.UiConstants
 {
     /// <summary>
     /// Common UI commands

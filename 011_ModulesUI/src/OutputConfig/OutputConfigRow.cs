@@ -98,7 +98,7 @@ namespace Modules.UI.OutputConfig
         /// Builds the allowed signal formats and the audio names from the current session
         /// properties. IsLoading stays true until the caller clears it.
         /// </summary>
-        public OutputConfigRow(int index, IEnumerable<Source> sourcesList, int[] followSourceIndecies, IEnumerable<ConnectionFormat> formats, IEnumerable<string> signalTypes, IConfiguresAudioOutputs audioOutputMgr, Framework.UI.Video.Network.Output.Output netOutput, bool isMain, int? physicalIndex, int? netIndex, int? outputIndex, int? hdmiIndex)
+        public OutputConfigRow(int index, IEnumerable<Source> sourcesList, int[] followSourceIndecies, IEnumerable<ConnectionFormat> formats, IEnumerable<string> signalTypes, IConfiguresAudioOutputs audioOutputMgr, Framework.UI.Video.Network.Output.Output netOutput, bool isMain = false, int? physicalIndex = null, int? netIndex = null, int? outputIndex = null, int? hdmiIndex = null)
         {
             IsLoading = true;
             RowIndex = index;
