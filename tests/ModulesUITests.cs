@@ -37,5 +37,43 @@ namespace FrontEnd.Tests
             hub.TriggerShortcut("t9_rowtoggle_ac_select_color_group", 2, false);
             Assert.Equal(new[] { "a:2", "c:2", "a:-1", "c:-1" }, got);
         }
+
+        [Fact]
+        public void TransitionBankLeftBehindByTheLeverWaitsTillTheLeverReachesIt()
+        {
+            var hub = Hub.GetShortcuts();
+            var del = new TransitionDelegate("t8", new[] { "t8_background" }, false);
+            var got = new List<object>();
+            hub.AttachToShortcut("t8_background_value", (s, e) => got.Add(e.Value));
+            hub.SetState("t8_value", 0.5);
+
+            del.ProcessTbarChangedWithoutMe(0.1);
+            hub.TriggerShortcut("t8_value", 0.3, false);
+            hub.TriggerShortcut("t8_value", 0.6, false);
+            hub.TriggerShortcut("t8_value", 0.7, false);
+            Assert.Equal(new object[] { 0.6, 0.7 }, got);
+        }
+
+        [Fact]
+        public void GeminiRowToggleDrivesOneRowAtATime()
+        {
+            var hub = Hub.GetShortcuts();
+            new GeminiRowToggleDelegate("t7_rowtoggle_acbd", new[] { "_a", "_c", "_b", "_d" }, "_rowtoggle_acbd");
+            hub.TriggerShortcut("t7_rowtoggle_acbd_delegate", "t7_a|t7_b", false);
+            Assert.Equal("t7_a", hub.GetState("t7_rowtoggle_acbd_delegate"));
+        }
+
+        [Fact]
+        public void EngineErrorIsShownWithItsPriorityOrAsError()
+        {
+            var queue = Components.UI.Config.NotificationSystem.Instance.MessageQueue;
+            using (var server = new ErrorServer())
+            {
+                server.ProcessXml(new FrameWork.Communication3.CLR.Xml("<errors><error message='disk gone' priority='warning'/><error message='engine stalled'/></errors>"));
+            }
+            Assert.Equal("engine stalled", queue[0].Message);
+            Assert.Equal(Components.UI.Config.PriorityLevel.Error, queue[0].Priority);
+            Assert.Equal(Components.UI.Config.PriorityLevel.Warning, queue[1].Priority);
+        }
     }
 }
