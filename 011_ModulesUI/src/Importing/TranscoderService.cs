@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using System.Linq;
+using Components.UI.Services.Interfaces.Entities;
+using Components.UI.Services.Interfaces.Services;
+using Modules.UI.Importing.ViewModels;
+
+namespace Modules.UI.Importing
+{
+	/// <summary>
+	/// The transcoding service other parts reach through ServiceResolver: each request becomes an
+	/// item of the import list, which transcodes (or copies) it.
+	/// </summary>
+	public class TranscoderService : ITranscodingService
+	{
+		private readonly List<ImportItem> m_started = new List<ImportItem>();
+
+		public static void Initialize()
+		{
+			ServiceResolver.Register<ITranscodingService>(new TranscoderService());
+		}
+
+		/// <summary>force_copy marks the file as no clip, so the import copies it as it is.</summary>
+		public IImportableItem CreateTranscoder(string source, string destination, bool force_copy)
+		{
+			return new ImportItem(source) { ImportLocation = destination, IsClip = !force_copy };
+		}
+
+		public bool StartTranscoding(string source, string destination, out IImportableItem result)
+		{
+			var item = (ImportItem)CreateTranscoder(source, destination, false);
+			result = item;
+			lock (m_started)
+				m_started.Add(item);
+			ImportConfiguration.AddItems(new[] { item }, false);
+			return true;
+		}
+
+		/// <summary>Takes this service's unfinished items off the import list.</summary>
+		public void CancelTranscoding()
+		{
+			List<ImportItem> pending;
+			lock (m_started)
+			{
+				pending = m_started.Where(i => i.State != ImportProcessingState.Complete && i.State != ImportProcessingState.Corrupted).ToList();
+				m_started.Clear();
+			}
+			if (pending.Count == 0)
+				return;
+			ImportConfiguration.ForceSelectedItems(pending);
+			ImportConfiguration.DeleteSelections();
+		}
+	}
+}
