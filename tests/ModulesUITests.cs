@@ -75,5 +75,15 @@ namespace FrontEnd.Tests
             Assert.Equal(Components.UI.Config.PriorityLevel.Error, queue[0].Priority);
             Assert.Equal(Components.UI.Config.PriorityLevel.Warning, queue[1].Priority);
         }
+
+        [Fact]
+        public void ReplayDelegateDrivesOneDdrAndNoGraphics()
+        {
+            var hub = Hub.GetShortcuts();
+            new TimewarpDelegate();
+            hub.TriggerShortcut("timewarp_delegate", "gfx1", false);
+            hub.TriggerShortcut("timewarp_delegate", "ddr2|ddr1", false);
+            Assert.Equal("ddr1", hub.GetState("timewarp_delegate"));
+        }
     }
 }
