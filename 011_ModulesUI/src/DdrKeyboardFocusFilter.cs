@@ -48,9 +48,7 @@ namespace Modules.UI
             shortcuts.AttachToShortcut("focusedddr_set_fade_transition_to_currently_selected_clips", DelegateShortcut);
             shortcuts.AttachToShortcut("focusedddr_scrub_to_time_from_beginning", DelegateShortcut);
             shortcuts.AttachToShortcut("focusedddr_shuttle", DelegateShortcut);
-            shortcuts.AttachToShortcut("focusedddr_mark_in", DelegateShortcut);
             shortcuts.AttachToShortcut("focusedddr_mark_in_reset", DelegateShortcut);
-            shortcuts.AttachToShortcut("focusedddr_mark_out", DelegateShortcut);
             shortcuts.AttachToShortcut("focusedddr_mark_out_reset", DelegateShortcut);
             shortcuts.AttachToShortcut("focusedddr_next_preset", DelegateShortcut);
             shortcuts.AttachToShortcut("focusedddr_previous_preset", DelegateShortcut);

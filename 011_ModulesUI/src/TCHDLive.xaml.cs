@@ -237,8 +237,7 @@ namespace Modules.UI
                                                             };
 
                                      var process = new Process();
-                                     // Process raises Exited only when EnableRaisingEvents is
-                                     // true, and it is never set here.
+                                     process.EnableRaisingEvents = true;
                                      process.Exited += OnMacroApplicationExited;
                                      process.StartInfo = processStartInfo;
                                      process.Start();
