@@ -183,8 +183,8 @@ namespace Modules.UI.OutputConfig
 
             // init audio source controls
             List<string> audioNames = new List<string>();
-            // StreamingIndex is never set before this point in the constructor, so IP inputs are
-            // added whenever an audio manager is present.
+            // StreamingIndex is set after the constructor (initializer); its setter then drops
+            // the IP inputs again.
             bool isStreamingOutput = StreamingIndex != null;
             audioNames.Add("master");
             // Order is master, then aux1..auxN, then input1..inputN. AudioSourceIndex indexes this
@@ -263,7 +263,17 @@ namespace Modules.UI.OutputConfig
         public XElement OutputXelement { get; internal set; }
         public int? HDMIIndex { get; set; }
         public int? CaseDisplayIndex { get; set; }
-        public int? StreamingIndex { get; set; }
+        private int? _StreamingIndex;
+        public int? StreamingIndex
+        {
+            get { return _StreamingIndex; }
+            set
+            {
+                _StreamingIndex = value;
+                if (value != null)
+                    AudioNames = AudioNames.Where(name => !name.StartsWith("input")).ToArray();
+            }
+        }
 
         public bool HasVideo { get; set; }
         public bool HasAudio { get; set; }
