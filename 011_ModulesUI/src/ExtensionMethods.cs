@@ -158,7 +158,7 @@ namespace Modules.UI
         {
             // The delegate-flag shortcuts of every strip are checked against the mode masks in
             // FilterShortcut.
-            System.Extensions.ForEach(ProductSurfaceDelegate.GetStripeNames(), strip => _shortCuts2IgnoreAlwaysAndForEva.Add(strip + "_delegate_flags"));
+            ControlsHelper.ForEach(ProductSurfaceDelegate.GetStripeNames(), strip => _shortCuts2IgnoreAlwaysAndForEva.Add(strip + "_delegate_flags"));
         }
 
         #endregion

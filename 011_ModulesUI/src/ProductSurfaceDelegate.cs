@@ -1,58 +1,18 @@
 using Components.UI.Controls;
 using Components.UI.Switcher;
 using Components.UI.Switcher.Interfaces.Constants;
-using FrameWork.UI.Async.Delegate;
-using FrameWork.UI.Video.Input.Network;
 using Framework.UI.Video.Network.Output;
-using Framework.Utilities.Debug;
 using FrameWork.Versions.CLR;
 using System;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 using Components.UI.DDR.Interfaces;
-using Framework.UI.Video.Input.Network;
-using Framework.UI.Video.Network.Interfaces;
 using Components.UI.Shortcuts;
-using Components.UI.CG.Commands;
-using Components.UI.Ext.Miscellaneous;
-using Framework.UI.Video.Input;
 using System.Windows;
-using Framework.UI.Misc;
-using Modules.UI.Tabs;
-using FrameWork.UI.LiveSet.Helpers;
-using Framework.Utilities.ErrorHandling;
-using FrameWork.Processing.Md;
-using FrameWork.UI.Controls.ContextSensitive;
-using FrameWork.UI.Controls;
-using FrameWork.UI.Video.Constants;
-using FrameWork.Video;
-using FrameWork.UI.Video.Input.Network.SizeFormat;
-using static FrameWork.UI.Video.Constants.VideoLineEnum;
-using Framework.UI.Video.Network.Input;
 using System.Linq;
-using FrameWork.UI.Video;
-using FrameWork.UI.Video.Network;
-using Components.UI.Styles.FilterBox;
-using FrameWork.UI.Controls.Abstractions;
-using FrameWork.UI.Video.VirtualInputAsset;
-using Framework.UI.Video.Constants;
-using Framework.Utilities.Processing.Md;
-using FrameWork.UI.Output;
-using Components.UI.Switcher.Utility;
-using Components.UI.Controls.Helpers;
 using Components.UI.Switcher.Interfaces;
-using FrameWork.UI.Video.Output;
-using Components.UI.DDR.Interfaces.Constants;
-using FrameWork.UI.Audio;
-using Framework.UI.Audio.Output;
-using Framework.UI.Audio.Input.Network;
-using Framework.UI.Audio.Network.Interfaces;
-using Framework.UI.Audio.Output.Network;
 using Components.UI.AudioMixer;
-using Framework.UI.Video.Output.Network;
 using Framework.UI.Video;
-using Framework.Utilities;
-using FrameWork.Processing.Routing;
 using FrameWork.Win32Utilities;
 
 namespace Modules.UI
@@ -77,18 +37,17 @@ namespace Modules.UI
         #endregion
 
         /// <summary>
-        /// The A/C bank is the starting bank until a surface selects another.
+        /// Set when a surface selects its bank.
         /// </summary>
-        private SurfaceBank _surfBank = SurfaceBank.AC_Bank_Old;
+        private SurfaceBank _surfBank;
 
         /// <summary>
-        /// Each surface is built from its Gemini control type value. Only these four types are
-        /// created here.
+        /// The Gemini surfaces, built when the surface mappings are loaded.
         /// </summary>
-        private GeminiSurface gemini26 = new GeminiSurface((int)(GeminiControlType.GEMINI26));
-        private GeminiSurface gemini23 = new GeminiSurface((int)(GeminiControlType.GEMINI23));
-        private GeminiSurface gemini = new GeminiSurface((int)(GeminiControlType.GEMINI24));
-        private GeminiSurface geminijr = new GeminiSurface((int)(GeminiControlType.GEMINIJR));
+        private GeminiSurface gemini26;
+        private GeminiSurface gemini23;
+        private GeminiSurface gemini;
+        private GeminiSurface geminijr;
         public static bool GeminiConnected = false;
         private static string[] _stripes_prefix = { "strip1", "strip2", "strip3", "strip4" };
         private static string _ac_layer_select_suffix = "_select_rowtoggle_ac_delegate_flags";
