@@ -98,7 +98,7 @@ namespace Modules.UI.OutputConfig
         /// Builds the allowed signal formats and the audio names from the current session
         /// properties. IsLoading stays true until the caller clears it.
         /// </summary>
-        public OutputConfigRow(int index, IEnumerable<Source> sourcesList, int[] followSourceIndecies, IEnumerable<ConnectionFormat> formats, IEnumerable<string> signalTypes, IConfiguresAudioOutputs audioOutputMgr, Framework.UI.Video.Network.Output.Output netOutput, bool isMain, int? physicalIndex, int? netIndex, int? outputIndex, int? hdmiIndex)
+        public OutputConfigRow(int index, IEnumerable<Source> sourcesList, int[] followSourceIndecies, IEnumerable<ConnectionFormat> formats, IEnumerable<string> signalTypes, IConfiguresAudioOutputs audioOutputMgr, Framework.UI.Video.Network.Output.Output netOutput, bool isMain = false, int? physicalIndex = null, int? netIndex = null, int? outputIndex = null, int? hdmiIndex = null)
         {
             IsLoading = true;
             RowIndex = index;
@@ -183,8 +183,8 @@ namespace Modules.UI.OutputConfig
 
             // init audio source controls
             List<string> audioNames = new List<string>();
-            // StreamingIndex is never set before this point in the constructor, so IP inputs are
-            // added whenever an audio manager is present.
+            // StreamingIndex is set after the constructor (initializer); its setter then drops
+            // the IP inputs again.
             bool isStreamingOutput = StreamingIndex != null;
             audioNames.Add("master");
             // Order is master, then aux1..auxN, then input1..inputN. AudioSourceIndex indexes this
@@ -263,7 +263,17 @@ namespace Modules.UI.OutputConfig
         public XElement OutputXelement { get; internal set; }
         public int? HDMIIndex { get; set; }
         public int? CaseDisplayIndex { get; set; }
-        public int? StreamingIndex { get; set; }
+        private int? _StreamingIndex;
+        public int? StreamingIndex
+        {
+            get { return _StreamingIndex; }
+            set
+            {
+                _StreamingIndex = value;
+                if (value != null)
+                    AudioNames = AudioNames.Where(name => !name.StartsWith("input")).ToArray();
+            }
+        }
 
         public bool HasVideo { get; set; }
         public bool HasAudio { get; set; }
