@@ -14,10 +14,8 @@ using System.IO;
 using Framework.UI;
 using Processing.QuickTime.CLR;
 using FrameWork.Win32Utilities;
-using BrivaVik.Macros;
 using Components.UI.Controls;
 using Framework.UI.Video.Events;
-using Framework.UI.Video.Helpers;
 using ShortcutType = Components.UI.Config.DirectoryProperties.ShortcutType;
 
 namespace Components.UI.DDR.Models

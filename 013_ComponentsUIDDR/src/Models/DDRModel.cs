@@ -22,15 +22,14 @@ using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Shortcuts;
 using Components.UI.Switcher;
-using Components.UI.Switcher.External;
 using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.VideoControls;
 using FrameWork.Communication3.CLR;
 using Framework.UI;
-using Framework.UI.AlternateStreams;
 using Framework.UI.Video;
 using Framework.UI.Video.DataLink;
 using Framework.UI.Video.Playback;
+using Framework.Publishing;
 using Framework.UI.Video.Switcher.Thumbnail;
 using static FrameWork.Data.DDR.all_ddrs.Types.ddr_type.Types.preset_type.Types;
 using API;
@@ -1295,7 +1294,7 @@ namespace Components.UI.DDR.Models
             }
         }
 
-        internal Tally TallyObject { get; set; }
+        internal Framework.UI.Video.Network.Tally TallyObject { get; set; }
 
         public class ClipsAddedEventArgs : EventArgs
         {

@@ -1,6 +1,6 @@
 using System;
 
-namespace Components.UI.AudioMixer
+namespace Components.UI.Config
 {
   using FrameWork.Data.AudioMixer;
 
