@@ -15,6 +15,7 @@ using Framework.UI;
 using Processing.QuickTime.CLR;
 using FrameWork.Win32Utilities;
 using Components.UI.Controls;
+using Components.UI.VideoControls;
 using Framework.UI.Video.Events;
 using ShortcutType = Components.UI.Config.DirectoryProperties.ShortcutType;
 

@@ -1,6 +1,6 @@
 using System;
 
-namespace Components.UI.Config
+namespace Components.UI.AudioMixer
 {
   using FrameWork.Data.AudioMixer;
 
