@@ -1,0 +1,87 @@
+using Framework.UI.Video.Events;
+using System.Collections.Generic;
+
+namespace Framework.UI.Video
+{
+	/// <summary>
+	/// One switcher input (a physical one, or a simulated one such as a DDR's) with its processing
+	/// modules.
+	/// </summary>
+	public class PhysicalInput : ViewModel, IInput
+	{
+		private bool _premultipliedAlpha;
+		private bool _generateAlpha;
+		private int _videoFromSource = -1;
+		private bool _areAnyTallyEventsEnabled;
+		private bool _hotspotsEnabled;
+
+		public PhysicalInput(RootViewModel owner, ViewModel parent)
+			: base(owner, parent)
+		{
+			Matte = new Matte(owner, this);
+			Procamp = new Procamp(owner, this);
+			Crop = new InputModule(owner, this);
+			ObjectTracking = new InputModule(owner, this);
+			Transform = new Transform(owner, this);
+			InputTallyMacrosS = new Dictionary<string, InputTallyMacro>();
+		}
+
+		public Matte Matte { get; private set; }
+
+		public Procamp Procamp { get; private set; }
+
+		public InputModule Crop { get; private set; }
+
+		public InputModule ObjectTracking { get; private set; }
+
+		public Transform Transform { get; private set; }
+
+		public Dictionary<string, InputTallyMacro> InputTallyMacrosS { get; private set; }
+
+		[VmBinding]
+		public bool PremultipliedAlpha
+		{
+			get { return _premultipliedAlpha; }
+			set { if (value != _premultipliedAlpha) { _premultipliedAlpha = value; NotifyPropertyChanged("PremultipliedAlpha"); } }
+		}
+
+		[VmBinding]
+		public bool GenerateAlpha
+		{
+			get { return _generateAlpha; }
+			set { if (value != _generateAlpha) { _generateAlpha = value; NotifyPropertyChanged("GenerateAlpha"); } }
+		}
+
+		/// <summary>
+		/// The source whose video this input takes; -1 for its own.
+		/// </summary>
+		[VmBinding]
+		public int VideoFromSource
+		{
+			get { return _videoFromSource; }
+			set { if (value != _videoFromSource) { _videoFromSource = value; NotifyPropertyChanged("VideoFromSource"); } }
+		}
+
+		public bool AreAnyTallyEventsEnabled
+		{
+			get { return _areAnyTallyEventsEnabled; }
+			set { if (value != _areAnyTallyEventsEnabled) { _areAnyTallyEventsEnabled = value; NotifyPropertyChanged("AreAnyTallyEventsEnabled"); } }
+		}
+
+		public bool HotspotsEnabled
+		{
+			get { return _hotspotsEnabled; }
+			set { if (value != _hotspotsEnabled) { _hotspotsEnabled = value; NotifyPropertyChanged("HotspotsEnabled"); } }
+		}
+	}
+
+	/// <summary>
+	/// The simulated input a DDR feeds into the switcher.
+	/// </summary>
+	public class DdrSimulatedInput : PhysicalInput
+	{
+		public DdrSimulatedInput(RootViewModel owner, ViewModel parent)
+			: base(owner, parent)
+		{ }
+	}
+}
