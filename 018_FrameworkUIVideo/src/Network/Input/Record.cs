@@ -1,0 +1,17 @@
+using Framework.UI.Video.Network.Output;
+
+namespace Framework.UI.Video.Network.Input
+{
+	/// <summary>
+	/// The record feedback of the network input recorders, one per network input.
+	/// </summary>
+	public class Record : RootViewModel
+	{
+		private readonly ThreadSafeObservableCollection<RecordFeedback> _recorders = new ThreadSafeObservableCollection<RecordFeedback>();
+
+		public ThreadSafeObservableCollection<RecordFeedback> Recorders
+		{
+			get { return _recorders; }
+		}
+	}
+}
