@@ -48,6 +48,8 @@ namespace Framework.UI.Video.Switcher.Thumbnail
 			video_source_physical = 5,
 			video_source_simulated = 6,
 			video_source_simulated_clean = 9,
+			/// <summary>A switcher input, numbered as the switcher numbers its inputs.</summary>
+			Tch = 10,
 		}
 
 		private VideoSourceType _videoType;
