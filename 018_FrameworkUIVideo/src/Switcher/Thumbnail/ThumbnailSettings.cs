@@ -48,8 +48,13 @@ namespace Framework.UI.Video.Switcher.Thumbnail
 			video_source_physical = 5,
 			video_source_simulated = 6,
 			video_source_simulated_clean = 9,
-			/// <summary>A switcher input, numbered as the switcher numbers its inputs.</summary>
-			Tch = 10,
+			// Names other parts use for the values above.
+			Program = video_source_output,
+			CleanOut = video_source_clean,
+			Preview = video_source_preview,
+			Input = video_source_physical,
+			Column = video_source_simulated,
+			Tch = video_source_simulated,
 		}
 
 		private VideoSourceType _videoType;
