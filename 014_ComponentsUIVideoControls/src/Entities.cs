@@ -18,7 +18,10 @@ namespace Components.UI.VideoControls
         NDI_7,
         NDI_8,
         NDI_9,
-        Count
+        Count,
+        // Names other parts use: the last input slot, and no input found.
+        InLast = NDI_9,
+        Ext_NotFound = None
     }
     public enum TeeInID_Audio
     {
@@ -32,7 +35,8 @@ namespace Components.UI.VideoControls
         NDI_7,
         NDI_8,
         NDI_9,
-        Count
+        Count,
+        InLast = NDI_9
     }
     /// <summary>
     /// Count here is 17: nine Swit slots then eight ExtHWOut slots, so a new entry must go before
