@@ -811,7 +811,7 @@ namespace Components.UI.Switcher
             this.Comment = "";
         }
 
-        public ICommand ResetCommand
+        public System.Windows.Input.ICommand ResetCommand
         {
             get
             {

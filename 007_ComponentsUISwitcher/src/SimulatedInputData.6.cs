@@ -8,7 +8,6 @@ using Components.UI.Controls;
 
 
 using System.Xml.Serialization;
-using Bank = Components.UI.Switcher.Bank;
 
 namespace Components.UI.Switcher
 {

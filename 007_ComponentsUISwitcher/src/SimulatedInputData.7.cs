@@ -11,12 +11,8 @@ using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Windows;
-using AC = Components.UI.Controls.ArtificialConstants;
 using CU = Components.UI.Controls.ControlsHelper;
 using FW = Framework.UI;
-using VLT = Framework.UI.Video.ModeTools;
-using WF = Framework.UI.WindowsForms;
-using ServiceChannel = Components.UI.Controls.ServiceChannel;
 #if ENABLE_SWITCHER_LOGS
 using SWD = Components.UI.Switcher.DebugUtilities;
 #endif

@@ -21,12 +21,9 @@ namespace Components.UI.Switcher {
 	using Components.UI.Switcher.Models;
 
 
-	using Results = global::VideoSwitcher.Results;
-	using CompleteStatus = global::VideoSwitcher.CompleteStatus;
 	using Components.UI.Shortcuts;
 	using Components.UI.Switcher.Interfaces.Views;
 	using Framework.UI.Localization;
-	using Button = Components.UI.Switcher.Models.Button;
 	using Components.UI.Switcher.Entities;
 	
 	public sealed partial class SwitcherViewModel : ViewModelBase,ISwitcherViewModel {

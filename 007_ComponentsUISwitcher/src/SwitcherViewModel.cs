@@ -1,4 +1,5 @@
 using Components.UI.Services.Interfaces;
+using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Switcher.Interfaces;
 using Components.UI.Switcher.Interfaces.Models;
