@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using Components.UI.Switcher;
 using Components.UI.Switcher.SimulatedInputNS;
 using Xunit;
 
@@ -53,6 +54,21 @@ namespace FrontEnd.Tests
             Assert.Equal(3, main.overlay.Count);
             Assert.Equal("black", main.overlay[2].source);
             Assert.Equal(2, main.overlay[2].z_order_position);
+        }
+
+        // Inputs: the button order keeps each page's ids in document order; a slot with no id
+        // still takes a button place, and the first page's size sets the buttons per page.
+        [Fact]
+        public void ButtonOrderIsPerPageAndBlankSlotsCount()
+        {
+            var cfg = XElement.Parse("<order number_of_pages='2'><page><column id='cam1'/><column/><column id='black'/></page><page><column id='ddr1'/></page></order>");
+
+            InputConfiguration.SetupInputSwitcherBtnOrder(cfg);
+
+            Assert.Equal(2, SwitcherInputs.NumberOfPages);
+            Assert.Equal(3, SwitcherInputs.NumberOfButtonsPerPages);
+            Assert.Equal(new[] { "cam1", "black" }, SwitcherInputs.ListOfInputSwitcherBtnOrder[0]);
+            Assert.Equal(new[] { "ddr1" }, SwitcherInputs.ListOfInputSwitcherBtnOrder[1]);
         }
     }
 }
