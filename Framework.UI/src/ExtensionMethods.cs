@@ -17,5 +17,11 @@ namespace Framework.UI
         {
             return Path.GetFileNameWithoutExtension(path);
         }
+
+        /// <summary>True for a non-blank path with no character a path cannot hold.</summary>
+        public static bool IsFilePathValid(this string path)
+        {
+            return !string.IsNullOrWhiteSpace(path) && path.IndexOfAny(Path.GetInvalidPathChars()) < 0;
+        }
     }
 }
