@@ -27,6 +27,7 @@ namespace Components.UI.Ext
         int NumOverlayInputs { get; }
         Framework.UI.Video.Network.Output.Configuration NetworkOutputConfiguration { get; }
         CombInputSettings SwitcherInputSettings { get; }
+        SystemData SystemData { get; }
         int GetNumTotalIOChannels();
     }
 

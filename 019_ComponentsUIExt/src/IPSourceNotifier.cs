@@ -183,7 +183,7 @@ namespace Components.UI.Ext
             if (!InputRedundancy)
                 return;
 
-            if (input.ModelType != InputSource.InputModelTypes.External)
+            if (input.ModelType != ExternalInputSourceController.ExtInModelType.Video)
                 return;
 
             if (input.SwitcherIn < 0)
