@@ -961,7 +961,7 @@ namespace Components.UI.RemoteCapture
         {
             //Get all media sources
             List<ExternalSourceModel> mediaSources = extSources.Where(x =>
-            x != null && x.InputSourceType == InputSourceType.Media && !x.IsFollow).ToList();
+            x != null && x.InputSourceType == InputSourceType.MediaSource && !x.IsFollow).ToList();
 
             // The cleanup runs only while there are more than four media sources that do not
             // follow. It removes at most one entry per call: the first listed media source, and
@@ -1025,39 +1025,39 @@ namespace Components.UI.RemoteCapture
 
             switch (type)
             {
-                case InputSourceType.HDSDI:
+                case InputSourceType.ExtSource:
                     {
-                        currentSource.ComboFormatType = ComboFormatType.HDSDI;
+                        currentSource.ComboFormatType = ComboFormatType.ExtFormatType;
                         break;
                     }
 
-                case InputSourceType.NDI:
+                case InputSourceType.NDISource:
                     {
                         NDISourceModel ndiSource = extInputSrcController.CurrentExternalSource as NDISourceModel;
-                        ndiSource.ComboFormatType = ndiSource.Type == ExternalSourceModel.TypeEnum.HW ? ComboFormatType.NDIHW : ComboFormatType.NDINDI;
+                        ndiSource.ComboFormatType = ndiSource.Type == ExternalSourceModel.TypeEnum.Hardware ? ComboFormatType.HWFormatType : ComboFormatType.NDIType;
                         break;
                     }
 
-                case InputSourceType.Media:
+                case InputSourceType.MediaSource:
                     {
-                        currentSource.ComboFormatType = ComboFormatType.Media;
+                        currentSource.ComboFormatType = ComboFormatType.MediaType;
                         break;
                     }
 
-                case InputSourceType.Follow:
+                case InputSourceType.FollowSource:
                     {
                         FollowInputModel followInput = currentSource as FollowInputModel;
-                        if (followInput.InputSourceType == InputSourceType.HDSDI)
+                        if (followInput.InputSourceType == InputSourceType.ExtSource)
                         {
-                            followInput.ComboFormatType = ComboFormatType.HDSDI;
+                            followInput.ComboFormatType = ComboFormatType.ExtFormatType;
                         }
-                        else if (followInput.InputSourceType == InputSourceType.Media)
+                        else if (followInput.InputSourceType == InputSourceType.MediaSource)
                         {
-                            followInput.ComboFormatType = ComboFormatType.Media;
+                            followInput.ComboFormatType = ComboFormatType.MediaType;
                         }
-                        else if (followInput.InputSourceType == InputSourceType.NDI)
+                        else if (followInput.InputSourceType == InputSourceType.NDISource)
                         {
-                            followInput.ComboFormatType = followInput.Type == ExternalSourceModel.TypeEnum.HW ? ComboFormatType.NDIHW : ComboFormatType.NDINDI;
+                            followInput.ComboFormatType = followInput.Type == ExternalSourceModel.TypeEnum.Hardware ? ComboFormatType.HWFormatType : ComboFormatType.NDIType;
                         }
                         break;
                     }
@@ -1080,9 +1080,9 @@ namespace Components.UI.RemoteCapture
 
             switch (type)
             {
-                case InputSourceType.HDSDI:
+                case InputSourceType.ExtSource:
                     {
-                        currentSource.ComboFormatType = ComboFormatType.HDSDI;
+                        currentSource.ComboFormatType = ComboFormatType.ExtFormatType;
                         break;
                     }
 
@@ -1092,12 +1092,12 @@ namespace Components.UI.RemoteCapture
                         break;
                     }
 
-                case InputSourceType.Follow:
+                case InputSourceType.FollowSource:
                     {
                         FollowInputModel followInput = currentSource as FollowInputModel;
-                        if (followInput.InputSourceType == InputSourceType.HDSDI)
+                        if (followInput.InputSourceType == InputSourceType.ExtSource)
                         {
-                            followInput.ComboFormatType = ComboFormatType.HDSDI;
+                            followInput.ComboFormatType = ComboFormatType.ExtFormatType;
                         }
                         else if (followInput.InputSourceType == InputSourceType.None)
                         {
@@ -1565,7 +1565,7 @@ namespace Components.UI.RemoteCapture
                 if (extInputSrcController == null)
                     return;
 
-                var list = extInputSrcController.GetHWSourceList(InputSourceType.NDI, ExternalSourceModel.TypeEnum.HW).ToArray();
+                var list = extInputSrcController.GetHWSourceList(InputSourceType.NDISource, ExternalSourceModel.TypeEnum.Hardware).ToArray();
                 if (list != null && list.Length > inputNum && !string.IsNullOrEmpty(displayName) && !String.IsNullOrEmpty(InputTypeData))
                 {
                     // The hardware NDI entry at this input's position is renamed to "<display
@@ -2099,8 +2099,8 @@ namespace Components.UI.RemoteCapture
                     // A network NDI source is grabbed from its own URL and name. A hardware NDI
                     // source, a local input or a media file is grabbed from this machine's network
                     // output on its port instead.
-                    ip = ndiSource.Type == ExternalSourceModel.TypeEnum.NDI ? ndiSource.URL : "127.0.0.1:" + output.PortNum;
-                    netId = ndiSource.Type == ExternalSourceModel.TypeEnum.NDI ? ndiSource.Name : output.Name;
+                    ip = ndiSource.Type == ExternalSourceModel.TypeEnum.Network ? ndiSource.URL : "127.0.0.1:" + output.PortNum;
+                    netId = ndiSource.Type == ExternalSourceModel.TypeEnum.Network ? ndiSource.Name : output.Name;
                 }
                 else if (extInputVideoSource.GetType() == typeof(ExternalInputModel) || extInputVideoSource.GetType() == typeof(MediaFileModel))
                 {

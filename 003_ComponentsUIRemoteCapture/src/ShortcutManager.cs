@@ -230,8 +230,8 @@ namespace Components.UI.RemoteCapture
                     NDISourceModel mdl = (externalSource as NDISourceModel);
                     // URL-type NDI sources are grabbed from their own address. Everything else
                     // goes through the local output port.
-                    url = mdl.Type == NDISourceModel.TypeEnum.URL ? mdl.URL : $"127.0.0.1:{output.PortNum}";
-                    fileName = mdl.Type == NDISourceModel.TypeEnum.URL ? mdl.Name : output.Name;
+                    url = mdl.Type == NDISourceModel.TypeEnum.Network ? mdl.URL : $"127.0.0.1:{output.PortNum}";
+                    fileName = mdl.Type == NDISourceModel.TypeEnum.Network ? mdl.Name : output.Name;
                 }
                 else if (externalSource.GetType() == typeof(ExternalInputModel))
                 {

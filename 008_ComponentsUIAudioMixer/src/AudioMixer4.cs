@@ -1269,7 +1269,7 @@ namespace Components.UI.AudioMixer
 		private bool VoiceOverCheck(object sender)
 		{
 			ExternalInputSourceController externalInputSourceController = sender as ExternalInputSourceController;
-			return externalInputSourceController != null && externalInputSourceController.ModelType == ExternalInputSourceController.ExtInModelType.External && (externalInputSourceController.GetSelectedSourceType() == InputSourceType.VOID_VOIP || (externalInputSourceController.CurrentExternalSource is FollowInputModel && (externalInputSourceController.CurrentExternalSource as FollowInputModel).InputSourceType == InputSourceType.VOID_VOIP));
+			return externalInputSourceController != null && externalInputSourceController.ModelType == ExternalInputSourceController.ExtInModelType.Audio && (externalInputSourceController.GetSelectedSourceType() == InputSourceType.VOID_VOIP || (externalInputSourceController.CurrentExternalSource is FollowInputModel && (externalInputSourceController.CurrentExternalSource as FollowInputModel).InputSourceType == InputSourceType.VOID_VOIP));
 		}
 
 		private int GetSkypeIndex(ExternalInputSourceController extSourceController)
