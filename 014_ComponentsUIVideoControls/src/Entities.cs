@@ -8,8 +8,6 @@ namespace Components.UI.VideoControls
     /// </summary>
     public enum TeeInID_Video
     {
-        InLast = -3,
-        Ext_NotFound = -2,
         None = -1,
         NDI_1 = 0,
         NDI_2,
@@ -27,7 +25,6 @@ namespace Components.UI.VideoControls
     }
     public enum TeeInID_Audio
     {
-        InLast = -3,
         None = -1,
         NDI_1 = 0,
         NDI_2,
