@@ -44,13 +44,13 @@ namespace Components.UI.Ext
             hevc = 0x43564548
         }
 
-        protected static Configuration _LauncherConfiguration = null;
+        protected static Framework.UI.Video.Launcher.Configuration _LauncherConfiguration = null;
 
         static NDIRecorder()
         {
             if (_LauncherConfiguration == null)
             {
-                _LauncherConfiguration = new Configuration("Launcher.configuration");
+                _LauncherConfiguration = new Framework.UI.Video.Launcher.Configuration("Launcher.configuration");
             }
         }
 
