@@ -10,7 +10,7 @@ using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Switcher;
 using Framework.UI.Video;
-using Framework.UI.Video.Launcher;
+using Framework.Publishing;
 using Framework.UI.Video.Network.Input;
 using Framework.UI.Video.Network.Output;
 
