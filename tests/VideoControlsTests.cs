@@ -4,6 +4,7 @@ using System.Xml.Linq;
 using Components.UI.CG;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.PresetDock;
+using Components.UI.VideoControls.Entities;
 using FrameWork.Data.AudioMixer;
 using Xunit;
 
@@ -61,6 +62,33 @@ namespace FrontEnd.Tests
                 Assert.Equal("exit", inbox.Got.Name.LocalName);
                 Assert.Equal(1, inbox.Count);
             }
+        }
+
+        [Fact]
+        public void TeeConfigMapsIndexesAndRejectsThoseBeyondTheSlots()
+        {
+            var teeConfig = new TeeConfig();
+            Assert.Equal(TeeOutID_Video.ExtHWOut1, teeConfig.IndexToVidOutID_ExtOut(0));
+            Assert.Equal(TeeOutID_Video.None, teeConfig.IndexToVidOutID_ExtOut(8));
+            Assert.Equal(TeeInID_Video.NDI_9, teeConfig.IndexToVidInID_NDI(8));
+            Assert.Equal(TeeInID_Video.Ext_NotFound, teeConfig.IndexToVidInID_NDI(9));
+        }
+
+        [Fact]
+        public void SnapshotReplyReachesItsCallbackOnce()
+        {
+            var manager = new TeeManager("tests:tee_reply");
+            int calls = 0;
+            string path = null, error = null;
+            object data = null;
+            manager.TakeSnapshot(new TeeSource(TeeSourceType.input, 2), "a.jpg", null, null, false, true,
+                (p, w, e, d) => { calls++; path = p; error = e; data = d; }, "mine");
+            manager.ReceiveXml(new XElement("snapshot", new XAttribute("id", 1), new XAttribute("path", "a.jpg"), new XAttribute("error", "")));
+            manager.ReceiveXml(new XElement("snapshot", new XAttribute("id", 1), new XAttribute("path", "b.jpg")));
+            Assert.Equal(1, calls);
+            Assert.Equal("a.jpg", path);
+            Assert.Equal("", error);
+            Assert.Equal("mine", data);
         }
     }
 }

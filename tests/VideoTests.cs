@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Components.UI.Shortcuts;
 using Framework.UI.Video;
 using Framework.UI.Video.DataLink;
@@ -113,6 +114,48 @@ namespace FrontEnd.Tests
 
             dataLink.RemoveKey(key);
             Assert.Equal("Hi !", dataLink.GetFinalString("Hi %" + key + "%!"));
+        }
+
+        [Fact]
+        public void CombInputSettingsMakesInputsOfTheAskedTypeWhereAsked()
+        {
+            var settings = new CombInputSettings("Switcher.input_settings." + Guid.NewGuid(), "Switcher.input_settings.UI");
+            settings.AddDefaultItemToList("SimulatedInputs");
+            var ddr = settings.InsertDefaultItemToList(0, "SimulatedInputs", typeof(DdrSimulatedInput));
+            Assert.Same(ddr, settings.SimulatedInputs[0]);
+            Assert.IsType<DdrSimulatedInput>(ddr);
+            Assert.Equal(-1, settings.SimulatedInputs[1].VideoFromSource);
+            Assert.False(settings.RemoveFromList(2, "SimulatedInputs"));
+            Assert.True(settings.RemoveFromList(0, "SimulatedInputs"));
+            Assert.IsNotType<DdrSimulatedInput>(settings.SimulatedInputs[0]);
+        }
+
+        [Fact]
+        public void TallyMacroReportsOnlyRealChanges()
+        {
+            var macro = new Framework.UI.Video.Events.InputTallyMacro();
+            int changes = 0;
+            macro.InputTallyMacroChanged += (s, e) => changes++;
+            macro.IsEnabled = true;
+            macro.IsEnabled = true;
+            macro.SelectedOnEvent = "m1";
+            Assert.Equal(2, changes);
+        }
+
+        [Fact]
+        public void EqBandsGoToTheEngineNumberedFromZero()
+        {
+            var eq = new Framework.UI.Video.AudioMixer.Eq(null, null);
+            int changes = 0;
+            eq.EqChanged += (s, e) => changes++;
+            eq.AddDefaultItemToList("Bands");
+            eq.AddDefaultItemToList("Bands");
+            eq.Bands[1] = 0.5f;
+            var bands = eq.GetXmlElements().ToList();
+            Assert.Equal(3, changes);
+            Assert.Equal("1", (string)bands[1].Attribute("no"));
+            Assert.Equal("0.5", (string)bands[1].Attribute("gain"));
+            Assert.Equal("1", (string)bands[0].Attribute("gain"));
         }
     }
 }

@@ -29,10 +29,12 @@ namespace Components.UI.VideoControls
         private readonly Dictionary<Tuple<TeeSourceType, int>, int> _latencies = new Dictionary<Tuple<TeeSourceType, int>, int>();
         private readonly Dictionary<int, Tuple<Action<string, string, string, object>, object>> _snapshots = new Dictionary<int, Tuple<Action<string, string, string, object>, object>>();
         private readonly XmlCommunicationServer _server;
+        private readonly string _replyEndpoint;
         private int _nextSnapshotId;
 
         public TeeManager(string replyEndpoint)
         {
+            _replyEndpoint = replyEndpoint;
             _server = new XmlCommunicationServer(this, replyEndpoint);
             if (_startMappings != null)
                 LoadMappings(_startMappings);
@@ -148,7 +150,7 @@ namespace Components.UI.VideoControls
             int id = Interlocked.Increment(ref _nextSnapshotId);
             lock (_lock)
                 _snapshots[id] = Tuple.Create(callback, data);
-            var elem = new XElement("snapshot", new XAttribute("id", id), new XAttribute("reply", ReplyEndpoint), source,
+            var elem = new XElement("snapshot", new XAttribute("id", id), new XAttribute("reply", _replyEndpoint), source,
                 new XAttribute("index", index), new XAttribute("path", path ?? string.Empty),
                 new XAttribute("high_def", highDef), new XAttribute("include_audio", includeAudio));
             if (thumbnailPath != null)
