@@ -505,6 +505,11 @@ namespace Framework.UI.Video.Switcher.DisplaySettings
             None,
             Input,
             Output,
+            // The slider of embedded audio that is converted; ISO and FALSE are the names the
+            // preview uses for Input and None.
+            CONVERSION,
+            ISO = Input,
+            FALSE = None,
         }
 
         public bool HasRolloverGear
