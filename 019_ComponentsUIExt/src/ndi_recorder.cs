@@ -10,7 +10,7 @@ using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Switcher;
 using Framework.UI.Video;
-using Framework.UI.Video.Launcher;
+using Framework.Publishing;
 using Framework.UI.Video.Network.Input;
 using Framework.UI.Video.Network.Output;
 
@@ -44,13 +44,13 @@ namespace Components.UI.Ext
             hevc = 0x43564548
         }
 
-        protected static Configuration _LauncherConfiguration = null;
+        protected static Framework.UI.Video.Launcher.Configuration _LauncherConfiguration = null;
 
         static NDIRecorder()
         {
             if (_LauncherConfiguration == null)
             {
-                _LauncherConfiguration = new Configuration("Launcher.configuration");
+                _LauncherConfiguration = new Framework.UI.Video.Launcher.Configuration("Launcher.configuration");
             }
         }
 
