@@ -70,5 +70,23 @@ namespace FrontEnd.Tests
             Assert.Equal(new[] { "cam1", "black" }, SwitcherInputs.ListOfInputSwitcherBtnOrder[0]);
             Assert.Equal(new[] { "ddr1" }, SwitcherInputs.ListOfInputSwitcherBtnOrder[1]);
         }
+
+        // Comp bins: clearing a slot empties it and tells listeners "Clear" (the M/E then deletes
+        // the slot's memory preset); a rename is heard as "Alias".
+        [Fact]
+        public void ClearingACompSlotEmptiesItAndIsHeard()
+        {
+            var slot = new CompDataItem("switcher") { Index = 3, Filename = "comp.xml", ThumbnailFile = "comp.png", Status = CompDataItem.CompItemStatus.New };
+            var heard = new List<string>();
+            slot.PropertyChanged += (s, e) => heard.Add(e.PropertyName);
+
+            slot.Alias = "Wide";
+            slot.Clear();
+
+            Assert.Equal(string.Empty, slot.Filename);
+            Assert.Equal(CompDataItem.CompItemStatus.Empty, slot.Status);
+            Assert.Equal("Alias", heard.First());
+            Assert.Equal("Clear", heard.Last());
+        }
     }
 }

@@ -1,5 +1,6 @@
 using Framework.UI.Commands;
 using Framework.UI;
+using Components.UI.LiveSetControls;
 using NeoSmart.AsyncLock;
 using AsyncAutoResetEvent = Nito.AsyncEx.AsyncAutoResetEvent;
 using System.Collections.Concurrent;
