@@ -1,4 +1,5 @@
 using Components.UI.Config;
+using Components.UI.LiveSetControls;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Services.Views;

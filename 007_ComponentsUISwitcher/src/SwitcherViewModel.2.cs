@@ -25,7 +25,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
-using static Components.UI.Services.Services.ShortcutService;
 
 namespace Components.UI.Switcher {
     /// <summary>

@@ -23,7 +23,6 @@ using NeoSmart.AsyncLock;
 using System.Security.Policy;
 using Components.UI.VideoControls;
 using Color = System.Windows.Media.Color;
-using static Framework.UI.EntityObservableEvents;
 using System.Runtime.InteropServices;
 using Components.UI.CG;
 

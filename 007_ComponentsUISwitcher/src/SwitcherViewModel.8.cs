@@ -24,6 +24,7 @@ using Components.UI.Controls.Utilities;
 using System.Drawing.Imaging;
 using Components.UI.Services;
 using Components.UI.Switcher.Entities;
+using Components.UI.LiveSetControls;
 using Components.UI.FileBrowsers;
 
 namespace Components.UI.Switcher
