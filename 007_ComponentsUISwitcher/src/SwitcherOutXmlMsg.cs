@@ -17,7 +17,7 @@ namespace Components.UI.Switcher
         private static int ms_openBlocks;
         private static bool ms_minXmlIgnored;
 
-        /// <summary>Playback entries for inputs outside the M/E states (frame buffers), keyed by input number.</summary>
+        /// <summary>Playback changes for inputs outside the M/E states (frame buffers), keyed by input number, until sent.</summary>
         private readonly Dictionary<int, XElement> m_physicalInputs = new Dictionary<int, XElement>();
 
         public static SwitcherOutXmlMsg Instance { get; } = new SwitcherOutXmlMsg();
@@ -122,7 +122,12 @@ namespace Components.UI.Switcher
             XElement msg = main?.GetChanges(type, _switcherUpd) ?? new XElement(_switcherUpd);
             List<XElement> inputs;
             lock (m_physicalInputs)
+            {
                 inputs = m_physicalInputs.Values.Select(xe => new XElement(xe)).ToList();
+                // A playback change goes out once; the full state resends what is held.
+                if (type == SimulatedInputData.XmlType.ChangesOnly)
+                    m_physicalInputs.Clear();
+            }
             inputs.AddRange(all.Where(sid => !sid.bIsMain).Select(sid => sid.GetChanges(type)).Where(xe => xe != null).Select(xe => new XElement(xe)));
 
             if (!always && inputs.Count == 0 && !msg.HasAttributes && !msg.HasElements)
