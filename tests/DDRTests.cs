@@ -32,7 +32,7 @@ public class DDRTests
             .SetAutoPlayInTransitionType(preset_type.Types.autoplay_transition_type_enum.Transition);
         using (var state = new StateData<all_ddrs.Builder>("DDR.all_ddrs", all_ddrs.CreateBuilder()))
         {
-            state.GetData().AddDdrs(all_ddrs.Types.ddr_type.CreateBuilder().AddPresets(preset).AddPresets(preset_type.CreateBuilder()));
+            state.GetData().Clear().AddDdrs(all_ddrs.Types.ddr_type.CreateBuilder().AddPresets(preset).AddPresets(preset_type.CreateBuilder()));
             Assert.True(state.ChangedAndSync());
         }
 
