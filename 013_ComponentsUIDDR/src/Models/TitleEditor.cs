@@ -9,7 +9,7 @@ namespace Components.UI.DDR.Models
     /// Opens the program's title editor on a title clip (.cgxml2) of a player. The main window
     /// handles Commands.TitleEditOpen with this editor and the clip as its parameter.
     /// </summary>
-    public class TitleEditor
+    public class TitleEditor : ITitleHost
     {
         private readonly DDRModel _ddr;
         private readonly string _shortcutsPrefix;
