@@ -24,6 +24,11 @@ namespace Components.UI.Switcher.Interfaces.Views
         ITBar TBar { get; }
     }
 
+    /// <summary>A pane that hosts virtual inputs a switcher pane can use.</summary>
+    public interface IVirtualInputsContainer
+    {
+    }
+
     /// <summary>The fade-to-black panel.</summary>
     public interface IFTB
     {
