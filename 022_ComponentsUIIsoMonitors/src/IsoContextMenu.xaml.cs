@@ -211,7 +211,7 @@ namespace Components.UI.IsoMonitors
         private List<MenuItem> ImageMenuItems;
         private List<MenuItem> ScopesMenuItems;
 
-        public ScopesWindow CurrentScopesWindow { get; set; }
+        public Scope CurrentScopesWindow { get; set; }
 
         /// <summary>
         /// The index counts monitor items first, then image items, then the clock. It returns -1

@@ -2893,7 +2893,7 @@ namespace Components.UI.IsoMonitors
         {
             NetUtilities.InvokeIfNecessary(() =>
             {
-                ScopesWindow window = sender as ScopesWindow;
+                Scope window = sender as Scope;
                 // Events from the other scope window are ignored. Only the window currently shown
                 // updates the slider.
                 if (window == null || window != CurrentScopesWindow)
@@ -2937,7 +2937,7 @@ namespace Components.UI.IsoMonitors
             }
         }
 
-        private ScopesWindow CurrentScopesWindow
+        private Scope CurrentScopesWindow
         {
             get
             {
