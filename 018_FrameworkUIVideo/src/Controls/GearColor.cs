@@ -59,25 +59,6 @@ namespace FrameWork.Components.UI.Controls
 			}
 		}
 
-		/// <summary>
-		/// The colour as a WPF colour; setting it sets red, green and blue.
-		/// </summary>
-		public System.Windows.Media.Color NetColor
-		{
-			get { return System.Windows.Media.Color.FromRgb(ToByte(Red), ToByte(Green), ToByte(Blue)); }
-			set
-			{
-				Red = value.R / 255f;
-				Green = value.G / 255f;
-				Blue = value.B / 255f;
-			}
-		}
-
-		private static byte ToByte(float value)
-		{
-			return (byte)System.Math.Round(System.Math.Max(0f, System.Math.Min(1f, value)) * 255f);
-		}
-
 		private void ColorChanged()
 		{
 			(_parent as IProcessGearColorChanges)?.UpdateControlsVisibility();
