@@ -28,6 +28,7 @@ using System.Windows;
 using System.Windows.Data;
 using System.Xml.Linq;
 using Input = Framework.UI.Video.External.Input;
+using AudioInput = Framework.UI.Video.External.AudioInput;
 
 namespace Components.UI.Ext
 {

@@ -16,6 +16,7 @@ using Framework.UI.Video.External;
 using Framework.UI.Video.Network.Output;
 using Framework.UI.Video.WebServer;
 using NewTek;
+using Utf8 = NewTek.Utf8;
 using CLR = FrameWork.Versions.CLR;
 #endregion
 
