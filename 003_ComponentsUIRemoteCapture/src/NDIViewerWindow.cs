@@ -1,34 +1,15 @@
 using Components.UI.Config;
 using Components.UI.Controls;
 using Components.UI.Ext;
-using Components.UI.LauncherConfig;
-using Components.UI.RecordConfig;
 using Components.UI.Record.Drives;
 using Components.UI.RemoteCapture.Workspaces;
-using Components.UI.ShortCuts;
 using Components.UI.Switcher;
 using Components.UI.VideoControls;
 using Framework.UI;
-using Framework.UI.VideoControls.Overlay;
-using FrameWork.Comm;
-using FrameWork.Communication;
-using FrameWork.Compatibility;
-using FrameWork.Configuration.Launcher;
 using FrameWork.Data;
-using FrameWork.Data.Launcher.configuration.Types;
-using FrameWork.Data.Xml;
-using FrameWork.Dialogs;
-using FrameWork.RestClient.KailReceiverAPI;
-using FrameWork.Settings.Xml;
-using FrameWork.Utils.Logging;
-using FrameWork.VersionInfo;
+using static FrameWork.Data.Launcher.configuration.Types;
 using FrameWork.Win32Utilities;
-using NDI;
 using NewTek;
-using NS_Audio;
-using NS_Switcher_VideoConverter;
-using NS_Video.Switcher.DisplaySettings;
-using NS_VisionAPI;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -46,7 +27,6 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Threading;
 using System.Xml.Linq;
-using VisionAPIKeyStruct = FrameWork.Configuration.Launcher.RemoteMonitorConfiguration.SerializationObject.ServerDefinition.VisionAPI;
 
 namespace Components.UI.RemoteCapture
 {

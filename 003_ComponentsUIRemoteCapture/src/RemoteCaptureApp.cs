@@ -182,6 +182,8 @@ namespace Components.UI.RemoteCapture
          get { return m_TeeConfig; }
       }
 
+      public SystemData SystemData { get; protected set; }
+
       public List<OverlayConfigViewModel> OverlayConfigViewModels
       {
          get { return m_OverlayConfigViewModels; }

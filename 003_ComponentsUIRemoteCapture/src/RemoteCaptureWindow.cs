@@ -1,4 +1,3 @@
-using FrameWork.Communication.CLR;
 using FrameWork.Communication4.CLR;
 using Framework.UI;
 using Google.ProtocolBuffers;
@@ -15,10 +14,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using FrameWork.Data.Security;
 using FrameWork.Data.Switcher;
-using FrameWork.Data.RecordStack;
-using Components.UI.Styles.Converters;
 
 namespace Components.UI.RemoteCapture
 {

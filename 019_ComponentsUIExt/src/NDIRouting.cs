@@ -1,0 +1,9 @@
+namespace Components.UI.Ext
+{
+    /// <summary>
+    /// One NDI routing entry of the app.
+    /// </summary>
+    public class NDIRouting
+    {
+    }
+}
