@@ -1615,7 +1615,7 @@ namespace Components.UI.RemoteCapture
             string evilDrives = null;
             // evilDrives comes back from the drive manager as the affected drive text. It is
             // lower-cased so the StartsWith tests below can compare it with lower-cased paths.
-            DriveRestriction restrictLevel = DriveManager.Singleton.GetDrviesRestriction(recordingDrives, ref evilDrives);
+            DriveRestriction restrictLevel = DriveManager.Singleton.GetDrviesRestriction(recordingDrives, out evilDrives);
             if (evilDrives != null)
             {
                 evilDrives = evilDrives.ToLower();
@@ -1623,7 +1623,7 @@ namespace Components.UI.RemoteCapture
 
             switch (restrictLevel)
             {
-                case DriveRestriction.Offline:
+                case DriveRestriction.PreFatal:
                     {
                         ShowWarning(true, String.Format(Framework.UI.Localization.Strings.DrivePreFatalMessage, evilDrives), true, PriorityLevel.High);
                         break;
@@ -1632,8 +1632,8 @@ namespace Components.UI.RemoteCapture
                 // On a read-only or missing drive, every recorder whose path starts with the
                 // affected drive is stopped. The warning lists those recorders numbered from 1,
                 // for example "1,3".
-                case DriveRestriction.ReadOnly:
-                case DriveRestriction.Missing:
+                case DriveRestriction.NotReady:
+                case DriveRestriction.Fatal:
                     {
                         List<int> EvilRCs = new List<int>();
                         if (m_App.UsingNDIRecorder == false)
@@ -1666,7 +1666,7 @@ namespace Components.UI.RemoteCapture
 
                         if (EvilRCs.Count > 0)
                         {
-                            ShowWarning(true, String.Format(restrictLevel == DriveRestriction.ReadOnly ? Framework.UI.Localization.Strings.DriveNotReadyMessage
+                            ShowWarning(true, String.Format(restrictLevel == DriveRestriction.NotReady ? Framework.UI.Localization.Strings.DriveNotReadyMessage
                                 : Framework.UI.Localization.Strings.DriveFatalErrorMessage, evilDrives.ToUpper(), EvilRCs.Aggregate("", (r, v) => 
                 r + (r.Length > 0 ? "," : "") + (v + 1))), true, PriorityLevel.High);
                         }
@@ -1675,7 +1675,7 @@ namespace Components.UI.RemoteCapture
 
                 // The low-space warning goes out once per drive until recording stops everywhere.
                 // UpdateDrivesTimer then clears this map, so a later session can warn again.
-                case DriveRestriction.Critical:
+                case DriveRestriction.Warning:
                     {
                         lock (m_recordingDrivesWarningSent)
                         {
@@ -2140,7 +2140,7 @@ namespace Components.UI.RemoteCapture
                 return IntPtr.Zero;
             }
 
-            return m_App.SwitcherDisplaySettings.SwitcherWindows.HwndPreviews;
+            return (IntPtr)m_App.SwitcherDisplaySettings.SwitcherWindows.HwndPreviews;
         }
 
         public IntPtr GetContainerHandle()
@@ -2150,7 +2150,7 @@ namespace Components.UI.RemoteCapture
                 return IntPtr.Zero;
             }
 
-            return m_App.SwitcherDisplaySettings.SwitcherWindows.HwndContainer;
+            return (IntPtr)m_App.SwitcherDisplaySettings.SwitcherWindows.HwndContainer;
         }
 
         public string GetGrabPath(int previewNum, string name, bool doCaptureSubDir)

@@ -11,6 +11,7 @@ using System.Runtime.InteropServices;
 using FrameWork.Win32Utilities;
 using FrameWork.Display.CLR;
 using FrameWork.Versions.CLR;
+using Utilities = FrameWork.Win32Utilities.Utilities;
 
 using Components.UI.Ext;
 using Components.UI.Config;

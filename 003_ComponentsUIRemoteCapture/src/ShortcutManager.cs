@@ -373,7 +373,7 @@ namespace Components.UI.RemoteCapture
                     if (string.IsNullOrEmpty(path)) { return; }
                     if (controller.ExternalSources == null) { return; }
                     if (controller.ExternalSources.Any(elem => (elem is MediaFileModel) && (elem as MediaFileModel).Path.Equals(path, StringComparison.OrdinalIgnoreCase))) { return; }
-                    PlaybackStreamSettingsModel playbackSettings = _App.PlaybackSettings.Players[controller.SwitcherIn];
+                    Framework.UI.Video.Playback.Player playbackSettings = _App.PlaybackSettings.Players[controller.SwitcherIn];
                     // create the media file source
                     controller.ExternalSources.Add(new MediaFileModel(path));
                 }

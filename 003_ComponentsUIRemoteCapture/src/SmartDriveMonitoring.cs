@@ -2,6 +2,7 @@ using Components.UI.Ext;
 using Components.UI.Shortcuts;
 using Framework.UI.Admin;
 using Framework.UI.Localization;
+using Framework.UI.Video;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -10,8 +10,7 @@ using Components.UI.Shortcuts;
 using Components.UI.VideoControls;
 using Components.UI.RemoteCapture;
 using FrameWork.Versions.Base.CLR;
-using FrameWork.Data.Launcher.configuration.Types;
-using FrameWork.Data.CLR;
+using static FrameWork.Data.Launcher.configuration.Types;
 using Framework.UI.UnifiedDisplayManager;
 
 using Framework.UI.Video.Network.Output;

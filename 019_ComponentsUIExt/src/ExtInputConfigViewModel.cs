@@ -43,6 +43,10 @@ namespace Components.UI.Ext
         private Procamp m_Procamp;
         private InputAutoColorConfig m_AutoColor;
         private ObservableCollection<bool> m_ShowClippingWarning;
+        private AlphaMatteSourceInput m_AlphaMatteSourceInput;
+        private string m_HWInputDisplayName;
+        private string m_ConnectionFormatName;
+        private string m_InputAudioTypeName;
 
         public string Title { get { return m_Title; } set { Set(ref m_Title, value, "Title"); } }
         public int InputNum { get { return m_InputNum; } set { Set(ref m_InputNum, value, "InputNum"); } }
@@ -74,6 +78,10 @@ namespace Components.UI.Ext
         public Procamp Procamp { get { return m_Procamp; } set { Set(ref m_Procamp, value, "Procamp"); } }
         public InputAutoColorConfig AutoColor { get { return m_AutoColor; } set { Set(ref m_AutoColor, value, "AutoColor"); } }
         public ObservableCollection<bool> ShowClippingWarning { get { return m_ShowClippingWarning; } set { Set(ref m_ShowClippingWarning, value, "ShowClippingWarning"); } }
+        public AlphaMatteSourceInput AlphaMatteSourceInput { get { return m_AlphaMatteSourceInput; } set { Set(ref m_AlphaMatteSourceInput, value, "AlphaMatteSourceInput"); } }
+        public string HWInputDisplayName { get { return m_HWInputDisplayName; } set { Set(ref m_HWInputDisplayName, value, "HWInputDisplayName"); } }
+        public string ConnectionFormatName { get { return m_ConnectionFormatName; } set { Set(ref m_ConnectionFormatName, value, "ConnectionFormatName"); } }
+        public string InputAudioTypeName { get { return m_InputAudioTypeName; } set { Set(ref m_InputAudioTypeName, value, "InputAudioTypeName"); } }
 
         /// <summary>
         /// This input keeps no state of its own; derived view models read theirs from the element.

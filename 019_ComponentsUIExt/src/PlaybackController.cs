@@ -12,6 +12,7 @@ namespace Components.UI.Ext
         public event PropertyChangedEventHandler PropertyChanged;
 
         private bool m_IsAutoPlayEnabled = false;
+        private bool m_IsLoopEnabled = false;
 
         public PlaybackController(int input_no, Player player)
         {
@@ -35,6 +36,20 @@ namespace Components.UI.Ext
                 }
                 m_IsAutoPlayEnabled = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("IsAutoPlayEnabled"));
+            }
+        }
+
+        public bool IsLoopEnabled
+        {
+            get { return m_IsLoopEnabled; }
+            set
+            {
+                if (m_IsLoopEnabled == value)
+                {
+                    return;
+                }
+                m_IsLoopEnabled = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("IsLoopEnabled"));
             }
         }
 

@@ -1,11 +1,84 @@
+using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using Framework.UI.Video;
+using Framework.UI.Video.Switcher.DisplaySettings;
 
 namespace Components.UI.RemoteCapture
 {
     /// <summary>
-    /// Base of the app's preview windows (inputs, network inputs, scopes).
+    /// Base of the app's preview windows (inputs, network inputs, scopes). Its Tag names what it
+    /// shows: an input number, or a scope name that shows the input last picked for the scopes.
+    /// The video surfaces (main and picture in picture) are the engine's display windows.
     /// </summary>
     public class PreviewWindow : UserControl
     {
+        public VideoSource VideoSource { get; set; }
+
+        public VideoSource PIPVideoSource { get; set; }
+
+        public Procamp Procamp { get; set; }
+
+        public int PreviousScopeInput { get; set; }
+
+        public bool IsSelected { get; set; }
+
+        public bool HasFourChannelsVuMeters { get; set; }
+
+        public bool HasExtraChannelsVuMeters { get; set; }
+
+        public Popup ConfigurationPopup { get; set; }
+
+        /// <summary>
+        /// Whether the mouse-over animations run; only the window under the mouse keeps them.
+        /// </summary>
+        public bool MouseStoryboardsEnabled { get; private set; }
+
+        /// <summary>
+        /// The input a tag stands for: a number is the input itself, anything else the input last
+        /// picked for the scopes.
+        /// </summary>
+        public int GetSwitcherPreviewNum(string tag)
+        {
+            int num;
+            return int.TryParse(tag, out num) ? num : PreviousScopeInput;
+        }
+
+        /// <summary>
+        /// Points the display window at the input this preview shows.
+        /// </summary>
+        public virtual void UpdatePreviewSource()
+        {
+            if (VideoSource == null)
+            {
+                return;
+            }
+
+            int num = GetSwitcherPreviewNum(Tag as string);
+            using (var change_block = new RootViewModel.ChangeBlock(VideoSource.Owner))
+            {
+                do
+                {
+                    VideoSource.VideoRowNum = num;
+                } while (!VideoSource.Owner.ChangedAndSync(change_block));
+            }
+        }
+
+        public void OpenConfigurationPopup(bool open, UIElement target, PlacementMode placement)
+        {
+            if (ConfigurationPopup == null)
+            {
+                return;
+            }
+
+            ConfigurationPopup.PlacementTarget = target;
+            ConfigurationPopup.Placement = placement;
+            ConfigurationPopup.IsOpen = open;
+        }
+
+        public void ToggleMouseStoryboards(bool enabled)
+        {
+            MouseStoryboardsEnabled = enabled;
+        }
     }
 }
