@@ -168,6 +168,23 @@ namespace Components.UI.VideoControls
             set { SetValue(FrameRateProperty, value); }
         }
 
+        /// <summary>
+        /// When true the preset labels count whole seconds and no frames, whatever FrameRate is.
+        /// </summary>
+        public static readonly DependencyProperty IgnoreFPSProperty = DependencyProperty.Register("IgnoreFPS", typeof(bool), typeof(SpeedComboControl), new UIPropertyMetadata(false, OnPropertyChanged));
+        public bool IgnoreFPS
+        {
+            get { return (bool)GetValue(IgnoreFPSProperty); }
+            set { SetValue(IgnoreFPSProperty, value); }
+        }
+
+        public static readonly DependencyProperty IsSpeedTextButtonProperty = DependencyProperty.Register("IsSpeedTextButton", typeof(bool), typeof(SpeedComboControl), new UIPropertyMetadata(false));
+        public bool IsSpeedTextButton
+        {
+            get { return (bool)GetValue(IsSpeedTextButtonProperty); }
+            set { SetValue(IsSpeedTextButtonProperty, value); }
+        }
+
         public event EventHandler<TimeDisplayChangedEventArgs> TimeChanged;
 
         public static readonly DependencyProperty HasReverseProperty = DependencyProperty.Register("HasReverse", typeof(bool), typeof(SpeedComboControl), new UIPropertyMetadata(false, OnOptionChanged));
@@ -607,7 +624,7 @@ namespace Components.UI.VideoControls
 
             //calculate text
             double displayMultiplier = control.DisplayMultiplier;
-            double frameRate = control.FrameRate;
+            double frameRate = control.IgnoreFPS ? 1.0 : control.FrameRate;
             control.SlowText = TrimTimeString(control.Maximum, TimeCodeUtilities.ConvertSecondsToString(control.SlowSpeed * displayMultiplier, frameRate)).TrimStart(new char[] { ' ' });
             control.MediumText = TrimTimeString(control.Maximum, TimeCodeUtilities.ConvertSecondsToString(control.MediumSpeed * displayMultiplier, frameRate)).TrimStart(new char[] { ' ' });
             control.FastText = TrimTimeString(control.Maximum, TimeCodeUtilities.ConvertSecondsToString(control.FastSpeed * displayMultiplier, frameRate)).TrimStart(new char[] { ' ' });
