@@ -15,6 +15,12 @@ namespace Components.UI.VideoControls
         private const int ThumbnailWidth = 160;
         private const int ThumbnailHeight = 90;
 
+        /// <summary>The stand-by icons of items whose own thumbnail is not made yet.</summary>
+        private static ImageSource _audio, _still, _video;
+        public static ImageSource AudioThumbnail => _audio ??= Onyx_Preset.FromResource("Audio.png");
+        public static ImageSource StillThumbnail => _still ??= Onyx_Preset.FromResource("Still.png");
+        public static ImageSource VideoThumbnail => _video ??= Onyx_Preset.FromResource("Video.png");
+
         public static void Add(IThumbnail item)
         {
             if (item == null)
