@@ -161,6 +161,18 @@ namespace Components.UI.Controls
             return Math.Round(value / step) * step;
         }
 
+        /// <summary>The text without the given ending; text that does not end with it is returned as it is.</summary>
+        public static string RemoveStrFromEnd(this string s, string end)
+        {
+            return s != null && !string.IsNullOrEmpty(end) && s.EndsWith(end, StringComparison.Ordinal) ? s.Substring(0, s.Length - end.Length) : s;
+        }
+
+        /// <summary>The text count times, numbered from start: "ptz_input".RepeatStringWithIndexAppended(2, 1) gives ptz_input1, ptz_input2.</summary>
+        public static IEnumerable<string> RepeatStringWithIndexAppended(this string s, int count, int start)
+        {
+            return Enumerable.Range(start, count).Select(i => s + i.ToString(CultureInfo.InvariantCulture));
+        }
+
         #endregion
 
         #region collections
@@ -213,6 +225,15 @@ namespace Components.UI.Controls
         public static bool IsKeyValuePairNotDefault<TKey, TValue>(KeyValuePair<TKey, TValue> pair)
         {
             return !pair.Equals(default(KeyValuePair<TKey, TValue>));
+        }
+
+        /// <summary>The bits as a number, bit 0 lowest; only the first 32 bits count.</summary>
+        public static int ToInt(this System.Collections.BitArray bits)
+        {
+            int value = 0;
+            for (int i = 0; i < Math.Min(bits.Length, 32); i++)
+                if (bits[i]) value |= 1 << i;
+            return value;
         }
 
         #endregion
