@@ -1297,12 +1297,12 @@ namespace Components.UI.RemoteCapture
                     if (vecWv.Tag.ToString() == "vectorscope")
                     {
                         vecWv.Scopes.Vectorscope.ShowSourceVideoColors = fullColor;
-                        vecWv.Scopes.Vectorscope.Color.NetColor = color;
+                        vecWv.Scopes.Vectorscope.Color.SetNetColor(color);
                     }
                     else if (vecWv.Tag.ToString() == "waveform")
                     {
                         vecWv.Scopes.Waveform.ShowSourceVideoColors = fullColor;
-                        vecWv.Scopes.Waveform.Color.NetColor = color;
+                        vecWv.Scopes.Waveform.Color.SetNetColor(color);
                     }
                 }
             }

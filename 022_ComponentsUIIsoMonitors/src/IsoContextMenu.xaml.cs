@@ -399,10 +399,10 @@ namespace Components.UI.IsoMonitors
             if (CurrentScopesWindow != null)
             {
                 FullColorMenuItem.IsChecked = CurrentScopesWindow.ShowSourceVideoColors;
-                OrangeMenuItem.IsChecked = !CurrentScopesWindow.ShowSourceVideoColors && CurrentScopesWindow.Color.NetColor.Equals(Brushes.Orange.Color);
-                WhiteMenuItem.IsChecked = !CurrentScopesWindow.ShowSourceVideoColors && CurrentScopesWindow.Color.NetColor.Equals(Brushes.White.Color);
-                BlueMenuItem.IsChecked = !CurrentScopesWindow.ShowSourceVideoColors && CurrentScopesWindow.Color.NetColor.Equals(Brushes.DeepSkyBlue.Color);
-                GreenMenuItem.IsChecked = !CurrentScopesWindow.ShowSourceVideoColors && CurrentScopesWindow.Color.NetColor.Equals(Brushes.Green.Color);
+                OrangeMenuItem.IsChecked = !CurrentScopesWindow.ShowSourceVideoColors && CurrentScopesWindow.Color.GetNetColor().Equals(Brushes.Orange.Color);
+                WhiteMenuItem.IsChecked = !CurrentScopesWindow.ShowSourceVideoColors && CurrentScopesWindow.Color.GetNetColor().Equals(Brushes.White.Color);
+                BlueMenuItem.IsChecked = !CurrentScopesWindow.ShowSourceVideoColors && CurrentScopesWindow.Color.GetNetColor().Equals(Brushes.DeepSkyBlue.Color);
+                GreenMenuItem.IsChecked = !CurrentScopesWindow.ShowSourceVideoColors && CurrentScopesWindow.Color.GetNetColor().Equals(Brushes.Green.Color);
             }
 
             foreach (SourceMenuItem scopesMenu in this.ScopesMenuItems)

@@ -1162,7 +1162,7 @@ namespace Components.UI.IsoMonitors
             if (CurrentScopesWindow != null)
             {
                 CurrentScopesWindow.ShowSourceVideoColors = !e.IsMonochrome;
-                CurrentScopesWindow.Color.NetColor = e.Col;
+                CurrentScopesWindow.Color.SetNetColor(e.Col);
                 UpdateScopesUi();
             }
         }

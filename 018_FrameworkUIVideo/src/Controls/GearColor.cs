@@ -1,3 +1,4 @@
+using System;
 using Framework.UI.Video;
 
 namespace FrameWork.Components.UI.Controls
@@ -57,6 +58,27 @@ namespace FrameWork.Components.UI.Controls
 				NotifyPropertyChanged("Blue");
 				ColorChanged();
 			}
+		}
+
+		/// <summary>
+		/// The colour as a WPF colour (opaque). A method, not a property, so the bound properties
+		/// the view-model binding reads carry no WPF type.
+		/// </summary>
+		public System.Windows.Media.Color GetNetColor()
+		{
+			return System.Windows.Media.Color.FromRgb(ToByte(_Red), ToByte(_Green), ToByte(_Blue));
+		}
+
+		public void SetNetColor(System.Windows.Media.Color color)
+		{
+			Red = color.R / 255f;
+			Green = color.G / 255f;
+			Blue = color.B / 255f;
+		}
+
+		private static byte ToByte(float value)
+		{
+			return (byte)Math.Round(Math.Max(0f, Math.Min(1f, value)) * 255f);
 		}
 
 		private void ColorChanged()
