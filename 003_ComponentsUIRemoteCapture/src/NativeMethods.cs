@@ -1,12 +1,13 @@
-// Stand-in for FrameWork.Win32Utilities.NativeMethods (the engine's user32 imports): window
-// activation, title text and repainting.
 using System;
 using System.Runtime.InteropServices;
 using System.Text;
 
-namespace FrameWork.Win32Utilities
+namespace Components.UI.RemoteCapture
 {
-    public static class NativeMethods
+    /// <summary>
+    /// The user32 calls of the window: activation, title text and repainting.
+    /// </summary>
+    internal static class NativeMethods
     {
         [DllImport("user32.dll")]
         public static extern IntPtr GetActiveWindow();
