@@ -17,6 +17,7 @@ using Framework.UI.Video.Network.Output;
 using Framework.UI.Video.WebServer;
 using NewTek;
 using CLR = FrameWork.Versions.CLR;
+using Utf8 = Framework.UI.Utf8;
 #endregion
 
 namespace Components.UI.Ext
