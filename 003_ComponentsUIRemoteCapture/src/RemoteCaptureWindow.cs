@@ -18,7 +18,6 @@ using System.Windows;
 using FrameWork.Data.Security;
 using FrameWork.Data.Switcher;
 using FrameWork.Data.RecordStack;
-using Components.UI.Styles.Converters;
 
 namespace Components.UI.RemoteCapture
 {

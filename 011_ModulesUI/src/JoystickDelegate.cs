@@ -19,8 +19,6 @@ using Components.UI.Tasks;
 using Components.UI.Config;
 using System.Threading.Tasks;
 using Modules.UI.Config;
-using Framework.UI.Ext;
-using Framework.UI.Config;
 using Framework.Debug.CLR;
 using Framework.UI.Admin;
 using Components.UI.Macros;

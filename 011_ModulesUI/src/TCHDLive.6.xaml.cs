@@ -26,7 +26,6 @@ using Components.UI.Shortcuts;
 using Components.UI.Switcher;
 using Components.UI.VideoControls;
 using Components.UI.Controls;
-using Components.UI.Controls.Slider;
 using Components.UI.Config;
 using Components.UI.DDR;
 using Components.UI.DDR.Interface;

@@ -20,7 +20,6 @@ using Components.UI.Switcher.View.ButtonProperties;
 using Components.UI.CG.ViewModel.ButtonProperties;
 using Components.UI.VideoControls;
 using Framework.UI.Localization;
-using Components.UI.Styles.TextRecognition;
 using Components.UI.DDR.Utilities;
 using Components.UI.Shortcuts;
 using Components.UI.Macros.View.MacroControls;

@@ -13,7 +13,6 @@ using Components.UI.Shortcuts;
 using Components.UI.Tasks;
 using Components.UI.Tasks.Models;
 using Components.UI.VideoControls.PresetDock;
-using Framework.UI.Models;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;

@@ -16,7 +16,6 @@ using static FrameWork.Data.PTZ.config;
 using static FrameWork.Data.PTZ.config.Types;
 using System.ComponentModel;
 using System.Windows.Data;
-using Components.UI.Controls.CustomButtons;
 using FrameWork.Communication.CLR;
 using Components.UI.Services;
 using System.Linq;

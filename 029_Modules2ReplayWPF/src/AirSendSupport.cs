@@ -8,7 +8,6 @@ using Framework.UI;
 using Framework.UI.Video;
 using Win32Utilities;
 using Components.UI.Config;
-using Framework.UI.EditingService;
 using Modules2.ReplayService;
 using Components.UI.WindowedControls;
 using Components.UI.Controls;  // for ChildTab, ControlsHelper
