@@ -532,7 +532,8 @@ namespace Framework.UI.Video.Switcher.DisplaySettings
         {
             None,
             OnlyWithClickToSwitch,
-            Always
+            Always,
+            Blue1
         }
 
         public BlueCursorModeType BlueCursorMode
