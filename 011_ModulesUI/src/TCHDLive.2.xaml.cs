@@ -52,6 +52,7 @@ using Components.UI.Styles;
 using Components.UI.Switcher;
 using Point = System.Windows.Point;
 using System.Windows.Interop;
+using static Components.UI.Controls.ControlsHelper;
 using Size = System.Windows.Size;
 using Components.UI.FileBrowsers;
 
