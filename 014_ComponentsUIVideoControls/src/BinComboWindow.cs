@@ -8,11 +8,18 @@ using Components.UI.Config;
 namespace Components.UI.VideoControls
 {
     /// <summary>
+    /// A combo of bin items (presets).
+    /// </summary>
+    public class BinCombo : ComboBox
+    {
+    }
+
+    /// <summary>
     /// A combo of bin items (presets) whose drop-down stays open while the controls inside it are
     /// used. Its context menu asks the host to browse for a file for the selected item, or to
     /// transcode it; the host does the work in BrowseClicked and TranscodeClicked.
     /// </summary>
-    public class BinComboWindow : ComboBox
+    public class BinComboWindow : BinCombo
     {
         public static readonly DependencyProperty CompEnabledProperty = DependencyProperty.Register("CompEnabled", typeof(bool), typeof(BinComboWindow), new PropertyMetadata(false));
         public bool CompEnabled
