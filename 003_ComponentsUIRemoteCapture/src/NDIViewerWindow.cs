@@ -6,6 +6,7 @@ using Components.UI.RemoteCapture.Workspaces;
 using Components.UI.Switcher;
 using Components.UI.VideoControls;
 using Framework.UI;
+using Framework.UI.VideoControls.Overlay;
 using FrameWork.Data;
 using static FrameWork.Data.Launcher.configuration.Types;
 using FrameWork.Win32Utilities;

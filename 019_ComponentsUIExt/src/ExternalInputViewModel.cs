@@ -16,8 +16,8 @@ using Framework.UI.Video.External;
 using Framework.UI.Video.Network.Output;
 using Framework.UI.Video.WebServer;
 using NewTek;
-using Utf8 = NewTek.Utf8;
 using CLR = FrameWork.Versions.CLR;
+using Utf8 = Framework.UI.Utf8;
 #endregion
 
 namespace Components.UI.Ext

@@ -3,14 +3,14 @@ using System.Reflection;
 namespace Framework.UI.Admin
 {
     /// <summary>
-    /// The build number of the running program: the build part of its version.
+    /// The build number of the running program: the build field of its version (major.minor.build.revision).
     /// </summary>
     public static class BuildNumber
     {
         public static string GetBuildNumber()
         {
-            Assembly assembly = Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly();
-            return assembly.GetName().Version.Build.ToString();
+            Assembly program = Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly();
+            return program.GetName().Version.Build.ToString();
         }
     }
 }
