@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Components.UI.Config;
 using Components.UI.Shortcuts;
-using Modules2.ListMedia;
 using System.Xml.Linq;
 using System.IO;
 using Framework.UI;

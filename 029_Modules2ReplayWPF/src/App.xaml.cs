@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Windows;
 
 namespace Modules2.Replay.WPF
@@ -14,5 +16,17 @@ namespace Modules2.Replay.WPF
         public MainWindow Window { get { return MainWindow as MainWindow; } }
         /// <summary>The endpoint of the clip import server.</summary>
         public string FileImporterServerName { get; set; }
+
+        /// <summary>
+        /// Expands the environment variables (%NAME%) in a configured path; with full_path a
+        /// relative result is made absolute from the program's folder.
+        /// </summary>
+        public static string ReplacePathVars(string path, bool full_path)
+        {
+            string result = Environment.ExpandEnvironmentVariables(path);
+            if (full_path && !Path.IsPathRooted(result))
+                result = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, result);
+            return result;
+        }
     }
 }

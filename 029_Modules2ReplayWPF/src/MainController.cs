@@ -21,8 +21,6 @@ using Components.UI.Ext;
 using Components.UI.Macros;
 using Components.UI.Styles;
 using Components.UI.Shortcuts;
-using Utilities.ProtocolBuffers;
-using NimbleTools.Input;
 
 using Components.UI.VideoControls;
 using Framework.UI;
@@ -30,7 +28,6 @@ using Framework.UI.Video;
 using Framework.UI.Video.External;
 using Framework.UI.Video.Network.Output;
 using Components.UI.Controls;
-using ListMedia2.Stately;
 using System.Threading.Tasks;
 
 

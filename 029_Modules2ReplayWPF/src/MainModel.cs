@@ -4,6 +4,10 @@ using System.Collections.ObjectModel;
 using System.Linq;
 
 using Framework.UI;
+using Framework.UI.Video.External;
+using Framework.UI.Video.Network.Output;
+using Framework.UI.Video.Switcher.InputPriority;
+using FrameWork.Communication4.CLR;
 
 namespace Modules2.Replay.WPF
 {
@@ -13,6 +17,15 @@ namespace Modules2.Replay.WPF
     /// </summary>
     public class MainModel : ObservableObject
     {
+        /// <summary>What started a recording: the record control, or a mark in/out taken while
+        /// nothing was recording.</summary>
+        public enum RecordReasonEnum { eRecord, eMarkIn, eMarkOut }
+
+        public delegate void StartedRecordDelegate(int track_no, double timecode, RecordReasonEnum reason);
+
+        /// <summary>Called when a recording starts, with its track and start time.</summary>
+        public StartedRecordDelegate m_started_record_cb;
+
         private readonly OutputModel[] m_outputs;
         private int m_active_output;
         private bool m_synchronized_outputs;
@@ -34,6 +47,71 @@ namespace Modules2.Replay.WPF
             for (int i = 0; i < num_outputs; ++i)
                 m_outputs[i] = new OutputModel();
             Clips = m_outputs.Select(output => output.Clips).ToList();
+            m_overlays = new Overlays(num_outputs);
+        }
+
+        private readonly Overlays m_overlays;
+        private OutputSettings m_external_outputs;
+
+        /// <summary>The track the recording writes (counts the recordings started).</summary>
+        public int TrackNo { get; set; }
+
+        /// <summary>Set once the recorder has rebuilt its index and the program may end.</summary>
+        public bool CanExit { get; set; }
+
+        /// <summary>Per camera (0-based), the paths its recordings go to; "{0}" takes the track.</summary>
+        public List<List<string>> RecordPaths { get; } = new List<List<string>>();
+
+        public AutoTransitionParams AutoTransParams { get; } = new AutoTransitionParams();
+
+        public ObservableCollection<MusicFileModel> MusicFiles { get; } = new ObservableCollection<MusicFileModel>();
+
+        public CaptureStillModel CaptureStill { get; } = new CaptureStillModel();
+
+        public ReplayConstants Constants { get; } = new ReplayConstants();
+
+        /// <summary>The network outputs named in the config, by kind.</summary>
+        public List<Output> NetoutHwInputs { get; } = new List<Output>();
+        public List<Output> NetoutDirtyOutputs { get; } = new List<Output>();
+        public List<Output> NetoutCleanOutputs { get; } = new List<Output>();
+
+        private Configuration m_network_output_configuration;
+        public Configuration NetworkOutputConfiguration
+        {
+            get { return m_network_output_configuration ?? (m_network_output_configuration = new Configuration("Network.Output.configuration")); }
+        }
+
+        private InputPriority m_switcher_input_priority;
+        public InputPriority SwitcherInputPriority
+        {
+            get { return m_switcher_input_priority ?? (m_switcher_input_priority = new InputPriority("Switcher.input_priority")); }
+        }
+
+        private StateDataNonblocking<FrameWork.Data.Launcher.configuration.Builder> m_launcher;
+        /// <summary>The launcher's record: session formats and directories.</summary>
+        public StateDataNonblocking<FrameWork.Data.Launcher.configuration.Builder> LauncherFc4
+        {
+            get { return m_launcher ?? (m_launcher = new StateDataNonblocking<FrameWork.Data.Launcher.configuration.Builder>("Launcher.configuration", FrameWork.Data.Launcher.configuration.CreateBuilder())); }
+        }
+
+        /// <summary>The SDI card's outputs.</summary>
+        public OutputSettings ExternalOutputDevices
+        {
+            get { return m_external_outputs ?? (m_external_outputs = new OutputSettings("ext.output")); }
+        }
+
+        /// <summary>The frame buffers (stills held in the engine), one per output.</summary>
+        private List<string> m_frame_buffers;
+        public List<string> GetFrameBuffers()
+        {
+            if (m_frame_buffers == null)
+                m_frame_buffers = Enumerable.Range(0, NumOutputs).Select(i => string.Empty).ToList();
+            return m_frame_buffers;
+        }
+
+        public Overlays GetOverlays()
+        {
+            return m_overlays;
         }
 
         public int NumInputs { get; private set; }
@@ -73,8 +151,13 @@ namespace Modules2.Replay.WPF
                     return;
                 m_recording = value;
                 if (value)
+                {
                     m_record_start = m_total_seconds_recorded;
+                    ++TrackNo;
+                }
                 OnPropertyChanged("Recording");
+                if (value && m_started_record_cb != null)
+                    m_started_record_cb(TrackNo, m_record_start, RecordReasonEnum.eRecord);
             }
         }
 

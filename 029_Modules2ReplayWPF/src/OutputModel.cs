@@ -22,6 +22,9 @@ namespace Modules2.Replay.WPF
         private Clip m_delayed_clip;
         private bool m_on_preview;
         private bool m_on_program;
+        private bool m_loop_playback;
+        private int m_tally_flags;
+        private Framework.UI.Video.Matte m_live_matte;
 
         public HeadsUpDisplayModel HUD { get; } = new HeadsUpDisplayModel();
 
@@ -63,6 +66,27 @@ namespace Modules2.Replay.WPF
         {
             get { return m_on_program; }
             set { if (m_on_program != value) { m_on_program = value; OnPropertyChanged("OnProgram"); } }
+        }
+    
+        /// <summary>The project starts again when it reaches its end.</summary>
+        public bool LoopPlayback
+        {
+            get { return m_loop_playback; }
+            set { if (m_loop_playback != value) { m_loop_playback = value; OnPropertyChanged("LoopPlayback"); } }
+        }
+
+        /// <summary>The network output's tally bits (bit 0: on air).</summary>
+        public int TallyFlags
+        {
+            get { return m_tally_flags; }
+            set { if (m_tally_flags != value) { m_tally_flags = value; OnPropertyChanged("TallyFlags"); } }
+        }
+
+        /// <summary>The matte keyed over the live camera.</summary>
+        public Framework.UI.Video.Matte LiveMatte
+        {
+            get { return m_live_matte; }
+            set { if (m_live_matte != value) { m_live_matte = value; OnPropertyChanged("LiveMatte"); } }
         }
     }
 }

@@ -70,5 +70,18 @@ namespace Modules2.Replay.WPF
             if (notify)
                 OnPropertyChanged("InTC");
         }
+    
+        private int m_on_outputs;
+
+        /// <summary>The item is what the output's player is showing.</summary>
+        public bool IsOnOutput(int output)
+        {
+            return (m_on_outputs & (1 << output)) != 0;
+        }
+
+        public void SetOnOutput(int output, bool on)
+        {
+            m_on_outputs = on ? (m_on_outputs | (1 << output)) : (m_on_outputs & ~(1 << output));
+        }
     }
 }

@@ -5,7 +5,7 @@ namespace Modules2.Replay.WPF
     /// <summary>
     /// A named playlist; ID tells apart playlists of the same name.
     /// </summary>
-    public class PlaylistModel : ObservableCollection<PlayListItem>
+    public partial class PlaylistModel : ObservableCollection<PlayListItem>
     {
         public PlaylistModel(int id, string name)
         {
@@ -16,5 +16,8 @@ namespace Modules2.Replay.WPF
         public int ID { get; private set; }
 
         public string Name { get; set; }
+
+        /// <summary>Music played under the playlist.</summary>
+        public MusicFileModel MusicTrack { get; } = new MusicFileModel();
     }
 }

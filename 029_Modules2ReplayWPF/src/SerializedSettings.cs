@@ -17,6 +17,7 @@ namespace Modules2.Replay.WPF
         private double m_frame_rate;
         private double m_default_length_stills;
         private bool m_tally_outputs;
+        private bool m_airplay_auto_play;
 
         public static SerializedSettings Instance { get; private set; }
 
@@ -25,6 +26,7 @@ namespace Modules2.Replay.WPF
             m_frame_rate = Load("frame_rate", 29.97002997002997);
             m_default_length_stills = Load("default_length_stills", 5.0);
             m_tally_outputs = Load("tally_outputs", 1.0) != 0;
+            m_airplay_auto_play = Load("airplay_auto_play", 0.0) != 0;
             SessionHandler.GetSessionHandler().SaveForExit += OnSaveForExit;
             Instance = this;
         }
@@ -50,6 +52,13 @@ namespace Modules2.Replay.WPF
             set { if (m_tally_outputs != value) { m_tally_outputs = value; OnPropertyChanged("TallyOutputs"); } }
         }
 
+        /// <summary>An output starts playing when its network output goes to air.</summary>
+        public bool AirPlayAutoPlay
+        {
+            get { return m_airplay_auto_play; }
+            set { if (m_airplay_auto_play != value) { m_airplay_auto_play = value; OnPropertyChanged("AirPlayAutoPlay"); } }
+        }
+
         private static double Load(string name, double default_value)
         {
             double value;
@@ -62,7 +71,8 @@ namespace Modules2.Replay.WPF
             SessionHandler sh = SessionHandler.GetSessionHandler();
             sh.SetAttribute("frame_rate", FrameRate.ToString(CultureInfo.InvariantCulture), Category, false);
             sh.SetAttribute("default_length_stills", DefaultLengthStills.ToString(CultureInfo.InvariantCulture), Category, false);
-            sh.SetAttribute("tally_outputs", TallyOutputs ? "1" : "0", Category, true);
+            sh.SetAttribute("tally_outputs", TallyOutputs ? "1" : "0", Category, false);
+            sh.SetAttribute("airplay_auto_play", AirPlayAutoPlay ? "1" : "0", Category, true);
         }
     }
 }
