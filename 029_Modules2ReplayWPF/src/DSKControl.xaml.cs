@@ -10,6 +10,7 @@ using Framework.UI.Converters;
 using Framework.UI;
 using Components.UI.Config;
 using Components.UI.Controls;
+using Components.UI.IsoMonitors;
 
 namespace Modules2.Replay.WPF
 {

@@ -89,27 +89,4 @@ namespace Modules2.Replay.WPF
             return int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : 0;
         }
     }
-
-    /// <summary>
-    /// The overlay (DSK) keyed on each output, as an overlay input number (-1: none). A take
-    /// trades the two outputs' overlays.
-    /// </summary>
-    public class Overlays
-    {
-        private readonly int[] m_dsk_on_output;
-
-        public Overlays(int num_outputs)
-        {
-            m_dsk_on_output = new int[num_outputs];
-            for (int i = 0; i < num_outputs; ++i)
-                m_dsk_on_output[i] = -1;
-        }
-
-        public void Swap(int output_a, int output_b)
-        {
-            int mem = m_dsk_on_output[output_a];
-            m_dsk_on_output[output_a] = m_dsk_on_output[output_b];
-            m_dsk_on_output[output_b] = mem;
-        }
-    }
 }
