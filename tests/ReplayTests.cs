@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Xml.Linq;
+using FrameWork.Communication3.CLR;
 using Modules2.Replay.WPF;
 using Xunit;
 
@@ -74,5 +76,61 @@ public class ReplayTests
         model.Playlists.RemoveAt(0);
         model.AddNewPlaylist();
         Assert.Equal(3, model.Playlists[model.Playlists.Count - 1].ID);
+    }
+
+    [Fact]
+    public void PlayAtDefaultSpeedThenStopLeavesThePlayerStopped()
+    {
+        var playa = new PlaybackController(1, "playa", new MainModel(4, 2));
+        playa.SetPlaySpeed(1, 2);
+        playa.Play(false);
+        playa.GetPlaySpeed(out int num, out int den);
+        Assert.Equal((1, 2), (num, den));
+        playa.Play(true);
+        playa.GetPlaySpeed(out num, out den);
+        Assert.Equal((1, 1), (num, den));
+        playa.Stop();
+        Assert.True(playa.IsStopped() && !playa.IsStoppedAtProjectEnd());
+    }
+
+    [Fact]
+    public void StartingARecordingAnnouncesTheNextTrack()
+    {
+        var model = new MainModel(4, 2) { TrackNo = 3 };
+        model.RecordingUpdate(3, 20.0);
+        int track = 0; double start = 0; MainModel.RecordReasonEnum reason = MainModel.RecordReasonEnum.eMarkIn;
+        model.m_started_record_cb = (t, tc, r) => { track = t; start = tc; reason = r; };
+        model.Recording = true;
+        Assert.Equal((4, 20.0, MainModel.RecordReasonEnum.eRecord), (track, start, reason));
+    }
+
+    [Fact]
+    public void TallyReplySetsTheOutputsLightsAndIgnoresOtherOutputs()
+    {
+        var model = new MainModel(4, 2);
+        var tally = new ProcessTally(model);
+        tally.ProcessXml(new Xml("<tally output=\"1\" program=\"true\"/>"));
+        tally.ProcessXml(new Xml("<tally output=\"2\" preview=\"true\"/>"));
+        Assert.True(model.Output(1).OnProgram);
+        Assert.False(model.Output(1).OnPreview || model.Output(0).OnProgram);
+    }
+
+    [Fact]
+    public void MusicReplyMarksOnlyThatFileImported()
+    {
+        var files = new System.Collections.ObjectModel.ObservableCollection<MusicFileModel>
+        {
+            new MusicFileModel { Path = "a.wav" }, new MusicFileModel { Path = "b.wav" }
+        };
+        new MusicController(files).ProcessXml(new Xml("<imported path=\"b.wav\"/>"));
+        Assert.Equal(new[] { false, true }, new[] { files[0].Imported, files[1].Imported });
+    }
+
+    [Fact]
+    public void TeeConfigKeepsNamedTeesOnly()
+    {
+        var tees = new OutputTeeConfig(XElement.Parse("<output_tee_config><tee name=\"mon\"/><tee/></output_tee_config>"));
+        Assert.Equal(new[] { "mon" }, tees.Tees);
+        Assert.Empty(new InputTeeConfig(null).Tees);
     }
 }
