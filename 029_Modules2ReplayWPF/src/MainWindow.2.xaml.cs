@@ -18,6 +18,7 @@ using Components.UI.Macros;
 using Components.UI.Shortcuts;
 using Components.UI.VideoControls;
 using Components.UI.WindowedControls;
+using Components.UI.Styles;
 using FrameWork.Communication.CLR;
 using FrameWork.Data.CLR;
 using FrameWork.Display.CLR;
@@ -573,11 +574,6 @@ namespace Modules2.Replay.WPF
         
         public bool IsDualModeOn { get => m_IsDualModeOn; set { if (m_IsDualModeOn == value) return; m_IsDualModeOn = value; NotifyPropertyChanged(); } }
         public bool IsTagsExpanded { get => m_IsTagsExpanded; set { if (value == m_IsTagsExpanded) return; m_IsTagsExpanded = value; NotifyPropertyChanged(); } }
-
-        public ClipsModel GetCurrentClipsModel()
-        {
-            return m_main_model.Output(m_main_model.ActiveOutput).Clips;
-        }
 
         // FC-2984
         public PlaylistModel GetCurrentPlaylistModel()

@@ -1,9 +1,17 @@
+using System.Windows;
+
 using Framework.UI;
 
 namespace Modules2.Replay.WPF
 {
     public partial class MainWindow
     {
+        public ClipsModel GetCurrentClipsModel()
+        {
+            MainModel model = ((App)Application.Current).Model;
+            return model.Output(model.ActiveOutput).Clips;
+        }
+
         /// <summary>
         /// Puts the active output in delayed mode at the given timecode of the recording: its
         /// delayed clip spans the recording so far and starts playing from there. A camera of -1
@@ -11,14 +19,15 @@ namespace Modules2.Replay.WPF
         /// </summary>
         public void GoToTimeCode(string timecode, int camera)
         {
-            OutputModel output = m_main_model.Output(m_main_model.ActiveOutput);
+            MainModel model = ((App)Application.Current).Model;
+            OutputModel output = model.Output(model.ActiveOutput);
             double frame_rate = output.HUD.CurrentItemFrameRate;
             double seconds = TimeCodeUtilities.ConvertStringToSeconds(timecode, frame_rate);
             if (camera >= 0)
                 output.LiveCamera = camera;
             int track_no;
             double start, seconds_recorded;
-            m_main_model.GetRecordingStatus(out track_no, out start, out seconds_recorded);
+            model.GetRecordingStatus(out track_no, out start, out seconds_recorded);
             output.DelayedModeClip = new Clip(track_no, frame_rate, start, seconds_recorded, seconds, seconds_recorded);
             output.ActiveMode = OutputModel.Mode.eDelayed;
         }

@@ -13,6 +13,7 @@ using DataGrid = System.Windows.Controls.DataGrid;
 using Framework.UI.Video.WebServer;
 using Components.UI.Config;
 using Components.UI.Controls;
+using Framework.UI;
 
 namespace Modules2.Replay.WPF
 {
