@@ -12,6 +12,7 @@ using Modules2.Replay.WPF.UndoRedo;
 using DataGrid = System.Windows.Controls.DataGrid;
 using Framework.UI.Video.WebServer;
 using Components.UI.Config;
+using Config2 = Components.UI.Config.Config2;
 using Components.UI.Controls;
 using Framework.UI;
 
