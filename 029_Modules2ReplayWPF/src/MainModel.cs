@@ -109,6 +109,13 @@ namespace Modules2.Replay.WPF
             return m_frame_buffers;
         }
 
+        private Framework.UI.Video.Switcher.DisplaySettings.DisplaySettings m_switcher_display_settings;
+        /// <summary>The switcher's display settings, with the window handles it shares.</summary>
+        public Framework.UI.Video.Switcher.DisplaySettings.DisplaySettings SwitcherDisplaySettings
+        {
+            get { return m_switcher_display_settings ?? (m_switcher_display_settings = new Framework.UI.Video.Switcher.DisplaySettings.DisplaySettings()); }
+        }
+
         public Overlays GetOverlays()
         {
             return m_overlays;

@@ -287,7 +287,7 @@ namespace Modules2.Replay.WPF
 
             // Pads with nulls so any input index up to Clip.ms_max_inputs can be assigned later by
             // index without growing the collection.
-            while (m_InputPreviewModels.Count < Clip.ms_max_inputs)
+            while (m_InputPreviewModels.Count < Modules2.Replay.WPF.Clip.ms_max_inputs)
             {
                 m_InputPreviewModels.Add(null);
             }
@@ -298,7 +298,7 @@ namespace Modules2.Replay.WPF
             }
             // Every camera starts visible; the list is sized to the maximum input count, not to
             // the inputs recorded in this session.
-            while (m_CamVisibility.Count < Clip.ms_max_inputs)
+            while (m_CamVisibility.Count < Modules2.Replay.WPF.Clip.ms_max_inputs)
             {
                 m_CamVisibility.Add(true);
             }

@@ -18,6 +18,8 @@ namespace Modules2.Replay.WPF
         private double m_default_length_stills;
         private bool m_tally_outputs;
         private bool m_airplay_auto_play;
+        private bool m_auto_advance_tags;
+        private bool m_is_tags_expanded;
 
         public static SerializedSettings Instance { get; private set; }
 
@@ -27,6 +29,8 @@ namespace Modules2.Replay.WPF
             m_default_length_stills = Load("default_length_stills", 5.0);
             m_tally_outputs = Load("tally_outputs", 1.0) != 0;
             m_airplay_auto_play = Load("airplay_auto_play", 0.0) != 0;
+            m_auto_advance_tags = Load("auto_advance_tags", 1.0) != 0;
+            m_is_tags_expanded = Load("tags_expanded", 0.0) != 0;
             SessionHandler.GetSessionHandler().SaveForExit += OnSaveForExit;
             Instance = this;
         }
@@ -59,6 +63,20 @@ namespace Modules2.Replay.WPF
             set { if (m_airplay_auto_play != value) { m_airplay_auto_play = value; OnPropertyChanged("AirPlayAutoPlay"); } }
         }
 
+        /// <summary>Tagging moves on to the next clip after a tag is set.</summary>
+        public bool AutoAdvanceTags
+        {
+            get { return m_auto_advance_tags; }
+            set { if (m_auto_advance_tags != value) { m_auto_advance_tags = value; OnPropertyChanged("AutoAdvanceTags"); } }
+        }
+
+        /// <summary>The tags panel is shown open.</summary>
+        public bool IsTagsExpanded
+        {
+            get { return m_is_tags_expanded; }
+            set { if (m_is_tags_expanded != value) { m_is_tags_expanded = value; OnPropertyChanged("IsTagsExpanded"); } }
+        }
+
         private static double Load(string name, double default_value)
         {
             double value;
@@ -72,7 +90,9 @@ namespace Modules2.Replay.WPF
             sh.SetAttribute("frame_rate", FrameRate.ToString(CultureInfo.InvariantCulture), Category, false);
             sh.SetAttribute("default_length_stills", DefaultLengthStills.ToString(CultureInfo.InvariantCulture), Category, false);
             sh.SetAttribute("tally_outputs", TallyOutputs ? "1" : "0", Category, false);
-            sh.SetAttribute("airplay_auto_play", AirPlayAutoPlay ? "1" : "0", Category, true);
+            sh.SetAttribute("airplay_auto_play", AirPlayAutoPlay ? "1" : "0", Category, false);
+            sh.SetAttribute("auto_advance_tags", AutoAdvanceTags ? "1" : "0", Category, false);
+            sh.SetAttribute("tags_expanded", IsTagsExpanded ? "1" : "0", Category, true);
         }
     }
 }

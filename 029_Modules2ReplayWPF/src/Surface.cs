@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Globalization;
 using System.Xml.Linq;
 
@@ -37,6 +38,16 @@ namespace Modules2.Replay.WPF
             sh.AttachToShortcut("output-sync", (s, e) => m_controller.Model.SynchronizedOutputs = !m_controller.Model.SynchronizedOutputs);
             sh.AttachToShortcut("main_take", (s, e) => m_controller.PushToProgram(false));
             sh.AttachToShortcut("main_auto", (s, e) => m_controller.PushToProgram(true));
+        }
+
+        /// <summary>Puts the surface's lights in step with the model (after a session is restored).</summary>
+        public void SyncSurfaceToModel()
+        {
+            Shortcuts.GetShortcuts().SetState("record", m_controller.Model.Recording);
+            Shortcuts.GetShortcuts().SetState("stop-record", m_controller.Model.Recording);
+            m_controller.MainModelPropertyChanged(this, new PropertyChangedEventArgs("ActiveOutput"));
+            m_controller.MainModelPropertyChanged(this, new PropertyChangedEventArgs("SynchronizedOutputs"));
+            SetTbarLighting();
         }
 
         /// <summary>A recording started: the clip being marked starts with it.</summary>

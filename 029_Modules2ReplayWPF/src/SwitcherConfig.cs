@@ -38,6 +38,12 @@ namespace Modules2.Replay.WPF
         /// <summary>The output on preview, the next one a take puts on program.</summary>
         public int PreviewOutputNum { get; private set; }
 
+        /// <summary>Angle thumbnails can be shown (setting /features/thumbs_preview).</summary>
+        public bool ThumbsPreviewFeature
+        {
+            get { return FrameWork.Versions.CLR.Access.Setting("/features/thumbs_preview") == "true"; }
+        }
+
         /// <summary>Runs the transition from preview onto program and completes the take after it.</summary>
         public void PreviewOntoProgram(bool bAuto)
         {
