@@ -11,16 +11,11 @@ using System.Windows.Threading;
 using System.Windows.Resources;
 using Framework.UI;
 using Framework.UI.Video;
-using Win32Utilities;
 using Components.UI.Config;
-using Framework.UI.EditingService;
-using Modules2.ReplayService;
 using Components.UI.WindowedControls;
 using Components.UI.Controls;  // for ChildTab, ControlsHelper
 using System.Windows.Controls.Primitives;
 using Components.UI.FileBrowsers;
-using Modules2.Publishing;
-using Modules2.Replay.ViewModels;
 using System.Xml.Linq;
 using Components.UI.Styles;
 using Components.UI.VideoControls;
