@@ -273,12 +273,12 @@ namespace Modules2.Replay.WPF
 
             for (int i = 0; i < NumInputs; ++i)
             {
-                m_ExtInputVideoSourceControllerList.Add(new ExternalInputSourceController(this, i, "Video", ExternalInputSourceController.ExtInModelType.eVideo, true, false, false));
+                m_ExtInputVideoSourceControllerList.Add(new ExternalInputSourceController(this, i, "Video", ExternalInputSourceController.ExtInModelType.Video, true, false, false));
             }
 
             for (int i = 0; i < NumInputs; ++i)
             {
-                m_ExtInputAudioSourceControllerList.Add(new ExternalInputSourceController(this, i, "Audio", ExternalInputSourceController.ExtInModelType.eAudio, true, false, false));
+                m_ExtInputAudioSourceControllerList.Add(new ExternalInputSourceController(this, i, "Audio", ExternalInputSourceController.ExtInModelType.Audio, true, false, false));
             }
 
             int firstOverlay = Model.Constants.GetConstantIntValue("#PHY_DSK01");
@@ -286,13 +286,13 @@ namespace Modules2.Replay.WPF
             // constant "#PHY_DSK01".
             for (int i = 0; i < 2; ++i)
             {
-                m_ExtDDRInputVideoSourceControllerList.Add(new ExternalInputSourceController(this, firstOverlay + i, "Video", ExternalInputSourceController.ExtInModelType.eVideo, false, false, true, string.Format("Overlay {0}", i)));
+                m_ExtDDRInputVideoSourceControllerList.Add(new ExternalInputSourceController(this, firstOverlay + i, "Video", ExternalInputSourceController.ExtInModelType.Video, false, false, true, string.Format("Overlay {0}", i)));
             }
 
             if (m_ExternalAudioTimeCodeController == null)
             {
                 // The timecode audio source takes the index just past the last camera input.
-                m_ExternalAudioTimeCodeController = new ExternalInputSourceController(this, NumInputs, "Audio", ExternalInputSourceController.ExtInModelType.eAudio, false, false, false);
+                m_ExternalAudioTimeCodeController = new ExternalInputSourceController(this, NumInputs, "Audio", ExternalInputSourceController.ExtInModelType.Audio, false, false, false);
             }
         }
 
@@ -744,6 +744,8 @@ namespace Modules2.Replay.WPF
         public Framework.UI.Video.Switcher.InputPriority.InputPriority SwitcherInputPriority { get { return m_model.SwitcherInputPriority; } }
 
         public Framework.UI.Video.CombInputSettings SwitcherInputSettings { get { return null; } }
+
+        public SystemData SystemData { get { return null; } }
 
         public int GetNumTotalIOChannels() { return m_model.NumInputs; }
 
