@@ -133,4 +133,13 @@ public class ReplayTests
         Assert.Equal(new[] { "mon" }, tees.Tees);
         Assert.Empty(new InputTeeConfig(null).Tees);
     }
+
+    [Fact]
+    public void TakeTradesTheTwoOutputsOverlays()
+    {
+        var overlays = new MainModel(4, 3).GetOverlays();
+        DSKModel first = overlays.GetDSKOnOutput(0), second = overlays.GetDSKOnOutput(1), third = overlays.GetDSKOnOutput(2);
+        overlays.Swap(1, 0);
+        Assert.Equal(new[] { second, first, third }, new[] { overlays.GetDSKOnOutput(0), overlays.GetDSKOnOutput(1), overlays.GetDSKOnOutput(2) });
+    }
 }
