@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Xml.Linq;
 using FrameWork.Communication3.CLR;
+using Components.UI.VideoControls.Entities;
 using Modules2.Replay.WPF;
 using Xunit;
 
@@ -127,11 +128,13 @@ public class ReplayTests
     }
 
     [Fact]
-    public void TeeConfigKeepsNamedTeesOnly()
+    public void TeeConfigReadsNdiAndTypedDestinationsAndSkipsUnknownOnes()
     {
-        var tees = new OutputTeeConfig(XElement.Parse("<output_tee_config><tee name=\"mon\"/><tee/></output_tee_config>"));
-        Assert.Equal(new[] { "mon" }, tees.Tees);
-        Assert.Empty(new InputTeeConfig(null).Tees);
+        var tees = new OutputTeeConfig(XElement.Parse(
+            "<output_tee_config><outputs><video><output category=\"ndi\" channel=\"2\"/><output category=\"bogus\" channel=\"1\"/>" +
+            "<output category=\"output_hdmi\" channel=\"0\"/></video></outputs></output_tee_config>"));
+        Assert.Equal(new[] { "output_network2", "output_hdmi0" }, tees.Video.ConvertAll(t => t.Type + "" + t.Index).ToArray());
+        Assert.Empty(tees.Audio);
     }
 
     [Fact]
