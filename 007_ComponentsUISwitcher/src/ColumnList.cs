@@ -515,8 +515,8 @@ namespace Components.UI.Switcher
                                             inputTypes[simIn.Type],
                                             switcherSimulatedInputIndex,
                                             indexAsString,
-                                            resName: null,
-                                            cmdName: null,
+                                            responseName: null,
+                                            commandName: null,
                                             aliases: null,
                                             false
                                         );

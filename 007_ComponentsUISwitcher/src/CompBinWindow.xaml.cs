@@ -10,6 +10,7 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using Components.UI.Controls;
 using Components.UI.Switcher.Interfaces;
+using Constants = Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.VideoControls;
 using Components.UI.WindowedControls;
 using Framework.UI;

@@ -1,3 +1,5 @@
+using System.IO;
+using System.Xml.Linq;
 using System.ComponentModel;
 using Components.UI.Config;
 
@@ -61,6 +63,15 @@ namespace Components.UI.Switcher
             ThumbnailFile = string.Empty;
             Status = CompItemStatus.Empty;
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Clear"));
+        }
+
+        /// <summary>Writes the slot's state to its saved XML file.</summary>
+        public void SaveXmlToPreset(XElement state)
+        {
+            if (state == null)
+                return;
+            Directory.CreateDirectory(Path.GetDirectoryName(SavedXmlFilename));
+            state.Save(SavedXmlFilename);
         }
 
         private string SavedPath(string extension)

@@ -145,20 +145,21 @@ namespace Components.UI.Switcher
         Take_Finished
     }
 
-    /// <summary>Which part of a layer's positioning changed.</summary>
+    /// <summary>Which parts of a layer's positioning changed (flags: batched changes combine).</summary>
+    [System.Flags]
     public enum PositioningChangeType
     {
-        Position,
-        Scale,
-        Rotation,
-        Crop,
-        Border,
-        ZIndex,
-        TrackingSource,
-        IsTrackingEnabled,
-        Parallex,
-        LockedToVirtualSet,
-        Checkerboard,
-        ApplyToComps
+        Position = 1,
+        Scale = 2,
+        Rotation = 4,
+        Crop = 8,
+        Border = 16,
+        ZIndex = 32,
+        TrackingSource = 64,
+        IsTrackingEnabled = 128,
+        Parallex = 256,
+        LockedToVirtualSet = 512,
+        Checkerboard = 1024,
+        ApplyToComps = 2048
     }
 }

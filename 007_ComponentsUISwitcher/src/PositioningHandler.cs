@@ -140,6 +140,37 @@ namespace Components.UI.Switcher
             };
         }
 
+        /// <summary>Set while a whole state is loaded, so the owner leaves its preview as loaded.</summary>
+        public bool SkipKeepPreview { get; set; }
+
+        private int _suppressCount;
+        private PositioningChangeType? _suppressed;
+
+        /// <summary>Holds back Changed until ApplyChanges/ResumeChanges, which raise the held-back kinds once.</summary>
+        public void SuppressChanges() => _suppressCount++;
+
+        public void ResumeChanges() => ApplyChanges();
+
+        public void ApplyChanges()
+        {
+            if (_suppressCount > 0)
+                _suppressCount--;
+            if (_suppressCount == 0 && _suppressed.HasValue)
+            {
+                var change = _suppressed.Value;
+                _suppressed = null;
+                OnChange(change);
+            }
+        }
+
+        public void OnChange(PositioningChangeType change)
+        {
+            if (_suppressCount > 0)
+                _suppressed = _suppressed.HasValue ? _suppressed.Value | change : change;
+            else
+                Changed?.Invoke(this, new PositioningChangedEventArgs(View, change, this));
+        }
+
         private bool Set<T>(ref T field, T value, PositioningChangeType? change, params string[] names)
         {
             if (Equals(field, value)) return false;
@@ -147,7 +178,7 @@ namespace Components.UI.Switcher
             foreach (string name in names)
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
             if (change.HasValue)
-                Changed?.Invoke(this, new PositioningChangedEventArgs(View, change.Value, this));
+                OnChange(change.Value);
             return true;
         }
     }

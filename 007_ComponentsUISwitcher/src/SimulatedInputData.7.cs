@@ -2,8 +2,10 @@ using Components.UI.CG;
 using Components.UI.Config;
 using Components.UI.Controls;
 using Utils = Components.UI.Controls.Utilities;
+using Components.UI.Controls.Utilities;
 using Components.UI.Shortcuts;
 using Components.UI.Switcher.Interfaces;
+using Constants = Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Switcher.SimulatedInputNS;
 using Components.UI.VideoControls;
 using Components.UI.WindowedControls;
@@ -446,7 +448,7 @@ namespace Components.UI.Switcher
 
         public void ResetUpdateWithTransition()
         {
-            if (this.XMLDirection == ProcessSourceChanges.xml_direction.up)
+            if (this.XMLDirection == ProcessSourceChanges.xml_direction.Incoming)
                 return;
 
             if (bIsMain || (this.TheeColumn != null && this.TheeColumn.Type == Constants.ColumnType.VirtualInput))

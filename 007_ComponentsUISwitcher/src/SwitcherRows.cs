@@ -12,6 +12,8 @@ namespace Components.UI.Switcher
 
         string AvailableNamedInput { get; }
 
+        int? SelectedInput { get; }
+
         event EventHandler SourceChanged;
     }
 

@@ -84,15 +84,15 @@ namespace Components.UI.Switcher
                                           SwitcherPaneMode == Components.UI.Switcher.Interfaces.Constants.SwitcherConfigurationMode.Dsk)
                                       {
                                           BKGD_Auto(theDsk.TransitionType, TheSwitcherPaneData.SwitcherName.ToString(), theDsk.TBar.IsReverse,
-                                                    theDsk.Transition.Reverse, dDelayedStartSpeed: dSpeed);
+                                                    theDsk.Transition.Reverse, dSpeed, null, null);
                                       }
                                       else if (theDsk.TransitionType == eTransitionTypes.DSK)
                                       {
                                           // Apply dsk keyer (Auto)
                                           DSK_Auto(theDsk.TransitionType, theDsk.LayerPrefix.ToString(),
                                                    theDsk.Transition.SourceIndex, theDsk.TBar.IsReverse,
-                                                   dDelayedStartSpeed: dSpeed,
-                                                theDsk.LayerIndex);
+                                                   dSpeed,
+                                                theDsk.LayerIndex, null);
                                       }
 
                                       // The save is deferred, so fast speed changes do not each

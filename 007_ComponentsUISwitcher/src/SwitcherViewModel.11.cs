@@ -11,6 +11,7 @@ using Components.UI.VideoControls.PresetDock;
 using Components.UI.WindowedControls;
 using Framework.UI;
 using Framework.UI.Video.Switcher.Thumbnail;
+using Thumbnail = Framework.UI.Video.Switcher.Thumbnail.Thumbnail;
 using FrameWork.Win32Utilities;
 using NeoSmart.AsyncLock;
 using System;

@@ -10,6 +10,7 @@ using Components.UI.Shortcuts;
 using Components.UI.Styles;
 using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Switcher.Models;
+using Components.UI.VideoControls;
 using Components.UI.VideoControls.Interfaces;
 using FrameWork.Win32Utilities;
 using System;

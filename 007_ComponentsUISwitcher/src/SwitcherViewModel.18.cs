@@ -54,6 +54,7 @@ namespace Components.UI.Switcher
 			MainPresetLoad = 1,
 			Other = 2,
 			None = 3,
+			SwitcherLoad = 4,
 		}
 
 		private enum UndoRedoLastAction

@@ -12,6 +12,7 @@ using Components.UI.Switcher.Interfaces.Models;
 using Components.UI.Switcher.Interfaces.Views;
 using Components.UI.Switcher.Models;
 using Components.UI.VideoControls;
+using Components.UI.LiveSetControls;
 using Components.UI.VideoControls.Interfaces;
 using Components.UI.VideoControls.PresetDock;
 using Framework.UI;

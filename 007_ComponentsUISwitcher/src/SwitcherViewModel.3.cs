@@ -395,7 +395,7 @@ namespace Components.UI.Switcher
             String[] PipedDel = NewBusSelected.Split('|');
             // The ZIndex changes are batched between BeginChanges and FinishChanges. If an
             // exception is thrown in between, FinishChanges is not reached.
-            this.SwitcherOutXmlMsg.BeginChanges();
+            SwitcherOutXmlMsg.BeginChanges();
 
             if (PipedDel.Any(del => del.EndsWith("1")))
             {

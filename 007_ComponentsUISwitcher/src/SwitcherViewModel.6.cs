@@ -22,6 +22,7 @@ using Components.UI.FileBrowsers;
 using NeoSmart.AsyncLock;
 using System.Security.Policy;
 using Components.UI.VideoControls;
+using AsyncAutoResetEvent = Nito.AsyncEx.AsyncAutoResetEvent;
 using Color = System.Windows.Media.Color;
 using System.Runtime.InteropServices;
 using Components.UI.CG;
@@ -510,6 +511,7 @@ namespace Components.UI.Switcher
 
 					switcherRow.SelectedInput = FoundColumn == null ? _columnList.GetColumnByName("black").ColumnIndex : FoundColumn.ColumnIndex;
 					switcherRow.SelectedNameInput = FoundColumn == null ? _columnList.GetColumnByName("black").Id : FoundColumn.Id;
+					(switcherRow.ColorInputSource as ColorInputSource)?.Select(switcherRow.SelectedInput, switcherRow.SelectedNameInput);
 
 					//from main window update outside window
 					if (FoundColumn != null)

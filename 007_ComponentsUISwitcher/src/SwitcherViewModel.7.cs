@@ -23,7 +23,7 @@ namespace Components.UI.Switcher
 {
     public sealed partial class SwitcherViewModel : ViewModelBase, ISwitcherViewModel, IPreviewModeSupport, IShortcutProvider, ISwitcherPane, IDisposable
     {
-        internal void BKGD_Take(eTransitionTypes eTT, string strDSKPrefix, bool? DirectionalValue)
+        internal void BKGD_Take(eTransitionTypes eTT, string strDSKPrefix, bool? DirectionalValue = null)
         {
             if (eTT == eTransitionTypes.BaseLayer && SwitcherPaneMode == Interfaces.Constants.SwitcherConfigurationMode.Dsk)
             {

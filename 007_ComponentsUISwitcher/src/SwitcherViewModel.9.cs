@@ -1,3 +1,4 @@
+using Constants = Components.UI.Switcher.Interfaces.Constants;
 namespace Components.UI.Switcher {
 	using System;
 	using System.Collections.Concurrent;
@@ -122,7 +123,7 @@ namespace Components.UI.Switcher {
 		}
 
 		internal void UpdateMode() {
-			this.SwitcherOutXmlMsg.BeginChanges();
+			SwitcherOutXmlMsg.BeginChanges();
 			// This flag stays raised for the whole update and is cleared only after FinishChanges;
 			// LockHiddenSourceCAndOrD reads it.
 			this.TheSwitcherPaneData.IsModeChanging = true;
@@ -189,7 +190,7 @@ namespace Components.UI.Switcher {
 
 			this.LockHiddenSourceCAndOrD();
 			this.ResetRowToggleABCD();
-			this.SwitcherOutXmlMsg.FinishChanges();
+			SwitcherOutXmlMsg.FinishChanges();
 			this.TheSwitcherPaneData.IsModeChanging = false;
 
 			// Refreshes one datalink per liveset source index, from 0 up to MaxLivesetSources - 1.
@@ -560,7 +561,7 @@ namespace Components.UI.Switcher {
 		/// ignored; a negative one throws in ElementAt.
 		/// </summary>
 		private void OnShortcutRowButton(object sender, ShortcutEventArgs e) {
-			var listOfButtons = this.ColumnList.GetColumnList().GetFlattenSwitcherBtnColumnListPages();
+			var listOfButtons = ColumnList.GetColumnList().GetFlattenSwitcherBtnColumnListPages();
 			if (listOfButtons != null && listOfButtons.Count != 0) {
 				int nbr = (int)e.Value;
 				if (nbr < listOfButtons.Count) {
@@ -575,7 +576,7 @@ namespace Components.UI.Switcher {
 		}
 		private void OnRowButtonSetState(string ShortCutName, Column Col) {
 			if (Col != null) {
-				var listOfButtons = this.ColumnList.GetColumnList().GetFlattenSwitcherBtnColumnListPages();
+				var listOfButtons = ColumnList.GetColumnList().GetFlattenSwitcherBtnColumnListPages();
 				if (listOfButtons != null && listOfButtons.Count != 0) {
 					// IndexOf gives -1 for a column not in the list, and that -1 is sent as the
 					// state.

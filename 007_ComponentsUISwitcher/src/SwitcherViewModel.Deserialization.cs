@@ -476,7 +476,7 @@ namespace Components.UI.Switcher
 
         private void MemPresetChanged(object sender, MemPresetChangedEventArgs e)
         {
-            if (e.MemPresetChangeType == MemPresetChangeType.Clear)
+            if (e.MemPresetChangeType == MemPresetChangeType.Removed)
             {
                 if (sender is MemPreset memPreset)
                 {

@@ -139,6 +139,13 @@ namespace Components.UI.Controls
             return int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out result) ? result : 0;
         }
 
+        /// <summary>Parses the text as a number (invariant culture), 0 when it is not one.</summary>
+        public static double ToDouble(this string s)
+        {
+            double result;
+            return double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out result) ? result : 0.0;
+        }
+
         /// <summary>The number made of the trailing digits ("dsk12" gives 12), 0 when there are none.</summary>
         public static int ExtractNumberAtEnd(this string s)
         {

@@ -12,5 +12,11 @@ namespace Components.UI.Controls
         public TFirst First { get; set; }
 
         public TSecond Second { get; set; }
+
+        public void Update(TFirst first, TSecond second)
+        {
+            First = first;
+            Second = second;
+        }
     }
 }

@@ -19,5 +19,8 @@ namespace Components.UI.LiveSetControls
         public string FilePath { get; private set; }
 
         public int SourcesCount { get; private set; }
+
+        /// <summary>The live set format's version; null when the file names none.</summary>
+        public string Version { get; set; }
     }
 }

@@ -49,6 +49,14 @@ namespace Framework.UI
         }
 
         /// <summary>
+        /// Runs the action with the default value after the delay, replacing any pending run.
+        /// </summary>
+        public void Defer(TimeSpan delay)
+        {
+            Defer(delay, default(T));
+        }
+
+        /// <summary>
         /// Whether a run is pending.
         /// </summary>
         public bool IsCurrentlyDeferring()
@@ -86,6 +94,21 @@ namespace Framework.UI
         public void Dispose()
         {
             _deferAction.Dispose();
+        }
+    }
+}
+
+namespace Framework.UI
+{
+    /// <summary>
+    /// Runs an action once on the UI thread after a delay.
+    /// </summary>
+    public static class DeferOneTimeActionDelay
+    {
+        public static void DoDelayAction<T>(Action<T> action, T value, TimeSpan delay)
+        {
+            Dispatcher dispatcher = Application.Current != null ? Application.Current.Dispatcher : Dispatcher.CurrentDispatcher;
+            System.Threading.Tasks.Task.Delay(delay).ContinueWith(t => dispatcher.BeginInvoke(action, value));
         }
     }
 }

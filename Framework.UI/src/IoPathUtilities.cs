@@ -61,7 +61,7 @@ namespace Framework.UI
         /// drive where it exists (a removable drive that came back with another letter), else
         /// null.
         /// </summary>
-        public static string FindFilePathAmongDrives(string path)
+        public static string FindFilePathAmongDrives(this string path)
         {
             if (string.IsNullOrEmpty(path))
                 return null;

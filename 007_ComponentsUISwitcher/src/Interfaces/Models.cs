@@ -76,6 +76,13 @@ namespace Components.UI.Switcher.Interfaces.Models
         string AudioPathFwd { get; }
 
         string AudioPathRev { get; }
+
+        /// <summary>The effect's own length.</summary>
+        double Duration { get; set; }
+
+        bool PingPong { get; }
+
+        string SourceName { get; }
     }
 
     public class TransitionChangeEventArgs : EventArgs

@@ -24,7 +24,8 @@ using Components.UI.Switcher.Interfaces.Views;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.Interfaces;
 using Framework.UI;
-using Switcher = DSK_Control.Switcher;
+using Framework.Publishing;
+using Switcher = Components.UI.Switcher.Switcher;
 
 namespace Components.UI.Switcher.Models
 {

@@ -121,8 +121,8 @@ namespace Components.UI.Switcher.Models
             }
         }
 
-        protected internal void TakeAuto(bool rehearsal, bool createdByDelegate = false, bool? dir_value = null, double? transition_speed = null)
-            => OnAutoTakePushed(rehearsal, createdByDelegate, dir_value, transition_speed);
+        protected internal void TakeAuto(bool rehearsal = false, bool createdByDelegate = false, bool? reverse = null, double? speed = null)
+            => OnAutoTakePushed(rehearsal, createdByDelegate, reverse, speed);
 
         #endregion
     }

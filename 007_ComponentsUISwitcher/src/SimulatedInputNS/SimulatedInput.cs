@@ -42,6 +42,18 @@ namespace Components.UI.Switcher.SimulatedInputNS
         XElement ToXElement();
     }
 
+    /// <summary>The main M/E: program and preview sources.</summary>
+    public interface IMASimulatedInput : ISimulatedInput
+    {
+        string main_source { get; set; }
+
+        string main_source_Silent { set; }
+
+        string preview_source { get; set; }
+
+        string preview_source_Silent { set; }
+    }
+
     /// <summary>An M/E with four sources (A-D) on a numbered simulated input.</summary>
     public interface IMESimulatedInput : ISimulatedInput
     {
@@ -238,6 +250,7 @@ namespace Components.UI.Switcher.SimulatedInputNS
         }
 
         public string source { get => _source; set => Set(ref _source, value, nameof(source)); }
+        public string sourceSilent { set => Set(ref _source, value, nameof(source), true); }
         public Position position { get; private set; }
 
         internal XElement ToXElement()
@@ -290,7 +303,7 @@ namespace Components.UI.Switcher.SimulatedInputNS
     }
 
     /// <summary>The main M/E: program and preview sources.</summary>
-    public class SimulatedInputMain : SimulatedInput
+    public class SimulatedInputMain : SimulatedInput, IMASimulatedInput
     {
         private string _main_source, _preview_source;
 
@@ -302,7 +315,9 @@ namespace Components.UI.Switcher.SimulatedInputNS
         }
 
         public string main_source { get => _main_source; set => Set(ref _main_source, value, nameof(main_source)); }
+        public string main_source_Silent { set => Set(ref _main_source, value, nameof(main_source), true); }
         public string preview_source { get => _preview_source; set => Set(ref _preview_source, value, nameof(preview_source)); }
+        public string preview_source_Silent { set => Set(ref _preview_source, value, nameof(preview_source), true); }
 
         protected override void AddSources(XElement xe)
         {

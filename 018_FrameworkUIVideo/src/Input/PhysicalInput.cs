@@ -24,6 +24,18 @@ namespace Framework.UI.Video
 			ObjectTracking = new InputModule(owner, this);
 			Transform = new Transform(owner, this);
 			InputTallyMacrosS = new Dictionary<string, InputTallyMacro>();
+			HotSpots = new List<HotSpot>();
+		}
+
+		/// <summary>
+		/// Points of the input's picture (-1..1 each way) that trigger its hot-spot events.
+		/// </summary>
+		public List<HotSpot> HotSpots { get; private set; }
+
+		public void AddHotSpot()
+		{
+			HotSpots.Add(new HotSpot());
+			NotifyPropertyChanged("HotSpots");
 		}
 
 		public Matte Matte { get; private set; }
@@ -83,5 +95,18 @@ namespace Framework.UI.Video
 		public DdrSimulatedInput(RootViewModel owner, ViewModel parent)
 			: base(owner, parent)
 		{ }
+
+		/// <summary>The physical inputs the DDR's A and B players play out on.</summary>
+		public PhysicalInput SourceA { get; set; }
+
+		public PhysicalInput SourceB { get; set; }
+	}
+
+	/// <summary>One hot spot of an input.</summary>
+	public class HotSpot
+	{
+		public float X { get; set; }
+
+		public float Y { get; set; }
 	}
 }
