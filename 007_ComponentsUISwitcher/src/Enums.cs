@@ -162,4 +162,11 @@ namespace Components.UI.Switcher
         Checkerboard = 1024,
         ApplyToComps = 2048
     }
+
+    /// <summary>The mix a T-bar drag shows on the preview.</summary>
+    public enum eMixTypes
+    {
+        Unknown,
+        UpdatePreview
+    }
 }

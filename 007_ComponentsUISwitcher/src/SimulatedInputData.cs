@@ -23,6 +23,9 @@ namespace Components.UI.Switcher
     /// </summary>
     public partial class SimulatedInputData
     {
+        /// <summary>The progress a keyer's bar shows again after its T-bar direction changed.</summary>
+        internal double ProgramInputWipeMethodThresholdControl { get; set; }
+
         private XElement _simInpFullXml;
         private XElement _simInpChangedXml;
         private SimulatedInputData _lookAheadPreview;

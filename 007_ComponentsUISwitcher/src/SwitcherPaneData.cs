@@ -230,6 +230,9 @@ namespace Components.UI.Switcher
 		/// </summary>
 		internal volatile bool bDragModeEnabled;
 
+		/// <summary>The mix a T-bar drag previews; Unknown until one is picked.</summary>
+		internal eMixTypes DragMode { get; set; }
+
 		internal volatile bool TBarManuallyGrabbed;
 
 		internal volatile bool bLoadingLiveSetFromPreset;

@@ -214,7 +214,7 @@ namespace Components.UI.Switcher {
                                 // constructor, so it must exist before the first DirectionCheck
                                 // change.
                                 DoDeffered(() => {
-                                    _deferUpdateDSK1PrgBar.Defe(TheSwitcherPaneData.OutSimInpData.ProgramInputWipeMethodThresholdControl);
+                                    _deferUpdateDSK1PrgBar.Defer(TimeSpan.Zero, TheSwitcherPaneData.OutSimInpData.ProgramInputWipeMethodThresholdControl);
                                 });
                             } else {
                                 CDSwitcherIn.NotifyMELiveSetTBarChanged(this, 1004);
@@ -239,7 +239,7 @@ namespace Components.UI.Switcher {
                             if (IsMain) {
                                 CDSwitcherIn.NotifyImageGeneratorTBarChanged(1002);////dsk2
                                 DoDeffered(() => {
-                                    _deferUpdateDSK2PrgBar.Defe(TheSwitcherPaneData.OutSimInpData.ProgramInputWipeMethodThresholdControl);
+                                    _deferUpdateDSK2PrgBar.Defer(TimeSpan.Zero, TheSwitcherPaneData.OutSimInpData.ProgramInputWipeMethodThresholdControl);
                                 });
                             } else {
                                 CDSwitcherIn.NotifyMELiveSetTBarChanged(this, 1005);
@@ -261,7 +261,7 @@ namespace Components.UI.Switcher {
                             if (IsMain) {
                                 CDSwitcherIn.NotifyImageGeneratorTBarChanged(1003);////dsk3
                                 DoDeffered(() => {
-                                    _deferUpdateDSK3PrgBar.Defe(TheSwitcherPaneData.OutSimInpData.ProgramInputWipeMethodThresholdControl);
+                                    _deferUpdateDSK3PrgBar.Defer(TimeSpan.Zero, TheSwitcherPaneData.OutSimInpData.ProgramInputWipeMethodThresholdControl);
                                 });
                             } else {
                                 CDSwitcherIn.NotifyMELiveSetTBarChanged(this, 1006);
@@ -286,7 +286,7 @@ namespace Components.UI.Switcher {
                             if (IsMain) {
                                 CDSwitcherIn.NotifyImageGeneratorTBarChanged(1004);////dsk4
                                 DoDeffered(() => {
-                                    _deferUpdateDSK4PrgBar.Defe(TheSwitcherPaneData.OutSimInpData.ProgramInputWipeMethodThresholdControl);
+                                    _deferUpdateDSK4PrgBar.Defer(TimeSpan.Zero, TheSwitcherPaneData.OutSimInpData.ProgramInputWipeMethodThresholdControl);
                                 });
                             } else {
                                 CDSwitcherIn.NotifyMELiveSetTBarChanged(this, 1007);
@@ -353,8 +353,9 @@ namespace Components.UI.Switcher {
                 // key is the layer prefix plus "_compisotab", so it never collides with the memory
                 // bank.
                 _CompMemPresetModel = new MemPresetDockModel(eLP.ToString() + "_compisotab",
-                                                                 NUM_MEM_PRESETS: NUM_COMP_PRESETS,
-                                                                 generate: (int index, string name) => new MemPreset(index, name, "jpg"));
+                                                                 @"pack://application:,,,/Components.UI.VideoControls;component/Images/Fade.png",
+                                                                 numPresets: NUM_COMP_PRESETS,
+                                                                 presetFactory: (int index, string name) => new MemPreset(index, name, "jpg"));
 
                 var outData = TheSwitcherPaneData.OutSimInpData;
 

@@ -282,6 +282,12 @@ namespace Components.UI.Switcher.Models
 
         public string Title { get; private set; }
         public int LayerIndex { get; private set; }
+
+        /// <summary>The layer within its M/E: Bkgd for the background, else Dsk1-Dsk4.</summary>
+        public eDSK eDSK => IsBackground ? eDSK.Bkgd : (eDSK)LayerIndex;
+
+        /// <summary>On while the keyer plays its auto-play transition.</summary>
+        public bool IsAutoPlayOn { get; set; }
         public bool IsME { get; private set; }
 
         private bool _showTransitionWithBackground;
