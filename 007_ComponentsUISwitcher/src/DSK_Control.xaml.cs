@@ -572,6 +572,9 @@ namespace Components.UI.Switcher
                 // Mouse-up uses the same handler, so the speed binding is rebuilt both when a
                 // press starts and when it ends.
                 TransitionSpeedSlider.PreviewMouseUp += TransitionSpeedSlider_PreviewMouseDown;
+                // A click on any of the combo's toggle buttons brings the effect combo's window
+                // back (an event setter cannot sit in a style inside the template).
+                TransitionSpeedSlider.AddHandler(System.Windows.Controls.Primitives.ToggleButton.ClickEvent, new RoutedEventHandler((s, ee) => { if (ee.OriginalSource is Styles.OnyxToggleButton) SpeedButtonClicked(s, (EventArgs)ee); }));
             }
         }
 

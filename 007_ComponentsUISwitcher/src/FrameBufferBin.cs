@@ -5,6 +5,7 @@ using Components.UI.Shortcuts;
 using Components.UI.Switcher.Entities;
 using Components.UI.Switcher.Interfaces;
 using Framework.UI.Video.WebServer;
+using PlaybackSettings = Framework.UI.Video.Switcher.PlaybackSettings.PlaybackSettings;
 using FrameWork.Communication3.CLR;
 using System;
 using System.Collections.Concurrent;

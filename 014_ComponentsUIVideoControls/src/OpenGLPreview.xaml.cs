@@ -377,6 +377,20 @@ namespace Components.UI.VideoControls
         public bool IsPositioningEnabled { get { return (bool)GetValue(IsPositioningEnabledProperty); } set { SetValue(IsPositioningEnabledProperty, value); } }
         public static readonly DependencyProperty IsPositioningEnabledProperty = DependencyProperty.Register("IsPositioningEnabled",
             typeof(bool), typeof(OpenGLPreview), new UIPropertyMetadata(false, OnGearPropertyChanged));
+        /// <summary>The picture's horizontal and vertical scale (1 = as is), shown as a render transform.</summary>
+        public double ScaleX { get { return (double)GetValue(ScaleXProperty); } set { SetValue(ScaleXProperty, value); } }
+        public static readonly DependencyProperty ScaleXProperty = DependencyProperty.Register("ScaleX",
+            typeof(double), typeof(OpenGLPreview), new PropertyMetadata(1.0, OnScaleChanged));
+        public double ScaleY { get { return (double)GetValue(ScaleYProperty); } set { SetValue(ScaleYProperty, value); } }
+        public static readonly DependencyProperty ScaleYProperty = DependencyProperty.Register("ScaleY",
+            typeof(double), typeof(OpenGLPreview), new PropertyMetadata(1.0, OnScaleChanged));
+
+        private static void OnScaleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var preview = (OpenGLPreview)d;
+            preview.RenderTransform = new System.Windows.Media.ScaleTransform(preview.ScaleX, preview.ScaleY);
+        }
+
         public bool IsAutomationEnabled { get { return (bool)GetValue(IsAutomationEnabledProperty); } set { SetValue(IsAutomationEnabledProperty, value); } }
         public static readonly DependencyProperty IsAutomationEnabledProperty = DependencyProperty.Register("IsAutomationEnabled",
             typeof(bool), typeof(OpenGLPreview), new PropertyMetadata(false, OnGearPropertyChanged));
