@@ -7,6 +7,7 @@ using Components.UI.Services.Interfaces.Services;
 using Components.UI.Shortcuts;
 using Components.UI.Styles;
 using Components.UI.Switcher.Interfaces;
+using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Switcher.Models;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.Interfaces;
@@ -254,7 +255,7 @@ namespace Components.UI.Switcher
             if (DesignerProperties.GetIsInDesignMode(this))
                 return;
 
-            DSK_Control.SetupDSKSourcesStatic(DSK_Source_Combobox, ref _colorGroupsItemIndex, this, isCompact: true
+            DSK_Control.SetupDSKSourcesStatic(DSK_Source_Combobox, ref _colorGroupsItemIndex, this, shortName: true
                 , Model.IsPip, Model.BufferNumber);
         }
 
@@ -591,8 +592,8 @@ namespace Components.UI.Switcher
 
             SessionHandler.GetSessionHandler().SetXmlElement(lnk, true);
 
-            // runShortcut false resets the keyer without re-sending its reset shortcut.
-            Model.Reset(runShortcut: false);
+            // Resets the keyer; Reset sends no shortcut of its own.
+            Model.Reset();
 
             ThumbnailGenerator.Add(item);
         }

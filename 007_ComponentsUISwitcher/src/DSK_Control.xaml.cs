@@ -23,6 +23,9 @@ using Switcher = Components.UI.Switcher.Switcher;
 using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Switcher.Models;
 using Framework.UI.Localization;
+using Components.UI.Styles;
+using Components.UI.Services.Helpers;
+using static FrameWork.Data.Switcher.display_settings.Types;
 
 namespace Components.UI.Switcher
 {
@@ -416,7 +419,7 @@ namespace Components.UI.Switcher
         public static void SetupDSKSourcesStatic(HierarchicalCombo DSKSourceCombobox, ref int _colorGroupsItemIndex, UserControl control, bool shortName = false, bool isPip = false, int bufferNum = 0)
         {
             // The combo is filled once only; later calls return as soon as any item is present.
-            if (DSKSourceCombobox.Items.Length > 0) return;
+            if (DSKSourceCombobox.Items.Count > 0) return;
 
             var connectionService = ServiceResolver.ResolveService<IConnectionsService>();
             DSKSourceCombobox.SelectedIndex = -1;

@@ -120,6 +120,16 @@ namespace Components.UI.Switcher
             }
         }
 
+        /// <summary>
+        /// The layer's positioning button: opens positioning (the owner shows its indicator) or
+        /// closes it again.
+        /// </summary>
+        public void ShowEditor(ColumnList columnList, int columnNumber, System.Windows.FrameworkElement placementTarget, Action<System.Windows.Data.BindingBase> bindIndicator,
+                               System.Windows.Data.ObjectDataProvider columnListSource, bool isME)
+        {
+            IsPositioningStarted = !IsPositioningStarted;
+        }
+
         /// <summary>Back to full frame: no offset, scale 1, no rotation, no crop.</summary>
         public void ResetPositionAndCropData()
         {

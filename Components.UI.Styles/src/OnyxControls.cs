@@ -11,8 +11,8 @@ namespace Components.UI.Styles
     {
     }
 
-    /// <summary>A button the switcher pulses to draw attention to it.</summary>
-    public class PulseButton : Button
+    /// <summary>A button the switcher pulses (checked) to draw attention to it.</summary>
+    public class PulseButton : ToggleButton
     {
     }
 

@@ -108,6 +108,9 @@ namespace Components.UI.Controls
             set { SelectedItem = value < 0 ? null : SelectableItems().ElementAtOrDefault(value); }
         }
 
+        /// <summary>How many items can be picked (the items of every category counted).</summary>
+        public int ItemsCount => SelectableItems().Count();
+
         public MenuItem AddCategory(string header)
         {
             MenuItem category = new MenuItem { Header = header };

@@ -1,0 +1,26 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+using Components.UI.Config;
+
+namespace Components.UI.Switcher
+{
+    /// <summary>
+    /// A preview's height to its width at the session's picture aspect (16:9 until the switcher
+    /// properties are known).
+    /// </summary>
+    public class ResolutionConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            double height = value is double d ? d : 0.0;
+            bool known = SwitcherProperties.PropertiesSet && SwitcherProperties.AspectRatioX > 0 && SwitcherProperties.AspectRatioY > 0;
+            return known ? height * SwitcherProperties.AspectRatioX / SwitcherProperties.AspectRatioY : height * 16.0 / 9.0;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}
