@@ -88,5 +88,38 @@ namespace FrontEnd.Tests
             Assert.Equal("Alias", heard.First());
             Assert.Equal("Clear", heard.Last());
         }
+    
+
+        // The main M/E's program source set silently (a reply from the engine) is marked so it
+        // stays out of the outgoing change message.
+        [Fact]
+        public void MainSourceSetSilentlyIsMarked()
+        {
+            IMASimulatedInput main = new SimulatedInputMain("cam1", "cam2", "k1", "k2", "k3", "k4", "black");
+            string path = null;
+            main.AttributeChanged += (s, e) => path = e.attrChgd;
+
+            main.main_source_Silent = "ddr1";
+
+            Assert.Equal("simulated_input.main_source_silent", path);
+            Assert.Equal("ddr1", main.main_source);
+        }
+
+        // Compositions: keyers and rows apply to comps until switched off; closing the comp bin
+        // mid-way aborts the composition.
+        [Fact]
+        public void CompositionApplyFlagsAndAbort()
+        {
+            var comps = new Compositions(null);
+
+            comps.SetDskApplyToComp(2, false);
+            comps.CompStart();
+            comps.CompAbort();
+
+            Assert.True(comps.GetDskApplyToComp(1));
+            Assert.False(comps.GetDskApplyToComp(2));
+            Assert.True(comps.GetRowApplyToComp(4));
+            Assert.Equal(CompositionEventArgs.CompositionAction.Abort, comps.CompositionActinStatus);
+        }
     }
 }
