@@ -17,6 +17,8 @@ using Components.UI.VideoControls;
 using Framework.UI;
 using System.Windows.Input;
 using System.ComponentModel;
+using static Components.UI.Switcher.Switcher;
+using static FrameWork.Data.Switcher.display_settings.Types;
 
 namespace Components.UI.Switcher
 {

@@ -20,7 +20,7 @@ namespace Components.UI.Services.Interfaces.Services
         /// <summary>
         /// With macro left at true, the triggered command also reaches macros.
         /// </summary>
-        void TriggerCommand(IShortcutProvider shortcutProvider, string commandName, object value, bool macro = true);
+        void TriggerCommand(IShortcutProvider shortcutProvider, string commandName, object value = null, bool macro = true);
         void TriggerCommand(string commandName, object value, bool macro = true);
 
         void SentToMacros(IShortcutProvider shortcutProvider, string commandName, object value);
