@@ -33,5 +33,55 @@ namespace Components.UI.Switcher
         public ToggleButton Bank2 { get; protected set; }
 
         public ToggleButton Bank3 { get; protected set; }
+
+        /// <summary>The column list the panel's buttons show.</summary>
+        protected readonly ColumnList m_ColumnList = Switcher.TheColumnList;
+
+        /// <summary>How many source rows the panel shows.</summary>
+        protected int m_NumRows;
+
+        protected FrameworkElement _tBar;
+        protected Grid _zoom_Grid, _take_Grid;
+        protected ButtonBase _take;
+        protected ToggleButton _transition;
+        protected SwitcherButtonRow _uniRowA, _uniRowB, _uniRowC, _uniRowD;
+        protected Grid _uniRowAsub, _uniRowBsub, _uniRowCsub, _uniRowDsub;
+        protected RowOptions_Control _rowOptions1, _rowOptions2, _rowOptions3, _rowOptions4;
+        protected DSK_Control _dSK1_Control, _dSK2_Control, _dSK3_Control, _dSK4_Control;
+
+        /// <summary>
+        /// Binds the panel to its M/E and takes its controls: the T-bar, the take and transition
+        /// buttons, the four button rows with their indicator rows, the row options and the four
+        /// keyers. The rows become m_RowControls in A-D order.
+        /// </summary>
+        protected void SetupAbstractBase(SwitcherViewModel viewModel, FrameworkElement tBar, Grid zoomGrid, Grid takeGrid, ButtonBase take, ToggleButton transition,
+            SwitcherButtonRow rowA, SwitcherButtonRow rowB, SwitcherButtonRow rowC, SwitcherButtonRow rowD,
+            Grid rowAsub, Grid rowBsub, Grid rowCsub, Grid rowDsub,
+            RowOptions_Control rowOptions1, RowOptions_Control rowOptions2, RowOptions_Control rowOptions3, RowOptions_Control rowOptions4,
+            DSK_Control dsk1, DSK_Control dsk2, DSK_Control dsk3, DSK_Control dsk4)
+        {
+            m_ViewModel = viewModel;
+            _tBar = tBar;
+            _zoom_Grid = zoomGrid;
+            _take_Grid = takeGrid;
+            _take = take;
+            _transition = transition;
+            _uniRowA = rowA; _uniRowB = rowB; _uniRowC = rowC; _uniRowD = rowD;
+            _uniRowAsub = rowAsub; _uniRowBsub = rowBsub; _uniRowCsub = rowCsub; _uniRowDsub = rowDsub;
+            _rowOptions1 = rowOptions1; _rowOptions2 = rowOptions2; _rowOptions3 = rowOptions3; _rowOptions4 = rowOptions4;
+            _dSK1_Control = dsk1; _dSK2_Control = dsk2; _dSK3_Control = dsk3; _dSK4_Control = dsk4;
+            m_RowControls.Clear();
+            m_RowControls.AddRange(new FrameworkElement[] { rowA, rowB, rowC, rowD });
+        }
+    }
+
+    /// <summary>The element that holds the mouse for a T-bar drag, shared by the panels.</summary>
+    internal static class MouseCaptureHandler
+    {
+        private static FrameworkElement _captured;
+
+        internal static FrameworkElement GetCapturedElement() => _captured;
+
+        internal static void SetCapturedElement(FrameworkElement element) => _captured = element;
     }
 }
