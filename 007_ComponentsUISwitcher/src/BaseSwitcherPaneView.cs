@@ -16,7 +16,7 @@ namespace Components.UI.Switcher
         protected readonly Shortcuts.Shortcuts m_ShortCuts = Shortcuts.Shortcuts.GetShortcuts();
 
         /// <summary>The source rows (A-D) in order.</summary>
-        protected readonly List<FrameworkElement> m_RowControls = new List<FrameworkElement>();
+        protected readonly List<SwitcherButtonRow> m_RowControls = new List<SwitcherButtonRow>();
 
         public bool IsMain { get; protected set; }
 
@@ -47,7 +47,7 @@ namespace Components.UI.Switcher
         protected SwitcherButtonRow _uniRowA, _uniRowB, _uniRowC, _uniRowD;
         protected Grid _uniRowAsub, _uniRowBsub, _uniRowCsub, _uniRowDsub;
         protected RowOptions_Control _rowOptions1, _rowOptions2, _rowOptions3, _rowOptions4;
-        protected DSK_Control _dSK1_Control, _dSK2_Control, _dSK3_Control, _dSK4_Control;
+        protected CompactDSK _dSK1_Control, _dSK2_Control, _dSK3_Control, _dSK4_Control;
 
         /// <summary>
         /// Binds the panel to its M/E and takes its controls: the T-bar, the take and transition
@@ -58,7 +58,7 @@ namespace Components.UI.Switcher
             SwitcherButtonRow rowA, SwitcherButtonRow rowB, SwitcherButtonRow rowC, SwitcherButtonRow rowD,
             Grid rowAsub, Grid rowBsub, Grid rowCsub, Grid rowDsub,
             RowOptions_Control rowOptions1, RowOptions_Control rowOptions2, RowOptions_Control rowOptions3, RowOptions_Control rowOptions4,
-            DSK_Control dsk1, DSK_Control dsk2, DSK_Control dsk3, DSK_Control dsk4)
+            CompactDSK dsk1, CompactDSK dsk2, CompactDSK dsk3, CompactDSK dsk4)
         {
             m_ViewModel = viewModel;
             _tBar = tBar;
@@ -71,7 +71,7 @@ namespace Components.UI.Switcher
             _rowOptions1 = rowOptions1; _rowOptions2 = rowOptions2; _rowOptions3 = rowOptions3; _rowOptions4 = rowOptions4;
             _dSK1_Control = dsk1; _dSK2_Control = dsk2; _dSK3_Control = dsk3; _dSK4_Control = dsk4;
             m_RowControls.Clear();
-            m_RowControls.AddRange(new FrameworkElement[] { rowA, rowB, rowC, rowD });
+            m_RowControls.AddRange(new[] { rowA, rowB, rowC, rowD });
         }
     }
 

@@ -13,5 +13,22 @@ namespace Components.UI.Switcher
             get { return (RowOptionsModel)GetValue(ModelProperty); }
             set { SetValue(ModelProperty, value); }
         }
+
+        public static readonly DependencyProperty RowLabelProperty = DependencyProperty.Register("RowLabel", typeof(string), typeof(RowOptions_Control));
+        public static readonly DependencyProperty HasColorGroupProperty = DependencyProperty.Register("HasColorGroup", typeof(bool), typeof(RowOptions_Control), new PropertyMetadata(true));
+
+        /// <summary>The row's name (PGM/PREV on main, A-D on an M/E).</summary>
+        public string RowLabel
+        {
+            get { return (string)GetValue(RowLabelProperty); }
+            set { SetValue(RowLabelProperty, value); }
+        }
+
+        /// <summary>Whether the row offers colour groups.</summary>
+        public bool HasColorGroup
+        {
+            get { return (bool)GetValue(HasColorGroupProperty); }
+            set { SetValue(HasColorGroupProperty, value); }
+        }
     }
 }

@@ -137,7 +137,7 @@ namespace Components.UI.Switcher
                         this.m_ViewModel.OnManualTBar();
                         m_ShortCuts.TriggerShortcut(m_ViewModel.TheSwitcherPaneData.SwitcherName + "_background_value", _tBarsPosition[0].TBarPosition);
                     }
-                    this.SimulatedInputData.CheckTBarsDirection();
+                    SimulatedInputData.CheckTBarsDirection();
                 }
 
                 if (this._tBarsPosition != null && this._tBarsPosition.Count > 0)

@@ -7,6 +7,8 @@ using System.Windows.Input;
 using System.Xml.Linq;
 using Components.UI.Controls;
 using Components.UI.Services.Views;
+using UserControl = System.Windows.Controls.UserControl;
+using Components.UI.LiveSetControls;
 using Components.UI.Shortcuts;
 using Components.UI.VideoControls.PresetDock;
 using Components.UI.Switcher.Entities;

@@ -237,7 +237,7 @@ namespace Components.UI.Switcher
                           {
                               // The take shortcut is sent before BkgdHasTaken, so the view reacts
                               // only after the take has been triggered.
-                              m_ShortCuts.TriggerShortcut(ShortcutPrefix + "_take", new Shortcuts.ShortcutEventArgs { SenderName = "ui.switcher" }, Shortcuts.ShortcutProcessing.Preview, suspendShortCutProcessing:true);
+                              m_ShortCuts.TriggerShortcut(ShortcutPrefix + "_take", new Shortcuts.ShortcutEventArgs { SenderName = "ui.switcher" }, Shortcuts.ShortcutProcessing.Preview);
                               BkgdHasTaken();
                           }
                       };

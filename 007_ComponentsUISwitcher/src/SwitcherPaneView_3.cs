@@ -12,6 +12,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Framework.UI;
 using System.Windows.Data;
+using Components.UI.LiveSetControls;
 using System.Linq;
 using System.Windows.Media;
 using System.Runtime.CompilerServices;
@@ -103,7 +104,7 @@ namespace Components.UI.Switcher {
 					// assigned. The main pane writes only to the first view model in the list, and
 					// other panes write to every view model after it.
 					_dSK1_Control.Model = m_ViewModel.TheSwitcherPaneData.DSKs[1];
-					_dSK1_Control.Title = m_ViewModel.SwitcherPaneType == SwitcherPaneType.Main ? "DSK " + 1 : "KEY " + 1;
+					_dSK1_Control.Title = m_ViewModel.SwitcherPaneType == eSwitcherPaneType.SwitcherMain ? "DSK " + 1 : "KEY " + 1;
 					_dSK1_Control.Model.DefaultSource = SwitcherColumn.Stills;
 					_dSK1_Control.Model.SwitcherPane = m_ViewModel;
 				}
@@ -123,7 +124,7 @@ namespace Components.UI.Switcher {
 						((Switcher.ListOfTheSwitcherViewModels.Skip(1)).ToList()).ForEach(SwitViewModel => SwitViewModel.TheSwitcherPaneData.DSKs.ElementAt(2).DSKSourceCombobox = _dSK2_Control.DSK_Source_Combobox);
 					}
 					_dSK2_Control.Model = m_ViewModel.TheSwitcherPaneData.DSKs[2];
-					_dSK2_Control.Title = m_ViewModel.SwitcherPaneType == SwitcherPaneType.Main ? "DSK " + 2 : "KEY " + 2;
+					_dSK2_Control.Title = m_ViewModel.SwitcherPaneType == eSwitcherPaneType.SwitcherMain ? "DSK " + 2 : "KEY " + 2;
 					_dSK2_Control.Model.DefaultSource = SwitcherColumn.Titles;
 					_dSK2_Control.Model.SwitcherPane = m_ViewModel;
 				}
@@ -139,7 +140,7 @@ namespace Components.UI.Switcher {
 						((Switcher.ListOfTheSwitcherViewModels.Skip(1)).ToList()).ForEach(SwitViewModel => SwitViewModel.TheSwitcherPaneData.DSKs.ElementAt(3).DSKSourceCombobox = _dSK3_Control.DSK_Source_Combobox);
 					}
 					_dSK3_Control.Model = m_ViewModel.TheSwitcherPaneData.DSKs[3];
-					_dSK3_Control.Title = m_ViewModel.SwitcherPaneType == SwitcherPaneType.Main ? "DSK " + 3 : "KEY " + 3;
+					_dSK3_Control.Title = m_ViewModel.SwitcherPaneType == eSwitcherPaneType.SwitcherMain ? "DSK " + 3 : "KEY " + 3;
 					_dSK3_Control.Model.DefaultSource = SwitcherColumn.DDR;
 					_dSK3_Control.Model.SwitcherPane = m_ViewModel;
 				}
@@ -155,7 +156,7 @@ namespace Components.UI.Switcher {
 						((Switcher.ListOfTheSwitcherViewModels.Skip(1)).ToList()).ForEach(SwitViewModel => SwitViewModel.TheSwitcherPaneData.DSKs.ElementAt(4).DSKSourceCombobox = _dSK4_Control.DSK_Source_Combobox);
 					}
 					_dSK4_Control.Model = m_ViewModel.TheSwitcherPaneData.DSKs[4];
-					_dSK4_Control.Title = m_ViewModel.SwitcherPaneType == SwitcherPaneType.Main ? "DSK " + 4 : "KEY " + 4;
+					_dSK4_Control.Title = m_ViewModel.SwitcherPaneType == eSwitcherPaneType.SwitcherMain ? "DSK " + 4 : "KEY " + 4;
 					_dSK4_Control.Model.DefaultSource = SwitcherColumn.DDR2;
 					_dSK4_Control.Model.SwitcherPane = m_ViewModel;
 				}

@@ -36,12 +36,15 @@ namespace Components.UI.Switcher
     /// <summary>A row control as a colour group's input source sees it.</summary>
     public interface IUISwitcherRow
     {
+        List<SwitcherButton> GetSwitcherButtons();
     }
 
     /// <summary>A row control that holds source buttons.</summary>
     public interface IViewSwitcherRow
     {
         List<SwitcherButton> GetSwitcherButtons();
+
+        IViewModelSwitcherRow ViewModelSwitcherRow { get; set; }
     }
 
     /// <summary>A source button of a switcher row; it names the column it selects.</summary>

@@ -86,6 +86,17 @@ namespace Components.UI.Switcher
             TakeThumbnail(memPreset.SavedThumbFilename, () => memPreset.RefreshThumbnail());
         }
 
+        /// <summary>Stores the current state in the session and, when one is given, in a memory preset.</summary>
+        internal void SaveToSessionAndMaybeToMemPreset(MemPreset memPreset, IsNewPreset isNewPreset)
+        {
+            XElement state = SaveSession(isNewPreset, SimulatedInputData.SaveSourceAsInputName.Yes);
+            if (memPreset != null && state != null)
+                memPreset.SaveXmlToPreset(state);
+        }
+
+        /// <summary>Gives a memory preset a snapshot of the M/E's output as its thumbnail.</summary>
+        internal void CreateMemPresetThumbnail(MemPreset memPreset) => TakeThumbnail(memPreset.SavedThumbFilename, () => memPreset.RefreshThumbnail());
+
         /// <summary>Snapshots the M/E's output into a file, then runs done.</summary>
         private void TakeThumbnail(string filename, Action done)
         {
@@ -139,7 +150,7 @@ namespace Components.UI.Switcher
         private static void DeleteCompMemPreset(MemPreset memPreset) => memPreset.Clear();
 
         /// <summary>Gives every comp memory preset of an M/E the content of its comp bin slot.</summary>
-        private static void CopyCompBinItemsToCompMemPresets(SwitcherViewModel svm)
+        internal void CopyCompBinItemsToCompMemPresets(SwitcherViewModel svm)
         {
             if (svm._CompMemPresetModel == null)
                 return;

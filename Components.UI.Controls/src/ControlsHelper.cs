@@ -139,6 +139,12 @@ namespace Components.UI.Controls
             return int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out result) ? result : 0;
         }
 
+        /// <summary>The text with its first character in upper case ("switcher_v1" gives "Switcher_v1").</summary>
+        public static string UppercaseFirstChar(this string s)
+        {
+            return string.IsNullOrEmpty(s) ? s : char.ToUpperInvariant(s[0]) + s.Substring(1);
+        }
+
         /// <summary>Parses the text as a number (invariant culture), 0 when it is not one.</summary>
         public static double ToDouble(this string s)
         {

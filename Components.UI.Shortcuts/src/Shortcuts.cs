@@ -251,14 +251,10 @@ namespace Components.UI.Shortcuts
 			TriggerShortcut(name, new ShortcutEventArgs(name, value), ShortcutProcessing.Default, isLogged);
 		}
 
-		public void TriggerShortcut(string name, ShortcutEventArgs args)
+		/// <param name="suspendShortCutProcessing">Runs the handlers at once instead of by the shortcut's default processing.</param>
+		public void TriggerShortcut(string name, ShortcutEventArgs args, bool isLogged = true, bool suspendShortCutProcessing = false)
 		{
-			TriggerShortcut(name, args, ShortcutProcessing.Default, args == null || args.IsLogged);
-		}
-
-		public void TriggerShortcut(string name, ShortcutEventArgs args, bool isLogged)
-		{
-			TriggerShortcut(name, args, ShortcutProcessing.Default, isLogged);
+			TriggerShortcut(name, args, suspendShortCutProcessing ? ShortcutProcessing.Immediate : ShortcutProcessing.Default, isLogged && (args == null || args.IsLogged));
 		}
 
 		public void TriggerShortcut(string name, ShortcutEventArgs args, ShortcutProcessing processing)

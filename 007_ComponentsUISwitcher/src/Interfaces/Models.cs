@@ -83,6 +83,9 @@ namespace Components.UI.Switcher.Interfaces.Models
         bool PingPong { get; }
 
         string SourceName { get; }
+
+        /// <summary>On while the effect loads.</summary>
+        bool IsLoading { get; set; }
     }
 
     public class TransitionChangeEventArgs : EventArgs

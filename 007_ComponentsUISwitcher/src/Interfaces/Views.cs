@@ -39,6 +39,10 @@ namespace Components.UI.Switcher.Interfaces.Views
     {
         ITransition Transition { get; }
 
+        ITBar TBar { get; }
+
+        IPositioning Positioning { get; }
+
         int LayerIndex { get; }
 
         XElement SaveState(bool skipSource = false);
