@@ -5,6 +5,8 @@ using Components.UI.Shortcuts;
 using Components.UI.Switcher.Entities;
 using Components.UI.Switcher.Interfaces;
 using Framework.UI.Video.WebServer;
+using Framework.Publishing;
+using Constants = Components.UI.Switcher.Interfaces.Constants;
 using PlaybackSettings = Framework.UI.Video.Switcher.PlaybackSettings.PlaybackSettings;
 using FrameWork.Communication3.CLR;
 using System;

@@ -24,6 +24,8 @@ using FrameWork.Communication3.CLR;
 using FrameWork.Versions.CLR;
 
 using Processing.Text.CLR;
+using Framework.Publishing;
+using static Components.UI.CG.Commands;
 
 namespace Components.UI.Switcher
 {
