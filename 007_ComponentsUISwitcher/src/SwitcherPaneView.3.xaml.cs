@@ -536,7 +536,7 @@ namespace Components.UI.Switcher
             // once.
             if (!(bool)e.NewValue) return;
 
-            if (sender is VideoControls.BinComboWindow bcSender)
+            if (sender is BinCombo bcSender)
             {
                 bcSender.Focusable = true;
                 Keyboard.Focus(bcSender);
