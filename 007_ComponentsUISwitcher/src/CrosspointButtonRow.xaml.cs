@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 using Components.UI.Controls;
+using Components.UI.Styles;
 using Components.UI.Switcher.Interfaces;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.Interfaces;
@@ -370,7 +371,7 @@ namespace Components.UI.Switcher
                                 var outputPorts = OutputList.Instance;
                                 // A "MIX n" id maps to the output with Index n - 1, so "MIX 2"
                                 // picks Index 1.
-                                Output output = (OutputList.Instance == null || OutputList.Instance.Count == 0) ? null :
+                                OutputListItem output = (OutputList.Instance == null || OutputList.Instance.Count == 0) ? null :
                                     outputPorts.FirstOrDefault(o => (o.Index == ControlsHelper.ExtractNumbersAsInt(button_id.Value) - 1));
                                 if (output != null)
                                 {
