@@ -106,7 +106,10 @@ namespace Components.UI.Switcher
 
         public string BorderPath => _borderIndex >= 0 && _borderIndex < BorderPresets.Length ? BorderPresets[_borderIndex].Filename : null;
 
-        /// <summary>Open while the user positions the layer: the owner shows its indicator.</summary>
+        /// <summary>
+        /// Open while the user positions the layer: the owner shows its indicator. PositioningStarted
+        /// and PositioningEnded come from the owner (View), as the panel's handlers expect.
+        /// </summary>
         public bool IsPositioningStarted
         {
             get => _isPositioningStarted;
@@ -116,7 +119,7 @@ namespace Components.UI.Switcher
                 _isPositioningStarted = value;
                 UpdateIndicator(value);
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsPositioningStarted)));
-                (value ? PositioningStarted : PositioningEnded)?.Invoke(this, EventArgs.Empty);
+                (value ? PositioningStarted : PositioningEnded)?.Invoke(View, EventArgs.Empty);
             }
         }
 
