@@ -40,7 +40,6 @@ namespace Components.UI.Switcher
         /// <summary>How many source rows the panel shows.</summary>
         protected int m_NumRows;
 
-        protected FrameworkElement _tBar;
         protected Grid _zoom_Grid, _take_Grid;
         protected ButtonBase _take;
         protected ToggleButton _transition;
@@ -61,7 +60,6 @@ namespace Components.UI.Switcher
             CompactDSK dsk1, CompactDSK dsk2, CompactDSK dsk3, CompactDSK dsk4)
         {
             m_ViewModel = viewModel;
-            _tBar = tBar;
             _zoom_Grid = zoomGrid;
             _take_Grid = takeGrid;
             _take = take;
