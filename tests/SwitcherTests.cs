@@ -121,5 +121,22 @@ namespace FrontEnd.Tests
             Assert.True(comps.GetRowApplyToComp(4));
             Assert.Equal(CompositionEventArgs.CompositionAction.Abort, comps.CompositionActinStatus);
         }
+
+        // Output names: an output is "MIX n" (the crosspoint id of index n - 1) until the output
+        // panel renames it, and a rename is heard by the titles bound to it.
+        [Fact]
+        public void OutputIsMixNUntilRenamed()
+        {
+            Assert.Equal("MIX 7", OutputList.GetDisplayName(6));
+            OutputListItem output = OutputList.Instance[6];
+            string heard = null;
+            output.PropertyChanged += (s, e) => heard = e.PropertyName;
+
+            output.DisplayName = "Stage";
+
+            Assert.Equal(6, output.Index);
+            Assert.Equal("DisplayName", heard);
+            Assert.Equal("Stage", OutputList.GetDisplayName(6));
+        }
     }
 }
