@@ -14,7 +14,7 @@ namespace Components.UI.DDR
     /// Grid that hosts one clip in the list. It exposes drag and bumper state and the clip
     /// thumbnail through dependency properties so templates can bind to them.
     /// </summary>
-    public class ClipPanel : Grid
+    public class ClipPanel : Grid, IClipThumbnailView
     {
         private static readonly DependencyProperty DDRProperty = DependencyProperty.Register("DDR", typeof(DDR), typeof(ClipPanel));
         private static readonly DependencyProperty IsDraggingProperty = DependencyProperty.Register("IsDragging", typeof(Boolean), typeof(ClipPanel));

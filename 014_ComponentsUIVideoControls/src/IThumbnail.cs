@@ -27,3 +27,25 @@ namespace Components.UI.VideoControls
         void Clear();
     }
 }
+
+namespace Components.UI.VideoControls
+{
+    /// <summary>
+    /// A clip whose thumbnail the ThumbnailGenerator finds or sets.
+    /// </summary>
+    public interface IClipThumbnail
+    {
+        string Path { get; }
+        string ThumbnailPath { get; }
+        void SetThumbnail(string path, bool createHardlink);
+    }
+
+    /// <summary>
+    /// The visual that shows a clip's thumbnail.
+    /// </summary>
+    public interface IClipThumbnailView
+    {
+        ImageSource Thumbnail { get; set; }
+        bool HasThumbnail { get; set; }
+    }
+}

@@ -10,10 +10,80 @@ namespace Components.UI.VideoControls
     /// Makes the icons of thumbnail items, one at a time at background priority on the thread
     /// that queued them.
     /// </summary>
-    public static class ThumbnailGenerator
+    public class ThumbnailGenerator
     {
         private const int ThumbnailWidth = 160;
         private const int ThumbnailHeight = 90;
+
+        public static ThumbnailGenerator Instance { get; } = new ThumbnailGenerator();
+
+        // Placeholders shown until a clip has its own thumbnail (blank art).
+        public static ImageSource AudioThumbnail { get; } = Blank();
+        public static ImageSource StillThumbnail { get; } = Blank();
+        public static ImageSource VideoThumbnail { get; } = Blank();
+
+        public static bool IsDefaultThumbnail(ImageSource source)
+        {
+            return source == AudioThumbnail || source == StillThumbnail || source == VideoThumbnail;
+        }
+
+        /// <summary>
+        /// Shows a clip's thumbnail file (or the clip itself when it is an image) on its panel,
+        /// at background priority.
+        /// </summary>
+        public void Add(IClipThumbnailView view, IClipThumbnail clip, bool fromPopup = false)
+        {
+            if (view == null || clip == null)
+                return;
+            Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
+            {
+                string source = File.Exists(clip.ThumbnailPath) ? clip.ThumbnailPath : clip.Path;
+                var image = Load(source, true);
+                if (image == null)
+                    return;
+                view.Thumbnail = image;
+                view.HasThumbnail = true;
+            }));
+        }
+
+        /// <summary>
+        /// Recorded clips get their thumbnail once the recorder has written it to thumbnailPath.
+        /// </summary>
+        public void AddDeferedThumbnail(IClipThumbnail[] clips, string thumbnailPath)
+        {
+            if (clips == null || string.IsNullOrEmpty(thumbnailPath))
+                return;
+            Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
+            {
+                if (!File.Exists(thumbnailPath))
+                    return;
+                foreach (var clip in clips)
+                    clip.SetThumbnail(thumbnailPath, true);
+            }));
+        }
+
+        /// <summary>
+        /// Deletes a temporary thumbnail after the deferred work queued before it has used it.
+        /// </summary>
+        public void DeferedDeleteThumbnail(string path)
+        {
+            Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
+            {
+                try
+                {
+                    if (File.Exists(path))
+                        File.Delete(path);
+                }
+                catch (Exception) { }
+            }));
+        }
+
+        private static ImageSource Blank()
+        {
+            var image = BitmapSource.Create(1, 1, 96, 96, PixelFormats.Pbgra32, null, new byte[4], 4);
+            image.Freeze();
+            return image;
+        }
 
         public static void Add(IThumbnail item)
         {

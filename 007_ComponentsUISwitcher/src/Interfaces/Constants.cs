@@ -27,6 +27,7 @@ namespace Components.UI.Switcher.Interfaces.Constants
         Input,
         InternalOutput,
         ME,
+        Me,
         MPEG,
         Media,
         Memory,

@@ -24,7 +24,7 @@ namespace Components.UI.DDR.Models
     /// <summary>
     /// Represents a single clip for DDR.
     /// </summary>
-    public class ClipModel : ViewModel
+    public class ClipModel : ViewModel, IClipThumbnail
     {
         /// <summary>
         /// Holds the previous id at index 0 and the new id at index 1, both written by the last

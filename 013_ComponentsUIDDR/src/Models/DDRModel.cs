@@ -1294,7 +1294,7 @@ namespace Components.UI.DDR.Models
             }
         }
 
-        internal Framework.UI.Video.Network.Tally TallyObject { get; set; }
+        internal Framework.UI.Video.Tally TallyObject { get; set; }
 
         public class ClipsAddedEventArgs : EventArgs
         {
