@@ -14,23 +14,13 @@ using Components.UI.DDR.Models;
 using Components.UI.FileBrowsers;
 using Components.UI.FileBrowsers.FileBrowserHelper;
 using Components.UI.Macros;
-using Components.UI.Macros.MacroCommands;
-using Components.UI.Macros.MacroHelper;
-using Components.UI.Switcher.View.ButtonProperties;
-using Components.UI.CG.ViewModel.ButtonProperties;
 using Components.UI.VideoControls;
 using Framework.UI.Localization;
-using Components.UI.Styles.TextRecognition;
-using Components.UI.DDR.Utilities;
 using Components.UI.Shortcuts;
-using Components.UI.Macros.View.MacroControls;
 using static Components.UI.Config.ConfigBase;
 using Components.UI.DDR.Interfaces;
 using Components.UI.Services;
-using Components.UI.DDR.ViewModels;
 using Components.UI.VideoControls.PresetDock;
-using Components.UI.FileBrowsers.Models;
-using Components.UI.Config.App;
 
 namespace Components.UI.DDR
 {

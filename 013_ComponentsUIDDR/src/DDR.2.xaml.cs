@@ -1,7 +1,3 @@
-using FrameWork.Communication.CLR;
-using FrameWork.Data.CLR;
-using FrameWork.UI.VideoPlayer;
-using FrameWork.UI.Video.Base;
 using FrameWork.Versions.CLR;
 using System;
 using System.Collections;
@@ -20,7 +16,6 @@ using System.Windows.Threading;
 using Components.UI.Config;
 using Components.UI.Controls;
 using Components.UI.Controls.Utilities;
-using Components.UI.PrimaryController.UnitFrameControl;
 using Components.UI.Services;
 using Components.UI.Shortcuts;
 using Components.UI.Switcher;

@@ -18,7 +18,7 @@ using ShortcutManager = Components.UI.Shortcuts.Shortcuts;
 
 namespace Components.UI.DDR
 {
-    public partial class DDR : UserControl, IHasDeck, PresetDock.I_TabWithPresets, INotifyPropertyChanged, IDDRSwitchedOnOffMain
+    public partial class DDR : UserControl, IHasDeck, Components.UI.VideoControls.PresetDock.I_TabWithPresets, INotifyPropertyChanged, IDDRSwitchedOnOffMain
     {
         #region Transport buttons & scrubbin    
 

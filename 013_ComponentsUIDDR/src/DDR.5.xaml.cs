@@ -1,5 +1,4 @@
 using System;
-using System.ArrayExtensions;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
@@ -12,23 +11,15 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
 using System.Xml.Linq;
-using Gemini.CommandLine;
-using Framework.Communication;
-using Framework.Data;
-using Framework.Diagnostics;
 using Framework.UI;
 using Components;
-using Components.Network;
-using Components.Settings;
 using Components.UI.Controls;
-using Components.UI.DDR.Gemini;
 using Components.UI.DDR.Models;
 using Components.UI.FileBrowsers;
 using Components.UI.Shortcuts;
 using Components.UI.Styles;
 using Components.UI.VideoControls.PresetDock;
 
-using MediaPlaylist=Components.UI.DDR.Models.MediaPlaylist;
 
 namespace Components.UI.DDR
 {

@@ -15,7 +15,7 @@ namespace Components.UI.DDR
 {
     using static FrameWork.Data.DDR.all_ddrs.Types.ddr_type.Types.preset_type.Types;
     using static Components.UI.DDR.Models.RootViewModel;
-    using Shortcuts = CommonControls.Shortcuts;
+    using Shortcuts = Components.UI.Shortcuts.Shortcuts;
 
     public partial class DDR : UserControl, 
         IHasDeck, I_TabWithPresets, 

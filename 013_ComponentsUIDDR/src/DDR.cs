@@ -20,9 +20,7 @@ namespace Components.UI.DDR
 	using Components.UI.DDR.Interfaces;
 	using Components.UI.DDR.Models;
 	using Components.UI.FileBrowsers;
-	using Components.UI.FileBrowsers.Models;
 	using Components.UI.Macros;
-	using Components.UI.MediaInfo;
 	using Components.UI.Services;
 	using Components.UI.Services.Interfaces.Entities;
 	using Components.UI.Services.Interfaces.Services;
@@ -32,13 +30,8 @@ namespace Components.UI.DDR
 	using Components.UI.VideoControls;
 	using Components.UI.VideoControls.PresetDock;
 	using Components.UI.WindowedControls;
-	using Framework.Communication;
-	using Framework.Components;
-	using Framework.Data;
-	using Framework.TimeCode;
 	using Framework.UI;
 	using Framework.UI.Localization;
-	using Processing.Text.Logging;
 	#endregion
 	
 	public partial class DDR : UserControl, IHasDeck, I_TabWithPresets, INotifyPropertyChanged, IDDRSwitchedOnOffMain

@@ -1,6 +1,5 @@
 using Components.UI.Config;
 using Components.UI.Controls;
-using Components.UI.DDR.Classes;
 using Components.UI.DDR.Interfaces;
 using Components.UI.DDR.Models;
 using Components.UI.Services;
@@ -10,8 +9,6 @@ using Components.UI.Styles;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.PresetDock;
 using Components.UI.WindowedControls;
-using Framework.Communication;
-using Framework.Data;
 using Framework.UI;
 using Framework.UI.Localization;
 using Framework.Win32Utilities;

@@ -1,5 +1,4 @@
 using Components.UI.DDR.Models;
-using Components.UI.DDR.Playlist;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.PresetDock;
 using Components.UI.Config;
