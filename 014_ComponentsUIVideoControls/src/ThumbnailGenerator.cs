@@ -15,12 +15,13 @@ namespace Components.UI.VideoControls
         private const int ThumbnailWidth = 160;
         private const int ThumbnailHeight = 90;
 
-        public static ThumbnailGenerator Instance { get; } = new ThumbnailGenerator();
+        /// <summary>The stand-by icons of items whose own thumbnail is not made yet.</summary>
+        private static ImageSource _audio, _still, _video;
+        public static ImageSource AudioThumbnail => _audio ??= Onyx_Preset.FromResource("Audio.png");
+        public static ImageSource StillThumbnail => _still ??= Onyx_Preset.FromResource("Still.png");
+        public static ImageSource VideoThumbnail => _video ??= Onyx_Preset.FromResource("Video.png");
 
-        // Placeholders shown until a clip has its own thumbnail (blank art).
-        public static ImageSource AudioThumbnail { get; } = Blank();
-        public static ImageSource StillThumbnail { get; } = Blank();
-        public static ImageSource VideoThumbnail { get; } = Blank();
+        public static ThumbnailGenerator Instance { get; } = new ThumbnailGenerator();
 
         public static bool IsDefaultThumbnail(ImageSource source)
         {
@@ -76,13 +77,6 @@ namespace Components.UI.VideoControls
                 }
                 catch (Exception) { }
             }));
-        }
-
-        private static ImageSource Blank()
-        {
-            var image = BitmapSource.Create(1, 1, 96, 96, PixelFormats.Pbgra32, null, new byte[4], 4);
-            image.Freeze();
-            return image;
         }
 
         public static void Add(IThumbnail item)
