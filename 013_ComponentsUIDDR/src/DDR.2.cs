@@ -13,6 +13,7 @@ using Components.UI.Controls;
 using Components.UI.DDR.Models;
 using Components.UI.FileBrowsers;
 using Components.UI.FileBrowsers.FileBrowserHelper;
+using Components.UI.Styles;
 using Components.UI.Macros;
 using Components.UI.VideoControls;
 using Framework.UI.Localization;
@@ -43,8 +44,8 @@ namespace Components.UI.DDR
         {
             // The handler is registered for one browse only, so each call waits for exactly one
             // finished browse.
-            GUIHelper.XDFileBrowserController.Instance.BrowseAssetsFinishedHandleOnce(
-                delegate (object browser, FileBrowserHelper.XDFileBrowserController.FileBrowserChangedEventArgs args)
+            XDFileBrowserController.Instance.BrowseAssetsFinishedHandleOnce(
+                delegate (object browser, XDFileBrowserController.FileBrowserChangedEventArgs args)
                 {
                     try
                     {
@@ -109,7 +110,7 @@ namespace Components.UI.DDR
                                         }
                                     },
                                     selectedItems.Length,
-                                    bindTransition: true,
+                                    spoofShortcut: false,
                                     files: transitons.Select(x => x.Filename).ToArray());
                                 SendSelectionToMacro();
                             }
@@ -150,7 +151,7 @@ namespace Components.UI.DDR
 
             if (preset == null) return;
 
-            XDFileBrowser.HandleOnce += new Components.UI.FileBrowsers.FileBrowserHelper.XDFileBrowserController.FileBrowserChangedEvent(
+            XDFileBrowserController.Instance.HandleOnce += new Components.UI.FileBrowsers.FileBrowserHelper.XDFileBrowserController.FileBrowserChangedEvent(
                 delegate (object s, XDFileBrowserController.FileBrowserChangedEventArgs ee)
                 {
                     if (!string.IsNullOrEmpty(ee.Error))
@@ -171,6 +172,27 @@ namespace Components.UI.DDR
                     }
                 }
                 );
+        }
+    
+        /// <summary>
+        /// Opens the file browser for the deck's content; the files picked are added after the
+        /// selection (AddFilesAndSentToMacro) and callback runs once they are in.
+        /// </summary>
+        private void AddFromBrowser(FrameworkElement owner, System.Action callback)
+        {
+            if (Model == null)
+                return;
+            AddFilesAndSentToMacro(callback);
+            XDFileBrowserController.Instance.OpenFileBrowser(owner, SelectionMode.Extended, Model.ContentTypes, Model.ContentTypes);
+        }
+
+        /// <summary>
+        /// Opens the file browser for transitions; one file picked replaces the preset's clip.
+        /// </summary>
+        private void OpenTransitionFilebrowser(Onyx_TransitionPreset preset)
+        {
+            Preset_Icon_MouseLeftButtonUp(preset, null);
+            XDFileBrowserController.Instance.OpenFileBrowser(this, SelectionMode.Single, DirectoryProperties.ShortcutType.LIVETRANS, DirectoryProperties.ShortcutType.LIVETRANS);
         }
     }
 }

@@ -23,6 +23,7 @@ using System.Windows.Controls;
 namespace Components.UI.DDR
 {
 	using Shortcuts = Components.UI.Shortcuts.Shortcuts;
+	using RootViewModel = Components.UI.DDR.Models.RootViewModel;
 	public partial class DDR: IHasDeck
 	{
 		/// <summary>

@@ -1,6 +1,7 @@
 #region using
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -26,6 +27,8 @@ using Framework.UI.Localization;
 using ICommand = System.Windows.Input.ICommand;
 using MenuItem = System.Windows.Controls.MenuItem;
 using TimeSpan = System.TimeSpan;
+using static FrameWork.Data.DDR.all_ddrs.Types.ddr_type.Types.preset_type.Types;
+using static Components.UI.DDR.Models.RootViewModel;
 #endregion
 
 namespace Components.UI.DDR
@@ -225,11 +228,141 @@ namespace Components.UI.DDR
             public bool FileExits { get; set; }
         }
 
-        public partial class PresetDataObject
+
+        /// <summary>
+        /// Serializable snapshot of a preset's clips and play settings, used to copy one preset and
+        /// restore it onto another.
+        /// </summary>
+        [Serializable]
+        public class PresetDataObject
         {
             public PresetDataObject()
             {
                 
+            }
+
+            public ClipDataObject[] Clips { get; set; }
+
+            public bool LoopEnabled { get; set; }
+
+            public bool SingleClipEnabled { get; set; }
+
+            public bool AutoPlayEnabled { get; set; }
+
+            public double Speed { get; set; }
+
+            public int AutoPlaySwitcherIndex { get; set; }
+
+            public autoplay_transition_type_enum AutoPlayInTransitionType { get; set; }
+
+            public autoplay_transition_type_enum AutoPlayOutTransitionType { get; set; }
+
+            public int AutoPlayInSelectedTransitionIndex { get; set; }
+
+            public int AutoPlayOutSelectedTransitionIndex { get; set; }
+
+            public PresetDataObject(PresetModel preset)
+            {
+                // With a null preset every property keeps its default, so Clips stays null.
+                if (preset == null)
+                {
+                    return;
+                }
+                // The false argument is passed to each ClipDataObject so the copy holds the clip
+                // data itself rather than the live ClipModel.
+                this.Clips = preset.Clips.Select(clip => new ClipDataObject(clip, false)).ToArray();
+                this.LoopEnabled = preset.LoopEnabled;
+                this.SingleClipEnabled = preset.SingleClipEnabled;
+                this.AutoPlayEnabled = preset.AutoPlayEnabled;
+                this.Speed = preset.Speed;
+                this.AutoPlaySwitcherIndex = preset.AutoPlaySwitcherIndex;
+                this.AutoPlayInTransitionType = preset.AutoPlayInTransitionType;
+                this.AutoPlayOutTransitionType = preset.AutoPlayOutTransitionType;
+                this.AutoPlayInSelectedTransitionIndex = preset.AutoPlayInSelectedTransitionIndex;
+                this.AutoPlayOutSelectedTransitionIndex = preset.AutoPlayOutSelectedTransitionIndex;
+            }
+
+            /// <summary>
+            /// Replaces the preset's clips and settings with this snapshot. finished is invoked
+            /// once for each pass of the loop below, either straight away or after clip info has
+            /// loaded.
+            /// </summary>
+            public void SetToPreset(DDRModel ddr, PresetModel preset, Action finished)
+            {
+                if (preset == null)
+                {
+                    return;
+                }
+
+                // All changes go into one ChangeBlock on the preset's owner, so the whole restore
+                // is a single undo step.
+                using (var undo = new ChangeBlock(preset.Owner))
+                {
+                    // The body is repeated until ChangedAndSync accepts the block, so every step
+                    // in it must be safe to run again on a preset that was already partly
+                    // restored.
+                    do
+                    {
+                        // Loading stays true until the clips are rebuilt and, where needed, their
+                        // info is loaded. Both branches below clear it.
+                        preset.Loading = true;
+                        // Clips are always removed from the front. If a removal is refused the
+                        // loop stops rather than spinning forever, and any clips left behind stay
+                        // in the preset.
+                        while (preset.Clips.Count > 0)
+                        {
+                            if (!preset.RemoveClip(0))
+                            {
+                                break;
+                            }
+                        }
+                        
+                        // Each default clip is added to the end and then filled from the snapshot
+                        // at the same index. If adding fails, the remaining snapshot clips are
+                        // dropped.
+                        for (int i = 0; i < Clips.Length; i++)
+                        {
+                            if (preset.AddDefaultClip(preset.Clips) == null)
+                            {
+                                break;
+                            }
+                            Clips[i].SetToClip(preset.Clips[i]);
+                        }
+
+                        // Clip info is marked stale because the clips have been replaced.
+                        preset.ClipsInfoLoaded = false;
+
+                        // Clip info is only reloaded for a preset the deck is showing or playing.
+                        // Any other preset finishes at once, and its info is loaded when it is
+                        // next needed.
+                        if (preset == ddr.CurrentPreset || preset == ddr.PlayingPreset)
+                        {
+                            preset.LoadClipsInfo(preset.Clips, (clips) =>
+                            {
+                                preset.Loading = false;
+                                finished?.Invoke();
+                            });
+                        }
+                        else
+                        {
+                            preset.Loading = false;
+                            finished?.Invoke();
+                        }
+
+                        // Settings are applied after the clip rebuild is started. A LoadClipsInfo
+                        // callback can therefore run either before or after these assignments.
+                        preset.LoopEnabled = this.LoopEnabled;
+                        preset.SingleClipEnabled = this.SingleClipEnabled;
+                        preset.AutoPlayEnabled = this.AutoPlayEnabled;
+                        preset.Speed = this.Speed;
+                        preset.AutoPlaySwitcherIndex = this.AutoPlaySwitcherIndex;
+                        preset.AutoPlayInTransitionType = this.AutoPlayInTransitionType;
+                        preset.AutoPlayOutTransitionType = this.AutoPlayOutTransitionType;
+                        preset.AutoPlayInSelectedTransitionIndex = this.AutoPlayInSelectedTransitionIndex;
+                        preset.AutoPlayOutSelectedTransitionIndex = this.AutoPlayOutSelectedTransitionIndex;
+                    }
+                    while (!preset.Owner.ChangedAndSync(undo));
+                }
             }
         }
         #endregion

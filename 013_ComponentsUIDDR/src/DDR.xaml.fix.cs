@@ -243,7 +243,7 @@ namespace Components.UI.DDR
 					{
 						Path = new PropertyPath("Model.CurrentPreset.SelectedClip.IsTransition"),
 						Source = this,
-						Converter = new BooleanInverterConverter()
+						Converter = new Framework.UI.Converters.InvertedBoolConverter()
 					});
 
 					cm.Items.Add(addToBuffersMenuItem);

@@ -19,6 +19,8 @@ namespace Components.UI.Styles
         public static readonly DependencyProperty IsSelectedProperty = DependencyProperty.Register("IsSelected", typeof(bool), typeof(Onyx_TransitionPreset),
             new PropertyMetadata(false, OnChanged));
 
+        public static readonly DependencyProperty IconProperty = DependencyProperty.Register("Icon", typeof(object), typeof(Onyx_TransitionPreset));
+
         public Onyx_TransitionPreset()
         {
             MinWidth = 40;
@@ -52,6 +54,13 @@ namespace Components.UI.Styles
         {
             get { return (bool)GetValue(IsSelectedProperty); }
             set { SetValue(IsSelectedProperty, value); }
+        }
+
+        /// <summary>An element the item template shows beside the transition's name.</summary>
+        public object Icon
+        {
+            get { return GetValue(IconProperty); }
+            set { SetValue(IconProperty, value); }
         }
 
         private static void OnChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

@@ -12,5 +12,14 @@ namespace Components.UI.DDR.Models
         {
             return new[] { new ConvertStruct { Path = CopyTitleToSession(preset, path, showDialog) } };
         }
+
+        /// <summary>
+        /// The first pass of an add, on a worker thread: each file becomes one entry. Titles are
+        /// copied into the preset later, when AddFile converts the path.
+        /// </summary>
+        public static ConvertStruct ConvertPath(string path, string contentTypes, ref bool autoClipForTransitions)
+        {
+            return new ConvertStruct { Path = path };
+        }
     }
 }

@@ -87,6 +87,12 @@ namespace Components.UI.VideoControls.PresetDock
 			set { SetValue(ThumbnailProperty, value); }
 		}
 
+		public ImageSource ThumbnailImageSource
+		{
+			get { return Thumbnail; }
+			set { Thumbnail = value; }
+		}
+
 		/// <summary>
 		/// True only while DeletePreset runs, so the dock does not announce a switch away from a
 		/// slot that is going.

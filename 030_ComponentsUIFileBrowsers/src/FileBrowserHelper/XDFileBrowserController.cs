@@ -940,6 +940,34 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
         /// is this instance or null, depending on the caller.
         /// </summary>
         public event EventHandler<FileBrowserChangedEventArgs> FileBrowserFinished;
+
+        public delegate void FileBrowserChangedEvent(object sender, FileBrowserChangedEventArgs e);
+
+        /// <summary>The browser that panels share.</summary>
+        public static XDFileBrowserController Instance { get; } = new XDFileBrowserController();
+
+        /// <summary>
+        /// Runs the handler for the next finished browse only.
+        /// </summary>
+        public void BrowseAssetsFinishedHandleOnce(EventHandler<FileBrowserChangedEventArgs> handler)
+        {
+            EventHandler<FileBrowserChangedEventArgs> once = null;
+            once = (s, e) =>
+            {
+                FileBrowserFinished -= once;
+                handler(s, e);
+            };
+            FileBrowserFinished += once;
+        }
+
+        /// <summary>
+        /// A handler added here runs for the next finished browse only.
+        /// </summary>
+        public event FileBrowserChangedEvent HandleOnce
+        {
+            add { BrowseAssetsFinishedHandleOnce((s, e) => value(s, e)); }
+            remove { }
+        }
         void OnFileBrowserFinished(FileBrowserChangedEventArgs e)
         {
             // Copies the event arguments into a new object; handlers get null as the sender.
