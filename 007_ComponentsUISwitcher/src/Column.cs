@@ -24,7 +24,7 @@ namespace Components.UI.Switcher
 
     public sealed class Column : IColumn, ISource, INotifyPropertyChanged
     {
-        public enum ActiveSource { SourceA, SourceB, None }; //so we don't have to send a string back and forth to set the last activated
+        public enum ActiveSource { SourceA, SourceB, None, Tch, Incomming, Local }; //so we don't have to send a string back and forth to set the last activated
 
         private readonly string m_default_long_name;
         private readonly string m_default_short_name;
