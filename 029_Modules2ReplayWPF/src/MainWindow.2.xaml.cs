@@ -18,21 +18,17 @@ using Components.UI.Macros;
 using Components.UI.Shortcuts;
 using Components.UI.VideoControls;
 using Components.UI.WindowedControls;
-using FrameWork.Communication.CLR;
-using FrameWork.Data.CLR;
+using Components.UI.Styles;
 using FrameWork.Display.CLR;
 using FrameWork.Versions.CLR;
 using Framework.UI;
 using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Video;
 using Framework.UI.Video.WebServer;
-using Interop.Shell32;
 using Microsoft.VisualBasic.CompilerServices;
-using Modules2.Replay.WPF.MulticamAngles;
 using Modules2.Replay.WPF.UndoRedo;
 using Modules2.Replay.WPF.Utilities;
 using Modules2.Replay.WPF.Workspaces;
-using Utilities.ProtocolBuffers;
 using Components.UI.Publishing;
 using Components.UI.Ext;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
@@ -286,7 +282,7 @@ namespace Modules2.Replay.WPF
 
             // Pads with nulls so any input index up to Clip.ms_max_inputs can be assigned later by
             // index without growing the collection.
-            while (m_InputPreviewModels.Count < Clip.ms_max_inputs)
+            while (m_InputPreviewModels.Count < Modules2.Replay.WPF.Clip.ms_max_inputs)
             {
                 m_InputPreviewModels.Add(null);
             }
@@ -297,7 +293,7 @@ namespace Modules2.Replay.WPF
             }
             // Every camera starts visible; the list is sized to the maximum input count, not to
             // the inputs recorded in this session.
-            while (m_CamVisibility.Count < Clip.ms_max_inputs)
+            while (m_CamVisibility.Count < Modules2.Replay.WPF.Clip.ms_max_inputs)
             {
                 m_CamVisibility.Add(true);
             }
@@ -573,11 +569,6 @@ namespace Modules2.Replay.WPF
         
         public bool IsDualModeOn { get => m_IsDualModeOn; set { if (m_IsDualModeOn == value) return; m_IsDualModeOn = value; NotifyPropertyChanged(); } }
         public bool IsTagsExpanded { get => m_IsTagsExpanded; set { if (value == m_IsTagsExpanded) return; m_IsTagsExpanded = value; NotifyPropertyChanged(); } }
-
-        public ClipsModel GetCurrentClipsModel()
-        {
-            return m_main_model.Output(m_main_model.ActiveOutput).Clips;
-        }
 
         // FC-2984
         public PlaylistModel GetCurrentPlaylistModel()
