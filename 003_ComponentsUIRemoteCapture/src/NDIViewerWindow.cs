@@ -1,34 +1,16 @@
 using Components.UI.Config;
 using Components.UI.Controls;
 using Components.UI.Ext;
-using Components.UI.LauncherConfig;
-using Components.UI.RecordConfig;
 using Components.UI.Record.Drives;
 using Components.UI.RemoteCapture.Workspaces;
-using Components.UI.ShortCuts;
 using Components.UI.Switcher;
 using Components.UI.VideoControls;
 using Framework.UI;
 using Framework.UI.VideoControls.Overlay;
-using FrameWork.Comm;
-using FrameWork.Communication;
-using FrameWork.Compatibility;
-using FrameWork.Configuration.Launcher;
 using FrameWork.Data;
-using FrameWork.Data.Launcher.configuration.Types;
-using FrameWork.Data.Xml;
-using FrameWork.Dialogs;
-using FrameWork.RestClient.KailReceiverAPI;
-using FrameWork.Settings.Xml;
-using FrameWork.Utils.Logging;
-using FrameWork.VersionInfo;
+using static FrameWork.Data.Launcher.configuration.Types;
 using FrameWork.Win32Utilities;
-using NDI;
 using NewTek;
-using NS_Audio;
-using NS_Switcher_VideoConverter;
-using NS_Video.Switcher.DisplaySettings;
-using NS_VisionAPI;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -46,7 +28,6 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Threading;
 using System.Xml.Linq;
-using VisionAPIKeyStruct = FrameWork.Configuration.Launcher.RemoteMonitorConfiguration.SerializationObject.ServerDefinition.VisionAPI;
 
 namespace Components.UI.RemoteCapture
 {
@@ -1635,7 +1616,7 @@ namespace Components.UI.RemoteCapture
             string evilDrives = null;
             // evilDrives comes back from the drive manager as the affected drive text. It is
             // lower-cased so the StartsWith tests below can compare it with lower-cased paths.
-            DriveRestriction restrictLevel = DriveManager.Singleton.GetDrviesRestriction(recordingDrives, ref evilDrives);
+            DriveRestriction restrictLevel = DriveManager.Singleton.GetDrviesRestriction(recordingDrives, out evilDrives);
             if (evilDrives != null)
             {
                 evilDrives = evilDrives.ToLower();
@@ -1643,7 +1624,7 @@ namespace Components.UI.RemoteCapture
 
             switch (restrictLevel)
             {
-                case DriveRestriction.Offline:
+                case DriveRestriction.PreFatal:
                     {
                         ShowWarning(true, String.Format(Framework.UI.Localization.Strings.DrivePreFatalMessage, evilDrives), true, PriorityLevel.High);
                         break;
@@ -1652,8 +1633,8 @@ namespace Components.UI.RemoteCapture
                 // On a read-only or missing drive, every recorder whose path starts with the
                 // affected drive is stopped. The warning lists those recorders numbered from 1,
                 // for example "1,3".
-                case DriveRestriction.ReadOnly:
-                case DriveRestriction.Missing:
+                case DriveRestriction.NotReady:
+                case DriveRestriction.Fatal:
                     {
                         List<int> EvilRCs = new List<int>();
                         if (m_App.UsingNDIRecorder == false)
@@ -1686,7 +1667,7 @@ namespace Components.UI.RemoteCapture
 
                         if (EvilRCs.Count > 0)
                         {
-                            ShowWarning(true, String.Format(restrictLevel == DriveRestriction.ReadOnly ? Framework.UI.Localization.Strings.DriveNotReadyMessage
+                            ShowWarning(true, String.Format(restrictLevel == DriveRestriction.NotReady ? Framework.UI.Localization.Strings.DriveNotReadyMessage
                                 : Framework.UI.Localization.Strings.DriveFatalErrorMessage, evilDrives.ToUpper(), EvilRCs.Aggregate("", (r, v) => 
                 r + (r.Length > 0 ? "," : "") + (v + 1))), true, PriorityLevel.High);
                         }
@@ -1695,7 +1676,7 @@ namespace Components.UI.RemoteCapture
 
                 // The low-space warning goes out once per drive until recording stops everywhere.
                 // UpdateDrivesTimer then clears this map, so a later session can warn again.
-                case DriveRestriction.Critical:
+                case DriveRestriction.Warning:
                     {
                         lock (m_recordingDrivesWarningSent)
                         {
@@ -2160,7 +2141,7 @@ namespace Components.UI.RemoteCapture
                 return IntPtr.Zero;
             }
 
-            return m_App.SwitcherDisplaySettings.SwitcherWindows.HwndPreviews;
+            return (IntPtr)m_App.SwitcherDisplaySettings.SwitcherWindows.HwndPreviews;
         }
 
         public IntPtr GetContainerHandle()
@@ -2170,7 +2151,7 @@ namespace Components.UI.RemoteCapture
                 return IntPtr.Zero;
             }
 
-            return m_App.SwitcherDisplaySettings.SwitcherWindows.HwndContainer;
+            return (IntPtr)m_App.SwitcherDisplaySettings.SwitcherWindows.HwndContainer;
         }
 
         public string GetGrabPath(int previewNum, string name, bool doCaptureSubDir)
