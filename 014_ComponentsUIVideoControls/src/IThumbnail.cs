@@ -49,15 +49,3 @@ namespace Components.UI.VideoControls
         bool HasThumbnail { get; set; }
     }
 }
-
-namespace Components.UI.VideoControls
-{
-    /// <summary>
-    /// A clip put on the clipboard by a player, which a frame buffer may take.
-    /// </summary>
-    public interface IFrameBufferClipboardItem
-    {
-        string Path { get; }
-        Components.UI.Config.DirectoryProperties.ShortcutType Type { get; }
-    }
-}

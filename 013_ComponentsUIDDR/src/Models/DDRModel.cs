@@ -31,6 +31,7 @@ using Framework.UI.Video.DataLink;
 using Framework.UI.Video.Playback;
 using Framework.Publishing;
 using Framework.UI.Video.Switcher.Thumbnail;
+using Thumbnail = Framework.UI.Video.Switcher.Thumbnail.Thumbnail;
 using static FrameWork.Data.DDR.all_ddrs.Types.ddr_type.Types.preset_type.Types;
 using API;
 using ShortcutType = Components.UI.Config.DirectoryProperties.ShortcutType;
@@ -4096,7 +4097,7 @@ namespace Components.UI.DDR.Models
             get { return this.ContentTypes == ShortcutType.Stills; }
         }
 
-        public DDR MainDDR { get; internal set; }
+        public IHasDeck MainDDR { get; internal set; }
 
         public event System.EventHandler PlayingClipChanging;
 
