@@ -1,4 +1,6 @@
 using System.IO;
+using System.Xml.Linq;
+using static FrameWork.Data.DDR.all_ddrs.Types.ddr_type.Types.preset_type.Types;
 using Components.UI.DDR.Models;
 using Xunit;
 
@@ -30,5 +32,25 @@ public class DDRModelTests
         Assert.True(ClipModel.IsFileTransition("spin.effect"));
         Assert.False(ClipModel.IsFileTransition("clip.mov"));
         Assert.False(ClipModel.IsFileTransition(null));
+    }
+
+    [Fact]
+    public void PresetSettingsAreSavedAndReadBack()
+    {
+        var preset = new PresetModel(null, null);
+        preset.LoopEnabled = true;
+        preset.Speed = 0.5;
+        preset.AutoPlayInTransitionType = autoplay_transition_type_enum.Transition;
+        preset.AutoPlayOutSelectedTransitionIndex = 3;
+        var elm = new XElement("preset");
+        Assert.True(preset.GetXML(elm));
+
+        var copy = new PresetModel(null, null);
+        copy.SetXML(elm);
+        Assert.True(copy.LoopEnabled);
+        Assert.Equal(0.5, copy.Speed);
+        Assert.Equal(autoplay_transition_type_enum.Transition, copy.AutoPlayInTransitionType);
+        Assert.Equal(3, copy.AutoPlayOutSelectedTransitionIndex);
+        Assert.Empty(copy.Clips);
     }
 }
