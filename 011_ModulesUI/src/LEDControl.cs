@@ -29,7 +29,6 @@ using Framework.UI;
 using Framework.UI.Video;
 using Framework.UI.Localization;
 
-using Framework.Debug;
 
 using Switcher_Interface = Components.UI.Switcher.Interfaces;
 

@@ -5,10 +5,8 @@ using Components.UI.Config;
 using System.Xml.Linq;
 using Components.UI.Switcher;
 using Components.UI.Shortcuts;
-using Components.UI.Windows;
 using Components.UI.Macros;
 using Components.UI.Controls;
-using Components.UI.Windows.Surfaces;
 using Components.UI.CG;
 using Components.UI.LiveStory;
 using System.Windows;
@@ -16,7 +14,6 @@ using Components.UI.Services;
 using System.Timers;
 using System.Media;
 using Framework.UI;
-using Modules.UI.Admin;
 using System.Text;
 using Components.UI.Styles;
 using Components.UI.DDR;
@@ -25,8 +22,6 @@ using Components.UI.Record;
 using Components.UI.PTZ;
 using Components.UI.FileBrowsers;
 using System.Windows.Input;
-using Components.UI.CG.Jam;
-using VideoEngine.Interfaces;
 
 namespace Modules.UI
 {

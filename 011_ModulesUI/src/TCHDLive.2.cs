@@ -1,6 +1,5 @@
 #region using
 
-using Components.Collaboration.LiveSet;
 using Components.UI.AudioMixer;
 using Components.UI.CG;
 using Components.UI.Config;
@@ -8,8 +7,6 @@ using Components.UI.Controls;
 using Components.UI.Controls.Utilities;
 using Components.UI.DDR;
 using Components.UI.IsoMonitors;
-using Components.UI.Monitors;
-using Components.UI.Presets;
 using Components.UI.Publishing;
 using Components.UI.RemoteStreaming;
 using Components.UI.Services;
@@ -17,7 +14,6 @@ using Components.UI.Shortcuts;
 using Components.UI.Styles;
 using Components.UI.Switcher;
 using Components.UI.Switcher.Entities;
-using Components.UI.Video;
 using Components.UI.VideoControls;
 using Framework.Publishing;
 using Framework.UI;

@@ -23,22 +23,13 @@ using Components.UI.Switcher;
 using Components.UI.Switcher.Interfaces;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.Entities;
-using FrameWork.Communication.CLR;
-using FrameWork.Win32Utilities.CLR;
 using Framework.UI;
-using Framework.UI.Displays;
 using Framework.UI.Localization;
-using Framework.UI.Switcher.Menus;
-using Framework.UI.Utilities;
 using Framework.UI.Video.CombineVideo;
 using Framework.UI.Video.Network.Output;
 using Framework.UI.Video.Playback;
 using Framework.UI.Video.Switcher.InputPriority;
-using Framework.UI.Video.Widgets.VirtualEntity;
 using FrameWork.Versions.CLR;
-using Processing.FileReader.Main.CLR.Base.x64;
-using Processing.Ndi.Interop.CLR.x64;
-using PropertyChanged;
 
 namespace Modules.UI
 {

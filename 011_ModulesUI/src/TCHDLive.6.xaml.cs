@@ -1,6 +1,4 @@
 using Microsoft.Win32;
-using Modules.UI.CustomMessages;
-using Modules.UI.self;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -14,24 +12,14 @@ using Components.UI.CG;
 using Components.UI.Ext;
 using Components.UI.IsoMonitors;
 using Components.UI.Macros;
-using Components.UI.Services.Ndi;
-using Components.UI.Services.Srt;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
-using Components.UI.Services.Interfaces.Interpolation;
-using Components.UI.Services.Interfaces.Profile;
-using Components.UI.Services.Interfaces.Recording;
-using Components.UI.Replay;
 using Components.UI.Shortcuts;
 using Components.UI.Switcher;
 using Components.UI.VideoControls;
 using Components.UI.Controls;
-using Components.UI.Controls.Slider;
 using Components.UI.Config;
 using Components.UI.DDR;
-using Components.UI.DDR.Interface;
-using Components.UI.Macros.Interface;
-using Components.UI.Macros.Framework;
 using Switcher = Components.UI.Switcher;
 
 namespace Modules.UI

@@ -13,7 +13,6 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Threading;
 
-using Framework.Debug;
 using Framework.Publishing;
 using Framework.UI;
 using Framework.UI.Localization;

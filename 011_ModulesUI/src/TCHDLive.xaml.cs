@@ -21,22 +21,16 @@ using Components.UI.Shortcuts;
 using Components.UI.Switcher;
 using Components.UI.Switcher.Interfaces;
 using Components.UI.VideoControls;
-using Framework.Communication.Wcf;
 using Framework.UI;
-using Framework.UI.Admin.Process;
 using Framework.UI.UnifiedDisplayManager;
-using Framework.UI.Graphics.Viewport;
 using Framework.UI.Localization;
-using Framework.Versions;
 using Modules.UI.OutputConfig;
-using Win32Utilities;
 using ColumnType = Components.UI.Switcher.Interfaces.Constants.ColumnType;
 using SwitcherType = Components.UI.Switcher.Interfaces.Constants.SwitcherType;
 using Constants = Components.UI.VideoControls.Interfaces.Constants;
 
 #endregion
 
-using Framework.Debug;
 
 namespace Modules.UI
 {

@@ -17,8 +17,6 @@ using Components.UI.Controls;
 using Components.UI.Controls.Utilities;
 using Components.UI.DDR;
 using Components.UI.Ext;
-using Components.UI.FileBrowsers.Browser;
-using Components.UI.FileBrowsers.Browser.CollaborativeStore;
 using Components.UI.IsoMonitors;
 using Components.UI.LiveSetControls;
 using Components.UI.LiveStory;
@@ -34,34 +32,21 @@ using Components.UI.Switcher;
 using Components.UI.VideoControls;
 using Components.UI.WindowedControls;
 using Components.UI.Record;
-using FrameWork.Communication.CLR;
-using FrameWork.Data.CLR;
-using FrameWork.Win32Utilities.CLR;
 using FrameWork.Display.CLR;
 
-using Framework.Debug.CLR.Default;
-using Framework.Versions.CLR;
 
 using Framework.Publishing;
 using Framework.UI;
-using Framework.UI.ExternalSources.ExternalOutputPhone;
 using Framework.UI.Localization;
 using Framework.UI.Video;
 using Framework.UI.Video.CombineVideo;
-using Framework.UI.Video.IO;
-using Framework.UI.Video.IO.Base;
 using Framework.UI.Video.Launcher;
 using Framework.UI.Video.Network.Output;
-using Framework.UI.Video.ScreenSaver;
 using Framework.UI.Video.Switcher;
-using Framework.UI.Video.Switcher.DisplayFormat;
 using Framework.UI.Video.Switcher.DisplaySettings;
 using Framework.UI.Video.Switcher.InputPriority;
-using Framework.UI.Video.Switcher.StreamLabsServer;
 using Framework.UI.Video.WebServer;
 using Processing.FileReader.Main.CLR.Base;
-using Processing.Ndi.Interop.CLR;
-using Utilities.ProtocolBuffers.CLR;
 
 using SourceData = Components.UI.Switcher.SourceData;
 
@@ -74,10 +59,6 @@ using ComboBox = System.Windows.Controls.ComboBox;
 using Point = System.Windows.Point;
 using Timer = System.Timers.Timer;
 using Modules.UI.Utilities.DriveDiagnostic.Controls;
-using Modules.UI.WorkspaceGrid;
-using Framework.UI.Communication;
-using Modules.UI.Communication.BfrRouteData;
-using Components.UI.Switcher.WipeDetector;
 
 namespace Modules.UI
 {

@@ -2,33 +2,21 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 
-using Utilities;
-using Utilities.Interfaces;
 using System.Windows.Controls;
-using Components.UI.Audio;
 
 using Components.UI.Switcher;
 using Components.UI.Controls;
-using Components.UI.Eig;
 using Components.UI.Shortcuts;
 
 using Modules;
 using Modules.UI;
 using Components.UI.Config;
-using Framework.Versions;
 using Components.UI.Services;
 using Components.UI.RemoteStreaming;
-using Framework.API;
-using Framework.Communication.CLR;
-using Framework.Communication.CLR.Protobuf;
 
-using Components.UI.Services.Transport;
 using System.Collections.Concurrent;
 
-using Components.UI.Logging;
 
-using UI.HistoryLogging;
-using Framework.Data.CLR.Persistence;
 using Modules.UI.Shortcut_Delegates.VUMetersToSurface;
 
 

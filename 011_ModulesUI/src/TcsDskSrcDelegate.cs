@@ -2,24 +2,18 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 
-using Utilities;
-using Utilities.Interfaces;
 using System.Windows.Controls;
 
 using Components.UI.Switcher;
 using Components.UI.Controls;
-using Components.UI.Eig;
 using Components.UI.Shortcuts;
 
 
 using Modules.UI;
 
-using Components.UI.Services.Transport;
 
 
-using Components.UI.Logging;
 
-using UI.HistoryLogging;
 using System.Windows.Threading;
 
 namespace Modules.UI
