@@ -443,7 +443,7 @@ namespace Modules.UI
                     SendSourcesToLcds();
                 }
             });
-            _cS.ModifierKeyChanged += new System.EventHandler<Components.UI.Services.Interfaces.Services.ModifierKeyChangedEventArgs>(oe);
+            _cS.ModifierKeyChanged += new System.EventHandler<Components.UI.Services.Interfaces.Services.ModifierKeyChangedEventArgs>(OnModifierKeyChanged);
 
             // The global bank starts at 1 before the saved stripe banks are restored below.
             m_shortKuts.SetState("switcher_surface_bank", 1);

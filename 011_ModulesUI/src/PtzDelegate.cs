@@ -15,6 +15,7 @@ namespace Modules.UI
     using Components.UI.Services.Interfaces.Services;
     using Components.UI.Services.Services;
     using Components.UI.Shortcuts;
+    using Framework.Publishing;
 
     public sealed class PtzDelegate : Components.UI.Shortcuts.Delegate, IDisposable
     {

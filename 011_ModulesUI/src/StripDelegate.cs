@@ -1412,7 +1412,7 @@ namespace Modules.UI
 					var sel = SelectedOptions.FirstOrDefault();
 					if (sel != null)
 					{
-						if (FastEquals(incoming_delegate_prefix, sel.Prefix))
+						if (ControlsHelper.FastEquals(incoming_delegate_prefix, sel.Prefix))
 						{
 							var delfl = ms_shortcuts.GetState(Prefix + "_" + sel.Prefix + _dskrow_delegate_flags);
 							if (delfl != null && ((long)delfl & _flag) == _flag)
@@ -1433,7 +1433,7 @@ namespace Modules.UI
 						if (_dskrow_delegate_flags_object != null)
 							_dskrow_delegate_flags_list.Add((long)_dskrow_delegate_flags_object);
 
-						if (FastNotEquals(incoming_delegate_prefix, item.Prefix))
+						if (ControlsHelper.FastNotEquals(incoming_delegate_prefix, item.Prefix))
 						{
 							// Each other selected option's name for this DSK is looked up under
 							// its own prefix. The displayed name is kept only if all of them
@@ -1478,7 +1478,7 @@ namespace Modules.UI
 					var sel = SelectedOptions.FirstOrDefault();
 					if (sel != null)
 					{
-						if (FastEquals(incoming_delegate_prefix, sel.Prefix)) // no need to check, because there is no other Option in the SelectedOptions!!! thats the only option anyway
+						if (ControlsHelper.FastEquals(incoming_delegate_prefix, sel.Prefix)) // no need to check, because there is no other Option in the SelectedOptions!!! thats the only option anyway
 						{
 							var delfl = ms_shortcuts.GetState(Prefix + "_" + sel.Prefix + _rowtoggle_acbd_delegate_flags);
 							// A row's name is shown when the toggle is on this side (1 for A/B, 2
@@ -1501,7 +1501,7 @@ namespace Modules.UI
 						if (_rowtoggle_acbd_delegate_flags_object != null)
 							_rowtoggle_acbd_delegate_flags_list.Add((long)_rowtoggle_acbd_delegate_flags_object);
 
-						if (FastNotEquals(incoming_delegate_prefix, item.Prefix))
+						if (ControlsHelper.FastNotEquals(incoming_delegate_prefix, item.Prefix))
 						{
 							var skrow_select_named_input = (string)ms_shortcuts.GetState(e.ShortcutName.Replace(incoming_delegate_prefix, item.Prefix));
 							if (!String.IsNullOrEmpty(skrow_select_named_input))

@@ -276,8 +276,8 @@ namespace Modules.UI
 				Grid parentGrid = splitter.Parent as Grid;
 				if (!string.IsNullOrEmpty(splitterFirst) && !string.IsNullOrEmpty(splitterSecond))
 				{
-					FixedConvert.ToDoubleTry(splitterFirst, ref splitterFirstValue);
-					FixedConvert.ToDoubleTry(splitterSecond, ref splitterSecondValue);
+					FixedConvert.ToDoubleTry(splitterFirst, out splitterFirstValue);
+					FixedConvert.ToDoubleTry(splitterSecond, out splitterSecondValue);
 				}
 
 				// A column splitter resizes the column before it, or its own column when it is
@@ -575,6 +575,14 @@ namespace Modules.UI
 				{
 					m_Parent.ProcessMonitorsSizeChange();
 				}), DispatcherPriority.Background);
+		}
+
+		/// <summary>
+		/// The monitors follow the splitter while it is dragged, not only when the drag ends.
+		/// </summary>
+		private void OnGridSplitterDragDelta(object sender, System.Windows.Controls.Primitives.DragDeltaEventArgs e)
+		{
+			m_Parent.ProcessMonitorsSizeChange();
 		}
 
 		/// <summary>
