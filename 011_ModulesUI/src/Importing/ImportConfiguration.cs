@@ -7,6 +7,7 @@ using Components.UI.Switcher;
 using Framework.UI.Admin;
 using Framework.UI.Localization;
 using Modules.UI.Importing.ViewModels;
+using Components.UI.Publishing.Data;
 using Processing.FileReader.Main.CLR.Base;
 using System;
 using System.Collections.Concurrent;

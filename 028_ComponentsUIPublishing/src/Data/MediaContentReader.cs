@@ -32,6 +32,9 @@ namespace Components.UI.Publishing.Data
 		public ImageSource ThumbnailSource { get; set; }
 		public ImageSource CurrentFrameSource { get; set; }
 		public Boolean IsReadingFrame { get; private set; }
+		/// <summary>Frame size of the last thumbnail or frame read.</summary>
+		public int Width { get; private set; }
+		public int Height { get; private set; }
 
 		#region Properties
 		private Boolean IsRenderingComplete
@@ -212,6 +215,8 @@ namespace Components.UI.Publishing.Data
 			// The buffer size is the stride times the rows. For example, a stride of 7680 and 1080
 			// rows gives 8,294,400 bytes.
 			int imageSize = imageStride * frameHeight;
+			this.Width = frameWidth;
+			this.Height = frameHeight;
 
 			this.ThumbnailSource = BitmapSource.Create( frameWidth, frameHeight, width, height, PixelFormats.Bgra32, BitmapPalettes.WebPaletteTransparent, imageData, imageSize, imageStride );
 			// The bitmap is frozen so it can be used on the UI thread even though it was created
@@ -228,6 +233,8 @@ namespace Components.UI.Publishing.Data
 			IntPtr imageData = args.ImageData;
 			int imageStride = args.Stride;
 			int imageSize = imageStride * frameHeight;
+			this.Width = frameWidth;
+			this.Height = frameHeight;
 			
 			this.CurrentFrameSource = BitmapSource.Create( frameWidth, frameHeight, width, height, PixelFormats.Bgra32, BitmapPalettes.WebPaletteTransparent, imageData, imageSize, imageStride );
 			this.CurrentFrameSource.Freeze();
