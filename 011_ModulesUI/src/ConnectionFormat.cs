@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+
+namespace Modules.UI
+{
+    /// <summary>
+    /// One video format an output connector can carry: signal type ("1080i"), rate (frames per
+    /// second, rounded up: "25", "30", "50", "60"), connector kind and aspect ratio ("16:9").
+    /// </summary>
+    public struct ConnectionFormat
+    {
+        public string m_signal_type;
+        public string m_sample_rate;
+        public string m_connection_type;
+        public string m_aspectratio;
+        public bool m_isInterlaced;
+        public bool m_isSD;
+
+        public ConnectionFormat(string signalType, string sampleRate, string connectionType, string aspectRatio)
+        {
+            m_signal_type = signalType;
+            m_sample_rate = sampleRate;
+            m_connection_type = connectionType;
+            m_aspectratio = aspectRatio;
+            m_isInterlaced = signalType.EndsWith("i");
+            m_isSD = signalType == "480i" || signalType == "576i";
+        }
+
+        private static readonly Dictionary<string, string> FriendlyNames = new Dictionary<string, string>
+        {
+            { "component", "Component" }, { "y/c", "Y/C" }, { "sdi", "SDI" }, { "hdmi", "HDMI" }
+        };
+
+        /// <summary>The connector kind as shown to the user ("y/c" gives "Y/C"); unknown kinds as they are.</summary>
+        public static string GetConnectionTypeFirendlyName(string connectionType)
+        {
+            string name;
+            return connectionType != null && FriendlyNames.TryGetValue(connectionType, out name) ? name : connectionType;
+        }
+    }
+
+    /// <summary>
+    /// The video formats of the outputs.
+    /// </summary>
+    public static class SourceHelper
+    {
+        /// <summary>
+        /// Every format of the PAL (25/50 Hz) or NTSC (30/60 Hz) family on the digital connectors;
+        /// SD formats also on the analogue ones, in both aspect ratios.
+        /// </summary>
+        public static IEnumerable<ConnectionFormat> GetConnectionAllFormats(bool pal)
+        {
+            string frame = pal ? "25" : "30", field = pal ? "50" : "60";
+            var types = new[]
+            {
+                new[] { pal ? "576i" : "480i", frame }, new[] { "1080i", frame }, new[] { "720p", field },
+                new[] { "1080p", frame }, new[] { "1080p", field }, new[] { "2160p", frame }, new[] { "2160p", field }
+            };
+            foreach (var type in types)
+            {
+                bool sd = type[0] == "576i" || type[0] == "480i";
+                foreach (var connection in sd ? new[] { "sdi", "hdmi", "component", "y/c" } : new[] { "sdi", "hdmi" })
+                {
+                    yield return new ConnectionFormat(type[0], type[1], connection, "16:9");
+                    if (sd)
+                        yield return new ConnectionFormat(type[0], type[1], connection, "4:3");
+                }
+            }
+        }
+    }
+}
