@@ -29,8 +29,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
-using AudioMixer = Modules.UI.Audio.AudioMixer;
-using Cell = Modules.UI.Cg.Cell;
 using MessageBox = System.Windows.MessageBox;
 using UserControl = System.Windows.Controls.UserControl;
 using Components.UI.Config;
@@ -50,6 +48,7 @@ using Point = System.Windows.Point;
 using System.Windows.Interop;
 using Size = System.Windows.Size;
 using Components.UI.FileBrowsers;
+using static Components.UI.Controls.ControlsHelper;
 
 namespace Modules.UI
 {

@@ -47,7 +47,6 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using Panel = Components.UI.IsoMonitors.Panel;
 
 namespace Modules.UI
 {

@@ -46,7 +46,6 @@ using Framework.UI.Video;
 using Microsoft.Win32;
 using Modules.UI.Common;
 using Modules.UI.Utilities.DriveDiagnostic.Controls;
-using Vfm = Components.UI.Switcher.VideoFrameManager;
 using Components.UI.CG;
 using TextBox = System.Windows.Controls.TextBox;
 namespace Modules.UI

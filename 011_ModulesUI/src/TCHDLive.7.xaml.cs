@@ -22,6 +22,7 @@ using Components.UI.Styles;
 using Components.UI.Switcher;
 using Components.UI.VideoControls;
 using Framework.UI.Localization;
+using Framework.UI.Video.WebServer;
 using ColumnType = Components.UI.Switcher.Interfaces.Constants.ColumnType;
 
 namespace Modules.UI

@@ -53,7 +53,6 @@ using SourceData = Components.UI.Switcher.SourceData;
 using Microsoft.Win32;
 using Application = System.Windows.Application;
 using Window = System.Windows.Window;
-using VideoInput = Framework.UI.Video.IO.Input;
 using CheckBox = System.Windows.Controls.CheckBox;
 using ComboBox = System.Windows.Controls.ComboBox;
 using Point = System.Windows.Point;
