@@ -44,6 +44,15 @@ namespace Modules.UI
                                    IDisposable
     {
         /// <summary>
+        /// Opens the input configuration panel of the column at the target control. The panel
+        /// reads what it shows from the column; data is the caller's own model.
+        /// </summary>
+        void ITCHDLiveService.ShowConfigPanel(FrameworkElement target, object data, object column)
+        {
+            Framework.UI.NetUtilities.InvokeIfNecessary(() => OpenConfigPanel(target, column as Column, eatFirstMouseUp: false));
+        }
+
+        /// <summary>
         /// The UI work is sent to the dispatcher thread because the service call can come from
         /// another thread, and the panel, popup and DispatcherTimer all need it.
         /// </summary>
