@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Modules.UI;
 using Xunit;
 using Hub = Components.UI.Shortcuts.Shortcuts;
@@ -84,6 +85,53 @@ namespace FrontEnd.Tests
             hub.TriggerShortcut("timewarp_delegate", "gfx1", false);
             hub.TriggerShortcut("timewarp_delegate", "ddr2|ddr1", false);
             Assert.Equal("ddr1", hub.GetState("timewarp_delegate"));
+        }
+        [Fact]
+        public void DskSourceDelegateFollowsTheFlagBit()
+        {
+            var hub = Hub.GetShortcuts();
+            var dsk = new TcsDskSrcDelegate();
+            hub.SetState("tcs_dsk_src_delegate_flags", 4);
+            Assert.True(dsk.IsDsk2Selected && !dsk.IsDsk1Selected);
+            hub.SetState("tcs_dsk_src_delegate_flags", 1);
+            Assert.False(dsk.IsDsk1Selected || dsk.IsDsk2Selected);
+        }
+
+        [Fact]
+        public void PalOutputFormatsRunAt25Or50AndSdIs576i()
+        {
+            var formats = SourceHelper.GetConnectionAllFormats(true).ToList();
+            Assert.All(formats, f => Assert.Contains(f.m_sample_rate, new[] { "25", "50" }));
+            Assert.Equal(new[] { "576i" }, formats.Where(f => f.m_isSD).Select(f => f.m_signal_type).Distinct());
+            Assert.Equal("Y/C", ConnectionFormat.GetConnectionTypeFirendlyName("y/c"));
+        }
+
+        [Fact]
+        public void RecentFileIsListedOnceUntilTheListIsCleared()
+        {
+            var service = new Modules.UI.Importing.FileNotificationService();
+            int changes = 0;
+            service.RecentFilesChanged += (s, e) => changes++;
+            service.NotifyRecentlyChangedFile("clip.mov", true);
+            service.NotifyRecentlyChangedFile("CLIP.mov", true);
+            Assert.Equal(1, service.RecentlyChangedFiles);
+            service.ClearRecentList();
+            Assert.Equal(0, service.RecentlyChangedFiles);
+            Assert.Equal(2, changes);
+        }
+
+        [Fact]
+        public void PickedImageGoesToTheTopOfTheRecentPathsOnce()
+        {
+            var recent = new Modules.UI.OutputConfig.RecentPaths("test_recent_paths_" + System.Guid.NewGuid().ToString("N"), true, Modules.UI.OutputConfig.RecentPaths.PathType.File, 2);
+            recent.SelectedPath = new Modules.UI.OutputConfig.Path("a.png");
+            recent.SelectedPath = new Modules.UI.OutputConfig.Path("b.png");
+            recent.SelectedPath = new Modules.UI.OutputConfig.Path("a.png");
+            recent.SelectedPath = new Modules.UI.OutputConfig.Path("c.png");
+            var paths = recent.LastPaths.ToList();
+            Assert.Equal(new[] { "c.png", "a.png" }, paths.Take(2).Select(p => p.FullPath));
+            Assert.True(paths[2].IsSeparator && paths[3].IsBrowse);
+            Assert.Equal("c.png", recent.SelectedPath.FullPath);
         }
     }
 }

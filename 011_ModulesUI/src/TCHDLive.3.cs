@@ -23,6 +23,7 @@ using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Localization;
 using Framework.UI.Video;
 using Framework.UI.Video.WebServer;
+using Components.UI.Ext;
 using Modules.UI.Common;
 using Processing.Ndi;
 using System;

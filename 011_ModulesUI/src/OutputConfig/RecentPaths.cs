@@ -27,8 +27,8 @@ namespace Modules.UI.OutputConfig
     /// <summary>
     /// The last paths picked for one purpose, newest first, kept in the user settings under a key.
     /// LastPaths lists them, then (when asked for) a separator and a browse entry. Selecting the
-    /// browse entry opens the system's file dialog; the file chosen there goes to the top of the
-    /// list and becomes the selection.
+    /// browse entry opens the system's file dialog. The path selected (or chosen in the dialog) goes
+    /// to the top of the list, which keeps at most maxCount paths.
     /// </summary>
     public class RecentPaths
     {
@@ -75,20 +75,23 @@ namespace Modules.UI.OutputConfig
                 if (value == null || value.IsSeparator)
                     return;
                 if (value.IsBrowse)
-                {
-                    Win32OpenFileDialogUtil.ShowOpenFileDialog("Browse", null, null, false, files => Select(files[0]), null, null);
-                    return;
-                }
-                Select(value.FullPath);
+                    Browse();
+                else
+                    Select(value.FullPath);
             }
+        }
+
+        private void Browse()
+        {
+            Win32OpenFileDialogUtil.ShowOpenFileDialog("Browse", null, null, false, files => Select(files[0]), null, null);
         }
 
         private void Select(string fullPath)
         {
-            var path = _paths.FirstOrDefault(p => string.Equals(p.FullPath, fullPath, StringComparison.OrdinalIgnoreCase));
-            if (path == null)
+            var path = _paths.FirstOrDefault(p => string.Equals(p.FullPath, fullPath, StringComparison.OrdinalIgnoreCase)) ?? new Path(fullPath);
+            if (_paths.IndexOf(path) != 0)
             {
-                path = new Path(fullPath);
+                _paths.Remove(path);
                 _paths.Insert(0, path);
                 if (_paths.Count > _maxCount)
                     _paths.RemoveRange(_maxCount, _paths.Count - _maxCount);
