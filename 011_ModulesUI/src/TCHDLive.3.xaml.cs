@@ -4,6 +4,7 @@ using Framework.UI;
 using Framework.UI.Admin;
 using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Localization;
+using Components.UI.WindowedControls;
 using Framework.UI.Video.Switcher.DisplaySettings;
 using Modules.UI.Common;
 using System;

@@ -17,6 +17,7 @@ using Framework.Publishing;
 using Framework.UI;
 using Framework.UI.Localization;
 using Framework.UI.Video;
+using Framework.UI.Video.WebServer;
 using FrameWork;
 using FrameWork.Win32Utilities;
 

@@ -39,6 +39,30 @@ namespace Components.UI.WindowedControls
 
 namespace Components.UI.WindowedControls
 {
+    /// <summary>
+    /// OK/Cancel question about a long message: a header line, the message (in a scrolling area
+    /// of limited height when scrollMessage is set) and the question to answer.
+    /// </summary>
+    public class OkCancelDialogLong : OkCancelDialog
+    {
+        public OkCancelDialogLong(string message, string title, string header, string question, bool scrollMessage, string okText, string cancelText)
+            : base(message, title, okText, cancelText)
+        {
+            Header = header;
+            Question = question;
+            MessageMaxHeight = scrollMessage ? 300 : double.PositiveInfinity;
+        }
+
+        public string Header { get; private set; }
+
+        public string Question { get; private set; }
+
+        public double MessageMaxHeight { get; private set; }
+    }
+}
+
+namespace Components.UI.WindowedControls
+{
     /// <summary>A "please wait" message with no buttons; the work that opened it closes it with Ok().</summary>
     public class WaitDialogModel : MessageDialogModel
     {
