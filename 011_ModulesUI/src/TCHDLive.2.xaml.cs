@@ -19,6 +19,7 @@ using Components.UI.LiveStory;
 using Components.UI.Record;
 using Components.UI.Services.Services;
 using Components.UI.VideoControls;
+using Components.UI.VideoControls.Verdi;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -19,6 +19,7 @@ using FrameWork.Versions.CLR;
 using FrameWork.Win32Utilities;
 using Framework.UI;
 using Framework.UI.Admin;
+using Framework.Publishing;
 using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Localization;
 using Framework.UI.Video;

@@ -31,6 +31,15 @@ namespace Components.UI.VideoControls.Verdi
             _holes.CollectionChanged += _holes_CollectionChanged;
         }
 
+        /// <summary>
+        /// Moves and sizes a window in device pixels; insertAfter is the window handle value to
+        /// place it behind (0 for the top of the z-order).
+        /// </summary>
+        public static bool SetWindowPos(IntPtr hWnd, int insertAfter, int x, int y, int cx, int cy, uint flags)
+        {
+            return NATIVE_UTIL.SetWindowPos(hWnd, new IntPtr(insertAfter), x, y, cx, cy, flags);
+        }
+
         public static void Init()
         {
             _hwndTCHD = NATIVE_UTIL.GetTCHDLiveHWND();
