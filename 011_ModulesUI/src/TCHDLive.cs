@@ -36,6 +36,7 @@ using Components.UI.Styles;
 using Components.UI.Switcher;
 using Components.UI.Switcher.Interfaces;
 using Components.UI.VideoControls;
+using Constants = Components.UI.Switcher.Interfaces.Constants;
 
 using Modules.UI.Importing;
 
