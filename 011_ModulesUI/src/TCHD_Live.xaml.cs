@@ -76,9 +76,9 @@ namespace Modules.UI
 
         private TopBar _TopBarControl;
 
-        private Dictionary<OnyxLowerTabItem, string> megaTabTabs;
+        private Dictionary<OnyxLowerTabItem, string> megaTabTabs = new Dictionary<OnyxLowerTabItem, string>();
 
-        private DebounceDispatcher JoystickDelPopupThrottle;
+        private DebounceDispatcher JoystickDelPopupThrottle = new DebounceDispatcher();
 
         private DispatcherTimer _auto_close_timer;
 
@@ -155,7 +155,7 @@ namespace Modules.UI
 
         #region Fields
 
-        public TcModel _TcModel;
+        public TcModel _TcModel = new TcModel();
 
         private bool m_SwitcherLoaded;
         private bool m_Loaded;
@@ -189,7 +189,7 @@ namespace Modules.UI
 
         private AudioMixer4 m_AudioMixer;
 
-        private List<OpenGLPreview> m_PreviewRECTS;
+        private List<OpenGLPreview> m_PreviewRECTS = new List<OpenGLPreview>();
 
         private DateTime m_LastWin32MouseDown;
 
@@ -198,9 +198,9 @@ namespace Modules.UI
         private ColumnList m_Columns;
 
         private WorkspaceManager interfaceWorkspace;
-        private List<WorkspaceManager> multiviewWorkspaces;
+        private List<WorkspaceManager> multiviewWorkspaces = new List<WorkspaceManager>();
         private WorkspaceManager caseDisplayWorkspace;
-        private List<WorkspaceManager> Workspaces;
+        private List<WorkspaceManager> Workspaces = new List<WorkspaceManager>();
 
         private List<int> m_inputsOnOutput;
         private List<int> m_inputsOnPreview;
@@ -229,16 +229,16 @@ namespace Modules.UI
         /// Lock object for the Fc4 shortcut-state queue. Keep it separate from _ProcessConfigLock.
         /// </summary>
         private object _ShortcutStatesFc4Lock = new object();
-        private BlockingCollection<object> _ShortcutStatesFc4Queue;
+        private BlockingCollection<object> _ShortcutStatesFc4Queue = new BlockingCollection<object>();
 
-        private BlockingCollection<object> _TallyPageQueue;
+        private BlockingCollection<object> _TallyPageQueue = new BlockingCollection<object>();
         private BlockingCollection<object>[] _tallyCollections;
 
         private TriCasterTeeConfiguration m_TeeConfig;
         
-        private PageDictionary _pgDict;
+        private PageDictionary _pgDict = new PageDictionary();
 
-        private Framework.UI.Video.Launcher.Configuration _launcherConfiguration;
+        private Framework.UI.Video.Launcher.Configuration _launcherConfiguration = new Framework.UI.Video.Launcher.Configuration("Launcher.configuration");
 
         private System.Xml.Linq.XElement tallyXElement;
 
