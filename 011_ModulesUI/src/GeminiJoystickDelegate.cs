@@ -14,6 +14,7 @@ using Components.UI.Shortcuts;
 using Components.UI.Switcher;
 using Components.UI.Switcher.Interfaces.Constants;
 using Framework.UI;
+using Framework.Publishing;
 using Delegate = Components.UI.Shortcuts.Delegate;
 using Timer = System.Timers.Timer;
 

@@ -20,9 +20,11 @@ using Framework.UI.Admin;
 using Components.UI.Macros;
 using static Components.UI.Shortcuts.Delegate;
 using Delegate = Components.UI.Shortcuts.Delegate;
+using ColumnType = Components.UI.Switcher.Interfaces.Constants.ColumnType;
 using Components.UI.PTZ;
 using Components.UI.PTZ.Models;
 using Framework.UI.Video;
+using Framework.Publishing;
 
 namespace Modules.UI
 {
@@ -1616,6 +1618,13 @@ namespace Modules.UI
         }
 
         public bool IsMainDskDelegated
+        {
+            get;
+            set;
+        }
+
+        /// <summary>Set while a DDR or frame buffer input is selected, where the joystick delegate does not apply.</summary>
+        public bool DisableJoystickDelegate
         {
             get;
             set;

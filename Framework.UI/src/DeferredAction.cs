@@ -22,10 +22,18 @@ namespace Framework.UI
             return new DeferredAction(action);
         }
 
-        private DeferredAction(Action action)
+        /// <summary>As Create(action), run on the given dispatcher (null: the application's).</summary>
+        public static DeferredAction Create(Action action, Dispatcher dispatcher)
+        {
+            if (action == null)
+                throw new ArgumentNullException("action");
+            return new DeferredAction(action, dispatcher);
+        }
+
+        private DeferredAction(Action action, Dispatcher dispatcher = null)
         {
             _action = action;
-            _dispatcher = Application.Current != null ? Application.Current.Dispatcher : Dispatcher.CurrentDispatcher;
+            _dispatcher = dispatcher ?? (Application.Current != null ? Application.Current.Dispatcher : Dispatcher.CurrentDispatcher);
             _timer = new Timer(s => _dispatcher.BeginInvoke(_action));
         }
 
