@@ -1,16 +1,20 @@
 using System;
+using System.Globalization;
 
 namespace Framework.UI
 {
     /// <summary>
-    /// Clock-time text.
+    /// Time span text.
     /// </summary>
     public static class TimeUtilities
     {
-        /// <summary>The span as hours:minutes:seconds, two digits each ("01:02:03"); hours go past 24.</summary>
+        /// <summary>
+        /// "hh:mm:ss.ff" (hundredths); the hours run past 24 for long spans.
+        /// </summary>
         public static string ConvertTimeSpanToString(TimeSpan span)
         {
-            return string.Format("{0:00}:{1:00}:{2:00}", (int)span.TotalHours, span.Minutes, span.Seconds);
+            return string.Format(CultureInfo.InvariantCulture, "{0:00}:{1:00}:{2:00}.{3:00}",
+                (long)span.TotalHours, span.Minutes, span.Seconds, span.Milliseconds / 10);
         }
     }
 }
