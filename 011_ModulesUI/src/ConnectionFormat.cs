@@ -14,6 +14,8 @@ namespace Modules.UI
         public string m_aspectratio;
         public bool m_isInterlaced;
         public bool m_isSD;
+        /// <summary>Signal type and rate as shown to the user ("1080i 30").</summary>
+        public string m_Friendly_Name;
 
         public ConnectionFormat(string signalType, string sampleRate, string connectionType, string aspectRatio)
         {
@@ -23,6 +25,7 @@ namespace Modules.UI
             m_aspectratio = aspectRatio;
             m_isInterlaced = signalType.EndsWith("i");
             m_isSD = signalType == "480i" || signalType == "576i";
+            m_Friendly_Name = signalType + " " + sampleRate;
         }
 
         private static readonly Dictionary<string, string> FriendlyNames = new Dictionary<string, string>

@@ -589,7 +589,7 @@ namespace Modules.UI
                 clickedContent = cc.IsMouseOver && !(cc.Content as UIElement).IsMouseOver;
 
             DDR.DDR ddr = null;
-            ddr = ControlsHelper.FindAllChildren<DDR.DDR>(sender).FirstOrDefault();
+            ddr = ControlsHelper.FindAllChildren<DDR.DDR>(sender as DependencyObject).FirstOrDefault();
 
             if (ddr != null)
             {
@@ -656,7 +656,7 @@ namespace Modules.UI
                         TabControlRight.SelectedIndex = m_RightTabIndex;
 
 
-                        var ddr = ControlsHelper.FindAllChildren<DDR.DDR>(sender).FirstOrDefault();
+                        var ddr = ControlsHelper.FindAllChildren<DDR.DDR>(sender as DependencyObject).FirstOrDefault();
                         if (ddr != null)
                         {
                             CurrentSelectedDdr.Value = ddr;
@@ -711,7 +711,7 @@ namespace Modules.UI
                         m_RightTabIndex = TabControlRight.Items.IndexOf(sender);
                         TabControlLeft.SelectedIndex = m_LeftTabIndex;
 
-                        var ddr = ControlsHelper.FindAllChildren<DDR.DDR>(sender).FirstOrDefault();
+                        var ddr = ControlsHelper.FindAllChildren<DDR.DDR>(sender as DependencyObject).FirstOrDefault();
                         if (ddr != null)
                         {
                             CurrentSelectedDdr.Value = ddr;

@@ -1,5 +1,6 @@
 using Components.UI.AudioMixer;
 using Components.UI.Config;
+using Components.UI.Controls;
 using Components.UI.Shortcuts;
 using Components.UI.Switcher;
 using Components.UI.Switcher.Entities;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -93,9 +94,50 @@ namespace Components.UI.Styles
     {
     }
 
-    /// <summary>A tab of the lower tab rows.</summary>
+    /// <summary>
+    /// A tab of the lower tab rows. SourcesList holds the switcher inputs the tab's content plays
+    /// into; IsProgram and IsPreview mark the tab whose input is on program or preview. The
+    /// flags are dependency properties so the tab style can show them.
+    /// </summary>
     public class OnyxLowerTabItem : TabItem
     {
+        public static readonly DependencyProperty IsShortcutFocusedProperty = DependencyProperty.Register("IsShortcutFocused", typeof(bool), typeof(OnyxLowerTabItem));
+        public static readonly DependencyProperty IsProgramProperty = DependencyProperty.Register("IsProgram", typeof(bool), typeof(OnyxLowerTabItem));
+        public static readonly DependencyProperty IsPreviewProperty = DependencyProperty.Register("IsPreview", typeof(bool), typeof(OnyxLowerTabItem));
+        public static readonly DependencyProperty IsSelectedInBackgroundProperty = DependencyProperty.Register("IsSelectedInBackground", typeof(bool), typeof(OnyxLowerTabItem));
+
+        private readonly List<int> _sourcesList = new List<int>();
+
+        public List<int> SourcesList
+        {
+            get { return _sourcesList; }
+        }
+
+        /// <summary>The tab whose content receives the surface shortcuts.</summary>
+        public bool IsShortcutFocused
+        {
+            get { return (bool)GetValue(IsShortcutFocusedProperty); }
+            set { SetValue(IsShortcutFocusedProperty, value); }
+        }
+
+        public bool IsProgram
+        {
+            get { return (bool)GetValue(IsProgramProperty); }
+            set { SetValue(IsProgramProperty, value); }
+        }
+
+        public bool IsPreview
+        {
+            get { return (bool)GetValue(IsPreviewProperty); }
+            set { SetValue(IsPreviewProperty, value); }
+        }
+
+        /// <summary>The tab last chosen in its row while another row is in front.</summary>
+        public bool IsSelectedInBackground
+        {
+            get { return (bool)GetValue(IsSelectedInBackgroundProperty); }
+            set { SetValue(IsSelectedInBackgroundProperty, value); }
+        }
     }
 
     public class AdvancedExpander : Expander

@@ -82,10 +82,10 @@ namespace Components.UI.Controls
             get { return _menu; }
         }
 
-        /// <summary>The top level items (categories and items).</summary>
-        public ItemCollection Items
+        /// <summary>The selectable items (those without sub items), depth first; SelectedIndex indexes this list.</summary>
+        public MenuItem[] Items
         {
-            get { return _menu.Items; }
+            get { return SelectableItems().ToArray(); }
         }
 
         public MenuItem SelectedItem
@@ -118,6 +118,24 @@ namespace Components.UI.Controls
         public void AddSeperator()
         {
             _menu.Items.Add(new Separator());
+        }
+
+        /// <summary>Adds a separator under <paramref name="parent"/> (top level when null).</summary>
+        public void AddSeperator(MenuItem parent)
+        {
+            (parent == null ? _menu.Items : parent.Items).Add(new Separator());
+        }
+
+        /// <summary>Removes every item under the category.</summary>
+        public void ClearCategory(MenuItem category)
+        {
+            category.Items.Clear();
+        }
+
+        /// <summary>The number of selectable items (the length of Items).</summary>
+        public int ItemsCount
+        {
+            get { return SelectableItems().Count(); }
         }
 
         /// <summary>Adds a top level item; <paramref name="protocol"/> is kept in its Tag.</summary>
