@@ -39,6 +39,7 @@ namespace Modules.UI
     using Framework.UI.Video;
     using Framework.UI.Video.Network;
     using Framework;
+    using Constants = Components.UI.Switcher.Interfaces.Constants;
 
     /// <summary>
     /// The panel for configuring the hardware outputs.

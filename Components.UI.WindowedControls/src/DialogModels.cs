@@ -72,3 +72,18 @@ namespace Components.UI.WindowedControls
         }
     }
 }
+
+namespace Components.UI.WindowedControls
+{
+    /// <summary>A warning with one button captioned <c>buttons</c>; the button gives DialogResult true, closing the dialog otherwise gives false.</summary>
+    public class WarningDialogModel : MessageDialogModel
+    {
+        public WarningDialogModel(string title, string message, string buttons)
+            : base(title, message)
+        {
+            Buttons = buttons;
+        }
+
+        public string Buttons { get; private set; }
+    }
+}

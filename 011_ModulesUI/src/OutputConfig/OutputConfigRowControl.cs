@@ -627,7 +627,7 @@ namespace Modules.UI.OutputConfig
 			}
 
 			MenuItem rcat = null;
-			for (int i = 0; i < OutputConfigPanel.Rotations.Count; i++)
+			for (int i = 0; i < OutputConfigPanel.Rotations.Length; i++)
 			{
 				var r = OutputConfigPanel.Rotations[i];
 
