@@ -76,6 +76,16 @@ namespace Components.UI.Switcher.Interfaces.Models
         string AudioPathFwd { get; }
 
         string AudioPathRev { get; }
+
+        /// <summary>The effect's own length.</summary>
+        double Duration { get; set; }
+
+        bool PingPong { get; }
+
+        string SourceName { get; }
+
+        /// <summary>On while the effect loads.</summary>
+        bool IsLoading { get; set; }
     }
 
     public class TransitionChangeEventArgs : EventArgs
