@@ -135,12 +135,6 @@ namespace Components.UI.Controls
             category.Items.Clear();
         }
 
-        /// <summary>The number of selectable items (the length of Items).</summary>
-        public int ItemsCount
-        {
-            get { return SelectableItems().Count(); }
-        }
-
         /// <summary>Adds a top level item; <paramref name="protocol"/> is kept in its Tag.</summary>
         public MenuItem AddMenuItem(string header, object protocol = null)
         {
