@@ -100,10 +100,10 @@ namespace FrontEnd.Tests
         [Fact]
         public void PalOutputFormatsRunAt25Or50AndSdIs576i()
         {
-            var formats = SourceHelper.GetConnectionAllFormats(true).ToList();
+            var formats = Components.UI.Services.Helpers.SourceHelper.GetConnectionAllFormats(true).ToList();
             Assert.All(formats, f => Assert.Contains(f.m_sample_rate, new[] { "25", "50" }));
             Assert.Equal(new[] { "576i" }, formats.Where(f => f.m_isSD).Select(f => f.m_signal_type).Distinct());
-            Assert.Equal("Y/C", ConnectionFormat.GetConnectionTypeFirendlyName("y/c"));
+            Assert.Equal("Y/C", Components.UI.Controls.ConnectionFormat.GetConnectionTypeFirendlyName("y/c"));
         }
 
         [Fact]

@@ -419,7 +419,7 @@ namespace Components.UI.Switcher
         public static void SetupDSKSourcesStatic(HierarchicalCombo DSKSourceCombobox, ref int _colorGroupsItemIndex, UserControl control, bool shortName = false, bool isPip = false, int bufferNum = 0)
         {
             // The combo is filled once only; later calls return as soon as any item is present.
-            if (DSKSourceCombobox.Items.Count > 0) return;
+            if (DSKSourceCombobox.Items.Length > 0) return;
 
             var connectionService = ServiceResolver.ResolveService<IConnectionsService>();
             DSKSourceCombobox.SelectedIndex = -1;

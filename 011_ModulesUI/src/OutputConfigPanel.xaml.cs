@@ -25,6 +25,7 @@ namespace Modules.UI
     using Components.UI.Services.Interfaces;
     using Components.UI.Services.Interfaces.Entities;
     using Components.UI.Services.Interfaces.Services;
+    using Components.UI.Services.Helpers;
     using Components.UI.Shortcuts;
     using Components.UI.Styles;
     using Components.UI.Switcher;

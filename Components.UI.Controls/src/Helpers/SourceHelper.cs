@@ -81,5 +81,29 @@ namespace Components.UI.Services.Helpers
             }
             return categories;
         }
+
+        /// <summary>
+        /// Every format of the PAL (25/50 Hz) or NTSC (30/60 Hz) family on the digital connectors;
+        /// SD formats also on the analogue ones, in both aspect ratios.
+        /// </summary>
+        public static IEnumerable<ConnectionFormat> GetConnectionAllFormats(bool pal)
+        {
+            string frame = pal ? "25" : "30", field = pal ? "50" : "60";
+            var types = new[]
+            {
+                new[] { pal ? "576i" : "480i", frame }, new[] { "1080i", frame }, new[] { "720p", field },
+                new[] { "1080p", frame }, new[] { "1080p", field }, new[] { "2160p", frame }, new[] { "2160p", field }
+            };
+            foreach (var type in types)
+            {
+                bool sd = type[0] == "576i" || type[0] == "480i";
+                foreach (var connection in sd ? new[] { "sdi", "hdmi", "component", "y/c" } : new[] { "sdi", "hdmi" })
+                {
+                    yield return new ConnectionFormat(type[0], type[1], connection, "16:9");
+                    if (sd)
+                        yield return new ConnectionFormat(type[0], type[1], connection, "4:3");
+                }
+            }
+        }
     }
 }

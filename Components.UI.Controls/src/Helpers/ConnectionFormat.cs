@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Modules.UI
+namespace Components.UI.Controls
 {
     /// <summary>
     /// One video format an output connector can carry: signal type ("1080i"), rate (frames per
@@ -38,36 +38,6 @@ namespace Modules.UI
         {
             string name;
             return connectionType != null && FriendlyNames.TryGetValue(connectionType, out name) ? name : connectionType;
-        }
-    }
-
-    /// <summary>
-    /// The video formats of the outputs.
-    /// </summary>
-    public static class SourceHelper
-    {
-        /// <summary>
-        /// Every format of the PAL (25/50 Hz) or NTSC (30/60 Hz) family on the digital connectors;
-        /// SD formats also on the analogue ones, in both aspect ratios.
-        /// </summary>
-        public static IEnumerable<ConnectionFormat> GetConnectionAllFormats(bool pal)
-        {
-            string frame = pal ? "25" : "30", field = pal ? "50" : "60";
-            var types = new[]
-            {
-                new[] { pal ? "576i" : "480i", frame }, new[] { "1080i", frame }, new[] { "720p", field },
-                new[] { "1080p", frame }, new[] { "1080p", field }, new[] { "2160p", frame }, new[] { "2160p", field }
-            };
-            foreach (var type in types)
-            {
-                bool sd = type[0] == "576i" || type[0] == "480i";
-                foreach (var connection in sd ? new[] { "sdi", "hdmi", "component", "y/c" } : new[] { "sdi", "hdmi" })
-                {
-                    yield return new ConnectionFormat(type[0], type[1], connection, "16:9");
-                    if (sd)
-                        yield return new ConnectionFormat(type[0], type[1], connection, "4:3");
-                }
-            }
         }
     }
 }
