@@ -17,6 +17,7 @@ using Components.UI.VideoControls;
 using Components.UI.VideoControls.PresetDock;
 using Components.UI.Controls;
 using Columns = Components.UI.Switcher.ColumnList;
+using Constants = Components.UI.Switcher.Interfaces.Constants;
 using System.Runtime.CompilerServices;
 
 namespace Modules.UI
