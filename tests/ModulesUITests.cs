@@ -133,5 +133,15 @@ namespace FrontEnd.Tests
             Assert.True(paths[2].IsSeparator && paths[3].IsBrowse);
             Assert.Equal("c.png", recent.SelectedPath.FullPath);
         }
+        [Fact]
+        public void StripBitmapIsResentOnlyWhenChangedOrAfterReconnect()
+        {
+            var surface = new GeminiSurface("CS-test", "strip1", "strip2") { Connected = true };
+            Assert.True(surface.SetStripeBitmap("strip1", "AA"));
+            Assert.False(surface.SetStripeBitmap("strip1", "AA"));
+            Assert.True(surface.SetStripeBitmap("strip2", "AA"));
+            surface.Connected = false;
+            Assert.True(surface.SetStripeBitmap("strip1", "AA"));
+        }
     }
 }
