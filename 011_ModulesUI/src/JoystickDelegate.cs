@@ -21,6 +21,7 @@ using Components.UI.Macros;
 using static Components.UI.Shortcuts.Delegate;
 using Delegate = Components.UI.Shortcuts.Delegate;
 using ColumnType = Components.UI.Switcher.Interfaces.Constants.ColumnType;
+using Switcher = Components.UI.Switcher;
 using Components.UI.PTZ;
 using Components.UI.PTZ.Models;
 using Framework.UI.Video;

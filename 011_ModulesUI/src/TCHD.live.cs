@@ -6,6 +6,8 @@ using Components.UI.Services.Interfaces.Constants;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Services.Services;
+using Components.UI.Services.Entities;
+using Source = Components.UI.Services.Entities.Source;
 using Components.UI.Shortcuts;
 using Components.UI.Switcher;
 using Components.UI.Switcher.Entities;

@@ -421,7 +421,7 @@ namespace Modules.UI
         }
         private void OnSelectorClickedII(object sender, RoutedEventArgs e)
         {
-            if (Switcher.Entities.Versioning.SimpleUI && sender is TabItem)
+            if (Components.UI.Switcher.Entities.Versioning.SimpleUI && sender is TabItem)
             {
                 var items = ParentTabControl_SimpleTabs.Items.OfType<TabItem>().Where(ti => ti.Visibility == Visibility.Visible).ToList();
                 // Stored one-based so LoadSimpleTab can treat an empty or zero value as no choice;
@@ -495,7 +495,7 @@ namespace Modules.UI
                     }
                 }
             }
-            if (Switcher.Entities.Versioning.SimpleUI && sender is TabItem)
+            if (Components.UI.Switcher.Entities.Versioning.SimpleUI && sender is TabItem)
             {
                 var extraIndex = 1;
                 if (FrameWork.Versions.CLR.Access.ProductType() == FrameWork.Versions.Base.CLR.ProductType.Producer)

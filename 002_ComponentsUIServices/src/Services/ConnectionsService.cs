@@ -9,6 +9,12 @@ namespace Components.UI.Services.Services
 	/// </summary>
 	public class ConnectionsService : IConnectionsService
 	{
+		/// <summary>Sources and categories only: no hardware ports and no port connections.</summary>
+		public ConnectionsService(ISource[] sources, ISourceCategory[] categories)
+			: this(sources, categories, new IHardwarePort[0], null)
+		{
+		}
+
 		public ConnectionsService(ISource[] sources, ISourceCategory[] categories, IHardwarePort[] ports, ISourceToPortConnection connections)
 		{
 			Sources = sources;
