@@ -1,13 +1,13 @@
 using Components.UI.CG;
 using Components.UI.Config;
 using Components.UI.Controls;
-using Components.UI.Controls.Extensions;
 using Components.UI.Ext;
-using Components.UI.Services.Entities;
 using Components.UI.Services.Interfaces.Constants;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Services.Services;
+using Components.UI.Services.Entities;
+using Source = Components.UI.Services.Entities.Source;
 using Components.UI.Shortcuts;
 using Components.UI.Switcher;
 using Components.UI.Switcher.Entities;

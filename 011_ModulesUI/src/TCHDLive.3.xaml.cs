@@ -4,6 +4,7 @@ using Framework.UI;
 using Framework.UI.Admin;
 using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Localization;
+using Components.UI.WindowedControls;
 using Framework.UI.Video.Switcher.DisplaySettings;
 using Modules.UI.Common;
 using System;
@@ -23,29 +24,21 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using System.Xml.Linq;
 using Components.UI.AudioMixer;
-using Components.UI.AudioMixer.Settings;
 using Components.UI.CG;
 using Components.UI.Config;
 using Components.UI.Controls;
 using Components.UI.DDR;
 using Components.UI.Ext;
 using Components.UI.IsoMonitors;
-using Components.UI.IsoMonitors.Settings;
 using Components.UI.RemoteStreaming;
-using Components.UI.RemoteStreaming.Settings;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Shortcuts;
 using Components.UI.Styles;
 using Components.UI.Switcher;
-using Components.UI.Switcher.Events;
 using Components.UI.Switcher.Interfaces;
 using Components.UI.Switcher.Interfaces.Constants;
-using Components.UI.Switcher.Utils;
 using Components.UI.VideoControls;
-using Framework.Versions.CLR;
-using Modules.UI.Properties;
-using Components.UI.Record.ConfigDialog;
 
 namespace Modules.UI
 {

@@ -1,12 +1,10 @@
 using Components.UI.AudioMixer;
 using Components.UI.Config;
+using Components.UI.Controls;
 using Components.UI.Shortcuts;
 using Components.UI.Switcher;
 using Components.UI.Switcher.Entities;
-using Components.UI.Switcher.KeyTypeAction;
 using FrameWork.Versions.CLR;
-using FrameWork.Versions.General.CLR;
-using Modules.UI.Switcher.ProgramSelector;
 using System;
 using System.Collections.Generic;
 using System.Linq;
