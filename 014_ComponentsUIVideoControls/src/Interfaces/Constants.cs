@@ -12,6 +12,30 @@ namespace Components.UI.VideoControls.Interfaces
         /// </summary>
         public const int NumberOfNetworkOutputs = 4;
 
+        /// <summary>
+        /// Outputs on the standard connectors; each mix output has one.
+        /// </summary>
+        public const int NumStandardOutputs = NumberOfNetworkOutputs;
+
+        /// <summary>
+        /// HDMI outputs beside the standard ones (they take the last network rows).
+        /// </summary>
+        public const int NumStandardHdmiOutputs = 0;
+
+        /// <summary>
+        /// Outputs carry audio as well as video.
+        /// </summary>
+        public const bool SupportsAudio = true;
+
+        /// <summary>
+        /// An output is independent when it is a mix output with its own source; higher indices
+        /// (HDMI after the standard outputs) mirror one of them.
+        /// </summary>
+        public static bool IsOutputIndependent(int index)
+        {
+            return index >= 0 && index < NumberOfNetworkOutputs;
+        }
+
         public const double NUMBER_ONE_HUNDRED_DOUBLE = 100.0;
         public const double NUMBER_HUNDRED_FIFTY_DOUBLE = 150.0;
         public const double NUMBER_TWO_HUNDRED_FIFTY_DOUBLE = 250.0;
