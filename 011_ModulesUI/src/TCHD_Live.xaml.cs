@@ -391,7 +391,7 @@ namespace Modules.UI
 
         protected static DriveSpeedResultsWindow DiagnosticWindow = null;
 
-        private ShowTab _showTab = ShowTab.Standard;
+        private ShowTab _showTab;
 
         private ShortcutStateConfiguration _shortcutStateConfiguration;
 

@@ -16,6 +16,12 @@ namespace Modules.UI
 	/// </summary>
 	public abstract class TopBar : UserControl
 	{
+		/// <summary>Every bar holds the clock's model under "TheTimeClient" for the window to feed.</summary>
+		protected TopBar()
+		{
+			Resources["TheTimeClient"] = new TimeClient();
+		}
+
 		public abstract TcMenuController MenuController { get; }
 		public abstract RecordConfiguration RecordConfig { get; }
 		public abstract MenuItem WorkspacesMenu { get; }
