@@ -601,6 +601,12 @@ namespace Modules.UI
 
         private DeferredAction _WaitForLoadedDeferredAction;
 
+        // Actions put off until the window has loaded; run and cleared by _WaitForLoadedDeferredAction.
+        private readonly List<object> m_DeferredActionList = new List<object>();
+
+        // Nothing clears it, so the shortcut configurations load once the window has loaded.
+        private bool m_IsShortcutLoadRequired = true;
+
         private EventHandler _myConfigPanelRequest;
 
         private EventHandler _myOutputConfigPanelRequest;

@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Controls;
+using Components.UI.Styles;
+using Components.UI.Switcher;
+using Components.UI.Switcher.Interfaces.Constants;
+
+namespace Modules.UI
+{
+    /// <summary>
+    /// The M/E pane of the main window: one tab per M/E (the virtual input columns v1..vN, in
+    /// column order, so tab n is column "v1" + n). The window selects a tab by name or by input,
+    /// marks the tabs whose M/E is on program or preview, and clears the selection while a mega
+    /// tab is shown.
+    /// </summary>
+    public class MePane : UserControl
+    {
+        public MePane()
+        {
+            ParentTabControl = new TabControl();
+            foreach (Column col in ColumnList.GetColumnList().GetColumnByType(ColumnType.VirtualInput).OrderBy(c => c.ColumnIndex))
+            {
+                var tab = new OnyxLowerTabItem { Header = col.CustomShortName, Tag = col.Id };
+                tab.SourcesList.Add(col.ColumnIndex);
+                ParentTabControl.Items.Add(tab);
+            }
+            Content = ParentTabControl;
+        }
+
+        public TabControl ParentTabControl { get; private set; }
+
+        public CrosspointModel CrosspointModel { get; set; }
+
+        public int SelectedIndex
+        {
+            get { return ParentTabControl.SelectedIndex; }
+        }
+
+        private IEnumerable<OnyxLowerTabItem> Tabs
+        {
+            get { return ParentTabControl.Items.OfType<OnyxLowerTabItem>(); }
+        }
+
+        /// <summary>Selects the tab of that column id (case ignored); an unknown name changes nothing.</summary>
+        public void OpenTabWithName(string name)
+        {
+            OnyxLowerTabItem tab = Tabs.FirstOrDefault(t => string.Equals(t.Tag as string, name, StringComparison.OrdinalIgnoreCase));
+            if (tab != null)
+                tab.IsSelected = true;
+        }
+
+        public void OpenTabForInputNumber(int input)
+        {
+            OnyxLowerTabItem tab = Tabs.FirstOrDefault(t => t.SourcesList.Contains(input));
+            if (tab != null)
+                tab.IsSelected = true;
+        }
+
+        public void ProcessNewProgramSelection(int program)
+        {
+            foreach (OnyxLowerTabItem tab in Tabs)
+                tab.IsProgram = tab.SourcesList.Contains(program);
+        }
+
+        public void ProcessNewPreviewSelection(int preview)
+        {
+            foreach (OnyxLowerTabItem tab in Tabs)
+                tab.IsPreview = tab.SourcesList.Contains(preview);
+        }
+    }
+}
