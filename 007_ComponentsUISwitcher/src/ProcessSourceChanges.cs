@@ -15,7 +15,7 @@ namespace Components.UI.Switcher
     /// </summary>
     public sealed class ProcessSourceChanges
     {
-        public enum xml_direction { Incoming, Outgoing }
+        public enum xml_direction { Incoming, Outgoing, ProcessResponses = Incoming }
 
         private static readonly Dictionary<xml_direction, ProcessSourceChanges> ms_instances = new Dictionary<xml_direction, ProcessSourceChanges>();
 

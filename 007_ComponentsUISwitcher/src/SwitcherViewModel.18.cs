@@ -139,6 +139,11 @@ namespace Components.UI.Switcher
 			UndoLimit = 1,
 			NoLimit = 2,
 			UndoLimit1stTime = 3,
+			// The main window's names: which of its Undo/Redo buttons each limit enables.
+			EnableUndoDisableRedo = RedoLimit,
+			DisableUndoEnableRedo = UndoLimit,
+			EnableUndoRedo = NoLimit,
+			DisableUndoRedo = UndoLimit1stTime,
 		}
 	}
 

@@ -567,13 +567,13 @@ namespace Modules.UI
                     {
                         // Slider support depends on how many inputs the active preset has.
                         prevControl.UpdateSupportsAudioSlider(this.m_AudioMixer.AudioMixerConfig.ActivePreset.Inputs.Count());
-                        if (prevControl.VideoSource.WindowSettings.SupportsAudioSlider == DisplaySettings.WindowSettings.AudioSliderType.ByRow_Input)
+                        if (prevControl.VideoSource.WindowSettings.SupportsAudioSlider == WindowSettings.AudioSliderType.ByRow_Input)
                         {
                             // By-row sliders read the input fader at AudioRowNum, which must be a
                             // valid input index.
                             prevControl.VideoSource.WindowSettings.UpdateAudioSliderDbVisual(this.m_AudioMixer.AudioMixerConfig.ActivePreset.Inputs[prevControl.VideoSource.AudioRowNum].FaderLevelDb);
                         }
-                        else if (prevControl.VideoSource.WindowSettings.SupportsAudioSlider == DisplaySettings.WindowSettings.AudioSliderType.ByOutput_Input)
+                        else if (prevControl.VideoSource.WindowSettings.SupportsAudioSlider == WindowSettings.AudioSliderType.ByOutput_Input)
                         {
                             // By-output sliders resolve the row to a logical output id first.
                             string outputId = this.m_AudioMixer.GetLogicalOutput(prevControl.VideoSource.AudioRowNum);
@@ -597,12 +597,12 @@ namespace Modules.UI
                     var activePreset = this.m_AudioMixer.AudioMixerConfig.ActivePreset;
                     prevControl.UpdateSupportsAudioSlider(activePreset.Inputs.Count());
                     var sliderType = prevControl.VideoSource.WindowSettings.SupportsAudioSlider;
-                    if (sliderType == DisplaySettings.WindowSettings.AudioSliderType.ByRow_Input)
+                    if (sliderType == WindowSettings.AudioSliderType.ByRow_Input)
                     {
                         prevControl.VideoSource.WindowSettings.UpdateAudioSliderDbVisual(
                             this.m_AudioMixer.AudioMixerConfig.ActivePreset.Inputs[prevControl.VideoSource.AudioRowNum].FaderLevelDb);
                     }
-                    else if (sliderType == DisplaySettings.WindowSettings.AudioSliderType.ByOutput_Input)
+                    else if (sliderType == WindowSettings.AudioSliderType.ByOutput_Input)
                     {
                         string logicalOutputId = this.m_AudioMixer.GetLogicalOutput(prevControl.VideoSource.AudioRowNum);
                         OutputStream matchingOutput = this.m_AudioMixer.AudioMixerConfig.ActivePreset.Outputs

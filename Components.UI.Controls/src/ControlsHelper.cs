@@ -196,6 +196,13 @@ namespace Components.UI.Controls
                 action(item);
         }
 
+        /// <summary>The same as ForEach (the main window's deferred actions run through it).</summary>
+        public static void Do<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            foreach (T item in source)
+                action(item);
+        }
+
         public static void AddOrUpdate<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue value)
         {
             dictionary[key] = value;

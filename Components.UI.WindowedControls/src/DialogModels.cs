@@ -58,6 +58,9 @@ namespace Components.UI.WindowedControls
         public string Question { get; private set; }
 
         public double MessageMaxHeight { get; private set; }
+
+        /// <summary>The "don't ask me again" box under the question.</summary>
+        public bool DontBotherMe { get; set; }
     }
 }
 

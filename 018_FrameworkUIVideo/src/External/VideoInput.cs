@@ -44,6 +44,44 @@ namespace Framework.UI.Video.External
 			}
 		}
 
+		private bool _TallyProgram;
+
+		private bool _TallyPreview;
+
+		/// <summary>The input is on program (the main window's tally); not part of the record.</summary>
+		public bool TallyProgram
+		{
+			get
+			{
+				return _TallyProgram;
+			}
+			set
+			{
+				if (_TallyProgram != value)
+				{
+					_TallyProgram = value;
+					NotifyPropertyChanged("TallyProgram");
+				}
+			}
+		}
+
+		/// <summary>The input is on preview; not part of the record.</summary>
+		public bool TallyPreview
+		{
+			get
+			{
+				return _TallyPreview;
+			}
+			set
+			{
+				if (_TallyPreview != value)
+				{
+					_TallyPreview = value;
+					NotifyPropertyChanged("TallyPreview");
+				}
+			}
+		}
+
 		public VideoInput(RootViewModel owner, ViewModel parent)
 			: base(owner, parent)
 		{
