@@ -1,5 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Xml.Linq;
+using Components.UI.Switcher;
+using Components.UI.VideoControls;
 using Modules.UI;
 using Xunit;
 using Hub = Components.UI.Shortcuts.Shortcuts;
@@ -142,6 +146,28 @@ namespace FrontEnd.Tests
             Assert.True(surface.SetStripeBitmap("strip2", "AA"));
             surface.Connected = false;
             Assert.True(surface.SetStripeBitmap("strip1", "AA"));
+        }
+    
+
+        private class TeeInbox : IXmlMessageReceiver
+        {
+            public XElement Got;
+            public readonly AutoResetEvent Seen = new AutoResetEvent(false);
+            public void ReceiveXml(XElement xml) { Got = xml; Seen.Set(); }
+        }
+
+        [Fact]
+        public void ExternalOutputOnABusClearsItsTeeRoute()
+        {
+            var inbox = new TeeInbox();
+            using (new XmlCommunicationServer(inbox, TeeManager.EngineEndpoint))
+            {
+                var tee = new TriCasterTeeConfiguration();
+                tee.SetOutputSource(1, new Source(new Bus("program", "Program", Rows.Program, "main"), "Program"));
+                Assert.True(inbox.Seen.WaitOne(5000));
+                XElement map = inbox.Got.Element("video").Elements("map").Single(m => (string)m.Attribute("dst_type") == "output" && (int)m.Attribute("dst_index") == 1);
+                Assert.Null(map.Attribute("src_type"));
+            }
         }
     }
 }
