@@ -10,6 +10,7 @@ using Components.UI.Switcher;
 using Components.UI.Controls;
 using Components.UI.Shortcuts;
 using Components.UI.Switcher.Interfaces;
+using Constants = Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.VideoControls;
 
 using static Components.UI.VideoControls.Interfaces.Constants;

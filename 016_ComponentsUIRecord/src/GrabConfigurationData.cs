@@ -9,6 +9,7 @@ namespace Components.UI.Record
     using Framework.UI;
     using Framework.UI.Video.Network;
     using Framework.UI.Video.Network.Output;
+    using Output = Framework.UI.Video.Network.Output.Output;
     using Components.UI.Services.Interfaces.Services;
     using Components.UI.Services.Interfaces.Entities;
     using Components.UI.Shortcuts;
@@ -957,9 +958,9 @@ namespace Components.UI.Record
                     }
                 }
 
-                for (int i=0;i<this._FBColumnCollection.Count;i++)
+                for (int i=0;i<_FBColumnCollection.Count;i++)
                 {
-                    var dataItem = this._FBColumnCollection[i];
+                    var dataItem = _FBColumnCollection[i];
 
                     if (CurrentSelected.Contains(dataItem))
                     {

@@ -23,6 +23,7 @@ using System.Reflection;
 using System.Text;
 using System.Xml.Linq;
 using Components.UI.Controls;
+using Framework.Publishing;
 
 namespace Components.UI.Record.Models
 {
@@ -390,8 +391,8 @@ namespace Components.UI.Record.Models
             try
             {
                 string recordFolder = Path.GetDirectoryName(recordPath);
-                if (!string.IsNullOrEmpty(recordFolder) && !Directory.Exists(recordFolder))
-                    Directory.CreateDirectory(recordFolder);
+                if (!string.IsNullOrEmpty(recordFolder) && !System.IO.Directory.Exists(recordFolder))
+                    System.IO.Directory.CreateDirectory(recordFolder);
             }
             catch { }   // Catching as we're just ensuring the directory exists
 

@@ -82,10 +82,15 @@ namespace Components.UI.Controls
             get { return _menu; }
         }
 
-        /// <summary>The top level items (categories and items).</summary>
-        public ItemCollection Items
+        /// <summary>The selectable items, depth first: the positions SelectedIndex counts.</summary>
+        public MenuItem[] Items
         {
-            get { return _menu.Items; }
+            get { return SelectableItems().ToArray(); }
+        }
+
+        public int ItemsCount
+        {
+            get { return Items.Length; }
         }
 
         public MenuItem SelectedItem
