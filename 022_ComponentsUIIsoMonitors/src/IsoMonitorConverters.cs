@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
-using Components.UI.Services.Enums;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.PTZ.Models;
 using Components.UI.Switcher;

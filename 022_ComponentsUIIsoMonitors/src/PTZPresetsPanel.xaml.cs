@@ -7,8 +7,6 @@ using Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.Controls;
 using Components.UI.PTZ;
 using FrameWork.Versions.CLR;
-using Components.UI.PTZ.Controls;
-using Components.UI.PTZ.Graphics;
 using System.Windows.Controls;
 using Components.UI.Switcher;
 using Components.UI.Styles;
@@ -16,8 +14,6 @@ using static FrameWork.Data.PTZ.config;
 using static FrameWork.Data.PTZ.config.Types;
 using System.ComponentModel;
 using System.Windows.Data;
-using Components.UI.Controls.CustomButtons;
-using FrameWork.Communication.CLR;
 using Components.UI.Services;
 using System.Linq;
 
