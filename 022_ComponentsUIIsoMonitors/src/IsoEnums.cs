@@ -139,6 +139,15 @@ namespace Components.UI.IsoMonitors
         public bool EatFirstMouseUp { get; set; }
     }
 
+    /// <summary>
+    /// A still grab asked for from a tile; IsDontAddToRequested keeps the still out of the
+    /// players it would be added to.
+    /// </summary>
+    public class GrabArgs : EventArgs
+    {
+        public bool IsDontAddToRequested { get; set; }
+    }
+
     public interface IHasIsoBar
     {
         void HighlightIsoBar();

@@ -24,7 +24,6 @@ using System.Windows.Threading;
 using Components.UI.CG;
 using Components.UI.Styles;
 using Framework.UI.Converters;
-using Framework.UI.Audio;
 using Framework.UI.Video.Switcher.DisplaySettings;
 using static FrameWork.Data.Switcher.display_settings.Types;
 using NetServer = Components.UI.VideoControls.NetServer;

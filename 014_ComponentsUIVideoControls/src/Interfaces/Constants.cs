@@ -12,6 +12,15 @@ namespace Components.UI.VideoControls.Interfaces
         /// </summary>
         public const int NumberOfNetworkOutputs = 4;
 
+        /// <summary>
+        /// The mix outputs choose their own source; any later output index is a copy of one of
+        /// them. Index is 0-based (0 is MIX1).
+        /// </summary>
+        public static bool IsOutputIndependent(int index)
+        {
+            return index >= 0 && index < NumberOfNetworkOutputs;
+        }
+
         public const double NUMBER_ONE_HUNDRED_DOUBLE = 100.0;
         public const double NUMBER_HUNDRED_FIFTY_DOUBLE = 150.0;
         public const double NUMBER_TWO_HUNDRED_FIFTY_DOUBLE = 250.0;

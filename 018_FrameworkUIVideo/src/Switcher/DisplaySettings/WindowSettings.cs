@@ -532,7 +532,9 @@ namespace Framework.UI.Video.Switcher.DisplaySettings
         {
             None,
             OnlyWithClickToSwitch,
-            Always
+            Always,
+            // The first blue cursor style, set by a monitor tile on every refresh (022).
+            Blue1
         }
 
         public BlueCursorModeType BlueCursorMode
