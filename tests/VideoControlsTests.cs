@@ -90,5 +90,21 @@ namespace FrontEnd.Tests
             Assert.Equal("", error);
             Assert.Equal("mine", data);
         }
+
+        [Fact]
+        public void DataLinkNamesCompleteOnlyInsideAnOpenPlaceholder()
+        {
+            string key = "take" + System.Guid.NewGuid().ToString("N");
+            Framework.UI.Video.DataLink.DataLinkStateData.GetDataLinkStateData().SetKey(key, "1");
+            var provider = new DataLinkDataProvider();
+
+            string text = "Show %TAKE";
+            Assert.Equal(new[] { "%" + key + "%" }, provider.GetItems(text, text.Length).Where(k => k.Contains(key)).ToArray());
+            Assert.Empty(provider.GetItems("Show %x% TAKE", 13));
+
+            int caret = text.Length;
+            Assert.Equal("Show %" + key + "% end", provider.GetText(text + " end", "%" + key + "%", ref caret));
+            Assert.Equal(("Show %" + key + "%").Length, caret);
+        }
     }
 }
