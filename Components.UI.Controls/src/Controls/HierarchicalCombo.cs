@@ -88,11 +88,6 @@ namespace Components.UI.Controls
             get { return SelectableItems().ToArray(); }
         }
 
-        public int ItemsCount
-        {
-            get { return Items.Length; }
-        }
-
         public MenuItem SelectedItem
         {
             get { return _selectedItem; }
