@@ -533,7 +533,6 @@ namespace Framework.UI.Video.Switcher.DisplaySettings
             None,
             OnlyWithClickToSwitch,
             Always,
-            // The first blue cursor style, set by a monitor tile on every refresh (022).
             Blue1
         }
 
