@@ -52,7 +52,15 @@ namespace Components.UI.Switcher.Interfaces.Constants
         input_preview,
         RecordedContent,
         NDIContent,
-        Count
+        Count,
+        // Program and preview columns, which carry a PTZ camera's presets panel (022).
+        PGM,
+        PVW,
+        // The names the still grabber (016) gives the column types it grabs from.
+        InputColumn = HardwareInput,
+        MixEffectColumn = VirtualInput,
+        FrameBufferColumn = FrameBuffer,
+        DDRColumn = DDR
     }
 
     /// <summary>What the switcher panel is set up to drive.</summary>
