@@ -1,5 +1,6 @@
 using Components.UI.Switcher;
 using Components.UI.Switcher.Interfaces;
+using Constants = Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.PresetDock;
 using System;

@@ -642,7 +642,7 @@ namespace Components.UI.IsoMonitors
                     }
                     // Color.ToString() yields "#AARRGGBB". So a source matches only when the hex
                     // text equals this tile's IsoBus member name with a leading '#'.
-                    if (source?.Color?.Brush is SolidColorBrush brush && brush.Color.ToString() == "#" + this.BusFollowing.ToString() && IsoMonitorData.SwitcherIoIndex != inputIndex)
+                    if (source != null && source.Color.ToString() == "#" + this.BusFollowing.ToString() && IsoMonitorData.SwitcherIoIndex != inputIndex)
                     {
                         // A write to this index feeds back through the two-way SwitcherIoIndex
                         // binding and re-runs ProcessSource, provided IsoMonitorData notifies of
