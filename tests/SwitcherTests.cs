@@ -88,5 +88,16 @@ namespace FrontEnd.Tests
             Assert.Equal("Alias", heard.First());
             Assert.Equal("Clear", heard.Last());
         }
+
+        // Outputs are named for their crosspoint id until renamed; asking a name adds the output.
+        [Fact]
+        public void OutputNamesDefaultToTheirMixNumber()
+        {
+            int count = OutputList.Instance.Count;
+            Assert.Equal("MIX " + (count + 2), OutputList.GetDisplayName(count + 1));
+            Assert.Equal(count + 2, OutputList.Instance.Count);
+            Assert.Null(OutputList.GetDisplayName(-1));
+            Assert.Equal(count + 1, OutputList.Instance[count + 1].Index);
+        }
     }
 }
