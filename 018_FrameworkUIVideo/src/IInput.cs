@@ -26,5 +26,7 @@ namespace Framework.UI.Video
 		bool AreAnyTallyEventsEnabled { get; set; }
 
 		bool HotspotsEnabled { get; set; }
+
+		List<HotSpot> HotSpots { get; }
 	}
 }

@@ -985,6 +985,24 @@ namespace Components.UI.IsoMonitors
 
         #endregion
 
+        /// <summary>
+        /// Browses for one image; the pick (or the browser's error) goes to OnFileBrowserChanged.
+        /// </summary>
+        private void OnBrowseClicked(object sender, RoutedEventArgs e)
+        {
+            IsOpen = false;
+            try
+            {
+                var files = XDFileBrowserController.StartFileBrowser(Application.Current.MainWindow, SelectionMode.Single,
+                    DirectoryProperties.ShortcutType.Images, DirectoryProperties.ShortcutType.Images);
+                OnFileBrowserChanged(this, new XDFileBrowserController.FileBrowserChangedEventArgs(files.Select(f => new Asset { Filename = f }).ToList()));
+            }
+            catch (Exception ex)
+            {
+                OnFileBrowserChanged(this, new XDFileBrowserController.FileBrowserChangedEventArgs(new List<Asset>(), ex.Message));
+            }
+        }
+
         private void OnFileBrowserChanged(object sender, XDFileBrowserController.FileBrowserChangedEventArgs e)
         {
             

@@ -2,6 +2,7 @@ using static FrameWork.Data.PTZ.config;
 using FrameWork.Versions.CLR;
 using Components.UI.Switcher;
 using Components.UI.Switcher.Interfaces;
+using Constants = Components.UI.Switcher.Interfaces.Constants;
 using Components.UI.PTZ.Models;
 using Framework.UI;
 using System;
