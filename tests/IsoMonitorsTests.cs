@@ -26,5 +26,20 @@ namespace FrontEnd.Tests
             Assert.Equal(-1, cleared.SwitcherIoIndex);
             Assert.Equal(IsoMode.Monitor, cleared.IsoMode);
         }
+
+        // Freezing, unfreezing and toggling keep one frozen flag per input, padding with live inputs.
+        [Fact]
+        public void FreezeCommandsKeepAFlagPerInput()
+        {
+            var master = new FreezeCommandMaster("tests:freeze_" + System.Guid.NewGuid().ToString("N"));
+
+            master.FreezeInputCommand.Execute("2");
+            master.FreezeInputCommand.Execute("2");
+            Assert.Equal(new[] { false, false, true }, master.Frozen_State_Collection);
+
+            master.LiveInputCommand.Execute("2");
+            master.Toggle_Freeze_Live_Input.Execute(1);
+            Assert.Equal(new[] { false, true, false }, master.Frozen_State_Collection);
+        }
     }
 }
