@@ -27,6 +27,8 @@ namespace Framework.UI.Video
 
 		bool HotspotsEnabled { get; set; }
 
+		bool PremultipliedAlpha { get; set; }
+
 		List<HotSpot> HotSpots { get; }
 	}
 }
