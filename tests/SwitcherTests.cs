@@ -89,17 +89,6 @@ namespace FrontEnd.Tests
             Assert.Equal("Clear", heard.Last());
         }
 
-        // Outputs are named for their crosspoint id until renamed; asking a name adds the output.
-        [Fact]
-        public void OutputNamesDefaultToTheirMixNumber()
-        {
-            int count = OutputList.Instance.Count;
-            Assert.Equal("MIX " + (count + 2), OutputList.GetDisplayName(count + 1));
-            Assert.Equal(count + 2, OutputList.Instance.Count);
-            Assert.Null(OutputList.GetDisplayName(-1));
-            Assert.Equal(count + 1, OutputList.Instance[count + 1].Index);
-        }
-
         // The main M/E's program source set silently (a reply from the engine) is marked so it
         // stays out of the outgoing change message.
         [Fact]
@@ -130,6 +119,23 @@ namespace FrontEnd.Tests
             Assert.False(comps.GetDskApplyToComp(2));
             Assert.True(comps.GetRowApplyToComp(4));
             Assert.Equal(CompositionEventArgs.CompositionAction.Abort, comps.CompositionActinStatus);
+        }
+
+        // Output names: an output is "MIX n" (the crosspoint id of index n - 1) until the output
+        // panel renames it, and a rename is heard by the titles bound to it.
+        [Fact]
+        public void OutputIsMixNUntilRenamed()
+        {
+            Assert.Equal("MIX 7", OutputList.GetDisplayName(6));
+            OutputListItem output = OutputList.Instance[6];
+            string heard = null;
+            output.PropertyChanged += (s, e) => heard = e.PropertyName;
+
+            output.DisplayName = "Stage";
+
+            Assert.Equal(6, output.Index);
+            Assert.Equal("DisplayName", heard);
+            Assert.Equal("Stage", OutputList.GetDisplayName(6));
         }
     }
 }

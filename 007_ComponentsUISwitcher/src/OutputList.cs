@@ -4,63 +4,52 @@ using System.ComponentModel;
 namespace Components.UI.Switcher
 {
     /// <summary>
-    /// One switcher output (mix) as the panels name it: Index is 0-based, and the display name
-    /// defaults to "MIX n" with n = Index + 1, the id crosspoint buttons use for outputs.
+    /// The names of the switcher's outputs, one entry per output index, shared by all that label
+    /// an output (crosspoint buttons, recorders, monitors); the output panel renames them. Users
+    /// grow the list to the index they bind to.
     /// </summary>
-    public class Output : INotifyPropertyChanged
+    public class OutputList : ObservableCollection<OutputListItem>
+    {
+        public static OutputList Instance { get; } = new OutputList();
+
+        /// <summary>Adds entries until the list holds index.</summary>
+        public void GrowToIndex(int index)
+        {
+            while (Count <= index)
+                Add(new OutputListItem(Count));
+        }
+
+        public static string GetDisplayName(int index)
+        {
+            Instance.GrowToIndex(index);
+            return Instance[index].DisplayName;
+        }
+    }
+
+    /// <summary>One output: its index and its name, "MIX n" (n = index + 1) until renamed.</summary>
+    public class OutputListItem : INotifyPropertyChanged
     {
         private string _displayName;
 
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        public Output(int index)
+        public OutputListItem(int index)
         {
             Index = index;
             _displayName = "MIX " + (index + 1);
         }
 
-        public int Index { get; private set; }
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public int Index { get; }
 
         public string DisplayName
         {
             get { return _displayName; }
             set
             {
-                if (value == _displayName)
-                    return;
+                if (_displayName == value) return;
                 _displayName = value;
-                if (PropertyChanged != null)
-                    PropertyChanged(this, new PropertyChangedEventArgs("DisplayName"));
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(DisplayName)));
             }
-        }
-    }
-
-    /// <summary>
-    /// The switcher's outputs, shared by every panel. Panels bind to Item[i].DisplayName, so they
-    /// grow the list to the index first.
-    /// </summary>
-    public class OutputList : ObservableCollection<Output>
-    {
-        private static readonly OutputList _instance = new OutputList();
-
-        public static OutputList Instance
-        {
-            get { return _instance; }
-        }
-
-        /// <summary>
-        /// Adds outputs until index is in the list; a negative index adds none.
-        /// </summary>
-        public void GrowToIndex(int index)
-        {
-            while (Count <= index)
-                Add(new Output(Count));
-        }
-
-        public static string GetDisplayName(int index)
-        {
-            Instance.GrowToIndex(index);
-            return index < 0 ? null : Instance[index].DisplayName;
         }
     }
 }

@@ -1,17 +1,12 @@
 using Framework.UI;
 using Framework.UI.Video;
-using Components.UI.CG.Templates;
 using Components.UI.Config;
 using Components.UI.Controls;
+using Components.UI.VideoControls;
 using Components.UI.DDR.Interfaces;
 using Components.UI.DDR.Models;
-using Components.UI.DDR.Search;
-using Components.UI.FileBrowsers.Dialogs;
 using Components.UI.Macros;
-using Components.UI.Popups;
 using Components.UI.Shortcuts;
-using Components.UI.Tasks;
-using Components.UI.Tasks.Models;
 using Components.UI.VideoControls.PresetDock;
 using Microsoft.Win32;
 using System;
@@ -28,6 +23,7 @@ using System.Windows.Controls;
 namespace Components.UI.DDR
 {
 	using Shortcuts = Components.UI.Shortcuts.Shortcuts;
+	using RootViewModel = Components.UI.DDR.Models.RootViewModel;
 	public partial class DDR: IHasDeck
 	{
 		/// <summary>

@@ -1,5 +1,4 @@
 using Components.UI.DDR.Models;
-using Components.UI.DDR.Playlist;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.PresetDock;
 using Components.UI.Config;
@@ -244,7 +243,7 @@ namespace Components.UI.DDR
 					{
 						Path = new PropertyPath("Model.CurrentPreset.SelectedClip.IsTransition"),
 						Source = this,
-						Converter = new BooleanInverterConverter()
+						Converter = new Framework.UI.Converters.InvertedBoolConverter()
 					});
 
 					cm.Items.Add(addToBuffersMenuItem);

@@ -9,7 +9,6 @@ namespace Components.UI.Record
     using Framework.UI;
     using Framework.UI.Video.Network;
     using Framework.UI.Video.Network.Output;
-    using Output = Framework.UI.Video.Network.Output.Output;
     using Components.UI.Services.Interfaces.Services;
     using Components.UI.Services.Interfaces.Entities;
     using Components.UI.Shortcuts;

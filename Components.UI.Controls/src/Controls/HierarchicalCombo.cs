@@ -82,7 +82,7 @@ namespace Components.UI.Controls
             get { return _menu; }
         }
 
-        /// <summary>The selectable items, depth first: the positions SelectedIndex counts.</summary>
+        /// <summary>The selectable items (those without sub items), depth first; SelectedIndex indexes this list.</summary>
         public MenuItem[] Items
         {
             get { return SelectableItems().ToArray(); }
@@ -121,6 +121,18 @@ namespace Components.UI.Controls
         public void AddSeperator()
         {
             _menu.Items.Add(new Separator());
+        }
+
+        /// <summary>Adds a separator under <paramref name="parent"/> (top level when null).</summary>
+        public void AddSeperator(MenuItem parent)
+        {
+            (parent == null ? _menu.Items : parent.Items).Add(new Separator());
+        }
+
+        /// <summary>Removes every item under the category.</summary>
+        public void ClearCategory(MenuItem category)
+        {
+            category.Items.Clear();
         }
 
         /// <summary>Adds a top level item; <paramref name="protocol"/> is kept in its Tag.</summary>
