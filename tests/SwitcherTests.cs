@@ -88,6 +88,7 @@ namespace FrontEnd.Tests
             Assert.Equal("Alias", heard.First());
             Assert.Equal("Clear", heard.Last());
         }
+    
 
         // The main M/E's program source set silently (a reply from the engine) is marked so it
         // stays out of the outgoing change message.
