@@ -13,10 +13,7 @@ namespace Components.UI.AudioMixer
   using Components.UI.VideoControls.PresetDock;
   using FrameWork.Data;
   using FrameWork.Data.AudioMixer;
-  using FrameWork.Services;
-  using FrameWork.Db;
   using Framework.UI;
-  using Node = FrameWork.Db.Node;
 
   public partial class AudioMixerPane : UserControl
   {

@@ -7,13 +7,7 @@ namespace Components.UI.AudioMixer
   using System.Windows.Media.Animation;
   using System.Windows.Threading;
   using FrameWork.Data.AudioMixer;
-  using FrameWork.Data.AudioMixer.Properties;
-  using FrameWork.Data.AudioMixer.UiConfig;
-  using FrameWork.Db;
-  using FrameWork.Db.CLR;
-  using FrameWork.Xml;
 
-  using Node = FrameWork.Db.Node;
 
   public partial class InputPane : UserControl
   {

@@ -241,6 +241,18 @@ namespace Google.ProtocolBuffers
 			ReadArray(fieldTag, list, () => { ReadFloat(ref value); return value; });
 		}
 
+		public void ReadDoubleArray(uint fieldTag, string fieldName, ICollection<double> list)
+		{
+			double value = 0;
+			ReadArray(fieldTag, list, () => { ReadDouble(ref value); return value; });
+		}
+
+		public void ReadUInt64Array(uint fieldTag, string fieldName, ICollection<ulong> list)
+		{
+			ulong value = 0;
+			ReadArray(fieldTag, list, () => { ReadUInt64(ref value); return value; });
+		}
+
 		/// <summary>
 		/// Numbers that name no member of T are collected in unknown instead of the list.
 		/// </summary>

@@ -153,6 +153,22 @@ namespace Google.ProtocolBuffers
 			}
 		}
 
+		public void WriteDoubleArray(int fieldNumber, string fieldName, IEnumerable<double> list)
+		{
+			foreach (double value in list)
+			{
+				WriteDouble(fieldNumber, fieldName, value);
+			}
+		}
+
+		public void WriteUInt64Array(int fieldNumber, string fieldName, IEnumerable<ulong> list)
+		{
+			foreach (ulong value in list)
+			{
+				WriteUInt64(fieldNumber, fieldName, value);
+			}
+		}
+
 		public void WriteEnumArray<T>(int fieldNumber, string fieldName, IEnumerable<T> list) where T : struct, IComparable, IFormattable
 		{
 			foreach (T value in list)
@@ -232,6 +248,11 @@ namespace Google.ProtocolBuffers
 		public static int ComputeInt32SizeNoTag(int value)
 		{
 			return ComputeRawVarint64Size((ulong)(long)value);
+		}
+
+		public static int ComputeUInt64SizeNoTag(ulong value)
+		{
+			return ComputeRawVarint64Size(value);
 		}
 
 		public static int ComputeEnumSizeNoTag(int value)

@@ -42,6 +42,8 @@ namespace Google.ProtocolBuffers
 		void ReadStringArray(uint fieldTag, string fieldName, ICollection<string> list);
 		void ReadInt32Array(uint fieldTag, string fieldName, ICollection<int> list);
 		void ReadFloatArray(uint fieldTag, string fieldName, ICollection<float> list);
+		void ReadDoubleArray(uint fieldTag, string fieldName, ICollection<double> list);
+		void ReadUInt64Array(uint fieldTag, string fieldName, ICollection<ulong> list);
 		void ReadEnumArray<T>(uint fieldTag, string fieldName, ICollection<T> list, out ICollection<object> unknown) where T : struct, System.IComparable, System.IFormattable;
 		bool SkipField();
 	}
@@ -62,6 +64,8 @@ namespace Google.ProtocolBuffers
 		void WriteStringArray(int fieldNumber, string fieldName, IEnumerable<string> list);
 		void WriteInt32Array(int fieldNumber, string fieldName, IEnumerable<int> list);
 		void WriteFloatArray(int fieldNumber, string fieldName, IEnumerable<float> list);
+		void WriteDoubleArray(int fieldNumber, string fieldName, IEnumerable<double> list);
+		void WriteUInt64Array(int fieldNumber, string fieldName, IEnumerable<ulong> list);
 		void WriteEnumArray<T>(int fieldNumber, string fieldName, IEnumerable<T> list) where T : struct, System.IComparable, System.IFormattable;
 		void Flush();
 	}
