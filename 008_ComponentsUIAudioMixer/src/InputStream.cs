@@ -16,6 +16,7 @@ namespace Components.UI.AudioMixer
     using Framework.UI.Commands;
     using Framework.UI.Video.AudioMixer;
     using Framework.UI.Video.External;
+    using AudioInput = Framework.UI.Video.External.AudioInput;
     using Components.UI.Switcher;
     using Components.UI.Macros;
     using Components.UI.Ext;

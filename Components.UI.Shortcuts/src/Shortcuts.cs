@@ -437,16 +437,17 @@ namespace Components.UI.Shortcuts
 
 		/// <summary>
 		/// Keeps value as the state of name; when it differs from the last one, or force is set,
-		/// the state's listeners and then UpdateStateWebPage hear of it.
+		/// the state's listeners and then UpdateStateWebPage hear of it. Gives whether the value was
+		/// taken (false when it equals the kept one).
 		/// </summary>
-		public void SetState(string name, object value, string senderName = null, bool force = false)
+		public bool SetState(string name, object value, string senderName = null, bool force = false)
 		{
 			var pair = GetPair(name);
 			EventHandler<FeedbackEventArgs>[] handlers;
 			lock (pair)
 			{
 				if (!force && !pair.IsForcedUpdate && Equals(pair.State, value))
-					return;
+					return false;
 				pair.State = value;
 				handlers = pair.StateHandlers.ToArray();
 			}
@@ -461,6 +462,7 @@ namespace Components.UI.Shortcuts
 			var full = FullStateChanged;
 			if (full != null)
 				full(this, EventArgs.Empty);
+			return true;
 		}
 
 		/// <summary>
