@@ -1166,6 +1166,7 @@ namespace Components.UI.AudioMixer
 					this.m_RadioSilence = false;
 					this.SendAllLevels(true);
 				}
+			}
 				foreach (XElement xelement2 in xelement.Elements("audio_source").ToList<XElement>())
 				{
 					if (xelement2.HasAttribute("name") && xelement2.HasAttribute("index"))
@@ -1202,7 +1203,6 @@ namespace Components.UI.AudioMixer
 						}
 					}
 				}
-			}
 			foreach (InputStream inputStream2 in this._AudioMixerConfiguration.ActivePreset.Inputs)
 			{
 				inputStream2.SpoofChangesAsShortcuts = true;
