@@ -132,9 +132,9 @@ namespace Components.UI.LiveStory {
             _doHeadings = comments;
         }
         /// <summary>
-        /// Static, so every engine instance shares and disposes the same event.
+        /// One per engine, so one engine's Exit leaves the others' events alone.
         /// </summary>
-        private static AutoResetEvent _updateEvent = new AutoResetEvent(false);
+        private AutoResetEvent _updateEvent = new AutoResetEvent(false);
         private object _cmdListLock = new object();
         private ObservableCollection<AutomationCommand> _commandList = new ObservableCollection<AutomationCommand>();
         private Dictionary<long, Zone> _zoneList = new Dictionary<long, Zone>();

@@ -24,9 +24,10 @@ namespace Components.UI.LiveStory
             double endTime = (double)values[2];
 
             if (currentTime <= startTime) return 0.0; // Return 0 if current time is not after start time
-            // Example: current 15, start 10, end 30 gives 5 / 20 = 0.25; no upper clamp, so times
-            // past the end give values above 1.
-            return (currentTime - startTime) / (endTime - startTime);
+            // A clip with no length counts as played through.
+            if (endTime <= startTime) return 1.0;
+            // Example: current 15, start 10, end 30 gives 5 / 20 = 0.25; times past the end give 1.
+            return Math.Min(1.0, (currentTime - startTime) / (endTime - startTime));
         }
 
 
