@@ -3,6 +3,8 @@ using System.Linq;
 using Components.UI.AudioMixer;
 using FrameWork.Communication3.CLR;
 using Framework.UI;
+using FrameWork.Data.AudioMixer;
+using Google.ProtocolBuffers;
 using Xunit;
 
 public class AudioMixerTests
@@ -38,5 +40,36 @@ public class AudioMixerTests
 
         Assert.Equal(1, mixer.Changes.Single().InputChanged);
         Assert.True(mixer.Changes.Single().EmbeddedAudioEnabled);
+    }
+
+    [Fact]
+    public void SavedPresetBufferKeepsEveryStreamSetting()
+    {
+        var input = ui_configuration.Types.input_stream.CreateBuilder()
+            .SetId("input1").SetFaderLevelDb(-6f).SetInputType(ui_configuration.Types.input_type.TALKBACK)
+            .AddGain(-3.5).AddGain(12).AddRoutingMasks(0x8000000000000201UL).AddFollowSources(300)
+            .SetEq(ui_configuration.Types.eq.CreateBuilder().SetIsEnabled(true).Build())
+            .SetCompressor(ui_configuration.Types.compressor.CreateBuilder().SetThreshold(-18).SetRatio(4).Build());
+        var preset = ui_configuration.Types.preset.CreateBuilder().AddInputs(input.Build())
+            .AddOutputs(ui_configuration.Types.output_stream.CreateBuilder().SetId("master").SetSolo(true).Build());
+        var saved = ui_configuration.CreateBuilder().AddPresets(preset.Build()).AddPresets(preset.Build()).Build();
+
+        var loaded = ui_configuration.CreateBuilder().MergeFrom(ByteString.CopyFrom(saved.ToByteArray())).Build();
+
+        Assert.Equal(saved, loaded);
+        var back = loaded.GetPresets(1).GetInputs(0);
+        Assert.Equal(new[] { -3.5, 12 }, back.GainList.ToArray());
+        Assert.Equal(0x8000000000000201UL, back.GetRoutingMasks(0));
+        Assert.Equal(-18, back.Compressor.Threshold);
+        Assert.True(loaded.GetPresets(0).GetOutputs(0).Solo);
+    }
+
+    [Fact]
+    public void StateIsOnlyTakenWhenItChanges()
+    {
+        var shortcuts = Components.UI.Shortcuts.Shortcuts.GetShortcuts();
+        Assert.True(shortcuts.SetState("mixtest_solo", true));
+        Assert.False(shortcuts.SetState("mixtest_solo", true));
+        Assert.True(shortcuts.SetState("mixtest_solo", true, null, true));
     }
 }
