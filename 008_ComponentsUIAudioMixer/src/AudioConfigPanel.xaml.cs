@@ -9,7 +9,6 @@ using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Threading;
 using FrameWork;
-using FrameWork.UI;
 using FrameWork.Versions.CLR;
 using Microsoft.Win32;
 using Components.UI.Controls;
@@ -27,7 +26,6 @@ using Components.UI.Ext;
 using Components.UI.Ext.Controls;
 using Components.UI.Shortcuts;
 using Components.UI.Services.Interfaces.Constants;
-using Components.UI.Services.Helpers;
 using Components.UI.WindowedControls;
 using Control = System.Windows.Controls.Control;
 
