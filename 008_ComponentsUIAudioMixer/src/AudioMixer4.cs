@@ -16,8 +16,10 @@ using FrameWork.Versions.CLR;
 using FrameWork.Win32Utilities;
 using Framework.UI;
 using Framework.UI.Localization;
+using Framework.Publishing;
 using Framework.UI.Video;
 using Framework.UI.Video.External;
+using AudioInput = Framework.UI.Video.External.AudioInput;
 using Framework.UI.Video.WebServer;
 using Google.ProtocolBuffers;
 using System;
@@ -1871,7 +1873,7 @@ namespace Components.UI.AudioMixer
 									});
 									// Slave inputs get an identical mapping so that merged inputs
 									// move together.
-									using (List<int>.Enumerator enumerator3 = inputStream2.SlaveIndicies.GetEnumerator())
+									using (IEnumerator<int> enumerator3 = inputStream2.SlaveIndicies.GetEnumerator())
 									{
 										while (enumerator3.MoveNext())
 										{
@@ -2029,7 +2031,7 @@ namespace Components.UI.AudioMixer
 											FixedConvert.ToString(num6),
 											FixedConvert.ToString(inputStream2.UnmutingForFollow ? (2.0 * num6) : 1000.0)
 										});
-										using (List<int>.Enumerator enumerator6 = inputStream2.SlaveIndicies.GetEnumerator())
+										using (IEnumerator<int> enumerator6 = inputStream2.SlaveIndicies.GetEnumerator())
 										{
 											while (enumerator6.MoveNext())
 											{

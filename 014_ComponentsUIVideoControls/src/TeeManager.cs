@@ -26,7 +26,7 @@ namespace Components.UI.VideoControls
         private readonly object _lock = new object();
         // kind -> destination -> source; a null source leaves the destination unfed.
         private readonly Dictionary<string, Dictionary<Tuple<TeeSourceType, int>, TeeSource>> _mappings = new Dictionary<string, Dictionary<Tuple<TeeSourceType, int>, TeeSource>>();
-        private readonly Dictionary<Tuple<TeeSourceType, int>, int> _latencies = new Dictionary<Tuple<TeeSourceType, int>, int>();
+        private readonly Dictionary<Tuple<TeeSourceType, int>, double> _latencies = new Dictionary<Tuple<TeeSourceType, int>, double>();
         private readonly Dictionary<int, Tuple<Action<string, string, string, object>, object>> _snapshots = new Dictionary<int, Tuple<Action<string, string, string, object>, object>>();
         private readonly XmlCommunicationServer _server;
         private readonly string _replyEndpoint;
@@ -72,7 +72,7 @@ namespace Components.UI.VideoControls
             SendXml(false);
         }
 
-        public void SetAudioFormat(TeeSource source, int latencyMillisecs)
+        public void SetAudioFormat(TeeSource source, double latencyMillisecs)
         {
             lock (_lock)
                 _latencies[Key(source)] = latencyMillisecs;
