@@ -229,6 +229,10 @@ namespace Components.UI.LiveStory
                 stack.Arrange(new Rect(0, 0, Xres, stack.DesiredSize.Height));
                 stack.UpdateLayout();
 
+                // Script positions are the text's positions plus the space above it; the page width
+                // weighs where on its line a run starts.
+                _wordDoc.TopSpacing = TopSpacing;
+                _wordDoc.PageWidth = Xres - LeftMargin - RightMargin;
                 layout = new PrompterLayoutUpdateEventArgs
                 {
                     CommandList = _wordDoc.UpdateRunLocations(),
