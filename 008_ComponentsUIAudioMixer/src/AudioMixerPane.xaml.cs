@@ -10,6 +10,7 @@ namespace Components.UI.AudioMixer
   using System.Windows.Threading;
   using Components.UI.Ext;
   using Components.UI.Services;
+  using Components.UI.Controls;
   using Components.UI.VideoControls.PresetDock;
   using FrameWork.Data;
   using FrameWork.Data.AudioMixer;

@@ -58,6 +58,12 @@ namespace Components.UI.Controls
             return o != null && !(o is string s && s.Length == 0) && !(o is System.Collections.ICollection c && c.Count == 0);
         }
 
+        /// <summary>The object as T; throws when it is not one.</summary>
+        public static T CastTo<T>(this object o)
+        {
+            return (T)o;
+        }
+
         /// <summary>True when the numbers step by one; with inOrder false they are sorted first.</summary>
         public static bool IsConsecutive(this IEnumerable<int> numbers, bool inOrder)
         {
