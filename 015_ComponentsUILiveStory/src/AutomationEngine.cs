@@ -12,6 +12,7 @@ using Components.UI.Controls;
 using Components.UI.Shortcuts;
 using Components.UI.Switcher;
 using Components.UI.Switcher.Interfaces;
+using Constants = Components.UI.Switcher.Interfaces.Constants;
 using Framework.UI;
 using Framework.Publishing;
 using Framework.UI.Video.DataLink;
