@@ -12,27 +12,20 @@ using Components.UI.Ext;
 using Components.UI.Switcher;
 using Components.UI.Switcher.Interfaces;
 using Components.UI.DDR;
-using Modules.UI.PTZ.Wrappers;
 using Components.UI.Services.Services;
 using Components.UI.Controls.Utilities;
-using Components.UI.Tasks;
 using Components.UI.Config;
 using System.Threading.Tasks;
-using Modules.UI.Config;
-using Framework.Debug.CLR;
 using Framework.UI.Admin;
 using Components.UI.Macros;
-using Components.UI.Macros.Structure;
 using static Components.UI.Shortcuts.Delegate;
 using Delegate = Components.UI.Shortcuts.Delegate;
+using ColumnType = Components.UI.Switcher.Interfaces.Constants.ColumnType;
+using Switcher = Components.UI.Switcher;
 using Components.UI.PTZ;
-using Components.UI.Switcher.ModelrGroup;
-using Components.UI.Switcher.Header;
-using Components.UI.Switcher.Macros;
-using Components.UI.Switcher.Macros.Structure;
-using Components.UI.PTZ.Models.Interfaces;
 using Components.UI.PTZ.Models;
 using Framework.UI.Video;
+using Framework.Publishing;
 
 namespace Modules.UI
 {
@@ -1626,6 +1619,13 @@ namespace Modules.UI
         }
 
         public bool IsMainDskDelegated
+        {
+            get;
+            set;
+        }
+
+        /// <summary>Set while a DDR or frame buffer input is selected, where the joystick delegate does not apply.</summary>
+        public bool DisableJoystickDelegate
         {
             get;
             set;

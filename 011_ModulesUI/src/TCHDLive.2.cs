@@ -1,6 +1,5 @@
 #region using
 
-using Components.Collaboration.LiveSet;
 using Components.UI.AudioMixer;
 using Components.UI.CG;
 using Components.UI.Config;
@@ -8,8 +7,6 @@ using Components.UI.Controls;
 using Components.UI.Controls.Utilities;
 using Components.UI.DDR;
 using Components.UI.IsoMonitors;
-using Components.UI.Monitors;
-using Components.UI.Presets;
 using Components.UI.Publishing;
 using Components.UI.RemoteStreaming;
 using Components.UI.Services;
@@ -17,7 +14,6 @@ using Components.UI.Shortcuts;
 using Components.UI.Styles;
 using Components.UI.Switcher;
 using Components.UI.Switcher.Entities;
-using Components.UI.Video;
 using Components.UI.VideoControls;
 using Framework.Publishing;
 using Framework.UI;
@@ -425,7 +421,7 @@ namespace Modules.UI
         }
         private void OnSelectorClickedII(object sender, RoutedEventArgs e)
         {
-            if (Switcher.Entities.Versioning.SimpleUI && sender is TabItem)
+            if (Components.UI.Switcher.Entities.Versioning.SimpleUI && sender is TabItem)
             {
                 var items = ParentTabControl_SimpleTabs.Items.OfType<TabItem>().Where(ti => ti.Visibility == Visibility.Visible).ToList();
                 // Stored one-based so LoadSimpleTab can treat an empty or zero value as no choice;
@@ -499,7 +495,7 @@ namespace Modules.UI
                     }
                 }
             }
-            if (Switcher.Entities.Versioning.SimpleUI && sender is TabItem)
+            if (Components.UI.Switcher.Entities.Versioning.SimpleUI && sender is TabItem)
             {
                 var extraIndex = 1;
                 if (FrameWork.Versions.CLR.Access.ProductType() == FrameWork.Versions.Base.CLR.ProductType.Producer)

@@ -13,11 +13,11 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Threading;
 
-using Framework.Debug;
 using Framework.Publishing;
 using Framework.UI;
 using Framework.UI.Localization;
 using Framework.UI.Video;
+using Framework.UI.Video.WebServer;
 using FrameWork;
 using FrameWork.Win32Utilities;
 
@@ -36,6 +36,7 @@ using Components.UI.Styles;
 using Components.UI.Switcher;
 using Components.UI.Switcher.Interfaces;
 using Components.UI.VideoControls;
+using Constants = Components.UI.Switcher.Interfaces.Constants;
 
 using Modules.UI.Importing;
 
