@@ -10,13 +10,11 @@ namespace Components.UI.AudioMixer
   using System.Windows.Threading;
   using Components.UI.Ext;
   using Components.UI.Services;
+  using Components.UI.Controls;
   using Components.UI.VideoControls.PresetDock;
   using FrameWork.Data;
   using FrameWork.Data.AudioMixer;
-  using FrameWork.Services;
-  using FrameWork.Db;
   using Framework.UI;
-  using Node = FrameWork.Db.Node;
 
   public partial class AudioMixerPane : UserControl
   {
