@@ -12,9 +12,7 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 
 using Framework.UI;
-using Framework.UI.Extensions;
 using Framework.UI.Localization;
-using Components.UI.Commands;
 using Components.UI.Controls;
 using Components.UI.FileBrowsers;
 using Components.UI.Macros;
@@ -23,17 +21,11 @@ using Components.UI.Shortcuts;
 using Components.UI.Styles;
 using Components.UI.Switcher;
 using Components.UI.WindowedControls;
-using FrameWork.Api.IptCommunicationInterface;
-using Framework.Win32Utilities.CLR;
 using FrameWork.Data;
 using System.Windows.Threading;
-using Framework.UI.Input;
-using FrameWork.Data.DDR.all_ddrs.Types.ddr_type.Data;
 using Components.UI.Config;
 using Components.UI.DDR.Models;
 using Components.UI.CG;
-using FrameWork.Api.IptCommunicationInterface.Data.PresetsProperties;
-using FrameWork.Api.IptCommunicationInterface.Data.ddrsSessions;
 using System.Windows.Markup;
 using Components.UI.VideoControls;
 namespace Components.UI.DDR
@@ -41,7 +33,7 @@ namespace Components.UI.DDR
 	/// <summary>
 	/// Interaction logic for DDR.xaml
 	/// </summary>
-	public partial class DDR : UserControl, IHasDeck, PresetDock.I_TabWithPresets, INotifyPropertyChanged, Interfaces.IDDRSwitchedOnOffMain
+	public partial class DDR : UserControl, IHasDeck, VideoControls.PresetDock.I_TabWithPresets, INotifyPropertyChanged, Interfaces.IDDRSwitchedOnOffMain
 	{
 		#region NestedTypes
 

@@ -1,5 +1,6 @@
 using Components.UI.Config;
 using Components.UI.Controls;
+using Components.UI.Controls.Utilities;
 using Components.UI.DDR.Interfaces;
 using Components.UI.DDR.Models;
 using Components.UI.Services;
@@ -12,10 +13,12 @@ using Components.UI.WindowedControls;
 using Framework.UI;
 using Framework.UI.Localization;
 using Framework.Win32Utilities;
+using FrameWork.Versions.CLR;
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
@@ -28,6 +31,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
+using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
@@ -570,6 +574,590 @@ namespace Components.UI.DDR
         DDR._geminiMediaPlaya _geminiPlaya = DDR._geminiMediaPlaya.None;
         public static bool GeminiConnected = false;
         public static bool showMe = true;
+
+        // Members below come from DDR.2.xaml.cs, whose AttachHandlersToShortcuts is another program's (see the csproj).
+		private void DDRIncSimInpDataChanged(object sender, SimulatedInputDataChangedEventArgs e)
+		{
+			SimulatedInputData simInpData = sender as SimulatedInputData;
+			if (simInpData == null)
+				return;
+
+			Column c = simInpData.TheeColumn;
+            Dictionary<eSimInpDataChanged, IValueWrapper> current = e.DataChanged;
+
+                ValueWrapper<String> v;
+				if (current.TryGetWrappedValue<eSimInpDataChanged, String>(eSimInpDataChanged.Active_Input_Value, out v))
+				{
+					// Only the part before the first comma is read. Below 0.5 selects the incoming
+					// source and 0.5 or more selects the local one, so 0.49 means incoming and 0.5
+					// means local. The source is assigned only when it differs from the current
+					// one, so repeated updates with the same value don't set it again.
+					double val = Convert.ToDouble((v.Value.Split(',')[0]));
+
+					// either change the active source or do not change it and continue as usual
+					if (c.DdrActiveSource != Column.ActiveSource.Incomming && val < 0.5)
+						c.DdrActiveSource   = Column.ActiveSource.Incomming;
+					else if (c.DdrActiveSource != Column.ActiveSource.Local && val >= 0.5)
+						c.DdrActiveSource   = Column.ActiveSource.Local;
+				}
+		}
+
+        #region Properties
+		public String ShortName
+		{ get; set; }
+
+		public String ShortcutsPrefix
+		{
+			get
+			{
+				return _shortcutsPrefix;
+			}
+
+			set
+			{
+				// In the designer, the prefix is ignored so that no shortcut wiring runs.
+				if (DesignerProperties.GetIsInDesignMode(this))
+					return;
+				
+				if (_shortcutsPrefix != value)
+				{
+					_shortcutsPrefix    = value;
+					
+					if (Model != null)
+                        Model.ShortcutPrefix = value;
+
+                    Transport.ShortcutsPrefix    = value;
+					NotifyPropertyChanged("ShortcutsPrefix");
+				}
+			}
+		}
+
+		public bool SupportsAutoPlayFeature
+		{
+			get
+			{
+				return (bool) this.GetValue(SupportsAutoPlayFeatureProperty);
+			}
+			set
+			{
+				this.SetValue(SupportsAutoPlayFeatureProperty, value);
+			}
+		}
+
+		public bool HasAutoplay
+		{
+			get
+			{
+				return (bool)this.GetValue(HasAutoplayProperty);
+			}
+			set
+			{
+				this.SetValue(HasAutoplayProperty, value);
+			}
+		}
+
+		public bool SkipTransitionEnabled
+		{
+			get
+			{
+				return (bool)this.GetValue(SkipTransitionEnabledProperty);
+			}
+			set
+			{
+				this.SetValue(SkipTransitionEnabledProperty, value);
+			}
+		}
+
+		public IEnumerable<ClipModel> SelectedItems
+		{
+			get
+			{
+				return (IEnumerable<ClipModel>)GetValue(SelectedItemsProperty);
+			}
+			set
+			{
+				SetValue(SelectedItemsProperty, value);
+			}
+		}
+
+		public bool ShowEmbeddedTimecode
+		{
+			get
+			{
+				return (bool)GetValue(ShowEmbeddedTimecodeProperty);
+			}
+
+			set
+			{
+				SetValue(ShowEmbeddedTimecodeProperty, value);
+			}
+		}
+
+		public String ContentTypes
+		{
+			get
+			{
+				return _contentTypes;
+			}
+
+			set
+			{
+				_contentTypes = value;
+
+				if (Model != null)
+					Model.UpdateContentTypes(value);
+
+				// Embedded timecode is shown only when the content types contain "clips", ignoring
+				// case. A null value counts as empty.
+				ShowEmbeddedTimecode = (value ?? "").ToLower().Contains("clips");
+			}
+		}
+
+		public bool MultiSelect
+		{
+			get
+			{
+				return (bool)GetValue(MultiSelectProperty); }
+
+				set
+				{ SetValue(MultiSelectProperty, value); }
+		}
+
+		public bool OnLeftSide
+		{
+			get
+			{
+				return _onLeftSide;
+			}
+
+			set
+			{
+				if (_onLeftSide == value)
+					return;
+
+				_onLeftSide = value;
+
+				// Only the change to the right side moves the layout. Setting the same value again
+				// does nothing.
+				if (!value)
+					ShiftToRight();
+			}
+		}
+
+		public bool HasPresetDock
+		{
+			// Preset docks are on unless the setting is exactly "false", ignoring case. A missing
+			// setting leaves them on.
+			get { return !String.Equals(Access.Setting("/features/preset_docks"), "false", StringComparison.OrdinalIgnoreCase); }
+		}
+        #endregion
+
+		public bool CanPlayVideo
+		{ get; set; }
+
+		public bool IsReadyForShortcuts
+		{ get; set; }
+		public bool SuppressAutoScroll
+		{ get; set; }
+
+		public ToggleButton TransitionButton
+		{ get; set; }
+
+		public ClipModel PlaylistItemRightClicked
+		{ get; set; }
+
+		#region Public Methods
+		public void FocusListBox()
+		{
+			if (m_Loaded)
+			{
+				// Focus is set after 100 ms at background priority, so it is applied after pending
+				// layout and input work rather than being lost to it. The timer stops itself after
+				// one tick.
+				DispatcherTimer t = new DispatcherTimer(DispatcherPriority.Background);
+				t.Interval = TimeSpan.FromMilliseconds(100);
+
+				t.Tick += delegate(object tickSender, EventArgs args)
+				{
+					MyListBox.Focus();
+					Keyboard.Focus(MyListBox);
+					((DispatcherTimer)tickSender).Stop();
+				};
+
+				t.Start();
+			}
+		}
+
+		public void DDRSwitchedOnMain(bool extendPlay)
+		{
+			if (Model == null)
+				return;
+
+			// This flag is set before the autoplay checks, so the panel counts as on output even
+			// when autoplay is disabled.
+			Model.IsCurrentlyOnOutput   = true;
+
+			if (Model.PlayingPreset == null || !Model.PlayingPreset.AutoPlayEnabled || Model.IsAutoPlaying)
+				return;
+
+			// This resumes after an extended play in playlist mode by rewinding to the start, and
+			// ends the extended play state.
+			if (Model.IsPerformingExtendedPlay && !Model.PlayingPreset.SingleClipEnabled)
+			{
+				Model.Seek(Model.PlayingPreset, 0, true);
+				Model.IsPerformingExtendedPlay = false;
+			}
+			else if (!Model.IsPerformingExtendedPlay || !Model.PlayingPreset.SingleClipEnabled)
+			{
+				// "Near the end" means within three frames of the out point. At 25 fps that is
+				// 0.12 s. A playlist at its end is rewound to the start before it plays again.
+				if (Math.Abs(ScrubBar.Value - ScrubBar.OutPoint) <= 3 / TheTimeCodeDisplay.FrameRate)
+				{
+					if (!Model.PlayingPreset.SingleClipEnabled)
+						Model.Seek(Model.PlayingPreset, 0, true);
+				}
+			}
+			// A bound transition that is selected while nothing is playing, or while play is
+			// paused, steps the selection back by one. Play then starts from the clip before the
+			// transition.
+			if (Model.CurrentPreset != null && Model.CurrentPreset.SelectedClip != null && Model.CurrentPreset.SelectedClip.IsBoundTransition)
+			{
+				if (Model.PlayingClip == null || Model.PlayingClip.IsPaused)
+				{
+					Model.CurrentPreset.SelectedClipIndex--;
+				}
+			}
+			// This must be set before TransportPlay, so the play command sees the requested
+			// extended play mode.
+			Model.IsPerformingExtendedPlay = extendPlay;
+			TransportPlay();
+		}
+
+		public void DDRSwitchedOffMain(bool extendPlay = false)
+		{
+			DateTime lastOff;
+			lock (this)
+				lastOff = _lastOffMainHandled;
+
+			// Off-air events that come within 200 ms of the last handled one are ignored. The
+			// timestamp is set in the two-argument overload, but only while the show-on-switcher
+			// path is active.
+			if (Model == null || Model.PlayingPreset == null || !Model.PlayingPreset.AutoPlayEnabled || Model.AutoPlayInActivated || (DateTime.Now - lastOff).TotalMilliseconds < 200)
+				return;
+			// Passing false for "me" means the on-output flag is worked out again from the main
+			// switcher's program row, instead of being trusted as set by this panel.
+			DDRSwitchedOffMain(extendPlay && !Model.AutoPlayInActivated, false);
+		}
+
+		public void DDRSwitchedOffMain(bool extendPlay, bool me)
+		{
+			ClipModel playingClip = null;
+			// The pending autoplay clip is read and cleared under the lock. If two off-air calls
+			// overlap, only one of them gets the clip.
+			lock (this)
+			{
+				playingClip = _autoPlayClip;
+				_autoPlayClip = null;
+
+				if (Model != null && Model.AutoPlayInActivated)
+					_lastOffMainHandled = DateTime.Now;
+			}
+
+			bool wasInController = false;
+			if (Model != null)
+			{
+				// The flags must be captured here, before they are reset a few lines below. After
+				// the reset, neither "was on output" nor "activated in the controller" can be
+				// recovered.
+				bool autoPlayed = me || Model.IsCurrentlyOnOutput;
+				wasInController = Model.AutoPlayInActivated;
+				if (!me)
+					Model.IsCurrentlyOnOutput = Model.MainSwitcherPane != null && Model.ColumnIndex == Model.MainSwitcherPane.ColumnIndexOnProgramRow;
+
+                Model.IsAutoPlaying         = false;
+                Model.AutoPlayInActivated   = false;
+                Model.AutoPlayOutActivated  = false;
+
+                // If this panel was neither switched off by itself nor on output, there is nothing
+                // to stop or pause. Only the flags are reset.
+                if (!autoPlayed)
+                    return;
+            }
+
+            if (Model == null || Model.PlayingPreset == null)
+                return;
+
+            // Extended play continues only if the model is actually playing right now. A paused
+            // clip never extends.
+            Model.IsPerformingExtendedPlay = extendPlay && Model.IsPlaying;
+			if (!Model.IsPerformingExtendedPlay && Model.PlayingPreset.SingleClipEnabled)
+				TransportStop();
+
+			if (Model == null || Model.PlayingPreset == null || Model.PlayingClip == null)
+				return;
+			// only switch if it wasn't set off in the manager (would unecasarily go into playlist recalculation, loosing animation)
+			if (!wasInController)
+				Model.SwitchOffAutoplay(true);
+
+			if (!Model.IsPerformingExtendedPlay)
+			{
+				// This is the pause lead time in seconds. It is the transition time (at least 0.1
+				// s), scaled by the preset speed and clip speed as percentages. Example:
+				// transition 1 s, preset speed 100 and clip speed 50 give 1 × 1.0 × 1 × 0.5 = 0.5
+				// s.
+				double secondsToPause = Math.Max(0.1, Model.AutoPlayInActivated ? Model.ShowONTransitionSpeed : Model.TransitionSpeed) * (Model.PlayingPreset.Speed / 100d) *
+					(Model.AutoPlayInActivated ? Model.PlayingPreset.ShowOnReplaySpeed / 100d : 1) * (Model.PlayingClip.Speed / 100d);
+
+                if (!Model.PlayingPreset.SingleClipEnabled || Model.PlayingPreset.CurrentTime >= Model.PlayingPreset.PlayingClip.SafeClipOut - secondsToPause || Model.PlayingPreset.SingleClipEnabled || Model.PlayingPreset.ProjectTime >= Model.PlayingPreset.ProjectDuration - secondsToPause)
+				{
+					if (wasInController && !Model.PlayingPreset.SingleClipEnabled)
+						Model.UpdatePlaylist(Model.PlayingPreset);
+
+					// Single-clip presets, and presets the controller activated, re-issue PLAY
+					// with the pending autoplay clip before pausing. This makes the pause land on
+					// that clip.
+					if (Model.PlayingPreset.SingleClipEnabled || wasInController)
+						Model.DoTransport(0, true, false, playingClip);
+
+                    Model.Pause();
+				}
+			}
+		}
+		#endregion
+
+		public TimeCodeDisplay GetTimeCodeDisplay()
+		{
+			return TheTimeCodeDisplay;
+		}
+
+		public void RefreshOutput()
+		{ }
+
+		public bool Contains(ClipModel pli)
+		{
+			return false;
+		}
+
+		public void SendXMLList()
+		{
+			if (Model == null)
+				return;
+
+			Model.UpdatePlaylist(Model.PlayingPreset);
+		}
+
+		#region UpdateTimeCode
+		public void UpdateTimeCode(double time)
+		{
+			ScrubBar.Minimum = 0;
+		}
+		#endregion
+
+		#region Static Methods
+		public static ClipModel GetClipFromListViewItem(ListViewItem item)
+		{
+			return item?.DataContext as ClipModel;
+		}
+		#endregion
+
+		#region Override / Event Handling
+		protected override void OnPreviewKeyDown(KeyEventArgs e)
+		{
+			base.OnPreviewKeyDown(e);
+
+			// Ctrl+A in the clip list is sent as the select-clips macro with "-1", which selects
+			// every clip in the playing preset.
+			if (e.Key == Key.A && (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control && Keyboard.FocusedElement == MyListBox)
+				Shortcuts.Shortcuts.GetShortcuts().SendShortcutToMacro(ShortcutsPrefix + "_select_clips", "-1");
+		}
+
+		private void NotifyPropertyChanged(String property)
+		{
+			if (PropertyChanged != null)
+			{
+				PropertyChanged(this, new PropertyChangedEventArgs(property));
+			}
+		}
+		#endregion
+
+		#region Control_Loaded
+		void Control_Loaded(object sender, RoutedEventArgs e)
+		{
+			if (DesignerProperties.GetIsInDesignMode(this)) //Return if we are in the VS Designer
+				return;
+
+			//Don't try to repeat this more than once
+			if (m_Loaded)
+				return;
+
+			m_Loaded                    = true;
+
+			// The context menu is not part of this control's visual tree. Sharing the name scope
+			// lets names inside the menu resolve against this control.
+			NameScope.SetNameScope(TheContextMenu, NameScope.GetNameScope(this));
+
+			// Speed controls are meaningful only for clip content. For other content types they
+			// are collapsed and disabled.
+			CanPlayVideo                = ContentTypes.ToLower().Contains("clips");
+
+			if(!CanPlayVideo)
+			{
+				Speed_BG_Shape_Off      .Visibility = Visibility.Collapsed;
+				SpeedSliderGrid         .Visibility = Visibility.Collapsed;
+				
+				TheSpeedSlider          .Width      = 10;
+                TheSpeedSlider          .Visibility = Visibility.Collapsed;
+                TheSpeedSlider          .IsEnabled  = false;
+            }
+
+			var Presets = new Preset[PresetDock.MaxNumPresets];
+
+			for (int i = 0; i < PresetDock.MaxNumPresets; i++)
+			{
+				var name                = "Preset" + i;
+				Presets[i]              = (Preset)Preset_Dock.FindName(name);
+				if (Presets[i] == null)
+					continue;
+
+				Presets[i].SetAncestorTab(this);
+				Presets[i].LoadThumbnailFromDisk();
+				Presets[i].Deleted      += DDR_PresetDeleted;
+				Presets[i].PreviewExport+= DDR_PreviewExport;
+				Presets[i].Imported     += DDR_Import;
+			}
+
+			//Restore our selected preset
+			if (Model != null)
+			{
+				//Update switcher bins
+				for (int i = 0; i < Model.Presets.Count; i++)
+				{
+					UpdatePresetBin(i);
+				}
+			}
+
+			string data             = null;
+			// The session handler returns the index of the saved preset. That index is used
+			// directly into the dock's preset array.
+			Preset_Dock.SelectedPreset      = Presets[SessionHandler.GetSessionHandler().LoadTabElement(Name.ToLower(), ref data)];
+
+			// restore countdown
+			if (String.Equals(SessionHandler.GetSessionHandler().GetAttribute(Name.ToLower() + "_is_countdown"), "false", StringComparison.OrdinalIgnoreCase))
+				TheTimeCodeDisplay.IsCountdown = false;
+
+			// The countdown mode is written back on exit under the key "<name>_is_countdown". The
+			// same key is read when the panel loads again.
+			SessionHandler.GetSessionHandler().SaveForExit += delegate(object save_sender, EventArgs save_args)
+			{
+				SessionHandler.GetSessionHandler().SetAttribute(Name.ToLower() + "_is_countdown", TheTimeCodeDisplay.IsCountdown.ToString(), false);
+			};
+			
+		}
+
+		private void UpdatePresetBin(int index)
+		{
+			var dockPresetPanel     = index < Preset_Dock.NumPresets ? Preset_Dock.GetPreset(index) : null;
+			// An index beyond either list gives null, and nothing is set up.
+			var presetModel         = Model == null || index >= Model.Presets.Count ? null : Model.Presets[index];
+			// A bin is set up once per preset model. It needs a dock panel with a file name, and
+			// it is skipped while BinInitialized is set.
+			if (presetModel == null || presetModel.BinInitialized || dockPresetPanel == null || String.IsNullOrEmpty(dockPresetPanel.Filename))
+				return;
+
+            // These two-way bindings keep the dock panel's on-disk flag and name tag in step with
+            // the model's Enabled and Name.
+            dockPresetPanel     .SetBinding(Preset.ExistsOnDiskProperty,    new Binding("Enabled"){Source = presetModel, Mode = BindingMode.TwoWay});
+            dockPresetPanel     .SetBinding(Preset.NametagProperty,         new Binding("Name")   {Source = presetModel, Mode = BindingMode.TwoWay});
+            
+            // The bin directory is the preset file's path without its extension. For example,
+            // "presets/news.xml" becomes "presets/news".
+            presetModel         .Directory                    = Path.Combine(Path.GetDirectoryName(dockPresetPanel.Filename), Path.GetFileNameWithoutExtension(dockPresetPanel.Filename));
+            presetModel         .BinInitialized               = true;
+        }
+
+        private void UpdatePresets(IList<PresetModel> items = null, int startIndex = 0)
+		{
+			if (Model == null)
+				return;
+
+			if (items == null)
+				items = Model.Presets;
+
+			for (int index = 0; index < items.Count; index++)
+			{
+				// Items can be a slice of the model's list, for example newly added ones.
+				// startIndex maps each item to its slot in the dock.
+				var dockIndex       = index + startIndex;
+				PresetModel item    = items[index];
+
+				var dockPresetPanel = dockIndex < Preset_Dock.NumPresets ? Preset_Dock.GetPreset(dockIndex) : null;
+
+				// make sure at least one preset is marked "enabled"
+				if (item == Model.Presets[0])
+				{
+					if (!Model.Presets.Any(x => x.Enabled))
+						Model.Presets[index].Enabled = true;
+				}
+				// make sure the preset has a name (used to be precluded by always loading the xml right away)
+				if (String.IsNullOrEmpty(item.Name))
+					item.Name = (dockIndex + 1).ToString();
+
+				// grab the required info from the preset if active
+				if (dockPresetPanel != null)
+				{
+					UpdatePresetBin(dockIndex);
+				}
+			}
+		}
+
+		void Presets_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+		{
+			// Only additions are handled. Removals and resets carry no new items and do nothing
+			// here.
+			if (e.NewItems == null)
+				return;
+
+			UpdatePresets(e.NewItems.Cast<PresetModel>().ToArray(), e.NewStartingIndex);
+		}
+		#endregion
+
+
+		private void SelectAngle(ClipModel clip, String path)
+		{
+			if (Model == null)
+				return;
+
+            Model.SelectAngle(clip, path);
+        }
+
+		private void SelectAngleIndexHandler(object sender, ShortcutEventArgs e)
+		{
+			if (Model == null)
+				return;
+
+			if (Model.CurrentPreset == null || Model.CurrentPreset.SelectedClip == null)
+				return;
+
+			var clip = Model.CurrentPreset.SelectedClip;
+			var angles = GetAngles(clip);
+			// Switching angles needs at least two angles. The chosen index must point to a file
+			// that exists.
+			if (angles.Count < 2)
+				return;
+
+			var index = Convert.ToInt32(e.Value);
+			if (index < 0 || index >= angles.Count || angles[index] == null || String.IsNullOrEmpty(angles[index].Path) || !File.Exists(angles[index].Path))
+				return;
+
+			ClipPanel panel = GetRootPanelFromItem(clip);
+			if (panel != null)
+			{
+				// The thumbnail is reset so the panel redraws for the new angle.
+				panel.HasThumbnail = false;
+			}
+
+			SelectAngle(clip, angles[index].Path);
+		}
     }
 
 }

@@ -22,6 +22,7 @@ namespace Components.UI.DDR.Models
         private ClipModel _selectedClip, _playingClip;
         private bool _loopEnabled, _singleClipEnabled, _autoPlayEnabled, _onPGMAutoPlay;
         private bool _loading, _isWarningOn, _enabled;
+        private string _name;
         private double _speed = 100.0, _showOnReplaySpeed = 100.0;
         private double _currentTime, _currentEmbeddedTime, _projectTime, _projectDuration;
         private int _autoPlaySwitcherIndex, _autoPlayInSelectedTransitionIndex, _autoPlayOutSelectedTransitionIndex;
@@ -288,6 +289,27 @@ namespace Components.UI.DDR.Models
                 NotifyPropertyChanged("Loading");
             }
         }
+
+        /// <summary>
+        /// The name shown on the preset's dock tab; the deck sets "1", "2", ... when none is given.
+        /// </summary>
+        public string Name
+        {
+            get { return _name; }
+            set
+            {
+                if (value == _name)
+                    return;
+
+                _name = value;
+                NotifyPropertyChanged("Name");
+            }
+        }
+
+        /// <summary>
+        /// Set once the deck has bound this preset to its dock tab and bin folder.
+        /// </summary>
+        public bool BinInitialized { get; set; }
 
         /// <summary>
         /// Whether the deck shows this preset's tab as usable.
