@@ -449,6 +449,14 @@ namespace Components.UI.DDR
             MyListBox.SelectItems(e.Clips);
         }
 
+        /// <summary>
+        /// True for the HLC deck (DDR_HLC), whose model drives HLC playback.
+        /// </summary>
+        protected virtual bool IsHlcPlayback
+        {
+            get { return false; }
+        }
+
         public int DDRIndex
         {
             get { return _ddrIndex; }
@@ -469,7 +477,7 @@ namespace Components.UI.DDR
                 // The model arrives asynchronously and possibly off the UI thread, hence every
                 // handler body below is marshalled with InvokeIfNecessary before touching controls
                 // or the model.
-                AllDDRsModel.GetModelAsync(value, numPresets, false, (ddrModel) =>
+                AllDDRsModel.GetModelAsync(value, numPresets, IsHlcPlayback, (ddrModel) =>
                 {
                     ddrModel.DDRSwitchedOffMainRequested += (c, d) =>
                     {
