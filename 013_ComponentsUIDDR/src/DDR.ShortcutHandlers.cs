@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Components.UI.Config;
 using Components.UI.Shortcuts;
 using Components.UI.DDR.Models;
 
@@ -9,8 +10,8 @@ namespace Components.UI.DDR
 	public partial class DDR
 	{
 		/// <summary>
-		/// Attaches the deck's handlers (DDR.8.xaml.cs ShortcutHandlers and the transport handlers)
-		/// to the "&lt;prefix&gt;_*" shortcuts. The names are the deck's shortcut names that
+		/// Attaches the deck's handlers (DDR.8.xaml.cs ShortcutHandlers, the deck's own handlers, and
+		/// the handler bodies of DDR.7.xaml.cs ConnectShortcuts) to the "&lt;prefix&gt;_*" shortcuts. The names are the deck's shortcut names that
 		/// Modules.UI's LegacySourceNameFilter forwards and that this deck sends to macros.
 		/// </summary>
 		public void AttachHandlersToShortcuts()
@@ -26,6 +27,43 @@ namespace Components.UI.DDR
 			Model.AttachToShortcut(prefix + "_back",									TransportBackward);
 			Model.AttachToShortcut(prefix + "_forward",									TransportForward);
 			Model.AttachToShortcut(prefix + "_shuttle",									Shuttle);
+			Model.AttachToShortcut(prefix + "_play_toggle",								(sender, e) => { if (Model.IsPlaying) Model.Pause(); else Model.Play(); });
+			Model.AttachToShortcut(prefix + "_scrub_to_time_from_beginning",			(sender, e) => ScrubFromShortcut(e, false));
+			Model.AttachToShortcut(prefix + "_scrub_to_time_from_end",					(sender, e) => ScrubFromShortcut(e, true));
+			Model.AttachToShortcut(prefix + "_relative_time",							(sender, e) => Model.Jump(ShortcutTime(e)));
+
+			Model.AttachToShortcut(prefix + "_mark_in",									(sender, e) => MarkPointFromShortcut(e, false));
+			Model.AttachToShortcut(prefix + "_mark_out",								(sender, e) => MarkPointFromShortcut(e, true));
+			Model.AttachToShortcut(prefix + "_set_duration",							(sender, e) => SetDurationHandler(e));
+			Model.AttachToShortcut(prefix + "_split",									(sender, e) => { if (Model.CurrentPreset != null && Model.CurrentPreset.SelectedClip != null) SplitClip(Model.CurrentPreset.SelectedClip); });
+			// A reset puts the in point back at the start, and the out point to 0 (no out point).
+			Model.AttachToShortcut(prefix + "_mark_in_reset",							(sender, e) => { if (Model.CurrentPreset != null && Model.CurrentPreset.SelectedClip != null) Model.CurrentPreset.SelectedClip.ClipIn = 0; });
+			Model.AttachToShortcut(prefix + "_mark_out_reset",							(sender, e) => { if (Model.CurrentPreset != null && Model.CurrentPreset.SelectedClip != null) Model.CurrentPreset.SelectedClip.ClipOut = 0; });
+			Model.AttachToShortcut(prefix + "_mark_in_out_clear",						(sender, e) =>
+			{
+				// Bound transitions keep their own in and out points.
+				foreach (ClipModel item in MyListBox.SelectedItems)
+				{
+					if (item.IsBoundTransition)
+						continue;
+					item.ClipIn = 0;
+					item.ClipOut = 0;
+				}
+			});
+			// The value is a '|' separated list of paths (as SendAddClipsToMacro records it); only
+			// files that exist are added.
+			Model.AttachToShortcut(prefix + "_add_clips",								(sender, e) =>
+			{
+				if (!(e.Value is string))
+					return;
+				AddFiles(null, false, false, e.Value.ToString().Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Select(filename => filename.Trim())
+					.Where(filename => !string.IsNullOrEmpty(filename) && System.IO.File.Exists(filename)).ToArray());
+			});
+			Model.AttachToShortcut(prefix + "_remove_currently_selected_clips",			(sender, e) => RemoveSelectedClips());
+			Model.AttachToShortcut(prefix + "_show_on_switcher",						AutoPlayButtonClicked);
+			Model.AttachToShortcut(prefix + "_set_clip_tag",							(sender, e) => kp.SetClipProperty(e, "clip_tag", (clip, value) => clip.Tag = value as string));
+			Model.AttachToShortcut(prefix + "_select_angle",							SelectAngleHandler);
+			Model.AttachToShortcut(prefix + "_select_angle_index_delta",				SelectAngleIndexDeltaHandler);
 
 			Model.AttachToShortcut(prefix + "_select_clip",								kp.SelectClipIndex);
 			Model.AttachToShortcut(prefix + "_select_clips",							kp.SelectClipsByIndex);
@@ -64,6 +102,76 @@ namespace Components.UI.DDR
 			Model.AttachToShortcut(prefix + "_loop_mode_toggle",						kp.ToggleLoop);
 			Model.AttachToShortcut(prefix + "_copy_preset",								kp.CopyPreset);
 			Model.AttachToShortcut(prefix + "_paste_preset",							kp.PastePreset);
+		}
+
+		/// <summary>
+		/// The shortcut's value in seconds; a value that cannot be converted gives 0.
+		/// </summary>
+		private static double ShortcutTime(ShortcutEventArgs e)
+		{
+			try
+			{
+				return (double)Convert.ChangeType(e.Value, typeof(double));
+			}
+			catch
+			{
+				return 0;
+			}
+		}
+
+		/// <summary>
+		/// Moves the playhead to the value's time after the playing clip's in point, or before its
+		/// out point (the end when it has none) when fromEnd is set; play resumes if it was on.
+		/// </summary>
+		private void ScrubFromShortcut(ShortcutEventArgs e, bool fromEnd)
+		{
+			if (Model == null || Model.PlayingClip == null)
+				return;
+
+			double time = ShortcutTime(e);
+			bool playing = Model.IsPlaying;
+			_movingScrubbar = true;
+			UpdateTime(fromEnd ? (Model.PlayingClip.ClipOut == 0.0 ? Model.PlayingClip.Duration : Model.PlayingClip.ClipOut) - time : Model.PlayingClip.ClipIn + time);
+			_movingScrubbar = false;
+			if (playing)
+				Model.Play();
+		}
+
+		/// <summary>
+		/// Sets the in (or out) point of the selected clip, else the playing clip: at the scrub bar
+		/// with no value, else at the value's time, where a negative time counts back from the end.
+		/// </summary>
+		private void MarkPointFromShortcut(ShortcutEventArgs e, bool outPoint)
+		{
+			if (Model == null)
+				return;
+
+			var selected = Model.CurrentPreset?.SelectedClip ?? Model.PlayingClip;
+			// Titles and generators have no in or out points, nor has a playing clip that cannot
+			// change them while it plays.
+			if (selected == null || selected.IsTitle || selected.Type == DirectoryProperties.ShortcutType.GeneratorId ||
+				(Model.PlayingClip != null && !Model.PlayingClip.CanChangeInOutPointWhenPlaying && Model.CurrentPreset.SelectedClip == Model.PlayingClip && Model.IsPlaying))
+				return;
+
+			double? time = null;
+			if (e.Value == null)
+				time = ScrubBar.Value;
+			else if (e.Value is double || e.Value is int)
+			{
+				time = Convert.ToDouble(e.Value);
+				if (time < 0)
+					time = selected.Duration + time;
+			}
+
+			if (time.HasValue)
+			{
+				if (outPoint)
+					selected.ClipOut = time.Value;
+				else
+					selected.ClipIn = time.Value;
+			}
+			Model.ResetRecordUpdateTimer();
+			Model.UpdatePlaylist(Model.PlayingPreset);
 		}
 
 		private sealed partial class ShortcutHandlers
