@@ -4,6 +4,8 @@ using System.Linq;
 using Components.UI.Config;
 using Components.UI.Shortcuts;
 using Components.UI.DDR.Models;
+using Components.UI.VideoControls;
+using Framework.UI;
 
 namespace Components.UI.DDR
 {
@@ -59,6 +61,8 @@ namespace Components.UI.DDR
 				AddFiles(null, false, false, e.Value.ToString().Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Select(filename => filename.Trim())
 					.Where(filename => !string.IsNullOrEmpty(filename) && System.IO.File.Exists(filename)).ToArray());
 			});
+			Model.AttachToShortcut(prefix + "_play_file",								PlayFileFromShortcut);
+			Model.AttachToShortcut(prefix + "_select_file",								SelectFileFromShortcut);
 			Model.AttachToShortcut(prefix + "_remove_currently_selected_clips",			(sender, e) => RemoveSelectedClips());
 			Model.AttachToShortcut(prefix + "_show_on_switcher",						AutoPlayButtonClicked);
 			Model.AttachToShortcut(prefix + "_set_clip_tag",							(sender, e) => kp.SetClipProperty(e, "clip_tag", (clip, value) => clip.Tag = value as string));
@@ -172,6 +176,87 @@ namespace Components.UI.DDR
 			}
 			Model.ResetRecordUpdateTimer();
 			Model.UpdatePlaylist(Model.PlayingPreset);
+		}
+
+		/// <summary>
+		/// The current preset's clips named by "tag", else by "path" (original or current path);
+		/// "index" then picks one of them, -1 the last. Null when neither tag nor path is given.
+		/// </summary>
+		private ClipModel[] FindClips(ShortcutEventArgs args)
+		{
+			var match = new ClipTagOrPathMatch
+			{
+				tag = args.HasValue("tag") ? args.GetValue("tag") as string : "",
+				path = args.HasValue("path") ? args.GetValue("path") as string : ""
+			};
+			int? index = args.HasValue("index") ? args.GetValue("index") as int? : null;
+			ClipModel[] clips = null;
+
+			if (!string.IsNullOrEmpty(match.tag))
+				clips = Model.CurrentPreset.Clips.Where(match.MatchesTag).ToArray();
+			else if (!string.IsNullOrEmpty(match.path))
+				clips = Model.CurrentPreset.Clips.Where(match.MatchesPath).ToArray();
+
+			// An index past the end gives no clips. Example: 3 matches with index 5.
+			if (clips != null && clips.Length > 0)
+				clips = index == null ? clips : index == -1 ? new[] { clips.Last() } : index >= 0 && clips.Length > index ? new[] { clips[index.Value] } : new ClipModel[0];
+			return clips;
+		}
+
+		/// <summary>
+		/// Plays the clip FindClips names (from its start when it is already playing); a path that
+		/// names no clip is added and played once it is in.
+		/// </summary>
+		private void PlayFileFromShortcut(object sender, ShortcutEventArgs e)
+		{
+			if (Model == null || Model.PlayingPreset == null)
+				return;
+
+			var path = e.HasValue("path") ? e.GetValue("path") as string : string.Empty;
+			var selected = FindClips(e) ?? new ClipModel[0];
+			if (selected.Length > 0)
+			{
+				if (selected[0] != null && e.HasValue("level"))
+					selected[0].AudioLevel = AudioUtilities.DBToRatio(FixedConvert.ToDouble(e.GetValue("level")));
+				if (Model.PlayingClip == selected[0])
+					Model.Seek(Model.PlayingPreset, 0, true);
+				Model.Play(selected[0], false);
+			}
+			else if (!string.IsNullOrEmpty(path))
+			{
+				var model = AddFile(path, null, true);
+				model.Tag = e.HasValue("tag") ? e.GetValue("tag") as string : string.Empty;
+				model.SelectOnAdd = true;
+				if (e.HasValue("level"))
+					model.AudioLevel = AudioUtilities.DBToRatio(FixedConvert.ToDouble(e.GetValue("level")));
+				model.PlayOnAdd = true;
+			}
+		}
+
+		/// <summary>
+		/// Selects the clips FindClips names; a path that names no clip is added and selected. A
+		/// level is applied only when a tag is given too.
+		/// </summary>
+		private void SelectFileFromShortcut(object sender, ShortcutEventArgs e)
+		{
+			if (Model == null || Model.CurrentPreset == null)
+				return;
+
+			var selected = FindClips(e) ?? new ClipModel[0];
+			var path = e.HasValue("path") ? e.GetValue("path") as string : "";
+			if (selected.Length < 1 && !string.IsNullOrEmpty(path))
+			{
+				var added = AddFile(path, null, true);
+				added.Tag = e.HasValue("tag") ? e.GetValue("tag") as string : "";
+				selected = new[] { added };
+			}
+			if (e.HasValue("level") && e.HasValue("tag"))
+			{
+				foreach (var clip in selected)
+					clip.AudioLevel = AudioUtilities.DBToRatio(FixedConvert.ToDouble(e.GetValue("level")));
+			}
+			MyListBox.SelectItems(selected);
+			UpdateSelectionState();
 		}
 
 		private sealed partial class ShortcutHandlers
