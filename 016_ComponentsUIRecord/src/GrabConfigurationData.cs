@@ -957,9 +957,9 @@ namespace Components.UI.Record
                     }
                 }
 
-                for (int i=0;i<this._FBColumnCollection.Count;i++)
+                for (int i=0;i<_FBColumnCollection.Count;i++)
                 {
-                    var dataItem = this._FBColumnCollection[i];
+                    var dataItem = _FBColumnCollection[i];
 
                     if (CurrentSelected.Contains(dataItem))
                     {

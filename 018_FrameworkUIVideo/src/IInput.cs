@@ -26,5 +26,9 @@ namespace Framework.UI.Video
 		bool AreAnyTallyEventsEnabled { get; set; }
 
 		bool HotspotsEnabled { get; set; }
+
+		bool PremultipliedAlpha { get; set; }
+
+		List<HotSpot> HotSpots { get; }
 	}
 }

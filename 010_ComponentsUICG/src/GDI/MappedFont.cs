@@ -2,6 +2,7 @@ using System.Windows;
 
 namespace Components.UI.CG.GDI
 {
+<<<<<<< HEAD
     /// <summary>A font as GDI names it, with the name WPF knows its family by and the style it is drawn in.</summary>
     public class MappedFont
     {
@@ -18,6 +19,23 @@ namespace Components.UI.CG.GDI
 
         public FontStyle Style { get; private set; }
 
+=======
+    /// <summary>
+    /// One font as GDI names it (family plus any style word, e.g. "Arial Italic") with the WPF
+    /// family and style that draw it.
+    /// </summary>
+    public class MappedFont
+    {
+        public string GDIName { get; set; }
+
+        public string WPFName { get; set; }
+
+        public FontStyle Style { get; set; }
+
+        /// <summary>
+        /// Font lists show the GDI name.
+        /// </summary>
+>>>>>>> main
         public override string ToString()
         {
             return GDIName;

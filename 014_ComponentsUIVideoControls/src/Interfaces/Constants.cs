@@ -28,8 +28,8 @@ namespace Components.UI.VideoControls.Interfaces
         public const bool SupportsAudio = true;
 
         /// <summary>
-        /// An output is independent when it is a mix output with its own source; higher indices
-        /// (HDMI after the standard outputs) mirror one of them.
+        /// The mix outputs choose their own source; any later output index is a copy of one of
+        /// them. Index is 0-based (0 is MIX1).
         /// </summary>
         public static bool IsOutputIndependent(int index)
         {
