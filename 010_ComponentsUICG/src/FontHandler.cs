@@ -1,7 +1,3 @@
-<<<<<<< HEAD
-using System;
-=======
->>>>>>> main
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -11,25 +7,6 @@ using Components.UI.CG.GDI;
 namespace Components.UI.CG
 {
     /// <summary>
-<<<<<<< HEAD
-    /// The fonts titles and the prompter can use: the system font families, read once (the main
-    /// window touches Instance at background priority so the scan does not hold up its start).
-    /// </summary>
-    public sealed class FontHandler
-    {
-        private static readonly Lazy<FontHandler> s_instance = new Lazy<FontHandler>(() => new FontHandler());
-
-        private readonly List<MappedFont> m_Fonts;
-
-        private FontHandler()
-        {
-            m_Fonts = Fonts.SystemFontFamilies.Select(f => new MappedFont(f.Source, f.Source, FontStyles.Normal)).OrderBy(f => f.GDIName, StringComparer.OrdinalIgnoreCase).ToList();
-        }
-
-        public static FontHandler Instance
-        {
-            get { return s_instance.Value; }
-=======
     /// The installed fonts, listed once when Instance is first touched (listing is slow, so the
     /// main window touches it at background priority).
     /// </summary>
@@ -67,16 +44,11 @@ namespace Components.UI.CG
                     });
                 }
             }
->>>>>>> main
         }
 
         public IEnumerable<MappedFont> FontCollection()
         {
-<<<<<<< HEAD
-            return m_Fonts;
-=======
             return _fonts.ToList();
->>>>>>> main
         }
     }
 }

@@ -62,7 +62,6 @@ namespace Components.UI.Switcher.Interfaces.Constants
         input_preview,
         RecordedContent,
         NDIContent,
-<<<<<<< HEAD
         None,
         UNDEFINED,
         Multivideo,
@@ -73,8 +72,6 @@ namespace Components.UI.Switcher.Interfaces.Constants
         BackgroundFillAVC,
         Matched,
         MatchedME,
-        Count
-=======
         Count,
         // Program and preview columns, which carry a PTZ camera's presets panel (022).
         PGM,
@@ -84,7 +81,6 @@ namespace Components.UI.Switcher.Interfaces.Constants
         MixEffectColumn = VirtualInput,
         FrameBufferColumn = FrameBuffer,
         DDRColumn = DDR
->>>>>>> main
     }
 
     /// <summary>What the switcher panel is set up to drive.</summary>

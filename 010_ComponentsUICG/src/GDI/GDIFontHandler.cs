@@ -1,24 +1,3 @@
-<<<<<<< HEAD
-using System;
-using System.Linq;
-
-namespace Components.UI.CG.GDI
-{
-    /// <summary>Looks up fonts by their GDI name among FontHandler's fonts.</summary>
-    public class GDIFontHandler
-    {
-        private static readonly GDIFontHandler s_handler = new GDIFontHandler();
-
-        public static GDIFontHandler GetHandler()
-        {
-            return s_handler;
-        }
-
-        /// <summary>The font of that GDI name (case ignored), or null when there is none.</summary>
-        public MappedFont GetMapped(string gdiName)
-        {
-            return FontHandler.Instance.FontCollection().FirstOrDefault(f => string.Equals(f.GDIName, gdiName, StringComparison.OrdinalIgnoreCase));
-=======
 using System.Linq;
 using System.Windows;
 
@@ -44,7 +23,6 @@ namespace Components.UI.CG.GDI
         {
             MappedFont font = FontHandler.Instance.FontCollection().FirstOrDefault(f => f.GDIName == gdiName);
             return font ?? new MappedFont { GDIName = gdiName, WPFName = gdiName, Style = FontStyles.Normal };
->>>>>>> main
         }
     }
 }
