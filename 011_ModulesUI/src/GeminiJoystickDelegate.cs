@@ -1190,7 +1190,7 @@ namespace Modules.UI
 							_newCSPrefix = String.Empty;
 							if (IsSelectedInputPTZ)
 							{
-								_newCSPrefix = camera.ShortcutPrefix.TrimEnd("_");
+								_newCSPrefix = camera.ShortcutPrefix.TrimEnd('_');
 								if (!string.IsNullOrEmpty(_newCSPrefix))
 								{
 									int index = _newCSPrefix.ExtractNumbersAsInt();

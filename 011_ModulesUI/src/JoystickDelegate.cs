@@ -1442,7 +1442,7 @@ namespace Modules.UI
                                     DisableJoyStickDelegates();
                                 }
 
-                                _new_cs_prefix = camera.ShortcutPrefix.TrimEnd("_");
+                                _new_cs_prefix = camera.ShortcutPrefix.TrimEnd('_');
 
                                 if (!string.IsNullOrEmpty(_new_cs_prefix))
                                 {

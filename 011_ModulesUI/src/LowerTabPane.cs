@@ -30,7 +30,7 @@ namespace Modules.UI
     /// Abstract base for the lower tab pane. Derived views supply the left, right and audio tab
     /// controls. This class keeps their selection, stacking order and saved state consistent.
     /// </summary>
-    public abstract class LowerTabPane : System.Windows.Controls.UserControl
+    public abstract class LowerTabPane : System.Windows.Controls.UserControl, IShortcutProvider
     {
         private DdrInfo _CurrentSelectedDdr = new DdrInfo();
 

@@ -45,7 +45,7 @@ namespace Modules.UI
                 var parent = ControlsHelper.FindSpecificParent<TCHDLive>(this);
 
                 // The LED configuration window is given the switcher preview window handle.
-                IntPtr t_Handle = parent.TcModel.DisplaySettings.SwitcherWindows.HwndPreviews;
+                IntPtr t_Handle = (IntPtr)parent.TcModel.DisplaySettings.SwitcherWindows.HwndPreviews;
                 
                 m_LEDControl.OpenLEDConfigWindow(t_Handle);
             }

@@ -20,6 +20,7 @@ using Components.UI.Record;
 using Components.UI.Services.Services;
 using Components.UI.VideoControls;
 using Components.UI.VideoControls.Verdi;
+using WindowManager = Framework.UI.WindowManager;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

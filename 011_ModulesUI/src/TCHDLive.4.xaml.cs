@@ -321,7 +321,7 @@ namespace Modules.UI
 			double result = 0.0;
 			bool result2 = true;
 			bool result3 = true;
-			if (!string.IsNullOrEmpty(attribute) && FixedConvert.ToDoubleTry(attribute, ref result))
+			if (!string.IsNullOrEmpty(attribute) && FixedConvert.ToDoubleTry(attribute, out result))
 			{
 				// A saved height that is not below the tab's current height is dropped, and the
 				// current pane height is written back to the session in its place.

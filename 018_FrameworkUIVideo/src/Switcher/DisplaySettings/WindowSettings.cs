@@ -510,6 +510,10 @@ namespace Framework.UI.Video.Switcher.DisplaySettings
             CONVERSION,
             ISO = Input,
             FALSE = None,
+            // The main window's names: the fader of the input at the preview's audio row, or of
+            // the mixer output at that row.
+            ByRow_Input = Input,
+            ByOutput_Input = Output,
         }
 
         public bool HasRolloverGear
