@@ -169,5 +169,18 @@ namespace FrontEnd.Tests
                 Assert.Null(map.Attribute("src_type"));
             }
         }
+
+        [Fact]
+        public void CaptureFinishedReachesThirdPartyListeners()
+        {
+            var inbox = new TeeInbox();
+            using (new XmlCommunicationServer(inbox, FC3ThirdPartyService.Endpoint))
+            {
+                new FC3ThirdPartyService().NotifyCaptureFinished("grab1.png");
+                Assert.True(inbox.Seen.WaitOne(5000));
+                Assert.Equal("capture_finished", inbox.Got.Name.LocalName);
+                Assert.Equal("grab1.png", (string)inbox.Got.Attribute("path"));
+            }
+        }
     }
 }
