@@ -692,8 +692,12 @@ namespace Modules.UI
     }
     #endregion
 
-
-
-
+    /// <summary>
+    /// The window's Recording property follows the record configuration's state.
+    /// </summary>
+    private void OnRecordingChanged(object sender, EventArgs e)
+    {
+      NetUtilities.InvokeIfNecessary(() => SetValue(RecordingProperty, TopBarControl.RecordConfig.IsRecording));
+    }
   }
 }
