@@ -111,6 +111,12 @@ namespace Components.UI.Controls
         /// <summary>How many items can be picked (the items of every category counted).</summary>
         public int ItemsCount => SelectableItems().Count();
 
+        /// <summary>
+        /// Whether an item's Tag should also name its category. This combo always keeps the tag it
+        /// is given, so only false (the row control's setting) is honoured.
+        /// </summary>
+        public bool AddCategoryToItemTag { get; set; }
+
         public MenuItem AddCategory(string header)
         {
             MenuItem category = new MenuItem { Header = header };
