@@ -273,7 +273,7 @@ namespace Modules.UI
 
 				// Output index 1 is configured. A matching column is passed by its switcher module
 				// id; otherwise the raw string is passed.
-				OutputConfigPanel.ConfigVideoOutput(1, column != null ? (object)column.SwitcherModuleId : value
+				OutputConfigPanel.ConfigVideoOutput(1, column != null ? column.SwitcherModuleId : value
 					, null, null, null, null, null, program);
 
 				Shortcuts.Shortcuts.GetShortcuts().SetState(e.ShortcutName, e.Value);
