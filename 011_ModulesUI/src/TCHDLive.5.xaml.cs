@@ -775,6 +775,11 @@ namespace Modules.UI
             get { return null; }
         }
 
+        public Components.UI.Ext.SystemData SystemData
+        {
+            get { return null; }
+        }
+
         public int GetNumTotalIOChannels()
         {
             return m_num_video_inputs;
