@@ -1,30 +1,53 @@
 using System;
-using System.Collections.Generic;
-using System.Windows;
+using System.Xml.Linq;
+using Components.UI.Config;
+using Components.UI.Ext;
+using Components.UI.RemoteCapture;
 using Components.UI.RemoteStreaming;
 
 namespace RemoteStream
 {
     /// <summary>
-    /// The main window: one stream input per input of the App, each feeding the stream controller
-    /// of the same index, and the STREAM button.
+    /// The main window: one stream input per input of the App, each holding that input's source
+    /// controllers (handed on by the remote-capture window) and feeding the stream controller of
+    /// the same index, and the STREAM button.
     /// </summary>
-    public partial class MainWindow : Window
+    public partial class MainWindow : RemoteCaptureWindow
     {
-        private readonly List<StreamInputViewModel> m_inputs = new List<StreamInputViewModel>();
-
         public MainWindow(App app)
         {
+            m_App = app;
             StreamingConfiguration.Initialize(app.NumInputs);
-            for (int i = 0; i < app.NumInputs; i++)
-                m_inputs.Add(new StreamInputViewModel(i) { StreamController = StreamingConfiguration.GetControllerFromIndex(i) });
+            SetupExtConfigViewModels();
+            foreach (StreamInputViewModel input in ExternalInputViewModels)
+                input.StreamController = StreamingConfiguration.GetControllerFromIndex(input.InputNum);
+            LoadStreamInputs();
 
             InitializeComponent();
-            InputList.ItemsSource = m_inputs;
+            InputList.ItemsSource = ExternalInputViewModels;
+        }
+
+        protected override ExtInputConfigViewModel CreateExtConfigViewModel(int index)
+        {
+            return new StreamInputViewModel(index);
+        }
+
+        /// <summary>
+        /// Each saved row goes to every input; an input takes only the row with its own index.
+        /// </summary>
+        private void LoadStreamInputs()
+        {
+            XElement rows = SessionHandler.GetSessionHandler().GetXmlElement("input_config")?.Element("rows");
+            if (rows == null)
+                return;
+            foreach (XElement row in rows.Elements())
+                foreach (ExtInputConfigViewModel input in ExternalInputViewModels)
+                    input.LoadState(row);
         }
 
         private void OnClosed(object sender, EventArgs e)
         {
+            SerializeInputNameChanges();
             StreamingConfiguration.StopAll();
             StreamingConfiguration.Save();
         }
