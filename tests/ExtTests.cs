@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using Components.UI.Ext;
+using Components.UI.Services.Interfaces.Services;
 using Framework.UI.Video;
 using Xunit;
 
@@ -20,6 +21,17 @@ public class ExtTests
         controller.IsAutoPlayEnabled = true;
         Load(controller, "b.mov");
         Assert.True(SpinWait.SpinUntil(() => controller.Player.Play, 3000));
+    }
+
+    [Fact]
+    public void TheSourceServiceTheProgramLooksUpHandsOneNotifierPerInputViewModel()
+    {
+        ISourceNotifier video = IPSourceService.Singleton.GetNotifierForExternalInputViewModel("Video");
+
+        ISourceService service = ServiceResolver.ResolveService<ISourceService>();
+        Assert.Same(IPSourceService.Singleton, service);
+        Assert.Same(video, service.GetNotifierForExternalInputViewModel("Video"));
+        Assert.NotSame(video, service.GetNotifierForExternalInputViewModel("Audio"));
     }
 
     private static void Load(PlaybackController controller, string file)

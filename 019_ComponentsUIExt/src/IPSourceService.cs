@@ -18,6 +18,15 @@ namespace Components.UI.Ext
         readonly Dictionary<string, IPSourceNotifier> m_Notifiers = new Dictionary<string, IPSourceNotifier>();
         IdentifySources m_IdentifySources;
 
+        /// <summary>
+        /// The one service publishes itself as the program's ISourceService when first used, so
+        /// the switcher columns, cameras and recorders that look it up reach these notifiers.
+        /// </summary>
+        private IPSourceService()
+        {
+            ServiceResolver.Register<ISourceService>(this);
+        }
+
         public ISourceNotifier GetNotifierForExternalInputViewModel(string externalInputViewModelSaveName)
         {
             lock (m_Notifiers)
