@@ -42,7 +42,10 @@ namespace Components.UI.Ext
         public enum ExtInModelType
         {
             Video,
-            Audio
+            Audio,
+            // The main program's names: its video controllers are NDI, its audio ones DECKLINK.
+            NDI = Video,
+            DECKLINK = Audio
         }
 
         #region Data Members

@@ -26,7 +26,10 @@ namespace Components.UI.Ext
         public enum ExtOutModelType
         {
             Video,
-            Audio
+            Audio,
+            // The main program's name for the audio mixer's DDR, sound and effects outputs, which
+            // it keeps in its audio output list.
+            TlaModel = Audio
         }
 
         public static readonly DependencyProperty CurrentExternalSourceProperty = DependencyProperty.Register("CurrentExternalSource", typeof(object), typeof(ExternalOutputSourceController), new UIPropertyMetadata(null, OnCurrentExternalSourcePropertyChanged)); private ObservableCollection<object> m_FollowOutSourceSelections = new ObservableCollection<object>();
