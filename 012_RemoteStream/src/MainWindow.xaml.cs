@@ -4,6 +4,7 @@ using Components.UI.Config;
 using Components.UI.Ext;
 using Components.UI.RemoteCapture;
 using Components.UI.RemoteStreaming;
+using Framework.UI;
 
 namespace RemoteStream
 {
@@ -43,6 +44,20 @@ namespace RemoteStream
             foreach (XElement row in rows.Elements())
                 foreach (ExtInputConfigViewModel input in ExternalInputViewModels)
                     input.LoadState(row);
+        }
+
+        /// <summary>
+        /// The hosted player pages: edited in their dialog, and on OK saved and written out.
+        /// </summary>
+        private void OnWebPagesClick(object sender, System.Windows.RoutedEventArgs e)
+        {
+            var pages = new WebPageConfigDialog();
+            pages.LoadFromUserDataOrDefaults();
+            if (DialogModel.OpenDialog(pages, this).DialogResult == true)
+            {
+                pages.SaveToUserData();
+                pages.WriteHtmlFiles();
+            }
         }
 
         private void OnClosed(object sender, EventArgs e)
