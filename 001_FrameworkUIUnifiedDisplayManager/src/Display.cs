@@ -93,6 +93,25 @@ namespace Framework.UI.UnifiedDisplayManager
             AdapterName = adapterName(s.DeviceName);
         }
 
+        /// <summary>
+        /// Sets this display's mode (saved in the registry, CDS_UPDATEREGISTRY) and reads its
+        /// details again; false when Windows refuses the mode.
+        /// </summary>
+        public bool SetResolutionAndFrequency(int width, int height, int frequency)
+        {
+            var mode = new Structures.DEVMODE { dmSize = (short)Marshal.SizeOf(typeof(Structures.DEVMODE)) };
+            if (!WIN_API.EnumDisplaySettings(DeviceName, Structures.DEVMODE.ENUM_CURRENT_SETTINGS, ref mode))
+                return false;
+            mode.dmPelsWidth = width;
+            mode.dmPelsHeight = height;
+            mode.dmDisplayFrequency = frequency;
+            mode.dmFields = Structures.DEVMODE.DM_PELSWIDTH | Structures.DEVMODE.DM_PELSHEIGHT | Structures.DEVMODE.DM_DISPLAYFREQUENCY;
+            if (WIN_API.ChangeDisplaySettingsEx(DeviceName, ref mode, IntPtr.Zero, 1, IntPtr.Zero) != 0)
+                return false;
+            UpdateInfo(Screen);
+            return true;
+        }
+
         public bool IsCaseDisplay()
         {
             return DisplayManager.IsCaseDisplay(this);
