@@ -98,7 +98,7 @@ namespace Modules.UI
 				Row_B.Freeze();
 				SolidColorBrush Row_Pgm = (SolidColorBrush)new BrushConverter().ConvertFrom("#FF455B00");
 				Row_Pgm.Freeze();
-				switcherPaneView = new SwitcherPaneView(isMainSwitcherPane: true);
+				switcherPaneView = new SwitcherPaneView(isMain: true);
 				// The new pane is inserted at index 0, which keeps the main pane first in the
 				// shared list. The simple and HLC100 panes are appended at the end instead.
 				Switcher.ListOfISwitcherViewPane.Insert(0, switcherPaneView);
