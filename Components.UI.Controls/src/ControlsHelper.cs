@@ -253,6 +253,12 @@ namespace Components.UI.Controls
             return !pair.Equals(default(KeyValuePair<TKey, TValue>));
         }
 
+        /// <summary>The pair is the default one (what FirstOrDefault gives when nothing matched).</summary>
+        public static bool IsNull<TKey, TValue>(this KeyValuePair<TKey, TValue> pair)
+        {
+            return !IsKeyValuePairNotDefault(pair);
+        }
+
         /// <summary>The bits as a number, bit 0 lowest; only the first 32 bits count.</summary>
         public static int ToInt(this System.Collections.BitArray bits)
         {
