@@ -1,6 +1,8 @@
 using System.Windows;
 using Framework.UI;
 
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
+
 namespace Components.UI.PTZ.Models
 {
 	/// <summary>
