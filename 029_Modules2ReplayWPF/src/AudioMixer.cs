@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.Xml.Linq;
 
+using Components.UI.Config;
 using FrameWork.Communication3.CLR;
 
 namespace Modules2.Replay.WPF
@@ -37,6 +38,41 @@ namespace Modules2.Replay.WPF
         {
             Send(new XElement("volume", new XAttribute(is_output ? "output" : "input", index),
                 new XAttribute("value", volume.ToString(CultureInfo.InvariantCulture))));
+        }
+
+        /// <summary>Sets the headphone bus level, in dB.</summary>
+        public void SetHeadphoneVolume(double db)
+        {
+            Send(new XElement("headphones", new XAttribute("db", db.ToString(CultureInfo.InvariantCulture))));
+        }
+
+        /// <summary>
+        /// Restores the input and output volumes saved in the session ("audio_mixer") and saves
+        /// them again at exit.
+        /// </summary>
+        public void Load()
+        {
+            SessionHandler sh = SessionHandler.GetSessionHandler();
+            for (int i = 0; i < m_controller.InputVolumeControllers.Count; ++i)
+                LoadVolume(sh, "input" + i, m_controller.InputVolumeControllers[i]);
+            for (int i = 0; i < m_controller.OutputVolumeControllers.Length; ++i)
+                LoadVolume(sh, "output" + i, m_controller.OutputVolumeControllers[i]);
+            sh.SaveForExit += (s, e) =>
+            {
+                for (int i = 0; i < m_controller.InputVolumeControllers.Count; ++i)
+                    sh.SetAttribute("input" + i, m_controller.InputVolumeControllers[i].Volume.ToString(CultureInfo.InvariantCulture), SessionCategory, false);
+                for (int i = 0; i < m_controller.OutputVolumeControllers.Length; ++i)
+                    sh.SetAttribute("output" + i, m_controller.OutputVolumeControllers[i].Volume.ToString(CultureInfo.InvariantCulture), SessionCategory, true);
+            };
+        }
+
+        private const string SessionCategory = "audio_mixer";
+
+        private static void LoadVolume(SessionHandler sh, string name, AudioMixerVolumeController volume)
+        {
+            double value;
+            if (double.TryParse(sh.GetAttribute(name, SessionCategory), NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+                volume.Volume = value;
         }
 
         private static void Send(XElement command)

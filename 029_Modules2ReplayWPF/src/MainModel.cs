@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 
+using Components.UI.Config;
+using Components.UI.Config.Config2;
 using Framework.UI;
 using Framework.UI.Video.External;
 using Framework.UI.Video.Network.Output;
@@ -172,6 +176,47 @@ namespace Modules2.Replay.WPF
         {
             get { return m_total_seconds_recorded; }
         }
+
+        /// <summary>
+        /// Restores the session: the inputs recorded, each camera's recordings on the show's
+        /// drives (added to its record paths) and the music files (saved again at exit).
+        /// </summary>
+        public void Restore(Show show, int num_recorded_inputs)
+        {
+            NumInputs = num_recorded_inputs;
+            if (show != null)
+            {
+                for (int camera = 1; camera <= num_recorded_inputs; ++camera)
+                {
+                    while (RecordPaths.Count < camera)
+                        RecordPaths.Add(new List<string>());
+                    for (int drive = 0; drive < show.DriveCount; ++drive)
+                    {
+                        if (show.IsDriveRecordingInputNo(drive, camera))
+                            RecordPaths[camera - 1].Add(Path.Combine(show.GetSessionPathOnDrive(drive),
+                                string.Format(CultureInfo.InvariantCulture, show.RecordedFilenameFormat, camera, "{0}")));
+                    }
+                }
+            }
+
+            SessionHandler sh = SessionHandler.GetSessionHandler();
+            int count;
+            int.TryParse(sh.GetAttribute("count", MusicCategory), out count);
+            for (int i = 0; i < count; ++i)
+            {
+                string path = sh.GetAttribute("path" + i, MusicCategory);
+                if (!string.IsNullOrEmpty(path))
+                    MusicFiles.Add(new MusicFileModel { Path = path });
+            }
+            sh.SaveForExit += (s, e) =>
+            {
+                for (int i = 0; i < MusicFiles.Count; ++i)
+                    sh.SetAttribute("path" + i, MusicFiles[i].Path, MusicCategory, false);
+                sh.SetAttribute("count", MusicFiles.Count.ToString(CultureInfo.InvariantCulture), MusicCategory, true);
+            };
+        }
+
+        private const string MusicCategory = "music_files";
 
         public OutputModel Output(int index)
         {

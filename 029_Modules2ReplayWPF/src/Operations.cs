@@ -5,6 +5,8 @@ using System.IO;
 using System.Windows;
 using System.Xml.Linq;
 
+using Components.UI.Ext;
+
 namespace Modules2.Replay.WPF
 {
     /// <summary>
@@ -42,6 +44,12 @@ namespace Modules2.Replay.WPF
         }
 
         public IEnumerable<UndoEntry> UndoList { get { return m_undo_list; } }
+
+        /// <summary>Takes the last addition off the undo list; null when it is empty.</summary>
+        public UndoEntry PopUndo()
+        {
+            return m_undo_list.Count > 0 ? m_undo_list.Pop() : null;
+        }
 
         public void AddToUndoList(int insert, List<Clip> clips, List<PlayListItem> playlist_items)
         {
@@ -151,6 +159,47 @@ namespace Modules2.Replay.WPF
             }
             if (files.Count > 0)
                 playlist.import_clips(files, false);
+        }
+
+        /// <summary>
+        /// Each external video input's source, now and at every change: a hardware source holds
+        /// a display reference on its switcher input (the list index), so the switcher keeps that
+        /// input at full quality.
+        /// </summary>
+        public void HandleExtInputVideoSourceChanges()
+        {
+            List<ExternalInputSourceController> list = m_controller.ExtInputVideoSourceControllerList;
+            if (list == null) return;
+            for (int i = 0; i < list.Count; i++)
+            {
+                int input = i;
+                ExternalInputSourceController video = list[i];
+                m_controller.AdjustQualityForHardwareInputs(input, video.GetSelectedSourceType() == InputSourceType.ExtSource);
+                video.SelectedSourceChanged += (s, e) =>
+                    m_controller.AdjustQualityForHardwareInputs(input, video.GetSelectedSourceType() == InputSourceType.ExtSource);
+            }
+        }
+
+        /// <summary>Each external audio input's latency follows its source, now and at every change.</summary>
+        public void HandleExtInputAudioSourceChanges()
+        {
+            List<ExternalInputSourceController> list = m_controller.ExtInputAudioSourceControllerList;
+            if (list == null) return;
+            foreach (ExternalInputSourceController audio in list)
+                FollowAudioLatency(audio);
+        }
+
+        /// <summary>The timecode audio input's latency follows its source like the other audio inputs.</summary>
+        public void HandleExtAudioTimeCodeControllerSourceChanges()
+        {
+            if (m_controller.ExternalAudioTimeCodeController != null)
+                FollowAudioLatency(m_controller.ExternalAudioTimeCodeController);
+        }
+
+        private static void FollowAudioLatency(ExternalInputSourceController audio)
+        {
+            audio.ProcessLatencyChanges(false);
+            audio.SelectedSourceChanged += (s, e) => audio.ProcessLatencyChanges(false);
         }
     }
 }

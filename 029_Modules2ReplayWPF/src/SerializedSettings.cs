@@ -35,6 +35,12 @@ namespace Modules2.Replay.WPF
             Instance = this;
         }
 
+        /// <summary>Settings for the given model (the window's until the show's model is known).</summary>
+        public SerializedSettings(string folder, MainModel model)
+            : this(model.NumInputs, model.NumOutputs)
+        {
+        }
+
         /// <summary>The project frame rate.</summary>
         public double FrameRate
         {

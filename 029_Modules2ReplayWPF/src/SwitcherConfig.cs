@@ -22,6 +22,7 @@ namespace Modules2.Replay.WPF
         private readonly MainModel m_model;
         private readonly bool[] m_reverse_key;
         private DeferredAction m_transition_done;
+        private PreviewWindowHandler m_preview_handler;
 
         public SwitcherConfig(MainController controller, MainModel model)
         {
@@ -75,6 +76,14 @@ namespace Modules2.Replay.WPF
             bool mem = m_reverse_key[output_a];
             m_reverse_key[output_a] = m_reverse_key[output_b];
             m_reverse_key[output_b] = mem;
+            if (m_preview_handler != null)
+                m_preview_handler.UpdatePreviews(true, false);
+        }
+
+        /// <summary>The window's previews, resent after a take since their outputs traded places.</summary>
+        public void SetPreviewHandler(PreviewWindowHandler handler)
+        {
+            m_preview_handler = handler;
         }
 
         /// <summary>Tells the switcher each output's reverse key.</summary>

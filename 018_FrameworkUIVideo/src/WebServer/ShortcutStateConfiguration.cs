@@ -13,6 +13,11 @@ namespace Framework.UI.Video.WebServer
 			: base(fcName)
 		{ }
 
+		/// <summary>The record every program shares, "ShortcutState.configuration".</summary>
+		public ShortcutStateConfiguration()
+			: this("ShortcutState.configuration")
+		{ }
+
 		private ThreadSafeObservableCollection<ShortcutEntry> _Entries;
 
 		/// <summary>
