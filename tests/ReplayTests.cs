@@ -145,4 +145,21 @@ public class ReplayTests
         overlays.Swap(1, 0);
         Assert.Equal(new[] { second, first, third }, new[] { overlays.GetDSKOnOutput(0), overlays.GetDSKOnOutput(1), overlays.GetDSKOnOutput(2) });
     }
+
+    [Fact]
+    public void RestoreTakesEachCamerasRecordingsFromTheShowsDrives()
+    {
+        string root = Path.Combine(Path.GetTempPath(), "replay_restore_" + Guid.NewGuid().ToString("N"));
+        var drive = new Components.UI.Config.Config2.ShowDrive { m_drive_name = Path.Combine(root, "drive"), m_camA = 2 };
+        Directory.CreateDirectory(drive.m_drive_name);
+        var show = Components.UI.Config.Config2.Show.New(Path.Combine(root, "sessions"), "game", new System.Collections.Generic.List<Components.UI.Config.Config2.ShowDrive> { drive }, "", false);
+        var model = new MainModel(8, 2);
+
+        model.Restore(show, 4);
+
+        Assert.Equal(4, model.NumInputs);
+        Assert.Empty(model.RecordPaths[0]);
+        Assert.Equal(Path.Combine(show.GetSessionPathOnDrive(0), "game - CAM2 - {0}.mov"), Assert.Single(model.RecordPaths[1]));
+        Directory.Delete(root, true);
+    }
 }
