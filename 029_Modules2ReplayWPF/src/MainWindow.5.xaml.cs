@@ -113,7 +113,8 @@ namespace Modules2.Replay.WPF
                 return;
             }
             ProductionClockCombo.ItemsSource = m_ProductionClockModel.SourceDescriptions;
-            ProductionClockCombo.SelectedItem = m_ProductionClockModel.ClockType;
+            ProductionClockCombo.SetBinding(System.Windows.Controls.Primitives.Selector.SelectedItemProperty,
+                new Binding("ClockType") { Source = m_ProductionClockModel, Mode = BindingMode.TwoWay });
         }
         #endregion Timecode
 

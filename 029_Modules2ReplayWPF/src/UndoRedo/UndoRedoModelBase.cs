@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -35,6 +36,7 @@ namespace Modules2.Replay.WPF.UndoRedo
             {
                 foreach (Clip clip in entry.Clips)
                     output.Clips.Remove(clip);
+                output.Clips.ReSyncID(entry.Insert, output.Clips.Count - entry.Insert);
             }
             m_redo_list.Push(entry);
             Changed();
@@ -52,9 +54,11 @@ namespace Modules2.Replay.WPF.UndoRedo
             }
             else
             {
-                int insert = entry.Insert < 0 ? output.Clips.Count : entry.Insert;
+                int first = Math.Min(entry.Insert, output.Clips.Count);
+                int insert = first;
                 foreach (Clip clip in entry.Clips)
                     output.Clips.Insert(insert++, clip);
+                output.Clips.ReSyncID(first, output.Clips.Count - first);
             }
             Controller.Ops.AddToUndoList(entry.Insert, entry.Clips, entry.PlaylistItems, entry.IsPlaylist);
             Changed();
