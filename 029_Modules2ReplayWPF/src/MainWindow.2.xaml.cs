@@ -32,6 +32,7 @@ using Modules2.Replay.WPF.Workspaces;
 using Components.UI.Publishing;
 using Components.UI.Ext;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
+using InputConfigViewModel = Components.UI.Ext.ExtInputConfigViewModel;
 
 // TEMPORARILY DISABLE COMPILER WARNINGS UNTIL DEVELOPERS CAN ENABLE THEM AGAIN, SEE NV-5618
 #pragma warning disable CA1416

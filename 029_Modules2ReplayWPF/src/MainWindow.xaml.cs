@@ -15,6 +15,7 @@ using Components.UI.Config;
 using Config2 = Components.UI.Config.Config2;
 using Components.UI.Controls;
 using Framework.UI;
+using MediaBrowser = Components.UI.FileBrowsers.FileBrowser;
 
 namespace Modules2.Replay.WPF
 {

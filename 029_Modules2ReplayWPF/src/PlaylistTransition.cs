@@ -2,11 +2,6 @@ using System.Windows.Controls;
 
 namespace Modules2.Replay.WPF
 {
-    /// <summary>The media browser panel of the main window.</summary>
-    public class MediaBrowser : UserControl
-    {
-    }
-
     /// <summary>
     /// The transition presets a playlist item can take (the main window's PlaylistPresets); the
     /// selected one is the item's transition.
@@ -19,10 +14,4 @@ namespace Modules2.Replay.WPF
     public class MacrosSupport
     {
     }
-
-    /// <summary>The input configuration popup's view model.</summary>
-    public class InputConfigViewModel
-    {
-    }
-
 }
