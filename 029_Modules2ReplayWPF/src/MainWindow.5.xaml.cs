@@ -239,8 +239,9 @@ namespace Modules2.Replay.WPF
 
         #region Dashboard
         /// <summary>
-        /// The output previews (one per output, named by letter) and the input previews (one per
-        /// recorded input) with their preview handler; the angle previews shortcut.
+        /// The output previews (one per output, named by letter), each output's overlay (DSK)
+        /// preview and the input previews (one per recorded input) with their preview handler;
+        /// the angle previews shortcut.
         /// </summary>
         private void InitDashboard()
         {
@@ -253,6 +254,15 @@ namespace Modules2.Replay.WPF
                 OutputPreviewsPanel.Children.Add(preview);
             }
             UpdateOutputTallies();
+            m_DSKPreviewModels = new PreviewWindowModel[m_main_model.NumOutputs];
+            for (int i = 0; i < m_main_model.NumOutputs; i++)
+            {
+                m_DSKPreviewModels[i] = new PreviewWindowModel { Name = "DSK " + OutputName(i) };
+                DSKInputVideoPreview preview = new DSKInputVideoPreview { Model = m_DSKPreviewModels[i] };
+                m_DSKPreviewWindows.Add(preview);
+                m_PreviewHandler.Add(preview);
+                OutputPreviewsPanel.Children.Add(preview);
+            }
             for (int i = 0; i < m_recorded_inputs_count; i++)
             {
                 m_InputPreviewModels[i] = new PreviewWindowModel { Name = string.Format(CultureInfo.InvariantCulture, "Cam {0}", i + 1) };
@@ -321,16 +331,17 @@ namespace Modules2.Replay.WPF
             }
         }
 
-        /// <summary>An output's overlay (DSK) shows on its preview name while its fader is up.</summary>
+        /// <summary>An output's overlay (DSK) preview shows on air (tally 1) while its fader is on or fading on.</summary>
         private void PropertyChanged_DSKFader(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName != "PosnFeedback") return;
+            if (e.PropertyName != "State") return;
             Dispatcher.BeginInvoke(new Action(() =>
             {
                 for (int i = 0; i < m_main_model.NumOutputs; i++)
                 {
-                    if (m_main_model.GetOverlays().GetDSKOnOutput(i).Fader == sender && m_OutputPreviewModels[i] != null)
-                        m_OutputPreviewModels[i].IsHudVisible = ((FaderData)sender).PosnFeedback <= 0;
+                    FaderData fader = m_main_model.GetOverlays().GetDSKOnOutput(i).Fader;
+                    if (fader == sender)
+                        m_DSKPreviewModels[i].LiveOn = fader.State == FaderState.On || fader.State == FaderState.FadingOn ? 1 : -1;
                 }
             }));
         }
