@@ -21,20 +21,16 @@ using Components.UI.Shortcuts;
 using Components.UI.Switcher;
 using Components.UI.Switcher.Interfaces;
 using Components.UI.VideoControls;
-using Framework.Communication.Wcf;
 using Framework.UI;
 using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Localization;
-using Framework.Versions;
 using Modules.UI.OutputConfig;
-using Win32Utilities;
 using ColumnType = Components.UI.Switcher.Interfaces.Constants.ColumnType;
 using SwitcherType = Components.UI.Switcher.Interfaces.Constants.SwitcherType;
 using Constants = Components.UI.VideoControls.Interfaces.Constants;
 
 #endregion
 
-using Framework.Debug;
 
 namespace Modules.UI
 {
@@ -47,6 +43,15 @@ namespace Modules.UI
                                    ControlsHelper.IHasSwitcherHwnd,
                                    IDisposable
     {
+        /// <summary>
+        /// Opens the input configuration panel of the column at the target control. The panel
+        /// reads what it shows from the column; data is the caller's own model.
+        /// </summary>
+        void ITCHDLiveService.ShowConfigPanel(FrameworkElement target, object data, object column)
+        {
+            Framework.UI.NetUtilities.InvokeIfNecessary(() => OpenConfigPanel(target, column as Column, eatFirstMouseUp: false));
+        }
+
         /// <summary>
         /// The UI work is sent to the dispatcher thread because the service call can come from
         /// another thread, and the panel, popup and DispatcherTimer all need it.
