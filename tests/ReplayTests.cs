@@ -162,4 +162,21 @@ public class ReplayTests
         Assert.Equal(Path.Combine(show.GetSessionPathOnDrive(0), "game - CAM2 - {0}.mov"), Assert.Single(model.RecordPaths[1]));
         Directory.Delete(root, true);
     }
+
+    [Fact]
+    public void UndoTakesTheLastAdditionOnceTheProgramHasStarted()
+    {
+        var ops = new Operations(null);
+        var early = new System.Collections.Generic.List<PlayListItem>();
+        ops.AddToUndoList(-1, null, early, true);
+        Assert.Null(ops.PopUndo());
+
+        ops.Initialized();
+        ops.AddToUndoList(0, new System.Collections.Generic.List<Clip>(), null);
+        ops.AddToUndoList(-1, null, early, true);
+
+        Assert.True(ops.PopUndo().IsPlaylist);
+        Assert.Equal(0, ops.PopUndo().Insert);
+        Assert.Null(ops.PopUndo());
+    }
 }
