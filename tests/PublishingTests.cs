@@ -64,4 +64,24 @@ public class PublishingTests
         Assert.Equal("a.mov", item.FileLocation);
         Assert.Equal(ProcessingState.Failed, item.State);
     }
+
+    [Fact]
+    public void PublishRunsEachWaitingItemAndShutsOffWhenDone()
+    {
+        // MediaInfo holds an ImageSource (no PresentationCore under Mono), so the item goes to the
+        // read-only local export entry, which needs no helper run. Mono's Dispatcher cannot queue
+        // the worker thread's notifications, so they are off.
+        var item = new QueueItem { Title = "t", IgnoreNotifications = true };
+        item.Accounts.Add(new AccountInfo { IsReadOnly = true, IsSelected = true, IgnoreNotifications = true });
+        QueueManager.QueueItems.Add(item);
+
+        PublishingServices.AutoShutOff = true;
+        PublishingServices.IsProcessing = true;
+        Assert.True(SpinWait.SpinUntil(() => !PublishingServices.IsProcessing, 10000));
+
+        Assert.Equal(ProcessingState.Complete, item.State);
+        Assert.Equal(ProcessingState.Complete, item.Accounts[0].State);
+        Assert.False(item.IsPublishing);
+        QueueManager.QueueItems.Remove(item);
+    }
 }

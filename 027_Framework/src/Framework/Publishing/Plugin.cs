@@ -184,7 +184,7 @@ namespace Framework.Publishing {
         /// Quotes a value for the Windows command line. Backslashes are doubled only before a quote
         /// or at the end, for example a\"b becomes a\\\"b. Backslashes elsewhere stay single.
         /// </summary>
-        private static string EscapeArgument(string value) {
+        internal static string EscapeArgument(string value) {
             if (string.IsNullOrEmpty(value)) {
                 return string.Empty;
             }

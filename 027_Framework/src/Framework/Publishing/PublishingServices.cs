@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -13,13 +14,19 @@ namespace Framework.Publishing {
     public static class PublishingServices {
         static readonly object SyncObject = new object();
         static bool _IsProcessing;
-        static Thread _Processor;
+        static Thread _Processor, _Publisher;
+        static readonly Plugin _Plugin = new Plugin();
 
         public static event EventHandler ProcessingStateChanged;
 
         public static event EventHandler UpdateErrorState;
 
         public static bool AutoShutOff { get; set; }
+
+        /// <summary>
+        /// The helper program that publishes a file to an account's site, shipped beside the application.
+        /// </summary>
+        public static string PluginLocation { get; set; } = Path.Combine(AssemblyResolver.BaseDirectory, "Publisher.exe");
 
         public static bool IsProcessing {
             get { lock (SyncObject) { return (_IsProcessing); } }
@@ -30,6 +37,12 @@ namespace Framework.Publishing {
                     }
 
                     _IsProcessing = value;
+                }
+
+                if (value) {
+                    LaunchPublisher();
+                } else {
+                    _Plugin.Stop();
                 }
 
                 if (ProcessingStateChanged != null) {
@@ -111,6 +124,68 @@ namespace Framework.Publishing {
             ImportManager.IsDirty = false;
             ImportManager.RemoveCompletedItems();
             Save();
+        }
+
+        /// <summary>
+        /// Starts the publish thread unless it is already running; it publishes each waiting item
+        /// (Idle, or queued as IsDirty) to its chosen accounts through the helper, one at a time,
+        /// while processing is on. With AutoShutOff, processing turns off once no item waits.
+        /// </summary>
+        static void LaunchPublisher() {
+            lock (SyncObject) {
+                if (_Publisher != null && _Publisher.IsAlive) {
+                    return;
+                }
+
+                _Publisher = new Thread(ProcessQueue) { IsBackground = true, Name = "Publish processor" };
+                _Publisher.Start();
+            }
+        }
+
+        static void ProcessQueue() {
+            while (IsProcessing) {
+                QueueItem item = QueueManager.GetQueueCollection().FirstOrDefault(i => !i.IsRecording && i.State.HasAny(new List<ProcessingState> { ProcessingState.Idle, ProcessingState.IsDirty }));
+
+                if (item == null) {
+                    if (AutoShutOff) {
+                        IsProcessing = false;
+                    } else {
+                        Thread.Sleep(500);
+                    }
+
+                    continue;
+                }
+
+                item.IsPublishing = true;
+                item.State = ProcessingState.Waiting;
+
+                foreach (AccountInfo info in item.Accounts.Where(a => a.IsSelected).ToList()) {
+                    Account account = AccountManager.Find(info.ID);
+
+                    // The read-only "Export Media File" entry has no account: the file itself is the export.
+                    if (account == null) {
+                        info.State = ProcessingState.Complete;
+                        continue;
+                    }
+
+                    info.State = _Plugin.Start(PluginLocation, PublishArguments(account, item), progress => item.Progress = progress) ? ProcessingState.Complete
+                        : IsProcessing ? ProcessingState.Failed : ProcessingState.Canceled;
+                    info.HasError = info.State == ProcessingState.Failed;
+                }
+
+                item.CheckForAccountErrors();
+                item.State = item.Accounts.Any(a => a.State == ProcessingState.Canceled) ? ProcessingState.Canceled
+                    : item.HasAccountError ? ProcessingState.Failed : ProcessingState.Complete;
+                item.IsPublishing = item.IsQueued = false;
+                TriggerUpdateErrorState();
+                Save();
+            }
+        }
+
+        static string PublishArguments(Account account, QueueItem item) {
+            return string.Format("-mode \"Publish\" -site \"{0}\" -user \"{1}\" -file \"{2}\" -title \"{3}\" -comment \"{4}\"",
+                Plugin.EscapeArgument(account.SiteName), Plugin.EscapeArgument(account.UserName), Plugin.EscapeArgument(item.MediaInfo.SourceLocation),
+                Plugin.EscapeArgument(item.Title), Plugin.EscapeArgument(item.Comment));
         }
     }
 }
