@@ -72,4 +72,18 @@ public class PublishingViewsTests
         QueueManager.ClearSelections();
         QueueManager.QueueItems.Clear();
     }
+
+    [Fact]
+    public void TogglePublishingShortcutTurnsProcessingOnAndOff()
+    {
+        ShortcutManager.Initialize();
+        PublishingServices.AutoShutOff = false;
+        var shortcuts = Components.UI.Shortcuts.Shortcuts.GetShortcuts();
+
+        shortcuts.TriggerShortcut("toggle_publishing", true, false);
+        Assert.True(PublishingServices.IsProcessing);
+
+        shortcuts.TriggerShortcut("toggle_publishing", false, false);
+        Assert.False(PublishingServices.IsProcessing);
+    }
 }

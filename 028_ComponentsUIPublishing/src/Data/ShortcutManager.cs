@@ -248,6 +248,11 @@ namespace Components.UI.Publishing.Data
 
         private static void OnTogglePublishingShortcut(object sender, ShortcutEventArgs args)
         {
+            if (args.Value is bool)
+            {
+                PublishingServices.IsProcessing = (bool)args.Value;
+            }
+
             if (args.Value is bool && OnTogglePublishingTriggered != null)
             {
                 OnTogglePublishingTriggered((bool)args.Value);
