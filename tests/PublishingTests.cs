@@ -84,4 +84,16 @@ public class PublishingTests
         Assert.False(item.IsPublishing);
         QueueManager.QueueItems.Remove(item);
     }
+
+    [Fact]
+    public void DeleteTokenAsksTheHelperToForgetTheUser()
+    {
+        string seen = Path.GetTempFileName();
+        string helper = Helper("");
+        File.AppendAllText(helper, "printf '%s|' \"$@\" > " + seen + "\n");
+
+        new Plugin().DeleteToken(helper, "ann smith", true);
+
+        Assert.Equal("-mode|DeleteToken|-user|ann smith|-showbrowser|", File.ReadAllText(seen));
+    }
 }

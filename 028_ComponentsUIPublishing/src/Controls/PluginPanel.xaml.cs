@@ -153,12 +153,26 @@ namespace Components.UI.Publishing.Controls
             }
 
             Auth_btn.Click += OnAuthenticateButtonClicked;
+            UnAuth_btn.Click += OnUnAuthenticateButtonClicked;
             this.DataContextChanged += OnDataContextChanged;
         }
 
         private void OnAuthenticateButtonClicked(object sender, RoutedEventArgs e)
         {
             Authenticate();
+        }
+
+        /// <summary>
+        /// The helper forgets the account's stored sign-in token off the UI thread; the account
+        /// then reads as signed out.
+        /// </summary>
+        private void OnUnAuthenticateButtonClicked(object sender, RoutedEventArgs e)
+        {
+            string username = Account.UserName;
+            bool showBrowser = UseWebAuthentication;
+
+            System.Threading.Tasks.Task.Run(() => new Plugin().DeleteToken(PublishingServices.PluginLocation, username, showBrowser));
+            ResetAuthentication();
         }
 
         private void OnYouTubeTOSClick(object sender, System.Windows.RoutedEventArgs e)
