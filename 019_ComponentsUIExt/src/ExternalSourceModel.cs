@@ -187,7 +187,8 @@ namespace Components.UI.Ext
             Network,
             Hardware,
             Disconnect,
-            Silence
+            Silence,
+            Decklink = Hardware
         }
 
         private string _ThumbnailFilename;
