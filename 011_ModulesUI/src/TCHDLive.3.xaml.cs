@@ -5,6 +5,7 @@ using Framework.UI.Admin;
 using Framework.UI.UnifiedDisplayManager;
 using Framework.UI.Localization;
 using Components.UI.WindowedControls;
+using ExitDialog = Framework.UI.Admin.ExitDialog;
 using Framework.UI.Video.Switcher.DisplaySettings;
 using Modules.UI.Common;
 using System;
