@@ -318,7 +318,7 @@ namespace Components.UI.Switcher
         public SwitcherPaneView(bool isMain = true)
         {
             IsMain = isMain;
-            TheSwitcherViewType = IsMain ? SwitcherViewType.MainSwitcherPane : SwitcherViewType.MESwitcherPane;
+            TheSwitcherViewType = IsMain ? SwitcherViewType.SWITCHER_PANE_VIEW : SwitcherViewType.MESwitcherPane;
             m_NumRows = isMain ? MaximumMainSources : NumRows;
             // Subscribes to a static event before InitializeComponent. The handler is never
             // removed here, so the static event keeps every created pane alive.
