@@ -709,6 +709,7 @@ namespace Modules.UI
 
 			TheDwmManager = dwmManager;
 			m_Interface = interfaceArea;
+			IsoMonitorsControl = interfaceArea;
 			m_ContextMenu = contextMenu;
 			InterfaceSlots = new List<Slot>();
 			m_Name = name;

@@ -232,6 +232,9 @@ namespace Components.UI.IsoMonitors
             set { SetValue(DeckOverlordProperty, value); }
         }
 
+        /// <summary>The output row this monitor's output menus act on (the main window sets output 0).</summary>
+        public Components.UI.Services.Interfaces.Entities.IOutputConfigRow OutputConfigRow { get; set; }
+
         public FreezeCommandMaster FreezeCommands
         {
             get { return (FreezeCommandMaster)GetValue(FreezeCommandsProperty); }
