@@ -1,12 +1,14 @@
 using System.Windows;
 using Framework.UI;
 
-namespace Components.UI.PTZ.Models
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
+
+namespace Components.UI.RemoteStreaming.Controls
 {
 	/// <summary>
-	/// The dialog's buttons answer the model it shows.
+	/// The dialog buttons answer the model they show.
 	/// </summary>
-	public partial class CommentDialogTemplates : ResourceDictionary
+	public partial class DialogTemplates : ResourceDictionary
 	{
 		private void OnOk(object sender, RoutedEventArgs e)
 		{
