@@ -459,6 +459,9 @@ namespace Modules.UI
         public event EventHandler<RequestConfigArgs> RequestBufferConfig;
         public event EventHandler<EventArgs> RequestPtzConfig;
 
+        /// <summary>The pane's tab strip; its PTZ tab names the input a PTZ config request is for.</summary>
+        public LowerTabBar LowerTabBar { get; } = new LowerTabBar();
+
         public virtual void OnRequestBufferConfig(object sender, RequestConfigArgs args)
         {
             if (RequestBufferConfig != null)

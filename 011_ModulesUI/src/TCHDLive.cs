@@ -596,7 +596,7 @@ namespace Modules.UI
             if (tabItem == null)
               continue;
             // The ghost button is fully transparent and copies the tab's width, header and
-            // visibility. Clicking the strip then selects the matching tab in the center tab
+            // visibility. Clicking the strip then selects the matching tab in the strip's tab
             // control.
             OnyxButton ghostButton = new OnyxButton()
             {
@@ -614,7 +614,7 @@ namespace Modules.UI
             ghostButton.Content = tabItem.Header;
             ghostButton.Click += (s, e) =>
                                  {
-                                   m_LowerTabPane.LowerTabBar.CenterTabControl.SelectedItem = tabItem;
+                                   ghostTuple.Item3.SelectedItem = tabItem;
                                  };
             ghostTuple.Item1.Children.Add(ghostButton);
           }
