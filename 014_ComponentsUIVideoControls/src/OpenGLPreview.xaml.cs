@@ -31,6 +31,7 @@ namespace Components.UI.VideoControls
         public static readonly int VideoSourcePhysical = 5;            // Physical input number
         public static readonly int VideoSourceSimulated = 6;            // Simulated source
         public static readonly int VideoSourceSimulatedClean = 9;   // Simulated clean source
+        public static readonly int VideoSourceSimulated_XPT = 10;   // Simulated crosspoint source
         public static readonly int VideoSourceWaveform = 7;            // Waveform display
         public static readonly int VideoSourceVectorscope = 8;            // Vectorscope display
         public static readonly int VideoSourceRoutedOutput = -2;         // Whatever source is routed to the output specified by Input
