@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
+using Components.UI.Ext;
 using Components.UI.Switcher;
 using Components.UI.VideoControls;
 using Modules.UI;
@@ -181,6 +182,15 @@ namespace FrontEnd.Tests
                 Assert.Equal("capture_finished", inbox.Got.Name.LocalName);
                 Assert.Equal("grab1.png", (string)inbox.Got.Attribute("path"));
             }
+        }
+
+        [Fact]
+        public void MainWindowSourceNamesAreTheTypesTheSourceControllerReports()
+        {
+            Assert.Equal(new[] { InputSourceType.None, InputSourceType.ExtSource, InputSourceType.NDISource, InputSourceType.MediaSource, InputSourceType.FollowSource },
+                new[] { InputSourceType.NoSource, InputSourceType.Hardware, InputSourceType.Software, InputSourceType.Virtual, InputSourceType.HardwareFollow });
+            Assert.Equal(ComboFormatType.HWFormatType, ComboFormatType.Decklink);
+            Assert.Equal(ExternalSourceModel.TypeEnum.Hardware, ExternalSourceModel.TypeEnum.Decklink);
         }
     }
 }
