@@ -19,8 +19,11 @@ namespace Components.UI.VideoControls
         public NetInput(string responseName, string commandName, int columnIndex, int number)
         {
             _commandName = commandName;
+            ColumnIndex = columnIndex;
             _server = new XmlCommunicationServer(this, responseName);
         }
+
+        public int ColumnIndex { get; private set; }
 
         public DisplayNetItem Current { get; private set; }
 

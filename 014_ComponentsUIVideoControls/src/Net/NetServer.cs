@@ -29,6 +29,14 @@ namespace Components.UI.VideoControls
 
         public ObservableCollection<NetItem> Items { get; private set; }
 
+        /// <summary>
+        /// The net input of the column at columnIndex, or null.
+        /// </summary>
+        public NetInput GetNetInput(int columnIndex)
+        {
+            return _inputs.Find(i => i.ColumnIndex == columnIndex);
+        }
+
         public void AddNetInput(NetInput input)
         {
             _inputs.Add(input);
