@@ -10,6 +10,12 @@ namespace Components.UI.Ext
     public class ExternalInputModel : ExternalSourceModel
     {
         /// <summary>
+        /// Meter level (dBVU) above which an input shows its clipping warning unless its audio
+        /// input overrides it: +20 dBVU is 0 dBFS, the top of the mixer's meters.
+        /// </summary>
+        public static double DefaultClippingLevel = 20.0;
+
+        /// <summary>
         /// Local capture input with a known input number. The input object is stored as either the
         /// current video or audio input, never both, depending on isVideo.
         /// </summary>

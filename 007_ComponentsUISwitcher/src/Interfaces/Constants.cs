@@ -62,7 +62,10 @@ namespace Components.UI.Switcher.Interfaces.Constants
         InputColumn = HardwareInput,
         MixEffectColumn = VirtualInput,
         FrameBufferColumn = FrameBuffer,
-        DDRColumn = DDR
+        DDRColumn = DDR,
+        // The audio mixer's follow list (008) names the audio column and frame buffers so.
+        AudioMixer = Audio,
+        Framebuffer = FrameBuffer
     }
 
     /// <summary>What the switcher panel is set up to drive.</summary>
