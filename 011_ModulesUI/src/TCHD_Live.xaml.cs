@@ -391,7 +391,7 @@ namespace Modules.UI
 
         protected static DriveSpeedResultsWindow DiagnosticWindow = null;
 
-        private ShowTab _showTab = ShowTab.Standard;
+        private ShowTab _showTab;
 
         private ShortcutStateConfiguration _shortcutStateConfiguration;
 
@@ -600,6 +600,12 @@ namespace Modules.UI
         #region Public Methods
 
         private DeferredAction _WaitForLoadedDeferredAction;
+
+        // Actions put off until the window has loaded; run and cleared by _WaitForLoadedDeferredAction.
+        private readonly List<object> m_DeferredActionList = new List<object>();
+
+        // Nothing clears it, so the shortcut configurations load once the window has loaded.
+        private bool m_IsShortcutLoadRequired = true;
 
         private EventHandler _myConfigPanelRequest;
 

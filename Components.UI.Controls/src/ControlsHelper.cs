@@ -202,6 +202,13 @@ namespace Components.UI.Controls
                 action(item);
         }
 
+        /// <summary>The same as ForEach (the main window's deferred actions run through it).</summary>
+        public static void Do<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            foreach (T item in source)
+                action(item);
+        }
+
         public static void AddOrUpdate<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue value)
         {
             dictionary[key] = value;
@@ -244,6 +251,12 @@ namespace Components.UI.Controls
         public static bool IsKeyValuePairNotDefault<TKey, TValue>(KeyValuePair<TKey, TValue> pair)
         {
             return !pair.Equals(default(KeyValuePair<TKey, TValue>));
+        }
+
+        /// <summary>The pair is the default one (what FirstOrDefault gives when nothing matched).</summary>
+        public static bool IsNull<TKey, TValue>(this KeyValuePair<TKey, TValue> pair)
+        {
+            return !IsKeyValuePairNotDefault(pair);
         }
 
         /// <summary>The bits as a number, bit 0 lowest; only the first 32 bits count.</summary>

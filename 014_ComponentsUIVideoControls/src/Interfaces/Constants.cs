@@ -13,6 +13,21 @@ namespace Components.UI.VideoControls.Interfaces
         public const int NumberOfNetworkOutputs = 4;
 
         /// <summary>
+        /// Outputs on the standard connectors; each mix output has one.
+        /// </summary>
+        public const int NumStandardOutputs = NumberOfNetworkOutputs;
+
+        /// <summary>
+        /// HDMI outputs beside the standard ones (they take the last network rows).
+        /// </summary>
+        public const int NumStandardHdmiOutputs = 0;
+
+        /// <summary>
+        /// Outputs carry audio as well as video.
+        /// </summary>
+        public const bool SupportsAudio = true;
+
+        /// <summary>
         /// The mix outputs choose their own source; any later output index is a copy of one of
         /// them. Index is 0-based (0 is MIX1).
         /// </summary>
