@@ -45,7 +45,9 @@ namespace Components.UI.AudioMixer
   public class AudioConfigChangedEventArgs
   {
     public enum StreamType { Output, Input, Unknown }
-    public enum ChangedType { AdvancedAudio, Delay, Levels, All }
+    // The host's preview windows (011) wait for fader moves under these names; the streams
+    // raise every level change, fader moves included, as Levels.
+    public enum ChangedType { AdvancedAudio, Delay, Levels, All, FaderLevel = Levels, FaderLevelSilentlyApplyToHardware = Levels }
     
     private StreamType _Stream = StreamType.Unknown;
     public StreamType Stream { get { return _Stream; } set { _Stream = value; } }
