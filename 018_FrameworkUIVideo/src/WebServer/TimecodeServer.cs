@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Xml.Linq;
+using System.Xml.Serialization;
+using Components.UI.DDR;
+using Components.UI.DDR.Interfaces;
 using Components.UI.Services.Interfaces.Services;
 using FrameWork.Communication3.CLR;
 using FrameWork.Communication3.CLR.Experimental;
@@ -10,16 +14,19 @@ namespace Framework.UI.Video.WebServer
 	/// <summary>
 	/// Serves the playout timecode information: clients register on the server's endpoint with
 	/// &lt;new_tc_client name=""/&gt; (and leave with &lt;remove_tc_client name=""/&gt;), and each
-	/// playlist update is sent to every client and published as the "playlist" web page. A client
-	/// is dropped after two failed sends in a row.
+	/// playlist update is sent to every client and published as the "playlist" web page; each deck's
+	/// timecode update goes to every client as the serialized DdrTcUpdate, unless it equals that
+	/// deck's last one. A client is dropped after two failed sends in a row.
 	/// </summary>
-	public class TimecodeServer : ITimecodeServer, IDisposable
+	public class TimecodeServer : ITimecodeServer, IDdrTimecodeServer, IDisposable
 	{
 		public const string PLAYLIST = "playlist";
 
 		private readonly PageDictionary _pages;
 		private readonly CommunicationsServer _server;
 		private readonly Dictionary<string, int> _clientFailures = new Dictionary<string, int>();
+		private readonly Dictionary<string, DdrTcUpdate> _lastTimecodes = new Dictionary<string, DdrTcUpdate>();
+		private static readonly XmlSerializer _timecodeSerializer = new XmlSerializer(typeof(DdrTcUpdate));
 		private string _playlistXml;
 
 		public TimecodeServer(string endpointName, PageDictionary pages)
@@ -32,8 +39,9 @@ namespace Framework.UI.Video.WebServer
 		/// <summary>
 		/// Sends the playlist to the clients and the web page; new clients get the last one.
 		/// </summary>
-		public void UpdatePlaylistXml(string xml)
+		public void UpdatePlaylistXml(XElement playlist)
 		{
+			string xml = playlist.ToString();
 			lock (_clientFailures)
 			{
 				_playlistXml = xml;
@@ -45,6 +53,25 @@ namespace Framework.UI.Video.WebServer
 			if (_pages != null)
 			{
 				_pages.UpdatePage(PLAYLIST, xml);
+			}
+		}
+
+		public void UpdateTimecode(DdrTcUpdate update)
+		{
+			var xml = new StringWriter();
+			_timecodeSerializer.Serialize(xml, update);
+			lock (_clientFailures)
+			{
+				DdrTcUpdate last;
+				if (_lastTimecodes.TryGetValue(update.DdrName ?? string.Empty, out last) && last.Equals(update))
+				{
+					return;
+				}
+				_lastTimecodes[update.DdrName ?? string.Empty] = update;
+				foreach (string client in new List<string>(_clientFailures.Keys))
+				{
+					Send(client, xml.ToString());
+				}
 			}
 		}
 
