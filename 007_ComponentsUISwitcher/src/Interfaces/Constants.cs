@@ -13,6 +13,7 @@ namespace Components.UI.Switcher.Interfaces.Constants
         Dual_Ddr = DDR,
         PhysicalDdr,
         Network,
+        NetInput = Network,
         VirtualInput,
         FrameBuffer,
         FRAME_BUFFER = FrameBuffer,
@@ -45,7 +46,6 @@ namespace Components.UI.Switcher.Interfaces.Constants
         MultiWindow,
         NETOUT_ddr,
         NETOUT_input,
-        NetInput,
         Normal,
         OutputPane,
         PisteNumber,
@@ -80,7 +80,10 @@ namespace Components.UI.Switcher.Interfaces.Constants
         InputColumn = HardwareInput,
         MixEffectColumn = VirtualInput,
         FrameBufferColumn = FrameBuffer,
-        DDRColumn = DDR
+        DDRColumn = DDR,
+        // The audio mixer's follow list (008) names the audio column and frame buffers so.
+        AudioMixer = Audio,
+        Framebuffer = FrameBuffer
     }
 
     /// <summary>What the switcher panel is set up to drive.</summary>
