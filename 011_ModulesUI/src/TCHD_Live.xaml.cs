@@ -67,9 +67,60 @@ namespace Modules.UI
 
         private XDDelegateManager _delegateManager;
 
+        /// <summary>
+        /// The main window's message hook. The top bar's clip-to-primary setting (the application
+        /// property "clip_to_primary") keeps the mouse on the primary display; Windows drops a
+        /// cursor clip when a window is activated, the displays change or a mouse drag ends, so
+        /// the hook puts it back then.
+        /// </summary>
         private class TcWndproc
         {
             public delegate IntPtr Wndproc(IntPtr _event);
+
+            private const int WM_ACTIVATE = 0x0006;
+            private const int WM_DISPLAYCHANGE = 0x007E;
+
+            private readonly TCHDLive m_Window;
+            private System.Windows.Interop.HwndSource m_Source;
+
+            public TcWndproc(TCHDLive window)
+            {
+                m_Window = window;
+                m_Source = System.Windows.Interop.HwndSource.FromHwnd(new System.Windows.Interop.WindowInteropHelper(window).Handle);
+                if (m_Source != null)
+                    m_Source.AddHook(WndProc);
+            }
+
+            private IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
+            {
+                // The low word of WM_ACTIVATE's wParam is 0 (WA_INACTIVE) when the window loses activation.
+                if ((msg == WM_ACTIVATE && ((int)wParam & 0xFFFF) != 0) || msg == WM_DISPLAYCHANGE)
+                    ReapplyClip();
+                return IntPtr.Zero;
+            }
+
+            public void HandleTcMouseUp()
+            {
+                ReapplyClip();
+            }
+
+            private void ReapplyClip()
+            {
+                if (Application.Current != null && Application.Current.Properties["clip_to_primary"] is bool on && on && m_Window.TopBarControl != null)
+                    m_Window.TopBarControl.ClipToPrimary(true);
+            }
+
+            public void CleanUpForExit()
+            {
+                if (m_Source != null)
+                    m_Source.RemoveHook(WndProc);
+                m_Source = null;
+            }
+
+            public void Dispose()
+            {
+                CleanUpForExit();
+            }
         }
 
         #endregion
