@@ -31,6 +31,7 @@ namespace Components.UI.Switcher
         private readonly xml_direction m_direction;
         private Dictionary<eAllSwitcherSources, Pair<int, SourceActive>> m_lastStates = new Dictionary<eAllSwitcherSources, Pair<int, SourceActive>>();
         private Dictionary<int, SourceActive> m_lastActive = new Dictionary<int, SourceActive>();
+        private List<Framework.UI.Video.Network.Output.Output> m_hwOutputs;
 
         public event EventHandler<InputChangedArgs> InputChanged;
 
@@ -48,6 +49,15 @@ namespace Components.UI.Switcher
                     ms_instances[direction] = instance = new ProcessSourceChanges(direction);
                 return instance;
             }
+        }
+
+        /// <summary>
+        /// The hardware outputs fed by the switcher inputs (index = switcher input number): each
+        /// gets the tally of its input from then on.
+        /// </summary>
+        public void SetupHWOutputs(List<Framework.UI.Video.Network.Output.Output> hwOutputs)
+        {
+            m_hwOutputs = hwOutputs;
         }
 
         /// <summary>Sends the tally now, even if nothing moved, naming the source that asks.</summary>
@@ -107,6 +117,15 @@ namespace Components.UI.Switcher
             bool OnMain(Dictionary<int, SourceActive> d, int col) => d.TryGetValue(col, out SourceActive a) && (a & SourceActive.ActiveOnMain) != 0;
             var onOutput = active.Keys.Union(m_lastActive.Keys).Where(col => OnMain(active, col) != OnMain(m_lastActive, col))
                                  .ToDictionary(col => col, col => OnMain(active, col));
+
+            if (m_hwOutputs != null)
+                for (int i = 0; i < m_hwOutputs.Count; i++)
+                {
+                    Column col = Switcher.TheColumnList.GetColumnBySwitcherInputNumber(i, SwitcherType.Video);
+                    SourceActive a = col != null && active.TryGetValue(col.ColumnIndex, out SourceActive s) ? s : SourceActive.None;
+                    m_hwOutputs[i].Tally.IsOnProgram = (a & SourceActive.ActiveOnMain) != 0;
+                    m_hwOutputs[i].Tally.IsOnPreview = (a & SourceActive.ActiveOnPreview) != 0;
+                }
 
             bool moved = changed.Count > 0 || !active.OrderBy(kv => kv.Key).SequenceEqual(m_lastActive.OrderBy(kv => kv.Key));
             m_lastStates = states;
