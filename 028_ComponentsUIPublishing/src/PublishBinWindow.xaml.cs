@@ -578,7 +578,8 @@ namespace Components.UI.Publishing
 
 		private void OnQueueManagerProcessingStateChanged(object sender, EventArgs e)
 		{
-			Publish_btn.IsChecked = PublishingServices.IsProcessing;
+			// The publish thread turns processing off when the queue is done, so the button is set on the window's thread.
+			Dispatcher.BeginInvoke(new Action(() => Publish_btn.IsChecked = PublishingServices.IsProcessing));
 		}
 		#endregion
 
