@@ -30,6 +30,26 @@ namespace Components.UI.Controls
         /// <summary>When set, outgoing XML is checked for errors before it is sent.</summary>
         public static bool CheckForAnyErrors { get; set; }
 
+        /// <summary>True when the switcher input carries a source fed by a local hardware input.</summary>
+        public static bool IsHardwareInput(int switcherIndex)
+        {
+            Components.UI.Services.Interfaces.Entities.ISourceBase source = GetVideoSourceOnSwitcher(switcherIndex);
+            return source != null && source.LocalHardwareInNumber >= 0;
+        }
+
+        /// <summary>True when an external (IP) video source is set on the switcher input.</summary>
+        public static bool IsExternalVideoSourceInput(int switcherIndex)
+        {
+            return GetVideoSourceOnSwitcher(switcherIndex) != null;
+        }
+
+        private static Components.UI.Services.Interfaces.Entities.ISourceBase GetVideoSourceOnSwitcher(int switcherIndex)
+        {
+            var service = Components.UI.Services.Interfaces.Services.ServiceResolver.ResolveService<Components.UI.Services.Interfaces.Services.ISourceService>();
+            var notifier = service == null ? null : service.GetNotifierForExternalInputViewModel("Video");
+            return notifier == null ? null : notifier.GetSourceOnSwitcher(switcherIndex);
+        }
+
         #region strings
 
         public static bool FastEquals(this string a, string b)
