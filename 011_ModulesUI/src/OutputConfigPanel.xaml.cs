@@ -636,6 +636,21 @@ namespace Modules.UI
                 }
         }
 
+        /// <summary>
+        /// Rebuilds each row's menu of selectable inputs (SourceItems) from its sources, so the
+        /// input names and entries follow the current columns.
+        /// </summary>
+        public void UpdateListOfAgumentedInputs()
+        {
+            if (Rows == null) return;
+            foreach (OutputConfigRow row in Rows)
+            {
+                HierarchicalCombo combo = new HierarchicalCombo();
+                OutputConfigRowControl.InitSourceCombo(row, null, combo);
+                row.SourceItems = combo.Items;
+            }
+        }
+
         internal void UpdatePhysicalOutputs()
         {
             if (Rows == null) return;

@@ -1,6 +1,7 @@
 using Components.UI.CG;
 using Components.UI.Config;
 using Components.UI.Controls;
+using Components.UI.Controls.Extensions;
 using Components.UI.Ext;
 using Components.UI.Services.Interfaces.Constants;
 using Components.UI.Services.Interfaces.Entities;
