@@ -23,9 +23,6 @@ namespace Components.UI.DDR
     {
         #region Data for Copy Paste
 
-                }
-            }
-        }
         #endregion
 
         #region Consume Shortcut Data
