@@ -183,14 +183,5 @@ namespace FrontEnd.Tests
                 Assert.Equal("grab1.png", (string)inbox.Got.Attribute("path"));
             }
         }
-
-        [Fact]
-        public void MainWindowSourceNamesAreTheTypesTheSourceControllerReports()
-        {
-            Assert.Equal(new[] { InputSourceType.None, InputSourceType.ExtSource, InputSourceType.NDISource, InputSourceType.MediaSource, InputSourceType.FollowSource },
-                new[] { InputSourceType.NoSource, InputSourceType.Hardware, InputSourceType.Software, InputSourceType.Virtual, InputSourceType.HardwareFollow });
-            Assert.Equal(ComboFormatType.HWFormatType, ComboFormatType.Decklink);
-            Assert.Equal(ExternalSourceModel.TypeEnum.Hardware, ExternalSourceModel.TypeEnum.Decklink);
-        }
     }
 }

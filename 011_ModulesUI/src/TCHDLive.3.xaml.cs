@@ -217,7 +217,7 @@ namespace Modules.UI
                     {
                         audioOutputIndex = m_ExtOutputAudioSourceControllerList.Count;
 
-                        var extOutputVideoDelayController = new ExternalOutputSourceController(this, audioOutputIndex, input.Id.ToLower(), ExternalOutputSourceController.ExtOutModelType.TlaModel,
+                        var extOutputVideoDelayController = new ExternalOutputSourceController(this, audioOutputIndex, input.Id.ToLower(), ExternalOutputSourceController.ExtOutModelType.Audio,
                             false, true, true, input.Id.ToLower());
 
                         extOutputVideoDelayController.TeeIndex = input.Index;
@@ -232,12 +232,12 @@ namespace Modules.UI
                         audioOutputIndex = (m_ExtOutputAudioSourceControllerList.Count + 1);
                         if (input.Id.StartsWith("sound", StringComparison.OrdinalIgnoreCase))
                         {
-                            m_ExtOutputAudioSourceControllerList.Add(new ExternalOutputSourceController(this, audioOutputIndex, input.Id.ToLower(), ExternalOutputSourceController.ExtOutModelType.TlaModel,
+                            m_ExtOutputAudioSourceControllerList.Add(new ExternalOutputSourceController(this, audioOutputIndex, input.Id.ToLower(), ExternalOutputSourceController.ExtOutModelType.Audio,
                             false, true, true, input.Id.ToLower()));
                         }
                         else if (input.Id.StartsWith("effects", StringComparison.OrdinalIgnoreCase))
                         {
-                            m_ExtOutputAudioSourceControllerList.Add(new ExternalOutputSourceController(this, audioOutputIndex, input.Id.ToLower(), ExternalOutputSourceController.ExtOutModelType.TlaModel,
+                            m_ExtOutputAudioSourceControllerList.Add(new ExternalOutputSourceController(this, audioOutputIndex, input.Id.ToLower(), ExternalOutputSourceController.ExtOutModelType.Audio,
                             false, true, true, input.Id.ToLower()));
                         }
                         else if (input.Id.StartsWith("ddr", StringComparison.OrdinalIgnoreCase))
@@ -252,7 +252,7 @@ namespace Modules.UI
                                 // The number in the id is one-based and the tee index is
                                 // zero-based, so "ddr2" maps to tee index 1.
                                 ddrIndex -= 1;
-                                var extOutputVideoDelayController = new ExternalOutputSourceController(this, audioOutputIndex, input.Id.ToLower(), ExternalOutputSourceController.ExtOutModelType.TlaModel,
+                                var extOutputVideoDelayController = new ExternalOutputSourceController(this, audioOutputIndex, input.Id.ToLower(), ExternalOutputSourceController.ExtOutModelType.Audio,
                                 false, true, true, input.Id.ToLower());
                                 extOutputVideoDelayController.TeeIndex = ddrIndex;
                                 m_ExtOutputAudioSourceControllerList.Add(extOutputVideoDelayController);
@@ -269,7 +269,7 @@ namespace Modules.UI
                         // three input controllers already in the list, the first output gets index
                         // 4.
                         audioOutputIndex = (m_ExtOutputAudioSourceControllerList.Count + 1);
-                        m_ExtOutputAudioSourceControllerList.Add(new ExternalOutputSourceController(this, audioOutputIndex, output.Id.ToLower(), ExternalOutputSourceController.ExtOutModelType.TlaModel,
+                        m_ExtOutputAudioSourceControllerList.Add(new ExternalOutputSourceController(this, audioOutputIndex, output.Id.ToLower(), ExternalOutputSourceController.ExtOutModelType.Audio,
                             false, true, true, output.Id.ToLower()));
                     }
                 }

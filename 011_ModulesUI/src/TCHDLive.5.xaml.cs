@@ -245,7 +245,7 @@ namespace Modules.UI
             for (int i = 0; i < m_num_video_inputs; i++)
             {
                 ExternalInputSourceController video_ctrl = new ExternalInputSourceController(this, i, "Video",
-                                                                ExternalInputSourceController.ExtInModelType.NDI,
+                                                                ExternalInputSourceController.ExtInModelType.Video,
                                                                 true, false, false);
 
                 // Setup ActAsAlpha feature.
@@ -303,7 +303,7 @@ namespace Modules.UI
                 // lim. Hardware source selection is allowed only when a default audio source
                 // setting exists.
                 audio_ctrl = new ExternalInputSourceController(this, i, "Audio",
-                    ExternalInputSourceController.ExtInModelType.DECKLINK, i < m_num_audio_inputs - lim
+                    ExternalInputSourceController.ExtInModelType.Audio, i < m_num_audio_inputs - lim
                     , can_be_hw_source, false);
 
                 m_ExtInputAudioSourceControllerList.Add(audio_ctrl);
@@ -353,7 +353,7 @@ namespace Modules.UI
                     // Only hardware video sources that do not follow another source are mapped to
                     // tally columns.
                     IEnumerable<ExternalSourceModel> sModels = extCtr.ExternalSources.Where(x => x != null &&
-                            x.InputSourceType == InputSourceType.Hardware &&
+                            x.InputSourceType == InputSourceType.ExtSource &&
                             !x.IsFollow &&
                             x.IsVideoSource);
 
@@ -461,7 +461,7 @@ namespace Modules.UI
             int switcher_input_num = video_ctrl.SwitcherIn;
             object selected_source = video_ctrl.CurrentExternalSource;
             InputSourceType input_src_type = video_ctrl.GetSelectedSourceType();
-            if (selected_source == null || input_src_type == InputSourceType.NoSource)
+            if (selected_source == null || input_src_type == InputSourceType.None)
                 return;
 
             Column col = m_ColumnList.GetColumnByColumnIndex(switcher_input_num);
@@ -481,12 +481,12 @@ namespace Modules.UI
 
             int local_hardware_in_num = -1;
             bool is_hardware_source = false;
-            if (input_src_type == InputSourceType.Software)
+            if (input_src_type == InputSourceType.NDISource)
             {
                 if (exMod != null)
-                    local_hardware_in_num = exMod.Type == ExternalSourceModel.TypeEnum.Decklink ? exMod.LocalHardwareInNumber - 1 : -1;
+                    local_hardware_in_num = exMod.Type == ExternalSourceModel.TypeEnum.Hardware ? exMod.LocalHardwareInNumber - 1 : -1;
             }
-            else if (input_src_type == InputSourceType.Hardware)
+            else if (input_src_type == InputSourceType.ExtSource)
             {
                 is_hardware_source = true;
             }
@@ -561,15 +561,15 @@ namespace Modules.UI
 
             ExternalSourceModel exMod = audio_ctrl.CurrentExternalSource as ExternalSourceModel;
             InputSourceType input_src_type = audio_ctrl.GetSelectedSourceType();
-            if (exMod == null || input_src_type == InputSourceType.NoSource)
+            if (exMod == null || input_src_type == InputSourceType.None)
                 return;
 
             audio_ctrl.ProcessLatencyChanges(false);
 
             int local_hardware_in_num = -1;
-            if (input_src_type == InputSourceType.Software ||
-                input_src_type == InputSourceType.HardwareFollow)
-                local_hardware_in_num = exMod.Type == ExternalSourceModel.TypeEnum.Decklink ? exMod.LocalHardwareInNumber - 1 : -1;
+            if (input_src_type == InputSourceType.NDISource ||
+                input_src_type == InputSourceType.FollowSource)
+                local_hardware_in_num = exMod.Type == ExternalSourceModel.TypeEnum.Hardware ? exMod.LocalHardwareInNumber - 1 : -1;
 
             ConfigureInputAudioConnectionType(audio_ctrl);            
         }
@@ -614,7 +614,7 @@ namespace Modules.UI
             {
                 // With no source selected, the destination track is mapped from null, which clears
                 // its mapping instead of leaving the old one in place.
-                if (exMod == null || input_src_type == InputSourceType.NoSource)
+                if (exMod == null || input_src_type == InputSourceType.None)
                 {
                     TeeManager.SingletonInstance.SetAndSendMapping("audio", null, new TeeSource(dest_track, audio_ctrl.TeeIndex));
                 }
@@ -640,39 +640,39 @@ namespace Modules.UI
 			var exMod = extInputSrcController.CurrentExternalSource as ExternalSourceModel;
 			var inSrcType = extInputSrcController.GetSelectedSourceType();
 
-			if (exMod == null || inSrcType == InputSourceType.NoSource)
+			if (exMod == null || inSrcType == InputSourceType.None)
 				return;
 			switch (inSrcType)
 			{
-			case InputSourceType.Hardware:
-				exMod.ComboFormatType =  ComboFormatType.ReadOnly;
+			case InputSourceType.ExtSource:
+				exMod.ComboFormatType =  ComboFormatType.ExtFormatType;
                 break;
 
 			// Software sources are handled only when they are NDISourceModel. Any other model
 			// returns without changing ComboFormatType.
-			case InputSourceType.Software:
+			case InputSourceType.NDISource:
 				var ndimod = extInputSrcController.CurrentExternalSource as NDISourceModel;
 				if (ndimod == null)
 					return;
-				ndimod.ComboFormatType  = ndimod.Type == ExternalSourceModel.TypeEnum.Decklink ? ComboFormatType.Decklink : ComboFormatType.Hostname;
+				ndimod.ComboFormatType  = ndimod.Type == ExternalSourceModel.TypeEnum.Hardware ? ComboFormatType.HWFormatType : ComboFormatType.NDIType;
 				break;
-			case InputSourceType.Virtual:
-					exMod.ComboFormatType = ComboFormatType.VirtualEntity;
+			case InputSourceType.MediaSource:
+					exMod.ComboFormatType = ComboFormatType.MediaType;
 				break;
 			// Follow models take their format from the type of the source they follow, which
 			// ProcessVideoSourceChanged copies into InputSourceType.
-			case InputSourceType.HardwareFollow:
+			case InputSourceType.FollowSource:
 					var followmod = exMod as FollowInputModel;
 					if (followmod == null) return;
-					if (followmod.InputSourceType == InputSourceType.Hardware)
-						followmod.ComboFormatType = ComboFormatType.ReadOnly;
-					else if (followmod.InputSourceType == InputSourceType.Virtual)
-						followmod.ComboFormatType = ComboFormatType.VirtualEntity;
-					else if (followmod.InputSourceType == InputSourceType.Software)
-						followmod.ComboFormatType = followmod.Type == ExternalSourceModel.TypeEnum.Decklink ? ComboFormatType.Decklink : ComboFormatType.Hostname;
+					if (followmod.InputSourceType == InputSourceType.ExtSource)
+						followmod.ComboFormatType = ComboFormatType.ExtFormatType;
+					else if (followmod.InputSourceType == InputSourceType.MediaSource)
+						followmod.ComboFormatType = ComboFormatType.MediaType;
+					else if (followmod.InputSourceType == InputSourceType.NDISource)
+						followmod.ComboFormatType = followmod.Type == ExternalSourceModel.TypeEnum.Hardware ? ComboFormatType.HWFormatType : ComboFormatType.NDIType;
 					break;
 			default:
-				exMod.ComboFormatType = ComboFormatType.CountHelper;
+				exMod.ComboFormatType = ComboFormatType.None;
 				break;
 			}
 		}

@@ -42,10 +42,7 @@ namespace Components.UI.Ext
         public enum ExtInModelType
         {
             Video,
-            Audio,
-            // The main program's names: its video controllers are NDI, its audio ones DECKLINK.
-            NDI = Video,
-            DECKLINK = Audio
+            Audio
         }
 
         #region Data Members

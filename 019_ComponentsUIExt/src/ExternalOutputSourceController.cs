@@ -26,10 +26,7 @@ namespace Components.UI.Ext
         public enum ExtOutModelType
         {
             Video,
-            Audio,
-            // The main program's name for the audio mixer's DDR, sound and effects outputs, which
-            // it keeps in its audio output list.
-            TlaModel = Audio
+            Audio
         }
 
         public static readonly DependencyProperty CurrentExternalSourceProperty = DependencyProperty.Register("CurrentExternalSource", typeof(object), typeof(ExternalOutputSourceController), new UIPropertyMetadata(null, OnCurrentExternalSourcePropertyChanged)); private ObservableCollection<object> m_FollowOutSourceSelections = new ObservableCollection<object>();

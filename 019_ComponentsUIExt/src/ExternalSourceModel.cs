@@ -187,8 +187,7 @@ namespace Components.UI.Ext
             Network,
             Hardware,
             Disconnect,
-            Silence,
-            Decklink = Hardware
+            Silence
         }
 
         private string _ThumbnailFilename;

@@ -53,12 +53,6 @@ namespace Components.UI.Ext
         NDIType,
         MediaType,
         None,
-        // the names the main window's code uses (same values, as 003's NDIViewerWindow sets them)
-        ReadOnly = ExtFormatType,
-        Decklink = HWFormatType,
-        Hostname = NDIType,
-        VirtualEntity = MediaType,
-        CountHelper = None,
 	}
 
     /// <summary>
@@ -73,11 +67,5 @@ namespace Components.UI.Ext
         FollowSource,
         Separator,
         VOID_VOIP,
-        // the names the main window's code uses for the same source types
-        NoSource = None,
-        Hardware = ExtSource,
-        Software = NDISource,
-        Virtual = MediaSource,
-        HardwareFollow = FollowSource,
     }
 }
