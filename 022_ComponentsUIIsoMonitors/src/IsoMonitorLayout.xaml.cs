@@ -2692,6 +2692,7 @@ namespace Components.UI.IsoMonitors
             }
             else if (network)
             {
+                NetList = NetServer.g_instance?.GetNetInput(IsoMonitorData.SwitcherIoIndex);
                 template = FindResource("IsoNetTemplate") as ControlTemplate;
             }
             else if (isScopes)
