@@ -248,7 +248,7 @@ namespace Modules.UI
 
             // Every stripe gets the same delegate handlers. The "_delegate_flags_dummy" shortcut
             // goes to the same handler as "_delegate_flags".
-            System.Extensions.ForEach(_stripes_prefix, strip =>
+            Components.UI.Controls.ControlsHelper.ForEach(_stripes_prefix, strip =>
             {
                 m_shortKuts.AttachToStateChange(strip + _delegate, GeminiDelegateStateChanged2);
 
@@ -413,7 +413,7 @@ namespace Modules.UI
             // The checks run in a fixed order, so when more than one mode flag is set, the
             // earliest one wins and the LCDs show only that mode's names. Plain source names are
             // the fallback when no mode is set.
-            System.Extensions.ForEach(Components.UI.Switcher.ColumnList.GetColumnList(), col => col.ShortNameChanged += (sender, args) =>
+            Components.UI.Controls.ControlsHelper.ForEach(Components.UI.Switcher.ColumnList.GetColumnList(), col => col.ShortNameChanged += (sender, args) =>
             {
                 if (_cS.Mem)
                 {
@@ -450,7 +450,7 @@ namespace Modules.UI
 
             GeminiDisplay();
 
-            System.Extensions.ForEach(_stripes_prefix, strip => m_shortKuts.AttachToShortcut(strip + "_grab_still", HandleStripeGrabStillsShortcut));
+            Components.UI.Controls.ControlsHelper.ForEach(_stripes_prefix, strip => m_shortKuts.AttachToShortcut(strip + "_grab_still", HandleStripeGrabStillsShortcut));
 
             // The action only redraws when the panels for the matching Gemini type are already
             // known; until then a deferred call does nothing.
