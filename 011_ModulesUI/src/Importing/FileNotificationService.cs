@@ -1,3 +1,4 @@
+using Components.UI.Config;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
 using System;
@@ -9,13 +10,11 @@ namespace Modules.UI.Importing
 {
     /// <summary>
     /// Watches the share folders: each file created or changed there (and each one reported
-    /// through NotifyRecentlyChangedFile) joins the recent list until ClearRecentList. Video files
-    /// count as clips, others as stills.
+    /// through NotifyRecentlyChangedFile) joins the recent list until ClearRecentList. Files of the
+    /// extensions file's Video filter count as clips, others as stills.
     /// </summary>
     public class FileNotificationService : IFileNotificationService
     {
-        private static readonly string[] ClipExtensions = { ".mov", ".mp4", ".avi", ".mxf", ".mkv", ".mpg", ".mpeg", ".m2ts", ".ts", ".wmv", ".m4v" };
-
         private readonly object _lock = new object();
         private readonly Dictionary<string, FileSystemWatcher> _watchers = new Dictionary<string, FileSystemWatcher>(StringComparer.OrdinalIgnoreCase);
         private readonly List<IRecentFile> _recent = new List<IRecentFile>();
@@ -92,7 +91,7 @@ namespace Modules.UI.Importing
 
         private static bool IsClipFile(string path)
         {
-            return ClipExtensions.Contains(Path.GetExtension(path), StringComparer.OrdinalIgnoreCase);
+            return ExtensionHandler.GetExtensionHandler().GetExtensions(ExtensionHandler.FilterType.Video).Contains(Path.GetExtension(path).ToLowerInvariant());
         }
     }
 }
