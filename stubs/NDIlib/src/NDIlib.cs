@@ -50,33 +50,3 @@ namespace NewTek
         }
     }
 }
-
-namespace NewTek
-{
-    /// <summary>
-    /// Stands in for the SDK's UTF-8 helper: reads a native zero-terminated (or length-bound)
-    /// UTF-8 string.
-    /// </summary>
-    public static class Utf8
-    {
-        public static string Utf8ToString(System.IntPtr p, uint? length = null)
-        {
-            if (p == System.IntPtr.Zero)
-            {
-                return null;
-            }
-            int n = 0;
-            if (length.HasValue)
-            {
-                n = (int)length.Value;
-            }
-            else
-            {
-                while (System.Runtime.InteropServices.Marshal.ReadByte(p, n) != 0) n++;
-            }
-            var bytes = new byte[n];
-            System.Runtime.InteropServices.Marshal.Copy(p, bytes, 0, n);
-            return System.Text.Encoding.UTF8.GetString(bytes);
-        }
-    }
-}
