@@ -90,13 +90,11 @@ namespace Components.UI.FileBrowsers
     {
         public ProcessFolder(string dir, TreeViewItemNameLevel level, KeyValuePair<DirectoryProperties.ShortcutType, Pair<string, List<string>>> kv, List<string> allowedSubFolderNames = null)
         {
-            Dir = dir;
             treeViewItemNameLevel = level;
             KV2Process = kv;
             AllowedSubFolderNames = allowedSubFolderNames ?? new List<string>();
         }
 
-        public string Dir { get; private set; }
         public TreeViewItemNameLevel treeViewItemNameLevel { get; private set; }
         public KeyValuePair<DirectoryProperties.ShortcutType, Pair<string, List<string>>> KV2Process { get; private set; }
         public List<string> AllowedSubFolderNames { get; private set; }
