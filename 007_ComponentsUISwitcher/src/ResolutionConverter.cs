@@ -14,8 +14,8 @@ namespace Components.UI.Switcher
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             double height = value is double d ? d : 0.0;
-            bool known = SwitcherProperties.PropertiesSet && SwitcherProperties.AspectRatioX > 0 && SwitcherProperties.AspectRatioY > 0;
-            return known ? height * SwitcherProperties.AspectRatioX / SwitcherProperties.AspectRatioY : height * 16.0 / 9.0;
+            double ratio = SwitcherProperties.PropertiesSet ? SwitcherProperties.AspectRatioDouble : 0.0;
+            return height * (ratio > 0 ? ratio : 16.0 / 9.0);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
