@@ -43,8 +43,6 @@ namespace Modules2.Replay.WPF
             m_initialized = true;
         }
 
-        public IEnumerable<UndoEntry> UndoList { get { return m_undo_list; } }
-
         /// <summary>Takes the last addition off the undo list; null when it is empty.</summary>
         public UndoEntry PopUndo()
         {

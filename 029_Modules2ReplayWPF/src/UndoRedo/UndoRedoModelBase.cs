@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows;
 
 using Framework.UI;
@@ -19,9 +18,6 @@ namespace Modules2.Replay.WPF.UndoRedo
         private static MainController Controller { get { return ((App)Application.Current).Controller; } }
         private static MainModel Model { get { return ((App)Application.Current).Model; } }
 
-        public bool CanUndo { get { return Controller.Ops.UndoList.Any(); } }
-        public bool CanRedo { get { return m_redo_list.Count > 0; } }
-
         public void Undo()
         {
             Operations.UndoEntry entry = Controller.Ops.PopUndo();
@@ -39,7 +35,6 @@ namespace Modules2.Replay.WPF.UndoRedo
                 output.Clips.ReSyncID(entry.Insert, output.Clips.Count - entry.Insert);
             }
             m_redo_list.Push(entry);
-            Changed();
         }
 
         public void Redo()
@@ -61,13 +56,6 @@ namespace Modules2.Replay.WPF.UndoRedo
                 output.Clips.ReSyncID(first, output.Clips.Count - first);
             }
             Controller.Ops.AddToUndoList(entry.Insert, entry.Clips, entry.PlaylistItems, entry.IsPlaylist);
-            Changed();
-        }
-
-        private void Changed()
-        {
-            OnPropertyChanged("CanUndo");
-            OnPropertyChanged("CanRedo");
         }
     }
 }
