@@ -115,7 +115,7 @@ namespace Components.UI.DDR
 		{
 			try
 			{
-				return (double)Convert.ChangeType(e.Value, typeof(double));
+				return (double)FixedConvert.ChangeType(e.Value, typeof(double));
 			}
 			catch
 			{
