@@ -571,6 +571,11 @@ namespace Modules2.Replay.WPF
         public bool IsDualModeOn { get => m_IsDualModeOn; set { if (m_IsDualModeOn == value) return; m_IsDualModeOn = value; NotifyPropertyChanged(); } }
         public bool IsTagsExpanded { get => m_IsTagsExpanded; set { if (value == m_IsTagsExpanded) return; m_IsTagsExpanded = value; NotifyPropertyChanged(); } }
 
+        public ClipsModel GetCurrentClipsModel()
+        {
+            return m_main_model.Output(m_main_model.ActiveOutput).Clips;
+        }
+
         // FC-2984
         public PlaylistModel GetCurrentPlaylistModel()
         {

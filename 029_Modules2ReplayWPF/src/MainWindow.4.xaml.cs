@@ -6,12 +6,6 @@ namespace Modules2.Replay.WPF
 {
     public partial class MainWindow
     {
-        public ClipsModel GetCurrentClipsModel()
-        {
-            MainModel model = ((App)Application.Current).Model;
-            return model.Output(model.ActiveOutput).Clips;
-        }
-
         /// <summary>
         /// Puts the active output in delayed mode at the given timecode of the recording: its
         /// delayed clip spans the recording so far and starts playing from there. A camera of -1
