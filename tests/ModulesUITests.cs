@@ -1,5 +1,10 @@
+using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Resources;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml.Linq;
 using Components.UI.Ext;
@@ -182,6 +187,32 @@ namespace FrontEnd.Tests
                 Assert.Equal("capture_finished", inbox.Got.Name.LocalName);
                 Assert.Equal("grab1.png", (string)inbox.Got.Attribute("path"));
             }
+        }
+
+        [Fact]
+        public void StartFindsEveryWorkspaceLayoutItNamesAndTheThemeBrushInTheAppResources()
+        {
+            var program = typeof(LegacySourceNameFilter).Assembly;
+            var resources = new Dictionary<string, byte[]>();
+            using (var reader = new ResourceReader(program.GetManifestResourceStream("Modules.UI.g.resources")))
+                foreach (DictionaryEntry e in reader)
+                    using (var copy = new MemoryStream()) { ((Stream)e.Value).CopyTo(copy); resources[(string)e.Key] = copy.ToArray(); }
+
+            // The pack URIs the window's code names, as they stand among the program's string literals.
+            byte[] image = File.ReadAllBytes(program.Location);
+            var named = new[] { 0, 1 }.SelectMany(o => Regex.Matches(Encoding.Unicode.GetString(image, o, image.Length - o), @"Modules\.UI;Component/(Workspaces/[\w-]+\.xaml)").Cast<Match>())
+                .Select(m => m.Groups[1].Value.ToLowerInvariant()).Distinct().ToList();
+            Assert.Equal(23, named.Count);
+            XNamespace wpf = "http://schemas.microsoft.com/winfx/2006/xaml/presentation", x = "http://schemas.microsoft.com/winfx/2006/xaml";
+            foreach (string name in named)
+            {
+                Assert.Contains(name, resources.Keys);
+                // WorkspaceManager reads the template keys in document order from the XAML text.
+                var templates = XElement.Load(new MemoryStream(resources[name])).Descendants(wpf + "ControlTemplate").ToList();
+                Assert.NotEmpty(templates);
+                Assert.All(templates, t => Assert.True(t.Attribute(x + "Key") != null && t.Descendants(wpf + "Grid").Any(g => (string)g.Attribute(x + "Name") == "TopGrid"), name));
+            }
+            Assert.Contains("UIThemeColorBrush", Encoding.UTF8.GetString(resources["src/tapp.baml"]));
         }
     }
 }

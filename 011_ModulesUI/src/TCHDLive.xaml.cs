@@ -720,15 +720,11 @@ namespace Modules.UI
             while (parent != null)
             {
                 // The search goes up the visual tree to an ItemsControl and then picks the
-                // multiview workspace whose rows hold this monitor's data; if none matches, it
-                // goes on up to the root.
+                // multiview workspace whose IsoMonitorsControl it is; if none matches, it goes on
+                // up to the root.
                 if (parent.GetType() == typeof (ItemsControl))
                 {
-                    workspace =
-                        multiviewWorkspaces.Where(
-                            w =>
-                            (w.IsoMonitorsControl != null) && (w.IsoMonitorsControl.ItemsSource != null) &&
-                            w.IsoMonitorsControl.ItemsSource.OfType<WorkspaceRowModel>().Any(r => r.IsoData == (sender as IsoMonitorLayout).IsoMonitorData)).FirstOrDefault();
+                    workspace = multiviewWorkspaces.FirstOrDefault(w => w.IsoMonitorsControl == parent);
 
                     if (workspace != null)
                         break;
