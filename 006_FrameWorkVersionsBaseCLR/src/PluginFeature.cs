@@ -13,8 +13,10 @@ namespace FrameWork.Versions.Base.CLR
     {
         /// <summary>
         /// The machine's hardware id number <paramref name="index"/>: the addresses of its
-        /// network adapters in a fixed order. Past the last adapter the id is empty, which ends
-        /// a caller's search through the ids.
+        /// network adapters in a fixed order, each repeated to 19 characters or more, as long as
+        /// the expiry ticks FeatureRegistration's cipher keys with it (the caller pads the unlock
+        /// code the same way). Past the last adapter the id is empty, which ends a caller's
+        /// search through the ids.
         /// </summary>
         public static string HardwareId(int index)
         {
@@ -26,7 +28,11 @@ namespace FrameWork.Versions.Base.CLR
                 .OrderBy(a => a, StringComparer.Ordinal)
                 .ToList();
 
-            return index >= 0 && index < addresses.Count ? addresses[index] : string.Empty;
+            if (index < 0 || index >= addresses.Count)
+                return string.Empty;
+            string id = addresses[index];
+            while (id.Length < 19) id += id;
+            return id;
         }
 
         /// <summary>
