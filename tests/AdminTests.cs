@@ -119,7 +119,7 @@ public class AdminTests
     [Fact]
     public void DriverCheckHoldsEachVendorToItsMinimums()
     {
-        // wmic stands for itself here: a script on the PATH printing the adapter table.
+        // No wmic here: a script of that name on the PATH prints the adapter table.
         string bin = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         Directory.CreateDirectory(bin);
         string table = Path.Combine(bin, "table.txt");
