@@ -1,5 +1,8 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Xml.Linq;
+using Components.UI.Config;
 using RemoteStream;
 using Xunit;
 
@@ -33,6 +36,44 @@ public class RemoteStreamTests
                 input.LoadState(row);
 
         Assert.Equal(new[] { "Left", "Right" }, inputs.Select(x => x.NetworkOutput.Id));
+    }
+
+    [Fact]
+    public void StreamInputNamesComeBackFromTheSession()
+    {
+        string sessions = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        SessionHandler.GetSessionHandler().InitSessionHandler(sessions);
+        var input = new StreamInputViewModel(0) { NetworkOutput = NewOutput() };
+        input.NetworkOutput.Id = "Left";
+        // As the main window keeps its inputs on closing (input_config) and the App saves the session on exit.
+        SessionHandler.GetSessionHandler().SetXmlElement(new XElement("input_config", new XElement("rows", input.SaveState())));
+        SessionHandler.GetSessionHandler().TriggerSaveForExit();
+
+        input.NetworkOutput.Id = "";
+        SessionHandler.GetSessionHandler().InitSessionHandler(sessions);
+        foreach (XElement row in SessionHandler.GetSessionHandler().GetXmlElement("input_config").Element("rows").Elements())
+            input.LoadState(row);
+        Assert.Equal("Left", input.NetworkOutput.Id);
+    }
+
+    [Fact]
+    public void PagesAreWrittenFromTheTemplateAndASecondPageOfOneNameGetsItsNumber()
+    {
+        DirectoryProperties.SetProperties(DirectoryProperties.ShortcutType.DefaultApplicationData, Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+        string dir = DirectoryProperties.GetFirstDirectory(DirectoryProperties.ShortcutType.DefaultApplicationData);
+        Directory.CreateDirectory(Path.Combine(dir, "template"));
+        var pages = new WebPageConfigDialog();
+        pages.Configs.Add(new WebPageConfig { PageName = "news", Title = "Morning" });
+        pages.Configs.Add(new WebPageConfig { PageName = "News", Title = "Evening" });
+
+        // No template: no page is written.
+        Assert.ThrowsAny<IOException>(() => pages.WriteHtmlFiles());
+        Assert.Empty(Directory.GetFiles(dir, "*.html"));
+
+        File.WriteAllText(dir + @"template\mds-hosted-page.html", "%channel_number%: %title%");
+        pages.WriteHtmlFiles();
+        Assert.Equal("1: Morning", File.ReadAllText(dir + "news.html"));
+        Assert.Equal("2: Evening", File.ReadAllText(dir + "News1.html"));
     }
 
     private static Framework.UI.Video.Network.Output.Output NewOutput()

@@ -196,6 +196,10 @@ namespace RemoteStream
             // are created.
             m_Controllers.Launcher.TriggerConfigured();
             InitExternalSourceControllers();
+            // With the network video recorder, each input records through its own, fed by the
+            // input's network output.
+            if (UsingNDIRecorder)
+                m_NDIRecorderList = m_NetworkOutputConfiguration.Outputs.Take(m_no_inputs).Select((output, i) => new NDIRecorder(i, output)).ToList();
 
             m_IsoProductType = IsoProductType.Unexpired;
 

@@ -13,6 +13,39 @@ namespace Components.UI.RemoteCapture
     /// </summary>
     public class PreviewWindow : UserControl
     {
+        static PreviewWindow()
+        {
+            // Runs before the handlers a window's XAML gives the preview's Loaded event.
+            EventManager.RegisterClassHandler(typeof(PreviewWindow), LoadedEvent, new RoutedEventHandler(OnPreviewLoaded));
+        }
+
+        /// <summary>
+        /// A preview coming up for the first time takes an engine display window of its own from
+        /// the app's display settings (a scopes control also takes the engine's scopes).
+        /// </summary>
+        private static void OnPreviewLoaded(object sender, RoutedEventArgs e)
+        {
+            PreviewWindow preview = (PreviewWindow)sender;
+            DisplaySettings settings = (Application.Current as RemoteCaptureApp)?.SwitcherDisplaySettings;
+            if (preview.VideoSource != null || settings == null)
+            {
+                return;
+            }
+
+            using (var change_block = new RootViewModel.ChangeBlock(settings))
+            {
+                do
+                {
+                    preview.VideoSource = settings.AddDefaultItemToList("Windows") as VideoSource;
+                } while (!settings.Owner.ChangedAndSync(change_block));
+            }
+
+            if (preview is WaveformVectorscopeControl scopes)
+            {
+                scopes.Scopes = settings.Scopes;
+            }
+        }
+
         public VideoSource VideoSource { get; set; }
 
         public VideoSource PIPVideoSource { get; set; }

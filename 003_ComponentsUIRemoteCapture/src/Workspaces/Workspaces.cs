@@ -24,11 +24,14 @@ namespace Components.UI.RemoteCapture.Workspaces
     {
         public InputWorkspace_FullScreen(IContainer container) : base(container) { }
 
-        public int InputPreviewTag { get; private set; }
+        /// <summary>
+        /// The input as text, as a preview's Tag names it.
+        /// </summary>
+        public string InputPreviewTag { get; private set; }
 
         public void SetInputPreviewTag(int input)
         {
-            InputPreviewTag = input;
+            InputPreviewTag = input.ToString();
         }
     }
 
