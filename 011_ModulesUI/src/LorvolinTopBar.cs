@@ -231,10 +231,9 @@ namespace Modules.UI
 			if (!ShortcutManager.IsInitialized)
 				ShortcutManager.Initialize();
 
-			ControlsHelper.FindAllCntrlsOfTypeTAndDoAction<TcMenuItem>(TriCaster_Menu, item =>
-			{
+			// The check items sit in the menu's submenus, which are not in the visual tree.
+			foreach (TcMenuItem item in TriCaster_Menu.Items.OfType<MenuItem>().SelectMany(menu => menu.Items.OfType<TcMenuItem>()))
 				item.MenuController = this.MenuController;
-			});
 
 			SessionHandler sessionHandler = SessionHandler.GetSessionHandler();
 
