@@ -1,12 +1,11 @@
 using System;
-using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using Components.UI.AudioMixer;
 using Components.UI.Record;
 using Components.UI.RemoteStreaming;
 using Components.UI.Styles;
-using Framework.UI.UnifiedDisplayManager;
 
 namespace Modules.UI
 {
@@ -46,89 +45,32 @@ namespace Modules.UI
 	}
 
 	/// <summary>
-	/// The top bar of every branding but "lorvolin": the menu (workspaces, options), record and
-	/// streaming buttons.
+	/// The top bar of every branding but "lorvolin": that bar with its REC button, which records
+	/// through the record panel shown beside it (right click), and the tally watermark option.
 	/// </summary>
-	public class ZennoniaTopBar : TopBar
+	public class ZennoniaTopBar : LorvolinTopBar
 	{
-		public static readonly DependencyProperty BoostNonNativeClipsDbProperty =
-			DependencyProperty.Register("BoostNonNativeClipsDb", typeof(double), typeof(ZennoniaTopBar), new PropertyMetadata(0d));
-
-		private readonly TcMenuController _menuController = new TcMenuController();
 		private readonly RecordConfiguration _recordConfig = new RecordConfiguration();
-		private readonly MenuItem _workspacesMenu = new MenuItem { Header = "Workspaces" };
 		private readonly OnyxToggleButton _recordButton = new OnyxToggleButton { Content = "REC" };
-		private readonly StreamingButton _streamingButton = new StreamingButton();
-		private ProcessAutoPlay _procAutoPlay;
 
 		public ZennoniaTopBar()
 		{
 			TallyWatermarkSwitching = new TcMenuItem { Header = "Tally Watermark Switching", IsCheckable = true, Option = MenuOption.TallyWatermarkSwitching, Visibility = Visibility.Collapsed };
-			TallyWatermarkSwitching.MenuController = _menuController;
+			Options_Menu.Items.Add(TallyWatermarkSwitching);
+			TallyWatermarkSwitching.MenuController = MenuController;
 
-			var options = new MenuItem { Header = "Options" };
-			options.Items.Add(TallyWatermarkSwitching);
-			var menu = new Menu();
-			menu.Items.Add(_workspacesMenu);
-			menu.Items.Add(options);
-
-			var bar = new DockPanel { LastChildFill = false };
-			DockPanel.SetDock(menu, Dock.Left);
-			DockPanel.SetDock(_streamingButton, Dock.Right);
-			DockPanel.SetDock(_recordButton, Dock.Right);
-			bar.Children.Add(menu);
-			bar.Children.Add(_streamingButton);
-			bar.Children.Add(_recordButton);
-			Content = bar;
+			var recordPopup = new Popup { Child = _recordConfig, PlacementTarget = _recordButton, StaysOpen = false };
+			_recordButton.Click += (s, e) => _recordConfig.ToggleRecord();
+			_recordButton.MouseRightButtonUp += (s, e) => recordPopup.IsOpen = true;
+			_recordConfig.IsRecordingChanged += (s, e) => _recordButton.IsChecked = _recordConfig.IsRecording;
+			Buttons_Panel.Children.Insert(0, _recordButton);
+			Buttons_Panel.Children.Add(recordPopup);
 		}
 
 		/// <summary>Shown only where the Skype sources feature is on.</summary>
 		public TcMenuItem TallyWatermarkSwitching { get; private set; }
 
-		public override TcMenuController MenuController => _menuController;
 		public override RecordConfiguration RecordConfig => _recordConfig;
-		public override MenuItem WorkspacesMenu => _workspacesMenu;
 		public override OnyxToggleButton RecordButton => _recordButton;
-		public override StreamingButton StreamingButton => _streamingButton;
-
-		public override double BoostNonNativeClipsDb
-		{
-			get { return (double)GetValue(BoostNonNativeClipsDbProperty); }
-			set { SetValue(BoostNonNativeClipsDbProperty, value); }
-		}
-
-		public override ProcessAutoPlay ProcAutoPlay
-		{
-			get { return _procAutoPlay; }
-			set
-			{
-				_procAutoPlay = value;
-				_procAutoPlay.IsOptionEnableAutoplayOutOnMEsDisabled = !GetOption(MenuOption.EnableMeAutoplayOut);
-				_procAutoPlay.ExtendPlay = GetOption(MenuOption.ExtendPlay);
-			}
-		}
-
-		public override SwitcherEventsServer SwitEventServer { get; set; }
-
-		public override IAudioMixer Audiomixer { get; set; }
-
-		public override void AddValueChangedToBoostNonNative(object sender, EventHandler handler)
-		{
-			DependencyPropertyDescriptor.FromProperty(BoostNonNativeClipsDbProperty, typeof(ZennoniaTopBar)).AddValueChanged(sender, handler);
-		}
-
-		/// <summary>Keeps the mouse on the primary display while on.</summary>
-		public override void ClipToPrimary(bool turnOn)
-		{
-			Application.Current.Properties["clip_to_primary"] = turnOn;
-			if (turnOn && !DisplayManager.PrimaryDisplay.IsAttached)
-				DisplayManager.UpdateDisplays();
-			System.Windows.Forms.Cursor.Clip = turnOn ? DisplayManager.PrimaryDisplay.CurrentDisplayMode.Bounds : default(System.Drawing.Rectangle);
-		}
-
-		public override bool GetOption(MenuOption option)
-		{
-			return MenuController.GetOption(option);
-		}
 	}
 }
