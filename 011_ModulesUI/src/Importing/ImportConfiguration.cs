@@ -379,9 +379,10 @@ namespace Modules.UI.Importing
 			lock (ImportSyncContext)
 			{
 				_IsLoadingCompleted = false;
+				items.ForEach(_ImportItemCollection.Add);
 			}
 
-			ImportStateChanged(null, EventArgs.Empty);
+			StateChangeAction();
 
 			Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
 

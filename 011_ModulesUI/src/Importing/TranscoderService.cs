@@ -1,14 +1,17 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
+using Framework.UI;
 using Modules.UI.Importing.ViewModels;
 
 namespace Modules.UI.Importing
 {
 	/// <summary>
 	/// The transcoding service other parts reach through ServiceResolver: each request becomes an
-	/// item of the import list, which transcodes (or copies) it.
+	/// item of the import list, which transcodes (or copies) it; StartTranscoding waits for it.
 	/// </summary>
 	public class TranscoderService : ITranscodingService
 	{
@@ -31,7 +34,22 @@ namespace Modules.UI.Importing
 			result = item;
 			lock (m_started)
 				m_started.Add(item);
-			ImportConfiguration.AddItems(new[] { item }, false);
+			// AddItems hands what it reads to the calling thread's dispatcher: the UI's.
+			NetUtilities.InvokeIfNecessary(() => ImportConfiguration.AddItems(new[] { item }, false));
+			var import = new ImportConfiguration();
+			if (import.IsFastProcessing)
+				import.BeginFastProcessing();
+			else
+				import.BeginProcessing();
+			// Till the item's outcome; an item taken off the list before it started has none.
+			while (item.State == ImportProcessingState.Processing || (item.State == ImportProcessingState.Waiting && import.ImportItemCollection.Contains(item)))
+				Thread.Sleep(100);
+			if (item.State != ImportProcessingState.Complete)
+				return false;
+			// The import names its own file in the import folder; it goes where it was asked.
+			File.Delete(destination);
+			File.Move(item.ImportLocation, destination);
+			item.ImportLocation = destination;
 			return true;
 		}
 
