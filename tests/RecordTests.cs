@@ -1,6 +1,10 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading.Tasks;
+using Components.UI.Config;
+using Components.UI.Record;
 using Components.UI.Record.Drives;
 using Components.UI.Record.Transcoding;
 using Xunit;
@@ -32,5 +36,33 @@ public class RecordTests
 
         Assert.Equal(TranscodingState.Processing, operation.State);
         Assert.True(operation.CancelAsync().Wait(TimeSpan.FromSeconds(10)));
+    }
+
+    [Fact]
+    public void StillGrabNamesAreNumberedAndDropSlashes()
+    {
+        // The grab folder defaults beside the open session, which the program opens first.
+        var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+        if (SessionHandler.GetSessionHandler().GetDirectory() == null)
+            SessionHandler.GetSessionHandler().InitSessionHandler(dir, true);
+        // Its constructor needs the WPF application: the fields it sets are set here.
+        var grab = FormatterServices.GetUninitializedObject(typeof(GrabConfigurationData));
+        var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+        typeof(GrabConfigurationData).GetField("SyncObject", flags).SetValue(grab, new object());
+        typeof(GrabConfigurationData).GetField("_increment", flags).SetValue(grab, 1);
+        var next = typeof(GrabConfigurationData).GetMethod("FindNextFilename", flags);
+
+        Assert.Equal(Path.Combine(dir, "Show (Cam1) (1)"), next.Invoke(grab, new object[] { dir, "Show (Cam/1)" }));
+        File.WriteAllText(Path.Combine(dir, "Show (Cam1) (1).jpg"), "");
+        Assert.Equal(Path.Combine(dir, "Show (Cam1) (2)"), next.Invoke(grab, new object[] { dir, "Show (Cam1)" }));
+    }
+
+    [Fact]
+    public void DriveCheckPassesAFreeDriveAndRefusesAnEmptyEntry()
+    {
+        string root = Path.GetPathRoot(Path.GetTempPath()), drive;
+        Assert.Equal(DriveRestriction.Ok, DriveManager.Singleton.GetDrviesRestriction(new[] { root }, out drive));
+        Assert.Equal(DriveRestriction.NotReady, DriveManager.Singleton.GetDrviesRestriction(new[] { root, "" }, out drive));
+        Assert.Equal("", drive);
     }
 }
