@@ -60,9 +60,10 @@ namespace Modules.UI
 			TallyWatermarkSwitching.MenuController = MenuController;
 
 			var recordPopup = new Popup { Child = _recordConfig, PlacementTarget = _recordButton, StaysOpen = false };
-			_recordButton.Click += (s, e) => _recordConfig.ToggleRecord();
+			EventHandler showRecording = (s, e) => _recordButton.IsChecked = _recordConfig.IsRecording;
+			_recordButton.Click += (s, e) => { _recordConfig.ToggleRecord(); showRecording(s, e); };
 			_recordButton.MouseRightButtonUp += (s, e) => recordPopup.IsOpen = true;
-			_recordConfig.IsRecordingChanged += (s, e) => _recordButton.IsChecked = _recordConfig.IsRecording;
+			_recordConfig.IsRecordingChanged += showRecording;
 			Buttons_Panel.Children.Insert(0, _recordButton);
 			Buttons_Panel.Children.Add(recordPopup);
 		}
