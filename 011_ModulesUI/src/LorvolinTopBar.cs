@@ -241,6 +241,7 @@ namespace Modules.UI
 			Session_Tag.Text = sessionHandler.GetSessionTag();
 
 			Grab_Button.Click += this.OnGrabButtonClicked;
+			Grab_Button.MouseRightButtonUp += (s, e) => Grab_Config_popup.IsOpen = true;
 			Grab_Config_popup.Opened += AsiaPopupFix.PopupOpened;
 			theTcConfigPanel.TcConfigUpdate += TcC_MiscEvents;
 			this.Loaded += this.OnLoaded;
