@@ -231,10 +231,9 @@ namespace Modules.UI
 			if (!ShortcutManager.IsInitialized)
 				ShortcutManager.Initialize();
 
-			ControlsHelper.FindAllCntrlsOfTypeTAndDoAction<TcMenuItem>(TriCaster_Menu, item =>
-			{
+			// The check items sit in the menu's submenus, which are not in the visual tree.
+			foreach (TcMenuItem item in TriCaster_Menu.Items.OfType<MenuItem>().SelectMany(menu => menu.Items.OfType<TcMenuItem>()))
 				item.MenuController = this.MenuController;
-			});
 
 			SessionHandler sessionHandler = SessionHandler.GetSessionHandler();
 
@@ -242,6 +241,7 @@ namespace Modules.UI
 			Session_Tag.Text = sessionHandler.GetSessionTag();
 
 			Grab_Button.Click += this.OnGrabButtonClicked;
+			Grab_Button.MouseRightButtonUp += (s, e) => Grab_Config_popup.IsOpen = true;
 			Grab_Config_popup.Opened += AsiaPopupFix.PopupOpened;
 			theTcConfigPanel.TcConfigUpdate += TcC_MiscEvents;
 			this.Loaded += this.OnLoaded;
