@@ -1,7 +1,7 @@
 // Stand-in for FrameWork.Versions.CLR.Access, the product settings store of the engine. Settings are
 // read from an XML file: the path in the environment variable FRAMEWORK_SETTINGS, else settings.xml
-// beside the program. A key is a path below the root element ("/product/name"); an absent key or
-// file reads as "".
+// beside the program. A key is a path below the root element ("/product/name", or "av_test" without
+// the leading "/"); an absent key or file reads as "".
 using System;
 using System.IO;
 using System.Xml.Linq;
@@ -24,7 +24,7 @@ namespace FrameWork.Versions.CLR
 
         public static string Setting(string key)
         {
-            XElement element = ms_root.Value.XPathSelectElement("." + key);
+            XElement element = ms_root.Value.XPathSelectElement("./" + key.TrimStart('/'));
             return element == null ? "" : element.Value;
         }
 
