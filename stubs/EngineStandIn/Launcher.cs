@@ -1,5 +1,5 @@
-// Stand-in for the engine launcher's state record: writes "Launcher.configuration" (video and audio
-// format, tagged folders) from launcher.xml into the state record store, creating the folders.
+// Stand-in for the engine launcher's state record: writes "Launcher.configuration" (session name and
+// tag, video and audio format, tagged folders) from launcher.xml into the state record store, creating the folders.
 using System;
 using System.IO;
 using System.Xml.Linq;
@@ -17,6 +17,7 @@ namespace EngineStandIn
             string folder = Path.GetDirectoryName(Path.GetFullPath(path));
             XElement video = launcher.Element("video");
             XElement audio = launcher.Element("audio");
+            XElement session = launcher.Element("session");
 
             using (var record = new StateData<configuration.Builder>("Launcher.configuration", configuration.CreateBuilder()))
             {
@@ -24,6 +25,7 @@ namespace EngineStandIn
                 {
                     configuration.Builder data = record.GetData();
                     data.Clear();
+                    data.SetSessionName((string)session.Attribute("name")).SetSessionTag((string)session.Attribute("tag"));
                     data.SetVideoSettings(video_settings_type.CreateBuilder()
                         .SetXres((int)video.Attribute("xres"))
                         .SetYres((int)video.Attribute("yres"))
