@@ -1,6 +1,9 @@
 // Stand-in for the video engine's launcher. It sends the start-up "config" XML (config.xml beside the
 // program, or the file named as the first argument) to the UI's "UI:command" endpoint, retrying once a
-// second until the UI takes it, then waits on "Application.Launcher" for the UI's <exit/>.
+// second until the UI takes it, then waits on "Application.Launcher" for the UI's <exit/> (a forced exit),
+// or for the UI to set the named event "ZennoNia_Hide_Launcher" (its normal exit), which it answers with
+// <exit/> on "UI:command" as the launcher does. The named event is the system's (shared by processes on
+// Windows; under Mono within this process only). Meanwhile the replay players answer (ReplayPlayers.cs).
 using System;
 using System.IO;
 using System.Threading;
@@ -29,7 +32,9 @@ namespace EngineStandIn
             Launcher.WriteConfiguration(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "launcher.xml"));
 
             var launcher = new ExitListener();
+            using (var hide = new EventWaitHandle(false, EventResetMode.ManualReset, "ZennoNia_Hide_Launcher"))
             using (new Server("Application.Launcher", launcher))
+            using (new ReplayPlayers())
             {
                 Console.WriteLine("Sending {0} to UI:command ...", path);
                 using (var xml = new Xml(config))
@@ -38,7 +43,12 @@ namespace EngineStandIn
                         Thread.Sleep(1000);
                 }
                 Console.WriteLine("The UI took the config; waiting for its exit.");
-                launcher.Exit.WaitOne();
+                if (WaitHandle.WaitAny(new WaitHandle[] { launcher.Exit, hide }) == 1)
+                {
+                    Console.WriteLine("The UI is closing; sending it <exit/>.");
+                    using (var exit = new Xml("<exit/>"))
+                        exit.Send("UI:command");
+                }
             }
             return 0;
         }
