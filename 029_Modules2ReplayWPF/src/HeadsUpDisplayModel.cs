@@ -36,6 +36,22 @@ namespace Modules2.Replay.WPF
             Updated("PlaybackSpeed");
         }
 
+        /// <summary>
+        /// Takes what the output's player reports. Raised as one "PlaybackState" change (the one name
+        /// the controller reads) and one UpdatedEvent, which the views and the timecode server read.
+        /// </summary>
+        public void Update(string label, double item_timecode, double frame_rate, double project_time, double project_end, double speed)
+        {
+            CurrentItemLabel = label;
+            CurrentItemTimecode = item_timecode;
+            CurrentItemFrameRate = frame_rate;
+            ProjectTime = project_time;
+            ProjectEnd = project_end;
+            PlaybackSpeed = speed;
+            PlaybackState = speed == 0 ? PBStateEnum.eStop : PBStateEnum.ePlay;
+            Updated("PlaybackState");
+        }
+
         /// <summary>Trades all shown values with other, when two outputs trade players.</summary>
         public void SwapData(HeadsUpDisplayModel other)
         {

@@ -941,6 +941,13 @@ namespace Modules2.Replay.WPF
                 // ahead of normal pending work.
                 Application.Current.Dispatcher.BeginInvokeShutdown(DispatcherPriority.Send);
             }
+            else if (xml.Name == "status")
+            {
+                // Each output's player status goes to the controller now serving that output.
+                PlaybackController playa = Playa((int)xml.Attribute("output"));
+                if (playa != null)
+                    playa.ProcessStatus(xml);
+            }
             else if (xml.Name == "refresh")
             {
                 m_app.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal,

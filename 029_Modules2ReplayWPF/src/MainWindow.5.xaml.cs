@@ -140,6 +140,7 @@ namespace Modules2.Replay.WPF
                 for (int c = 0; c < m_num_camera_columns; c++)
                     clips.Columns.Add(TextColumn(string.Format(CultureInfo.InvariantCulture, "Cam {0}", c + 1), string.Format(CultureInfo.InvariantCulture, "Aliases[{0}]", c)));
                 clips.ItemsSource = m_main_model.Output(i).Clips;
+                AttachClipDrag(clips);
                 m_clip_spreadsheets[i] = clips;
                 m_clip_grid_selections[i].m_empty = true;
                 ClipsTabs.Items.Add(new TabItem { Header = OutputName(i), Content = clips });
@@ -154,6 +155,42 @@ namespace Modules2.Replay.WPF
                 PlaylistTabs.Items.Add(new TabItem { Content = playlist });
             }
             ClipsTabs.SelectedIndex = PlaylistTabs.SelectedIndex = m_main_model.ActiveOutput;
+        }
+
+        /// <summary>
+        /// Dragging a clip's In, Out or Duration cell sideways moves that value a frame per pixel
+        /// (AdjustClipValue; the negative percentage marks a drag by frames, not to a position).
+        /// </summary>
+        private void AttachClipDrag(ReplayDataGrid grid)
+        {
+            Clip clip = null;
+            int column = -1;
+            double last_x = 0;
+            grid.PreviewMouseLeftButtonDown += (s, e) =>
+            {
+                DataGridCell cell = WpfUtilities.FindVisualParent<DataGridCell>(e.OriginalSource as DependencyObject);
+                column = cell != null ? cell.Column.DisplayIndex : -1;
+                clip = column >= 1 && column <= 3 ? cell.DataContext as Clip : null;
+                last_x = e.GetPosition(grid).X;
+            };
+            grid.PreviewMouseMove += (s, e) =>
+            {
+                if (clip == null || e.LeftButton != System.Windows.Input.MouseButtonState.Pressed)
+                    return;
+                double x = e.GetPosition(grid).X;
+                if (Math.Abs(x - last_x) < 1)
+                    return;
+                if (!grid.IsMouseCaptured)
+                    grid.CaptureMouse();
+                AdjustClipValue(clip, column, x - last_x, Math.Round(x - last_x), -1);
+                last_x = x;
+                e.Handled = true;
+            };
+            grid.PreviewMouseLeftButtonUp += (s, e) =>
+            {
+                clip = null;
+                grid.ReleaseMouseCapture();
+            };
         }
 
         private static ReplayDataGrid NewGrid()

@@ -131,6 +131,41 @@ namespace Modules2.Replay.WPF
             Send(new XElement("loop", new XAttribute("value", loop)));
         }
 
+        /// <summary>
+        /// Takes the player's status for this output (MainController hands it over): the project's
+        /// item it shows (its index; that playlist item is marked on this output, the others not) and
+        /// where it is, which the heads-up display shows. The player's message and attribute names
+        /// here and in the commands above are guessed: &lt;status output="N" item="i" item_time="s"
+        /// project_time="s" project_end="s" speed="x"/&gt;, times in seconds.
+        /// </summary>
+        public void ProcessStatus(XElement status)
+        {
+            OutputModel output = OutputModel;
+            int index = (int)status.Attribute("item");
+            string label = string.Empty;
+            double frame_rate = HUD.CurrentItemFrameRate;
+            if (output.ActiveMode == OutputModel.Mode.ePlaylist && output.Playlist != null)
+            {
+                for (int i = 0; i < output.Playlist.Count; i++)
+                {
+                    PlayListItem item = output.Playlist[i];
+                    item.SetOnOutput(OutputNum, i == index);
+                    if (i == index)
+                    {
+                        label = item.ID + ":" + item.Alias;
+                        frame_rate = item.FrameRate;
+                    }
+                }
+            }
+            else if (output.ActiveMode == OutputModel.Mode.eDelayed && output.DelayedModeClip != null)
+            {
+                label = string.Format(CultureInfo.InvariantCulture, "{0}-{1}", output.DelayedModeClip.ID, output.LiveCamera + 1);
+                frame_rate = output.DelayedModeClip.FrameRate;
+            }
+            HUD.Update(label, (double)status.Attribute("item_time"), frame_rate, (double)status.Attribute("project_time"),
+                (double)status.Attribute("project_end"), (double)status.Attribute("speed"));
+        }
+
         public static void Ganged_PlaySpeed(PlaybackController[] playas, int num, int den, string master_name)
         {
             foreach (PlaybackController playa in Ganged(playas))
