@@ -70,8 +70,9 @@ namespace EngineStandIn
                             XElement project = command.Element("project");
                             player.Items = project.Elements("item").ToList();
                             player.Loop = (bool)project.Attribute("loop");
-                            if (player.Item >= player.Items.Count)
-                                Seek(player, 0);
+                            // The play head stays where it is if that is still within its item.
+                            if (player.Item >= player.Items.Count || player.Time < In(player.Items[player.Item]) || player.Time > Out(player.Items[player.Item]))
+                                Seek(player, player.Item < player.Items.Count ? player.Item : 0);
                             break;
                         case "seek":
                             Seek(player, (int)command.Attribute("item"));
