@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using Components.UI.Macros.Input;
+using Components.UI.Switcher;
+using FrameWork.Communication3.CLR;
+using Xunit;
+
+// The program's start and exit with the engine stand-in (stubs/EngineStandIn) and the settings store.
+public class EngineStandInTests
+{
+    internal class Inbox : CommunicationsServerInterface
+    {
+        public readonly BlockingCollection<XElement> Got = new BlockingCollection<XElement>();
+        public override void ProcessXml(Xml p_msg) { Got.Add(XElement.Parse(p_msg.GetDataString())); }
+
+        public XElement Next()
+        {
+            XElement xml;
+            return Got.TryTake(out xml, 10000) ? xml : null;
+        }
+
+        public bool Seen(string name)
+        {
+            for (XElement xml = Next(); xml != null; xml = Next())
+                if (xml.Name == name) return true;
+            return false;
+        }
+    }
+
+    [Fact]
+    public void KeyMapLoadsWithASettingsKeyWithoutItsSlash()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "keys_" + Guid.NewGuid().ToString("N") + ".xml");
+        File.WriteAllText(path, "<keyboard><keyboard_mapping shortcut=\"play\" key=\"Space\" modifiers=\"ctrl\" />" +
+            "<keyboard_mapping shortcut=\"test\" key=\"T\" av_test_only=\"true\" /></keyboard>");
+
+        KeyboardConfiguration keys = KeyboardConfiguration.Load(path);
+
+        // "av_test" (no "/") is read as "/av_test": absent, so the test-only mapping is left out.
+        Assert.Equal("play", Assert.Single(keys).Shortcut);
+        Assert.Equal("", FrameWork.Versions.CLR.Access.Setting("/av_test"));
+        File.Delete(path);
+    }
+
+    [Fact]
+    public void StandInConfigBuildsTheSwitcherInputsWithThePreviewAndTheirMixerAudio()
+    {
+        XElement config = XElement.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config.xml"));
+
+        InputConfiguration.SetupInputConfig(config.Element("input_config"), config.Element("audiomixer_config"));
+
+        Assert.Equal("previews", SwitcherInputs.GetSimulatedInputs().Last(input => input.InternalName == "preview").Type);
+        Assert.Equal(0, Assert.Single(SwitcherInputs.GetPhysicalInputs().Last(input => input.InternalName == "input1").ListOfAudioInputs).index);
+    }
+
+    [Fact]
+    public void TheUIsNormalExitIsAnsweredWithExitAndEndsTheStandIn()
+    {
+        var ui = new Inbox();
+        using (new Server("UI:command", ui))
+        {
+            MethodInfo main = Assembly.Load("EngineStandIn").EntryPoint;
+            Task<object> standIn = Task.Run(() => main.Invoke(null, new object[] { new string[0] }));
+            Assert.True(ui.Seen("config"));
+
+            // What the main window's clean-up for exit does (011 TCHDLive.3.xaml.cs).
+            using (var hide = new EventWaitHandle(false, EventResetMode.ManualReset, "ZennoNia_Hide_Launcher"))
+                hide.Set();
+
+            Assert.True(ui.Seen("exit"));
+            Assert.True(standIn.Wait(10000));
+            Assert.Equal(0, standIn.Result);
+        }
+    }
+}
