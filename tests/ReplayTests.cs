@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Xml.Linq;
 using FrameWork.Communication3.CLR;
 using Components.UI.VideoControls.Entities;
@@ -178,5 +179,56 @@ public class ReplayTests
         Assert.True(ops.PopUndo().IsPlaylist);
         Assert.Equal(0, ops.PopUndo().Insert);
         Assert.Null(ops.PopUndo());
+    }
+
+    private static MainModel PlaylistOnOutput1()
+    {
+        var model = new MainModel(4, 2);
+        model.Output(1).Playlist = new PlaylistModel(1, "show")
+        {
+            new PlayListItem(2, 0, 25.0, "2-1", "goal", 0, 60, 10, 20), new PlayListItem("b.mov", 25.0, "*3-1", "crowd", 0, 30, 5, 15)
+        };
+        model.Output(1).ActiveMode = OutputModel.Mode.ePlaylist;
+        return model;
+    }
+
+    [Fact]
+    public void PlaylistGoesToItsPlayerAsALoadThenPlayAndLoop()
+    {
+        var player = new EngineStandInTests.Inbox();
+        using (new Server("test_playa|1:command", player))
+        {
+            var playa = new PlaybackController(1, "test_playa", PlaylistOnOutput1());
+            playa.Play(true); // nothing goes out before the program has started
+            playa.AppInitialized();
+            playa.Play(true);
+            playa.SetLoop(true);
+
+            XElement load = player.Next(), speed = player.Next(), loop = player.Next();
+            Assert.Equal("<load output=\"1\"><project loop=\"false\"><item in=\"10\" out=\"20\" track_no=\"2\" angle=\"0\" />" +
+                "<item in=\"5\" out=\"15\" path=\"b.mov\" /></project></load>", load.ToString(SaveOptions.DisableFormatting));
+            Assert.Equal(("play_speed", "1", "1"), (speed.Name.LocalName, (string)speed.Attribute("num"), (string)speed.Attribute("den")));
+            Assert.Equal(("loop", "true"), (loop.Name.LocalName, (string)loop.Attribute("value")));
+        }
+    }
+
+    [Fact]
+    public void PlayerStatusMarksItsItemOnOutputAndMovesTheHeadsUpTimecode()
+    {
+        MainModel model = PlaylistOnOutput1();
+        var playa = new PlaybackController(1, "test_playa", model);
+        HeadsUpDisplayModel hud = model.Output(1).HUD;
+        int updates = 0;
+        hud.UpdatedEvent += (s, e) => updates++;
+
+        playa.ProcessStatus(XElement.Parse("<status output=\"1\" item=\"1\" item_time=\"7.5\" project_time=\"12.5\" project_end=\"20\" speed=\"1\"/>"));
+        Assert.Equal(new[] { false, true }, model.Output(1).Playlist.Select(item => item.IsOnOutput(1)));
+        Assert.False(model.Output(1).Playlist[1].IsOnOutput(0));
+        Assert.Equal((7.5, "*3-1:crowd", HeadsUpDisplayModel.PBStateEnum.ePlay, 1), (hud.CurrentItemTimecode, hud.CurrentItemLabel, hud.PlaybackState, updates));
+        Assert.False(playa.IsStoppedAtProjectEnd());
+
+        playa.ProcessStatus(XElement.Parse("<status output=\"1\" item=\"1\" item_time=\"15\" project_time=\"20\" project_end=\"20\" speed=\"0\"/>"));
+        Assert.Equal(15, hud.CurrentItemTimecode);
+        Assert.True(playa.IsStoppedAtProjectEnd());
     }
 }
