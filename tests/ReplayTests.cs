@@ -221,13 +221,13 @@ public class ReplayTests
         int updates = 0;
         hud.UpdatedEvent += (s, e) => updates++;
 
-        playa.ProcessStatus(XElement.Parse("<status output=\"1\" item=\"1\" item_time=\"7.5\" project_time=\"12.5\" project_end=\"20\" speed=\"1\"/>"));
+        playa.ProcessStatus(XElement.Parse("<status player=\"1\" item=\"1\" item_time=\"7.5\" project_time=\"12.5\" project_end=\"20\" speed=\"1\"/>"));
         Assert.Equal(new[] { false, true }, model.Output(1).Playlist.Select(item => item.IsOnOutput(1)));
         Assert.False(model.Output(1).Playlist[1].IsOnOutput(0));
         Assert.Equal((7.5, "*3-1:crowd", HeadsUpDisplayModel.PBStateEnum.ePlay, 1), (hud.CurrentItemTimecode, hud.CurrentItemLabel, hud.PlaybackState, updates));
         Assert.False(playa.IsStoppedAtProjectEnd());
 
-        playa.ProcessStatus(XElement.Parse("<status output=\"1\" item=\"1\" item_time=\"15\" project_time=\"20\" project_end=\"20\" speed=\"0\"/>"));
+        playa.ProcessStatus(XElement.Parse("<status player=\"1\" item=\"1\" item_time=\"15\" project_time=\"20\" project_end=\"20\" speed=\"0\"/>"));
         Assert.Equal(15, hud.CurrentItemTimecode);
         Assert.True(playa.IsStoppedAtProjectEnd());
     }

@@ -943,8 +943,9 @@ namespace Modules2.Replay.WPF
             }
             else if (xml.Name == "status")
             {
-                // Each output's player status goes to the controller now serving that output.
-                PlaybackController playa = Playa((int)xml.Attribute("output"));
+                // Each player's status goes to its controller, which shows it on the output it serves
+                // now (outputs trade controllers on a take).
+                PlaybackController playa = Array.Find(m_playas, p => p.ID == (int)xml.Attribute("player"));
                 if (playa != null)
                     playa.ProcessStatus(xml);
             }

@@ -132,10 +132,10 @@ namespace Modules2.Replay.WPF
         }
 
         /// <summary>
-        /// Takes the player's status for this output (MainController hands it over): the project's
+        /// Takes the player's status for the output it serves (MainController hands it over): the project's
         /// item it shows (its index; that playlist item is marked on this output, the others not) and
         /// where it is, which the heads-up display shows. The player's message and attribute names
-        /// here and in the commands above are guessed: &lt;status output="N" item="i" item_time="s"
+        /// here and in the commands above are guessed: &lt;status player="ID" item="i" item_time="s"
         /// project_time="s" project_end="s" speed="x"/&gt;, times in seconds.
         /// </summary>
         public void ProcessStatus(XElement status)

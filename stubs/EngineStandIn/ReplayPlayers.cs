@@ -1,9 +1,10 @@
 // Stand-in for the engine's replay players (the players 029 Modules2.Replay.WPF drives): one endpoint a
 // player, "replay_player|N:command" (load, seek, play_speed, loop), and the ganged endpoint "replay_player"
-// (play_speed, jog, skip for the outputs named). Each player plays the items it was told to load, from in
-// to out, one after another (looping if told to), and reports each output's status to "UI:command" ten
-// times a second while it plays and once after each command: <status output="N" item="i" item_time="s"
-// project_time="s" project_end="s" speed="x"/> (item_time is the position within the item's source).
+// (play_speed, jog, skip for the outputs named). Player N serves output N until it is loaded for another. Each player plays the items it was told to load, from in
+// to out, one after another (looping if told to), and reports its status (that of the output it serves) to
+// "UI:command" ten times a second while it plays and once after each command: <status player="N" item="i"
+// item_time="s" project_time="s" project_end="s" speed="x"/> (item_time is the position within the item's
+// source).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -22,6 +23,7 @@ namespace EngineStandIn
 
         private sealed class Player
         {
+            public int Id;
             public int Output;
             public List<XElement> Items = new List<XElement>();
             public bool Loop;
@@ -30,15 +32,15 @@ namespace EngineStandIn
             public double Time;
         }
 
-        private readonly Player[] m_players = Enumerable.Range(0, Players).Select(i => new Player { Output = i }).ToArray();
+        private readonly Player[] m_players = Enumerable.Range(0, Players).Select(i => new Player { Id = i, Output = i }).ToArray();
         private readonly List<Server> m_servers = new List<Server>();
         private readonly Timer m_timer;
 
         public ReplayPlayers()
         {
             m_servers.Add(new Server(Name, this));
-            foreach (Player player in m_players)
-                m_servers.Add(new Server(string.Format(CultureInfo.InvariantCulture, "{0}|{1}:command", Name, player.Output), new PlayerServer(this, player)));
+            for (int i = 0; i < Players; i++)
+                m_servers.Add(new Server(string.Format(CultureInfo.InvariantCulture, "{0}|{1}:command", Name, i), new PlayerServer(this, m_players[i])));
             m_timer = new Timer(_ => Tick(0.1), null, 100, 100);
         }
 
@@ -50,12 +52,12 @@ namespace EngineStandIn
             public override void ProcessXml(Xml p_msg) { m_par.Command(XElement.Parse(p_msg.GetDataString()), new[] { m_player }); }
         }
 
-        /// <summary>A ganged command: for the outputs it names.</summary>
+        /// <summary>A ganged command: for the players serving the outputs it names.</summary>
         public override void ProcessXml(Xml p_msg)
         {
             XElement command = XElement.Parse(p_msg.GetDataString());
-            string outputs = (string)command.Attribute("outputs") ?? "";
-            Command(command, outputs.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).Where(i => i < Players).Select(i => m_players[i]));
+            int[] outputs = ((string)command.Attribute("outputs") ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
+            Command(command, m_players.Where(player => outputs.Contains(player.Output)).ToArray());
         }
 
         private void Command(XElement command, IEnumerable<Player> players)
@@ -67,6 +69,8 @@ namespace EngineStandIn
                     switch (command.Name.LocalName)
                     {
                         case "load":
+                            // A player serves the output it was last loaded for (outputs trade players on a take).
+                            player.Output = (int)command.Attribute("output");
                             XElement project = command.Element("project");
                             player.Items = project.Elements("item").ToList();
                             player.Loop = (bool)project.Attribute("loop");
@@ -157,7 +161,7 @@ namespace EngineStandIn
             if (player.Items.Count == 0)
                 return;
             double before = player.Items.Take(player.Item).Sum(item => Out(item) - In(item));
-            XElement status = new XElement("status", new XAttribute("output", player.Output), new XAttribute("item", player.Item),
+            XElement status = new XElement("status", new XAttribute("player", player.Id), new XAttribute("item", player.Item),
                 new XAttribute("item_time", player.Time), new XAttribute("project_time", before + player.Time - In(player.Items[player.Item])),
                 new XAttribute("project_end", player.Items.Sum(item => Out(item) - In(item))), new XAttribute("speed", player.Speed));
             using (var xml = new Xml(status.ToString()))
