@@ -941,6 +941,14 @@ namespace Modules2.Replay.WPF
                 // ahead of normal pending work.
                 Application.Current.Dispatcher.BeginInvokeShutdown(DispatcherPriority.Send);
             }
+            else if (xml.Name == "status")
+            {
+                // Each player's status goes to its controller, which shows it on the output it serves
+                // now (outputs trade controllers on a take).
+                PlaybackController playa = Array.Find(m_playas, p => p.ID == (int)xml.Attribute("player"));
+                if (playa != null)
+                    playa.ProcessStatus(xml);
+            }
             else if (xml.Name == "refresh")
             {
                 m_app.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal,
