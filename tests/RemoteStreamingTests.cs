@@ -2,9 +2,15 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Reflection;
+using System.Collections.Concurrent;
 using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading;
+using System.Xml.Linq;
 using Components.UI.RemoteStreaming;
+using Components.UI.RemoteStreaming.Plugins;
 using Components.UI.RemoteStreaming.ViewModels;
+using FrameWork.Communication3.CLR;
 using Xunit;
 
 public class RemoteStreamingTests
@@ -45,5 +51,86 @@ public class RemoteStreamingTests
         byte[] settings = (byte[])CallPrivate("DecompressSettings", file);
 
         Assert.Equal(text, CallPrivate("ReadSerializedString", new MemoryStream(settings)));
+    }
+
+    static void SetStatic(string name, object value)
+    {
+        var flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
+        var property = typeof(StreamingConfiguration).GetProperty(name, flags);
+        if (property != null) property.SetValue(null, value);
+        else typeof(StreamingConfiguration).GetField(name, flags).SetValue(null, value);
+    }
+
+    // What Initialize sets up before its plugins and channels (its first step needs a WPF Application):
+    // the collections, the Custom plugin, one profile, the settings files in a folder of the test's own.
+    static StreamController NewConfiguration(string dir)
+    {
+        SetStatic("SaveEvent", new AutoResetEvent(true));
+        SetStatic("DefaultFramesizes", new ObservableCollection<Framesize> { new Framesize { FrameWidth = 1280, FrameHeight = 720 } });
+        SetStatic("PluginCollection", new ObservableCollection<Plugin> { new CustomPlugin() });
+        SetStatic("StreamingProfileCollection", new ObservableCollection<StreamingProfile> { new StreamingProfile { DisplayName = "720p" } });
+        SetStatic("ConnectionPresetCollection", new ObservableCollection<StreamConnectionPreset>());
+        SetStatic("StreamControllerCollection", new ObservableCollection<StreamController>());
+        foreach (string file in new[] { "storageLocation", "sessionLocation", "profileLocation", "storagexmlLocation", "storageBackup", "storagexmlBackup" })
+            SetStatic(file, Path.Combine(dir, file));
+        var controller = new StreamController(0);
+        StreamingConfiguration.StreamControllerCollection.Add(controller);
+        return controller;
+    }
+
+    sealed class Encoder : CommunicationsServerInterface
+    {
+        public readonly BlockingCollection<string> Commands = new BlockingCollection<string>();
+        public override void ProcessXml(Xml p_msg) { Commands.Add(p_msg.GetDataString()); }
+    }
+
+    [Fact]
+    public void PresetChosenForMainStartsTheEncoderAndIsSavedAndReloaded()
+    {
+        string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "streaming-" + Guid.NewGuid().ToString("N"))).FullName;
+        StreamController main = NewConfiguration(dir);
+        var preset = StreamConnectionPreset.CreatePreset(StreamingConfiguration.PluginCollection[0]);
+        preset.Name = "Venue";
+        StreamingConfiguration.ConnectionPresetCollection.Add(preset);
+        // The connection panel's boxes: RTMP URL, stream key, password; then the Main box of its row.
+        preset.BroadcastURL = "rtmp://live.example.com/app";
+        preset.Password = "pw";
+        preset.IsSelectedForMain = true;
+        // The STREAM button marks the Main channel's copy of each preset chosen for Main.
+        main.ConnectionPresetCollection.Single(p => p.Identifier == preset.Identifier).IsSelected = true;
+
+        var encoder = new Encoder();
+        using (new Server("streaming|0:command", encoder))
+        {
+            Assert.False(StreamingConfiguration.ToggleStreaming(main, true));
+            preset.StreamID = "key1";
+            Assert.True(StreamingConfiguration.ToggleStreaming(main, true));
+            Assert.True(encoder.Commands.TryTake(out string command, 5000));
+            Assert.Equal(0, encoder.Commands.Count);
+            XElement rtmp = XElement.Parse(command).Descendants("rtmp").Single();
+            Assert.Equal(new[] { "rtmp://live.example.com/app/", "key1", "pw" }, new[] { "url", "stream", "password" }.Select(n => (string)rtmp.Element(n)));
+        }
+        Assert.Equal("rtmp://live.example.com/app tcurl=rtmp://live.example.com/app playpath=key1 pubPasswd=pw app=app",
+            main.GenerateStreamCommandLine(preset).Split(new[] { " sndBuffer" }, StringSplitOptions.None)[0]);
+
+        main.IsArchiveStreamEnabled = true;
+        StreamingConfiguration.Save();
+        StreamController reloaded = NewConfiguration(dir);
+        Assert.True((bool)CallPrivate("LoadConfiguration"));
+
+        StreamConnectionPreset copy = StreamingConfiguration.ConnectionPresetCollection.Single();
+        Assert.Equal(new object[] { "Venue", "rtmp://live.example.com/app", "key1", true, true },
+            new object[] { copy.Name, copy.BroadcastURL, copy.StreamID, copy.IsSelectedForMain, reloaded.IsArchiveStreamEnabled });
+        Assert.True(reloaded.ConnectionPresetCollection.Single(p => p.Identifier == preset.Identifier).IsSelected);
+    }
+
+    [Fact]
+    public void FormatControllerIsMadeForAnNtscSession()
+    {
+        Components.UI.Config.SwitcherProperties.SetProperties(30000, 1001, 1920, 1080, false, 16, 9, 0, false, false, false);
+        VideoFormatController controller = VideoFormatController.CreateController();
+        // The session preset follows the session; the current format starts as Medium (HD).
+        Assert.Equal(new[] { 1920, 1080, 4308, 1280 }, new[] { controller.SessionFormat.XRes, controller.SessionFormat.YRes, controller.SessionFormat.VideoBitrate, controller.CurrentFormat.XRes });
+        Assert.True(controller.MediumFormat.IsSelected);
     }
 }

@@ -7,7 +7,7 @@ namespace Components.UI.Controls
 {
     /// <summary>
     /// A bindable object whose properties keep their values in one dictionary by name;
-    /// setting a value that differs raises PropertyChanged for it.
+    /// setting a value that differs (another object, or an unequal value or string) raises PropertyChanged for it.
     /// </summary>
     public abstract class DynamicBindableObject : INotifyPropertyChanged
     {
@@ -28,7 +28,9 @@ namespace Components.UI.Controls
         protected void SetPropertyValue<T>(string propertyName, T value)
         {
             object old;
-            if (m_DictonaryValues.TryGetValue(propertyName, out old) && Equals(old, value))
+            // Values and strings compare by value, other objects by identity: an object's own
+            // Equals may read members a placeholder has not set yet.
+            if (m_DictonaryValues.TryGetValue(propertyName, out old) && (old is string || old is System.ValueType ? Equals(old, value) : ReferenceEquals(old, value)))
                 return;
             m_DictonaryValues[propertyName] = value;
             NotifyPropertyChanged(propertyName);

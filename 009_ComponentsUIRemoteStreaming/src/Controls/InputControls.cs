@@ -1,6 +1,7 @@
 namespace Components.UI.RemoteStreaming.Controls
 {
     using System.Linq;
+    using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Data;
     using System.Windows.Input;
@@ -36,13 +37,33 @@ namespace Components.UI.RemoteStreaming.Controls
     }
 
     /// <summary>
-    /// A masked input for a password or passphrase.
+    /// A masked input for a password or passphrase; Password (two-way) is the text typed.
     /// </summary>
     public class PasswordTextInputControl : UserControl
     {
+        public static readonly DependencyProperty PasswordProperty = DependencyProperty.Register("Password", typeof(string), typeof(PasswordTextInputControl),
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((PasswordTextInputControl)d).OnPasswordChanged()));
+
+        private readonly PasswordBox box = new PasswordBox();
+
         public PasswordTextInputControl()
         {
-            Content = new PasswordBox();
+            Content = box;
+            box.PasswordChanged += (s, e) => Password = box.Password;
+        }
+
+        public string Password
+        {
+            get { return (string)GetValue(PasswordProperty); }
+            set { SetValue(PasswordProperty, value); }
+        }
+
+        private void OnPasswordChanged()
+        {
+            if (box.Password != (Password ?? string.Empty))
+            {
+                box.Password = Password ?? string.Empty;
+            }
         }
     }
 

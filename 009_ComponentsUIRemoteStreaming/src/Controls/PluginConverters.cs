@@ -25,12 +25,22 @@ namespace Components.UI.RemoteStreaming.Controls
     }
 
     /// <summary>
-    /// True for a plugin loaded from an SDK library, which brings its own settings.
+    /// The panel collapses on True and its fields on False, so every plugin (each kind has its
+    /// fields in the panel) gives neither; only no plugin gives False.
     /// </summary>
-    public sealed class HybridPluginConverter : PluginTestConverter
+    public sealed class HybridPluginConverter : IValueConverter
     {
         public static readonly HybridPluginConverter Instance = new HybridPluginConverter();
-        protected override bool Test(Plugin plugin) { return plugin.IsSDKPlugin; }
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value is Plugin ? null : (object)false;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return Binding.DoNothing;
+        }
     }
 
     /// <summary>
