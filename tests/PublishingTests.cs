@@ -96,4 +96,43 @@ public class PublishingTests
 
         Assert.Equal("-mode|DeleteToken|-user|ann smith|-showbrowser|", File.ReadAllText(seen));
     }
+
+    [Fact]
+    public void TheHelperBesideTheProgramPublishesToAFolderAccountAndFailsAMissingFile()
+    {
+        // A queue item's MediaInfo holds an ImageSource (no PresentationCore under Mono), so the helper
+        // is run here as PublishingServices runs it for an item and a "File Copy" account.
+        string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "publish-" + Guid.NewGuid().ToString("N"))).FullName;
+        string folder = Directory.CreateDirectory(Path.Combine(dir, "share")).FullName, clip = Path.Combine(dir, "clip.mov");
+        File.WriteAllBytes(clip, new byte[200000]);
+        string Publish(string file) => string.Format("-mode \"Publish\" -site \"File Copy\" -user \"\" -file \"{0}\" -title \"t\" -comment \"\" -location \"{1}\"", file, folder);
+        var progress = new ConcurrentQueue<double>();
+        var plugin = new Plugin();
+
+        Assert.True(plugin.Start(PublishingServices.PluginLocation, Publish(clip), progress.Enqueue));
+        Assert.Equal(200000, new FileInfo(Path.Combine(folder, "clip.mov")).Length);
+        Assert.Equal("link:" + new Uri(Path.Combine(folder, "clip.mov")).AbsoluteUri, plugin.Link);
+        Assert.True(SpinWait.SpinUntil(() => progress.Contains(100), 5000));
+
+        Assert.False(plugin.Start(PublishingServices.PluginLocation, Publish(Path.Combine(dir, "gone.mov")), progress.Enqueue));
+        Assert.NotEqual(0u, plugin.ErrCode);
+        Assert.Equal(string.Empty, plugin.Link);
+    }
+
+    [Fact]
+    public void ImportsCreatedBackToBackAreCopiedAndAMissingFileIsLeftFailed()
+    {
+        string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "import-" + Guid.NewGuid().ToString("N"))).FullName;
+        string export = Path.Combine(dir, "export"), gone = Path.Combine(dir, "gone.mov");
+        File.WriteAllText(Path.Combine(dir, "a.mov"), "a");
+        File.WriteAllText(Path.Combine(dir, "b.mov"), "b");
+
+        ImportManager.Create(Path.Combine(dir, "a.mov"), export);
+        ImportManager.Create(Path.Combine(dir, "b.mov"), export);
+        ImportManager.Create(gone, export);
+        ImportItem missing = ImportManager.ImportItems.Single(i => i.FileLocation == gone);
+
+        Assert.True(SpinWait.SpinUntil(() => missing.State == ProcessingState.Failed && !ImportManager.ImportItems.Any(i => i.State == ProcessingState.Configured), 10000));
+        Assert.Equal("ab", File.ReadAllText(Path.Combine(export, "a.mov")) + File.ReadAllText(Path.Combine(export, "b.mov")));
+    }
 }

@@ -110,7 +110,16 @@ namespace Framework.Publishing {
         static void ProcessImports() {
             ImportItem item;
 
-            while ((item = ImportManager.ImportItems.FirstOrDefault(i => i.State == ProcessingState.Configured)) != null) {
+            // Each Configured item is taken under SyncObject, and the thread gives up its place there
+            // once none is left, so an item created while it finishes starts a new thread.
+            while (true) {
+                lock (SyncObject) {
+                    if ((item = ImportManager.ImportItems.FirstOrDefault(i => i.State == ProcessingState.Configured)) == null) {
+                        _Processor = null;
+                        break;
+                    }
+                }
+
                 try {
                     Directory.CreateDirectory(item.ExportLocation);
                     File.Copy(item.FileLocation, Path.Combine(item.ExportLocation, Path.GetFileName(item.FileLocation)), true);
@@ -183,9 +192,9 @@ namespace Framework.Publishing {
         }
 
         static string PublishArguments(Account account, QueueItem item) {
-            return string.Format("-mode \"Publish\" -site \"{0}\" -user \"{1}\" -file \"{2}\" -title \"{3}\" -comment \"{4}\"",
+            return string.Format("-mode \"Publish\" -site \"{0}\" -user \"{1}\" -file \"{2}\" -title \"{3}\" -comment \"{4}\" -location \"{5}\"",
                 Plugin.EscapeArgument(account.SiteName), Plugin.EscapeArgument(account.UserName), Plugin.EscapeArgument(item.MediaInfo.SourceLocation),
-                Plugin.EscapeArgument(item.Title), Plugin.EscapeArgument(item.Comment));
+                Plugin.EscapeArgument(item.Title), Plugin.EscapeArgument(item.Comment), Plugin.EscapeArgument(account.RemoteMediaLocation));
         }
     }
 }
