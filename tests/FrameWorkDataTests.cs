@@ -1,4 +1,7 @@
+using System;
+using System.Linq;
 using FrameWork.Data.PTZ;
+using Google.ProtocolBuffers;
 using FrameWork.Data.Timecode.Input;
 using Xunit;
 using e_timecode_source = FrameWork.Data.Timecode.Input.configuration.Types.e_timecode_source;
@@ -38,6 +41,30 @@ namespace FrontEnd.Tests
 			Assert.False(got.HasSource);
 			Assert.Equal(e_timecode_source.system_time, got.Source);
 			Assert.Equal(5, got.SourceNum);
+		}
+
+		// Every message of the assembly, each field set (messages as their empty default, one
+		// element of each list), comes back equal from its bytes; a cut record is refused.
+		[Fact]
+		public void EveryMessageRoundTripsAndACutOneIsRefused()
+		{
+			var types = typeof(configuration).Assembly.GetTypes().Where(t => typeof(IMessageLite).IsAssignableFrom(t) && t.GetMethod("CreateBuilder", Type.EmptyTypes) != null).ToList();
+			Assert.True(types.Count > 50);
+			foreach (Type t in types)
+			{
+				object builder = t.GetMethod("CreateBuilder", Type.EmptyTypes).Invoke(null, null);
+				foreach (var set in builder.GetType().GetMethods().Where(m => (m.Name.StartsWith("Set") || m.Name.StartsWith("Add")) && m.GetParameters().Length == 1))
+				{
+					Type p = set.GetParameters()[0].ParameterType;
+					object v = p == typeof(bool) ? true : p == typeof(string) ? "x" : p.IsEnum ? Enum.GetValues(p).Cast<object>().Last()
+						: p.IsPrimitive ? Convert.ChangeType(7, p) : p.GetProperty("DefaultInstance")?.GetValue(null);
+					if (v != null) set.Invoke(builder, new[] { v });
+				}
+				var sent = (IMessageLite)builder.GetType().GetMethod("Build").Invoke(builder, null);
+				Assert.Equal(sent, t.GetMethod("ParseFrom", new[] { typeof(byte[]) }).Invoke(null, new object[] { sent.ToByteArray() }));
+			}
+			byte[] bytes = configuration.CreateBuilder().AddInputs(input_type.CreateBuilder().SetSourceNum(300)).Build().ToByteArray();
+			Assert.Throws<InvalidProtocolBufferException>(() => configuration.ParseFrom(bytes.Take(bytes.Length - 1).ToArray()));
 		}
 
 		[Fact]

@@ -65,6 +65,44 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void ChoosingANetSourceAsksTheInputToConnectToIt()
+        {
+            var inbox = new Inbox();
+            string command = "tests:net_input_" + System.Guid.NewGuid().ToString("N");
+            using (new XmlCommunicationServer(inbox, command))
+            {
+                var input = new NetInput(command + "_reply", command, 0, 0);
+                input.Current = new DisplayNetItem(new NetItem("STUDIO (Cam 2)", "studio.local:5961", NetItem.ItemType.Source));
+                input.RefreshCurrentConnection();
+                Assert.True(inbox.Seen.Wait(5000));
+                Assert.Equal("connect", inbox.Got.Name.LocalName);
+                Assert.Equal("STUDIO (Cam 2)", (string)inbox.Got.Attribute("name"));
+                Assert.Equal("studio.local:5961", (string)inbox.Got.Attribute("address"));
+            }
+        }
+
+        [Fact]
+        public void VideoFormatReadsBackTheXmlItWrites()
+        {
+            var sent = new VideoFormat();
+            Assert.False(sent.TryLoadDataObject(null));
+            Assert.True(sent.TryLoadDataObject(XElement.Parse("<video_format name=\"1080i\" broadcast_format=\"pal\">" +
+                "<properties aspect_ratio_type=\"4:3\" width=\"1920\" height=\"1080\" interlaced=\"true\" framerate_n=\"25\" framerate_d=\"1\"/></video_format>")));
+
+            XElement xml = sent.SerializeDataObject();
+            Assert.Equal("4:3", (string)xml.Element("properties").Attribute("aspect_ratio_type"));
+            var got = new VideoFormat();
+            Assert.True(got.TryLoadDataObject(xml));
+            Assert.Equal("1080i", got.Name);
+            Assert.Equal(BroadcastFormatType.PAL, got.BroadcastFormat);
+            Assert.Equal(1920, got.XRes);
+            Assert.Equal(1080, got.YRes);
+            Assert.True(got.IsInterlaced);
+            Assert.Equal(25, got.Framerate.Numerator);
+            Assert.Equal(AspectRatioType.FourByThree, got.AspectRatioType);
+        }
+
+        [Fact]
         public void TeeConfigMapsIndexesAndRejectsThoseBeyondTheSlots()
         {
             var teeConfig = new TeeConfig();

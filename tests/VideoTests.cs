@@ -6,6 +6,10 @@ using Framework.UI.Video.DataLink;
 using FrameWork.Communication4.CLR;
 using Xunit;
 using TcConfig = FrameWork.Data.Timecode.Input.configuration;
+using InputSettings = FrameWork.Data.Switcher.input_settings;
+using SettingsUi = FrameWork.Data.Switcher.settings_ui;
+using PhysicalInputType = FrameWork.Data.Switcher.input_settings.Types.physical_input_type;
+using Rotation = FrameWork.Data.Switcher.input_settings.Types.physical_input_type.Types.image_transform_type.Types.rotation_type;
 
 namespace FrontEnd.Tests
 {
@@ -117,17 +121,45 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
-        public void CombInputSettingsMakesInputsOfTheAskedTypeWhereAsked()
+        public void InputAlphaAndTransformReachTheRecordAndTheEngineMatteComesBack()
         {
-            var settings = new CombInputSettings("Switcher.input_settings." + Guid.NewGuid(), "Switcher.input_settings.UI");
-            settings.AddDefaultItemToList("SimulatedInputs");
-            var ddr = settings.InsertDefaultItemToList(0, "SimulatedInputs", typeof(DdrSimulatedInput));
-            Assert.Same(ddr, settings.SimulatedInputs[0]);
-            Assert.IsType<DdrSimulatedInput>(ddr);
-            Assert.Equal(-1, settings.SimulatedInputs[1].VideoFromSource);
-            Assert.False(settings.RemoveFromList(2, "SimulatedInputs"));
-            Assert.True(settings.RemoveFromList(0, "SimulatedInputs"));
-            Assert.IsNotType<DdrSimulatedInput>(settings.SimulatedInputs[0]);
+            string name = "Switcher.input_settings." + Guid.NewGuid();
+            var settings = new CombInputSettings(name, name + ".UI");
+            settings.AddDefaultItemToList("PhysicalInputs");
+            settings.PhysicalInputs[0].GenerateAlpha = true;
+            settings.PhysicalInputs[0].Transform.Rotation = Rotation.ninety_degrees;
+
+            var engine = new StateData<InputSettings.Builder>(name, InputSettings.CreateBuilder());
+            engine.Sync();
+            var input = engine.GetData().GetPhysicalInputs(0);
+            Assert.True(input.GenerateAlpha);
+            Assert.Equal(Rotation.ninety_degrees, input.Transform.Rotation);
+            Assert.Equal(-1, input.VideoFromSource);
+
+            engine.GetData().SetPhysicalInputs(0, input.ToBuilder()
+                .SetProcamp(PhysicalInputType.Types.procamp_type.CreateBuilder().SetIsUiEnabled(true))
+                .SetMatte(PhysicalInputType.Types.matte_type.CreateBuilder().SetColor(PhysicalInputType.Types.matte_type.Types.color_type.CreateBuilder().SetGreen(0.5f))));
+            Assert.True(engine.ChangedAndSync());
+            settings.Sync();
+            Assert.True(settings.PhysicalInputs[0].Procamp.IsUiEnabled);
+            Assert.Equal(0.5f, settings.PhysicalInputs[0].Matte.Color.Green);
+            Assert.Equal(Rotation.ninety_degrees, settings.PhysicalInputs[0].Transform.Rotation);
+        }
+
+        [Fact]
+        public void SwitcherUiSettingsShowTheEngineSourcesAndTally()
+        {
+            string name = "Switcher.settings_ui." + Guid.NewGuid();
+            var engine = new StateData<SettingsUi.Builder>(name, SettingsUi.CreateBuilder());
+            engine.GetData().AddVideoSources(SettingsUi.Types.video_source_desc_type.CreateBuilder().SetDefaultName("Cam 1").SetSwitcherRowNumber(2)
+                .SetTally(SettingsUi.Types.video_source_desc_type.Types.tally_type.CreateBuilder().SetIsOnProgram(true)));
+            Assert.True(engine.ChangedAndSync());
+
+            var ui = new SettingsUI(name);
+            Assert.Equal("Cam 1", ui.VideoSources[0].DefaultName);
+            Assert.Equal(2, ui.VideoSources[0].SwitcherRowNumber);
+            Assert.True(ui.VideoSources[0].Tally.IsOnProgram);
+            Assert.False(ui.VideoSources[0].Tally.IsOnPreview);
         }
 
         [Fact]

@@ -6,13 +6,14 @@ namespace Framework.UI.Video
 	/// The switcher's UI settings record (named by fcName): one entry per video source with the
 	/// source's default name and its tally. DataChanged is raised after the entries change.
 	/// </summary>
-	public class SettingsUI : RootViewModel
+	public class SettingsUI : RootViewModel<FrameWork.Data.Switcher.settings_ui.Builder>
 	{
 		private ThreadSafeObservableCollection<VideoSourceDesc> _videoSources = new ThreadSafeObservableCollection<VideoSourceDesc>();
 
 		public event EventHandler DataChanged;
 
 		public SettingsUI(string fcName)
+			: base(fcName)
 		{
 			FcName = fcName;
 			_videoSources.CollectionChanged += (s, e) => DataChanged?.Invoke(this, EventArgs.Empty);
@@ -20,20 +21,10 @@ namespace Framework.UI.Video
 
 		public string FcName { get; private set; }
 
+		[VmBinding("VideoSourcesList")]
 		public ThreadSafeObservableCollection<VideoSourceDesc> VideoSources
 		{
 			get { return _videoSources; }
-		}
-
-		/// <summary>
-		/// Appends a new entry to VideoSources; other lists go to the bound records.
-		/// </summary>
-		public new object AddDefaultItemToList(string listProperty, Type modelType = null)
-		{
-			if (!string.Equals(listProperty, "VideoSources", StringComparison.OrdinalIgnoreCase)) { return base.AddDefaultItemToList(listProperty, modelType); }
-			var source = new VideoSourceDesc(this, this);
-			_videoSources.Add(source);
-			return source;
 		}
 	}
 
@@ -65,6 +56,7 @@ namespace Framework.UI.Video
 			set { if (value != _switcherRowNumber) { _switcherRowNumber = value; NotifyPropertyChanged("SwitcherRowNumber"); } }
 		}
 
+		[VmBinding]
 		public Tally Tally { get; private set; }
 	}
 }

@@ -1645,9 +1645,11 @@ namespace Components.UI.IsoMonitors
             DisplayNetItem dmi = (DisplayNetItem)cmbi.Content;
             if (dmi != null)
             {
-                // Re-choosing the item that is already connected forces a reconnect.
-                if (NetList != null && NetList.Current != null && NetList.Current.Item != null && NetList.Current.Item.Name == ((DisplayNetItem)cmbi.Content).Item.Name)
+                // The chosen item becomes current and the input is asked to connect to it (again,
+                // when it already is).
+                if (NetList != null)
                 {
+                    NetList.Current = dmi;
                     NetList.RefreshCurrentConnection();
                 }
                 var se = new ShortcutEventArgs();

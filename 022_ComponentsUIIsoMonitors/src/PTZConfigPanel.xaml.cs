@@ -65,12 +65,9 @@ namespace Components.UI.IsoMonitors
 
             DataContextChanged += (c, e) =>
             {
-                // A camera is picked only for a MonitorIso column whose input number is set and is
-                // below the camera count; any other data context clears it to null.
-                Camera = DataContext is Column && (DataContext as Column).Type == Constants.ColumnType.MonitorIso && 
-                    (DataContext as Column).SwitcherInputNumber.HasValue &&
-                    Config.Singleton.Cameras.Count>(DataContext as Column).SwitcherInputNumber
-                    ? Config.Singleton.Cameras[(DataContext as Column).SwitcherInputNumber.Value] : null;
+                // The config panel hands down the column it configures: the camera is the one of
+                // that input column (as the presets panel picks it); any other data context clears it.
+                Camera = Config.GetCamera(DataContext as Column);
             };
         }
         private void CreateProtocolMenu(Protocol protocol, MenuItem parentItem = null)

@@ -6,8 +6,9 @@ namespace Components.UI.VideoControls
 {
     /// <summary>
     /// A network-input column's list of sources. The engine's input (commandName) is told which
-    /// source to connect to, and reports the connected one on responseName. While the drop-down is
-    /// open the list is left alone; UpdateLiveCollection's change then waits for it to close.
+    /// source to connect to (the one chosen is made current at once), and reports the connected one
+    /// on responseName. While the drop-down is open the list is left alone; UpdateLiveCollection's
+    /// change then waits for it to close.
     /// </summary>
     public class NetInput : ObservableCollection<DisplayNetItem>, IXmlMessageReceiver
     {
@@ -25,7 +26,7 @@ namespace Components.UI.VideoControls
 
         public int ColumnIndex { get; private set; }
 
-        public DisplayNetItem Current { get; private set; }
+        public DisplayNetItem Current { get; set; }
 
         public bool DropDownIsOpen
         {

@@ -1,5 +1,3 @@
-using System;
-using System.Collections;
 using static FrameWork.Data.Switcher.input_settings;
 
 namespace Framework.UI.Video
@@ -7,7 +5,8 @@ namespace Framework.UI.Video
 	/// <summary>
 	/// The switcher's input settings: the engine record named by fcName combined with the UI's own
 	/// record (uiFcName) that holds what only the front end keeps, such as hotspots. The input
-	/// lists are the view models' own: adding or removing an entry makes or drops its view model.
+	/// lists are bound to the record's lists: adding or removing an entry makes or drops its view
+	/// model and its record entry; a modelType given is kept in the entry's ViewModelClass.
 	/// </summary>
 	public class CombInputSettings : RootViewModel<Builder>
 	{
@@ -17,55 +16,20 @@ namespace Framework.UI.Video
 			: base(fcName)
 		{
 			UiFcName = uiFcName;
-			PhysicalInputs = new ThreadSafeObservableCollection<PhysicalInput>();
-			SimulatedInputs = new ThreadSafeObservableCollection<PhysicalInput>();
 		}
 
 		public string UiFcName { get; private set; }
 
+		[VmBinding("PhysicalInputsList")]
 		public ThreadSafeObservableCollection<PhysicalInput> PhysicalInputs { get; private set; }
 
+		[VmBinding("SimulatedInputsList")]
 		public ThreadSafeObservableCollection<PhysicalInput> SimulatedInputs { get; private set; }
 
 		public bool AreHotSpotsEnabled
 		{
 			get { return _areHotSpotsEnabled; }
 			set { if (value != _areHotSpotsEnabled) { _areHotSpotsEnabled = value; NotifyPropertyChanged("AreHotSpotsEnabled"); } }
-		}
-
-		public new object AddDefaultItemToList(string listProperty, Type modelType = null)
-		{
-			return InsertDefaultItemToList(-1, listProperty, modelType);
-		}
-
-		/// <summary>
-		/// Makes an input of modelType (PhysicalInput when null) at index; an index below zero or
-		/// past the end appends.
-		/// </summary>
-		public new object InsertDefaultItemToList(int index, string listProperty, Type modelType = null)
-		{
-			IList list = GetList(listProperty);
-			if (list == null) { return base.InsertDefaultItemToList(index, listProperty, modelType); }
-			object input = Activator.CreateInstance(modelType ?? typeof(PhysicalInput), this, this);
-			if (index < 0 || index > list.Count) { index = list.Count; }
-			list.Insert(index, input);
-			return input;
-		}
-
-		public new bool RemoveFromList(int index, string listProperty)
-		{
-			IList list = GetList(listProperty);
-			if (list == null) { return base.RemoveFromList(index, listProperty); }
-			if (index < 0 || index >= list.Count) { return false; }
-			list.RemoveAt(index);
-			return true;
-		}
-
-		private IList GetList(string listProperty)
-		{
-			if (string.Equals(listProperty, "PhysicalInputs", StringComparison.OrdinalIgnoreCase)) { return PhysicalInputs; }
-			if (string.Equals(listProperty, "SimulatedInputs", StringComparison.OrdinalIgnoreCase)) { return SimulatedInputs; }
-			return null;
 		}
 	}
 }

@@ -20,8 +20,10 @@ namespace Framework.UI.Video
 			GarbageMatte = new ViewModel(owner, this);
 		}
 
+		[VmBinding]
 		public MatteColor Color { get; private set; }
 
+		[VmBinding]
 		public MatteSpillSuppression SpillSuppression { get; private set; }
 
 		public ViewModel GarbageMatte { get; private set; }

@@ -38,14 +38,19 @@ namespace Framework.UI.Video
 			NotifyPropertyChanged("HotSpots");
 		}
 
+		[VmBinding]
 		public Matte Matte { get; private set; }
 
+		[VmBinding]
 		public Procamp Procamp { get; private set; }
 
+		[VmBinding]
 		public InputModule Crop { get; private set; }
 
+		[VmBinding]
 		public InputModule ObjectTracking { get; private set; }
 
+		[VmBinding]
 		public Transform Transform { get; private set; }
 
 		public Dictionary<string, InputTallyMacro> InputTallyMacrosS { get; private set; }

@@ -1,29 +1,21 @@
-using System;
-
 namespace Framework.UI.Video.Network
 {
 	/// <summary>
 	/// The snapshots asked of network (NDI) sources: each entry names the source and the file
 	/// the grab goes to.
 	/// </summary>
-	public class SnapshotSettings : RootViewModel
+	public class SnapshotSettings : RootViewModel<FrameWork.Data.Network.snapshot_settings.Builder>
 	{
 		private readonly ThreadSafeObservableCollection<Snapshot> _snapshots = new ThreadSafeObservableCollection<Snapshot>();
 
+		public SnapshotSettings()
+			: base("Network.snapshot_settings")
+		{ }
+
+		[VmBinding("SnapshotsList")]
 		public ThreadSafeObservableCollection<Snapshot> Snapshots
 		{
 			get { return _snapshots; }
-		}
-
-		/// <summary>
-		/// Appends a new entry to Snapshots; other lists go to the bound records.
-		/// </summary>
-		public new object AddDefaultItemToList(string listProperty, Type modelType = null)
-		{
-			if (!string.Equals(listProperty, "Snapshots", StringComparison.OrdinalIgnoreCase)) { return base.AddDefaultItemToList(listProperty, modelType); }
-			var snapshot = new Snapshot(this, this);
-			_snapshots.Add(snapshot);
-			return snapshot;
 		}
 	}
 

@@ -741,8 +741,8 @@ namespace FrameWork.Data.HardwareCodecs {
                       public sealed partial class status_type : pb::GeneratedMessageLite<status_type, status_type.Builder> {
                         private status_type() { }
                         private static readonly status_type defaultInstance = new status_type().MakeReadOnly();
-                        private static readonly string[] _statusTypeFieldNames = new string[] { "num_frames", "state" };
-                        private static readonly uint[] _statusTypeFieldTags = new uint[] { 16, 8 };
+                        private static readonly string[] _statusTypeFieldNames = new string[] { "codec_error", "codec_message", "num_frames", "state" };
+                        private static readonly uint[] _statusTypeFieldTags = new uint[] { 26, 34, 16, 8 };
                         public static status_type DefaultInstance {
                           get { return defaultInstance; }
                         }
@@ -788,6 +788,26 @@ namespace FrameWork.Data.HardwareCodecs {
                           get { return numFrames_; }
                         }
 
+                        public const int CodecErrorFieldNumber = 3;
+                        private bool hasCodecError;
+                        private string codecError_ = "";
+                        public bool HasCodecError {
+                          get { return hasCodecError; }
+                        }
+                        public string CodecError {
+                          get { return codecError_; }
+                        }
+
+                        public const int CodecMessageFieldNumber = 4;
+                        private bool hasCodecMessage;
+                        private string codecMessage_ = "";
+                        public bool HasCodecMessage {
+                          get { return hasCodecMessage; }
+                        }
+                        public string CodecMessage {
+                          get { return codecMessage_; }
+                        }
+
                         public override bool IsInitialized {
                           get {
                             return true;
@@ -798,10 +818,16 @@ namespace FrameWork.Data.HardwareCodecs {
                           int size = SerializedSize;
                           string[] field_names = _statusTypeFieldNames;
                           if (hasState) {
-                            output.WriteEnum(1, field_names[1], (int) State, State);
+                            output.WriteEnum(1, field_names[3], (int) State, State);
                           }
                           if (hasNumFrames) {
-                            output.WriteInt64(2, field_names[0], NumFrames);
+                            output.WriteInt64(2, field_names[2], NumFrames);
+                          }
+                          if (hasCodecError) {
+                            output.WriteString(3, field_names[0], CodecError);
+                          }
+                          if (hasCodecMessage) {
+                            output.WriteString(4, field_names[1], CodecMessage);
                           }
                         }
 
@@ -818,6 +844,12 @@ namespace FrameWork.Data.HardwareCodecs {
                             if (hasNumFrames) {
                               size += pb::CodedOutputStream.ComputeInt64Size(2, NumFrames);
                             }
+                            if (hasCodecError) {
+                              size += pb::CodedOutputStream.ComputeStringSize(3, CodecError);
+                            }
+                            if (hasCodecMessage) {
+                              size += pb::CodedOutputStream.ComputeStringSize(4, CodecMessage);
+                            }
                             memoizedSerializedSize = size;
                             return size;
                           }
@@ -827,6 +859,8 @@ namespace FrameWork.Data.HardwareCodecs {
                           int hash = GetType().GetHashCode();
                           if (hasState) hash ^= state_.GetHashCode();
                           if (hasNumFrames) hash ^= numFrames_.GetHashCode();
+                          if (hasCodecError) hash ^= codecError_.GetHashCode();
+                          if (hasCodecMessage) hash ^= codecMessage_.GetHashCode();
                           return hash;
                         }
 
@@ -835,12 +869,16 @@ namespace FrameWork.Data.HardwareCodecs {
                           if (other == null) return false;
                           if (hasState != other.hasState || (hasState && !state_.Equals(other.state_))) return false;
                           if (hasNumFrames != other.hasNumFrames || (hasNumFrames && !numFrames_.Equals(other.numFrames_))) return false;
+                          if (hasCodecError != other.hasCodecError || (hasCodecError && !codecError_.Equals(other.codecError_))) return false;
+                          if (hasCodecMessage != other.hasCodecMessage || (hasCodecMessage && !codecMessage_.Equals(other.codecMessage_))) return false;
                           return true;
                         }
 
                         public override void PrintTo(global::System.IO.TextWriter writer) {
                           PrintField("state", hasState, state_, writer);
                           PrintField("num_frames", hasNumFrames, numFrames_, writer);
+                          PrintField("codec_error", hasCodecError, codecError_, writer);
+                          PrintField("codec_message", hasCodecMessage, codecMessage_, writer);
                         }
 
                         public static status_type ParseFrom(pb::ByteString data) {
@@ -940,6 +978,12 @@ namespace FrameWork.Data.HardwareCodecs {
                             if (other.HasNumFrames) {
                               NumFrames = other.NumFrames;
                             }
+                            if (other.HasCodecError) {
+                              CodecError = other.CodecError;
+                            }
+                            if (other.HasCodecMessage) {
+                              CodecMessage = other.CodecMessage;
+                            }
                             return this;
                           }
 
@@ -984,6 +1028,14 @@ namespace FrameWork.Data.HardwareCodecs {
                                   result.hasNumFrames = input.ReadInt64(ref result.numFrames_);
                                   break;
                                 }
+                                case 26: {
+                                  result.hasCodecError = input.ReadString(ref result.codecError_);
+                                  break;
+                                }
+                                case 34: {
+                                  result.hasCodecMessage = input.ReadString(ref result.codecMessage_);
+                                  break;
+                                }
                               }
                             }
                             return this;
@@ -1026,6 +1078,48 @@ namespace FrameWork.Data.HardwareCodecs {
                             PrepareBuilder();
                             result.hasNumFrames = false;
                             result.numFrames_ = 0L;
+                            return this;
+                          }
+
+                          public bool HasCodecError {
+                            get { return result.hasCodecError; }
+                          }
+                          public string CodecError {
+                            get { return result.CodecError; }
+                            set { SetCodecError(value); }
+                          }
+                          public Builder SetCodecError(string value) {
+                            pb::ThrowHelper.ThrowIfNull(value, "value");
+                            PrepareBuilder();
+                            result.hasCodecError = true;
+                            result.codecError_ = value;
+                            return this;
+                          }
+                          public Builder ClearCodecError() {
+                            PrepareBuilder();
+                            result.hasCodecError = false;
+                            result.codecError_ = "";
+                            return this;
+                          }
+
+                          public bool HasCodecMessage {
+                            get { return result.hasCodecMessage; }
+                          }
+                          public string CodecMessage {
+                            get { return result.CodecMessage; }
+                            set { SetCodecMessage(value); }
+                          }
+                          public Builder SetCodecMessage(string value) {
+                            pb::ThrowHelper.ThrowIfNull(value, "value");
+                            PrepareBuilder();
+                            result.hasCodecMessage = true;
+                            result.codecMessage_ = value;
+                            return this;
+                          }
+                          public Builder ClearCodecMessage() {
+                            PrepareBuilder();
+                            result.hasCodecMessage = false;
+                            result.codecMessage_ = "";
                             return this;
                           }
 

@@ -432,10 +432,9 @@ namespace Framework.UI.Video.HardwareCodecs.Switcher
 				private string _codecMessage;
 
 				/// <summary>
-				/// The encoder's error text (a string-resource key or raw text). The record has no
-				/// field for it, so it is set in this process only.
+				/// The encoder's error text (a string-resource key or raw text).
 				/// </summary>
-				[LocalOnly]
+				[VmBinding]
 				public string CodecError
 				{
 					get { return _codecError; }
@@ -448,9 +447,9 @@ namespace Framework.UI.Video.HardwareCodecs.Switcher
 				}
 
 				/// <summary>
-				/// The encoder's notice (a string-resource key); in this process only, as CodecError.
+				/// The encoder's notice (a string-resource key).
 				/// </summary>
-				[LocalOnly]
+				[VmBinding]
 				public string CodecMessage
 				{
 					get { return _codecMessage; }
