@@ -108,5 +108,33 @@ namespace FrontEnd.Tests
             Assert.False(restored.UseSecureConnection);
             Assert.Equal("127.0.0.1", restored.DeviceIp);
         }
+
+        [Fact]
+        public void BrokenFileFallsBackToTheRegistry()
+        {
+            Reset();
+            var config = NdiConfig.Load();
+            config.ndi.groups.send = "Studio,";
+            config.Save(false);
+            File.WriteAllText(Constants.NET_CONFIG_PATH, "{\"ndi\":{\"groups\":");
+            Assert.Equal("Studio,", NdiConfig.Load().ndi.groups.send);
+        }
+
+        [Fact]
+        public void AddressChecksRefuseWhatIsNoAddress()
+        {
+            IDataErrorInfo multicast = new MulticastModel(true, "239.255.x.0", "255.255", "-1");
+            Assert.NotNull(multicast["NetPrefix"]);
+            Assert.NotNull(multicast["NetMask"]);
+            Assert.NotNull(multicast["TTL"]);
+
+            var source = new NetworkModel("cam one", null, null, NetworkDeviceType.NDISource);
+            IDataErrorInfo info = source;
+            Assert.NotNull(info["Ip"]);
+            Assert.False(source.IsValid);
+            source.Ip = "http://cam.example.com";
+            Assert.Null(info["Ip"]);
+            Assert.True(source.IsValid);
+        }
     }
 }
