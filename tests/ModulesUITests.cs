@@ -214,5 +214,70 @@ namespace FrontEnd.Tests
             }
             Assert.Contains("UIThemeColorBrush", Encoding.UTF8.GetString(resources["src/tapp.baml"]));
         }
+
+        [Fact]
+        public void ServiceRequestFiresItsShortcutAndABrokenOneIsAnsweredAsIncomplete()
+        {
+            var got = new List<object>();
+            Hub.GetShortcuts().AttachToShortcut("t6_service_test", (s, e) => got.Add(e.Value));
+            using (var service = new Fc3ServiceDelegate())
+            {
+                service.ProcessXml(new FrameWork.Communication3.CLR.Xml("<shortcuts><shortcut name='t6_service_test' value='on'/></shortcuts>"));
+                service.ProcessXml(new FrameWork.Communication3.CLR.Xml("<shortcuts>"));
+            }
+            Assert.Equal(new object[] { "on" }, got);
+            Assert.Contains(Components.UI.Config.NotificationSystem.Instance.MessageQueue.ToList(), m => m.Message == "Incomplete service request.");
+        }
+
+        [Fact]
+        public void AudioEffectThatFailsToLoadIsShownAsAWarning()
+        {
+            using (var server = new AudioEffectsResponseServer("t6_audio_effects"))
+                server.ProcessXml(new FrameWork.Communication3.CLR.Xml("<slots><slot no='3' filename='reverb.dll' error='not found'/><slot no='4' filename='eq.dll'/></slots>"));
+            var queue = Components.UI.Config.NotificationSystem.Instance.MessageQueue.ToList();
+            Assert.Contains(queue, m => m.Message == "Audio effect 3 (reverb.dll) failed to load: not found" && m.Priority == Components.UI.Config.PriorityLevel.Warning);
+            Assert.DoesNotContain(queue, m => m.Message.Contains("eq.dll"));
+        }
+
+        [Fact]
+        public void WatchFolderReportsAClipAndAStillAndRefusesAnUnknownFolder()
+        {
+            // The extensions file the launcher names (the same as ConfigTests writes).
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), ext = Path.GetTempFileName();
+            File.WriteAllText(ext, "<extensions><filter type=\"Video\"><ext>.MOV</ext><ext>.mp4</ext></filter>" +
+                                   "<filter type=\"Audio\"><ext>.wav</ext></filter><filter type=\"Bogus\"><ext>.x</ext></filter></extensions>");
+            Components.UI.Config.ExtensionHandler.GetExtensionHandler().ParseExtensionsXML(ext);
+            Directory.CreateDirectory(dir);
+            var service = new Modules.UI.Importing.FileNotificationService();
+            service.AddWatchFolder(dir);
+            File.WriteAllText(Path.Combine(dir, "a.mov"), "");
+            File.WriteAllText(Path.Combine(dir, "b.png"), "");
+
+            Assert.True(SpinWait.SpinUntil(() => service.RecentlyChangedFiles == 2, 5000));
+            Assert.Equal(new[] { true, false }, service.GetRecentlyChangedFiles().OrderBy(f => f.FileLocation).Select(f => f.IsClip));
+            Assert.True(service.ClearWatchFolder(dir));
+            Assert.False(service.ClearWatchFolder(dir));
+        }
+
+        [Fact]
+        public void AuxBusAndMediaDelegatesDriveTheSelectedTargets()
+        {
+            var hub = Hub.GetShortcuts();
+            var got = new List<string>();
+            foreach (string name in new[] { "fx_select", "auxout_select", "ddr1_loop_mode_toggle", "ddr2_loop_mode_toggle" })
+                hub.AttachToShortcut(name, (s, e) => got.Add(name + "=" + e.Value));
+
+            // The fx bus takes 16 sources, the aux output 32.
+            new AuxBusDelegate();
+            hub.TriggerShortcut("auxbus_delegate", "fx|auxout", false);
+            hub.TriggerShortcut("auxbus_select", 20, false);
+            // A synced toggle switches every selected player on unless all are on already.
+            new MediaDelegate("t6media");
+            hub.TriggerShortcut("t6media_delegate", "ddr1|ddr2", false);
+            hub.SetState("ddr1_loop_mode_toggle", true);
+            hub.SetState("ddr2_loop_mode_toggle", false);
+            hub.TriggerShortcut("t6media_loop_mode_toggle", null, false);
+            Assert.Equal(new[] { "auxout_select=20", "ddr1_loop_mode_toggle=True", "ddr2_loop_mode_toggle=True" }, got);
+        }
     }
 }
