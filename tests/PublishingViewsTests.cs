@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using Components.UI.Publishing.Data;
 using Framework.Publishing;
 using Framework.Publishing.Descriptors;
@@ -85,5 +87,42 @@ public class PublishingViewsTests
 
         shortcuts.TriggerShortcut("toggle_publishing", false, false);
         Assert.False(PublishingServices.IsProcessing);
+    }
+
+    [Fact]
+    public void SmtpProbeAcceptsAServerThatGreetsAndRefusesABadRecipient()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        try
+        {
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            // Just enough SMTP: the greeting, then 250 to HELO.
+            var server = Task.Run(() =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                {
+                    var stream = client.GetStream();
+                    var reply = Encoding.ASCII.GetBytes("220 test\r\n");
+                    stream.Write(reply, 0, reply.Length);
+                    var got = new byte[256];
+                    int n = stream.Read(got, 0, got.Length);
+                    reply = Encoding.ASCII.GetBytes("250 hello\r\n");
+                    stream.Write(reply, 0, reply.Length);
+                    stream.Read(new byte[256], 0, 256);
+                    return Encoding.ASCII.GetString(got, 0, n);
+                }
+            });
+            Assert.True(NetworkSocketManager.TestSMTP_Async(Mail("127.0.0.1", port)).Result);
+            Assert.StartsWith("HELO ", server.Result);
+
+            SMTPData bad = Mail("127.0.0.1", port);
+            bad.Recipient = "nomail";
+            Assert.False(NetworkSocketManager.TestSMTP_Async(bad).Result);
+        }
+        finally
+        {
+            listener.Stop();
+        }
     }
 }
