@@ -1,8 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using Components.UI.Switcher;
 using Components.UI.Switcher.SimulatedInputNS;
+using Components.UI.VideoControls.Interfaces;
 using Xunit;
 
 namespace FrontEnd.Tests
@@ -137,6 +139,20 @@ namespace FrontEnd.Tests
             Assert.Equal(6, output.Index);
             Assert.Equal("DisplayName", heard);
             Assert.Equal("Stage", OutputList.GetDisplayName(6));
+        }
+
+        // The M/E states are keyed by the type parsed from each simulated-input column's id (upper-cased
+        // by the column list) and from each pane's upper-cased name; a pane meets the state of the
+        // column it drives. (Column and SimulatedInputData need the switcher's WPF statics.)
+        [Fact]
+        public void ColumnIdsAndPaneNamesParseIntoOneStateKey()
+        {
+            var columns = new[] { "DDR1", "DDR8", "V1", "V8", "PREVIEW", "PREVIZ", "ME_PREVIEW", "ME_FOLLOW", "WEB_FOLLOW" }
+                .Select(id => (eSimInpDataType)Enum.Parse(typeof(eSimInpDataType), id)).ToList();
+
+            Assert.Equal(columns.Count, columns.Distinct().Count());
+            foreach (var (pane, column) in new[] { (eLayerPrefix.Switcher, "Main"), (eLayerPrefix.Switcher_V1, "V1"), (eLayerPrefix.Switcher_V8, "V8"), (eLayerPrefix.PreGalvavik, "PREVIZ") })
+                Assert.Equal(Enum.Parse(typeof(eSimInpDataType), column), Enum.Parse(typeof(eSimInpDataType), pane.ToString().ToUpper()));
         }
     }
 }
