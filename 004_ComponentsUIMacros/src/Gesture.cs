@@ -18,7 +18,19 @@ namespace Components.UI.Macros
         public Gesture(GestureType type, string value)
         {
             this._Type = type;
-            this._Value = value ?? string.Empty;
+            this._Value = InKeyMapForm(type, value);
+        }
+
+        /// <summary>
+        /// A keyboard value in the key map's form, which key presses meet: ModifierKeys names
+        /// ("Alt, Control + Space", "Control+Space") become "ALT+CTRL+Space", without spaces.
+        /// </summary>
+        private static string InKeyMapForm(GestureType type, string value)
+        {
+            if (type != GestureType.Keyboard || value == null)
+                return value ?? string.Empty;
+            value = value.Replace(" ", string.Empty).Replace(',', '+');
+            return value.Replace("Alt+", "ALT+").Replace("Control+", "CTRL+").Replace("Shift+", "SHIFT+").Replace("Windows+", "WIN+");
         }
 
         public MacroController Owner { get; set; }
@@ -84,7 +96,7 @@ namespace Components.UI.Macros
             lock (this.SyncObject)
             {
                 this._Type = type;
-                this._Value = value ?? string.Empty;
+                this._Value = InKeyMapForm(type, value);
             }
             this.NotifyPropertyChanged("Type");
             this.NotifyPropertyChanged("Value");

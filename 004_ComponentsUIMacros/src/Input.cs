@@ -88,8 +88,8 @@ namespace Components.UI.Macros
                 if (modifierKeys != ModifierKeys.None)
                 {
                     // ModifierKeys flags print as "Control, Shift"; replacing the commas gives
-                    // names like "Control + Shift + A", which must match the stored gesture values
-                    // exactly.
+                    // names like "Control + Shift + A", which the Gesture turns into the key map's
+                    // form ("CTRL+SHIFT+A") that the stored gesture values have.
                     string combo = modifierKeys.ToString().Replace(",", " +");
                     combo += " + " + Enum.GetName(typeof(Key), key == Key.System ? args.SystemKey : key);
                     return TryTriggerGestures(new Gesture(GestureType.Keyboard, combo) { IsRepeat = args.IsRepeat });
