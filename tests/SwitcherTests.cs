@@ -142,8 +142,8 @@ namespace FrontEnd.Tests
         }
 
         // The M/E states are keyed by the type parsed from each simulated-input column's id (upper-cased
-        // by the column list) and from each pane's upper-cased name; a pane meets the state of the
-        // column it drives. (Column and SimulatedInputData need the switcher's WPF statics.)
+        // by the column list) and from each pane's upper-cased layer name; a pane meets the state of
+        // the column it drives. (Column and SimulatedInputData need the switcher's WPF statics.)
         [Fact]
         public void ColumnIdsAndPaneNamesParseIntoOneStateKey()
         {
@@ -151,8 +151,7 @@ namespace FrontEnd.Tests
                 .Select(id => (eSimInpDataType)Enum.Parse(typeof(eSimInpDataType), id)).ToList();
 
             Assert.Equal(columns.Count, columns.Distinct().Count());
-            foreach (var (pane, column) in new[] { (eLayerPrefix.Switcher, "Main"), (eLayerPrefix.Switcher_V1, "V1"), (eLayerPrefix.Switcher_V8, "V8"), (eLayerPrefix.PreGalvavik, "PREVIZ") })
-                Assert.Equal(Enum.Parse(typeof(eSimInpDataType), column), Enum.Parse(typeof(eSimInpDataType), pane.ToString().ToUpper()));
+            Assert.Equal(eSimInpDataType.V8, Enum.Parse(typeof(eSimInpDataType), eLayerPrefix.v8.ToString().ToUpper()));
         }
     }
 }

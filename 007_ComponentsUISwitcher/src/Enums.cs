@@ -98,8 +98,7 @@ namespace Components.UI.Switcher
     }
 
     /// <summary>Which copy of an M/E's state is meant: program, preview, Previz or a follower.
-    /// Column ids (V1, DDR1, PREVIEW ...) and upper-cased pane names (SWITCHER_V1 ...) are parsed
-    /// into it; a pane name is the same value as the column it drives.</summary>
+    /// Column ids (V1, DDR1, PREVIEW ...) and upper-cased pane names (V1 ...) are parsed into it.</summary>
     public enum eSimInpDataType
     {
         Main,
@@ -109,10 +108,7 @@ namespace Components.UI.Switcher
         ME_FOLLOW,
         WEB_FOLLOW,
         V1, V2, V3, V4, V5, V6, V7, V8,
-        DDR1, DDR2, DDR3, DDR4, DDR5, DDR6, DDR7, DDR8,
-        SWITCHER = Main, PREGALVAVIK = PREVIZ,
-        SWITCHER_V1 = V1, SWITCHER_V2 = V2, SWITCHER_V3 = V3, SWITCHER_V4 = V4,
-        SWITCHER_V5 = V5, SWITCHER_V6 = V6, SWITCHER_V7 = V7, SWITCHER_V8 = V8
+        DDR1, DDR2, DDR3, DDR4, DDR5, DDR6, DDR7, DDR8
     }
 
     /// <summary>The state of a keyer that follows the background T-bar.</summary>

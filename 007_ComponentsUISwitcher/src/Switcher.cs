@@ -638,7 +638,7 @@ namespace Components.UI.Switcher
         {
             process_Outgoing_Source_Changes = ProcessSourceChanges.Instance(ProcessSourceChanges.xml_direction.Outgoing);
             process_Incoming_Source_Changes = ProcessSourceChanges.Instance(ProcessSourceChanges.xml_direction.Incoming);
-            var svm = new SwitcherViewModel(0, eSwitcherPaneType.SwitcherMain, eLayerPrefix.Switcher, 
+            var svm = new SwitcherViewModel(0, eSwitcherPaneType.SwitcherMain, eLayerPrefix.main, 
                 eAllSwitcherSources.Main, eAllSwitcherSources.Preview, eAllSwitcherSources.None, eAllSwitcherSources.None,
                             eDSK.Bkgd, eDSK.Dsk1, eDSK.Dsk2, eDSK.Dsk3, eDSK.Dsk4, eDSK.FTB, (IShortcutProvider)Application.Current.MainWindow )
             {
@@ -652,7 +652,7 @@ namespace Components.UI.Switcher
 
             if (ColumnList.GetColumnList().GetColumnById("V1") != null)
             {
-                var V1 = new SwitcherViewModel(1, eSwitcherPaneType.SwitcherVI, eLayerPrefix.Switcher_V1, 
+                var V1 = new SwitcherViewModel(1, eSwitcherPaneType.SwitcherVI, eLayerPrefix.v1, 
                     eAllSwitcherSources.V1_InputA, eAllSwitcherSources.V1_InputB, eAllSwitcherSources.V1_InputC, eAllSwitcherSources.V1_InputD,
                          eDSK.V1_Bkgd, eDSK.V1_Dsk1, eDSK.V1_Dsk2, eDSK.V1_Dsk3, eDSK.V1_Dsk4, eDSK.V1_FTB, (IShortcutProvider)Application.Current.MainWindow)
                 {
@@ -666,7 +666,7 @@ namespace Components.UI.Switcher
             }
             if (ColumnList.GetColumnList().GetColumnById("V2") != null)
             {
-                var V2 = new SwitcherViewModel(2, eSwitcherPaneType.SwitcherVI, eLayerPrefix.Switcher_V2, 
+                var V2 = new SwitcherViewModel(2, eSwitcherPaneType.SwitcherVI, eLayerPrefix.v2, 
                     eAllSwitcherSources.V2_InputA, eAllSwitcherSources.V2_InputB, eAllSwitcherSources.V2_InputC, eAllSwitcherSources.V2_InputD,
                          eDSK.V2_Bkgd, eDSK.V2_Dsk1, eDSK.V2_Dsk2, eDSK.V2_Dsk3, eDSK.V2_Dsk4, eDSK.V2_FTB, (IShortcutProvider)Application.Current.MainWindow)
                 {
@@ -680,7 +680,7 @@ namespace Components.UI.Switcher
             }
             if (ColumnList.GetColumnList().GetColumnById("V3") != null)
             {
-                var V3 = new SwitcherViewModel(3, eSwitcherPaneType.SwitcherVI, eLayerPrefix.Switcher_V3,
+                var V3 = new SwitcherViewModel(3, eSwitcherPaneType.SwitcherVI, eLayerPrefix.v3,
                     eAllSwitcherSources.V3_InputA, eAllSwitcherSources.V3_InputB, eAllSwitcherSources.V3_InputC, eAllSwitcherSources.V3_InputD,
                          eDSK.V3_Bkgd, eDSK.V3_Dsk1, eDSK.V3_Dsk2, eDSK.V3_Dsk3, eDSK.V3_Dsk4, eDSK.V3_FTB, (IShortcutProvider)Application.Current.MainWindow)
                 {
@@ -694,7 +694,7 @@ namespace Components.UI.Switcher
             }
             if (ColumnList.GetColumnList().GetColumnById("V4") != null)
             {
-                var V4 = new SwitcherViewModel(4, eSwitcherPaneType.SwitcherVI, eLayerPrefix.Switcher_V4,
+                var V4 = new SwitcherViewModel(4, eSwitcherPaneType.SwitcherVI, eLayerPrefix.v4,
                     eAllSwitcherSources.V4_InputA, eAllSwitcherSources.V4_InputB, eAllSwitcherSources.V4_InputC, eAllSwitcherSources.V4_InputD,
                          eDSK.V4_Bkgd, eDSK.V4_Dsk1, eDSK.V4_Dsk2, eDSK.V4_Dsk3, eDSK.V4_Dsk4, eDSK.V4_FTB, (IShortcutProvider)Application.Current.MainWindow)
                 {
@@ -712,7 +712,7 @@ namespace Components.UI.Switcher
             {
                 if (ColumnList.GetColumnList().GetColumnById("V5") != null)
                 {
-                    var V5 = new SwitcherViewModel(5, eSwitcherPaneType.SwitcherVI, eLayerPrefix.Switcher_V5,
+                    var V5 = new SwitcherViewModel(5, eSwitcherPaneType.SwitcherVI, eLayerPrefix.v5,
                         eAllSwitcherSources.V5_InputA, eAllSwitcherSources.V5_InputB, eAllSwitcherSources.V5_InputC, eAllSwitcherSources.V5_InputD,
                              eDSK.V5_Bkgd, eDSK.V5_Dsk1, eDSK.V5_Dsk2, eDSK.V5_Dsk3, eDSK.V5_Dsk4, eDSK.V5_FTB, (IShortcutProvider)Application.Current.MainWindow)
                     {
@@ -726,7 +726,7 @@ namespace Components.UI.Switcher
                 }
                 if (ColumnList.GetColumnList().GetColumnById("V6") != null)
                 {
-                    var V6 = new SwitcherViewModel(6, eSwitcherPaneType.SwitcherVI, eLayerPrefix.Switcher_V6,
+                    var V6 = new SwitcherViewModel(6, eSwitcherPaneType.SwitcherVI, eLayerPrefix.v6,
                         eAllSwitcherSources.V6_InputA, eAllSwitcherSources.V6_InputB, eAllSwitcherSources.V6_InputC, eAllSwitcherSources.V6_InputD,
                              eDSK.V6_Bkgd, eDSK.V6_Dsk1, eDSK.V6_Dsk2, eDSK.V6_Dsk3, eDSK.V6_Dsk4, eDSK.V6_FTB, (IShortcutProvider)Application.Current.MainWindow)
                     {
@@ -740,7 +740,7 @@ namespace Components.UI.Switcher
                 }
                 if (ColumnList.GetColumnList().GetColumnById("V7") != null)
                 {
-                    var V7 = new SwitcherViewModel(7, eSwitcherPaneType.SwitcherVI, eLayerPrefix.Switcher_V7,
+                    var V7 = new SwitcherViewModel(7, eSwitcherPaneType.SwitcherVI, eLayerPrefix.v7,
                         eAllSwitcherSources.V7_InputA, eAllSwitcherSources.V7_InputB, eAllSwitcherSources.V7_InputC, eAllSwitcherSources.V7_InputD,
                              eDSK.V7_Bkgd, eDSK.V7_Dsk1, eDSK.V7_Dsk2, eDSK.V7_Dsk3, eDSK.V7_Dsk4, eDSK.V7_FTB, (IShortcutProvider)Application.Current.MainWindow)
                     {
@@ -754,7 +754,7 @@ namespace Components.UI.Switcher
                 }
                 if (ColumnList.GetColumnList().GetColumnById("V8") != null)
                 {
-                    var V8 = new SwitcherViewModel(8, eSwitcherPaneType.SwitcherVI, eLayerPrefix.Switcher_V8,
+                    var V8 = new SwitcherViewModel(8, eSwitcherPaneType.SwitcherVI, eLayerPrefix.v8,
                         eAllSwitcherSources.V8_InputA, eAllSwitcherSources.V8_InputB, eAllSwitcherSources.V8_InputC, eAllSwitcherSources.V8_InputD,
                              eDSK.V8_Bkgd, eDSK.V8_Dsk1, eDSK.V8_Dsk2, eDSK.V8_Dsk3, eDSK.V8_Dsk4, eDSK.V8_FTB, (IShortcutProvider)Application.Current.MainWindow)
                     {
@@ -772,7 +772,7 @@ namespace Components.UI.Switcher
             {
                 // PreGalvavik gets the index after the last virtual input. With 4 virtual inputs it is
                 // 5.
-                var PREVIZ = new SwitcherViewModel(ColumnList.GetColumnList().CountOfType(Constants.ColumnType.VirtualInput) + 1, eSwitcherPaneType.PreGalvavik, eLayerPrefix.PreGalvavik,
+                var PREVIZ = new SwitcherViewModel(ColumnList.GetColumnList().CountOfType(Constants.ColumnType.VirtualInput) + 1, eSwitcherPaneType.PreGalvavik, eLayerPrefix.previz,
                     eAllSwitcherSources.PREVIZ_InputA, eAllSwitcherSources.PREVIZ_InputB, eAllSwitcherSources.PREVIZ_InputC, eAllSwitcherSources.PREVIZ_InputD,
                          eDSK.Previz_Bkgd, eDSK.Previz_Dsk1, eDSK.Previz_Dsk2, eDSK.Previz_Dsk3, eDSK.Previz_Dsk4, eDSK.Previz_FTB, (IShortcutProvider)Application.Current.MainWindow)
                 {

@@ -123,13 +123,13 @@ namespace Components.UI.Switcher {
 
             if (MEIndex >= 0) {
 
-                if (eLP == eLayerPrefix.PREVIZ) {
+                if (eLP == eLayerPrefix.previz) {
 
                     TheSwitcherPaneData.OutSimInpData = Switcher.AllSimulatedInputData[eSimInpDataType.PREVIZ];
 
                     TheSwitcherPaneData.IncSimInpData = Switcher.AllSimulatedInputData[eSimInpDataType.PREVIZ].Twin;
 
-                } else if (eLP == eLayerPrefix.Main) {
+                } else if (eLP == eLayerPrefix.main) {
 
                     TheSwitcherPaneData.OutSimInpData = Switcher.AllSimulatedInputData[eSimInpDataType.Main];
 

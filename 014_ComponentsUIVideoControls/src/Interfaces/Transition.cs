@@ -22,9 +22,9 @@ namespace Components.UI.VideoControls.Interfaces
         v8, v8_dsk1, v8_dsk2, v8_dsk3, v8_dsk4,
         previz, previz_dsk1, previz_dsk2, previz_dsk3, previz_dsk4,
         NADA,
-        // The switcher panes' own names (one per M/E), after the layer groups.
-        Switcher, Switcher_V1, Switcher_V2, Switcher_V3, Switcher_V4, Switcher_V5, Switcher_V6, Switcher_V7, Switcher_V8,
-        PREVIZ, PreGalvavik, PrimaryLayer, Main, NONE, none
+        // Other names the switcher uses, after the layer groups (an M/E pane is named by its
+        // layer group: main, v1 ... v8, previz).
+        PrimaryLayer, NONE, none
     };
 
     public enum eTransitionTypes
