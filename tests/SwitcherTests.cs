@@ -1,8 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using Components.UI.Switcher;
 using Components.UI.Switcher.SimulatedInputNS;
+using Components.UI.VideoControls.Interfaces;
 using Xunit;
 
 namespace FrontEnd.Tests
@@ -137,6 +139,19 @@ namespace FrontEnd.Tests
             Assert.Equal(6, output.Index);
             Assert.Equal("DisplayName", heard);
             Assert.Equal("Stage", OutputList.GetDisplayName(6));
+        }
+
+        // The M/E states are keyed by the type parsed from each simulated-input column's id (upper-cased
+        // by the column list) and from each pane's upper-cased layer name; a pane meets the state of
+        // the column it drives. (Column and SimulatedInputData need the switcher's WPF statics.)
+        [Fact]
+        public void ColumnIdsAndPaneNamesParseIntoOneStateKey()
+        {
+            var columns = new[] { "DDR1", "DDR8", "V1", "V8", "PREVIEW", "PREVIZ", "ME_PREVIEW", "ME_FOLLOW", "WEB_FOLLOW" }
+                .Select(id => (eSimInpDataType)Enum.Parse(typeof(eSimInpDataType), id)).ToList();
+
+            Assert.Equal(columns.Count, columns.Distinct().Count());
+            Assert.Equal(eSimInpDataType.V8, Enum.Parse(typeof(eSimInpDataType), eLayerPrefix.v8.ToString().ToUpper()));
         }
     }
 }

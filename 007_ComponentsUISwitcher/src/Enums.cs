@@ -97,7 +97,8 @@ namespace Components.UI.Switcher
         PreGalvavik
     }
 
-    /// <summary>Which copy of an M/E's state is meant: program, preview, Previz or a follower.</summary>
+    /// <summary>Which copy of an M/E's state is meant: program, preview, Previz or a follower.
+    /// Column ids (V1, DDR1, PREVIEW ...) and upper-cased pane names (V1 ...) are parsed into it.</summary>
     public enum eSimInpDataType
     {
         Main,
@@ -105,7 +106,9 @@ namespace Components.UI.Switcher
         PREVIZ,
         ME_PREVIEW,
         ME_FOLLOW,
-        WEB_FOLLOW
+        WEB_FOLLOW,
+        V1, V2, V3, V4, V5, V6, V7, V8,
+        DDR1, DDR2, DDR3, DDR4, DDR5, DDR6, DDR7, DDR8
     }
 
     /// <summary>The state of a keyer that follows the background T-bar.</summary>
