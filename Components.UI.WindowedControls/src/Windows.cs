@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 
 namespace Components.UI.WindowedControls
@@ -75,13 +76,35 @@ namespace Components.UI.WindowedControls
         Close
     }
 
-    /// <summary>The buttons of the drive speed test: Start, Cancel (a running test) and Close; each raises DialogActionEvent.</summary>
+    /// <summary>
+    /// The drive speed test, bound to its DataContext (the test's properties): the drive to test
+    /// (HardDriveCollection, SelectedDriveRoot), the recording time and stream texts of each mode
+    /// (FHD60Results, UHD60Results), and the buttons Start, Cancel (a running test) and Close; each
+    /// button raises DialogActionEvent.
+    /// </summary>
     public class DriveSpeedTestDialog : UserControl
     {
         public event Action<object, DialogActionType> DialogActionEvent;
 
         public DriveSpeedTestDialog()
         {
+            ComboBox drives = new ComboBox { MinWidth = 120, Margin = new Thickness(4) };
+            drives.SetBinding(ItemsControl.ItemsSourceProperty, "HardDriveCollection");
+            drives.SetBinding(Selector.SelectedItemProperty, "SelectedDriveRoot");
+            StackPanel panel = new StackPanel { Margin = new Thickness(8) };
+            panel.Children.Add(drives);
+            foreach (string results in new[] { "FHD60Results", "UHD60Results" })
+            {
+                foreach (string text in new[] { "TestMode", "RecordingTimeInfoText", "StreamsInfoText" })
+                {
+                    TextBlock block = new TextBlock { Margin = new Thickness(4, 2, 4, 2) };
+                    if (text == "TestMode")
+                        block.FontWeight = FontWeights.Bold;
+                    block.SetBinding(TextBlock.TextProperty, results + "." + text);
+                    panel.Children.Add(block);
+                }
+            }
+
             StackPanel buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right, Margin = new Thickness(8) };
             foreach (DialogActionType action in Enum.GetValues(typeof(DialogActionType)))
             {
@@ -90,7 +113,8 @@ namespace Components.UI.WindowedControls
                 button.Click += (s, e) => DialogActionEvent?.Invoke(this, a);
                 buttons.Children.Add(button);
             }
-            Content = buttons;
+            panel.Children.Add(buttons);
+            Content = panel;
         }
     }
 }
