@@ -1,3 +1,8 @@
+using System;
+using System.Windows.Controls;
+using Components.UI.PTZ.Models;
+using Framework.UI.Localization;
+
 namespace Modules.UI
 {
     /// <summary>The tab strip of the lower tab pane, as the main window reaches it.</summary>
@@ -7,11 +12,29 @@ namespace Modules.UI
     }
 
     /// <summary>
-    /// The PTZ tab: the label of the input it controls, whose first three characters are the
-    /// column id a PTZ config request opens.
+    /// The PTZ tab: the label of the input it controls, whose first three characters name the
+    /// column a PTZ config request opens.
     /// </summary>
     public class PtzTab
     {
         public string PtzInputLabel { get; set; }
+
+        /// <summary>
+        /// Makes the pane's PTZ tab show the PTZ input it is for, the camera selected in the PTZ
+        /// configuration (its label is the input's short name, empty with no camera), and gives the
+        /// tab a Configure action that raises requestConfig.
+        /// </summary>
+        public void Show(TabItem tab, EventHandler<EventArgs> requestConfig)
+        {
+            Config ptz = Config.Singleton;
+            Action follow = () => tab.Header = PtzInputLabel = ptz.SelectedCamera == null ? string.Empty : ptz.SelectedCamera.Column.CustomShortName;
+            ptz.PropertyChanged += (s, e) => { if (e.PropertyName == "SelectedCamera") follow(); };
+            follow();
+
+            tab.ContextMenu = new ContextMenu();
+            var menuItem = new MenuItem { Header = Strings.Configure_Ell };
+            menuItem.Click += (s, e) => requestConfig(this, EventArgs.Empty);
+            tab.ContextMenu.Items.Add(menuItem);
+        }
     }
 }

@@ -177,8 +177,11 @@ namespace Modules.UI
             // PTZ feature setting is exactly "true".
             var PTZItem = AllTabItems.Where(item => "PTZ".Equals(item.Tag as string, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
             if (PTZItem != null)
+            {
                 PTZItem.Visibility = CLR.Access.Setting("/features/ptz").Equals("true") ?
                     Visibility.Visible : Visibility.Collapsed;
+                LowerTabBar.TabPtz.Show(PTZItem, OnRequestPtzConfig);
+            }
         }
 
         /// <summary>

@@ -141,9 +141,10 @@ namespace Modules.UI
         m_LowerTabPane.RequestPtzConfig += (sender, args) =>
                                            {
                                              // Only the first three characters of the PTZ input
-                                             // label go into the config request. A label shorter
-                                             // than three characters makes Substring throw.
-                                             m_TCHDCommand.RequestConfig(m_LowerTabPane.LowerTabBar.TabPtz.PtzInputLabel.Substring(0, 3));
+                                             // label go into the config request (a shorter label
+                                             // goes whole).
+                                             var label = m_LowerTabPane.LowerTabBar.TabPtz.PtzInputLabel;
+                                             m_TCHDCommand.RequestConfig(label.Substring(0, Math.Min(3, label.Length)));
                                            };
       }
 
