@@ -190,6 +190,22 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void TitleEditorReadsTheTitleTextFieldsAndWritesAKeptEditBack()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "<title><data><line tag=\"name\" text=\"Jane Doe\"/><line text=\"First&#10;Second\"/><image filename=\"a.png\"/></data></title>");
+            var fields = TitleText.Read(file);
+            Assert.Equal(new[] { "Jane Doe", "First\nSecond" }, fields.Select(f => f.Text));
+            Assert.Equal(new[] { false, true }, fields.Select(f => f.IsParagraph));
+
+            fields[0].Text = "John Roe";
+            TitleText.Write(file, fields);
+            Assert.Equal(new[] { "John Roe", "First\nSecond" }, TitleText.Read(file).Select(f => f.Text));
+            Assert.Equal("name", (string)XElement.Load(file).Element("data").Element("line").Attribute("tag"));
+            Assert.Empty(TitleText.Read(string.Empty));
+        }
+
+        [Fact]
         public void StartFindsEveryWorkspaceLayoutItNamesAndTheThemeBrushInTheAppResources()
         {
             var program = typeof(LegacySourceNameFilter).Assembly;
