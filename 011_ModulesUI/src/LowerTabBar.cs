@@ -28,7 +28,8 @@ namespace Modules.UI
         {
             Config ptz = Config.Singleton;
             Action follow = () => tab.Header = PtzInputLabel = ptz.SelectedCamera == null ? string.Empty : ptz.SelectedCamera.Column.CustomShortName;
-            ptz.PropertyChanged += (s, e) => { if (e.PropertyName == "SelectedCamera") follow(); };
+            // The configuration raises PropertyChanged on a worker task, so the tab follows on its own thread.
+            ptz.PropertyChanged += (s, e) => { if (e.PropertyName == "SelectedCamera") tab.Dispatcher.BeginInvoke(follow); };
             follow();
 
             tab.ContextMenu = new ContextMenu();
