@@ -438,6 +438,16 @@ namespace RemoteStream
                         {
                             RemoteCaptureApp.m_AudioControlConfiguration.AddDefaultItemToList("Input");
                         }
+                        // The window sends each input's channel mutes with its VU levels, so each
+                        // input gets a gain (unity) and a mute per audio channel, as the levels above.
+                        foreach (var stream in RemoteCaptureApp.m_AudioControlConfiguration.Input)
+                        {
+                            while (stream.Mute.Count < RemoteCaptureApp.m_LauncherConfiguration.AudioSettings.NumChannels)
+                            {
+                                stream.AudioLevel.Add(1f);
+                                stream.Mute.Add(false);
+                            }
+                        }
                     } while (!RemoteCaptureApp.m_AudioControlConfiguration.Owner.ChangedAndSync(b));
                 }
             }

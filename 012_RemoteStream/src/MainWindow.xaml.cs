@@ -134,6 +134,20 @@ namespace RemoteStream
                 buttons[selected >= 0 && selected < buttons.Count ? selected : 0].IsChecked = true;
         }
 
+        /// <summary>
+        /// The dual layouts are built with two slots whatever the number of inputs (as the quad
+        /// with four); a slot whose input the App doesn't have is left out of the layout, so the
+        /// base handler only meets inputs that exist.
+        /// </summary>
+        public override void OnInputPreviewLoaded(object sender, RoutedEventArgs e)
+        {
+            var preview = (PreviewWindow)sender;
+            if (preview.GetSwitcherPreviewNum(preview.Tag as string) < m_App.NumInputs)
+                base.OnInputPreviewLoaded(sender, e);
+            else
+                preview.Visibility = Visibility.Collapsed;
+        }
+
         private void ShowFullFrame(WorkspaceBase fullFrame)
         {
             foreach (WorkspaceBase workspace in m_FullFrameWorkspaces)
