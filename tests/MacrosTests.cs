@@ -1,4 +1,10 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Input;
+using System.Xml.Linq;
 using Components.UI.Macros;
 using Components.UI.Macros.Input;
 using Xunit;
@@ -39,6 +45,63 @@ namespace FrontEnd.Tests
             Assert.Equal("CTRL+SHIFT+Space", pressed.Value);
             Assert.Equal(keyMap.Value, pressed.Value);
             Assert.Equal("Control + Space", new Gesture(GestureType.Surface, "Control + Space").Value);
+        }
+
+        // Play (MacroController.Execute) hands the commands to PlayExecutor between two updates of
+        // ConfigurationManager's play count; that class's static constructor needs
+        // PresentationFramework, so here the executor runs alone and its closing update throws.
+        [Fact]
+        public void MacroPlaysItsCommandsInTimedBatchesToTheShortcuts()
+        {
+            var macro = new MacroController { Name = "Intro", Type = ElementType.Macro, IsPlaying = true };
+            foreach (var (time, name) in new[] { (0.0, "cmd_a"), (0.0, "cmd_b"), (300.0, "cmd_c") })
+                macro.Commands.Add(new ShortcutEntry { Key = name, Value = "1", TimeCode = time });
+            var got = new List<(string, string, long)>();
+            var clock = Stopwatch.StartNew();
+            EventHandler<Components.UI.Shortcuts.ShortcutEventArgs> heard = (s, e) => got.Add((e.ShortcutName, e.SenderName, clock.ElapsedMilliseconds));
+            Components.UI.Shortcuts.Shortcuts.GetShortcuts().RecordShortcut += heard;
+
+            Record.Exception(() => typeof(MacroController).GetMethod("PlayExecutor", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(macro, new object[] { "keyboard", macro.Commands.ToList(), true, 0.0 }));
+            Components.UI.Shortcuts.Shortcuts.GetShortcuts().RecordShortcut -= heard;
+
+            Assert.Equal(new[] { "cmd_a", "cmd_b", "cmd_c" }, got.Select(g => g.Item1));
+            Assert.All(got, g => Assert.Equal("macros", g.Item2));
+            Assert.InRange(got[2].Item3 - got[1].Item3, 250, 1000);
+        }
+
+        // MacroController.Record hooks the recorder's timed shortcuts to OnShortcutRecorded (and then
+        // tells ConfigurationManager, which needs PresentationFramework): each shortcut becomes a
+        // command at its time, and a switcher batch is stored at its begin time without its markers.
+        [Fact]
+        public void RecordedShortcutsBecomeTimedCommandsAndABatchOneTime()
+        {
+            var macro = new MacroController { Name = "Take", Type = ElementType.Macro };
+            MethodInfo recorded = typeof(MacroController).GetMethod("OnShortcutRecorded", BindingFlags.NonPublic | BindingFlags.Instance);
+            foreach (var (time, name) in new[] { (-2.0, "ddr_play"), (400.0, "switcher_begin_changes"), (450.0, "switcher_cut"),
+                (520.0, "switcher_auto"), (530.0, "switcher_finish_and_send_changes"), (900.0, "ddr_stop") })
+                recorded.Invoke(macro, new object[] { time, "<shortcut name=\"" + name + "\" value=\"1\" />" });
+
+            Assert.Equal(new[] { "ddr_play", "switcher_cut", "switcher_auto", "ddr_stop" }, macro.Commands.Select(c => c.Key));
+            Assert.Equal(new[] { 0.0, 400, 400, 900 }, macro.Commands.Select(c => c.TimeCode));
+        }
+
+        // Export writes each selected item's Clone(true) under a header; import parses each
+        // Element without forcing its identifier, so a macro imported into the library it came
+        // from is a new item with the same commands and gestures.
+        [Fact]
+        public void ExportedMacroImportsAsANewItem()
+        {
+            var macro = new MacroController { Name = "Intro", Type = ElementType.Macro };
+            macro.Commands.Add(new ShortcutEntry { Key = "ddr_play", Value = "2", TimeCode = 250 });
+            macro.PrimaryGesture.SetGesture(GestureType.Keyboard, "Control + F2");
+
+            var file = new XElement("header", macro.Clone(true).GetObjectData());
+            MacroController imported = MacroController.Parse(XElement.Parse(file.ToString()).Element("Element"));
+
+            Assert.NotEqual(macro.Identifier, imported.Identifier);
+            Assert.Equal(("ddr_play", "2", 250.0), (imported.Commands[0].Key, imported.Commands[0].Value, imported.Commands[0].TimeCode));
+            Assert.Equal("CTRL+F2", imported.PrimaryGesture.Value);
         }
     }
 }
