@@ -13,7 +13,7 @@ namespace Modules.UI
 
     /// <summary>
     /// The PTZ tab: the label of the input it controls, whose first three characters name the
-    /// column a PTZ config request opens.
+    /// column a PTZ config request opens (the column's index, as a frame buffer names its column).
     /// </summary>
     public class PtzTab
     {
@@ -21,13 +21,17 @@ namespace Modules.UI
 
         /// <summary>
         /// Makes the pane's PTZ tab show the PTZ input it is for, the camera selected in the PTZ
-        /// configuration (its label is the input's short name, empty with no camera), and gives the
-        /// tab a Configure action that raises requestConfig.
+        /// configuration (its header is the input's short name, its label the input's column index,
+        /// both empty with no camera), and gives the tab a Configure action that raises requestConfig.
         /// </summary>
         public void Show(TabItem tab, EventHandler<EventArgs> requestConfig)
         {
             Config ptz = Config.Singleton;
-            Action follow = () => tab.Header = PtzInputLabel = ptz.SelectedCamera == null ? string.Empty : ptz.SelectedCamera.Column.CustomShortName;
+            Action follow = () =>
+            {
+                tab.Header = ptz.SelectedCamera == null ? string.Empty : ptz.SelectedCamera.Column.CustomShortName;
+                PtzInputLabel = ptz.SelectedCamera == null ? string.Empty : ptz.SelectedCamera.Column.ColumnIndex.ToString();
+            };
             // The configuration raises PropertyChanged on a worker task, so the tab follows on its own thread.
             ptz.PropertyChanged += (s, e) => { if (e.PropertyName == "SelectedCamera") tab.Dispatcher.BeginInvoke(follow); };
             follow();

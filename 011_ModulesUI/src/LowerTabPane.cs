@@ -235,7 +235,8 @@ namespace Modules.UI
 
         /// <summary>
         /// Built once, on first access, from the children found at that time. Tabs added to
-        /// TabControlLeft later are not picked up.
+        /// TabControlLeft later are not picked up. The tabs are read from its Items, which hold
+        /// them in the constructor already, before any template puts them in the visual tree.
         /// </summary>
         public List<OnyxLowerTabItem> LeftTabItems
         {
@@ -243,7 +244,7 @@ namespace Modules.UI
             {
                 if (_LeftTabItems == null)
                 {
-                    _LeftTabItems = ControlsHelper.FindAllChildren<OnyxLowerTabItem>(TabControlLeft).ToList();
+                    _LeftTabItems = TabControlLeft == null ? new List<OnyxLowerTabItem>() : TabControlLeft.Items.OfType<OnyxLowerTabItem>().ToList();
                 }
                 return _LeftTabItems;
             }
@@ -257,7 +258,7 @@ namespace Modules.UI
             {
                 if (_RightTabItems == null)
                 {
-                    _RightTabItems = ControlsHelper.FindAllChildren<OnyxLowerTabItem>(TabControlRight).ToList();
+                    _RightTabItems = TabControlRight == null ? new List<OnyxLowerTabItem>() : TabControlRight.Items.OfType<OnyxLowerTabItem>().ToList();
                 }
                 return _RightTabItems;
             }

@@ -59,11 +59,11 @@ namespace Modules.UI
         }
 
         /// <summary>
-        /// Opens the input config panel of the column with this name (the PTZ tab's input).
+        /// Opens the input config panel of the column with this index or name (the PTZ tab's input).
         /// </summary>
         public void RequestConfig(String columnName)
         {
-            Switcher.RequestInputConfig(columnName, null, false);
+            Switcher.RequestInputConfig(columnName, null, true);
         }
 
         /// <summary>

@@ -50,14 +50,11 @@ namespace Components.UI.Switcher.Interfaces.Constants
         OutputPane,
         PisteNumber,
         RMTSTREAMSRC,
-        Source,
-        SOURCE = Source,
         StillStore,
         VCLP_SIM_DDR_1,
         VIRTUAL_INPUT,
         Video,
         Wipe,
-        input,
         input_graphics,
         input_preview,
         RecordedContent,
@@ -83,7 +80,12 @@ namespace Components.UI.Switcher.Interfaces.Constants
         DDRColumn = DDR,
         // The audio mixer's follow list (008) names the audio column and frame buffers so.
         AudioMixer = Audio,
-        Framebuffer = FrameBuffer
+        Framebuffer = FrameBuffer,
+        // The main window's camera inputs (config panel, PTZ joystick inputs, LED ring) and the
+        // PTZ cameras' input columns (025) are the hardware inputs.
+        Source = HardwareInput,
+        SOURCE = HardwareInput,
+        input = HardwareInput
     }
 
     /// <summary>What the switcher panel is set up to drive.</summary>
