@@ -473,18 +473,26 @@ namespace Components.UI.Controls
             return child as Window ?? FindParent<Window>(child, GetParent, null) ?? (child == null ? null : Window.GetWindow(child));
         }
 
-        /// <summary>Every visual descendant of type T, depth first.</summary>
+        /// <summary>Every descendant of type T, depth first: the visual children and the logical ones (a tab
+        /// item's content, a menu's items) that are not in the visual tree below their parent.</summary>
         public static IEnumerable<T> FindAllChildren<T>(this DependencyObject parent) where T : DependencyObject
+        {
+            return FindAllChildren<T>(parent, new HashSet<DependencyObject>());
+        }
+
+        private static IEnumerable<T> FindAllChildren<T>(DependencyObject parent, HashSet<DependencyObject> seen) where T : DependencyObject
         {
             if (parent == null)
                 yield break;
-            int count = VisualTreeHelper.GetChildrenCount(parent);
-            for (int i = 0; i < count; i++)
+            var children = Enumerable.Range(0, parent is Visual || parent is System.Windows.Media.Media3D.Visual3D ? VisualTreeHelper.GetChildrenCount(parent) : 0).Select(i => VisualTreeHelper.GetChild(parent, i))
+                .Concat(LogicalTreeHelper.GetChildren(parent).OfType<DependencyObject>()).ToList();
+            foreach (DependencyObject child in children)
             {
-                DependencyObject child = VisualTreeHelper.GetChild(parent, i);
+                if (!seen.Add(child))
+                    continue;
                 if (child is T)
                     yield return (T)child;
-                foreach (T descendant in FindAllChildren<T>(child))
+                foreach (T descendant in FindAllChildren<T>(child, seen))
                     yield return descendant;
             }
         }
