@@ -65,9 +65,13 @@ namespace Components.UI.IsoMonitors
 
             DataContextChanged += (c, e) =>
             {
-                // The config panel hands down the column it configures: the camera is the one of
-                // that input column (as the presets panel picks it); any other data context clears it.
-                Camera = Config.GetCamera(DataContext as Column);
+                // A camera is picked for a MonitorIso column whose input number is set and is below
+                // the camera count, else (the config panel hands down the input column it configures)
+                // the camera of that input column, as the presets panel picks it; else null.
+                Camera = (DataContext is Column && (DataContext as Column).Type == Constants.ColumnType.MonitorIso && 
+                    (DataContext as Column).SwitcherInputNumber.HasValue &&
+                    Config.Singleton.Cameras.Count>(DataContext as Column).SwitcherInputNumber
+                    ? Config.Singleton.Cameras[(DataContext as Column).SwitcherInputNumber.Value] : null) ?? Config.GetCamera(DataContext as Column);
             };
         }
         private void CreateProtocolMenu(Protocol protocol, MenuItem parentItem = null)
