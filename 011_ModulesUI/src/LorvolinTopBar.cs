@@ -300,8 +300,8 @@ namespace Modules.UI
 			// Beginning and then pausing the storyboard leaves it ready at its start, so
 			// OnLogoMouseEnter can simply Resume it.
 			System.Windows.Media.Animation.Storyboard flarerotateSb = FindResource("flarerotate2") as System.Windows.Media.Animation.Storyboard;
-			flarerotateSb?.Begin();
-			flarerotateSb?.Pause();
+			flarerotateSb?.Begin(this, true);
+			flarerotateSb?.Pause(this);
 
 			TCHDLive tcRoot = ControlsHelper.FindSpecificParent<TCHDLive>(this);
 			if (tcRoot != null)
@@ -808,10 +808,10 @@ namespace Modules.UI
 		public virtual void OnLogoMouseLeave(object sender, MouseEventArgs e)
 		{
 			Storyboard flareoffSb = FindResource("flareoff") as Storyboard;
-			flareoffSb?.Begin();
+			flareoffSb?.Begin(this, true);
 
 			Storyboard flareonSb = FindResource("flareon") as Storyboard;
-			flareonSb?.Pause();
+			flareonSb?.Pause(this);
 
 			// After the fade-out has had time to run, the rotation is paused only if the flare is
 			// fully invisible. This leaves it running if the mouse came back in the meantime.
@@ -822,10 +822,10 @@ namespace Modules.UI
 					if (flareimage.Opacity < 0.001)
 					{
 						Storyboard rotateSb = FindResource("flarerotate2") as Storyboard;
-						rotateSb?.Pause();
+						rotateSb?.Pause(this);
 
-						flareoffSb?.Pause();
-						flareonSb?.Pause();
+						flareoffSb?.Pause(this);
+						flareonSb?.Pause(this);
 					}
 				}));
 			});
@@ -834,10 +834,10 @@ namespace Modules.UI
 		public virtual void OnLogoMouseEnter(object sender, MouseEventArgs e)
 		{
 			Storyboard flarerotateSb = FindResource("flarerotate2") as Storyboard;
-			flarerotateSb?.Resume();
+			flarerotateSb?.Resume(this);
 
 			Storyboard flareonSb = FindResource("flareon") as Storyboard;
-			flareonSb?.Begin();
+			flareonSb?.Begin(this, true);
 		}
 
 		#region ===== FRAMERATE UPDATE LOGIC ===================================

@@ -208,11 +208,11 @@ namespace PrisaDex.NdiSourceManager
         {
             var flareoffSb = this.FindResource("flareoff") as Storyboard;
 
-            if (flareoffSb != null) flareoffSb.Begin();
+            if (flareoffSb != null) flareoffSb.Begin(this, true);
 
             var flareonSb = this.FindResource("flareon") as Storyboard;
 
-            if (flareonSb != null) flareonSb.Pause();
+            if (flareonSb != null) flareonSb.Pause(this);
 
             // After 1.2 s, just past the 1 s fade-out, rotation is paused only if the flare has
             // fully faded. Re-entering the logo within that time keeps it spinning.
@@ -224,10 +224,10 @@ namespace PrisaDex.NdiSourceManager
                   {
                       var flaref = this.FindResource("flarerotate2") as Storyboard;
 
-                      if (flaref != null) flaref.Pause();
+                      if (flaref != null) flaref.Pause(this);
 
-                      if (flareoffSb != null) flareoffSb.Pause();
-                      if (flareonSb != null) flareonSb.Pause();
+                      if (flareoffSb != null) flareoffSb.Pause(this);
+                      if (flareonSb != null) flareonSb.Pause(this);
                   }
               }));
         }
@@ -236,11 +236,11 @@ namespace PrisaDex.NdiSourceManager
         {
             var flareSb = this.FindResource("flarerotate2") as Storyboard;
 
-            if (flareSb != null) flareSb.Resume();
+            if (flareSb != null) flareSb.Resume(this);
 
             var flareon = this.FindResource("flareon") as Storyboard;
 
-            if (flareon != null) flareon.Begin();
+            if (flareon != null) flareon.Begin(this, true);
         }
 
         public void OnUrlClicked(object sender, RoutedEventArgs e)

@@ -53,13 +53,13 @@ namespace Modules2.Replay.WPF
         public double InTC
         {
             get { return m_in_tc; }
-            set { if (m_in_tc != value) { m_in_tc = value; OnPropertyChanged("InTC"); OnPropertyChanged("Duration"); } }
+            set { if (m_in_tc != value) { m_in_tc = value; OnPropertyChanged("InTC"); OnPropertyChanged("Duration"); OnPropertyChanged("Item[]"); } }
         }
 
         public double OutTC
         {
             get { return m_out_tc; }
-            set { if (m_out_tc != value) { m_out_tc = value; OnPropertyChanged("OutTC"); OnPropertyChanged("Duration"); } }
+            set { if (m_out_tc != value) { m_out_tc = value; OnPropertyChanged("OutTC"); OnPropertyChanged("Duration"); OnPropertyChanged("Item[]"); } }
         }
 
         /// <summary>From in to out; setting it moves the out point.</summary>
@@ -69,7 +69,7 @@ namespace Modules2.Replay.WPF
             set { OutTC = InTC + value; }
         }
 
-        /// <summary>"InTC", "OutTC" or "Duration" as timecode text at the clip's frame rate.</summary>
+        /// <summary>"InTC", "OutTC" or "Duration" as timecode text at the clip's frame rate (bound as "[InTC]"; "Item[]" tells of a change).</summary>
         public object this[string name]
         {
             get
