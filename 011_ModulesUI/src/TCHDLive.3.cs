@@ -266,6 +266,8 @@ namespace Modules.UI
 
             m_HideEvent = NativeMethods.CreateEvent(IntPtr.Zero, true, false, "ZennoNia_Hide_Launcher");
             Switcher.SetSwitcherLoaded();
+            // Rendered with its panes in place: the saved layouts load, saving resumes.
+            AfterCompletelyLoaded(_StartupTime);
         }
 
         public void ProcessMonitorsSizeChange()
