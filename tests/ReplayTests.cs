@@ -220,6 +220,7 @@ public class ReplayTests
         HeadsUpDisplayModel hud = model.Output(1).HUD;
         int updates = 0;
         hud.UpdatedEvent += (s, e) => updates++;
+        playa.Play(true); // told to play; the player stops by itself at the project's end
 
         playa.ProcessStatus(XElement.Parse("<status player=\"1\" item=\"1\" item_time=\"7.5\" project_time=\"12.5\" project_end=\"20\" speed=\"1\"/>"));
         Assert.Equal(new[] { false, true }, model.Output(1).Playlist.Select(item => item.IsOnOutput(1)));

@@ -114,10 +114,10 @@ namespace Modules2.Replay.WPF
             return m_speed_num != 0;
         }
 
-        /// <summary>Stopped with the play head at (or past) the project's end.</summary>
+        /// <summary>Stopped with the play head at (or past) the project's end, as the player reports (it stops there by itself).</summary>
         public bool IsStoppedAtProjectEnd()
         {
-            return IsStopped() && HUD.ProjectEnd >= 0 && HUD.ProjectTime >= HUD.ProjectEnd;
+            return HUD.PlaybackState == HeadsUpDisplayModel.PBStateEnum.eStop && HUD.ProjectEnd >= 0 && HUD.ProjectTime >= HUD.ProjectEnd;
         }
 
         public bool GetLoop()

@@ -162,7 +162,7 @@ namespace EngineStandIn
                 return;
             double before = player.Items.Take(player.Item).Sum(item => Out(item) - In(item));
             XElement status = new XElement("status", new XAttribute("player", player.Id), new XAttribute("item", player.Item),
-                new XAttribute("item_time", player.Time), new XAttribute("project_time", before + player.Time - In(player.Items[player.Item])),
+                new XAttribute("item_time", player.Time), new XAttribute("project_time", before + (player.Time - In(player.Items[player.Item]))),
                 new XAttribute("project_end", player.Items.Sum(item => Out(item) - In(item))), new XAttribute("speed", player.Speed));
             using (var xml = new Xml(status.ToString()))
                 xml.Send("UI:command");
