@@ -135,7 +135,7 @@ namespace Modules2.Replay.WPF
         /// Takes the player's status for the output it serves (MainController hands it over): the project's
         /// item it shows (its index; that playlist item is marked on this output, the others not) and
         /// where it is, which the heads-up display shows. The player's message and attribute names
-        /// here and in the commands above are guessed: &lt;status player="ID" item="i" item_time="s"
+        /// here and in the commands of this class are guessed: &lt;status player="ID" item="i" item_time="s"
         /// project_time="s" project_end="s" speed="x"/&gt;, times in seconds.
         /// </summary>
         public void ProcessStatus(XElement status)
@@ -208,7 +208,8 @@ namespace Modules2.Replay.WPF
 
         private static void SendGanged(PlaybackController[] playas, string master_name, XElement command)
         {
-            command.Add(new XAttribute("outputs", string.Join(",", Ganged(playas).Select(playa => playa.OutputNum))));
+            // The players are named by their own numbers: after a take a player serves another output.
+            command.Add(new XAttribute("players", string.Join(",", Ganged(playas).Select(playa => playa.ID))));
             new Xml(command.ToString()).Send(master_name);
         }
 

@@ -1,7 +1,7 @@
 // Stand-in for the engine's replay players (the players 029 Modules2.Replay.WPF drives): one endpoint a
 // player, "replay_player|N:command" (load, seek, play_speed, loop), and the ganged endpoint "replay_player"
-// (play_speed, jog, skip for the outputs named). Player N serves output N until it is loaded for another. Each player plays the items it was told to load, from in
-// to out, one after another (looping if told to), and reports its status (that of the output it serves) to
+// (play_speed, jog, skip for the players named). Each player plays the items it was told to load, from in
+// to out, one after another (looping if told to), and reports its status to
 // "UI:command" ten times a second while it plays and once after each command: <status player="N" item="i"
 // item_time="s" project_time="s" project_end="s" speed="x"/> (item_time is the position within the item's
 // source).
@@ -24,7 +24,6 @@ namespace EngineStandIn
         private sealed class Player
         {
             public int Id;
-            public int Output;
             public List<XElement> Items = new List<XElement>();
             public bool Loop;
             public double Speed;
@@ -32,7 +31,7 @@ namespace EngineStandIn
             public double Time;
         }
 
-        private readonly Player[] m_players = Enumerable.Range(0, Players).Select(i => new Player { Id = i, Output = i }).ToArray();
+        private readonly Player[] m_players = Enumerable.Range(0, Players).Select(i => new Player { Id = i }).ToArray();
         private readonly List<Server> m_servers = new List<Server>();
         private readonly Timer m_timer;
 
@@ -52,12 +51,12 @@ namespace EngineStandIn
             public override void ProcessXml(Xml p_msg) { m_par.Command(XElement.Parse(p_msg.GetDataString()), new[] { m_player }); }
         }
 
-        /// <summary>A ganged command: for the players serving the outputs it names.</summary>
+        /// <summary>A ganged command: for the players it names.</summary>
         public override void ProcessXml(Xml p_msg)
         {
             XElement command = XElement.Parse(p_msg.GetDataString());
-            int[] outputs = ((string)command.Attribute("outputs") ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
-            Command(command, m_players.Where(player => outputs.Contains(player.Output)).ToArray());
+            int[] players = ((string)command.Attribute("players") ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
+            Command(command, m_players.Where(player => players.Contains(player.Id)).ToArray());
         }
 
         private void Command(XElement command, IEnumerable<Player> players)
@@ -69,8 +68,6 @@ namespace EngineStandIn
                     switch (command.Name.LocalName)
                     {
                         case "load":
-                            // A player serves the output it was last loaded for (outputs trade players on a take).
-                            player.Output = (int)command.Attribute("output");
                             XElement project = command.Element("project");
                             player.Items = project.Elements("item").ToList();
                             player.Loop = (bool)project.Attribute("loop");
