@@ -114,10 +114,10 @@ namespace Modules2.Replay.WPF
             return m_speed_num != 0;
         }
 
-        /// <summary>Stopped with the play head at (or past) the project's end, as the player reports (it stops there by itself).</summary>
+        /// <summary>Stopped with the play head at (or past) the project's end.</summary>
         public bool IsStoppedAtProjectEnd()
         {
-            return HUD.PlaybackState == HeadsUpDisplayModel.PBStateEnum.eStop && HUD.ProjectEnd >= 0 && HUD.ProjectTime >= HUD.ProjectEnd;
+            return IsStopped() && HUD.ProjectEnd >= 0 && HUD.ProjectTime >= HUD.ProjectEnd;
         }
 
         public bool GetLoop()
@@ -164,6 +164,9 @@ namespace Modules2.Replay.WPF
             }
             HUD.Update(label, (double)status.Attribute("item_time"), frame_rate, (double)status.Attribute("project_time"),
                 (double)status.Attribute("project_end"), (double)status.Attribute("speed"));
+            // A player that reaches the project's end stops there by itself.
+            if (HUD.PlaybackState == HeadsUpDisplayModel.PBStateEnum.eStop && HUD.ProjectEnd >= 0 && HUD.ProjectTime >= HUD.ProjectEnd)
+                m_speed_num = 0;
         }
 
         public static void Ganged_PlaySpeed(PlaybackController[] playas, int num, int den, string master_name)
