@@ -1237,8 +1237,8 @@ namespace Components.UI.IsoMonitors
             {
                 NetList.UpdateLiveCollection();
                 // The live connection is refreshed only when the edited item is the one currently
-                // connected.
-                if (NetList.Current.Item == dialog.SelectedItem)
+                // connected (none may be yet).
+                if (NetList.Current != null && NetList.Current.Item == dialog.SelectedItem)
                 {
                     NetList.RefreshCurrentConnection();
                 }
@@ -1645,9 +1645,9 @@ namespace Components.UI.IsoMonitors
             DisplayNetItem dmi = (DisplayNetItem)cmbi.Content;
             if (dmi != null)
             {
-                // The chosen item becomes current and the input is asked to connect to it (again,
-                // when it already is).
-                if (NetList != null)
+                // The chosen source becomes current and the input is asked to connect to it (again,
+                // when it already is); the add-camera entries only open their dialog (on mouse up).
+                if (NetList != null && dmi.Item.Type == NetItem.ItemType.Source)
                 {
                     NetList.Current = dmi;
                     NetList.RefreshCurrentConnection();
