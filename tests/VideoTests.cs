@@ -160,6 +160,15 @@ namespace FrontEnd.Tests
             Assert.Equal(2, ui.VideoSources[0].SwitcherRowNumber);
             Assert.True(ui.VideoSources[0].Tally.IsOnProgram);
             Assert.False(ui.VideoSources[0].Tally.IsOnPreview);
+
+            // A tally the engine changes later is told through DataChanged (the PTZ cameras' and DDRs' tally follow it).
+            var changed = new System.Threading.ManualResetEventSlim();
+            ui.DataChanged += (s, e) => changed.Set();
+            engine.GetData().SetVideoSources(0, engine.GetData().GetVideoSources(0).ToBuilder()
+                .SetTally(SettingsUi.Types.video_source_desc_type.Types.tally_type.CreateBuilder().SetIsOnPreview(true)));
+            Assert.True(engine.ChangedAndSync());
+            Assert.True(changed.Wait(5000));
+            Assert.True(ui.VideoSources[0].Tally.IsOnPreview);
         }
 
         [Fact]

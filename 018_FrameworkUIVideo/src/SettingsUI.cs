@@ -4,7 +4,7 @@ namespace Framework.UI.Video
 {
 	/// <summary>
 	/// The switcher's UI settings record (named by fcName): one entry per video source with the
-	/// source's default name and its tally. DataChanged is raised after the entries change.
+	/// source's default name and its tally. DataChanged is raised after the entries or their values change.
 	/// </summary>
 	public class SettingsUI : RootViewModel<FrameWork.Data.Switcher.settings_ui.Builder>
 	{
@@ -17,6 +17,8 @@ namespace Framework.UI.Video
 		{
 			FcName = fcName;
 			_videoSources.CollectionChanged += (s, e) => DataChanged?.Invoke(this, EventArgs.Empty);
+			// A change the engine makes within the entries (a tally) comes as the record's own DataChanged.
+			base.DataChanged += (s, e) => DataChanged?.Invoke(this, EventArgs.Empty);
 		}
 
 		public string FcName { get; private set; }
