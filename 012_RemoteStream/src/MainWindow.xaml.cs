@@ -127,6 +127,8 @@ namespace RemoteStream
                         m_SerializedSettings.SecondaryMonitorWorkspace = index;
                     SetDisplayWorkspace(primary);
                 };
+                // A click on the checked button (no Checked) still leaves the full frame and shows its layout again.
+                button.Click += (sender, e) => { if (primary) ShowFullFramePreview = false; SetDisplayWorkspace(primary); };
                 buttons.Add(button);
                 (primary ? PrimaryMonitorButtons : SecondaryMonitorButtons).Children.Add(button);
             }
@@ -259,6 +261,8 @@ namespace RemoteStream
             if (m_VgaScreen != null)
                 m_VgaScreen.Close();
             Dispose();
+            // The App runs with explicit shutdown: closing the window ends it (the App's exit saves the session and user data).
+            m_App.Shutdown();
         }
     }
 }
