@@ -683,7 +683,8 @@ namespace Modules.UI
 		private void ShareMediaFolder_Checked(object sender, RoutedEventArgs e)
 		{
 			MenuItem item = sender as MenuItem;
-			if (item != null && item.IsChecked)
+			// A value restored while the bar is built (not yet loaded) was confirmed when it was checked.
+			if (item != null && item.IsChecked && IsLoaded)
 			{
 				string title = @"Warning";
 				string textStr = @"Large file transfers consume significant system resources, and may result in dropped frames or other issues if performed during live production.  See the User Guide for more detail.";

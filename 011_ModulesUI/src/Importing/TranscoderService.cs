@@ -44,8 +44,10 @@ namespace Modules.UI.Importing
 			// Till the item's outcome; an item taken off the list before it started has none.
 			while (item.State == ImportProcessingState.Processing || (item.State == ImportProcessingState.Waiting && import.ImportItemCollection.Contains(item)))
 				Thread.Sleep(100);
-			if (item.State != ImportProcessingState.Complete)
-				return false;
+			// An item cancelled while it ran (no longer started here) finishes its import, but not for the player.
+			lock (m_started)
+				if (!m_started.Remove(item) || item.State != ImportProcessingState.Complete)
+					return false;
 			// The import names its own file in the import folder; it goes where it was asked.
 			File.Delete(destination);
 			File.Move(item.ImportLocation, destination);
