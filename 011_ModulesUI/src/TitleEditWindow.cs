@@ -35,7 +35,8 @@ namespace Modules.UI
             WindowStartupLocation = WindowStartupLocation.Manual;
 
             var close = new Button { Content = "Close", MinWidth = 75, Margin = new Thickness(8), HorizontalAlignment = HorizontalAlignment.Right };
-            close.Click += (s, e) => { if (RequestClose != null) RequestClose(this, EventArgs.Empty); };
+            // The HLC100's window has no owner listening for RequestClose: it closes itself.
+            close.Click += (s, e) => { if (RequestClose != null) RequestClose(this, EventArgs.Empty); else Close(); };
             m_Fields.AddHandler(TextControl.TextUpdatedEvent, new RoutedEventHandler(OnTextUpdated));
             var panel = new DockPanel();
             DockPanel.SetDock(close, Dock.Bottom);
