@@ -48,9 +48,17 @@ namespace Modules.UI.Importing
 			lock (m_started)
 				if (!m_started.Remove(item) || item.State != ImportProcessingState.Complete)
 					return false;
-			// The import names its own file in the import folder; it goes where it was asked.
-			File.Delete(destination);
-			File.Move(item.ImportLocation, destination);
+			// The import names its own file in the import folder; it goes where it was asked, unless
+			// a player still holds an earlier file there (the same source transcoded for two clips).
+			try
+			{
+				File.Delete(destination);
+				File.Move(item.ImportLocation, destination);
+			}
+			catch (IOException)
+			{
+				return false;
+			}
 			item.ImportLocation = destination;
 			return true;
 		}
