@@ -64,6 +64,9 @@ namespace Modules.UI
 			_recordButton.Click += (s, e) => { _recordConfig.ToggleRecord(); showRecording(s, e); };
 			_recordButton.MouseRightButtonUp += (s, e) => recordPopup.IsOpen = true;
 			_recordConfig.IsRecordingChanged += showRecording;
+			// The panel reads its saved recorders when loaded, which in a closed popup waits for its first
+			// opening: it loads with the bar, so REC records the saved sources from the start.
+			Loaded += (s, e) => _recordConfig.RaiseEvent(new RoutedEventArgs(LoadedEvent));
 			Buttons_Panel.Children.Insert(0, _recordButton);
 			Buttons_Panel.Children.Add(recordPopup);
 		}
