@@ -130,9 +130,9 @@ public class PublishingTests
         ImportManager.Create(Path.Combine(dir, "a.mov"), export);
         ImportManager.Create(Path.Combine(dir, "b.mov"), export);
         ImportManager.Create(gone, export);
-        ImportItem missing = ImportManager.ImportItems.Single(i => i.FileLocation == gone);
+        ImportItem missing = ImportManager.ImportItems.ToArray().Single(i => i.FileLocation == gone);
 
-        Assert.True(SpinWait.SpinUntil(() => missing.State == ProcessingState.Failed && !ImportManager.ImportItems.Any(i => i.State == ProcessingState.Configured), 10000));
+        Assert.True(SpinWait.SpinUntil(() => missing.State == ProcessingState.Failed && !ImportManager.ImportItems.ToArray().Any(i => i.State == ProcessingState.Configured), 10000));
         Assert.Equal("ab", File.ReadAllText(Path.Combine(export, "a.mov")) + File.ReadAllText(Path.Combine(export, "b.mov")));
     }
 }
