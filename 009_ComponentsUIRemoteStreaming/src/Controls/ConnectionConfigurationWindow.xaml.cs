@@ -32,8 +32,9 @@ namespace Components.UI.RemoteStreaming.Controls
         private void ConnectionConfigurationDialogButtonClicked(object sender, RoutedEventArgs e)
         {
             // Clears which preset was being edited so that preset is no longer treated as open for
-            // editing.
+            // editing. The preset's close applies what was typed (its channels' copies, then a save).
             StreamingConfiguration.EditedPresetIdentifier = Guid.Empty;
+            (DataContext as ViewModels.StreamConnectionPreset)?.ApplyChangesOnClose();
             Close();
         }
 
