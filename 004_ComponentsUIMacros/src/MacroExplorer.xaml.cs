@@ -195,10 +195,10 @@ namespace Components.UI.Macros
 				systemEventHandled = e.Handled;
 			}
 
-			// Keys typed into a text field must reach it untouched, so focused TextBox or
-			// TextBlock elements skip all list navigation and global shortcuts.
+			// Keys typed into a text field must reach it untouched, so focused TextBox (or a kind of
+			// it, as a row's rename box) or TextBlock elements skip all list navigation and global shortcuts.
 			var eventType = Keyboard.FocusedElement?.GetType();
-			if (eventType != null && (eventType == typeof(TextBox) || eventType == typeof(TextBlock)))
+			if (eventType != null && (eventType == typeof(TextBox) || eventType.IsSubclassOf(typeof(TextBox)) || eventType == typeof(TextBlock)))
 			{
 				return;
 			}
