@@ -133,4 +133,22 @@ public class RemoteStreamingTests
         Assert.Equal(new[] { 1920, 1080, 4308, 1280 }, new[] { controller.SessionFormat.XRes, controller.SessionFormat.YRes, controller.SessionFormat.VideoBitrate, controller.CurrentFormat.XRes });
         Assert.True(controller.MediumFormat.IsSelected);
     }
+
+    [Fact]
+    public void ClosingAConnectionAppliesWhatWasTypedToTheChannelsAndSavesIt()
+    {
+        string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "streaming-" + Guid.NewGuid().ToString("N"))).FullName;
+        StreamController main = NewConfiguration(dir);
+        var preset = StreamConnectionPreset.CreatePreset(StreamingConfiguration.PluginCollection[0]);
+        preset.Name = "Venue";
+        StreamingConfiguration.ConnectionPresetCollection.Add(preset);
+        preset.StreamID = "key1";
+        // The connection window's Close.
+        preset.ApplyChangesOnClose();
+
+        Assert.Equal("key1", main.ConnectionPresetCollection.Single().StreamID);
+        NewConfiguration(dir);
+        Assert.True((bool)CallPrivate("LoadConfiguration"));
+        Assert.Equal("key1", StreamingConfiguration.ConnectionPresetCollection.Single().StreamID);
+    }
 }
