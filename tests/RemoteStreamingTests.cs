@@ -139,12 +139,10 @@ public class RemoteStreamingTests
     {
         string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "streaming-" + Guid.NewGuid().ToString("N"))).FullName;
         StreamController main = NewConfiguration(dir);
-        var preset = StreamConnectionPreset.CreatePreset(StreamingConfiguration.PluginCollection[0]);
-        preset.Name = "Venue";
-        StreamingConfiguration.ConnectionPresetCollection.Add(preset);
-        preset.StreamID = "key1";
-        // The connection window's Close.
-        preset.ApplyChangesOnClose();
+        StreamingConfiguration.ConnectionPresetCollection.Add(StreamConnectionPreset.CreatePreset(StreamingConfiguration.PluginCollection[0]));
+        // A stream key typed into an unnamed connection, then the connection window's Close (which names it).
+        StreamingConfiguration.ConnectionPresetCollection[0].StreamID = "key1";
+        StreamingConfiguration.ConnectionPresetCollection[0].ApplyChangesOnClose();
 
         Assert.Equal("key1", main.ConnectionPresetCollection.Single().StreamID);
         NewConfiguration(dir);
