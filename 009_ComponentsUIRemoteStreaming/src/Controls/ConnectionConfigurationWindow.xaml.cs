@@ -26,15 +26,17 @@ namespace Components.UI.RemoteStreaming.Controls
         protected override void OnClosed(EventArgs e)
         {
             InputManager.Current.PreProcessInput -= new PreProcessInputEventHandler(OnPreprocessInput);
+            // However closed (Close, or the stream window hiding), the preset applies what was typed
+            // (its channels' copies, then a save).
+            (DataContext as ViewModels.StreamConnectionPreset)?.ApplyChangesOnClose();
             base.OnClosed(e);
         }
 
         private void ConnectionConfigurationDialogButtonClicked(object sender, RoutedEventArgs e)
         {
             // Clears which preset was being edited so that preset is no longer treated as open for
-            // editing. The preset's close applies what was typed (its channels' copies, then a save).
+            // editing.
             StreamingConfiguration.EditedPresetIdentifier = Guid.Empty;
-            (DataContext as ViewModels.StreamConnectionPreset)?.ApplyChangesOnClose();
             Close();
         }
 
