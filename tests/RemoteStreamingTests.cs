@@ -149,4 +149,16 @@ public class RemoteStreamingTests
         Assert.True((bool)CallPrivate("LoadConfiguration"));
         Assert.Equal("key1", StreamingConfiguration.ConnectionPresetCollection.Single().StreamID);
     }
+
+    [Fact]
+    public void ChoosingAFormatPresetMakesItTheCurrentFormatAndTheOnlyOneChosen()
+    {
+        Components.UI.Config.SwitcherProperties.SetProperties(30000, 1001, 1920, 1080, false, 16, 9, 0, false, false, false);
+        VideoFormatController controller = VideoFormatController.CreateController();
+        controller.IgnoreNotifications = false;
+        // The format dialog's High button.
+        controller.HighFormat.IsSelected = true;
+
+        Assert.Equal(new object[] { 1920, 1080, 4308, H264Profile.High, false }, new object[] { controller.CurrentFormat.XRes, controller.CurrentFormat.YRes, controller.CurrentFormat.VideoBitrate, controller.CurrentFormat.SelectedProfile, controller.MediumFormat.IsSelected });
+    }
 }
