@@ -133,4 +133,32 @@ public class RemoteStreamingTests
         Assert.Equal(new[] { 1920, 1080, 4308, 1280 }, new[] { controller.SessionFormat.XRes, controller.SessionFormat.YRes, controller.SessionFormat.VideoBitrate, controller.CurrentFormat.XRes });
         Assert.True(controller.MediumFormat.IsSelected);
     }
+
+    [Fact]
+    public void ClosingAConnectionAppliesWhatWasTypedToTheChannelsAndSavesIt()
+    {
+        string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "streaming-" + Guid.NewGuid().ToString("N"))).FullName;
+        StreamController main = NewConfiguration(dir);
+        StreamingConfiguration.ConnectionPresetCollection.Add(StreamConnectionPreset.CreatePreset(StreamingConfiguration.PluginCollection[0]));
+        // A stream key typed into an unnamed connection, then the connection window's Close (which names it).
+        StreamingConfiguration.ConnectionPresetCollection[0].StreamID = "key1";
+        StreamingConfiguration.ConnectionPresetCollection[0].ApplyChangesOnClose();
+
+        Assert.Equal("key1", main.ConnectionPresetCollection.Single().StreamID);
+        NewConfiguration(dir);
+        Assert.True((bool)CallPrivate("LoadConfiguration"));
+        Assert.Equal("key1", StreamingConfiguration.ConnectionPresetCollection.Single().StreamID);
+    }
+
+    [Fact]
+    public void ChoosingAFormatPresetMakesItTheCurrentFormatAndTheOnlyOneChosen()
+    {
+        Components.UI.Config.SwitcherProperties.SetProperties(30000, 1001, 1920, 1080, false, 16, 9, 0, false, false, false);
+        VideoFormatController controller = VideoFormatController.CreateController();
+        controller.IgnoreNotifications = false;
+        // The format dialog's High button.
+        controller.HighFormat.IsSelected = true;
+
+        Assert.Equal(new object[] { 1920, 1080, 4308, H264Profile.High, false }, new object[] { controller.CurrentFormat.XRes, controller.CurrentFormat.YRes, controller.CurrentFormat.VideoBitrate, controller.CurrentFormat.SelectedProfile, controller.MediumFormat.IsSelected });
+    }
 }

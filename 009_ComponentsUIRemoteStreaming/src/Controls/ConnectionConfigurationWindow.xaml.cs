@@ -26,6 +26,9 @@ namespace Components.UI.RemoteStreaming.Controls
         protected override void OnClosed(EventArgs e)
         {
             InputManager.Current.PreProcessInput -= new PreProcessInputEventHandler(OnPreprocessInput);
+            // However closed (Close, or the stream window hiding), the preset applies what was typed
+            // (its channels' copies, then a save).
+            (DataContext as ViewModels.StreamConnectionPreset)?.ApplyChangesOnClose();
             base.OnClosed(e);
         }
 
