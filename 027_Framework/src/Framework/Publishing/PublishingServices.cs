@@ -111,10 +111,11 @@ namespace Framework.Publishing {
             ImportItem item;
 
             // Each Configured item is taken under SyncObject, and the thread gives up its place there
-            // once none is left, so an item created while it finishes starts a new thread.
+            // once none is left, so an item created while it finishes starts a new thread. The list is
+            // read through a copy: ImportManager.Create adds to it from another thread.
             while (true) {
                 lock (SyncObject) {
-                    if ((item = ImportManager.ImportItems.FirstOrDefault(i => i.State == ProcessingState.Configured)) == null) {
+                    if ((item = ImportManager.ImportItems.ToArray().FirstOrDefault(i => i.State == ProcessingState.Configured)) == null) {
                         _Processor = null;
                         break;
                     }
