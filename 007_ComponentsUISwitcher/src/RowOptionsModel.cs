@@ -1,6 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Media;
+using Components.UI.Services.Interfaces.Entities;
+using Components.UI.Services.Interfaces.Services;
 using Components.UI.Switcher.Interfaces.Models;
 using Components.UI.VideoControls.PresetDock;
 
@@ -10,7 +12,7 @@ namespace Components.UI.Switcher
     /// The options of one switcher row (A..D): its colour group, positioning and the data its options
     /// panel binds to. RowIndex is 0-based.
     /// </summary>
-    public class RowOptionsModel : INotifyPropertyChanged
+    public class RowOptionsModel : INotifyPropertyChanged, IShortcutProvider
     {
         private readonly RowPositioning _positioning;
         private int _selectedColorIndex = -1;
@@ -42,6 +44,22 @@ namespace Components.UI.Switcher
         public int DSKIndex => RowIndex / 2;
 
         public ISwitcherViewModel TheSwitcherViewModel { get; set; }
+
+        /// <summary>A shortcut provider child of its pane; the row's own shortcuts (e.g. main_a_select_color_group)
+        /// are attached by the pane's view model, so it registers no commands.</summary>
+        public IShortcutsService ShortcutsService { get; set; }
+
+        public IShortcutProvider ParentShortcutsProvider { get; set; }
+
+        public string ShortcutPrefix { get; set; }
+
+        public IShortcutProvider[] ShortcutProviderChildren => new IShortcutProvider[0];
+
+        public ICommand[] Commands => new ICommand[0];
+
+        public void ShortcutsRegisterBegin() { }
+
+        public void ShortcutsRegisterEnd() { }
 
         public RowOptionsDataModel TheOptionsModel { get; }
 
