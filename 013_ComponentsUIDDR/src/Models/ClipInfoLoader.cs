@@ -44,7 +44,7 @@ namespace Components.UI.DDR.Models
         }
 
         /// <summary>
-        /// Queues the clips; loaded runs on the loader's thread once all of them are read.
+        /// Queues the clips; loaded runs on the UI thread once all of them are read (its callers update the view).
         /// </summary>
         public void Add(IEnumerable<ClipModel> clips, Action loaded = null)
         {
@@ -94,7 +94,7 @@ namespace Components.UI.DDR.Models
             }
 
             if (loaded != null)
-                loaded();
+                NetUtilities.InvokeIfNecessary(loaded);
         }
 
         /// <summary>
