@@ -1,5 +1,5 @@
 // Stand-in for the engine launcher's state record: writes "Launcher.configuration" (session name and
-// tag, video and audio format, tagged folders) from launcher.xml into the state record store, creating the folders.
+// tag, video format and colour coding, audio format, tagged folders) from launcher.xml into the state record store, creating the folders.
 using System;
 using System.IO;
 using System.Xml.Linq;
@@ -33,7 +33,8 @@ namespace EngineStandIn
                         .SetFrameRate(video_settings_type.Types.rational_type.CreateBuilder()
                             .SetN((int)video.Attribute("frame_rate_n"))
                             .SetD((int)video.Attribute("frame_rate_d")))
-                        .SetAspectRatio((float)video.Attribute("aspect_ratio")));
+                        .SetAspectRatio((float)video.Attribute("aspect_ratio"))
+                        .SetColorCoding((video_settings_type.Types.e_color_coding)Enum.Parse(typeof(video_settings_type.Types.e_color_coding), (string)video.Attribute("color_coding"))));
                     data.SetAudioSettings(audio_settings_type.CreateBuilder().SetNoChannels((int)audio.Attribute("no_channels")).SetSampleRate((int)audio.Attribute("sample_rate")));
                     foreach (XElement directory in launcher.Elements("directory"))
                     {
