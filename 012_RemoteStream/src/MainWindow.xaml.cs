@@ -194,6 +194,11 @@ namespace RemoteStream
             m_SerializedSettings.RecordFolder = input.RecordFolder;
         }
 
+        private void OnSetupConfigCloseClick(object sender, RoutedEventArgs e)
+        {
+            SetupConfig.IsOpen = false;
+        }
+
         private void OnRecordChecked(object sender, RoutedEventArgs e)
         {
             SmartDriveMonitor.Instance.StartRecording();
