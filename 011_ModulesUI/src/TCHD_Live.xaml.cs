@@ -270,7 +270,7 @@ namespace Modules.UI
         private IntPtr _DesktopWind;
         private IntPtr _LastParentWindow;
 
-        private Dictionary<int, SourceActive> PreviousActiveColumnSources;
+        private Dictionary<int, SourceActive> PreviousActiveColumnSources = new Dictionary<int, SourceActive>();
 
         private System.Xml.Linq.XElement xeScheduler;
 
