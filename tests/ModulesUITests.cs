@@ -232,6 +232,25 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void TheArtTheSourceModelsNameShipsBesideTheMainProgram()
+        {
+            // 019's source models load these pack URIs in static fields, which the main window's constructor reaches.
+            var ext = typeof(Components.UI.Ext.ExternalSourceModel).Assembly;
+            byte[] image = File.ReadAllBytes(ext.Location);
+            var named = new[] { 0, 1 }.SelectMany(o => Regex.Matches(Encoding.Unicode.GetString(image, o, image.Length - o), @"Components\.UI\.RemoteCapture;component/(Images/[A-Za-z0-9_]+\.(png|bmp))").Cast<Match>())
+                .Select(m => m.Groups[1].Value.ToLowerInvariant()).Distinct().ToList();
+            Assert.NotEmpty(named);
+
+            string program = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "../../../../011_ModulesUI/bin/Debug/net48");
+            Assert.True(File.Exists(Path.Combine(program, "Components.UI.RemoteCapture.dll")));
+            var keys = new List<string>();
+            using (var reader = new ResourceReader(typeof(Components.UI.RemoteCapture.ShortcutManager).Assembly.GetManifestResourceStream("Components.UI.RemoteCapture.g.resources")))
+                foreach (DictionaryEntry e in reader)
+                    keys.Add((string)e.Key);
+            Assert.All(named, n => Assert.Contains(n, keys));
+        }
+
+        [Fact]
         public void ServiceRequestFiresItsShortcutAndABrokenOneIsAnsweredAsIncomplete()
         {
             var got = new List<object>();
