@@ -539,6 +539,8 @@ namespace Components.UI.DDR
             ThePlaylistLoadingIndicator = new LoadingAnimationTimerControl();
             MyListBox = new MyListView();
             MyListBox.ItemTemplate = new DataTemplate { VisualTree = clipItemRoot };
+            MyListBox.SetBinding(ItemsControl.ItemsSourceProperty, new System.Windows.Data.Binding("CurrentPreset.Clips"));
+            MyListBox.SelectionChanged += new SelectionChangedEventHandler(MyListBox_SelectionChanged);
             PlaylistGrid.Children.Add(MyListBox);
             PlaylistGrid.Children.Add(ThePlaylistLoadingIndicator);
             listGrid.Children.Add(PlaylistGrid);
