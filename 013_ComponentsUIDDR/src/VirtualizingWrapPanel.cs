@@ -194,7 +194,8 @@ namespace Components.UI.DDR
             int first = Math.Max(0, CalculateFirstVisibleIndex(_offset.Y, cols));
             int last = Math.Min(count, first + CountOfVisibleItems(first, visibleLines, cols)) - 1;
 
-            // Touching the panel's generator makes this panel the generator's host.
+            // Touching the panel's children makes this panel the generator's host; till then its generator is null.
+            UIElementCollection children = InternalChildren;
             IItemContainerGenerator generator = ItemContainerGenerator;
             if (first <= last)
             {
