@@ -57,11 +57,14 @@ namespace Framework.Publishing {
 
             int count = ImportItems.Count;
 
-            foreach (string location in filelocations) {
-                if (!string.IsNullOrEmpty(location) &&
-                    _ImportItems.Where(item => item.FileLocation == location && item.ExportLocation == exportLocation).FirstOrDefault() == null) {
-                    // New items start as Configured, not Waiting.
-                    _ImportItems.Add(new ImportItem(location, exportLocation) { State = ProcessingState.Configured });
+            // Under the lock the processing thread takes to remove completed items.
+            lock (SyncObject) {
+                foreach (string location in filelocations) {
+                    if (!string.IsNullOrEmpty(location) &&
+                        _ImportItems.Where(item => item.FileLocation == location && item.ExportLocation == exportLocation).FirstOrDefault() == null) {
+                        // New items start as Configured, not Waiting.
+                        _ImportItems.Add(new ImportItem(location, exportLocation) { State = ProcessingState.Configured });
+                    }
                 }
             }
 
