@@ -178,7 +178,7 @@ namespace Modules2.Replay.WPF
         ObservableCollection<PreviewWindowModel> m_InputPreviewModels = new ObservableCollection<PreviewWindowModel>();
         ObservableCollection<PreviewWindowModel> m_OutputPreviewModels = new ObservableCollection<PreviewWindowModel>();
 
-        List<PlaybackVideoPreview> m_PlaybackPreviewWindows = new List<PlaybackVideoPreview>();
+        List<OutputVideoPreview> m_PlaybackPreviewWindows = new List<OutputVideoPreview>();
         List<PlaybackVideoPreview> m_VgaPlaybackPreviewWindows = new List<PlaybackVideoPreview>();
         List<DSKInputVideoPreview> m_DSKPreviewWindows = new List<DSKInputVideoPreview>();
         ObservableCollection<bool> m_CamVisibility = new ObservableCollection<bool>();

@@ -276,16 +276,19 @@ namespace Modules2.Replay.WPF
 
         #region Dashboard
         /// <summary>
-        /// The output previews (one per output, named by letter), each output's overlay (DSK)
-        /// preview and the input previews (one per recorded input) with their preview handler;
-        /// the angle previews shortcut.
+        /// The output previews with their heads-up displays (one per output, named by letter), each
+        /// output's overlay (DSK) preview and the input previews (one per recorded input) with their
+        /// preview handler; the angle previews shortcut.
         /// </summary>
         private void InitDashboard()
         {
             for (int i = 0; i < m_main_model.NumOutputs; i++)
             {
                 m_OutputPreviewModels[i] = new PreviewWindowModel { Name = OutputName(i) };
-                PlaybackVideoPreview preview = new PlaybackVideoPreview(m_OutputPreviewModels[i]);
+                OutputVideoPreview preview = new OutputVideoPreview { OutputNumber = i, Model = m_OutputPreviewModels[i] };
+                preview.Models.Main = m_main_model;
+                preview.Models.Output = m_main_model.Output(i);
+                preview.Models.Hud = m_main_model.Output(i).HUD;
                 m_PlaybackPreviewWindows.Add(preview);
                 m_PreviewHandler.Add(preview);
                 OutputPreviewsPanel.Children.Add(preview);
