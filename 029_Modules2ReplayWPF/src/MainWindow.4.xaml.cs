@@ -8,8 +8,8 @@ namespace Modules2.Replay.WPF
     {
         /// <summary>
         /// Puts the active output in delayed mode at the given timecode of the recording: its
-        /// delayed clip spans the recording so far and starts playing from there. A camera of -1
-        /// keeps the output's camera.
+        /// delayed clip spans the recording so far with its in point there; the caller cues the
+        /// output's player. A camera of -1 keeps the output's camera.
         /// </summary>
         public void GoToTimeCode(string timecode, int camera)
         {

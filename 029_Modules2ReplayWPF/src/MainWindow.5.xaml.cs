@@ -517,7 +517,8 @@ namespace Modules2.Replay.WPF
 
         /// <summary>
         /// Bookmarks: "bookmark_set" (value: the bookmark number) keeps the active output's
-        /// current timecode, "bookmark_goto" goes to a kept one. They are kept in the session.
+        /// current timecode, "bookmark_goto" cues the active output at a kept one. They are kept in
+        /// the session.
         /// </summary>
         private void SetUpBookMarks()
         {
@@ -531,7 +532,7 @@ namespace Modules2.Replay.WPF
             {
                 string timecode = SessionHandler.GetSessionHandler().GetAttribute(BookmarkName(e), "bookmarks");
                 if (!string.IsNullOrEmpty(timecode))
-                    Dispatcher.BeginInvoke(new Action(() => GoToTimeCode(timecode, -1)));
+                    Dispatcher.BeginInvoke(new Action(() => { GoToTimeCode(timecode, -1); m_controller_main.GetActivePlaya().Recue(true); }));
             });
         }
 
