@@ -79,7 +79,7 @@ namespace FrontEnd.Tests
         public void CommandsAnswerToTheirProviderChainName()
         {
             var main = new Provider { ShortcutPrefix = "svc_main" };
-            var dsk = new Provider { ShortcutPrefix = "background", ParentShortcutsProvider = main };
+            var dsk = new Provider { ShortcutPrefix = "background" };
             main.ShortcutProviderChildren = new IShortcutProvider[] { dsk };
             var service = new ShortcutsService(Hub.GetShortcuts());
             service.RegisterProvider(main, true);

@@ -50,6 +50,7 @@ namespace Components.UI.Services.Services
 			{
 				foreach (var child in shortcutsProvider.ShortcutProviderChildren)
 				{
+					child.ParentShortcutsProvider = shortcutsProvider;
 					RegisterProvider(child, true);
 				}
 			}
