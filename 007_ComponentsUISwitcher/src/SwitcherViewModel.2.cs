@@ -391,9 +391,9 @@ namespace Components.UI.Switcher {
 
                 if (IsMain) {
 
-                    // Only this first keyer has its transition, T-bar, positioning and delegate
-                    // events wired. The keyers added in the loop are created without handlers.
-                    var dsk = new DskModel(eTransitionTypes.Cut, 1);
+                    // Only this first layer, the background, has its transition, positioning and
+                    // delegate events wired; the keyers added in the loop get only their T-bar events.
+                    var dsk = new DskModel(eTransitionTypes.Background, 1);
 
                     TheSwitcherPaneData.DSKs.Add(dsk);
 
@@ -417,10 +417,12 @@ namespace Components.UI.Switcher {
 
                     ControlsHelper.ForEach(Enumerable.Range(1, Switcher.iMain_num_dsks), i => {
                         //for each DSK keyer, create view model for the fill and key
-                        TheSwitcherPaneData.DSKs.Add(new DskModel(eTransitionTypes.Cut, i + 1));
+                        TheSwitcherPaneData.DSKs.Add(new DskModel(eTransitionTypes.DSK, i));
 
-                        // The list already held one keyer before the loop, so DSKs[i] is the one
-                        // just added, not the one numbered i.
+                        // The list already held the background before the loop, so DSKs[i] is
+                        // keyer i, the one just added.
+                        TheSwitcherPaneData.DSKs[i].TBar.TakePushed += DSK_TakePushed;
+                        TheSwitcherPaneData.DSKs[i].TBar.AutoTakePushed += DSK_AutoPushed;
                         TheSwitcherPaneData.DskDirectional.TryAdd(TheSwitcherPaneData.SwitcherName + "_" + TheSwitcherPaneData.DSKs[i].ShortcutPrefix, (SwitcherPaneData.Directionaltype.None, false, null, null));
                        
                         //each DSK['n'] where n => 2,3,4 for Main Switcher automatically add a new LiveSet model to the LiveSets ObservableCollection
@@ -449,7 +451,7 @@ namespace Components.UI.Switcher {
 
                     TheSwitcherPaneData.DaSwitcherViewType = SwitcherViewType.ME;
 
-                    TheSwitcherPaneData.DSKs.Add(new DskModel(eTransitionTypes.Cut, 1, true));
+                    TheSwitcherPaneData.DSKs.Add(new DskModel(eTransitionTypes.Background, 1, true));
 
                     TheSwitcherPaneData.DskDirectional.TryAdd(TheSwitcherPaneData.SwitcherName + "_" + TheSwitcherPaneData.DSKs.Last().ShortcutPrefix, (SwitcherPaneData.Directionaltype.None, false, null, null));
 
@@ -475,7 +477,9 @@ namespace Components.UI.Switcher {
 
                     ControlsHelper.ForEach(Enumerable.Range(1, Switcher.iME_num_dsks), i => {
                         //for each DSK keyer, create view model for the fill and key
-                        TheSwitcherPaneData.DSKs.Add(new DskModel(eTransitionTypes.Cut, i + 1, false));
+                        TheSwitcherPaneData.DSKs.Add(new DskModel(eTransitionTypes.DSK, i, false));
+                        TheSwitcherPaneData.DSKs[i].TBar.TakePushed += DSK_TakePushed;
+                        TheSwitcherPaneData.DSKs[i].TBar.AutoTakePushed += DSK_AutoPushed;
 
                         TheSwitcherPaneData.DskDirectional.TryAdd(TheSwitcherPaneData.SwitcherName + "_" + TheSwitcherPaneData.DSKs[i].ShortcutPrefix, (SwitcherPaneData.Directionaltype.None, false, null, null));
 

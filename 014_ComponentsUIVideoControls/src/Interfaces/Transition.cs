@@ -35,8 +35,11 @@ namespace Components.UI.VideoControls.Interfaces
         FTB,
         VI_OVERLAY,
         BACKGROUND_AND_ANIMATION,
-        // The switcher's layer and transition kinds.
-        BKGD, Background, BaseLayer, Cut, Dsk, Effect, KeyDownstream, MIX, Mix
+        // A DSK control with no layer.
+        Cut,
+        // The switcher's other names for the background and keyer kinds.
+        BKGD = BACKGROUND, Background = BACKGROUND, BaseLayer = BACKGROUND, Effect = BACKGROUND, MIX = BACKGROUND, Mix = BACKGROUND,
+        Dsk = DSK, KeyDownstream = DSK
     }
 }
 
