@@ -1,4 +1,10 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading;
 using System.Xml.Linq;
 using static FrameWork.Data.DDR.all_ddrs.Types.ddr_type.Types.preset_type.Types;
 using Components.UI.DDR.Models;
@@ -52,5 +58,41 @@ public class DDRModelTests
         Assert.Equal(autoplay_transition_type_enum.Transition, copy.AutoPlayInTransitionType);
         Assert.Equal(3, copy.AutoPlayOutSelectedTransitionIndex);
         Assert.Empty(copy.Clips);
+    }
+
+    [Fact]
+    public void PlayStatusMovesThePlayingClipsPosition()
+    {
+        // The engine's status as the player reports it on "UI|preview|<i>:command", read by the deck's status
+        // reader (NLEServer): its UI-thread step is run as BeginInvokeIfNecessary runs it with no application.
+        // The model and clip are made bare (their constructors need WPF), with the fields the reader uses.
+        var session = Components.UI.Config.SessionHandler.GetSessionHandler();
+        if (session.GetDirectory() == null)
+            session.InitSessionHandler(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), true);
+        var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+        var preset = new PresetModel(null, null);
+        var clip = (ClipModel)FormatterServices.GetUninitializedObject(typeof(ClipModel));
+        preset.Clips.Add(clip);
+        var ddr = (DDRModel)FormatterServices.GetUninitializedObject(typeof(DDRModel));
+        typeof(DDRModel).GetField("_playingPreset", flags).SetValue(ddr, preset);
+        typeof(DDRModel).GetField("m_headEventLock", flags).SetValue(ddr, new object());
+        typeof(DDRModel).GetField("m_headEvents", flags).SetValue(ddr, new List<AutoResetEvent>());
+        var server = typeof(DDRModel).GetNestedType("NLEServer", BindingFlags.NonPublic);
+        var reader = FormatterServices.GetUninitializedObject(server);
+        server.GetField("_model", flags).SetValue(reader, ddr);
+        server.GetField("_lastPlayingClip", flags).SetValue(reader, clip);
+        server.GetField("_titleTimerLock", flags).SetValue(reader, new object());
+        var step = server.GetNestedTypes(BindingFlags.NonPublic).Single(t => t.GetField("xml") != null);
+        var call = Activator.CreateInstance(step);
+        step.GetField("<>4__this").SetValue(call, reader);
+        step.GetField("xml").SetValue(call, XElement.Parse("<heads_up_display file_id=\"" + clip.Id +
+            "\" file_tc=\"20000000\" project_time=\"20000000\" project_len=\"100000000\" speed_num=\"100\" />"));
+
+        step.GetMethod("<ReallyProcessXml>b__0", flags).Invoke(call, null);
+
+        Assert.Same(clip, preset.PlayingClip);
+        Assert.Equal(2.0, preset.CurrentTime);
+        Assert.Equal(10.0, preset.ProjectDuration);
+        Assert.False(clip.IsPaused);
     }
 }
