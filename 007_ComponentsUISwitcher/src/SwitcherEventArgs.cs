@@ -8,7 +8,8 @@ namespace Components.UI.Switcher
     /// <summary>A control surface connected or disconnected.</summary>
     public class GeminiEventArgs : EventArgs
     {
-        public enum Geminis { NONE, Connect, Connected, MAINONLY }
+        // The surface's notice (MAINONLY) is what the players wait for (Connect) and the switcher (Connected).
+        public enum Geminis { NONE, MAINONLY, Connect = MAINONLY, Connected = MAINONLY }
 
         public GeminiEventArgs(Geminis g)
         {
