@@ -1,12 +1,16 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using Components.UI.Config;
 using Components.UI.Record;
 using Components.UI.Record.Drives;
+using Components.UI.Record.Models;
 using Components.UI.Record.Transcoding;
+using Components.UI.Switcher;
 using Xunit;
 
 public class RecordTests
@@ -64,5 +68,20 @@ public class RecordTests
         Assert.Equal(DriveRestriction.Ok, DriveManager.Singleton.GetDrviesRestriction(new[] { root }, out drive));
         Assert.Equal(DriveRestriction.NotReady, DriveManager.Singleton.GetDrviesRestriction(new[] { root, "" }, out drive));
         Assert.Equal("", drive);
+    }
+
+    [Fact]
+    public void OutputRowsAreMadeForTheEngineConfigsOutputRecorders()
+    {
+        // The engine's config names its output recorders (netout output_clone); the panel makes a row for each
+        // (CreateRecorders), whose recorder makes the row's source. At the start no monitor has shown an output.
+        XElement config = XElement.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config.xml"));
+        int outputs = config.Element("network_output_config").Elements("netout").Count(x => (string)x.Attribute("type") == "output_clone");
+        OutputList.Instance.Clear();
+
+        var sources = Enumerable.Range(0, outputs).Select(i => new NDIStandaloneRecorder.NDISource(i)).ToArray();
+
+        Assert.Equal(new[] { "MIX 1" }, sources.Select(source => source.Title));
+        Assert.Equal(new[] { "Output1" }, sources.Select(source => source.Name));
     }
 }

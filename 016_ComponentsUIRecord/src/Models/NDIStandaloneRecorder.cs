@@ -788,8 +788,9 @@ namespace Components.UI.Record.Models
                 }
                 else
                 {
-                    // For outputs the index must be valid in OutputList, since it is used without
-                    // a range check.
+                    // The output list is grown to the index first (it grows only as outputs are
+                    // shown), so the entry exists.
+                    OutputList.Instance.GrowToIndex(index);
                     OutputList.Instance[index].PropertyChanged += (s, e) =>
                     {
                         if (e.PropertyName == "DisplayName")
