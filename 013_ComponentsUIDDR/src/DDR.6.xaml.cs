@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
@@ -485,7 +486,7 @@ namespace Components.UI.DDR
             UserControl.Loaded += new RoutedEventHandler(Control_Loaded);
 
             // clip item template
-            FrameworkElementFactory clipItemRoot = new FrameworkElementFactory(typeof(Grid));
+            FrameworkElementFactory clipItemRoot = new FrameworkElementFactory(typeof(ClipPanel), "LayoutRoot");
             FrameworkElementFactory titleGear = new FrameworkElementFactory(typeof(OnyxToggleButton));
             titleGear.AddHandler(UIElement.PreviewMouseUpEvent, new MouseButtonEventHandler(TitleGearMouseUp));
             clipItemRoot.AppendChild(titleGear);
@@ -537,10 +538,20 @@ namespace Components.UI.DDR
 
             PlaylistGrid = new Grid();
             ThePlaylistLoadingIndicator = new LoadingAnimationTimerControl();
-            MyListBox = new MyListView();
+            MyListBox = new MyListView { SelectionMode = SelectionMode.Extended, AllowDrop = true };
+            clipItemRoot.SetValue(Panel.BackgroundProperty, System.Windows.Media.Brushes.Transparent);
+            clipItemRoot.AddHandler(UIElement.PreviewMouseLeftButtonDownEvent, new MouseButtonEventHandler(LayoutRoot_PreviewMouseLeftButtonDown));
+            clipItemRoot.AddHandler(UIElement.PreviewMouseLeftButtonUpEvent, new MouseButtonEventHandler(LayoutRoot_PreviewMouseLeftButtonUp));
+            clipItemRoot.AddHandler(UIElement.MouseLeftButtonUpEvent, new MouseButtonEventHandler(LayoutRoot_MouseLeftButtonUp));
+            clipItemRoot.AddHandler(UIElement.MouseRightButtonDownEvent, new MouseButtonEventHandler(LayoutRoot_MouseRightButtonDown));
             MyListBox.ItemTemplate = new DataTemplate { VisualTree = clipItemRoot };
             MyListBox.SetBinding(ItemsControl.ItemsSourceProperty, new System.Windows.Data.Binding("CurrentPreset.Clips"));
             MyListBox.SelectionChanged += new SelectionChangedEventHandler(MyListBox_SelectionChanged);
+            MyListBox.MouseDown += new MouseButtonEventHandler(MyListBox_MouseDown);
+            MyListBox.MouseDoubleClick += new MouseButtonEventHandler(MyListBox_MouseDoubleClick);
+            MyListBox.MouseMove += new MouseEventHandler(MyListBox_MouseMove);
+            MyListBox.SizeChanged += new SizeChangedEventHandler(MyListBox_SizeChanged);
+            MyListBox.DragEnter += new DragEventHandler(MyListBox_DragEnter);
             PlaylistGrid.Children.Add(MyListBox);
             PlaylistGrid.Children.Add(ThePlaylistLoadingIndicator);
             listGrid.Children.Add(PlaylistGrid);
@@ -613,7 +624,7 @@ namespace Components.UI.DDR
             CancelTranscodeMenuItem = CreateMenuItem(CancelTranscodeClick);
             TheContextMenu.Items.Add(CancelTranscodeMenuItem);
 
-            dragGrid = new Grid();
+            dragGrid = new Grid { AllowDrop = true, Background = System.Windows.Media.Brushes.Transparent, Visibility = Visibility.Hidden };
             dragGrid.DragOver += new DragEventHandler(Canvas_DragOver);
             dragGrid.DragLeave += new DragEventHandler(dragGrid_DragLeave);
             dragGrid.Drop += new DragEventHandler(dragGrid_Drop);
@@ -654,6 +665,7 @@ namespace Components.UI.DDR
             Lower_Bar_MasterGrid.Children.Add(Add_Button);
 
             Multi_Select_Toggle = new OnyxToggleButton();
+            Multi_Select_Toggle.SetBinding(ToggleButton.IsCheckedProperty, new Binding("MultiSelect") { Source = this, Mode = BindingMode.TwoWay });
             Grid.SetColumn(Multi_Select_Toggle, 1);
             Lower_Bar_MasterGrid.Children.Add(Multi_Select_Toggle);
 
