@@ -516,6 +516,7 @@ namespace Components.UI.DDR
             // preset dock
             ThePresetDockGrid = new Grid();
             Preset_Dock = new Components.UI.VideoControls.PresetDock.PresetDock();
+            Preset_Dock.SetBinding(PresetDock.SelectedIndexProperty, new Binding("SelectedPresetIndex") { Mode = BindingMode.TwoWay });
             coverup1 = new Rectangle();
             ThePresetDockGrid.Children.Add(Preset_Dock);
             ThePresetDockGrid.Children.Add(coverup1);
