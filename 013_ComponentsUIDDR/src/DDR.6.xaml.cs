@@ -711,16 +711,19 @@ namespace Components.UI.DDR
             TransportControls_stack.Children.Add(Transport);
 
             Loop_Button = new OnyxToggleButton();
+            Loop_Button.SetBinding(ToggleButton.IsCheckedProperty, new Binding("CurrentPreset.LoopEnabled"));
             TransportControls_stack.Children.Add(Loop_Button);
 
             SpeedSliderGrid = new Grid();
             Speed_BG_Shape_Off = new System.Windows.Shapes.Path();
             TheSpeedSlider = new TextSlider();
+            TheSpeedSlider.SetBinding(TextSlider.ValueProperty, new Binding("CurrentPreset.Speed"));
             SpeedSliderGrid.Children.Add(Speed_BG_Shape_Off);
             SpeedSliderGrid.Children.Add(TheSpeedSlider);
             TransportControls_stack.Children.Add(SpeedSliderGrid);
 
             AutoPlay_toggle = new OnyxToggleButton();
+            AutoPlay_toggle.SetBinding(ToggleButton.IsCheckedProperty, new Binding("CurrentPreset.AutoPlayEnabled"));
             TransportControls_stack.Children.Add(AutoPlay_toggle);
 
             // auto play
@@ -741,12 +744,14 @@ namespace Components.UI.DDR
             AutoPreset_stack.Children.Add(AutoplaySettingGearGrid);
 
             Single_Checkbox = new CheckBox();
+            Single_Checkbox.SetBinding(ToggleButton.IsCheckedProperty, new Binding("CurrentPreset.SingleClipEnabled"));
             Single_Checkbox.Checked += new RoutedEventHandler(Single_Checkbox_Changed);
             Single_Checkbox.Unchecked += new RoutedEventHandler(Single_Checkbox_Changed);
             AutoPreset_stack.Children.Add(Single_Checkbox);
 
             AutoplayCoverGrid = new Grid();
             Autoplay_Checkbox = new CheckBox();
+            Autoplay_Checkbox.SetBinding(ToggleButton.IsCheckedProperty, new Binding("CurrentPreset.AutoPlayEnabled"));
             Autoplay_Checkbox.PreviewMouseDown += new MouseButtonEventHandler(OnAutoPlayMouseDown);
             AutoplayCover = new Rectangle();
             AutoplayCoverGrid.Children.Add(Autoplay_Checkbox);
