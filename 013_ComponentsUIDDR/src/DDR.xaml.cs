@@ -256,6 +256,11 @@ namespace Components.UI.DDR
                 Mode = BindingMode.OneWay
             });
 
+            // The scrub bar spans the playing clip's file, with its in and out points marked.
+            ScrubBar.SetBinding(RangeBase.MaximumProperty, new Binding("PlayingPreset.PlayingClip.Duration"));
+            ScrubBar.SetBinding(Components.UI.Controls.ScrubBar.InPointProperty, new Binding("PlayingPreset.PlayingClip.ClipIn"));
+            ScrubBar.SetBinding(Components.UI.Controls.ScrubBar.OutPointProperty, new Binding("PlayingPreset.PlayingClip.SafeClipOut"));
+
             // Entry 0 is the program row; M/E rows follow sorted by default name at indices
             // starting from 1, matching AutoPlaySwitcherIndex where 0 means program.
             AutoPlaySwitcherRowCombobox.AddMenuItem(LocalizedString.GetStringResource("PgmAllCaps"), null, true, null, 0);
