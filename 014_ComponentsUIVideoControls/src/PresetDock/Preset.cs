@@ -50,7 +50,7 @@ namespace Components.UI.VideoControls.PresetDock
 			ContextMenu = new ContextMenu();
 			AddMenuItem("Store", (s, e) => Store());
 			AddMenuItem("Rename", (s, e) => BeginRename());
-			AddMenuItem("Delete", (s, e) => FindDock()?.SpoofPresetDeleted(this));
+			AddMenuItem("Delete", (s, e) => { var dock = FindDock(); if (string.IsNullOrEmpty(dock?.ShortcutsPrefix)) DeletePreset(); else dock.SpoofPresetDeleted(this); });
 			AddMenuItem("Import...", (s, e) => ImportFromDialog());
 			AddMenuItem("Export...", (s, e) => ExportFromDialog());
 			ContextMenuOpening += (s, e) => { var dock = FindDock(); if (dock != null) dock.IsContextMenuOpen = true; };
