@@ -8,7 +8,7 @@ namespace Components.UI.Macros
 {
     /// <summary>
     /// Picks the macros run when something starts (on event) and stops (off event). Open shows a
-    /// popup with "[none]" and every macro name for each.
+    /// popup with "[none]" and every macro name for each; the choice is the macro's id.
     /// </summary>
     public class EventButton : ContentControl, INotifyPropertyChanged
     {
@@ -17,8 +17,8 @@ namespace Components.UI.Macros
         public event PropertyChangedEventHandler PropertyChanged;
 
         private readonly Popup _popup = new Popup { StaysOpen = false };
-        private readonly ComboBox _onCombo = new ComboBox();
-        private readonly ComboBox _offCombo = new ComboBox();
+        private readonly ComboBox _onCombo = new ComboBox { DisplayMemberPath = "Value", SelectedValuePath = "Key" };
+        private readonly ComboBox _offCombo = new ComboBox { DisplayMemberPath = "Value", SelectedValuePath = "Key" };
         private string _selectedOnEvent = NoEvent;
         private string _selectedOffEvent = NoEvent;
 
@@ -33,8 +33,8 @@ namespace Components.UI.Macros
             _popup.PlacementTarget = this;
             Content = _popup;
 
-            _onCombo.SelectionChanged += (s, e) => { if (_onCombo.SelectedItem != null) SelectedOnEvent = (string)_onCombo.SelectedItem; };
-            _offCombo.SelectionChanged += (s, e) => { if (_offCombo.SelectedItem != null) SelectedOffEvent = (string)_offCombo.SelectedItem; };
+            _onCombo.SelectionChanged += (s, e) => { if (_onCombo.SelectedItem != null) SelectedOnEvent = (string)_onCombo.SelectedValue; };
+            _offCombo.SelectionChanged += (s, e) => { if (_offCombo.SelectedItem != null) SelectedOffEvent = (string)_offCombo.SelectedValue; };
         }
 
         public string SelectedOnEvent
@@ -61,18 +61,18 @@ namespace Components.UI.Macros
 
         public void Open()
         {
-            var names = new List<string> { NoEvent };
+            var names = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>(NoEvent, NoEvent) };
             if (ConfigurationManager.Controllers != null)
-                names.AddRange(ConfigurationManager.Controllers.SelectMany(Leaves).Select(m => m.Name));
+                names.AddRange(ConfigurationManager.Controllers.SelectMany(Leaves).Select(m => new KeyValuePair<string, string>(m.Identifier.ToString(), m.Name)));
             Fill(_onCombo, names, SelectedOnEvent);
             Fill(_offCombo, names, SelectedOffEvent);
             _popup.IsOpen = true;
         }
 
-        private static void Fill(ComboBox combo, List<string> names, string selected)
+        private static void Fill(ComboBox combo, List<KeyValuePair<string, string>> names, string selected)
         {
             combo.ItemsSource = names;
-            combo.SelectedItem = names.Contains(selected) ? selected : NoEvent;
+            combo.SelectedValue = names.Any(n => n.Key == selected) ? selected : NoEvent;
         }
 
         // A controller with children is a folder; only the childless ones are macros.
