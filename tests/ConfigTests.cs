@@ -29,7 +29,22 @@ public class ConfigTests
         reopened.InitSessionHandler(sessions);
         Assert.Equal("3", reopened.GetAttribute("Delay", "input_1"));
         Assert.Equal("2", (string)reopened.GetXmlElement("output_config").Attribute("rows"));
-        Assert.Null(reopened.GetAttribute("Delay"));
+        Assert.Equal("", reopened.GetAttribute("Delay"));
+    }
+
+    [Fact]
+    public void SecondStartReadsTheSavedSlotAndNoAppDesktop()
+    {
+        // WorkspaceManager saves only the slot; on the next start LoadSavedSlot reads both back.
+        string sessions = TempDir();
+        var session = new SessionHandler();
+        session.InitSessionHandler(sessions);
+        session.SetAttribute("interface_selectedslot", "2", "workspaces", true);
+
+        var reopened = new SessionHandler();
+        reopened.InitSessionHandler(sessions);
+        Assert.Equal("2", reopened.GetAttribute("interface_selectedslot", "workspaces"));
+        Assert.False(reopened.GetAttribute("interface_appdesktop", "workspaces").ToLower().Equals("true"));
     }
 
     [Fact]

@@ -35,12 +35,12 @@ namespace Components.UI.Config {
             return m_Directory != null;
         }
 
-        /// <summary>Returns the value, or null when it was never set.</summary>
+        /// <summary>Returns the value, or "" when it was never set.</summary>
         public string GetAttribute(string name, string element = null) {
             lock (m_Lock) {
                 XElement parent = element == null ? m_Root : m_Root.Element(XmlConvert.EncodeLocalName(element));
                 XAttribute attribute = parent?.Attribute(XmlConvert.EncodeLocalName(name));
-                return attribute?.Value;
+                return attribute?.Value ?? "";
             }
         }
 
