@@ -453,11 +453,13 @@ namespace Modules.UI
                 return _delegateManager;
             }
             // Assigning the manager immediately runs SetupDelegateManager, so assigning it again
-            // repeats that setup.
+            // repeats that setup. A mixer made before the manager is handed on here.
             set
             {
                 _delegateManager = value;
                 SetupDelegateManager();
+                if (AudioMixer != null)
+                    _delegateManager.AudioMixer = AudioMixer;
             }
         }
 
