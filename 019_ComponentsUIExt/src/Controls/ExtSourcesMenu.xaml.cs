@@ -111,6 +111,10 @@ namespace Components.UI.Ext.Controls
             }
 
             this.HostMenu.Items.Add(RootMenuItem);
+
+            // The host hands the menu its source controller as DataContext.
+            SetBinding(InputSourcesProperty, new Binding("IPSourceView"));
+            SetBinding(SelectedItemProperty, new Binding("CurrentExternalSource") { Mode = BindingMode.TwoWay });
         }
 
         #endregion
