@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Specialized;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -134,5 +135,28 @@ public class PublishingTests
 
         Assert.True(SpinWait.SpinUntil(() => missing.State == ProcessingState.Failed && !ImportManager.ImportItems.ToArray().Any(i => i.State == ProcessingState.Configured), 10000));
         Assert.Equal("ab", File.ReadAllText(Path.Combine(export, "a.mov")) + File.ReadAllText(Path.Combine(export, "b.mov")));
+    }
+
+    [Fact]
+    public void TheImportThreadWaitsForAnImportBeingAddedOnAnotherThread()
+    {
+        string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "import-" + Guid.NewGuid().ToString("N"))).FullName;
+        string export = Path.Combine(dir, "export"), file = Path.Combine(dir, "a.mov");
+        File.WriteAllText(file, "a");
+        ProcessingState whileAdding = ProcessingState.Failed;
+        // The list's change events run on the adding thread (a bound view's, as the program's list
+        // views have them); the import thread is running meanwhile.
+        NotifyCollectionChangedEventHandler adding = (s, e) =>
+        {
+            PublishingServices.LaunchProcessor();
+            Thread.Sleep(500);
+            whileAdding = ((ImportItem)e.NewItems[0]).State;
+        };
+        ((INotifyCollectionChanged)ImportManager.ImportItems).CollectionChanged += adding;
+        ImportManager.Create(file, export);
+        ((INotifyCollectionChanged)ImportManager.ImportItems).CollectionChanged -= adding;
+
+        Assert.Equal(ProcessingState.Configured, whileAdding);
+        Assert.True(SpinWait.SpinUntil(() => File.Exists(Path.Combine(export, "a.mov")), 10000));
     }
 }

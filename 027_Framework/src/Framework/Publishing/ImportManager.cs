@@ -13,7 +13,7 @@ namespace Framework.Publishing {
     /// </summary>
     public sealed class ImportManager : BaseNotifier {
         #region Members
-        static object SyncObject = new object();
+        internal static object SyncObject = new object();
         static ObservableCollection<ImportItem> _ImportItems = new ObservableCollection<ImportItem>();
         static ReadOnlyObservableCollection<ImportItem> _ReadOnlyImportItems = new ReadOnlyObservableCollection<ImportItem>(_ImportItems);
         #endregion Members
@@ -57,7 +57,7 @@ namespace Framework.Publishing {
 
             int count = ImportItems.Count;
 
-            // Under the lock the processing thread takes to remove completed items.
+            // Under the lock the processing thread reads the list and removes completed items under.
             lock (SyncObject) {
                 foreach (string location in filelocations) {
                     if (!string.IsNullOrEmpty(location) &&

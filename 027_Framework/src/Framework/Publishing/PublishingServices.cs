@@ -112,10 +112,10 @@ namespace Framework.Publishing {
 
             // Each Configured item is taken under SyncObject, and the thread gives up its place there
             // once none is left, so an item created while it finishes starts a new thread. The list is
-            // read through a copy: ImportManager.Create adds to it from another thread.
+            // read under the lock ImportManager changes it under (taken first, as Create does).
             while (true) {
-                lock (SyncObject) {
-                    if ((item = ImportManager.ImportItems.ToArray().FirstOrDefault(i => i.State == ProcessingState.Configured)) == null) {
+                lock (ImportManager.SyncObject) lock (SyncObject) {
+                    if ((item = ImportManager.ImportItems.FirstOrDefault(i => i.State == ProcessingState.Configured)) == null) {
                         _Processor = null;
                         break;
                     }
