@@ -105,11 +105,11 @@ namespace Components.UI.Publishing.Data
 							fileLocation,
 							del
 						} );
-					}
 
-					// This waits with no timeout. If the type was not found, or the reader never
-					// raises its initialization callback, the constructor blocks forever.
-					this.InitializedResetEvent.WaitOne();
+						// This waits with no timeout: a reader that never raises its
+						// initialization callback blocks the constructor forever.
+						this.InitializedResetEvent.WaitOne();
+					}
 				}
 				else
 				{
