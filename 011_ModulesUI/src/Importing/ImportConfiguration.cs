@@ -1402,7 +1402,13 @@ namespace Modules.UI.Importing
 
 		private static void FastProcessingThreadFunction()
 		{
-			if (IsThreadProcessRunning) return;
+			// The running flag is tested and set, and cleared at the end, under the lock items are
+			// added under, so two loops never run and an ending loop turns no new item away unseen.
+			lock (ImportSyncContext)
+			{
+				if (IsThreadProcessRunning) return;
+				IsThreadProcessRunning = true;
+			}
 			if (gShortcuts == null)
 				gShortcuts = Shortcuts.GetShortcuts();
 
@@ -1411,8 +1417,6 @@ namespace Modules.UI.Importing
 
 			WriteToLog("Starting Parallel Importer", 0);
 			timer.Start();
-
-			IsThreadProcessRunning = true;
 
 			List<Task> taskList = new List<Task>();
 			List<ImportItem> processingItems = new List<ImportItem>();
@@ -1642,13 +1646,22 @@ namespace Modules.UI.Importing
 				}
 			} while (_IsImporting);
 
-			IsThreadProcessRunning = false;
+			bool restart;
+			lock (ImportSyncContext)
+			{
+				IsThreadProcessRunning = false;
+				// An item added after the last look found this loop still running: a new loop takes it.
+				restart = _IsImporting && _ImportItemCollection.Any(item => item.State == Services.Interfaces.Entities.ImportProcessingState.Waiting);
+			}
 
 			float totalDuration = (float)timer.ElapsedTicks / freq;
 
 			WriteToLog(string.Format("Finished Parallel Processing in {0:0.00} seconds", totalDuration), totalDuration);
 
 			timer.Stop();
+
+			if (restart)
+				FastProcessingThreadFunction();
 		}
 
 		private static void PerformFileCopy(string inputFileLocation, string exportLocation, Action<double> ProgressUpdateCallback)
