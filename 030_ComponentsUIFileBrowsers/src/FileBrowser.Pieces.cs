@@ -17,7 +17,8 @@ namespace Components.UI.FileBrowsers
         }
 
         /// <summary>
-        /// The categories the browser lists: the media kinds the extension handler knows.
+        /// The categories the browser lists and SetupCategoryExtensions registers: the media kinds the
+        /// extension handler knows, and the kinds the script's media names come from (015 MyMedia).
         /// </summary>
         private static readonly DirectoryProperties.ShortcutType[] MediaBrowserCategories =
         {
@@ -25,7 +26,9 @@ namespace Components.UI.FileBrowsers
             DirectoryProperties.ShortcutType.AllowAudioDir, DirectoryProperties.ShortcutType.Webdownload, DirectoryProperties.ShortcutType.LiveHUD,
             DirectoryProperties.ShortcutType.Desktop, DirectoryProperties.ShortcutType.FilterType_VideoTitle, DirectoryProperties.ShortcutType.FilterType_FCPX,
             DirectoryProperties.ShortcutType.LivePanel, DirectoryProperties.ShortcutType.LiveGFX, DirectoryProperties.ShortcutType.LIVETRANS,
-            DirectoryProperties.ShortcutType.Liveset
+            DirectoryProperties.ShortcutType.Liveset, DirectoryProperties.ShortcutType.Images, DirectoryProperties.ShortcutType.Documents,
+            DirectoryProperties.ShortcutType.Flash, DirectoryProperties.ShortcutType.CGMedia, DirectoryProperties.ShortcutType.Media,
+            DirectoryProperties.ShortcutType.Applications, DirectoryProperties.ShortcutType.CGTemplate, DirectoryProperties.ShortcutType.SvgImages
         };
 
         public InputSimulator TheInputSimulator { get; set; }
