@@ -4,6 +4,8 @@ using System.IO;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using API;
+using Framework.UI;
 
 namespace Components.UI.FileBrowsers
 {
@@ -68,20 +70,31 @@ namespace Components.UI.FileBrowsers
         }
 
         /// <summary>
-        /// Decodes ThumbnailFile at thumbnail width into IconImageSource (frozen, so any thread may
-        /// make it). A missing file leaves the thumbnail empty; a file that is no image throws.
+        /// Decodes the thumbnail at thumbnail width into IconImageSource (frozen, so any thread may
+        /// make it): on NTFS, the stream of ThumbnailFile where the DDR keeps a clip's thumbnail
+        /// (013 DDRModel), when it has one; else ThumbnailFile itself (off NTFS the ".Thumbnail" file
+        /// the DDR writes beside the clip, a .png sidecar or the image). A missing file leaves the
+        /// thumbnail empty; a file that is no image throws.
         /// </summary>
         public void GenerateThumbnail()
         {
             string file = ThumbnailFile ?? Filename;
             if (!File.Exists(file))
                 return;
+            Stream stream = null;
+            if (IoPathUtilities.DriveIsNTFS(file, true))
+                try { stream = NativeMethods.CreateFileStream(file + ":WELLEDEX_Thumbnail", FileAccess.Read, FileMode.Open, FileShare.Read); }
+                catch (IOException) { }
             var image = new BitmapImage();
             image.BeginInit();
             image.CacheOption = BitmapCacheOption.OnLoad;
             image.DecodePixelWidth = ThumbnailWidth;
-            image.UriSource = new Uri(file);
-            image.EndInit();
+            if (stream != null)
+                image.StreamSource = stream;
+            else
+                image.UriSource = new Uri(file);
+            using (stream)
+                image.EndInit();
             image.Freeze();
             IconImageSource = image;
         }
