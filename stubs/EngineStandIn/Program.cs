@@ -3,7 +3,8 @@
 // second until the UI takes it, then waits on "Application.Launcher" for the UI's <exit/> (a forced exit),
 // or for the UI to set the named event "ZennoNia_Hide_Launcher" (its normal exit), which it answers with
 // <exit/> on "UI:command" as the launcher does. The named event is the system's (shared by processes on
-// Windows; under Mono within this process only). Meanwhile the replay players answer (ReplayPlayers.cs).
+// Windows; under Mono within this process only). Meanwhile the replay players answer (ReplayPlayers.cs)
+// and the network output recorders whose folder exists are marked able to record (Recorders.cs).
 using System;
 using System.IO;
 using System.Threading;
@@ -35,6 +36,7 @@ namespace EngineStandIn
             using (var hide = new EventWaitHandle(false, EventResetMode.ManualReset, "ZennoNia_Hide_Launcher"))
             using (new Server("Application.Launcher", launcher))
             using (new ReplayPlayers())
+            using (new Recorders())
             {
                 Console.WriteLine("Sending {0} to UI:command ...", path);
                 using (var xml = new Xml(config))
