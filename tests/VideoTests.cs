@@ -198,5 +198,24 @@ namespace FrontEnd.Tests
             Assert.Equal("0.5", (string)bands[1].Attribute("gain"));
             Assert.Equal("1", (string)bands[0].Attribute("gain"));
         }
+
+        [Fact]
+        public void AudioGainAndMuteReachTheRecordAndReadBack()
+        {
+            string name = "AudioControl.configuration." + Guid.NewGuid();
+            var audio = new Framework.UI.Video.AudioControl.Configuration(name);
+            audio.AddDefaultItemToList("Input");
+            audio.Input[0].AudioLevel.Add(1f);
+            audio.Input[0].Mute.Add(false);
+            // As the gain shortcut and the window set them.
+            audio.Input[0].AudioLevel[0] = 0.5f;
+            audio.Input[0].Mute[0] = true;
+
+            var engine = new StateData<FrameWork.Data.AudioControl.configuration.Builder>(name, FrameWork.Data.AudioControl.configuration.CreateBuilder());
+            Assert.Equal(0.5f, engine.GetData().GetInput(0).GetAudioLevel(0));
+            var again = new Framework.UI.Video.AudioControl.Configuration(name);
+            Assert.Equal(0.5f, again.Input[0].AudioLevel[0]);
+            Assert.True(again.Input[0].Mute[0]);
+        }
     }
 }

@@ -1,36 +1,25 @@
-using System;
-
 namespace Framework.UI.Video.AudioControl
 {
 	/// <summary>
 	/// The audio control record (named by fcName): one stream per input with its channel gains
 	/// (linear ratios) and mutes.
 	/// </summary>
-	public class Configuration : RootViewModel
+	public class Configuration : RootViewModel<FrameWork.Data.AudioControl.configuration.Builder>
 	{
 		private readonly ThreadSafeObservableCollection<InputStream> _input = new ThreadSafeObservableCollection<InputStream>();
 
 		public Configuration(string fcName)
+			: base(fcName)
 		{
 			FcName = fcName;
 		}
 
 		public string FcName { get; private set; }
 
+		[VmBinding("InputList")]
 		public ThreadSafeObservableCollection<InputStream> Input
 		{
 			get { return _input; }
-		}
-
-		/// <summary>
-		/// Appends a new stream to Input; other lists go to the bound records.
-		/// </summary>
-		public new object AddDefaultItemToList(string listProperty, Type modelType = null)
-		{
-			if (!string.Equals(listProperty, "Input", StringComparison.OrdinalIgnoreCase)) { return base.AddDefaultItemToList(listProperty, modelType); }
-			var stream = new InputStream(this, this);
-			_input.Add(stream);
-			return stream;
 		}
 	}
 
@@ -46,8 +35,10 @@ namespace Framework.UI.Video.AudioControl
 			Mute = new ThreadSafeObservableCollection<bool>();
 		}
 
+		[VmBinding("AudioLevelList")]
 		public ThreadSafeObservableCollection<float> AudioLevel { get; private set; }
 
+		[VmBinding("MuteList")]
 		public ThreadSafeObservableCollection<bool> Mute { get; private set; }
 	}
 }

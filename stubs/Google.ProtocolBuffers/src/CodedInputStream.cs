@@ -235,6 +235,12 @@ namespace Google.ProtocolBuffers
 			ReadArray(fieldTag, list, () => { ReadInt32(ref value); return value; });
 		}
 
+		public void ReadBoolArray(uint fieldTag, string fieldName, ICollection<bool> list)
+		{
+			bool value = false;
+			ReadArray(fieldTag, list, () => { ReadBool(ref value); return value; });
+		}
+
 		public void ReadFloatArray(uint fieldTag, string fieldName, ICollection<float> list)
 		{
 			float value = 0;

@@ -145,6 +145,14 @@ namespace Google.ProtocolBuffers
 			}
 		}
 
+		public void WriteBoolArray(int fieldNumber, string fieldName, IEnumerable<bool> list)
+		{
+			foreach (bool value in list)
+			{
+				WriteBool(fieldNumber, fieldName, value);
+			}
+		}
+
 		public void WriteFloatArray(int fieldNumber, string fieldName, IEnumerable<float> list)
 		{
 			foreach (float value in list)

@@ -41,6 +41,7 @@ namespace Google.ProtocolBuffers
 		void ReadMessageArray<T>(uint fieldTag, string fieldName, ICollection<T> list, T messageType, ExtensionRegistry registry) where T : IMessageLite;
 		void ReadStringArray(uint fieldTag, string fieldName, ICollection<string> list);
 		void ReadInt32Array(uint fieldTag, string fieldName, ICollection<int> list);
+		void ReadBoolArray(uint fieldTag, string fieldName, ICollection<bool> list);
 		void ReadFloatArray(uint fieldTag, string fieldName, ICollection<float> list);
 		void ReadDoubleArray(uint fieldTag, string fieldName, ICollection<double> list);
 		void ReadUInt64Array(uint fieldTag, string fieldName, ICollection<ulong> list);
@@ -63,6 +64,7 @@ namespace Google.ProtocolBuffers
 		void WriteMessageArray<T>(int fieldNumber, string fieldName, IEnumerable<T> list) where T : IMessageLite;
 		void WriteStringArray(int fieldNumber, string fieldName, IEnumerable<string> list);
 		void WriteInt32Array(int fieldNumber, string fieldName, IEnumerable<int> list);
+		void WriteBoolArray(int fieldNumber, string fieldName, IEnumerable<bool> list);
 		void WriteFloatArray(int fieldNumber, string fieldName, IEnumerable<float> list);
 		void WriteDoubleArray(int fieldNumber, string fieldName, IEnumerable<double> list);
 		void WriteUInt64Array(int fieldNumber, string fieldName, IEnumerable<ulong> list);
