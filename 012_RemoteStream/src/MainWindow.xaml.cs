@@ -261,7 +261,9 @@ namespace RemoteStream
             SerializePreviewWindowSettings();
             m_SerializedSettings.CanShareRecFolders = ShareLocalRecorderFolders;
             m_SerializedSettings.Save();
-            StreamingConfiguration.StopAll();
+            // The STREAM button streams through the switcher's encoder.
+            foreach (StreamController controller in StreamingConfiguration.StreamControllerCollection)
+                StreamingConfiguration.ToggleStreaming(controller, false, EncoderType.eSwitcher);
             StreamingConfiguration.Save();
             if (m_VgaScreen != null)
                 m_VgaScreen.Close();
