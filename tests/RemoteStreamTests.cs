@@ -76,6 +76,30 @@ public class RemoteStreamTests
         Assert.Equal("2: Evening", File.ReadAllText(dir + "News1.html"));
     }
 
+    [Fact]
+    public void PageWrittenFromTheShippedTemplateCarriesTheStreamsFields()
+    {
+        DirectoryProperties.SetProperties(DirectoryProperties.ShortcutType.DefaultApplicationData, Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+        string dir = DirectoryProperties.GetFirstDirectory(DirectoryProperties.ShortcutType.DefaultApplicationData);
+        // The template as it ships beside the program, in the launcher's application data folder.
+        string template = Path.Combine(dir, "template", "mds-hosted-page.html");
+        Directory.CreateDirectory(Path.GetDirectoryName(template));
+        File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "template", "mds-hosted-page.html"), template, true);
+        var pages = new WebPageConfigDialog();
+        pages.Configs.Add(new WebPageConfig { PageName = "live", Title = "Morning", Description = "From the hall" });
+        pages.WriteHtmlFiles();
+        string page = File.ReadAllText(dir + "live.html");
+        // The folder is the other page test's too (the first one set): it finds no template.
+        File.Delete(template);
+        File.Delete(dir + "live.html");
+
+        Assert.Contains("<title>Morning</title>", page);
+        Assert.Contains("From the hall", page);
+        Assert.Contains("id=\"playerElement1\"", page);
+        Assert.Contains(":1935/live/Channel01/playlist.m3u8?DVR", page);
+        Assert.DoesNotContain("%", page);
+    }
+
     private static Framework.UI.Video.Network.Output.Output NewOutput()
     {
         var config = new Framework.UI.Video.Network.Output.Configuration("Network.Output.configuration." + Guid.NewGuid());
