@@ -161,4 +161,32 @@ public class RemoteStreamingTests
 
         Assert.Equal(new object[] { 1920, 1080, 4308, H264Profile.High, false }, new object[] { controller.CurrentFormat.XRes, controller.CurrentFormat.YRes, controller.CurrentFormat.VideoBitrate, controller.CurrentFormat.SelectedProfile, controller.MediumFormat.IsSelected });
     }
+
+    [Fact]
+    public void ASignInsTokenReachesTheChannelsCopy()
+    {
+        string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "streaming-" + Guid.NewGuid().ToString("N"))).FullName;
+        StreamController main = NewConfiguration(dir);
+        var preset = StreamConnectionPreset.CreatePreset(new SignInPlugin());
+        preset.Name = "Venue";
+        StreamingConfiguration.ConnectionPresetCollection.Add(preset);
+        preset.Authenticate();
+
+        Assert.Equal("token1", main.ConnectionPresetCollection.Single().AuthToken);
+    }
+
+    // A service whose sign-in gives the preset its token and reports success at once (the services' own open a browser).
+    sealed class SignInPlugin : Plugin
+    {
+        public override string Name { get { return "SignIn"; } }
+        public override bool AllowMultiChannelSelections { get { return true; } }
+        public override Guid Identifier { get { return new Guid("5A1E0C3B-7D2F-4B8E-9C61-0F4D2A7B3E95"); } }
+        public override ObservableCollection<Components.UI.RemoteStreaming.Items.SelectableItem> SelectableItemCollection { get; protected set; } = new ObservableCollection<Components.UI.RemoteStreaming.Items.SelectableItem>();
+
+        public override void AuthenticatePreset(StreamConnectionPreset preset, AuthenticationResultEvent callback)
+        {
+            preset.AuthToken = "token1";
+            callback(this, new AuthenticationResultArgs(string.Empty));
+        }
+    }
 }

@@ -506,6 +506,9 @@ namespace Components.UI.RemoteStreaming.ViewModels
                     IsAuthenticating = false;
                     HasError = !args.IsSuccessful;
                     ErrorMessage = args.Message;
+                    // The channels stream from their own copies: the sign-in reaches them and is saved.
+                    if (args.IsSuccessful)
+                        StreamingConfiguration.ApplyStreamConnectionChanges(this);
                 });
             }
         }
