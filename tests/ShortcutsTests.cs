@@ -1,6 +1,7 @@
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Services.Services;
+using System.Windows.Threading;
 using Xunit;
 using Hub = Components.UI.Shortcuts.Shortcuts;
 
@@ -108,6 +109,40 @@ namespace FrontEnd.Tests
             Assert.Equal(5, number);
             Assert.Equal("a.mov", param);
             Assert.Equal(0, recorded);
+        }
+        // The UI thread's context (Mono's WindowsBase has no DispatcherSynchronizationContext).
+        private sealed class DispatcherContext : System.Threading.SynchronizationContext
+        {
+            public readonly Dispatcher Dispatcher = Dispatcher.CurrentDispatcher;
+            public override void Send(System.Threading.SendOrPostCallback work, object state)
+            {
+                var done = new System.Threading.ManualResetEvent(false);
+                Dispatcher.BeginInvoke(DispatcherPriority.Normal, (System.Action)(() => { work(state); done.Set(); }));
+                done.WaitOne();
+            }
+        }
+
+        [Fact]
+        public void XmlShortcutSentFromAnotherThreadRunsOnTheHubsThread()
+        {
+            Hub hub = null;
+            DispatcherContext context = null;
+            var ready = new System.Threading.ManualResetEvent(false);
+            var hubThread = new System.Threading.Thread(() =>
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(context = new DispatcherContext());
+                hub = (Hub)System.Activator.CreateInstance(typeof(Hub), true);
+                ready.Set();
+                Dispatcher.Run();
+            }) { IsBackground = true };
+            hubThread.Start();
+            ready.WaitOne();
+            System.Threading.Thread ran = null;
+            hub.AttachToShortcut("thread_check", (s, e) => ran = System.Threading.Thread.CurrentThread);
+
+            hub.SendXmlDirectly("<shortcuts><shortcut name='thread_check'/></shortcuts>");
+            context.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (System.Action)context.Dispatcher.InvokeShutdown);
+            Assert.Same(hubThread, ran);
         }
         private class TwoBusDelegate : Components.UI.Shortcuts.Delegate
         {

@@ -22,6 +22,7 @@ namespace Components.UI.Shortcuts
 		private readonly Dictionary<string, ShortcutHandlerPair> _pairs = new Dictionary<string, ShortcutHandlerPair>(StringComparer.OrdinalIgnoreCase);
 		private readonly List<Filter> _filters = new List<Filter>();
 		private readonly SynchronizationContext _context;
+		private readonly Thread _thread;
 		private readonly Queue<ShortcutEventArgs> _queue = new Queue<ShortcutEventArgs>();
 		private bool _queueRunning;
 		private Server _server;
@@ -51,11 +52,12 @@ namespace Components.UI.Shortcuts
 		private Shortcuts()
 		{
 			_context = SynchronizationContext.Current;
+			_thread = Thread.CurrentThread;
 		}
 
 		/// <summary>
-		/// The one hub, made on first use; asynchronous shortcuts run on the thread that made it
-		/// when that thread has a synchronization context.
+		/// The one hub, made on first use; asynchronous and XML shortcuts run on the thread that
+		/// made it when that thread has a synchronization context.
 		/// </summary>
 		public static Shortcuts GetShortcuts()
 		{
@@ -399,10 +401,16 @@ namespace Components.UI.Shortcuts
 
 		/// <summary>
 		/// Fires each &lt;shortcut name= value= /&gt; of a &lt;shortcuts sender= islogged= &gt;
-		/// block in order; entry children become named parameters.
+		/// block in order; entry children become named parameters. Called off the hub's thread, it
+		/// waits while they run there.
 		/// </summary>
 		public void SendXmlDirectly(string xml)
 		{
+			if (_context != null && Thread.CurrentThread != _thread)
+			{
+				_context.Send(o => SendXmlDirectly(xml), null);
+				return;
+			}
 			var root = XElement.Parse(xml);
 			var sender = (string)root.Attribute("sender");
 			var isLogged = !string.Equals((string)root.Attribute("islogged"), "false", StringComparison.OrdinalIgnoreCase);
