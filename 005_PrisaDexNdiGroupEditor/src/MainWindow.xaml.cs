@@ -751,13 +751,13 @@ namespace PrisaDex.NdiGroupEditor
             // begin the flare off storyboard
             if (this.FindResource("flareoff") is System.Windows.Media.Animation.Storyboard flareoffSb)
             {
-                flareoffSb.Begin();
+                flareoffSb.Begin(this, true);
             }
 
             // turn off flare storyboard
             if (this.FindResource("flareon") is System.Windows.Media.Animation.Storyboard flareonSb)
             {
-                flareonSb.Pause();
+                flareonSb.Pause(this);
             }
 
             // using TPL fire a pause method on the main dispatcher thread to
@@ -773,18 +773,18 @@ namespace PrisaDex.NdiGroupEditor
                         // pause the bubbles
                         if (this.FindResource("flarerotate2") is System.Windows.Media.Animation.Storyboard bubblesSb)
                         {
-                            bubblesSb.Pause();
+                            bubblesSb.Pause(this);
                         }
 
                         // pause all other animations
                         if (this.FindResource("flareoff") is System.Windows.Media.Animation.Storyboard flareSb)
                         {
-                            flareSb.Pause();
+                            flareSb.Pause(this);
                         }
 
                         if (this.FindResource("flareon") is System.Windows.Media.Animation.Storyboard flareonPauseSb)
                         {
-                            flareonPauseSb.Pause();
+                            flareonPauseSb.Pause(this);
                         }
                     }
                 });
@@ -801,13 +801,13 @@ namespace PrisaDex.NdiGroupEditor
             // start the bubble animation
             if (this.FindResource("flarerotate2") is System.Windows.Media.Animation.Storyboard bubblesSb)
             {
-                bubblesSb.Resume();
+                bubblesSb.Resume(this);
             }
 
             // begin flare storyboard
             if (this.FindResource("flareon") is System.Windows.Media.Animation.Storyboard flareonSb)
             {
-                flareonSb.Begin();
+                flareonSb.Begin(this, true);
             }
         }
 
