@@ -6,9 +6,12 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
+using Components.UI.Config;
 using Components.UI.Macros.Input;
 using Components.UI.Switcher;
 using FrameWork.Communication3.CLR;
+using FrameWork.Communication4.CLR;
+using FrameWork.Data.Launcher;
 using Xunit;
 
 // The program's start and exit with the engine stand-in (stubs/EngineStandIn) and the settings store.
@@ -46,6 +49,22 @@ public class EngineStandInTests
         Assert.Equal("play", Assert.Single(keys).Shortcut);
         Assert.Equal("", FrameWork.Versions.CLR.Access.Setting("/av_test"));
         File.Delete(path);
+    }
+
+    [Fact]
+    public void TheLauncherRecordsMacrosFolderHoldsTheKeyMap()
+    {
+        Assembly.Load("EngineStandIn").GetType("EngineStandIn.Launcher").GetMethod("WriteConfiguration")
+            .Invoke(null, new object[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "launcher.xml") });
+
+        // What the main window does with the record's folders (011 TCHDLive.3.cs InitFC3Servers).
+        using (var record = new StateData<configuration.Builder>("Launcher.configuration", configuration.CreateBuilder()))
+            foreach (var pair in record.GetData().DirectoryPairList)
+                foreach (string path in pair.PathsList)
+                    DirectoryProperties.SetProperties(DirectoryProperties.GetShortcutType(pair.Tag), path, "");
+
+        Assert.True(KeyboardConfiguration.TryLoad(out KeyboardConfiguration keys));
+        Assert.Equal("Record All", keys.Single(key => key.Shortcut == "record_all").Alias);
     }
 
     [Fact]

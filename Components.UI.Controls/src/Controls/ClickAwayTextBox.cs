@@ -124,7 +124,7 @@ namespace Components.UI.Controls
             _box.FinishedEditing += (s, e) =>
             {
                 if (e.ValueChanged)
-                    Text = _box.Text;
+                    SetCurrentValue(TextProperty, _box.Text);
                 IsEditing = false;
             };
             _label.MouseLeftButtonDown += (s, e) =>
