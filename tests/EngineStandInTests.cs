@@ -57,9 +57,10 @@ public class EngineStandInTests
         Assembly.Load("EngineStandIn").GetType("EngineStandIn.Launcher").GetMethod("WriteConfiguration")
             .Invoke(null, new object[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "launcher.xml") });
 
-        // What the main window does with the record's folders (011 TCHDLive.3.cs InitFC3Servers).
+        // What the main window does with the record's folders (011 TCHDLive.3.cs InitFC3Servers), for the macros
+        // folder only: the record folders stay as the other tests (and the drive list's first look) find them.
         using (var record = new StateData<configuration.Builder>("Launcher.configuration", configuration.CreateBuilder()))
-            foreach (var pair in record.GetData().DirectoryPairList)
+            foreach (var pair in record.GetData().DirectoryPairList.Where(pair => pair.Tag == "macros"))
                 foreach (string path in pair.PathsList)
                     DirectoryProperties.SetProperties(DirectoryProperties.GetShortcutType(pair.Tag), path, "");
 
