@@ -158,7 +158,7 @@ namespace Components.UI.Switcher.SimulatedInputNS
     /// </summary>
     public class BackgroundTBar : SimulatedInputElement
     {
-        private string _position = "0", _speed = "1", _smooth = "0", _barrier = "0";
+        private string _position = "0", _speed = "0", _smooth = "0", _barrier = "0";
         private bool _reverse, _auto_dirn, _swap_at_end;
 
         internal BackgroundTBar(SimulatedInputElement parent) : base(parent, "tbar") { }
@@ -186,7 +186,7 @@ namespace Components.UI.Switcher.SimulatedInputNS
     /// <summary>The T-bar of a keyer or of fade to black.</summary>
     public class OverlayTBar : SimulatedInputElement
     {
-        private double _position, _speed = 1.0, _smooth, _barrier;
+        private double _position, _speed, _smooth, _barrier;
         private short _update_with_transition;
 
         internal OverlayTBar(SimulatedInputElement parent) : base(parent, "tbar") { }
