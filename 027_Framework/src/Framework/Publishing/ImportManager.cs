@@ -55,10 +55,12 @@ namespace Framework.Publishing {
                 return;
             }
 
-            int count = ImportItems.Count;
+            int count;
 
-            // Under the lock the processing thread reads the list and removes completed items under.
+            // Under the lock the processing thread reads the list and removes completed items under,
+            // so the count compared below changes only by the items added here.
             lock (SyncObject) {
+                count = ImportItems.Count;
                 foreach (string location in filelocations) {
                     if (!string.IsNullOrEmpty(location) &&
                         _ImportItems.Where(item => item.FileLocation == location && item.ExportLocation == exportLocation).FirstOrDefault() == null) {
