@@ -517,15 +517,16 @@ namespace Modules2.Replay.WPF
 
         /// <summary>
         /// Bookmarks: "bookmark_set" (value: the bookmark number) keeps the active output's
-        /// current timecode, "bookmark_goto" cues the active output at a kept one. They are kept in
-        /// the session.
+        /// current timecode (live: the recording's live point, as its heads-up view shows),
+        /// "bookmark_goto" cues the active output at a kept one. They are kept in the session.
         /// </summary>
         private void SetUpBookMarks()
         {
             Shortcuts.GetShortcuts().AttachToShortcut("bookmark_set", (s, e) =>
             {
                 OutputModel output = m_main_model.Output(m_main_model.ActiveOutput);
-                string timecode = TimeCodeUtilities.ConvertSecondsToString(output.HUD.CurrentItemTimecode, output.HUD.CurrentItemFrameRate);
+                double seconds = output.ActiveMode == OutputModel.Mode.eLive ? m_main_model.TotalSecondsRecorded : output.HUD.CurrentItemTimecode;
+                string timecode = TimeCodeUtilities.ConvertSecondsToString(seconds, output.HUD.CurrentItemFrameRate);
                 SessionHandler.GetSessionHandler().SetAttribute(BookmarkName(e), timecode, "bookmarks", true);
             });
             Shortcuts.GetShortcuts().AttachToShortcut("bookmark_goto", (s, e) =>
