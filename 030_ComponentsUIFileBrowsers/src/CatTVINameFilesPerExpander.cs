@@ -84,7 +84,7 @@ namespace Components.UI.FileBrowsers
 
     /// <summary>
     /// A folder queued for the scanning thread: the category with the tree item name and the
-    /// folders it covers, and the session subfolders allowed under them.
+    /// folders it covers, and the session subfolders allowed under them (null: every subfolder).
     /// </summary>
     public class ProcessFolder
     {
@@ -92,7 +92,7 @@ namespace Components.UI.FileBrowsers
         {
             treeViewItemNameLevel = level;
             KV2Process = kv;
-            AllowedSubFolderNames = allowedSubFolderNames ?? new List<string>();
+            AllowedSubFolderNames = allowedSubFolderNames;
         }
 
         public TreeViewItemNameLevel treeViewItemNameLevel { get; private set; }

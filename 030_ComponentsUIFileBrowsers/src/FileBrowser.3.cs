@@ -75,8 +75,10 @@ namespace Components.UI.FileBrowsers
                 }
             }
             // Blocks until both background tasks finish, so the tokens and tasks below are not
-            // disposed while still in use; on the UI thread this stalls the window until they
-            // return.
+            // disposed while still in use. Their queues are ended first: a browser closed other
+            // than by OK or Cancel (its close box) left both tasks waiting for work, and this wait
+            // then hung the UI thread.
+            CancelAllBlockingCollections();
             Task.WaitAll(_processWBsTask, _processFoldersAndFilesTask);
             // Each task is disposed together with its token, inside the same null check, so the
             // token being null means the pair has already been released.

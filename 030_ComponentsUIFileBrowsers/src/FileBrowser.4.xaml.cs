@@ -82,10 +82,11 @@ namespace Components.UI.FileBrowsers
                         return;
 
                     //check matching treeview name
-                    if (LookUpMotherListByTreeViewItemName.Contains(CurrentTreeViewItemName))
+                    if (LookUpMotherListByTreeViewItemName.Contains(CurrentTreeViewItemName) || LookUpMotherListByTreeViewItemName.Contains(CurrentTreeViewItemName + "\\"))
                     {
                         // The name is tried as it stands first, then with a trailing backslash,
-                        // because entries may be stored either way. Only an entry of the current
+                        // because entries may be stored either way (a configured folder keeps its
+                        // backslash, FolderName is trimmed). Only an entry of the current
                         // category is accepted.
                         var TheCTFPE = LookUpMotherListByTreeViewItemName[CurrentTreeViewItemName].Where(cCc => cCc.TheCat == CurrentCategory).
                             FirstOrDefault() ?? LookUpMotherListByTreeViewItemName[CurrentTreeViewItemName + "\\"].Where(cCc => cCc.TheCat == CurrentCategory).
