@@ -13,7 +13,9 @@ namespace Components.UI.Config {
         /// <summary>
         /// Kinds of folders. The file-browser categories are single bits (FilterType_FCPX also
         /// carries the Audio bit) so they combine with OR; every other kind is a plain value
-        /// above them.
+        /// above them. The browser's added locations and recent folders carry AllMedia's bits
+        /// (their files are listed by every extension the browser knows), and the other names
+        /// its code gives them (and its Titles library) are the same kinds.
         /// </summary>
         [Flags]
         public enum ShortcutType {
@@ -63,15 +65,15 @@ namespace Components.UI.Config {
             CLIPS = (1 << 28) + 17,
             COMMON = (1 << 28) + 18,
             Camera = (1 << 28) + 19,
-            CategoryAddedMedia = (1 << 28) + 20,
-            CategoryRecentlyVisitedPage = (1 << 28) + 21,
+            CategoryAddedMedia = MyLocations,
+            CategoryRecentlyVisitedPage = RecentFolders,
             Clips = (1 << 28) + 22,
             CommonAppData = (1 << 28) + 23,
             Configuration = (1 << 28) + 24,
             ControlPanelImages = (1 << 28) + 25,
             CustomizeFileOpen = (1 << 28) + 26,
             DOCUMENTS = (1 << 28) + 27,
-            DVDISOBURN = (1 << 28) + 28,
+            DVDISOBURN = MyLocations,
             DefaultApplicationData = (1 << 28) + 29,
             Directory = (1 << 28) + 30,
             EDITING = (1 << 28) + 31,
@@ -94,7 +96,7 @@ namespace Components.UI.Config {
             LastRecOnFilesLoadAndSaveUNC = (1 << 28) + 48,
             LastRecOnSessionName = (1 << 28) + 49,
             LensFlares = (1 << 28) + 50,
-            LibraryLocation = (1 << 28) + 51,
+            LibraryLocation = MyLocations,
             LiveSet = (1 << 28) + 52,
             LiveSets = (1 << 28) + 53,
             Local = (1 << 28) + 54,
@@ -104,7 +106,7 @@ namespace Components.UI.Config {
             Macros_Automation = (1 << 28) + 58,
             MediaInDir = (1 << 28) + 59,
             Movie = (1 << 28) + 60,
-            MyLocations = (1 << 28) + 61,
+            MyLocations = AllMedia | 1 << 26,
             NONE = (1 << 28) + 62,
             Ncs = (1 << 28) + 63,
             NdiThumbnail = (1 << 28) + 64,
@@ -118,7 +120,7 @@ namespace Components.UI.Config {
             PROGRAM_DATA = (1 << 28) + 72,
             Play = (1 << 28) + 73,
             Recent = (1 << 28) + 74,
-            RecentFolders = (1 << 28) + 75,
+            RecentFolders = AllMedia | 1 << 27,
             Record = (1 << 28) + 76,
             Recorder = (1 << 28) + 77,
             Recordings = (1 << 28) + 78,

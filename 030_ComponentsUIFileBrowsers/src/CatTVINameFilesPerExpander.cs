@@ -59,9 +59,11 @@ namespace Components.UI.FileBrowsers
             Interlocked.Increment(ref _processing);
         }
 
+        /// <summary>The entry is processed once the last scan holding it is done.</summary>
         public void DecrementProcessingCounter()
         {
-            Interlocked.Decrement(ref _processing);
+            if (Interlocked.Decrement(ref _processing) == 0)
+                ProcessedAlready = true;
         }
 
         /// <summary>Drops the change handlers added through SubscribeToTheWBUSListPerExpander.</summary>
