@@ -524,6 +524,8 @@ namespace Components.UI.DDR
 				MultipleClipsAddDone( clips, autoClipForTransitions );
 			
 				Model.CurrentPreset.Loading = false;
+				// The clips' info came in while loading held the list back, so the list goes out now (as AddFiles sends it).
+				Model.UpdatePlaylist( Model.CurrentPreset );
 
 				if ( loaded != null )
 					loaded();

@@ -489,6 +489,9 @@ namespace Components.UI.DDR
             FrameworkElementFactory clipItemRoot = new FrameworkElementFactory(typeof(ClipPanel), "LayoutRoot");
             FrameworkElementFactory titleGear = new FrameworkElementFactory(typeof(OnyxToggleButton));
             titleGear.AddHandler(UIElement.PreviewMouseUpEvent, new MouseButtonEventHandler(TitleGearMouseUp));
+            // The gear sits in the tile's corner, not over the whole tile.
+            titleGear.SetValue(FrameworkElement.HorizontalAlignmentProperty, HorizontalAlignment.Right);
+            titleGear.SetValue(FrameworkElement.VerticalAlignmentProperty, VerticalAlignment.Top);
             clipItemRoot.AppendChild(titleGear);
             FrameworkElementFactory speaker = new FrameworkElementFactory(typeof(Grid));
             speaker.AddHandler(UIElement.MouseLeftButtonDownEvent, new MouseButtonEventHandler(MouseDownSpeaker));
@@ -539,7 +542,10 @@ namespace Components.UI.DDR
 
             PlaylistGrid = new Grid();
             ThePlaylistLoadingIndicator = new LoadingAnimationTimerControl();
-            MyListBox = new MyListView { SelectionMode = SelectionMode.Extended, AllowDrop = true };
+            // The items' panels fill their tiles, so a press anywhere on a tile reaches them.
+            MyListBox = new MyListView { SelectionMode = SelectionMode.Extended, AllowDrop = true, HorizontalContentAlignment = HorizontalAlignment.Stretch, VerticalContentAlignment = VerticalAlignment.Stretch };
+            // The factory's name only names the part in the template; FindRootPanel looks for the panel's own Name.
+            clipItemRoot.SetValue(FrameworkElement.NameProperty, "LayoutRoot");
             clipItemRoot.SetValue(Panel.BackgroundProperty, System.Windows.Media.Brushes.Transparent);
             clipItemRoot.AddHandler(UIElement.PreviewMouseLeftButtonDownEvent, new MouseButtonEventHandler(LayoutRoot_PreviewMouseLeftButtonDown));
             clipItemRoot.AddHandler(UIElement.PreviewMouseLeftButtonUpEvent, new MouseButtonEventHandler(LayoutRoot_PreviewMouseLeftButtonUp));
@@ -762,7 +768,8 @@ namespace Components.UI.DDR
             Grid.SetRowSpan(DDRInfoWidget, 3);
             Clip_Player.Children.Add(DDRInfoWidget);
 
-            PresetDock_Slideout = new Button();
+            // The slide-out tab sits at the dock's side (ShiftToRight moves it right), not over the clip list.
+            PresetDock_Slideout = new Button { HorizontalAlignment = HorizontalAlignment.Left };
             Clip_Player.Children.Add(PresetDock_Slideout);
 
             EventTriggers_Popup = new EventButton();

@@ -143,6 +143,8 @@ namespace Components.UI.DDR.Models
                 // A file still being written has no duration yet; the clip keeps its own.
                 if (info.Duration > 0 || info.IsRecording != true)
                     clip.Duration = info.Duration;
+                // A movie read with a length can be played (and goes into the player's playlist).
+                clip.IsValid = info.Duration > 0;
             }
             clip.InfoLoaded = true;
         }
