@@ -72,19 +72,17 @@ namespace Components.UI.IsoMonitors
                     new Binding("InvertZoom") { Mode = BindingMode.TwoWay });
 
 
-            // The camera is resolved only for PGM, PVW and ME columns with an input number inside
-            // the camera list; every other context leaves the panel with no camera, so all
+            // The camera is resolved only for input columns with an input number inside the camera
+            // list; PGM, PVW, ME and every other context leave the panel with no camera, so all
             // handlers below become no-ops.
             this.DataContextChanged += (c, e) =>
             {
                 Column col = DataContext as Column;
-                // && binds tighter than ||, so the three type tests form one group: any type other
-                // than PGM, PVW or ME clears the camera.
                 if (
                     col == null ||
-                    col.Type != ColumnType.PGM &&
-                    col.Type != ColumnType.PVW &&
-                    col.Type != ColumnType.ME ||
+                    col.Type == ColumnType.PGM ||
+                    col.Type == ColumnType.PVW ||
+                    col.Type == ColumnType.ME ||
                     col.SwitcherInputNumber == null ||
                     Config.Singleton.Cameras.Count <= col.SwitcherInputNumber)
                     Camera = null;
