@@ -95,4 +95,57 @@ public class DDRModelTests
         Assert.Equal(10.0, preset.ProjectDuration);
         Assert.False(clip.IsPaused);
     }
+
+    [Fact]
+    public void AStillAddedWithAMovieBothGoIntoThePlaylistThePlayerSends()
+    {
+        // A 10 s QuickTime movie (its movie header only) and a still, which no reader reads; the model and clips
+        // are made bare (their constructors need WPF) with the fields the loader and the playlist read.
+        var session = Components.UI.Config.SessionHandler.GetSessionHandler();
+        if (session.GetDirectory() == null)
+            session.InitSessionHandler(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), true);
+        string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        Directory.CreateDirectory(dir);
+        byte[] moov = new byte[36];
+        new byte[] { 0, 0, 0, 36, (byte)'m', (byte)'o', (byte)'o', (byte)'v', 0, 0, 0, 28, (byte)'m', (byte)'v', (byte)'h', (byte)'d' }.CopyTo(moov, 0);
+        moov[31] = 25;
+        moov[35] = 250;
+        File.WriteAllBytes(Path.Combine(dir, "movie.mov"), moov);
+        File.WriteAllBytes(Path.Combine(dir, "still.png"), new byte[] { 1, 2, 3 });
+        var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+        var ddr = (DDRModel)FormatterServices.GetUninitializedObject(typeof(DDRModel));
+        typeof(DDRModel).GetField("_change_lock", flags).SetValue(ddr, new object());
+        var preset = new PresetModel(null, ddr);
+        var clips = new[] { "movie.mov", "still.png" }.Select(name =>
+        {
+            var clip = (ClipModel)FormatterServices.GetUninitializedObject(typeof(ClipModel));
+            typeof(ClipModel).GetField("_path", flags).SetValue(clip, Path.Combine(dir, name));
+            typeof(Components.UI.DDR.Models.ViewModel).GetProperty("Parent").SetValue(clip, preset);
+            clip.FileExists = File.Exists(clip.Path);
+            preset.Clips.Add(clip);
+            return clip;
+        }).ToArray();
+        typeof(DDRModel).GetField("_playingPreset", flags).SetValue(ddr, preset);
+        var server = typeof(DDRModel).GetNestedType("NLEServer", BindingFlags.NonPublic);
+        var reader = FormatterServices.GetUninitializedObject(server);
+        server.GetField("_titleTimerLock", flags).SetValue(reader, new object());
+        typeof(DDRModel).GetField("_nle_server", flags).SetValue(ddr, reader);
+        typeof(DDRModel).GetField("_nle_dest_name", flags).SetValue(ddr, "playback:command");
+        var engine = new EngineStandInTests.Inbox();
+
+        // As the player adds files (DDR.3 AddFiles): the list is held back while the loader reads each clip's
+        // info (its UI-thread step run as InvokeIfNecessary runs it with no application) and goes out after.
+        preset.Loading = true;
+        var loader = typeof(ClipInfoLoader);
+        foreach (var clip in clips)
+            loader.GetMethod("Apply", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new[] { clip,
+                loader.GetMethod("Read", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new[] { clip.Path }), true });
+        using (new FrameWork.Communication3.CLR.Server("playback:command", engine))
+        {
+            preset.Loading = false;
+            ddr.UpdatePlaylist(preset);
+            var paths = engine.Next().Elements("segment").Select(x => (string)x.Attribute("path")).ToArray();
+            Assert.Equal(new[] { clips[0].Path, clips[1].Path }, paths);
+        }
+    }
 }

@@ -82,15 +82,17 @@ namespace Components.UI.DDR.Models
             foreach (var clip in clips)
             {
                 ClipInfo info = null;
+                bool exists = false;
                 try
                 {
                     info = Read(clip.Path);
+                    exists = File.Exists(clip.Path);
                 }
                 catch (Exception ex)
                 {
                     ExceptionLogger.LogException(ex);
                 }
-                NetUtilities.InvokeIfNecessary(() => Apply(clip, info));
+                NetUtilities.InvokeIfNecessary(() => Apply(clip, info, exists));
             }
 
             if (loaded != null)
@@ -126,7 +128,7 @@ namespace Components.UI.DDR.Models
             }
         }
 
-        private static void Apply(ClipModel clip, ClipInfo info)
+        private static void Apply(ClipModel clip, ClipInfo info, bool exists = false)
         {
             if (info != null)
             {
@@ -146,6 +148,10 @@ namespace Components.UI.DDR.Models
                 // A movie read with a length can be played (and goes into the player's playlist).
                 clip.IsValid = info.Duration > 0;
             }
+            // A file that no reader reads (a still, a sound, another format, a title) is played as it is;
+            // transitions are never played as clips.
+            else if (exists && !clip.IsTransition)
+                clip.IsValid = true;
             clip.InfoLoaded = true;
         }
     }
