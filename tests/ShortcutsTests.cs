@@ -1,6 +1,8 @@
 using Components.UI.Services.Interfaces.Entities;
 using Components.UI.Services.Interfaces.Services;
 using Components.UI.Services.Services;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Threading;
 using Xunit;
 using Hub = Components.UI.Shortcuts.Shortcuts;
@@ -43,6 +45,24 @@ namespace FrontEnd.Tests
             hub.TriggerShortcut("cs_shift_changed", "false");
             hub.TriggerShortcut("cs_alt_changed", "false");
             Assert.Equal(1, requests);
+        }
+
+        // A Gemini strip's bank holds eight names per LCD (011 ProductSurfaceDelegate); its M/E
+        // list goes to every strip.
+        [Fact]
+        public void EachGeminiLcdShowsTheEightNamesAboveItsKeysAndTheMEListReachesEveryStrip()
+        {
+            var hub = Hub.GetShortcuts();
+            var lcds = new ControlSurfaceLCDPanels(4, 3, "panel{0}_row{1}_gemini");
+            lcds.FillByStripFromList(2, System.Linq.Enumerable.Range(1, 24).Select(i => "SRC" + i).ToList());
+            lcds.SendLCDStateForStrip(2);
+            Assert.Equal("SRC9      SRC10     SRC11     SRC12     SRC13     SRC14     SRC15     SRC16     ", hub.GetState("panel2_row1_gemini"));
+            Assert.Equal("SRC17", ((string)hub.GetState("panel2_row2_gemini")).Substring(0, 5));
+
+            lcds.FillAllPanelsFromList(new List<string> { "Main", "A very long M/E name", "PrVz" });
+            lcds.SendLCDStateForAll();
+            Assert.Equal("Main      A very lonPrVz      " + new string(' ', 50), hub.GetState("panel4_row0_gemini"));
+            Assert.Equal(new string(' ', 80), hub.GetState("panel4_row1_gemini"));
         }
 
         [Fact]

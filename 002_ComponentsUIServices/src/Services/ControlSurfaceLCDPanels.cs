@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Components.UI.Shortcuts;
 
 namespace Components.UI.Services.Services
@@ -56,21 +57,29 @@ namespace Components.UI.Services.Services
 		}
 
 		/// <summary>
-		/// Text i goes to panel i of the strip; panels past the list are blanked.
+		/// A panel shows the names of the eight keys beneath it, each in a cell of ten characters
+		/// (80 characters a panel).
+		/// </summary>
+		private const int NamesPerPanel = 8, NameWidth = 10;
+
+		/// <summary>
+		/// Names 8p to 8p+7 go to panel p of the strip, each padded or cut to its cell; cells past
+		/// the list are blank.
 		/// </summary>
 		public void FillByStripFromList(int strip, List<string> texts)
 		{
 			for (int panel = 0; panel < _panels; panel++)
-				FillByStripAndPanel(strip, panel, texts != null && panel < texts.Count ? texts[panel] : "");
+				FillByStripAndPanel(strip, panel, string.Concat(Enumerable.Range(panel * NamesPerPanel, NamesPerPanel)
+					.Select(i => ((texts != null && i < texts.Count ? texts[i] : null) ?? "").PadRight(NameWidth).Substring(0, NameWidth))));
 		}
 
 		/// <summary>
-		/// Fills the panels strip by strip in list order; panels past the list are blanked.
+		/// Every strip shows the same list.
 		/// </summary>
 		public void FillAllPanelsFromList(List<string> texts)
 		{
-			for (int i = 0; i < _strips * _panels; i++)
-				FillByStripAndPanel(i / _panels + 1, i % _panels, texts != null && i < texts.Count ? texts[i] : "");
+			for (int strip = 1; strip <= _strips; strip++)
+				FillByStripFromList(strip, texts);
 		}
 
 		public void SendLCDStateForStrip(int strip)
