@@ -65,6 +65,25 @@ namespace FrontEnd.Tests
             Assert.Equal(new object[] { 0.6, 0.7 }, got);
         }
 
+        // XDDelegateManager gives each of the four Gemini strips a copy of every bank's delegate.
+        [Fact]
+        public void OneTakeOnABankTakesOnceThoughTheStripsHoldCopiesOfIt()
+        {
+            var hub = Hub.GetShortcuts();
+            var names = new[] { "t5_background", "t5_dsk1" };
+            new TransitionDelegate("t5", names, false);
+            for (int strip = 1; strip <= 4; strip++)
+                new TransitionDelegate("t5", names, true);
+            var got = new List<string>();
+            hub.AttachToShortcut("t5_background_take", (s, e) => got.Add(e.ShortcutName));
+            hub.AttachToShortcut("t5_dsk1_value", (s, e) => got.Add(e.ShortcutName));
+
+            hub.TriggerShortcut("t5_delegate", "t5_background|t5_dsk1", false);
+            hub.TriggerShortcut("t5_take", null, false);
+            hub.TriggerShortcut("t5_value", 0.4, false);
+            Assert.Equal(new[] { "t5_background_take", "t5_dsk1_value" }, got);
+        }
+
         [Fact]
         public void GeminiRowToggleDrivesOneRowAtATime()
         {

@@ -23,7 +23,8 @@ namespace Modules.UI
 
 		/// <summary>
 		/// isStripCopy marks the copies made for each Gemini strip; they share the bank's names
-		/// with the global delegate, so only the global one mirrors the states.
+		/// with the global delegate, so only the global one forwards the bank's shortcuts and
+		/// mirrors the states.
 		/// </summary>
 		public TransitionDelegate(string prefix, string[] fullNames, bool isStripCopy)
 			: base(prefix, prefix + "_delegate")
@@ -41,7 +42,7 @@ namespace Modules.UI
 
 		public override string[] Options => m_fullNames;
 
-		public override string[] ClientShortcuts => Suffixes.Select(suffix => Prefix + suffix).ToArray();
+		public override string[] ClientShortcuts => m_isStripCopy ? new string[0] : Suffixes.Select(suffix => Prefix + suffix).ToArray();
 
 		public override bool DisableDelegateState => m_isStripCopy;
 
