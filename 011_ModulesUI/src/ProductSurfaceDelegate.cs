@@ -210,8 +210,8 @@ namespace Modules.UI
             };
 
             //for NumSources
-            var res = ColumnList.GetColumnList().GetColumnByType(ColumnType.Source).Count;
-            // With 8 source columns each mix layer gets 3 slots, so the first slot after the mix
+            var res = ColumnList.GetColumnList().GetColumnByType(ColumnType.VirtualInput).Count;
+            // With 8 M/E columns each mix layer gets 3 slots, so the first slot after the mix
             // area is 24. With any other count it is 2 per layer, giving 16.
             if (res == 8)
             {

@@ -487,14 +487,14 @@ namespace Modules.UI
         {
             get
             {
-                int sourcesCount = ColumnList.GetColumnList().GetColumnByType(ColumnType.Source).Count;
+                int sourcesCount = ColumnList.GetColumnList().GetColumnByType(ColumnType.VirtualInput).Count;
                 List<string> list = new List<string>();
-                // Strips list main, every source column, previz and the extra mix/output options.
+                // Strips list main, every M/E column, previz and the extra mix/output options.
                 // Other prefixes use the fixed v1 to v8 list.
                 if (_StripIndex.HasValue)
                 {
                     list.Add("main");
-                    ColumnList.GetColumnList().GetColumnByType(ColumnType.Source).ForEach(col => list.Add(col.Id.ToLower()));
+                    ColumnList.GetColumnList().GetColumnByType(ColumnType.VirtualInput).ForEach(col => list.Add(col.Id.ToLower()));
                     list.Add("previz");
                     list.AddRange(GeminiAdditionalVirtualInputsOptions);
                 }
@@ -510,9 +510,9 @@ namespace Modules.UI
             get 
             {
                 List<string> list = new List<string>();
-                int sourcesCount = ColumnList.GetColumnList().CountOfType(ColumnType.Source);
-                // Virtual inputs beyond the number of source columns are disabled. For example,
-                // with 5 sources, v6 to v8 are disabled.
+                int sourcesCount = ColumnList.GetColumnList().CountOfType(ColumnType.VirtualInput);
+                // Virtual inputs beyond the number of M/E columns are disabled. For example,
+                // with 5 M/Es, v6 to v8 are disabled.
                 for (int i = 0; i < 8; i++)
                 {
                     if (!(sourcesCount > i))
@@ -1467,9 +1467,9 @@ namespace Modules.UI
                     if (String.CompareOrdinal(delegateObj.Prefix, MAMEName) == 0)
                     {
                         //Set TBar lighting color based on source channel from column list
-                        var colList = ColumnList.GetColumnList().GetColumnByType(ColumnType.Source);
-                        // PREVIZ is appended after the source columns, so its channel number is
-                        // one past the last source. The result is 1-based; a name that is not
+                        var colList = ColumnList.GetColumnList().GetColumnByType(ColumnType.VirtualInput);
+                        // PREVIZ is appended after the M/E columns, so its channel number is
+                        // one past the last M/E. The result is 1-based; a name that is not
                         // found gives 0.
                         colList.Add(ColumnList.GetColumnList().GetColumnByName("PREVIZ"));
 

@@ -6,7 +6,6 @@ namespace Components.UI.Switcher.Interfaces.Constants
         Other,
         Audio,
         HardwareInput,
-        IN = HardwareInput,
         Inputs = HardwareInput,
         RawDdr,
         DDR,
@@ -15,6 +14,9 @@ namespace Components.UI.Switcher.Interfaces.Constants
         Network,
         NetInput = Network,
         VirtualInput,
+        // The Gemini strips' M/E options (011 StripDelegate) and the M/E names and category (011
+        // ProductSurfaceDelegate, TCHD.live) name the M/E columns so.
+        IN = VirtualInput, Mix = VirtualInput,
         FrameBuffer,
         FRAME_BUFFER = FrameBuffer,
         FRAMEBUFFER = FrameBuffer,
@@ -40,7 +42,6 @@ namespace Components.UI.Switcher.Interfaces.Constants
         MPEG,
         Media,
         Memory,
-        Mix,
         MonitorIso,
         MultiViewer,
         MultiWindow,
