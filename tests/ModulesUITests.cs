@@ -295,6 +295,19 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void Lc11SecondJoystickMovesTheSecondKeyer()
+        {
+            var hub = Hub.GetShortcuts();
+            var moved = new ManualResetEventSlim();
+            hub.AttachToShortcut("main_dsk2_position_x_delta_value", (s, e) => moved.Set());
+            new JoystickDelegateLC11();
+
+            hub.TriggerShortcut("joysticklc11_position_1_x", 255.0, false);
+            Assert.True(moved.Wait(5000));
+            hub.TriggerShortcut("joysticklc11_position_1_x", 128.0, false);
+        }
+
+        [Fact]
         public void AuxBusAndMediaDelegatesDriveTheSelectedTargets()
         {
             var hub = Hub.GetShortcuts();

@@ -111,10 +111,9 @@ namespace Modules.UI
 
         private void InitalizeJoystickDelegate()
         {
-            // This sizes the array from the constant, not from GetNoJoysticks. A subclass that
-            // returns more joysticks must also provide matching arrays.
-            joystickPosition = new double[_NumJoystics][];
-            for (int JoystickIndex = 0; JoystickIndex < _NumJoystics; JoystickIndex++)
+            // One row of axis positions per joystick, as many as GetNoJoysticks gives.
+            joystickPosition = new double[GetNoJoysticks()][];
+            for (int JoystickIndex = 0; JoystickIndex < GetNoJoysticks(); JoystickIndex++)
             {
                 joystickPosition[JoystickIndex] = new double[AxisCount];
                 for (int i = 0; i < AxisCount; i++)

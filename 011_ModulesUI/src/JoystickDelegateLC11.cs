@@ -44,10 +44,14 @@ namespace Modules.UI
 		protected override string GetShortCutName(int index, int JoystickIndex, bool shuttleSelected, bool virtualZoomSelected)
 		{
 			// Joystick 1 names start at slot 14, right after the fourteen joystick 0 names
-			// (position, rotation, crop, crop_alt and scale). Example: joystick 1, index 2 gives
+			// (position, rotation, crop, crop_alt and scale). The index counts Axis, whose
+			// position_alt and rotation_alt (9 to 14) have no name here, so crop_alt and scale
+			// (15 to 19) take slots 9 to 13. Example: joystick 1, index 2 gives
 			// "joysticklc11_position_1_z".
+			if (index >= 9 && index < 15)
+				return null;
 			var jindex = JoystickIndex == 0 ? 0 : 14 + 0;
-			var ShortcutName = Joysticklc11_Shortcuts[index + jindex];
+			var ShortcutName = Joysticklc11_Shortcuts[(index < 9 ? index : index - 6) + jindex];
 			// In virtual zoom mode, axis 1 of joystick 0 and axes 0 and 1 of joystick 1 are
 			// remapped to zoom, pan x and pan y. All other axes keep their normal names.
 			if (virtualZoomSelected)
