@@ -323,7 +323,10 @@ namespace Modules.UI
                            this.Prefix + this._pTzIndex + "_set_auto_iris",
                            this.Prefix + this._pTzIndex + "_set_focus_value_delta",
                            this.Prefix + this._pTzIndex + "_set_iris_value_delta",
-                           this.Prefix + this._pTzIndex + "_set_zoom_speed"
+                           this.Prefix + this._pTzIndex + "_set_zoom_speed",
+                           this.Prefix + this._pTzIndex + "_show_osd",
+                           this.Prefix + this._pTzIndex + "_osd_cursor_move",
+                           this.Prefix + this._pTzIndex + "_osd_cursor_select"
                        };
             }
         }

@@ -211,6 +211,9 @@ namespace Components.UI.PTZ.Models
             shortcuts.AttachToShortcut(ShortcutPrefix + Constants.Commands.SetIPPort, SetIPPortHandler);
             shortcuts.AttachToShortcut(ShortcutPrefix + Constants.Commands.CycleThroughPresetByIndex, CycleThroughPresetByIndexHandler);
             shortcuts.AttachToShortcut(ShortcutPrefix + Constants.Commands.CallCallingPreset, CallCallingPresetHandler);
+            shortcuts.AttachToShortcut(ShortcutPrefix + Constants.Commands.ShowOSD, (sender, e) => SetOSDVisibility(Convert.ToBoolean(e.Value)));
+            shortcuts.AttachToShortcut(ShortcutPrefix + Constants.Commands.MoveOSDCursor, (sender, e) => MoveOSDCursor((OSDCursorMoveEnum)Enum.Parse(typeof(OSDCursorMoveEnum), (string)e.Value, true)));
+            shortcuts.AttachToShortcut(ShortcutPrefix + Constants.Commands.OSDCursorSelect, (sender, e) => OSDCursorSelect());
 
             shortcuts.AttachToShortcut(ShortcutPrefix + "x_value", (e, n) =>
             {

@@ -105,10 +105,14 @@ namespace Modules.UI
 			Watch(shortcut);
 		}
 
+		/// <summary>The state that lights option 0.</summary>
+		protected virtual int FirstState { get { return 0; } }
+
 		public override int GetSelectedOptionFlags()
 		{
 			var state = Shortcuts.GetShortcuts().GetState(_shortcut);
-			return state is int && (int)state >= 0 && (int)state < Options.Count ? 1 << (int)state : 0;
+			var index = state is int ? (int)state - FirstState : -1;
+			return index >= 0 && index < Options.Count ? 1 << index : 0;
 		}
 
 		public override bool HandleOptionPressed(int optionIndex)
@@ -129,13 +133,18 @@ namespace Modules.UI
 		}
 	}
 
-	/// <summary>Transition preset select on the main switcher.</summary>
+	/// <summary>
+	/// Transition preset select on the main switcher's background: option n is select_index n
+	/// (0 is Fade), whose state counts the slots from Cut, so state n + 1 lights it.
+	/// </summary>
 	public class TransPresetMenu : SourceSubMenu
 	{
 		public TransPresetMenu(int selectedIndexFlags, SurfaceMenu.ButtonType buttonType, params object[] options)
-			: base("main_transition_preset_select", selectedIndexFlags, buttonType, options)
+			: base("main_background_select_index", selectedIndexFlags, buttonType, options)
 		{
 		}
+
+		protected override int FirstState { get { return 1; } }
 	}
 
 	/// <summary>On-screen display of the PTZ camera menu.</summary>

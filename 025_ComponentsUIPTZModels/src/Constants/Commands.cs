@@ -40,5 +40,8 @@ namespace Components.UI.PTZ.Constants
         public const String SetIrisValue = "set_iris_value";
         public const String SetIrisValueDelta = "set_iris_value_delta";
         public const String SetWhiteBalance = "set_white_balance";
+        public const String ShowOSD = "show_osd";
+        public const String MoveOSDCursor = "osd_cursor_move";
+        public const String OSDCursorSelect = "osd_cursor_select";
     }
 }
