@@ -68,14 +68,23 @@ public class EngineStandInTests
         Assert.Equal("Record All", keys.Single(key => key.Shortcut == "record_all").Alias);
     }
 
+    // The column list (WPF statics) makes each simulated input's column: its id the upper-cased internal name,
+    // which the switcher parses into the state it keys (eSimInpDataType); its short name picks the state's set-up.
     [Fact]
-    public void StandInConfigBuildsTheSwitcherInputsWithThePreviewAndTheirMixerAudio()
+    public void StandInConfigBuildsTheSwitcherInputsWithThePreviewsAndTheMELookAheadsAndTheirMixerAudio()
     {
         XElement config = XElement.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config.xml"));
+        int before = SwitcherInputs.GetSimulatedInputs().Count;
 
         InputConfiguration.SetupInputConfig(config.Element("input_config"), config.Element("audiomixer_config"));
 
-        Assert.Equal("previews", SwitcherInputs.GetSimulatedInputs().Last(input => input.InternalName == "preview").Type);
+        var simulated = SwitcherInputs.GetSimulatedInputs().Skip(before).ToList();
+        foreach (eSimInpDataType state in new[] { eSimInpDataType.PREVIEW, eSimInpDataType.ME_PREVIEW, eSimInpDataType.ME_FOLLOW })
+        {
+            SimulatedInputSwitcher input = Assert.Single(simulated, i => (eSimInpDataType)Enum.Parse(typeof(eSimInpDataType), i.InternalName.ToUpper()) == state);
+            Assert.Equal(("previews", state.ToString()), (input.Type, input.DefaultShortName));
+        }
+        Assert.Equal(simulated.Count, simulated.Select(input => input.SwitcherInputNumber).Distinct().Count());
         Assert.Equal(0, Assert.Single(SwitcherInputs.GetPhysicalInputs().Last(input => input.InternalName == "input1").ListOfAudioInputs).index);
     }
 
