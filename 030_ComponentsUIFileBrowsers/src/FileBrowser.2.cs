@@ -91,10 +91,11 @@ namespace Components.UI.FileBrowsers {
                                         {
                                             { DirectoryProperties.ShortcutType.Clips, LocalizedString.GetStringResource("Clips") },
                                             { DirectoryProperties.ShortcutType.Stills, LocalizedString.GetStringResource("Stills") },
-                                            // The categories SetupCategoryExtensions gives clips and stills (Video, Still) are
-                                            // not Clips and Stills here: without a header their folders got no tree node.
+                                            // The categories SetupCategoryExtensions gives clips, stills and images (Video, Still,
+                                            // Images) are not Clips and Stills here: without a header their folders got no tree node.
                                             { DirectoryProperties.ShortcutType.Video, LocalizedString.GetStringResource("Clips") },
                                             { DirectoryProperties.ShortcutType.Still, LocalizedString.GetStringResource("Stills") },
+                                            { DirectoryProperties.ShortcutType.Images, LocalizedString.GetStringResource("Images") },
                                             { DirectoryProperties.ShortcutType.Titles, LocalizedString.GetStringResource("Titles") },
 											{ DirectoryProperties.ShortcutType.MyLocations, LocalizedString.GetStringResource("MyMediaLocations") },
                                             { DirectoryProperties.ShortcutType.Audio, LocalizedString.GetStringResource("Audio") },
