@@ -148,6 +148,9 @@ public class PublishingTests
         // views have them); the import thread is running meanwhile.
         NotifyCollectionChangedEventHandler adding = (s, e) =>
         {
+            // Only the add is this test's; the import thread's own removal of a completed item comes here too.
+            if (e.Action != NotifyCollectionChangedAction.Add)
+                return;
             PublishingServices.LaunchProcessor();
             Thread.Sleep(500);
             whileAdding = ((ImportItem)e.NewItems[0]).State;

@@ -325,15 +325,11 @@ namespace Modules2.Replay.WPF
             UpdatePreviewMonitors(true, false);
         }
 
-        /// <summary>Each output preview's tally: 1 program, 0 preview, 2 both, -1 off.</summary>
+        /// <summary>Each output preview's tally, as the preview sets it (the TallyOutputs option decides).</summary>
         private void UpdateOutputTallies()
         {
-            for (int i = 0; i < m_main_model.NumOutputs; i++)
-            {
-                OutputModel output = m_main_model.Output(i);
-                if (m_OutputPreviewModels[i] != null)
-                    m_OutputPreviewModels[i].LiveOn = output.OnProgram ? (output.OnPreview ? 2 : 1) : (output.OnPreview ? 0 : -1);
-            }
+            foreach (OutputVideoPreview preview in m_PlaybackPreviewWindows)
+                preview.UpdateTally(preview.Models.Output);
         }
 
         private void PushToProgramComplete(object sender, PushToProgramDoneEventArgs e)
