@@ -391,8 +391,8 @@ namespace Components.UI.Switcher {
 
                 if (IsMain) {
 
-                    // Only this first layer, the background, has its transition, positioning and
-                    // delegate events wired; the keyers added in the loop get only their T-bar events.
+                    // Only this first layer, the background, has its transition and positioning
+                    // events wired; the keyers added in the loop get their T-bar and delegate events.
                     var dsk = new DskModel(eTransitionTypes.Background, 1);
 
                     TheSwitcherPaneData.DSKs.Add(dsk);
@@ -423,6 +423,7 @@ namespace Components.UI.Switcher {
                         // keyer i, the one just added.
                         TheSwitcherPaneData.DSKs[i].TBar.TakePushed += DSK_TakePushed;
                         TheSwitcherPaneData.DSKs[i].TBar.AutoTakePushed += DSK_AutoPushed;
+                        TheSwitcherPaneData.DSKs[i].DelegateRequested += DelegateRequested;
                         TheSwitcherPaneData.DskDirectional.TryAdd(TheSwitcherPaneData.SwitcherName + "_" + TheSwitcherPaneData.DSKs[i].ShortcutPrefix, (SwitcherPaneData.Directionaltype.None, false, null, null));
                        
                         //each DSK['n'] where n => 2,3,4 for Main Switcher automatically add a new LiveSet model to the LiveSets ObservableCollection
@@ -480,6 +481,7 @@ namespace Components.UI.Switcher {
                         TheSwitcherPaneData.DSKs.Add(new DskModel(eTransitionTypes.DSK, i, false));
                         TheSwitcherPaneData.DSKs[i].TBar.TakePushed += DSK_TakePushed;
                         TheSwitcherPaneData.DSKs[i].TBar.AutoTakePushed += DSK_AutoPushed;
+                        TheSwitcherPaneData.DSKs[i].DelegateRequested += DelegateRequested;
 
                         TheSwitcherPaneData.DskDirectional.TryAdd(TheSwitcherPaneData.SwitcherName + "_" + TheSwitcherPaneData.DSKs[i].ShortcutPrefix, (SwitcherPaneData.Directionaltype.None, false, null, null));
 
