@@ -14,6 +14,7 @@ using Components.UI.VideoControls.Interfaces;
 using Framework.UI;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 
@@ -121,6 +122,7 @@ namespace Components.UI.Switcher
                         DependencyPropertyDescriptor.FromProperty(DskModel.PresetIndexProperty, typeof(DskModel)).AddValueChanged(value, PresetIndexChanged);
                         DependencyPropertyDescriptor.FromProperty(DskTransition.SpeedProperty, typeof(DskTransition)).AddValueChanged(value.Transition, SpeedAnimation);
                         SetBinding(ShowProgressIndicatorProperty, new Binding("ShowProgressIndicator") { Source = value.TBar });
+                        DSK_1_Progress_Copy.SetBinding(RangeBase.ValueProperty, new Binding("Position") { Source = value.TBar, Mode = BindingMode.OneWay });
                         _model.PropertyChanged += Model_PropertyChanged;
                         // Pushes the new model's current source into the combo and the preview
                         // once. The value-changed hooks only fire on later changes.

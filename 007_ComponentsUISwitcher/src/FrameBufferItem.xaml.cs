@@ -1990,21 +1990,7 @@ namespace Components.UI.Switcher
             lnkxml.Add(dataElm);
           }
         }
-        string tempFile = Path.GetTempFileName();
-        for (int i = 0; i < 3; i++)
-        {
-          try
-          {
-            lnkxml.Save(tempFile);
-            File.Copy(tempFile, _lnkXmlPath, true);
-            File.Delete(tempFile);
-            break;
-          }
-          catch
-          {
-            Thread.Sleep(10);
-          }
-        }
+        StaticFrameBuffer.SaveLnkXml(lnkxml, _lnkXmlPath);
                 //Attempt to get the watchpath for this item to reload the data.
                 SendXML(new XElement("refresh", new XAttribute("input", (BufferNumber - 1))).ToString(), "filewatcher:command");
         }

@@ -1,8 +1,14 @@
+using System;
 using System.Collections.ObjectModel;
+using System.IO;
+using System.Threading;
 using System.Xml.Linq;
 using Components.UI.CG;
+using Components.UI.Config;
 using Components.UI.Switcher.Models;
 using Components.UI.VideoControls;
+using Framework.UI;
+using FrameWork.Communication3.CLR;
 
 namespace Components.UI.Switcher
 {
@@ -66,7 +72,8 @@ namespace Components.UI.Switcher
         public XElement GetCurrentXml() => GetXml(FbDataItem);
 
         /// <summary>
-        /// Loads a snapshot slot into the buffer and gives the keyer the state saved with it.
+        /// Loads a snapshot slot into the buffer, gives the keyer the state saved with it and
+        /// writes the buffer's lnkxml, which the engine shows.
         /// </summary>
         public void LoadFromSnapshot(XElement lnkxml)
         {
@@ -75,6 +82,58 @@ namespace Components.UI.Switcher
             if (dsk != null && Model != null)
             {
                 Model.LoadState(dsk, skipSource: true);
+            }
+            WriteLnkXml();
+        }
+
+        /// <summary>
+        /// Writes BUFFER n\BUFFER n.lnkxml in the frame buffers' watch folder from the item now in
+        /// the buffer, as a bin's buffer does (FrameBufferItem.WriteLnkXmlFromPreset), and asks the
+        /// file watcher to reload it.
+        /// </summary>
+        private void WriteLnkXml()
+        {
+            string watchFolder = DirectoryProperties.GetFirstDirectory(DirectoryProperties.ShortcutType.FrameBuffer);
+            if (string.IsNullOrEmpty(watchFolder))
+                return;
+            string lnkXmlPath = Path.Combine(watchFolder, string.Format("BUFFER {0}\\BUFFER {1}.lnkxml", BufferNumber, BufferNumber));
+            // Don't allow a recursive lnkxml pointing to itself
+            if (IoPathUtilities.ComparePaths(lnkXmlPath, FbDataItem.Filename) == 0)
+                return;
+
+            var lnkxml = new XElement("lnkxml",
+                                      new XAttribute("filename", FbDataItem.Filename ?? string.Empty),
+                                      new XAttribute("preset", FbDataItem.Index),
+                                      new XAttribute("uuid", Guid.NewGuid()));
+            if (FbDataItem.IsTitle && FbDataItem.ExtraData != null && FbDataItem.ExtraData.HasElements)
+                lnkxml.Add(FbDataItem.ExtraData);
+            SaveLnkXml(lnkxml, lnkXmlPath);
+            using (Xml xml = new Xml(new XElement("refresh", new XAttribute("input", BufferNumber - 1)).ToString()))
+            {
+                xml.Send("filewatcher:command");
+            }
+        }
+
+        /// <summary>
+        /// Saves a buffer's lnkxml through a temp file copied over it, so the watcher never reads
+        /// a half-written one; a failed try is retried twice after 10 ms.
+        /// </summary>
+        internal static void SaveLnkXml(XElement lnkxml, string lnkXmlPath)
+        {
+            string tempFile = Path.GetTempFileName();
+            for (int i = 0; i < 3; i++)
+            {
+                try
+                {
+                    lnkxml.Save(tempFile);
+                    File.Copy(tempFile, lnkXmlPath, true);
+                    File.Delete(tempFile);
+                    break;
+                }
+                catch
+                {
+                    Thread.Sleep(10);
+                }
             }
         }
     }

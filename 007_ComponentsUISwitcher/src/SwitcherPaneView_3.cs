@@ -1,6 +1,8 @@
 using System.Windows;
 using System.Windows.Threading;
+using Components.UI.CG;
 using Components.UI.Controls;
+using Components.UI.Services.Interfaces.Services;
 using Components.UI.Services.Views;
 using Components.UI.Shortcuts;
 using Components.UI.Styles;
@@ -123,6 +125,10 @@ namespace Components.UI.Switcher {
 					else {
 						((Switcher.ListOfTheSwitcherViewModels.Skip(1)).ToList()).ForEach(SwitViewModel => SwitViewModel.TheSwitcherPaneData.DSKs.ElementAt(2).DSKSourceCombobox = _dSK2_Control.DSK_Source_Combobox);
 					}
+					// The main M/E's second keyer is the title keyer that the title menu drives: its
+					// title presets and its editor come with the title flag, which the Model setter reads.
+					_dSK2_Control.IsTitlePip = IsMain;
+					_dSK2_Control.TitleEditOwner = ServiceResolver.ResolveService<ITCHDLiveService>() as ITitleEditOwner;
 					_dSK2_Control.Model = m_ViewModel.TheSwitcherPaneData.DSKs[2];
 					_dSK2_Control.Title = m_ViewModel.SwitcherPaneType == eSwitcherPaneType.SwitcherMain ? "DSK " + 2 : "KEY " + 2;
 					_dSK2_Control.Model.DefaultSource = SwitcherColumn.Titles;

@@ -417,7 +417,8 @@ namespace Components.UI.Switcher {
 
                     ControlsHelper.ForEach(Enumerable.Range(1, Switcher.iMain_num_dsks), i => {
                         //for each DSK keyer, create view model for the fill and key
-                        TheSwitcherPaneData.DSKs.Add(new DskModel(eTransitionTypes.DSK, i));
+                        // Keyer 2 is the title keyer: its title presets fill frame buffer 1 (bfr1).
+                        TheSwitcherPaneData.DSKs.Add(new DskModel(eTransitionTypes.DSK, i, bufferNumber: i == 2 ? 1 : 0));
 
                         // The list already held the background before the loop, so DSKs[i] is
                         // keyer i, the one just added.
