@@ -554,6 +554,7 @@ namespace Components.UI.Switcher
                     if (!(dsk.TransitionType == eTransitionTypes.MIX && m_ViewModel.FxViewAction == FXViewEventArgs.FXViewAction.AutoStarted))
                     {
                         m_ViewModel.UpdateDSKsPrgBar(iIndex, dTBarValue);
+                        dsk.TBar.Position = dTBarValue;
                     }
                 }
             }

@@ -1,5 +1,6 @@
 using System.Xml.Linq;
 using FrameWork.Communication3.CLR;
+using Framework.UI;
 
 namespace Components.UI.Switcher
 {
@@ -21,10 +22,16 @@ namespace Components.UI.Switcher
         {
             XElement xe = XElement.Parse(p_msg.GetDataString());
 
-            if (xe.Name.LocalName == "rfsh_all")
-                Switcher.SwitcherdAskedToBuildXMLStateAndSend();
-            else
-                Switcher.IncomingMessage(xe);
+            // The state goes into the M/E models and the panes' controls, which belong to the UI
+            // thread (their change handlers read and set dependency properties), so it is applied
+            // there, in the order it came.
+            NetUtilities.BeginInvokeIfNecessary(() =>
+            {
+                if (xe.Name.LocalName == "rfsh_all")
+                    Switcher.SwitcherdAskedToBuildXMLStateAndSend();
+                else
+                    Switcher.IncomingMessage(xe);
+            });
         }
     }
 }

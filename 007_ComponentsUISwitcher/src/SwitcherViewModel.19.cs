@@ -28,10 +28,10 @@ namespace Components.UI.Switcher
         private bool _isFTBBlinking;
 
         public double Input_BGKD_ProgressBarValue { get => _inputBGKDProgressBarValue; set { _inputBGKDProgressBarValue = value; NotifyPropertyChanged(nameof(Input_BGKD_ProgressBarValue)); } }
-        public double Input_DSK1_ProgressBarValue { get => _inputDSK1ProgressBarValue; set { _inputDSK1ProgressBarValue = TheSwitcherPaneData.DSKs[1].TBar.Position = value; NotifyPropertyChanged(nameof(Input_DSK1_ProgressBarValue)); } }
-        public double Input_DSK2_ProgressBarValue { get => _inputDSK2ProgressBarValue; set { _inputDSK2ProgressBarValue = TheSwitcherPaneData.DSKs[2].TBar.Position = value; NotifyPropertyChanged(nameof(Input_DSK2_ProgressBarValue)); } }
-        public double Input_DSK3_ProgressBarValue { get => _inputDSK3ProgressBarValue; set { _inputDSK3ProgressBarValue = TheSwitcherPaneData.DSKs[3].TBar.Position = value; NotifyPropertyChanged(nameof(Input_DSK3_ProgressBarValue)); } }
-        public double Input_DSK4_ProgressBarValue { get => _inputDSK4ProgressBarValue; set { _inputDSK4ProgressBarValue = TheSwitcherPaneData.DSKs[4].TBar.Position = value; NotifyPropertyChanged(nameof(Input_DSK4_ProgressBarValue)); } }
+        public double Input_DSK1_ProgressBarValue { get => _inputDSK1ProgressBarValue; set { _inputDSK1ProgressBarValue = value; NotifyPropertyChanged(nameof(Input_DSK1_ProgressBarValue)); } }
+        public double Input_DSK2_ProgressBarValue { get => _inputDSK2ProgressBarValue; set { _inputDSK2ProgressBarValue = value; NotifyPropertyChanged(nameof(Input_DSK2_ProgressBarValue)); } }
+        public double Input_DSK3_ProgressBarValue { get => _inputDSK3ProgressBarValue; set { _inputDSK3ProgressBarValue = value; NotifyPropertyChanged(nameof(Input_DSK3_ProgressBarValue)); } }
+        public double Input_DSK4_ProgressBarValue { get => _inputDSK4ProgressBarValue; set { _inputDSK4ProgressBarValue = value; NotifyPropertyChanged(nameof(Input_DSK4_ProgressBarValue)); } }
         public double Input_FTB_ProgressBarValue { get => _inputFTBProgressBarValue; set { _inputFTBProgressBarValue = value; NotifyPropertyChanged(nameof(Input_FTB_ProgressBarValue)); } }
 
         /// <summary>True while fade to black is (partly) on: the FTB button blinks.</summary>
