@@ -391,8 +391,8 @@ namespace Components.UI.Switcher {
 
                 if (IsMain) {
 
-                    // Only this first layer, the background, has its transition, positioning and
-                    // delegate events wired; the keyers added in the loop get only their T-bar events.
+                    // Only this first layer, the background, has its transition and positioning
+                    // events wired; the keyers added in the loop get their T-bar and delegate events.
                     var dsk = new DskModel(eTransitionTypes.Background, 1);
 
                     TheSwitcherPaneData.DSKs.Add(dsk);
@@ -417,12 +417,14 @@ namespace Components.UI.Switcher {
 
                     ControlsHelper.ForEach(Enumerable.Range(1, Switcher.iMain_num_dsks), i => {
                         //for each DSK keyer, create view model for the fill and key
-                        TheSwitcherPaneData.DSKs.Add(new DskModel(eTransitionTypes.DSK, i));
+                        // Keyer 2 is the title keyer: its title presets fill frame buffer 1 (bfr1).
+                        TheSwitcherPaneData.DSKs.Add(new DskModel(eTransitionTypes.DSK, i, bufferNumber: i == 2 ? 1 : 0));
 
                         // The list already held the background before the loop, so DSKs[i] is
                         // keyer i, the one just added.
                         TheSwitcherPaneData.DSKs[i].TBar.TakePushed += DSK_TakePushed;
                         TheSwitcherPaneData.DSKs[i].TBar.AutoTakePushed += DSK_AutoPushed;
+                        TheSwitcherPaneData.DSKs[i].DelegateRequested += DelegateRequested;
                         TheSwitcherPaneData.DskDirectional.TryAdd(TheSwitcherPaneData.SwitcherName + "_" + TheSwitcherPaneData.DSKs[i].ShortcutPrefix, (SwitcherPaneData.Directionaltype.None, false, null, null));
                        
                         //each DSK['n'] where n => 2,3,4 for Main Switcher automatically add a new LiveSet model to the LiveSets ObservableCollection
@@ -480,6 +482,7 @@ namespace Components.UI.Switcher {
                         TheSwitcherPaneData.DSKs.Add(new DskModel(eTransitionTypes.DSK, i, false));
                         TheSwitcherPaneData.DSKs[i].TBar.TakePushed += DSK_TakePushed;
                         TheSwitcherPaneData.DSKs[i].TBar.AutoTakePushed += DSK_AutoPushed;
+                        TheSwitcherPaneData.DSKs[i].DelegateRequested += DelegateRequested;
 
                         TheSwitcherPaneData.DskDirectional.TryAdd(TheSwitcherPaneData.SwitcherName + "_" + TheSwitcherPaneData.DSKs[i].ShortcutPrefix, (SwitcherPaneData.Directionaltype.None, false, null, null));
 
