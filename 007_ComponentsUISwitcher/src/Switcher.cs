@@ -1248,6 +1248,9 @@ namespace Components.UI.Switcher
                 }
 
             }
+            // The switcher has its whole state now, so the modules that send it their own settings
+            // (the output config panel's outputs) may start.
+            OnSwitcherModuleReady(EventArgs.Empty);
         }
         #endregion SendXMLRefresh
 

@@ -141,10 +141,10 @@ namespace Components.UI.Controls
             category.Items.Clear();
         }
 
-        /// <summary>Adds a top level item; <paramref name="protocol"/> is kept in its Tag.</summary>
+        /// <summary>Adds a top level item; <paramref name="protocol"/> is kept in its Tag (the header when none is given).</summary>
         public MenuItem AddMenuItem(string header, object protocol = null)
         {
-            return AddMenuItem(header, null, protocol);
+            return AddMenuItem(header, null, protocol ?? header);
         }
 
         /// <summary>Adds an item under <paramref name="parent"/> (top level when null) with <paramref name="tag"/> in its Tag.</summary>
@@ -193,8 +193,9 @@ namespace Components.UI.Controls
 
         private void OnItemClick(object sender, RoutedEventArgs e)
         {
+            // An item without a Tag (a toggle such as the output rows' Clean or Overlap) is no choice.
             MenuItem item = e.OriginalSource as MenuItem;
-            if (item != null && !item.HasItems)
+            if (item != null && !item.HasItems && item.Tag != null)
                 SelectedItem = item;
         }
 
