@@ -35,7 +35,6 @@ namespace Components.UI.Switcher.Interfaces.Constants
         HDD,
         HDMux,
         HDSdi,
-        Input,
         InternalOutput,
         ME,
         Me = ME,
@@ -60,7 +59,6 @@ namespace Components.UI.Switcher.Interfaces.Constants
         input_preview,
         RecordedContent,
         NDIContent,
-        None,
         UNDEFINED,
         Multivideo,
         XPT,
@@ -86,7 +84,11 @@ namespace Components.UI.Switcher.Interfaces.Constants
         // PTZ cameras' input columns (025) are the hardware inputs.
         Source = HardwareInput,
         SOURCE = HardwareInput,
-        input = HardwareInput
+        input = HardwareInput,
+        // The output config's source list and its input category (011), the source changes' inputs (007),
+        // the main window's input count and a monitor's camera (022) name the hardware inputs so.
+        Input = HardwareInput,
+        None = HardwareInput
     }
 
     /// <summary>What the switcher panel is set up to drive.</summary>
