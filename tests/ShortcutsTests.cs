@@ -192,5 +192,29 @@ namespace FrontEnd.Tests
             hub.SetState("tbd2_select", 5);
             Assert.Equal(-1, hub.GetState("tbd_select"));
         }
+
+        // What a filter (e.g. 011's ShortcutTranslator, which casts (int)args.Value and needs WPF to load) is handed.
+        private class SeenFilter : Components.UI.Shortcuts.Filter
+        {
+            public object Seen;
+            public override Components.UI.Shortcuts.ShortcutEventArgs FilterShortcut(Components.UI.Shortcuts.ShortcutEventArgs args)
+            {
+                Seen = args.Value;
+                return args;
+            }
+        }
+
+        [Fact]
+        public void SurfaceFlagsSentAsTextReachTheFiltersAsTheirDeclaredInt()
+        {
+            var hub = (Hub)System.Activator.CreateInstance(typeof(Hub), true);
+            var filter = new SeenFilter();
+            hub.AddFilter(filter);
+            hub.AddShortcut("geminijoystickme1_delegate_flags", typeof(int), typeof(int));
+
+            hub.SendXmlDirectly("<shortcuts sender='surface'><shortcut name='geminijoystickme1_delegate_flags' value='1024'/></shortcuts>");
+
+            Assert.Equal(1024, filter.Seen);
+        }
     }
 }

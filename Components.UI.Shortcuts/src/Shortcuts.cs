@@ -335,6 +335,12 @@ namespace Components.UI.Shortcuts
 
 		private void Dispatch(ShortcutEventArgs args, ShortcutProcessing processing)
 		{
+			var pair = FindShortcutHandlerPair(args.ShortcutName, false);
+			if (pair != null && args.Value is string && pair.Properties.ShortcutType.Type != null)
+			{
+				args.Value = Convert((string)args.Value, pair.Properties.ShortcutType.Type) ?? args.Value;
+			}
+
 			if (processing != ShortcutProcessing.ByPass)
 			{
 				Filter[] filters;
@@ -350,14 +356,9 @@ namespace Components.UI.Shortcuts
 				}
 			}
 
-			var pair = FindShortcutHandlerPair(args.ShortcutName, false);
 			if (pair != null)
 			{
 				args.ShortcutHandlerPair = pair;
-				if (args.Value is string && pair.Properties.ShortcutType.Type != null)
-				{
-					args.Value = Convert((string)args.Value, pair.Properties.ShortcutType.Type) ?? args.Value;
-				}
 				EventHandler<ShortcutEventArgs>[] handlers;
 				lock (pair)
 				{
