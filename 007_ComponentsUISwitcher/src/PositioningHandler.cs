@@ -142,14 +142,33 @@ namespace Components.UI.Switcher
             Crop = new Crop();
         }
 
-        /// <summary>The shortcuts of positioning: switch it on or off, and reset it.</summary>
+        /// <summary>The shortcuts of positioning: switch it on or off, and reset it; the surfaces' joystick
+        /// deltas (added to the member) and the resets of position, scale, rotation and crop.</summary>
         public Command[] GetCommands()
         {
             IShortcutProvider provider = View as IShortcutProvider;
+            Func<ICommandState, double> delta = state => Convert.ToDouble(state?.Value, System.Globalization.CultureInfo.InvariantCulture);
             return new[]
             {
                 new Command(provider, "positioning", state => IsPositionAndCropEnabled = state?.Value is bool on ? on : !IsPositionAndCropEnabled),
-                new Command(provider, "positioning_reset", state => ResetPositionAndCropData())
+                new Command(provider, "positioning_reset", state => ResetPositionAndCropData()),
+                new Command(provider, "position_x_delta_value", state => PositionX += delta(state)),
+                new Command(provider, "position_y_delta_value", state => PositionY += delta(state)),
+                new Command(provider, "scale_delta_value", state => Scale = new Scale { Horizontoal = _scale.Horizontoal + delta(state), Vertical = _scale.Vertical + delta(state) }),
+                new Command(provider, "scale_x_delta_value", state => ScaleH += delta(state)),
+                new Command(provider, "scale_y_delta_value", state => ScaleV += delta(state)),
+                new Command(provider, "rotation_x_delta_value", state => RotationX += delta(state)),
+                new Command(provider, "rotation_y_delta_value", state => RotationY += delta(state)),
+                new Command(provider, "rotation_z_delta_value", state => RotationZ += delta(state)),
+                new Command(provider, "left_delta_value", state => CropLeft += delta(state)),
+                new Command(provider, "right_delta_value", state => CropRight += delta(state)),
+                new Command(provider, "up_delta_value", state => CropTop += delta(state)),
+                new Command(provider, "down_delta_value", state => CropBottom += delta(state)),
+                new Command(provider, "all_delta_value", state => Crop = new Crop { Left = _crop.Left + delta(state), Top = _crop.Top + delta(state), Right = _crop.Right + delta(state), Bottom = _crop.Bottom + delta(state), Feather = _crop.Feather }),
+                new Command(provider, "position_reset", state => Position = PointF.Empty),
+                new Command(provider, "scale_reset", state => Scale = new Scale()),
+                new Command(provider, "rotation_reset", state => Rotation = new Rotation()),
+                new Command(provider, "crop_reset", state => Crop = new Crop())
             };
         }
 

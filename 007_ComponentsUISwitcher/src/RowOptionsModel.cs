@@ -35,6 +35,7 @@ namespace Components.UI.Switcher
         {
             RowIndex = rowIndex;
             _positioning = new RowPositioning(this);
+            ShortcutPrefix = ((char)('a' + rowIndex)).ToString();
             TheOptionsModel = new RowOptionsDataModel();
         }
 
@@ -45,8 +46,8 @@ namespace Components.UI.Switcher
 
         public ISwitcherViewModel TheSwitcherViewModel { get; set; }
 
-        /// <summary>A shortcut provider child of its pane; the row's own shortcuts (e.g. main_a_select_color_group)
-        /// are attached by the pane's view model, so it registers no commands.</summary>
+        /// <summary>A shortcut provider child of its pane (prefix a..d); the row's own shortcuts (e.g. main_a_select_color_group)
+        /// are attached by the pane's view model, so it registers only its positioning's commands (e.g. v1_a_position_x_delta_value).</summary>
         public IShortcutsService ShortcutsService { get; set; }
 
         public IShortcutProvider ParentShortcutsProvider { get; set; }
@@ -55,7 +56,7 @@ namespace Components.UI.Switcher
 
         public IShortcutProvider[] ShortcutProviderChildren => new IShortcutProvider[0];
 
-        public ICommand[] Commands => new ICommand[0];
+        public ICommand[] Commands => _positioning.GetCommands();
 
         public void ShortcutsRegisterBegin() { }
 
