@@ -143,7 +143,7 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
-        public void XmlShortcutSentFromAnotherThreadRunsOnTheHubsThread()
+        public void XmlOrTriggeredShortcutFromAnotherThreadRunsOnTheHubsThread()
         {
             Hub hub = null;
             DispatcherContext context = null;
@@ -161,7 +161,11 @@ namespace FrontEnd.Tests
             hub.AttachToShortcut("thread_check", (s, e) => ran = System.Threading.Thread.CurrentThread);
 
             hub.SendXmlDirectly("<shortcuts><shortcut name='thread_check'/></shortcuts>");
+            var ranByXml = ran;
+            ran = null;
+            hub.TriggerShortcut("thread_check", 1);
             context.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (System.Action)context.Dispatcher.InvokeShutdown);
+            Assert.Same(hubThread, ranByXml);
             Assert.Same(hubThread, ran);
         }
         private class TwoBusDelegate : Components.UI.Shortcuts.Delegate

@@ -267,7 +267,8 @@ namespace Components.UI.Shortcuts
 		/// <summary>
 		/// Fires name with args: the filters see it first (unless ByPass), then every handler
 		/// registered for the name, in order, until one sets Handled. A logged shortcut that is
-		/// not Local also reaches the macro recorder.
+		/// not Local also reaches the macro recorder. By default processing, called off the hub's
+		/// thread, it waits while they run there.
 		/// </summary>
 		public void TriggerShortcut(string name, ShortcutEventArgs args, ShortcutProcessing processing, bool isLogged)
 		{
@@ -279,6 +280,11 @@ namespace Components.UI.Shortcuts
 			if (processing == ShortcutProcessing.None || processing == ShortcutProcessing.Default)
 			{
 				processing = pair != null && pair.Properties.DefaultProcessing != ShortcutProcessing.None ? pair.Properties.DefaultProcessing : ShortcutProcessing.Immediate;
+				if (processing == ShortcutProcessing.Immediate && _context != null && Thread.CurrentThread != _thread)
+				{
+					_context.Send(o => Dispatch(args, ShortcutProcessing.Immediate), null);
+					return;
+				}
 			}
 			if (processing == ShortcutProcessing.Asynchronous || processing == ShortcutProcessing.NonInteractiveFIFO)
 			{
