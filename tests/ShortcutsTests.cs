@@ -143,7 +143,7 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
-        public void XmlShortcutSentFromAnotherThreadRunsOnTheHubsThread()
+        public void XmlOrTriggeredShortcutFromAnotherThreadRunsOnTheHubsThread()
         {
             Hub hub = null;
             DispatcherContext context = null;
@@ -161,7 +161,11 @@ namespace FrontEnd.Tests
             hub.AttachToShortcut("thread_check", (s, e) => ran = System.Threading.Thread.CurrentThread);
 
             hub.SendXmlDirectly("<shortcuts><shortcut name='thread_check'/></shortcuts>");
+            var ranByXml = ran;
+            ran = null;
+            hub.TriggerShortcut("thread_check", 1);
             context.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (System.Action)context.Dispatcher.InvokeShutdown);
+            Assert.Same(hubThread, ranByXml);
             Assert.Same(hubThread, ran);
         }
         private class TwoBusDelegate : Components.UI.Shortcuts.Delegate
@@ -191,6 +195,30 @@ namespace FrontEnd.Tests
             Assert.Equal(4, hub.GetState("tbd_select"));
             hub.SetState("tbd2_select", 5);
             Assert.Equal(-1, hub.GetState("tbd_select"));
+        }
+
+        // What a filter (e.g. 011's ShortcutTranslator, which casts (int)args.Value and needs WPF to load) is handed.
+        private class SeenFilter : Components.UI.Shortcuts.Filter
+        {
+            public object Seen;
+            public override Components.UI.Shortcuts.ShortcutEventArgs FilterShortcut(Components.UI.Shortcuts.ShortcutEventArgs args)
+            {
+                Seen = args.Value;
+                return args;
+            }
+        }
+
+        [Fact]
+        public void SurfaceFlagsSentAsTextReachTheFiltersAsTheirDeclaredInt()
+        {
+            var hub = (Hub)System.Activator.CreateInstance(typeof(Hub), true);
+            var filter = new SeenFilter();
+            hub.AddFilter(filter);
+            hub.AddShortcut("geminijoystickme1_delegate_flags", typeof(int), typeof(int));
+
+            hub.SendXmlDirectly("<shortcuts sender='surface'><shortcut name='geminijoystickme1_delegate_flags' value='1024'/></shortcuts>");
+
+            Assert.Equal(1024, filter.Seen);
         }
     }
 }
