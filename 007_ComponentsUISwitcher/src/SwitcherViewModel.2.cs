@@ -425,6 +425,7 @@ namespace Components.UI.Switcher {
                         TheSwitcherPaneData.DSKs[i].TBar.TakePushed += DSK_TakePushed;
                         TheSwitcherPaneData.DSKs[i].TBar.AutoTakePushed += DSK_AutoPushed;
                         TheSwitcherPaneData.DSKs[i].DelegateRequested += DelegateRequested;
+                        TheSwitcherPaneData.DSKs[i].Positioning.Changed += Positioning_Changed;
                         TheSwitcherPaneData.DskDirectional.TryAdd(TheSwitcherPaneData.SwitcherName + "_" + TheSwitcherPaneData.DSKs[i].ShortcutPrefix, (SwitcherPaneData.Directionaltype.None, false, null, null));
                        
                         //each DSK['n'] where n => 2,3,4 for Main Switcher automatically add a new LiveSet model to the LiveSets ObservableCollection
@@ -483,6 +484,7 @@ namespace Components.UI.Switcher {
                         TheSwitcherPaneData.DSKs[i].TBar.TakePushed += DSK_TakePushed;
                         TheSwitcherPaneData.DSKs[i].TBar.AutoTakePushed += DSK_AutoPushed;
                         TheSwitcherPaneData.DSKs[i].DelegateRequested += DelegateRequested;
+                        TheSwitcherPaneData.DSKs[i].Positioning.Changed += Positioning_Changed;
 
                         TheSwitcherPaneData.DskDirectional.TryAdd(TheSwitcherPaneData.SwitcherName + "_" + TheSwitcherPaneData.DSKs[i].ShortcutPrefix, (SwitcherPaneData.Directionaltype.None, false, null, null));
 
@@ -536,6 +538,7 @@ namespace Components.UI.Switcher {
                     TheSwitcherPaneData.RowModels.Last().TheSwitcherViewModel = this;
                 }
                 TheSwitcherPaneData.RowModels.ForEach(p => {
+                    p.Positioning.Changed += Positioning_Changed;
                     p.TheOptionsModel.CompMemPresetModel = _CompMemPresetModel;
                     p.TheOptionsModel.FXMIXModel = TheSwitcherPaneData.FXMIXModel;
                     p.TheOptionsModel.ShortCuts = shortCuts;
