@@ -103,5 +103,29 @@ namespace FrontEnd.Tests
             Assert.Equal(("ddr_play", "2", 250.0), (imported.Commands[0].Key, imported.Commands[0].Value, imported.Commands[0].TimeCode));
             Assert.Equal("CTRL+F2", imported.PrimaryGesture.Value);
         }
+
+        // The macro editor (MacroEditor.xaml.cs, WPF) gives every step its eight argument pairs,
+        // keyless ones included; saved and read back, such a step plays with its value.
+        [Fact]
+        public void EditedStepWithKeylessArgumentPairsPlaysItsValue()
+        {
+            var edited = new MacroController { Name = "Row", Type = ElementType.Macro };
+            var step = new ShortcutEntry { Key = "main_a_row", Value = "3" };
+            for (int i = 0; i < 8; i++)
+                step.EntryCollection.Add(new ShortcutArg(string.Empty, string.Empty));
+            edited.Commands.Add(step);
+            MacroController macro = MacroController.Parse(edited.GetObjectData(), true);
+            macro.IsPlaying = true;
+            object played = null;
+            EventHandler<Components.UI.Shortcuts.ShortcutEventArgs> heard = (s, e) => played = e.Value;
+            Components.UI.Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut("main_a_row", heard);
+
+            Record.Exception(() => typeof(MacroController).GetMethod("PlayExecutor", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(macro, new object[] { "keyboard", macro.Commands.ToList(), true, 0.0 }));
+            Components.UI.Shortcuts.Shortcuts.GetShortcuts().RemoveFromShortcut("main_a_row", heard);
+
+            Assert.Equal(8, macro.Commands[0].EntryCollection.Count);
+            Assert.Equal("3", played);
+        }
     }
 }

@@ -255,6 +255,7 @@ namespace Components.UI.Macros
             sMgr.AttachToShortcut("macro_is_enabled_byname", OnMacroIsEnabledByNameTriggered);
             sMgr.AttachToShortcut("macro_is_enabled_byid", OnMacroIsEnabledByIdTriggered);
             sMgr.AttachToShortcut("get_macroid_byname", OnFindMacroIDByNameTriggered);
+            sMgr.AttachToShortcut("surface_macro", (sender, e) => Macros.InputHandler.ProcessSurfaceKey(new Gesture(GestureType.Surface, e.Value as string)));
 
             // The save on exit is hooked up once here, for the lifetime of the process.
             Components.UI.Config.SessionHandler.GetSessionHandler().SaveForExit += OnSaveForExit;

@@ -76,9 +76,9 @@ namespace Components.UI.Macros
         public string GetShortcut(string sender)
         {
             var element = new XElement("shortcut", new XAttribute("name", this.Key), new XAttribute("sender", sender ?? string.Empty));
-            if (this.EntryCollection.Count > 0)
+            if (this.EntryCollection.Any(arg => !string.IsNullOrEmpty(arg.Key)))
             {
-                element.Add(this.EntryCollection.Select(arg => new XElement("entry", new XAttribute("key", arg.Key ?? string.Empty), new XAttribute("value", arg.Value ?? string.Empty))));
+                element.Add(this.EntryCollection.Where(arg => !string.IsNullOrEmpty(arg.Key)).Select(arg => new XElement("entry", new XAttribute("key", arg.Key ?? string.Empty), new XAttribute("value", arg.Value ?? string.Empty))));
             }
             else
             {
