@@ -111,6 +111,23 @@ namespace FrontEnd.Tests
             service.UpdateState(dsk, "take", true);
             Assert.Equal(true, Hub.GetShortcuts().GetState("svc_main_background_take"));
         }
+        // A keyer's set_transition (007 DskModel, the transition preset browse) is triggered with
+        // its named values (index, path) in a ShortcutEventArgs; the command gets those values.
+        [Fact]
+        public void CommandTriggeredWithNamedValuesGetsThem()
+        {
+            var dsk = new Provider { ShortcutPrefix = "svc_named_dsk1" };
+            var service = new ShortcutsService(Hub.GetShortcuts());
+            service.RegisterProvider(dsk, true);
+            var se = new Components.UI.Shortcuts.ShortcutEventArgs();
+            se.SetValue("index", 1);
+            se.SetValue("path", "wipe.trans");
+
+            service.TriggerCommand(dsk, "take", se);
+
+            var values = Assert.IsType<System.Collections.Generic.Dictionary<string, object>>(dsk.Taken);
+            Assert.Equal("wipe.trans", values["path"]);
+        }
         [Fact]
         public void XmlShortcutsArriveTypedWithParametersAndUnlogged()
         {

@@ -23,8 +23,8 @@ namespace Components.UI.Switcher
             IShortcutsService shortcutsService = model?.ShortcutsService;
             if (preset == null || preset.Index <= 2 || shortcutsService == null)
                 return;
-            List<string> files = XDFileBrowserController.StartFileBrowser(owner, SelectionMode.Single, DirectoryProperties.ShortcutType.Effects,
-                                                                          DirectoryProperties.ShortcutType.Effects, (List<string>)null);
+            List<string> files = XDFileBrowserController.StartFileBrowser(owner, SelectionMode.Single, DirectoryProperties.ShortcutType.LIVETRANS,
+                                                                          DirectoryProperties.ShortcutType.LIVETRANS);
             if (files == null || files.Count != 1)
                 return;
             var se = new ShortcutEventArgs();

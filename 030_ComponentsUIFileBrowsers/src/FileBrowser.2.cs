@@ -100,6 +100,7 @@ namespace Components.UI.FileBrowsers {
 											{ DirectoryProperties.ShortcutType.MyLocations, LocalizedString.GetStringResource("MyMediaLocations") },
                                             { DirectoryProperties.ShortcutType.Audio, LocalizedString.GetStringResource("Audio") },
 											{ DirectoryProperties.ShortcutType.Transitions, LocalizedString.GetStringResource("Transitions") },
+											{ DirectoryProperties.ShortcutType.LIVETRANS, LocalizedString.GetStringResource("Transitions") },
                                             { DirectoryProperties.ShortcutType.LiveSets, LocalizedString.GetStringResource("LiveSets") },
                                             { DirectoryProperties.ShortcutType.OverlayEffects, LocalizedString.GetStringResource("OverlayEffects") },
 											{ DirectoryProperties.ShortcutType.AnimationStores, LocalizedString.GetStringResource("AnimationStores") },

@@ -13,7 +13,7 @@ namespace Components.UI.FileBrowsers
     {
         public enum ShowFilter
         {
-            /// <summary>Transition effects (the Effects folder).</summary>
+            /// <summary>Transition effects (the transitions category).</summary>
             SegFiles
         }
     }
@@ -28,8 +28,8 @@ namespace Components.UI.FileBrowsers
         {
             try
             {
-                List<string> files = XDFileBrowserController.StartFileBrowser(Application.Current.MainWindow, SelectionMode.Single, DirectoryProperties.ShortcutType.Effects,
-                                                                              DirectoryProperties.ShortcutType.Effects, (List<string>)null);
+                List<string> files = XDFileBrowserController.StartFileBrowser(Application.Current.MainWindow, SelectionMode.Single, DirectoryProperties.ShortcutType.LIVETRANS,
+                                                                              DirectoryProperties.ShortcutType.LIVETRANS);
                 fileBrowserResult?.Invoke(null, new XDFileBrowserController.FileBrowserChangedEventArgs(files.Select(f => new Asset { Filename = f }).ToList()));
             }
             catch (Exception ex)

@@ -79,11 +79,12 @@ namespace Components.UI.Services.Services
 		}
 
 		/// <summary>
-		/// A command triggered with macro false is kept from the macro recorder.
+		/// A command triggered with macro false is kept from the macro recorder. A ShortcutEventArgs
+		/// value (named values) is fired as it is.
 		/// </summary>
 		public void TriggerCommand(string commandName, object value, bool macro = true)
 		{
-			_shortcuts.TriggerShortcut(commandName, new ShortcutEventArgs(commandName, value), ShortcutProcessing.Default, macro);
+			_shortcuts.TriggerShortcut(commandName, value as ShortcutEventArgs ?? new ShortcutEventArgs(commandName, value), ShortcutProcessing.Default, macro);
 		}
 
 		public void SentToMacros(IShortcutProvider shortcutProvider, string commandName, object value)

@@ -951,8 +951,12 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
         /// <summary>The browser that panels share.</summary>
         public static XDFileBrowserController Instance { get; } = new XDFileBrowserController();
 
+        /// <summary>Removes the run-once handlers when a browse ends, whatever its answer.</summary>
+        private Action _endBrowse;
+        private void EndBrowse() { _endBrowse?.Invoke(); _endBrowse = null; }
+
         /// <summary>
-        /// Runs the handler for the next finished browse only.
+        /// Runs the handler for the next finished browse only; it ends with that browse.
         /// </summary>
         public void BrowseAssetsFinishedHandleOnce(EventHandler<FileBrowserChangedEventArgs> handler)
         {
@@ -963,6 +967,7 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
                 handler(s, e);
             };
             FileBrowserFinished += once;
+            _endBrowse += () => FileBrowserFinished -= once;
         }
 
         /// <summary>
@@ -1356,6 +1361,7 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
                     Environment.SpecialFolder.MyComputer.ToString(),
                     "Media Files" + "|" + sbExt.ToString(), multiselect, callback, null, owner: null);
                 parentWin.IsHitTestVisible = true;
+                EndBrowse();
                 
                 if (popup != null)
                 {
@@ -1913,6 +1919,7 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
                 // Cleared in finally so that a failure inside the dialog does not block every
                 // later call.
                 _isFileBrowserOpen = false; //allow the file browser to be opened again.
+                EndBrowse();
                 Utilities.FrameworkDebugOutput("MEDIA.BROWSER:Closed");
             }
 
