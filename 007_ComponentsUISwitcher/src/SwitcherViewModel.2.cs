@@ -391,8 +391,8 @@ namespace Components.UI.Switcher {
 
                 if (IsMain) {
 
-                    // Only this first layer, the background, has its transition and positioning
-                    // events wired; the keyers added in the loop get their T-bar and delegate events.
+                    // Only this first layer, the background, has its transition events wired; the
+                    // keyers added in the loop get their T-bar, delegate and positioning events.
                     var dsk = new DskModel(eTransitionTypes.Background, 1);
 
                     TheSwitcherPaneData.DSKs.Add(dsk);

@@ -1,7 +1,8 @@
 // Stand-in for Processing.QuickTime.CLR.RecordingFileInfo, the engine's reader of a QuickTime (.mov/.mp4)
 // file that may still be recording. It reads the atom structure: a movie with its media data ("mdat")
-// but without its movie atom ("moov") is still being written (a file of another kind is not); a fragmented file ("moof" atoms) can play while it records; the
-// duration comes from the movie header and the frame count from the first video track's sample table.
+// but without its movie atom ("moov") is still being written (a file of another kind is not); a
+// fragmented file ("moof" atoms) can play while it records; the duration comes from the movie header
+// and the frame count from the first video track's sample table.
 // Decoding frames (RenderIcon) and the engine's own preview/index tracks are not in the stand-in.
 using System;
 using System.IO;
