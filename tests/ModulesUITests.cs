@@ -65,6 +65,22 @@ namespace FrontEnd.Tests
             Assert.Equal(new object[] { 0.6, 0.7 }, got);
         }
 
+        // A DDR autoplay's auto with its speed (ProcessAutoPlay) and a Gemini strip's fade pick
+        // (VirtualInputsDelegate) are fired on the bank; they reach its selected layer.
+        [Fact]
+        public void BankAutoWithSpeedAndFadePickReachTheSelectedLayer()
+        {
+            var hub = Hub.GetShortcuts();
+            new TransitionDelegate("t4", new[] { "t4_background", "t4_dsk1" }, false);
+            var got = new List<string>();
+            hub.AttachToShortcut("t4_background_auto_with_speed", (s, e) => got.Add(e.ShortcutName + ":" + e.Value));
+            hub.AttachToShortcut("t4_background_select_fade", (s, e) => got.Add(e.ShortcutName));
+
+            hub.TriggerShortcut("t4_auto_with_speed", 0.25, false);
+            hub.TriggerShortcut("t4_select_fade", null, false);
+            Assert.Equal(new[] { "t4_background_auto_with_speed:0.25", "t4_background_select_fade" }, got);
+        }
+
         // XDDelegateManager gives each of the four Gemini strips a copy of every bank's delegate.
         [Fact]
         public void OneTakeOnABankTakesOnceThoughTheStripsHoldCopiesOfIt()

@@ -14,7 +14,7 @@ namespace Modules.UI
 	/// </summary>
 	public class TransitionDelegate : Delegate
 	{
-		private static readonly string[] Suffixes = new string[] { "_take", "_auto", "_reversed_auto", "_value" };
+		private static readonly string[] Suffixes = new string[] { "_take", "_auto", "_reversed_auto", "_value", "_auto_with_speed", "_select_fade", "_select_saved_nonfade_transition", "_switch_transition", "_adjust_speed", "_toggle_reverse" };
 
 		private readonly string[] m_fullNames;
 		private readonly bool m_isStripCopy;
