@@ -151,6 +151,7 @@ namespace Components.UI.Switcher
             return new[]
             {
                 new Command(provider, "positioning", state => IsPositionAndCropEnabled = state?.Value is bool on ? on : !IsPositionAndCropEnabled),
+                new Command(provider, "positioning_enable", state => IsPositioningEnabled = state?.Value is bool on ? on : !IsPositioningEnabled),
                 new Command(provider, "positioning_reset", state => ResetPositionAndCropData()),
                 new Command(provider, "position_x_delta_value", state => PositionX += delta(state)),
                 new Command(provider, "position_y_delta_value", state => PositionY += delta(state)),
