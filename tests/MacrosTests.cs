@@ -86,6 +86,41 @@ namespace FrontEnd.Tests
             Assert.Equal(new[] { 0.0, 400, 400, 900 }, macro.Commands.Select(c => c.TimeCode));
         }
 
+        // A switcher change fired on the hub is bracketed by Delegate's begin and finish names; the
+        // recorder (hooked to the hub as MacroController.Record hooks it) stores the batch without
+        // them and ends it there, so a later shortcut keeps its own time.
+        [Fact]
+        public void SwitcherBatchFiredOnTheHubEndsInTheRecordedMacro()
+        {
+            var macro = new MacroController { Name = "Batch", Type = ElementType.Macro };
+            Type recorderType = typeof(MacroController).Assembly.GetType("Components.UI.Macros.ShortcutRecorder");
+            object recorder = Activator.CreateInstance(recorderType, true);
+            EventInfo recorded = recorderType.GetEvent("ShortcutRecorded");
+            recorded.AddEventHandler(recorder, Delegate.CreateDelegate(recorded.EventHandlerType, macro,
+                typeof(MacroController).GetMethod("OnShortcutRecorded", BindingFlags.NonPublic | BindingFlags.Instance)));
+            var hook = (EventHandler<Components.UI.Shortcuts.ShortcutEventArgs>)Delegate.CreateDelegate(
+                typeof(EventHandler<Components.UI.Shortcuts.ShortcutEventArgs>), recorder, recorderType.GetMethod("OnRecordShortcut"));
+            var hub = Components.UI.Shortcuts.Shortcuts.GetShortcuts();
+            hub.RecordShortcut += hook;
+            recorderType.GetMethod("Record").Invoke(recorder, null);
+            try
+            {
+                hub.TriggerShortcut(Components.UI.Shortcuts.Delegate.SWITCHER_BEGIN_CHANGES, new Components.UI.Shortcuts.ShortcutEventArgs());
+                hub.TriggerShortcut("m8_b_row_named_input", "input2");
+                hub.TriggerShortcut(Components.UI.Shortcuts.Delegate.SWITCHER_FINISH_CHANGES, new Components.UI.Shortcuts.ShortcutEventArgs());
+                System.Threading.Thread.Sleep(300);
+                hub.TriggerShortcut("m8_take");
+            }
+            finally
+            {
+                hub.RecordShortcut -= hook;
+                recorderType.GetMethod("Stop").Invoke(recorder, null);
+            }
+
+            Assert.Equal(new[] { "m8_b_row_named_input", "m8_take" }, macro.Commands.Select(c => c.Key));
+            Assert.True(macro.Commands[1].TimeCode > macro.Commands[0].TimeCode);
+        }
+
         // Export writes each selected item's Clone(true) under a header; import parses each
         // Element without forcing its identifier, so a macro imported into the library it came
         // from is a new item with the same commands and gestures.

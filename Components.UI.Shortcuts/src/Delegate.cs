@@ -14,7 +14,7 @@ namespace Components.UI.Shortcuts
 	public abstract class Delegate
 	{
 		public const string SWITCHER_BEGIN_CHANGES = "switcher_begin_changes";
-		public const string SWITCHER_FINISH_CHANGES = "switcher_finish_changes";
+		public const string SWITCHER_FINISH_CHANGES = "switcher_finish_and_send_changes";
 
 		protected static readonly Shortcuts ms_shortcuts = Shortcuts.GetShortcuts();
 
