@@ -65,7 +65,7 @@ public class EngineStandInTests
                     DirectoryProperties.SetProperties(DirectoryProperties.GetShortcutType(pair.Tag), path, "");
 
         Assert.True(KeyboardConfiguration.TryLoad(out KeyboardConfiguration keys));
-        Assert.Equal("Record All", keys.Single(key => key.Shortcut == "record_all").Alias);
+        Assert.Equal("Record", keys.Single(key => key.Shortcut == "record_toggle").Alias);
     }
 
     // The column list (WPF statics) makes each simulated input's column: its id the upper-cased internal name,
