@@ -477,7 +477,8 @@ namespace Components.UI.Controls
         /// item's content, a menu's items) that are not in the visual tree below their parent.</summary>
         public static IEnumerable<T> FindAllChildren<T>(this DependencyObject parent) where T : DependencyObject
         {
-            return FindAllChildren<T>(parent, new HashSet<DependencyObject>());
+            foreach (T child in FindAllChildren<T>(parent, new HashSet<DependencyObject>()))
+                yield return child;
         }
 
         private static IEnumerable<T> FindAllChildren<T>(DependencyObject parent, HashSet<DependencyObject> seen) where T : DependencyObject
