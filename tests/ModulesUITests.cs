@@ -304,6 +304,8 @@ namespace FrontEnd.Tests
             Directory.CreateDirectory(dir);
             var service = new Modules.UI.Importing.FileNotificationService();
             service.AddWatchFolder(dir);
+            // A folder made there (the session's capture folder) is no received file.
+            Directory.CreateDirectory(Path.Combine(dir, "Show", "Capture"));
             File.WriteAllText(Path.Combine(dir, "a.mov"), "");
             File.WriteAllText(Path.Combine(dir, "b.png"), "");
 

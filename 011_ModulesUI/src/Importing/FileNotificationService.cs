@@ -47,8 +47,8 @@ namespace Modules.UI.Importing
                 if (_watchers.ContainsKey(folderLocation))
                     return;
                 var watcher = new FileSystemWatcher(folderLocation) { IncludeSubdirectories = true };
-                watcher.Created += (s, e) => NotifyRecentlyChangedFile(e.FullPath, IsClipFile(e.FullPath));
-                watcher.Changed += (s, e) => NotifyRecentlyChangedFile(e.FullPath, IsClipFile(e.FullPath));
+                watcher.Created += (s, e) => { if (File.Exists(e.FullPath)) NotifyRecentlyChangedFile(e.FullPath, IsClipFile(e.FullPath)); };
+                watcher.Changed += (s, e) => { if (File.Exists(e.FullPath)) NotifyRecentlyChangedFile(e.FullPath, IsClipFile(e.FullPath)); };
                 watcher.Renamed += (s, e) => FileNameChanged?.Invoke(this, new FileNameChangedEventArgs());
                 watcher.EnableRaisingEvents = true;
                 _watchers.Add(folderLocation, watcher);
