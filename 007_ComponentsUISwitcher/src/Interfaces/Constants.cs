@@ -8,7 +8,8 @@ namespace Components.UI.Switcher.Interfaces.Constants
         HardwareInput,
         Inputs = HardwareInput,
         RawDdr,
-        DDR,
+        // The output config's media category (011) compares the media players' type with 256.
+        DDR = 256,
         Dual_Ddr = DDR,
         PhysicalDdr,
         Network,
@@ -39,15 +40,12 @@ namespace Components.UI.Switcher.Interfaces.Constants
         ME,
         Me = ME,
         MPEG,
-        Media,
         Memory,
         MonitorIso,
         MultiViewer,
-        MultiWindow,
         NETOUT_ddr,
         NETOUT_input,
         Normal,
-        OutputPane,
         PisteNumber,
         RMTSTREAMSRC,
         StillStore,
@@ -88,7 +86,12 @@ namespace Components.UI.Switcher.Interfaces.Constants
         // The output config's source list and its input category (011), the source changes' inputs (007),
         // the main window's input count and a monitor's camera (022) name the hardware inputs so.
         Input = HardwareInput,
-        None = HardwareInput
+        None = HardwareInput,
+        // The output config's source list (011) takes the media players as Media and the M/Es as
+        // MultiWindow, and sends an M/E's clean feed for an OutputPane column.
+        Media = DDR,
+        MultiWindow = VirtualInput,
+        OutputPane = VirtualInput
     }
 
     /// <summary>What the switcher panel is set up to drive.</summary>

@@ -330,7 +330,7 @@ namespace Modules.UI.OutputConfig
 					// frame buffer
 					ConfigureColumnSourceMenu(combo.AddMenuItem(s.DisplayName, frameBufferMenu, i), s);
 				}
-				else if (!isStreamOrRecord && isCases && !is_follower && s.Column != null && s.Column.Type == ColumnType.Video)
+				else if (!isStreamOrRecord && isCases && !is_follower && s.Column != null && s.Column.Type == ColumnType.VirtualInput)
 				{
 					// virtual input
 					ConfigureColumnSourceMenu(combo.AddMenuItem(s.DisplayName, virtualInputMenu, i), s);
