@@ -24,11 +24,15 @@ namespace Components.UI.Controls
             new PropertyMetadata(null, (d, e) => ((HierarchicalCombo)d).UpdateText()));
         public static readonly DependencyProperty PopupMinWidthProperty = DependencyProperty.Register("PopupMinWidth", typeof(double), typeof(HierarchicalCombo),
             new PropertyMetadata(0.0, (d, e) => ((HierarchicalCombo)d)._menu.MinWidth = (double)e.NewValue));
+        /// <summary>Bindable (an output row binds its source, audio, signal and rotation indices): see <see cref="SelectedIndex"/>.</summary>
+        public static readonly DependencyProperty SelectedIndexProperty = DependencyProperty.Register("SelectedIndex", typeof(int), typeof(HierarchicalCombo),
+            new FrameworkPropertyMetadata(-1, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((HierarchicalCombo)d).OnSelectedIndexChanged()));
 
         private readonly ContextMenu _menu = new ContextMenu();
         private readonly TextBlock _text = new TextBlock { VerticalAlignment = VerticalAlignment.Center, TextTrimming = TextTrimming.CharacterEllipsis };
         private readonly TextBlock _overlay = new TextBlock { VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(4, 0, 0, 0) };
         private MenuItem _selectedItem;
+        private bool _indexPending;
 
         public event EventHandler SelectedItemChanged;
 
@@ -93,19 +97,37 @@ namespace Components.UI.Controls
             get { return _selectedItem; }
             set
             {
-                if (_selectedItem == value)
-                    return;
-                _selectedItem = value;
-                UpdateText();
-                SelectedItemChanged?.Invoke(this, EventArgs.Empty);
+                _indexPending = false;
+                Select(value, true);
             }
         }
 
-        /// <summary>The position of the selected item among all selectable items, depth first; -1 for none.</summary>
+        /// <summary>
+        /// The position of the selected item among all selectable items, depth first; -1 for none. An index
+        /// given before the combo is filled picks the item at that position as items are added.
+        /// </summary>
         public int SelectedIndex
         {
-            get { return SelectableItems().ToList().IndexOf(_selectedItem); }
-            set { SelectedItem = value < 0 ? null : SelectableItems().ElementAtOrDefault(value); }
+            get { return (int)GetValue(SelectedIndexProperty); }
+            set { SetValue(SelectedIndexProperty, value); }
+        }
+
+        private void OnSelectedIndexChanged()
+        {
+            MenuItem item = SelectedIndex < 0 ? null : SelectableItems().ElementAtOrDefault(SelectedIndex);
+            _indexPending = _indexPending || item == null && SelectedIndex >= 0;
+            Select(item, false);
+        }
+
+        private void Select(MenuItem value, bool setIndex)
+        {
+            if (_selectedItem == value)
+                return;
+            _selectedItem = value;
+            if (setIndex)
+                SetCurrentValue(SelectedIndexProperty, SelectableItems().ToList().IndexOf(value));
+            UpdateText();
+            SelectedItemChanged?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>How many items can be picked (the items of every category counted).</summary>
@@ -152,6 +174,8 @@ namespace Components.UI.Controls
         {
             MenuItem item = new MenuItem { Header = header, Tag = tag };
             (parent == null ? _menu.Items : parent.Items).Add(item);
+            if (_indexPending)
+                Select(SelectableItems().ElementAtOrDefault(SelectedIndex), false);
             return item;
         }
 
