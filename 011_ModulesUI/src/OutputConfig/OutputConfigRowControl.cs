@@ -651,6 +651,7 @@ namespace Modules.UI.OutputConfig
 					combo.AddSeperator(rcat);
 
 					var overlapMenu = combo.AddMenuItem(Strings.Overlap, rcat);
+					overlapMenu.IsCheckable = true;
 					// The binding has no explicit Source, so it resolves against the inherited
 					// DataContext. Changes are sent by Overlap_Change, not by SelectionChanged.
 					overlapMenu.SetBinding(MenuItem.IsCheckedProperty, new Binding("Overlap") { Mode = BindingMode.TwoWay });

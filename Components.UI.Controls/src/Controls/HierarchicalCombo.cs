@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Media;
 
 namespace Components.UI.Controls
@@ -47,6 +48,8 @@ namespace Components.UI.Controls
             button.Checked += (s, e) => { _menu.MinWidth = Math.Max(PopupMinWidth, ActualWidth); _menu.IsOpen = true; };
             _menu.Closed += (s, e) => button.IsChecked = false;
             _menu.AddHandler(MenuItem.ClickEvent, new RoutedEventHandler(OnItemClick));
+            // The menu is no child of the combo: its items' bindings read the combo's DataContext.
+            _menu.SetBinding(DataContextProperty, new Binding("DataContext") { Source = this });
             Content = button;
         }
 
