@@ -112,13 +112,13 @@ namespace Components.UI.Controls
         public int SelectedIndex
         {
             get { return (int)GetValue(SelectedIndexProperty); }
-            set { SetValue(SelectedIndexProperty, value); }
+            set { SetValue(SelectedIndexProperty, value); OnSelectedIndexChanged(); }
         }
 
         private void OnSelectedIndexChanged()
         {
             MenuItem item = SelectedIndex < 0 ? null : SelectableItems().ElementAtOrDefault(SelectedIndex);
-            _indexPending = _indexPending || item == null && SelectedIndex >= 0;
+            _indexPending = SelectedIndex >= 0 && (_indexPending || item == null);
             Select(item, false);
         }
 
