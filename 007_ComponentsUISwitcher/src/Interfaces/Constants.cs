@@ -51,7 +51,6 @@ namespace Components.UI.Switcher.Interfaces.Constants
         StillStore,
         VCLP_SIM_DDR_1,
         VIRTUAL_INPUT,
-        Video,
         Wipe,
         input_graphics,
         input_preview,
@@ -84,9 +83,11 @@ namespace Components.UI.Switcher.Interfaces.Constants
         SOURCE = HardwareInput,
         input = HardwareInput,
         // The output config's source list and its input category (011), the source changes' inputs (007),
-        // the main window's input count and a monitor's camera (022) name the hardware inputs so.
+        // the main window's input count and a monitor's camera (022) name the hardware inputs so, and the
+        // main window counts them as Video for its SDI audio and its hardware tally rows (011).
         Input = HardwareInput,
         None = HardwareInput,
+        Video = HardwareInput,
         // The output config's source list (011) takes the media players as Media and the M/Es as
         // MultiWindow, and sends an M/E's clean feed for an OutputPane column.
         Media = DDR,
