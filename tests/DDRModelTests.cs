@@ -41,6 +41,25 @@ public class DDRModelTests
     }
 
     [Fact]
+    public void PlayersContentNamesGiveTheBrowsersCategoriesAndTheStillsPlayer()
+    {
+        // As the lower pane names its players (ContentTypes="Clips|Stills|Audio", "Stills"); the model is made bare
+        // (its constructor needs WPF). The browser lists the categories whose bits the player's flags carry.
+        var update = typeof(DDRModel).GetMethod("UpdateContentTypes", BindingFlags.NonPublic | BindingFlags.Instance);
+        var ddr = (DDRModel)FormatterServices.GetUninitializedObject(typeof(DDRModel));
+        update.Invoke(ddr, new object[] { "Clips|Stills|Audio" });
+        var video = Components.UI.Config.DirectoryProperties.ShortcutType.Video;
+        var still = Components.UI.Config.DirectoryProperties.ShortcutType.Still;
+        var flash = Components.UI.Config.DirectoryProperties.ShortcutType.Flash;
+        Assert.Equal(video | still, ddr.ContentTypes & (video | still | flash));
+        Assert.False(ddr.IsStillPlayer);
+
+        update.Invoke(ddr, new object[] { "Stills" });
+        Assert.Equal(still, ddr.ContentTypes & (video | still | flash));
+        Assert.True(ddr.IsStillPlayer);
+    }
+
+    [Fact]
     public void PresetSettingsAreSavedAndReadBack()
     {
         var preset = new PresetModel(null, null);

@@ -12,7 +12,8 @@ namespace Components.UI.Config {
     public static class DirectoryProperties {
         /// <summary>
         /// Kinds of folders. The file-browser categories are single bits (FilterType_FCPX also
-        /// carries the Audio bit) so they combine with OR; every other kind is a plain value
+        /// carries the Audio bit, and a player's Normal and Stills its clips' and stills' Video
+        /// and Still bits; None is no bit) so they combine with OR; every other kind is a plain value
         /// above them. The browser's added locations and recent folders carry AllMedia's bits
         /// (their files are listed by every extension the browser knows), and the other names
         /// its code gives them (and its Titles library) are the same kinds.
@@ -23,7 +24,7 @@ namespace Components.UI.Config {
             Video = 1 << 0,
             Audio = 1 << 1,
             Still = 1 << 2,
-            Stills = 1 << 3,
+            Stills = Still | 1 << 3,
             Images = 1 << 4,
             Documents = 1 << 5,
             Flash = 1 << 6,
@@ -35,7 +36,7 @@ namespace Components.UI.Config {
             CG = 1 << 12,
             Effects = 1 << 13,
             Animationstore = 1 << 14,
-            Normal = 1 << 15,
+            Normal = Video | 1 << 15,
             AllowAudioDir = 1 << 16,
             Webdownload = 1 << 17,
             LiveHUD = 1 << 18,
@@ -110,7 +111,7 @@ namespace Components.UI.Config {
             NONE = (1 << 28) + 62,
             Ncs = (1 << 28) + 63,
             NdiThumbnail = (1 << 28) + 64,
-            None = (1 << 28) + 65,
+            None = 0,
             OFX = (1 << 28) + 66,
             OUTPUT_GRAPHICS = (1 << 28) + 67,
             OverlayEffects = (1 << 28) + 68,
