@@ -304,7 +304,7 @@ namespace Components.UI.FileBrowsers
                     // An entry applies if its name matches, if the session folder is open, or if
                     // the current folder is its InitDir or lies beneath it.
                     if (CTFPE.TreeViewItemName.FastEquals(ExpanderName) || FolderName.FastEquals(SessionName) ||
-                        (!string.IsNullOrEmpty(CTFPE.InitDir) && CTFPE.InitDir.FastEquals(FolderName) || !string.IsNullOrEmpty(CTFPE.InitDir) && FolderName.StartsWith(CTFPE.InitDir)))
+                        (!string.IsNullOrEmpty(CTFPE.InitDir) && CTFPE.InitDir.TrimIfEndsWith("\\").FastEquals(FolderName) || !string.IsNullOrEmpty(CTFPE.InitDir) && FolderName.StartsWith(CTFPE.InitDir)))
                     {
                         if (CTFPE.TheWBUSListPerExpander.TryGetValue(ExpanderName, out TheWBUSL) && !TheWBUSL.IsDisposed)
                         {

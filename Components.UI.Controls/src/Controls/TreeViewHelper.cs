@@ -8,7 +8,8 @@ using TreeViewItem = System.Windows.Controls.TreeViewItem;
 
 namespace Components.UI.Controls
 {
-    /// <summary>Selects an item of a tree view from code, opening the branches above it.</summary>
+    /// <summary>Selects an item of a tree view from code, opening the branches above it and the item (the file
+    /// browser lists a folder's files when its item opens).</summary>
     public static class TreeViewHelper
     {
         public static void SelectItem(this TreeView treeView, object item)
@@ -19,6 +20,7 @@ namespace Components.UI.Controls
             for (var parent = ItemsControl.ItemsControlFromItemContainer(treeViewItem) as TreeViewItem; parent != null; parent = ItemsControl.ItemsControlFromItemContainer(parent) as TreeViewItem)
                 parent.IsExpanded = true;
             treeViewItem.IsSelected = true;
+            treeViewItem.IsExpanded = true;
             treeViewItem.BringIntoView();
         }
     }
