@@ -153,7 +153,7 @@ namespace Components.UI.Switcher
                     {
                         if (!System.IO.Directory.Exists(System.IO.Path.Combine(fbItem.WatchFolder, "BUFFER " + fbItem.BufferNumber.ToString())))
                         {
-                            System.IO.Directory.CreateDirectory(fbItem.WatchFolder);
+                            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(fbItem.WatchFolder, "BUFFER " + fbItem.BufferNumber.ToString()));
                         }
                     }
                     catch { }
@@ -220,7 +220,7 @@ namespace Components.UI.Switcher
                     {
                         if (!System.IO.Directory.Exists(System.IO.Path.Combine(fbItem.WatchFolder, "BUFFER " + fbItem.BufferNumber.ToString())))
                         {
-                            System.IO.Directory.CreateDirectory(fbItem.WatchFolder);
+                            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(fbItem.WatchFolder, "BUFFER " + fbItem.BufferNumber.ToString()));
                         }
                     }
                     catch { }
