@@ -105,7 +105,7 @@ namespace Components.UI.Switcher
             for (int i = 0; i < main.iDSKCount && i < 4; i++)
                 Put(eAllSwitcherSources.Dsk1 + i, keys[i], positions[i] > 0 ? SourceActive.ActiveOnMain : SourceActive.None);
 
-            var active = new Dictionary<int, SourceActive>();
+            var active = Switcher.TheColumnList.Select(col => col.ColumnIndex).Distinct().ToDictionary(col => col, col => SourceActive.None);
             foreach (var st in states.Values)
                 active[st.First] = (active.TryGetValue(st.First, out SourceActive a) ? a : SourceActive.None) | st.Second;
 
