@@ -71,10 +71,10 @@ public class EngineStandInTests
     // The column list (WPF statics) makes each simulated input's column: its id the upper-cased internal name,
     // which the switcher parses into the state it keys (eSimInpDataType); its short name picks the state's set-up.
     [Fact]
-    public void StandInConfigBuildsTheSwitcherInputsWithThePreviewsAndTheMELookAheadsAndTheirMixerAudio()
+    public void StandInConfigBuildsTheSwitcherInputsWithThePreviewsTheMELookAheadsTheFrameBuffersAndTheirMixerAudio()
     {
         XElement config = XElement.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config.xml"));
-        int before = SwitcherInputs.GetSimulatedInputs().Count;
+        int before = SwitcherInputs.GetSimulatedInputs().Count, physicalBefore = SwitcherInputs.GetPhysicalInputs().Count;
 
         InputConfiguration.SetupInputConfig(config.Element("input_config"), config.Element("audiomixer_config"));
 
@@ -84,7 +84,10 @@ public class EngineStandInTests
             SimulatedInputSwitcher input = Assert.Single(simulated, i => (eSimInpDataType)Enum.Parse(typeof(eSimInpDataType), i.InternalName.ToUpper()) == state);
             Assert.Equal(("previews", state.ToString()), (input.Type, input.DefaultShortName));
         }
-        Assert.Equal(simulated.Count, simulated.Select(input => input.SwitcherInputNumber).Distinct().Count());
+        // The frame buffers (the buffers bin's bfr1, bfr2) are physical inputs whose numbers no other input takes.
+        var physical = SwitcherInputs.GetPhysicalInputs().Skip(physicalBefore).ToList();
+        Assert.Equal(new[] { "bfr1", "bfr2" }, physical.Where(input => input.Type == "framebuffer").Select(input => input.InternalName));
+        Assert.Equal(physical.Count + simulated.Count, physical.Select(input => input.SwitcherInputNumber).Concat(simulated.Select(input => input.SwitcherInputNumber)).Distinct().Count());
         Assert.Equal(0, Assert.Single(SwitcherInputs.GetPhysicalInputs().Last(input => input.InternalName == "input1").ListOfAudioInputs).index);
     }
 
