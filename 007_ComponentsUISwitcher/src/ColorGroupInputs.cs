@@ -20,8 +20,9 @@ namespace Components.UI.Switcher
 
         public Color Color { get; }
 
-        /// <summary>The column id of the group's input.</summary>
-        public string AvailableNamedInput { get; private set; }
+        /// <summary>The column id of the group's input; empty until one is picked (a keyer that follows
+        /// the group looks the name up, and finds no column in an empty one).</summary>
+        public string AvailableNamedInput { get; private set; } = string.Empty;
 
         /// <summary>The column index of the group's input; null until one is picked.</summary>
         public int? SelectedInput { get; private set; }
