@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
+using Components.UI.Shortcuts;
 using Components.UI.Styles;
 using Components.UI.Switcher;
 using Components.UI.Switcher.Interfaces.Constants;
@@ -12,7 +13,7 @@ namespace Modules.UI
     /// The M/E pane of the main window: one tab per M/E (the virtual input columns v1..vN, in
     /// column order, so tab n is column "v1" + n). The window selects a tab by name or by input,
     /// marks the tabs whose M/E is on program or preview, and clears the selection while a mega
-    /// tab is shown.
+    /// tab is shown. Each tab answers its "show_<id>_tab" shortcut.
     /// </summary>
     public class MePane : UserControl
     {
@@ -24,6 +25,9 @@ namespace Modules.UI
                 var tab = new OnyxLowerTabItem { Header = col.CustomShortName, Tag = col.Id };
                 tab.SourcesList.Add(col.ColumnIndex);
                 ParentTabControl.Items.Add(tab);
+                // "show_<id>_tab" (the M/E ghost buttons' show_v1_tab...) selects the tab, as the lower pane's tabs do.
+                string id = col.Id;
+                Shortcuts.GetShortcuts().AttachToShortcut("show_" + id.ToLower() + "_tab", (s, e) => OpenTabWithName(id));
             }
             Content = ParentTabControl;
         }
