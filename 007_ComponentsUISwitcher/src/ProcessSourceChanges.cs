@@ -23,10 +23,11 @@ namespace Components.UI.Switcher
         public static readonly Dictionary<eDSK, eTBarType> dictEDSK2ETBARTYPE = Enum.GetValues(typeof(eDSK)).Cast<eDSK>().Distinct()
             .ToDictionary(d => d, d => (eTBarType)(((int)d) % 6));
 
-        /// <summary>An M/E's source A row to the number of its virtual input (V3_InputA is 3).</summary>
+        /// <summary>An M/E's source A row to the number of its virtual input (V3_InputA is 3); the previz's
+        /// rows to the number after the last virtual input, as Switcher.Construct numbers its pane.</summary>
         public static readonly Dictionary<eAllSwitcherSources, int> dict_eSourceButtonRows_Mapped2_VIIndex = Enum.GetValues(typeof(eAllSwitcherSources)).Cast<eAllSwitcherSources>().Distinct()
-            .Where(s => s.ToString().Length > 3 && s.ToString()[0] == 'V' && char.IsDigit(s.ToString()[1]) && s.ToString().Contains("_Input"))
-            .ToDictionary(s => s, s => (int)char.GetNumericValue(s.ToString()[1]));
+            .Where(s => s.ToString().Length > 3 && (s.ToString()[0] == 'V' && char.IsDigit(s.ToString()[1]) || s.ToString().StartsWith("PREVIZ")) && s.ToString().Contains("_Input"))
+            .ToDictionary(s => s, s => s.ToString()[0] == 'V' ? (int)char.GetNumericValue(s.ToString()[1]) : ColumnList.GetColumnList().CountOfType(ColumnType.VirtualInput) + 1);
 
         private readonly xml_direction m_direction;
         private Dictionary<eAllSwitcherSources, Pair<int, SourceActive>> m_lastStates = new Dictionary<eAllSwitcherSources, Pair<int, SourceActive>>();
