@@ -11,7 +11,8 @@ namespace Modules.UI
 {
     /// <summary>
     /// The M/E pane of the main window: one tab per M/E (the virtual input columns v1..vN, in
-    /// column order, so tab n is column "v1" + n). The window selects a tab by name or by input,
+    /// column order, so tab n is column "v1" + n), then the previz's tab where the previz M/E is
+    /// (the column PREVIZ; its model opens it by show_previz_tab). The window selects a tab by name or by input,
     /// marks the tabs whose M/E is on program or preview, and clears the selection while a mega
     /// tab is shown. Each tab answers its "show_<id>_tab" shortcut.
     /// </summary>
@@ -20,7 +21,8 @@ namespace Modules.UI
         public MePane()
         {
             ParentTabControl = new TabControl();
-            foreach (Column col in ColumnList.GetColumnList().GetColumnByType(ColumnType.VirtualInput).OrderBy(c => c.ColumnIndex))
+            foreach (Column col in ColumnList.GetColumnList().GetColumnByType(ColumnType.VirtualInput).OrderBy(c => c.ColumnIndex)
+                .Concat(new[] { ColumnList.GetColumnList().GetColumnById("PREVIZ") }.Where(c => c != null)))
             {
                 var tab = new OnyxLowerTabItem { Header = col.CustomShortName, Tag = col.Id };
                 tab.SourcesList.Add(col.ColumnIndex);
