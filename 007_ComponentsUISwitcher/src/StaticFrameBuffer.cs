@@ -56,7 +56,8 @@ namespace Components.UI.Switcher
         }
 
         /// <summary>
-        /// Puts an lnkxml into an item; a null lnkxml leaves the item as it is.
+        /// Puts an lnkxml into an item; a null lnkxml leaves the item as it is. One with no is_title
+        /// (a buffer's own lnkxml) keeps what the file's extension gave.
         /// </summary>
         public static void ApplyXml(XElement lnkxml, string shortcutsPrefix, FBBinDataItem item)
         {
@@ -64,12 +65,33 @@ namespace Components.UI.Switcher
                 return;
             item.ShortcutsPrefix = shortcutsPrefix;
             item.Filename = (string)lnkxml.Attribute("filename") ?? string.Empty;
-            item.IsTitle = (bool?)lnkxml.Attribute("is_title") ?? false;
+            item.IsTitle = (bool?)lnkxml.Attribute("is_title") ?? item.IsTitle;
             item.IsAnimated = (bool?)lnkxml.Attribute("is_animated") ?? false;
             item.ExtraData = lnkxml.Element("data") != null ? new XElement(lnkxml.Element("data")) : null;
         }
 
-        public XElement GetCurrentXml() => GetXml(FbDataItem);
+        /// <summary>
+        /// The lnkxml of what the buffer holds now: its BUFFER n\BUFFER n.lnkxml (which a bin's
+        /// buffer writes too) read into the item where there is one, else the item.
+        /// </summary>
+        public XElement GetCurrentXml()
+        {
+            if (File.Exists(LnkXmlPath))
+                ApplyXml(XElement.Load(LnkXmlPath), ShortcutsPrefix, FbDataItem);
+            return GetXml(FbDataItem);
+        }
+
+        /// <summary>
+        /// BUFFER n\BUFFER n.lnkxml in the frame buffers' watch folder; null with no folder.
+        /// </summary>
+        private string LnkXmlPath
+        {
+            get
+            {
+                string watchFolder = DirectoryProperties.GetFirstDirectory(DirectoryProperties.ShortcutType.FrameBuffer);
+                return string.IsNullOrEmpty(watchFolder) ? null : Path.Combine(watchFolder, string.Format("BUFFER {0}\\BUFFER {1}.lnkxml", BufferNumber, BufferNumber));
+            }
+        }
 
         /// <summary>
         /// Loads a snapshot slot into the buffer, gives the keyer the state saved with it and
@@ -93,10 +115,9 @@ namespace Components.UI.Switcher
         /// </summary>
         private void WriteLnkXml()
         {
-            string watchFolder = DirectoryProperties.GetFirstDirectory(DirectoryProperties.ShortcutType.FrameBuffer);
-            if (string.IsNullOrEmpty(watchFolder))
+            string lnkXmlPath = LnkXmlPath;
+            if (lnkXmlPath == null)
                 return;
-            string lnkXmlPath = Path.Combine(watchFolder, string.Format("BUFFER {0}\\BUFFER {1}.lnkxml", BufferNumber, BufferNumber));
             // Don't allow a recursive lnkxml pointing to itself
             if (IoPathUtilities.ComparePaths(lnkXmlPath, FbDataItem.Filename) == 0)
                 return;
