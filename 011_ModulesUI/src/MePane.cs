@@ -14,7 +14,8 @@ namespace Modules.UI
     /// column order, so tab n is column "v1" + n), then the previz's tab where the previz M/E is
     /// (the column PREVIZ; its model opens it by show_previz_tab). The window selects a tab by name or by input,
     /// marks the tabs whose M/E is on program or preview, and clears the selection while a mega
-    /// tab is shown. Each tab answers its "show_<id>_tab" shortcut.
+    /// tab is shown. Each tab answers its "show_<id>_tab" shortcut. Under the tabs, the effects
+    /// pane shows the selected tab's M/E.
     /// </summary>
     public class MePane : UserControl
     {
@@ -31,7 +32,15 @@ namespace Modules.UI
                 string id = col.Id;
                 Shortcuts.GetShortcuts().AttachToShortcut("show_" + id.ToLower() + "_tab", (s, e) => OpenTabWithName(id));
             }
-            Content = ParentTabControl;
+            // One effects pane under the tabs shows the M/E of the selected tab: tab n is M/E n + 1 and the previz's tab the
+            // one after the last M/E, as me_preview_index, which the pane follows, counts them (none selected, as while a
+            // mega tab shows, changes nothing). A config without M/Es has no effects pane.
+            ParentTabControl.SelectionChanged += (s, e) => { if (SelectedIndex >= 0) Shortcuts.GetShortcuts().TriggerShortcut("me_preview_index", SelectedIndex); };
+            DockPanel.SetDock(ParentTabControl, Dock.Top);
+            var panel = new DockPanel { Children = { ParentTabControl } };
+            if (ColumnList.GetColumnList().GetColumnById("V1") != null)
+                panel.Children.Add(new SwitcherPaneView(false));
+            Content = panel;
         }
 
         public TabControl ParentTabControl { get; private set; }
