@@ -65,6 +65,29 @@ public class AudioMixerTests
     }
 
     [Fact]
+    public void MasterKnobStepsTheMasterFaderUpTo20Db()
+    {
+        // The mixer's record and its master output, whose prefix AudioMixer4 gives from the
+        // config's id in lower case (AudioMixer4 itself holds WPF fields and does not load here).
+        var config = new AudioMixerConfiguration("Components.UI.Audiomixer4." + System.Guid.NewGuid());
+        config.GrowToAtLeast("Presets", 2);
+        config.ActivePreset.GrowToAtLeast("Outputs", 1);
+        var master = config.ActivePreset.Outputs[0];
+        master.ShortcutsPrefix = "master";
+        var shortcuts = Components.UI.Shortcuts.Shortcuts.GetShortcuts();
+
+        shortcuts.TriggerShortcut("master_adjust_volume", 3.0, false);
+        Assert.Equal(3f, master.FaderLevelDb);
+        shortcuts.TriggerShortcut("master_adjust_volume", -1.5, false);
+        Assert.Equal(1.5f, master.FaderLevelDb);
+        Assert.Equal(1.5f, shortcuts.GetState("master_volume"));
+
+        shortcuts.TriggerShortcut("master_adjust_volume", 25.0, false);
+        Assert.Equal(20f, master.FaderLevelDb);
+        Assert.Equal(20f, shortcuts.GetState("master_volume"));
+    }
+
+    [Fact]
     public void StateIsOnlyTakenWhenItChanges()
     {
         var shortcuts = Components.UI.Shortcuts.Shortcuts.GetShortcuts();

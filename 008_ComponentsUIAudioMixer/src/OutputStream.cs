@@ -28,6 +28,26 @@ namespace Components.UI.AudioMixer
             }
         }
 
+        protected override void ProcessShortcutsPrefixChanged(string newValue, string oldValue)
+        {
+            // As for inputs: the surfaces' knobs send a relative step as <prefix>_adjust_volume.
+            base.ProcessShortcutsPrefixChanged(newValue, oldValue);
+            if (oldValue != null)
+                Shortcuts.Shortcuts.GetShortcuts().RemoveFromShortcut(oldValue + "_adjust_volume", OnAdjustVolume);
+            if (newValue != null)
+                Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut(newValue + "_adjust_volume", OnAdjustVolume);
+        }
+
+        /// <summary>
+        /// Adds the step to the fader, capped at 20 dB, as InputStream does. The setter raises
+        /// nothing when the capped level is where it was.
+        /// </summary>
+        private void OnAdjustVolume(object sender, Shortcuts.ShortcutEventArgs e)
+        {
+            if (e.Value is double || e.Value is float)
+                FaderLevelDb = Math.Min(FaderLevelDb + Convert.ToSingle(e.Value), 20);
+        }
+
         [VmBinding]
         public string Id
         {
