@@ -92,6 +92,15 @@ public class ConfigTests
     }
 
     [Fact]
+    public void FolderKindsReadAsTheirNames()
+    {
+        // As the browser finds a recording folder by its kind's name (030 FileBrowser.4) and a player's kinds combine.
+        Assert.Equal("LastRecOnSessionName", DirectoryProperties.ShortcutType.LastRecOnSessionName.ToString());
+        Assert.Equal("Video, Still", (DirectoryProperties.ShortcutType.Video | DirectoryProperties.ShortcutType.Still).ToString());
+        Assert.Equal("None", default(DirectoryProperties.ShortcutType).ToString());
+    }
+
+    [Fact]
     public void FolderKindsDifferingInCaseOrPluralShareFolders()
     {
         string dir = TempDir();

@@ -20,7 +20,7 @@ namespace Components.UI.Config {
         /// </summary>
         [Flags]
         public enum ShortcutType {
-            Unknown = 0,
+            Unknown = 1 << 28,
             Video = 1 << 0,
             Audio = 1 << 1,
             Still = 1 << 2,
