@@ -7,6 +7,7 @@ using System.Runtime.Serialization;
 using System.Threading;
 using System.Xml.Linq;
 using static FrameWork.Data.DDR.all_ddrs.Types.ddr_type.Types.preset_type.Types;
+using Components.UI.Config;
 using Components.UI.DDR.Models;
 using Xunit;
 
@@ -115,11 +116,9 @@ public class DDRModelTests
         Assert.False(clip.IsPaused);
     }
 
-    [Fact]
-    public void AStillAddedWithAMovieBothGoIntoThePlaylistThePlayerSends()
+    // A folder with a 10 s QuickTime movie (its movie header only), a still and a sound, which no reader reads.
+    private static string MediaFolder()
     {
-        // A 10 s QuickTime movie (its movie header only) and a still, which no reader reads; the model and clips
-        // are made bare (their constructors need WPF) with the fields the loader and the playlist read.
         var session = Components.UI.Config.SessionHandler.GetSessionHandler();
         if (session.GetDirectory() == null)
             session.InitSessionHandler(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), true);
@@ -131,19 +130,48 @@ public class DDRModelTests
         moov[35] = 250;
         File.WriteAllBytes(Path.Combine(dir, "movie.mov"), moov);
         File.WriteAllBytes(Path.Combine(dir, "still.png"), new byte[] { 1, 2, 3 });
-        var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+        File.WriteAllBytes(Path.Combine(dir, "sound.wav"), new byte[] { 1, 2, 3 });
+        return dir;
+    }
+
+    // A player's model made bare (its constructor needs WPF) with the lock its change notices take.
+    private static DDRModel BareModel()
+    {
         var ddr = (DDRModel)FormatterServices.GetUninitializedObject(typeof(DDRModel));
-        typeof(DDRModel).GetField("_change_lock", flags).SetValue(ddr, new object());
+        typeof(DDRModel).GetField("_change_lock", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ddr, new object());
+        return ddr;
+    }
+
+    // A clip of the preset made bare (its constructor needs WPF) with the fields the loader and the playlist read;
+    // as the player adds a file (DDRModel.AddFile), it goes into the list before it has its path.
+    private static ClipModel BareClip(PresetModel preset, string path)
+    {
+        var clip = (ClipModel)FormatterServices.GetUninitializedObject(typeof(ClipModel));
+        typeof(Components.UI.DDR.Models.ViewModel).GetProperty("Parent").SetValue(clip, preset);
+        preset.Clips.Add(clip);
+        typeof(ClipModel).GetField("_path", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(clip, path);
+        clip.FileExists = File.Exists(clip.Path);
+        return clip;
+    }
+
+    // The loader's step for one clip as its batch runs it (ClipInfoLoader.Load, whose UI-thread call Mono's
+    // WindowsBase lacks): the file is read, then its info goes onto the clip.
+    private static void LoadInfo(ClipModel clip)
+    {
+        var loader = typeof(ClipInfoLoader);
+        loader.GetMethod("Apply", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new[] { clip,
+            loader.GetMethod("Read", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new[] { clip.Path }), File.Exists(clip.Path) });
+    }
+
+    [Fact]
+    public void AStillAddedWithAMovieBothGoIntoThePlaylistThePlayerSends()
+    {
+        // The model is given the fields the playlist reads.
+        string dir = MediaFolder();
+        var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+        var ddr = BareModel();
         var preset = new PresetModel(null, ddr);
-        var clips = new[] { "movie.mov", "still.png" }.Select(name =>
-        {
-            var clip = (ClipModel)FormatterServices.GetUninitializedObject(typeof(ClipModel));
-            typeof(ClipModel).GetField("_path", flags).SetValue(clip, Path.Combine(dir, name));
-            typeof(Components.UI.DDR.Models.ViewModel).GetProperty("Parent").SetValue(clip, preset);
-            clip.FileExists = File.Exists(clip.Path);
-            preset.Clips.Add(clip);
-            return clip;
-        }).ToArray();
+        var clips = new[] { "movie.mov", "still.png" }.Select(name => BareClip(preset, Path.Combine(dir, name))).ToArray();
         typeof(DDRModel).GetField("_playingPreset", flags).SetValue(ddr, preset);
         var server = typeof(DDRModel).GetNestedType("NLEServer", BindingFlags.NonPublic);
         var reader = FormatterServices.GetUninitializedObject(server);
@@ -155,10 +183,8 @@ public class DDRModelTests
         // As the player adds files (DDR.3 AddFiles): the list is held back while the loader reads each clip's
         // info (its UI-thread step run as InvokeIfNecessary runs it with no application) and goes out after.
         preset.Loading = true;
-        var loader = typeof(ClipInfoLoader);
         foreach (var clip in clips)
-            loader.GetMethod("Apply", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new[] { clip,
-                loader.GetMethod("Read", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new[] { clip.Path }), true });
+            LoadInfo(clip);
         using (new FrameWork.Communication3.CLR.Server("playback:command", engine))
         {
             preset.Loading = false;
@@ -166,5 +192,26 @@ public class DDRModelTests
             var paths = engine.Next().Elements("segment").Select(x => (string)x.Attribute("path")).ToArray();
             Assert.Equal(new[] { clips[0].Path, clips[1].Path }, paths);
         }
+    }
+
+    [Fact]
+    public void AMovieAStillAndASoundAddedToAPlayerGetTheirKinds()
+    {
+        // The extensions file the launcher names (the engine stand-in's), as the program reads it at its start.
+        ExtensionHandler.GetExtensionHandler().ParseExtensionsXML(
+            Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Configuration", "extensions.xml"));
+        string dir = MediaFolder();
+        var preset = new PresetModel(null, BareModel());
+        var clips = new[] { "movie.mov", "still.png", "sound.wav", "missing.png", "movie.mov" }
+            .Select(name => BareClip(preset, Path.Combine(dir, name))).ToArray();
+        // A clip with a kind (here read back from a session) keeps it.
+        clips[4].Type = DirectoryProperties.ShortcutType.Stream;
+
+        // As the player adds files (DDR.3 AddFilesInternal): the preset has the loader read the new clips' info.
+        foreach (var clip in clips)
+            LoadInfo(clip);
+        Assert.Equal(new[] { DirectoryProperties.ShortcutType.Play, DirectoryProperties.ShortcutType.Still, DirectoryProperties.ShortcutType.Audio,
+            DirectoryProperties.ShortcutType.None, DirectoryProperties.ShortcutType.Stream }, clips.Select(c => c.Type).ToArray());
+        Assert.Equal(new[] { true, true, true, false, true }, clips.Select(c => c.IsValid).ToArray());
     }
 }

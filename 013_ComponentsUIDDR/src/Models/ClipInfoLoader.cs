@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Components.UI.Config;
 using Framework.Publishing;
 using Framework.UI;
 using Processing.QuickTime.CLR;
@@ -101,7 +102,7 @@ namespace Components.UI.DDR.Models
 
         /// <summary>
         /// The info of the file; null when the file is missing or of a kind no reader knows
-        /// (stills, titles, transitions), whose clips keep what they have.
+        /// (stills, sounds, titles, transitions); Apply gives a still or a sound its kind by its extension.
         /// </summary>
         private static ClipInfo Read(string path)
         {
@@ -120,7 +121,7 @@ namespace Components.UI.DDR.Models
 
             using (var file = new RecordingFileInfo(path))
             {
-                var info = new ClipInfo { IsRecording = file.IsRecording(), Duration = file.Duration() };
+                var info = new ClipInfo { IsRecording = file.IsRecording(), Duration = file.Duration(), Type = ShortcutType.Play };
                 int frames = file.NumberOfFrames();
                 if (frames > 0 && info.Duration > 0)
                     info.Framerate = frames / info.Duration;
@@ -138,7 +139,8 @@ namespace Components.UI.DDR.Models
                     clip.Framerate = info.Framerate;
                 if (info.StartTime.HasValue)
                     clip.StartTime = info.StartTime.Value;
-                if (info.Type.HasValue)
+                // A clip that has a kind (pasted, a transition, a title) keeps it.
+                if (info.Type.HasValue && clip.Type == ShortcutType.None)
                     clip.Type = info.Type.Value;
                 if (info.HasAudio.HasValue)
                     clip.HasAudio = info.HasAudio.Value;
@@ -149,9 +151,18 @@ namespace Components.UI.DDR.Models
                 clip.IsValid = info.Duration > 0;
             }
             // A file that no reader reads (a still, a sound, another format, a title) is played as it is;
-            // transitions are never played as clips.
+            // transitions are never played as clips. A still or a sound without a kind gets it from the
+            // extension handler's lists.
             else if (exists && !clip.IsTransition)
+            {
                 clip.IsValid = true;
+                var extension = Path.GetExtension(clip.Path).ToLowerInvariant();
+                var extensions = ExtensionHandler.GetExtensionHandler();
+                if (clip.Type == ShortcutType.None && extensions.GetExtensions(ExtensionHandler.FilterType.Still).Contains(extension))
+                    clip.Type = ShortcutType.Still;
+                else if (clip.Type == ShortcutType.None && extensions.GetExtensions(ExtensionHandler.FilterType.Audio).Contains(extension))
+                    clip.Type = ShortcutType.Audio;
+            }
             clip.InfoLoaded = true;
         }
     }
