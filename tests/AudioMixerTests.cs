@@ -67,12 +67,10 @@ public class AudioMixerTests
     [Fact]
     public void MasterKnobStepsTheMasterFaderUpTo20Db()
     {
-        // The mixer's record and its master output, whose prefix AudioMixer4 gives from the
-        // config's id in lower case (AudioMixer4 itself holds WPF fields and does not load here).
+        // The mixer's master output, whose prefix AudioMixer4 gives from the config's id in lower case
+        // (AudioMixer4 and the presets' inputs hold WPF fields and do not load here).
         var config = new AudioMixerConfiguration("Components.UI.Audiomixer4." + System.Guid.NewGuid());
-        config.GrowToAtLeast("Presets", 2);
-        config.ActivePreset.GrowToAtLeast("Outputs", 1);
-        var master = config.ActivePreset.Outputs[0];
+        var master = new OutputStream(config, config);
         master.ShortcutsPrefix = "master";
         var shortcuts = Components.UI.Shortcuts.Shortcuts.GetShortcuts();
 
