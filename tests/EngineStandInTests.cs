@@ -84,10 +84,12 @@ public class EngineStandInTests
             SimulatedInputSwitcher input = Assert.Single(simulated, i => (eSimInpDataType)Enum.Parse(typeof(eSimInpDataType), i.InternalName.ToUpper()) == state);
             Assert.Equal(("previews", state.ToString()), (input.Type, input.DefaultShortName));
         }
-        // The frame buffers (the buffers bin's bfr1, bfr2) are physical inputs whose numbers no other input takes.
+        // The frame buffers (the buffers bin's bfr1, bfr2) are physical inputs whose numbers no other physical input takes.
         var physical = SwitcherInputs.GetPhysicalInputs().Skip(physicalBefore).ToList();
         Assert.Equal(new[] { "bfr1", "bfr2" }, physical.Where(input => input.Type == "framebuffer").Select(input => input.InternalName));
-        Assert.Equal(physical.Count + simulated.Count, physical.Select(input => input.SwitcherInputNumber).Concat(simulated.Select(input => input.SwitcherInputNumber)).Distinct().Count());
+        Assert.Equal(physical.Count, physical.Select(input => input.SwitcherInputNumber).Distinct().Count());
+        // M/E n is simulated input n ("v" + n, as the effects pane and the M/E's messages name it), the previz the next.
+        Assert.Equal(new[] { 1, 2, 3 }, simulated.Where(input => input.Type == "virtualinput" || input.InternalName == "previz").Select(input => input.SwitcherInputNumber));
         Assert.Equal(0, Assert.Single(SwitcherInputs.GetPhysicalInputs().Last(input => input.InternalName == "input1").ListOfAudioInputs).index);
     }
 
