@@ -1,8 +1,10 @@
 // Stand-in for the shared store behind FrameWork.Communication4.CLR (the engine's named state records).
 // Each record is a file in one folder (the environment variable FC4_STATE_DIR, else a folder in the
 // temp folder) holding a version number and the serialized protocol buffer, so every process on this
-// machine sees the same records. A folder watcher sets the change events of a process's holders when
-// another process writes a record.
+// machine sees the same records. A writer takes the record's lock file, checks the version, writes the
+// next version into a temp file and renames it over the record, so a reader always opens one whole
+// version. A folder watcher sets the change events of a process's holders when another process writes
+// a record.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -45,6 +47,7 @@ namespace FrameWork.Communication4.CLR
                     ms_watcher = new FileSystemWatcher(ms_folder, "*.state");
                     ms_watcher.Changed += OnFileChanged;
                     ms_watcher.Created += OnFileChanged;
+                    ms_watcher.Renamed += OnFileChanged;
                     ms_watcher.EnableRaisingEvents = true;
                 }
                 StateRecord record;
@@ -89,7 +92,7 @@ namespace FrameWork.Communication4.CLR
         {
             if (!File.Exists(m_path))
                 return;
-            using (FileStream file = Open(FileMode.Open, FileAccess.Read, FileShare.Read))
+            using (FileStream file = Open(FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
                 Read(file);
         }
 
@@ -99,20 +102,45 @@ namespace FrameWork.Communication4.CLR
         /// </summary>
         public bool Commit(byte[] data, long expectedVersion)
         {
-            using (FileStream file = Open(FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None))
+            using (Lock())
             {
-                Read(file);
+                Refresh();
                 if (Version != expectedVersion)
                     return false;
-                file.Position = 0;
-                var writer = new BinaryWriter(file);
-                writer.Write(Version + 1);
-                writer.Write(data);
-                writer.Flush();
-                file.SetLength(file.Position);
+                string temp = m_path + ".tmp"; // not "*.state": the watcher sees only the rename
+                using (var writer = new BinaryWriter(new FileStream(temp, FileMode.Create, FileAccess.Write)))
+                {
+                    writer.Write(Version + 1);
+                    writer.Write(data);
+                }
+                if (File.Exists(m_path))
+                    File.Replace(temp, m_path, null);
+                else
+                    File.Move(temp, m_path);
                 Version++;
                 Data = data;
                 return true;
+            }
+        }
+
+        // The writers' lock between processes: the lock file is created only when absent (O_EXCL) and goes
+        // when closed. A lock file older than a second was left by a process that died holding it.
+        private FileStream Lock()
+        {
+            string path = m_path + ".lock";
+            for (;;)
+            {
+                var lockFile = new FileInfo(path);
+                if (lockFile.Exists && lockFile.LastWriteTimeUtc < DateTime.UtcNow.AddSeconds(-1))
+                    lockFile.Delete();
+                try
+                {
+                    return new FileStream(path, FileMode.CreateNew, FileAccess.Write, FileShare.None, 1, FileOptions.DeleteOnClose);
+                }
+                catch (IOException)
+                {
+                    Thread.Sleep(2);
+                }
             }
         }
 
