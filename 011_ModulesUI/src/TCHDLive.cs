@@ -146,6 +146,7 @@ namespace Modules.UI
                                              var label = m_LowerTabPane.LowerTabBar.TabPtz.PtzInputLabel;
                                              m_TCHDCommand.RequestConfig(label.Substring(0, Math.Min(3, label.Length)));
                                            };
+        m_LowerTabPane.HideMediaPane += HideMediaPaneHandler;
       }
 
       // Touching FontHandler.Instance at background priority creates it once the dispatcher has
