@@ -37,8 +37,6 @@ namespace Components.UI.Switcher.Interfaces.Constants
         HDMux,
         HDSdi,
         InternalOutput,
-        ME,
-        Me = ME,
         MPEG,
         Memory,
         MonitorIso,
@@ -92,7 +90,11 @@ namespace Components.UI.Switcher.Interfaces.Constants
         // MultiWindow, and sends an M/E's clean feed for an OutputPane column.
         Media = DDR,
         MultiWindow = VirtualInput,
-        OutputPane = VirtualInput
+        OutputPane = VirtualInput,
+        // The main window (its M/E ghost tabs, an M/E's config panel, the joystick's M/E delegate), the media
+        // players' autoplay rows (013) and a monitor's PTZ panel (022) name the M/Es so.
+        ME = VirtualInput,
+        Me = ME
     }
 
     /// <summary>What the switcher panel is set up to drive.</summary>
