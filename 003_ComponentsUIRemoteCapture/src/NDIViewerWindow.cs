@@ -726,12 +726,12 @@ namespace Components.UI.RemoteCapture
 
         protected virtual void SetupConfigPopupDataContext(Popup popup, int num)
         {
-            // A data context that is already set is never replaced, even when it belongs to a
-            // different input.
+            // A data context that already belongs to this input is kept, and any other one is
+            // replaced.
             if (popup.DataContext != null && popup.DataContext == ExternalInputViewModels[num])
                 return;
 
-            if (popup.DataContext == null)
+            if (popup.DataContext != ExternalInputViewModels[num])
                 popup.DataContext = ExternalInputViewModels[num];
         }
 
