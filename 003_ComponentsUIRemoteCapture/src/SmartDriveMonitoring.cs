@@ -107,6 +107,7 @@ namespace Components.UI.RemoteCapture
         {
             if (_App.EnableSmartDriveMonitor)
             {
+                _recordId++;
                 var pathsToTrack = _App.UsingNDIRecorder ? GetNdiRecordPaths(forChannel) : GetNetworkOutputRecordPaths(forChannel);
 
                 List<SmartDriveInfo> infoList = new List<SmartDriveInfo>();
@@ -114,9 +115,8 @@ namespace Components.UI.RemoteCapture
                 {
                     for (int i = 0; i < pathsToTrack.Count; i++)
                     {
-                        // A single empty record path aborts the whole start: no threads run, no
-                        // timer starts, and recording is never started.
-                        if (string.IsNullOrEmpty(pathsToTrack[i])) { return; }
+                        // An empty record path is skipped here, as the record routines skip it too.
+                        if (string.IsNullOrEmpty(pathsToTrack[i])) { continue; }
 
                         string drive = System.IO.Path.GetPathRoot(pathsToTrack[i]);
                         // One keep-alive write is made per drive root, because a single write is
@@ -205,6 +205,7 @@ namespace Components.UI.RemoteCapture
                     {
                         // This runs on the dispatcher thread, so the counter is only changed there
                         // and the threads do not race on it.
+                        if (_recordId != info.RecordId) { return; }
                         _threadCounter--;
                         if (_threadCounter == 0 && _recordId == info.RecordId)
                         {
@@ -339,7 +340,7 @@ namespace Components.UI.RemoteCapture
             {
                 if (forChannel >= 0)
                 {
-                    if (_App.NDIRecorderList[forChannel].NDIRecordModel.CanRecord &&
+                    if (_App.NDIRecorderList[forChannel].NDIRecordModel?.CanRecord == true &&
                         _App.NDIRecorderList[forChannel].NDIRecordModel.RecordPath != string.Empty)
                     {
                         if (record)
@@ -357,7 +358,7 @@ namespace Components.UI.RemoteCapture
                 {
                     for (int ch = 0; ch < _App.NDIRecorderList.Count; ch++)
                     {
-                        if (_App.NDIRecorderList[ch].NDIRecordModel.CanRecord &&
+                        if (_App.NDIRecorderList[ch].NDIRecordModel?.CanRecord == true &&
                             _App.NDIRecorderList[ch].NDIRecordModel.RecordPath != string.Empty)
                         {
                             if (record)
