@@ -317,7 +317,10 @@ namespace Components.UI.Macros
                                 // controller.
                                 Gestures.Remove(gesture);
                                 gesture.Owner = controller;
-                                controller.Gestures.Add(gesture);
+                                if (!controller.Gestures.Contains(gesture))
+                                {
+                                    controller.Gestures.Add(gesture);
+                                }
                             }
 
                             if (child.IsFavorite)
