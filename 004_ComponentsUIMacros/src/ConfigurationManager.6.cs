@@ -579,15 +579,15 @@ namespace Components.UI.Macros
         }
 
         /// <summary>
-        /// Descends into a level only when that level has at least one direct match. Under a parent
-        /// with no matching child, deeper matches are not found.
+        /// Descends into every level below the parent and returns each descendant whose name
+        /// matches exactly.
         /// </summary>
         private static IEnumerable<MacroController> FindChildElementsByName(MacroController parent, string name)
         {
             if (parent.Children.Count > 0)
             {
                 var elements = parent.Children.Where(item => item.Name == name).ToList();
-                if (elements != null && elements.Count > 0)
+                if (elements != null)
                 {
                     foreach (var child in parent.Children)
                     {
