@@ -273,13 +273,16 @@ namespace Components.UI.Macros
                         }
                         if (ScrollRequest != null)
                         {
-                            // Single throws unless exactly one folder contains the item, so this
-                            // scroll step only holds for items that sit inside a folder.
-                            MacroController sFolder = Controllers.Single(x => x.Children.Contains(selectItem));
-                            int itemIndex = sFolder.Children.IndexOf(selectItem);
-                            SelectFolder(sFolder, true);
-                            Select(selectItem, false);
-                            ScrollRequest((double)itemIndex, EventArgs.Empty);
+                            // SingleOrDefault gives null when no folder contains the item, so this
+                            // scroll step only runs for items that sit inside a folder.
+                            MacroController sFolder = Controllers.SingleOrDefault(x => x.Children.Contains(selectItem));
+                            if (sFolder != null)
+                            {
+                                int itemIndex = sFolder.Children.IndexOf(selectItem);
+                                SelectFolder(sFolder, true);
+                                Select(selectItem, false);
+                                ScrollRequest((double)itemIndex, EventArgs.Empty);
+                            }
                         }
                     }
                 }
