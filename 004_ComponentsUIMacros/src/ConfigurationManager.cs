@@ -388,9 +388,11 @@ namespace Components.UI.Macros
             // Force skips both the re-entry flag and the not-loaded check.
             if ((IgnoreSaveRequests || !IsLoaded) && !Force) return;
             // Set for the length of the save so that saves triggered during serialization are
-            // ignored. It is reset only on a normal return; an exception while writing the
-            // temporary files leaves it set.
+            // ignored. It is reset when the save ends, including when writing the temporary
+            // files throws.
             IgnoreSaveRequests = true;
+            try
+            {
             string sessionDirectory = SessionHandler.GetSessionHandler().GetDirectory();
             string machineDirectory = Path.GetFullPath(Path.Combine(DirectoryProperties.GetFirstDirectory(DirectoryProperties.ShortcutType.COMMON) + "Macros", @"./system_macros.xdm"));
             string sessionFile = Path.GetFullPath(Path.Combine(sessionDirectory, @"./session.xdm"));
@@ -460,8 +462,11 @@ namespace Components.UI.Macros
             catch {}
 
             UpdateWebInterfaces();
-
-            IgnoreSaveRequests = false;
+            }
+            finally
+            {
+                IgnoreSaveRequests = false;
+            }
         }
 
         private static void DoConfigurationDirectoryCleanup()
@@ -609,10 +614,10 @@ namespace Components.UI.Macros
             {
                 controller.Unselect();
                 controller.IsEditing = false;
-                // A return here ends the whole cut. Items taken before it stay on the clipboard,
-                // while SelectedItems is not cleared and nothing is saved.
-                if (controller.IsReadOnly) return;
-                if (controller.Type != ElementType.Macro) return;
+                // Read-only items and anything that is not a macro are skipped; the rest of the
+                // selection is still cut.
+                if (controller.IsReadOnly) continue;
+                if (controller.Type != ElementType.Macro) continue;
                 controller.Stop();
                 controller.IgnoreRemoveHandlers = false;
                 // A cut moves the live controller out of its folder. Its gestures come out of the
@@ -697,7 +702,11 @@ namespace Components.UI.Macros
             }
 
             if (AreCliboardItemsFromCut)
+            {
+                foreach (MacroController item in ClipboardItems)
+                    item.RemoveNotificationHandler();
                 ClipboardItems.Clear();
+            }
 
             SelectedFolder.SortChildren();
             CanPaste = (ClipboardItems.Count > 0);
