@@ -325,10 +325,11 @@ namespace Components.UI.Macros
         {
             if (this.IsListening || !this.CanListen) return;
 
-            // Both handlers are removed here and never added back in the code shown, so after one
-            // Release-mode activation the control stops responding to clicks.
+            // Both handlers are removed here and the down handler is added back once, so later
+            // clicks can start listening again without a duplicate subscription.
             this.ClickToSetRectangle.PreviewMouseLeftButtonDown -= this.OnPreviewMouseLeftButtonDown;
             this.ClickToSetRectangle.PreviewMouseLeftButtonUp -= this.OnPreviewMouseLeftButtonUp;
+            this.ClickToSetRectangle.PreviewMouseLeftButtonDown += this.OnPreviewMouseLeftButtonDown;
 
             if (null != this.IsListeningModeChanged)
             {
