@@ -47,12 +47,15 @@ namespace Components.UI.Macros
             static public event EventHandler TriggerGestureFired;
 
             /// <summary>
-            /// Builds a key event with no presentation source and a zero timestamp, so only the key
-            /// itself and the current modifier state reach the lookup.
+            /// Builds a key event on the keyboard's active presentation source, or the first open
+            /// one, with a zero timestamp, so only the key itself and the current modifier state
+            /// reach the lookup.
             /// </summary>
             static public int ProcessKey(Key key)
             {
-                return ProcessKeyCombo(new KeyEventArgs(System.Windows.Input.Keyboard.PrimaryDevice, null, 0, key));
+                return ProcessKeyCombo(new KeyEventArgs(System.Windows.Input.Keyboard.PrimaryDevice,
+                    System.Windows.Input.Keyboard.PrimaryDevice.ActiveSource ?? System.Windows.PresentationSource.CurrentSources.Cast<System.Windows.PresentationSource>().FirstOrDefault(),
+                    0, key));
             }
 
             static public int ProcessKeyCombo(KeyEventArgs args)
