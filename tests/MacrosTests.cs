@@ -139,6 +139,32 @@ namespace FrontEnd.Tests
             Assert.Equal("CTRL+F2", imported.PrimaryGesture.Value);
         }
 
+        // The key map file (KeyboardConfiguration.Load, as TryLoad reads it from the macros folder)
+        // keeps its mappings when a reserved key names no modifier ("none", as the "all" expansion
+        // spells it) or a mapping lists a token that is no modifier.
+        [Fact]
+        public void KeyMapWithAReservedKeyOfNoModifierLoads()
+        {
+            string path = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(path, "<keyboard>" +
+                "<keyboard_mapping shortcut=\"record_toggle\" alias=\"Record\" key=\"R\" modifiers=\"shift+ctrl\" />" +
+                "<keyboard_mapping shortcut=\"record_stop\" key=\"2\" modifiers=\"ctrl+shift+fn\" />" +
+                "<reservedkey key=\"F1\" modifiers=\"none\" />" +
+                "</keyboard>");
+            try
+            {
+                KeyboardConfiguration map = KeyboardConfiguration.Load(path);
+
+                Assert.NotNull(map);
+                Assert.Equal(new[] { "CTRL+SHIFT+R", "CTRL+SHIFT+D2" }, map.Select(m => m.GetKeyboardShortcut()));
+                Assert.Equal("F1", map.ReservedKeys.Single().GetKeyboardShortcut());
+            }
+            finally
+            {
+                System.IO.File.Delete(path);
+            }
+        }
+
         // The macro editor (MacroEditor.xaml.cs, WPF) gives every step its eight argument pairs,
         // keyless ones included; saved and read back, such a step plays with its value.
         [Fact]

@@ -525,14 +525,14 @@ namespace Components.UI.Macros.Input
                 }
             }
 
-            // The fill loop runs once per original token, while the array is sized by the
-            // recognized tokens. Both counts must be equal.
-            if (sortedList.Count > 1)
+            // The fill loop runs until the array, sized by the recognized tokens, is filled.
+            // No recognized token gives an empty string.
+            if (sortedList.Count != 1)
             {
                 int count = 0; 
                 string[] sorted = new string[sortedList.Count];
 
-                while (count < orginalSplit.Length)
+                while (count < sortedList.Count)
                 {
                     if (sortedList.Contains("ALT"))
                     {
@@ -554,8 +554,7 @@ namespace Components.UI.Macros.Input
                 return string.Join("+", sorted).ToUpper();
             }else
             {
-                // One recognized token is returned as it is. None recognized, as with "foo", makes
-                // the index throw.
+                // One recognized token is returned as it is.
                 return sortedList[0];
             }
         }
