@@ -70,6 +70,34 @@ namespace FrontEnd.Tests
             Assert.InRange(got[2].Item3 - got[1].Item3, 250, 1000);
         }
 
+        // A macro paused between its timed batches and then stopped (the transport's Pause, then
+        // Stop) sends nothing more: the waiting batch is dropped, not sent at once.
+        [Fact]
+        public void MacroPausedThenStoppedSendsNoMoreBatches()
+        {
+            var macro = new MacroController { Name = "Intro", Type = ElementType.Macro, IsPlaying = true };
+            macro.Commands.Add(new ShortcutEntry { Key = "cmd_first", Value = "1", TimeCode = 0.0 });
+            macro.Commands.Add(new ShortcutEntry { Key = "cmd_later", Value = "1", TimeCode = 800.0 });
+            var got = new List<string>();
+            EventHandler<Components.UI.Shortcuts.ShortcutEventArgs> heard = (s, e) => { lock (got) got.Add(e.ShortcutName); };
+            Components.UI.Shortcuts.Shortcuts.GetShortcuts().RecordShortcut += heard;
+
+            var transport = new System.Threading.Thread(() =>
+            {
+                System.Threading.Thread.Sleep(200);
+                macro.Pause();
+                System.Threading.Thread.Sleep(150);
+                Record.Exception(() => macro.Stop());
+            });
+            transport.Start();
+            Record.Exception(() => typeof(MacroController).GetMethod("PlayExecutor", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(macro, new object[] { "keyboard", macro.Commands.ToList(), true, 0.0 }));
+            transport.Join();
+            Components.UI.Shortcuts.Shortcuts.GetShortcuts().RecordShortcut -= heard;
+
+            lock (got) Assert.Equal(new[] { "cmd_first" }, got);
+        }
+
         // MacroController.Record hooks the recorder's timed shortcuts to OnShortcutRecorded (and then
         // tells ConfigurationManager, which needs PresentationFramework): each shortcut becomes a
         // command at its time, and a switcher batch is stored at its begin time without its markers.

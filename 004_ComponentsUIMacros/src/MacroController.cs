@@ -1143,6 +1143,7 @@ namespace Components.UI.Macros
     /// </summary>
     public void Stop()
     {
+      this.IsPaused = false;
       if (this.IsPlaying == true)
       {
         this.UpdatePlayState(false);
@@ -1313,6 +1314,10 @@ namespace Components.UI.Macros
         if (this.Name.Contains(filterString) == false)
         {
           this.Hide();
+        }
+        else
+        {
+          this.Show();
         }
       }
       else
@@ -2186,7 +2191,11 @@ namespace Components.UI.Macros
         // commands[0] being the same object as an entry in Commands.
         if (commands[0] != this.Commands[0])
         {
-          this.Playposition = this.Commands[this.Commands.IndexOf(commands[0]) - 1].TimeCode;
+          int startIndex = this.Commands.IndexOf(commands[0]);
+          if (startIndex > 0)
+          {
+            this.Playposition = this.Commands[startIndex - 1].TimeCode;
+          }
         }
         
         Task.Run(() =>
