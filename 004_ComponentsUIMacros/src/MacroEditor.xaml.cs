@@ -208,7 +208,7 @@ namespace Components.UI.Macros
                 // Loading stops at the first command with an empty key. Commands after it are not
                 // shown.
                 if (string.IsNullOrEmpty(command.Key))
-                    return;
+                    break;
 
                 DataRow row = GetDataRowFromItem(command, lastFrame);
                 ItemSource.Rows.Add(row);
