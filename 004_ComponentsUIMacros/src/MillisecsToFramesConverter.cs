@@ -48,7 +48,8 @@ namespace Components.UI.Macros
                     // All letters are stripped before parsing, so "15f" parses as 15 and "200ms"
                     // as 200.
                     System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex("[a-zA-Z]");
-                    Double.TryParse(r.Replace(value as string, ""), out doubleValue);
+                    if (!Double.TryParse(r.Replace(value as string, ""), out doubleValue))
+                        return Binding.DoNothing;
                     if (!doubleValue.Equals(Double.NaN))
                     {
                         // Inverse of Convert: 15 frames at 30000/1001 gives 15×1000×1001/30000 =
