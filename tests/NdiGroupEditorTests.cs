@@ -127,6 +127,10 @@ namespace FrontEnd.Tests
             Assert.NotNull(multicast["NetPrefix"]);
             Assert.NotNull(multicast["NetMask"]);
             Assert.NotNull(multicast["TTL"]);
+            // A fifth part, or a part over 255, makes no address either.
+            IDataErrorInfo typo = new MulticastModel(true, "239.255.0.0.1", "255.255.256.0", "1");
+            Assert.NotNull(typo["NetPrefix"]);
+            Assert.NotNull(typo["NetMask"]);
 
             var source = new NetworkModel("cam one", null, null, NetworkDeviceType.NDISource);
             IDataErrorInfo info = source;

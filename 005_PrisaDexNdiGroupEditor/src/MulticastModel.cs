@@ -144,7 +144,7 @@ namespace PrisaDex.NdiGroupEditor
                 // PropertyChanged while the binding is still being validated.
                 if (columnName == "NetPrefix")
                 {
-                    if (!Regex.IsMatch(NetPrefix, @"\b\d{1,3}\.\d{1,3}\.\d{1,3}\.\d{1,3}\b"))
+                    if (!Regex.IsMatch(NetPrefix ?? "", @"^((25[0-5]|2[0-4]\d|[01]?\d?\d)\.){3}(25[0-5]|2[0-4]\d|[01]?\d?\d)$"))
                     {
                         IsValidNetPrefix = false;
                         return "Valid IP only. Ex: 192.0.2.0";
@@ -155,7 +155,7 @@ namespace PrisaDex.NdiGroupEditor
 
                 if (columnName == "NetMask")
                 {
-                    if (!Regex.IsMatch(NetMask, @"\b\d{1,3}\.\d{1,3}\.\d{1,3}\.\d{1,3}\b"))
+                    if (!Regex.IsMatch(NetMask ?? "", @"^((25[0-5]|2[0-4]\d|[01]?\d?\d)\.){3}(25[0-5]|2[0-4]\d|[01]?\d?\d)$"))
                     {
                         IsValidNetMask = false;
                         return "Valid Mask only. Ex: 192.0.2.0";
@@ -170,7 +170,7 @@ namespace PrisaDex.NdiGroupEditor
                     // The digits-only check rejects signs, spaces and decimals before parsing.
                     // TryParse then rejects digit strings too long for an int, such as
                     // "99999999999".
-                    if (!Regex.IsMatch(TTL, @"^\d+$"))
+                    if (!Regex.IsMatch(TTL ?? "", @"^\d+$"))
                     {
                         IsValidTTL = false;
                         return "TTL must be a value between 1 and 255.";
