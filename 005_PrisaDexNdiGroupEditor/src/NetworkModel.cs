@@ -106,7 +106,7 @@ namespace PrisaDex.NdiGroupEditor
                     }
                 }
 
-                return string.IsNullOrEmpty(this._DeviceName) ? this._Device.ToString() : this._DeviceName;
+                return string.IsNullOrEmpty(this._DeviceName) ? this.Device.ToString() : this._DeviceName;
             }
 
             set
@@ -269,6 +269,8 @@ namespace PrisaDex.NdiGroupEditor
                 {
                     this._Ip = value;
                 }
+
+                this.NotifyPropertyChanged(nameof(this.Ip));
             }
         }
 
