@@ -44,5 +44,14 @@ namespace Components.UI.Switcher
             if (IsSelected)
                 IsChecked = true;
         }
+
+        /// <summary>
+        /// A button that is already selected keeps its checked state when clicked.
+        /// </summary>
+        protected override void OnToggle()
+        {
+            if (!IsSelected)
+                base.OnToggle();
+        }
     }
 }
