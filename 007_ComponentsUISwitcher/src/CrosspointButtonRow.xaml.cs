@@ -442,7 +442,7 @@ namespace Components.UI.Switcher
                         }
                         // Input slots come from ButtonsPerBank; null entries keep whatever the
                         // output loop wrote there.
-                        for (int k = 0; k < SwitcherInputs.NumberOfButtonsPerPages; k++)
+                        for (int k = 0; k < SwitcherInputs.NumberOfButtonsPerPages && k < ButtonsPerBank[CpBankSelect].Count && k < cpButtonList.Count; k++)
                         {
                             if (ButtonsPerBank[CpBankSelect][k] != null)
                             {
@@ -490,11 +490,11 @@ namespace Components.UI.Switcher
                         ButtonsPerBank[i].AddRange(m_ColumnList.Where(col => col.Type == Interfaces.Constants.ColumnType.HardwareInput).Take(numberMaxPerRow - numberOfPerPage - ddrcount));
                         ButtonsPerBank[i].AddRange(m_ColumnList.Where(col => col.Type == Interfaces.Constants.ColumnType.DDR));
                         break;
-                    // Page 1: placeholders again, then hardware inputs after skipping slots minus
-                    // outputs. With 12 slots and 2 outputs it skips 10 and takes 10.
+                    // Page 1: placeholders again, then hardware inputs after skipping those page 0
+                    // took. With 12 slots, 2 outputs and 2 DDR it skips 8 and takes 10.
                     case 1:
                         Enumerable.Range(0, numberOfPerPage).ForEach(dummy => ButtonsPerBank[i].Add(null));
-                        ButtonsPerBank[i].AddRange(m_ColumnList.Where(col => col.Type == Interfaces.Constants.ColumnType.HardwareInput).Skip(numberMaxPerRow - numberOfPerPage).Take(numberMaxPerRow - numberOfPerPage));
+                        ButtonsPerBank[i].AddRange(m_ColumnList.Where(col => col.Type == Interfaces.Constants.ColumnType.HardwareInput).Skip(numberMaxPerRow - numberOfPerPage - ddrcount).Take(numberMaxPerRow - numberOfPerPage));
                         break;
                     // Page 2: the remaining hardware inputs, then frame buffers, then Black in the
                     // last slot. With 12 slots and 3 frame buffers that is 8 inputs, 3 frame
