@@ -134,14 +134,10 @@ namespace Components.UI.Switcher
 
             if (e.OldValue is DskModel)
             {
-                // Removing with a new lambda matches no delegate added earlier, so the old model's
-                // Speed handler stays attached and can still start the storyboard on this control.
+                // The old model's Speed handler is detached so it no longer starts the storyboard
+                // on this control.
                 DependencyPropertyDescriptor.FromProperty(DskTransition.SpeedProperty, typeof(DskTransition))
-                   .RemoveValueChanged(((DskModel)e.OldValue).Transition, (o, args) =>
-                   {
-                       if (dsk._showSpeedStoryboard != null)
-                           dsk.BeginStoryboard(dsk._showSpeedStoryboard);
-                   });
+                   .RemoveValueChanged(((DskModel)e.OldValue).Transition, dsk.SpeedChanged);
             }
 
             var newModel = e.NewValue as DskModel;
@@ -193,11 +189,7 @@ namespace Components.UI.Switcher
                 // A new Speed value plays the speed storyboard only if the resource was found in
                 // the constructor.
                 DependencyPropertyDescriptor.FromProperty(DskTransition.SpeedProperty, typeof(DskTransition))
-                    .AddValueChanged(newModel.Transition, (o, args) =>
-                    {
-                        if (dsk._showSpeedStoryboard != null)
-                            dsk.BeginStoryboard(dsk._showSpeedStoryboard);
-                    });
+                    .AddValueChanged(newModel.Transition, dsk.SpeedChanged);
             }
             finally
             {
@@ -215,6 +207,12 @@ namespace Components.UI.Switcher
         private void PresetIndexChanged(object sender, EventArgs e)
         {
             UpdateSpeedBinding(TransitionSpeedSlider, Model);
+        }
+
+        private void SpeedChanged(object sender, EventArgs e)
+        {
+            if (_showSpeedStoryboard != null)
+                BeginStoryboard(_showSpeedStoryboard);
         }
 
 
@@ -739,8 +737,9 @@ namespace Components.UI.Switcher
         private static void DP_SourceIndexChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = (DSK_Control)d;
-            // This callback reads Model without a null check, so it needs a model to be set before
-            // SourceIndex changes.
+            // With no model set, the callback does nothing.
+            if (control.Model == null)
+                return;
             control.Model.SuspendChanges();
             try
             {
