@@ -256,9 +256,9 @@ namespace Components.UI.Switcher
             Shortcuts.GetShortcuts().SetState("framebuffer_select", m_selectedBuffer);
             foreach (KeyValuePair<Int32, FrameBufferItem> kv in m_fbItems)
             {
-                // The selected buffer is matched against dictionary keys, which are column
-                // indexes, while elsewhere it is a 1-based position.
-                kv.Value.IsSelected = kv.Key == m_selectedBuffer;
+                // The selected buffer is a 1-based position in insertion order, resolved to its
+                // column-index key before matching.
+                kv.Value.IsSelected = kv.Key == m_fbItems.Keys.ElementAt(m_selectedBuffer - 1);
             }
 
             // Messages arriving on this comm point are queued through AddFc3Message and handled on
