@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
@@ -82,6 +83,7 @@ namespace Components.UI.Switcher
     private bool shortcutsAttached = false;
 
     private string _lnkXmlPath = string.Empty;
+    private readonly HashSet<string> _lnkXmlVisiting = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
     #region Events
 
@@ -765,7 +767,7 @@ namespace Components.UI.Switcher
       }
       else if (scutName.ToLower().Contains("_title_set_all_layers_enabled"))
       {
-        if (_fbDataItem.LayerStates is not null && e.HasValue("value") && e.GetValue("value").GetType() == typeof(bool))
+        if (_fbDataItem.LayerStates is not null && _fbDataItem.LayerStates.Count > 0 && e.HasValue("value") && e.GetValue("value").GetType() == typeof(bool))
         {
           changeableOnly = (bool)e.GetValue("value");
           var layerState = _fbDataItem.LayerStates.Last();
@@ -2208,6 +2210,10 @@ namespace Components.UI.Switcher
       string currentPath = string.Empty;
       lock (_serializationLock)
       {
+        if (!_lnkXmlVisiting.Add(lnkxml))
+        {
+          return string.Empty;
+        }
         for (; i < 3; i++)
         {
           try
@@ -2221,7 +2227,8 @@ namespace Components.UI.Switcher
               {
                 if (currentPath.ToLower() == lnkxml.ToLower())
                 {
-                  return string.Empty;
+                  currentPath = string.Empty;
+                  break;
                 }
 
                 string currentExt = Path.GetExtension(currentPath);
@@ -2249,6 +2256,7 @@ namespace Components.UI.Switcher
             Thread.Sleep(10);
           }
         }
+        _lnkXmlVisiting.Remove(lnkxml);
       }
       return currentPath;
     }
@@ -2371,6 +2379,8 @@ namespace Components.UI.Switcher
                 string failedToImport = String.Format("{0}: Failed to import as an effect.", Path.GetFileName(srcfile));
                 NotificationSystem.Instance.AddMessage(failedToImport, PriorityLevel.Error);
                 destFile = String.Empty;
+                _compilerProcess = null;
+                CleanFolder();
             }
             if (isGif)
             {
