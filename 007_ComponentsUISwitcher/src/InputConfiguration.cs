@@ -538,11 +538,10 @@ namespace Components.UI.Switcher
 
         internal static List<string> GetInputSwitcherBtnRowInternalnamesForPage(Page page)
         {
-            // Comparing against Count assumes page keys are 0..Count-1; a page with no ids has no
-            // key, which makes later pages unreachable or throws KeyNotFoundException.
-            if ((int)page < ListOfInputSwitcherBtnOrder.Count)
+            // A page with no ids has no key and yields an empty list.
+            if (ListOfInputSwitcherBtnOrder.TryGetValue((int)page, out List<string> pageNames))
             {
-                return ListOfInputSwitcherBtnOrder[(int)page];
+                return pageNames;
             }
 
             return new List<string>();
@@ -551,6 +550,7 @@ namespace Components.UI.Switcher
         internal static bool VerifyListOfCrossPointInputSwitcherBtnOrder()
         {
             bool toReturn = false;
+            bool missing = false;
             HashSet<int> mixes = [];
             int MixCount;
 
@@ -564,10 +564,10 @@ namespace Components.UI.Switcher
                     }
                     else
                     {
-                        // Each non-MIX id overwrites the result, so only the last non-MIX id
-                        // decides whether the main rows contain it. Matching here is
+                        // Every non-MIX id must appear in the main rows. Matching here is
                         // case-sensitive.
-                        toReturn = ListOfInputSwitcherBtnOrder.Values.Any(ListOfColumnInternNames => ListOfColumnInternNames.Any(InternalName => InternalName.Equals(prefixMatch)));
+                        missing |= !ListOfInputSwitcherBtnOrder.Values.Any(ListOfColumnInternNames => ListOfColumnInternNames.Any(InternalName => InternalName.Equals(prefixMatch)));
+                        toReturn = !missing;
                     }
                 }
             }
