@@ -592,13 +592,13 @@ namespace Components.UI.Switcher
                     UpdateDskLayerPriority(_isDsk2CompositeTransitionEnabled ? (Priority - 100) : (100 + Priority), posDsk);
                     return true;
                 }
-                else if (iIndex == 3 && DynSimInp.overlay.Count > 2 && (!IsDsk2CompositeTransitionEnabled || forceUpdate))
+                else if (iIndex == 3 && DynSimInp.overlay.Count > 2 && (!IsDsk3CompositeTransitionEnabled || forceUpdate))
                 {
                     Position posDsk = DynSimInp.overlay[2].position;
                     UpdateDskLayerPriority(_isDsk3CompositeTransitionEnabled ? (Priority - 100) : (100 + Priority), posDsk);
                     return true;
                 }
-                else if (iIndex == 4 && DynSimInp.overlay.Count > 3 && (!IsDsk2CompositeTransitionEnabled || forceUpdate))
+                else if (iIndex == 4 && DynSimInp.overlay.Count > 3 && (!IsDsk4CompositeTransitionEnabled || forceUpdate))
                 {
                     Position posDsk = DynSimInp.overlay[3].position;
                     UpdateDskLayerPriority(_isDsk4CompositeTransitionEnabled ? (Priority - 100) : (100 + Priority), posDsk);
