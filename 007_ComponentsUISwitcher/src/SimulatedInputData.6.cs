@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -778,10 +779,10 @@ namespace Components.UI.Switcher
                 TBarValue = DynSimInp.tbar.smooth;
                 if(!TBarValue.Contains(','))
                 {
-                    return Convert.ToDouble(TBarValue);
+                    return Convert.ToDouble(TBarValue, CultureInfo.InvariantCulture);
                 }
                 // For example, "0.3,0.7" returns 0.3.
-                return Convert.ToDouble(TBarValue.Split(',')[0]);
+                return Convert.ToDouble(TBarValue.Split(',')[0], CultureInfo.InvariantCulture);
             }
             else if(TBarName.Equals(eElements.dsk1) && DynSimInp.overlay.Count > 0)
             {
