@@ -433,7 +433,7 @@ namespace Components.UI.Switcher
                     // non-zero speeds records and mirrors the value without reprocessing the
                     // preview.
                     if (IsProcessing4LookAheadPreviewOK()
-                            && (TBarValue.Value == 0.0 && oldSpeed != 0.0) || (TBarValue.Value != 0.0 && oldSpeed == 0.0))
+                            && ((TBarValue.Value == 0.0 && oldSpeed != 0.0) || (TBarValue.Value != 0.0 && oldSpeed == 0.0)))
                     {
                         ProcessDskTBarSpeed4LookAheadPreview(TBarValue.Value, 1, Dsk1Delegated, Silent);
                     }
@@ -465,7 +465,7 @@ namespace Components.UI.Switcher
                     }
 
                     if (IsProcessing4LookAheadPreviewOK()
-                            && (TBarValue.Value == 0.0 && oldSpeed != 0.0) || (TBarValue.Value != 0.0 && oldSpeed == 0.0))
+                            && ((TBarValue.Value == 0.0 && oldSpeed != 0.0) || (TBarValue.Value != 0.0 && oldSpeed == 0.0)))
                     {
                         ProcessDskTBarSpeed4LookAheadPreview(TBarValue.Value, 2, Dsk2Delegated, Silent);
                     }
@@ -497,7 +497,7 @@ namespace Components.UI.Switcher
                     }
 
                     if (IsProcessing4LookAheadPreviewOK()
-                            && (TBarValue.Value == 0.0 && oldSpeed != 0.0) || (TBarValue.Value != 0.0 && oldSpeed == 0.0))
+                            && ((TBarValue.Value == 0.0 && oldSpeed != 0.0) || (TBarValue.Value != 0.0 && oldSpeed == 0.0)))
                     {
                         ProcessDskTBarSpeed4LookAheadPreview(TBarValue.Value, 3, Dsk3Delegated, Silent);
                     }
@@ -529,7 +529,7 @@ namespace Components.UI.Switcher
                     }
 
                     if (IsProcessing4LookAheadPreviewOK()
-                            && (TBarValue.Value == 0.0 && oldSpeed != 0.0) || (TBarValue.Value != 0.0 && oldSpeed == 0.0))
+                            && ((TBarValue.Value == 0.0 && oldSpeed != 0.0) || (TBarValue.Value != 0.0 && oldSpeed == 0.0)))
                     {
                         ProcessDskTBarSpeed4LookAheadPreview(TBarValue.Value, 4, Dsk4Delegated, Silent);
                     }
