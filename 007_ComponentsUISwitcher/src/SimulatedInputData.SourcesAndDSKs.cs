@@ -766,9 +766,9 @@ namespace Components.UI.Switcher
         /// <returns>smooth value</returns>
         public double? GetAnimPosSmoothnessForSourceABCDByIndex(int iIndex)
         {
-            // This getter does not test bIsMain and returns 0 rather than null for an index
-            // outside 1-4, although the return type is nullable.
-            if (iIndex <= 0)
+            // This getter returns 0 rather than null for an index outside 1-4 or in main mode,
+            // although the return type is nullable.
+            if (iIndex <= 0 || bIsMain)
             {
                 Switcher.DebuggerBreak();
             }
@@ -870,7 +870,7 @@ namespace Components.UI.Switcher
         /// <returns>speed value</returns>
         public double? GetAnimPosSpeedForSourceABCDByIndex(int iIndex)
         {
-            if (iIndex <= 0)
+            if (iIndex <= 0 || bIsMain)
             {
                 Switcher.DebuggerBreak();
             }
