@@ -512,7 +512,7 @@ namespace Components.UI.Switcher
             var value = (int)e.Value;
 
             IEnumerable<string> colVirt = TheColumnList.GetColumnByType(Constants.ColumnType.VirtualInput).Select(col => col.SwitcherModuleId);
-            IEnumerable<string> colPrevz = colVirt.Concat(new string[] { TheColumnList.GetColumnByName("PREVIZ").SwitcherModuleId });
+            IEnumerable<string> colPrevz = colVirt.Concat(TheColumnList.GetColumnByName("PREVIZ") != null ? new string[] { TheColumnList.GetColumnByName("PREVIZ").SwitcherModuleId } : new string[0]);
 
             // Values past the last virtual input are ignored. colPrevz is built but not used here.
             if (value < colVirt.Count())
@@ -1293,7 +1293,7 @@ namespace Components.UI.Switcher
 
         #region CutToBlack
         /// <summary>
-        /// Cut to black: the DSK index equal to iMain_num_dsks is the last one, which is the FTB
+        /// Cut to black: the DSK index equal to iMain_num_dsks + 1 is the last one, which is the FTB
         /// bar given the Bkgd, DSKs, FTB layout. Its position and speed are both set to 1.
         /// </summary>
         public static void CutToBlack()
@@ -1301,8 +1301,8 @@ namespace Components.UI.Switcher
             if (switcher_outgoing_xml_msgs != null && AllSimulatedInputData != null)
             {
                 SwitcherOutXmlMsg.BeginChanges();
-                AllSimulatedInputData[eSimInpDataType.Main].SetDSKTBarPositionByIndex(Switcher.iMain_num_dsks, 1, false);
-                AllSimulatedInputData[eSimInpDataType.Main].SetDSKTBarSpeedByIndex(Switcher.iMain_num_dsks, 1, false);
+                AllSimulatedInputData[eSimInpDataType.Main].SetDSKTBarPositionByIndex(Switcher.iMain_num_dsks + 1, 1, false);
+                AllSimulatedInputData[eSimInpDataType.Main].SetDSKTBarSpeedByIndex(Switcher.iMain_num_dsks + 1, 1, false);
                 SwitcherOutXmlMsg.FinishChanges();
             }
         }
