@@ -49,6 +49,7 @@ namespace Components.UI.Switcher
         {
             // Ends the drag only while the T-bar holds the capture, so a release from some other
             // captured element is not taken as the end of a T-bar drag.
+            m_mouseDownLocation = null;
             if (Main_TBar != null && MouseCaptureHandler.GetCapturedElement() == Main_TBar)
             {
                 StopDragging();
