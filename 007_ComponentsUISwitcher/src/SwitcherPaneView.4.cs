@@ -696,7 +696,7 @@ namespace Components.UI.Switcher
                 // When the simulated input is a virtual input or PREVIZ, ME follow is reset to
                 // that source with a fade.
                 if ((m_ColumnList.GetColumnByInternalSwitcherModuleId("v" + (SwitInpNum)) != null && m_ColumnList.GetColumnByInternalSwitcherModuleId("v" + (SwitInpNum)).Type == ColumnType.VirtualInput)
-                    || (m_ColumnList.GetColumnByColumnIndex(m_ViewModel.TheSwitcherPaneData.iSimulatedInputNumber) != null && m_ColumnList.GetColumnBySwitcherInputNumber(m_ViewModel.TheSwitcherPaneData.iSimulatedInputNumber, SwitcherType.Simulated).Id.Equals("PREVIZ")))
+                    || (m_ColumnList.GetColumnBySwitcherInputNumber(m_ViewModel.TheSwitcherPaneData.iSimulatedInputNumber, SwitcherType.Simulated) != null && m_ColumnList.GetColumnBySwitcherInputNumber(m_ViewModel.TheSwitcherPaneData.iSimulatedInputNumber, SwitcherType.Simulated).Id.Equals("PREVIZ")))
                 {
                     m_ViewModel.TheSwitcherPaneData.MEFollow.SourceASource = "v" + SwitInpNum;
                     m_ViewModel.TheSwitcherPaneData.MEFollow.BCKDEffect = string.Empty;
