@@ -637,7 +637,7 @@ namespace Components.UI.Switcher
                 // The control is created and inserted at child index 2 only when none is present,
                 // so gridgrid needs at least two children before it. The model is reassigned on
                 // every call.
-                if (gridgrid.Children.OfType<LiveSet_DSK_Toggle_Control>().Count() == 0)
+                if (gridgrid.Children.OfType<RockerDsk>().Count() == 0)
                 {
                     this.RockerDsk = new RockerDsk();
                     BKGDControlSetup();
@@ -677,10 +677,20 @@ namespace Components.UI.Switcher
                 UpdateMode();
                 
                 gridgrid.Children.Insert(2, LiveSet_BKGD_Toggle_Control);
+
+                // The FTB button uses the same action as Ctrl+Take, so Shift reverses it here too.
+                LiveSet_BKGD_Toggle_Control.FTBPressed += (s, e) =>
+                                                          {
+                                                              FTBAction();
+                                                          };
             }
 
             if (m_ViewModel.TheSwitcherPaneData.FXMIXModel != null) // not every FX/MIX model is present, so check against null
             {
+                if (LiveSet_BKGD_Toggle_Control.Model != null)
+                {
+                    LiveSet_BKGD_Toggle_Control.Model.ModeChanged -= ModeChanged;
+                }
                 LiveSet_BKGD_Toggle_Control.Model = m_ViewModel.TheSwitcherPaneData.FXMIXModel;
                 LiveSet_BKGD_Toggle_Control.Model.ModeChanged += ModeChanged;
             }
@@ -690,6 +700,10 @@ namespace Components.UI.Switcher
 
             if (!IsMain)
             {
+                if (LiveSet_BKGD_Toggle_Control.LiveSet.Model != null)
+                {
+                    LiveSet_BKGD_Toggle_Control.LiveSet.Model.InfoChanged -= LiveSet_InfoChanged;
+                }
                 LiveSet_BKGD_Toggle_Control.LiveSet.Model = m_ViewModel.TheSwitcherPaneData.LiveSet.First();
                 LiveSet_BKGD_Toggle_Control.LiveSet.Model.InfoChanged += LiveSet_InfoChanged;
             }
@@ -700,12 +714,6 @@ namespace Components.UI.Switcher
             {
                 m_ViewModel.UpdateDSKsPrgBar(0, m_ViewModel.TheSwitcherPaneData.IncSimInpData.BKGDTBarPositionDbl.Value);
             }
-
-            // The FTB button uses the same action as Ctrl+Take, so Shift reverses it here too.
-            LiveSet_BKGD_Toggle_Control.FTBPressed += (s, e) =>
-                                                      {
-                                                          FTBAction();
-                                                      };
         }
 
         /// <summary>
