@@ -376,7 +376,7 @@ namespace Components.UI.Switcher
                 IsMain = wellItDoesntReallyMatter_QuirkyComment.IsMain;
                 wellItDoesntReallyMatter_QuirkyComment.TheSwitcherPaneData.MaxNumRows = m_NumRows;
             }
-            else if (Switcher.ListOfTheSwitcherViewModels.Count != 0)
+            else if (Switcher.ListOfTheSwitcherViewModels.Count > 1)
             {
                 wellItDoesntReallyMatter_QuirkyComment = Switcher.ListOfTheSwitcherViewModels.Skip(1).First();
                 wellItDoesntReallyMatter_QuirkyComment.TheSwitcherPaneData.MaxNumRows = NumRows;
