@@ -18,6 +18,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -175,7 +176,7 @@ public sealed partial class SwitcherViewModel :
       {
         double result = 0.0;
         // A value that does not parse falls back to 1.0 in Dsk mode and 5.0 otherwise.
-        if (double.TryParse(xeDeserialize.Element((XName) "extra_data").Attribute((XName) "CompBinSpeed").Value, out result))
+        if (double.TryParse(xeDeserialize.Element((XName) "extra_data").Attribute((XName) "CompBinSpeed").Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))
           TheSwitcherPaneData.CompSpeed.Value = result;
         else
           TheSwitcherPaneData.CompSpeed.Value = SwitcherPaneMode == SwitcherConfigurationMode.Dsk ? 1.0 : 5.0;
