@@ -41,8 +41,8 @@ namespace Components.UI.Switcher
                 xeOverlay.Element("position").SetAttributeValue("rotation_z", ControlsHelper.GetXAttrValueOrDefault(xePositioning.Attribute("rotationZ"), 0.0));
                 // Scale defaults to 1.0 rather than 0.0, so a missing scale keeps unit size
                 // instead of collapsing to zero.
-                xeOverlay.Element("position").SetAttributeValue("scale_x", ControlsHelper.GetXAttrValueOrDefault(xePositioning.Attribute("scaleV"), 1.0));
-                xeOverlay.Element("position").SetAttributeValue("scale_y", ControlsHelper.GetXAttrValueOrDefault(xePositioning.Attribute("scaleH"), 1.0));
+                xeOverlay.Element("position").SetAttributeValue("scale_x", ControlsHelper.GetXAttrValueOrDefault(xePositioning.Attribute("scaleH"), 1.0));
+                xeOverlay.Element("position").SetAttributeValue("scale_y", ControlsHelper.GetXAttrValueOrDefault(xePositioning.Attribute("scaleV"), 1.0));
                 xeOverlay.Element("position").SetAttributeValue("crop_left", ControlsHelper.GetXAttrValueOrDefault(xePositioning.Attribute("cropLeft"), 0.0));
                 xeOverlay.Element("position").SetAttributeValue("crop_top", ControlsHelper.GetXAttrValueOrDefault(xePositioning.Attribute("cropTop"), 0.0));
                 xeOverlay.Element("position").SetAttributeValue("crop_right", ControlsHelper.GetXAttrValueOrDefault(xePositioning.Attribute("cropRight"), 0.0));
