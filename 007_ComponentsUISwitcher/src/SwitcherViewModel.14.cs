@@ -42,8 +42,8 @@ namespace Components.UI.Switcher
             {
                 ListOfSwitcherRows.ForEach(switcherRow =>
                 {
-                    if ((switcherRow != null && switcherRow.RowNamedInput.Equals(shortcutRow))
-                        || switcherRow.RowInput.Equals(shortcutRow))
+                    if (switcherRow != null && (switcherRow.RowNamedInput.Equals(shortcutRow)
+                        || switcherRow.RowInput.Equals(shortcutRow)))
                     {
                         // The lookup depends only on sourceName, so every matching row yields the
                         // same column.
@@ -377,7 +377,7 @@ namespace Components.UI.Switcher
                         if (urss.SICT == SaveOriginatingFrom.SwitcherLoad && urss.URST == UndoRedoSaveState.UndoRedoSaveType.SaveA2)
                             UndoStack.Peek().First().Value.AddAnnotation(SaveOriginatingFrom.MainSourceA.ToString());
 
-                        else if (urss.SICT == SaveOriginatingFrom.MainPresetLoad && urss.URST == UndoRedoSaveState.UndoRedoSaveType.None)
+                        else if (urss.SICT == SaveOriginatingFrom.MainPresetLoad)
                             UndoStack.Peek().First().Value.AddAnnotation(SaveOriginatingFrom.MainPresetLoad.ToString());
                     }
                 }
