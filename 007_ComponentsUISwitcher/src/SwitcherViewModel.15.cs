@@ -451,6 +451,9 @@ namespace Components.UI.Switcher {
 
         Switcher.ListOfTheSwitcherViewModels.ForEach(switMod => {
             xeCurrentPresetState = switMod.BuildAndGetCurrentPresetState(SimulatedInputData.SaveSourceAsInputName.No, true);
+            if (xeCurrentPresetState == null) {
+                return;
+            }
             try {
                 // A preset without a siminp element throws NullReferenceException here, and the
                 // catch falls back to the pane's live simulated input.
