@@ -121,13 +121,14 @@ namespace Components.UI.Switcher
             SwitcherOutXmlMsg.BeginChanges();
 
             // The new B column was already on B, so the transition went through. The rows swap,
-            // old A moves to B, and the tbar resets to zero. This assumes oldA is non-null here.
+            // old A moves to B when there is one, and the tbar resets to zero.
             if (oldB != null && ControlsHelper.FastEquals(colNewB.Id, oldB.Id))
             {
                 TheSwitcherPaneData.OutSimInpData.BKGDTBarPositionDbl = 0.0;
                 TheSwitcherPaneData.OutSimInpData.BKGDTBarSpeedDbl = 0.0;
                 TheSwitcherPaneData.OutSimInpData.SourceASource = colNewB.SwitcherModuleId;
-                TheSwitcherPaneData.OutSimInpData.SourceBSource = oldA.SwitcherModuleId;
+                if (oldA != null)
+                    TheSwitcherPaneData.OutSimInpData.SourceBSource = oldA.SwitcherModuleId;
             }
             else if (oldA != null && ControlsHelper.FastEquals(colNewB.Id, oldA.Id))
             {
@@ -158,7 +159,7 @@ namespace Components.UI.Switcher
                 // Noao switchers send no auto messages. If the incoming A row does not show the
                 // column recorded before the auto, the auto is assumed lost and is redone as a
                 // take of that column.
-                if (ControlsHelper.FastNotEquals(incSourceA.Id, srcBeforeAuto.Id))
+                if (incSourceA == null || ControlsHelper.FastNotEquals(incSourceA.Id, srcBeforeAuto.Id))
                 {
                     SwitcherOutXmlMsg.BeginChanges();
 
