@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Runtime.CompilerServices;
@@ -33,10 +34,10 @@ namespace Components.UI.Switcher
                 // bar position, and the optional second and third fields are the LiveSet preview X
                 // and Y. For example, "0.5,0.2,0.8" gives position 0.5, X 0.2 and Y 0.8. The new
                 // value must carry a number in its first field for the conversion to succeed.
-                double tbar_new_position_pre_split = Convert.ToDouble(tbar_new_position.Value.Split(',')[0]);
+                double tbar_new_position_pre_split = Convert.ToDouble(tbar_new_position.Value.Split(',')[0], CultureInfo.InvariantCulture);
                 // A blank or whitespace-only previous value counts as 0, so the first move after
                 // an empty value is treated as leaving the top.
-                double tbar_old_position_pre_split = (ControlsHelper.IsNullEmptyEmptySpace(tbar_old_position.Value)) ? 0 : Convert.ToDouble(tbar_old_position.Value.Split(',')[0]);
+                double tbar_old_position_pre_split = (ControlsHelper.IsNullEmptyEmptySpace(tbar_old_position.Value)) ? 0 : Convert.ToDouble(tbar_old_position.Value.Split(',')[0], CultureInfo.InvariantCulture);
                 shortCuts.SetState(TheSwitcherPaneData.SwitcherName + "_background_value", tbar_new_position_pre_split, "Module.Switcher::Response");
                 Position_Value<TBarDirection> t1 = TheSwitcherPaneData.OutSimInpData.TBarDirections[TheSwitcherPaneData.eDSK_BGKD];
                 TBarDirection direction;
