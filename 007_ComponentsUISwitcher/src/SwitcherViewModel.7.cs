@@ -605,8 +605,8 @@ namespace Components.UI.Switcher
                         (tbarDirection == TBarDirection.GOING_DOWN || tbarDirection == TBarDirection.GOING_UP))
                     {
                         // While an auto is running, a zero or infinite duration resets the bar to
-                        // 0 and stops it. Otherwise the running rate is updated to 1/Speed, but
-                        // only if the bar is still moving.
+                        // 0 and stops it. Otherwise the running rate is updated to 1/Speed with
+                        // its current sign kept, but only if the bar is still moving.
                         if (double.IsInfinity(Speed) || Speed == 0)
                         {
                             TheSwitcherPaneData.OutSimInpData.BKGDTBarPositionDbl = 0;
@@ -614,7 +614,7 @@ namespace Components.UI.Switcher
                         }
                         else if (TheSwitcherPaneData.OutSimInpData.BKGDTBarSpeedDbl != 0)
                         {
-                            TheSwitcherPaneData.OutSimInpData.BKGDTBarSpeedDbl = 1.0 / Speed;
+                            TheSwitcherPaneData.OutSimInpData.BKGDTBarSpeedDbl = TheSwitcherPaneData.OutSimInpData.BKGDTBarSpeedDbl < 0 ? -1.0 / Speed : 1.0 / Speed;
                         }
                     }
                     else
