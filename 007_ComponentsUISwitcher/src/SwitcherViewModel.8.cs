@@ -127,13 +127,13 @@ namespace Components.UI.Switcher
             // change, and are otherwise finished silently.
             SwitcherOutXmlMsg.BeginChanges();
 
+            _positioningDataChanged = false;
             foreach (var SimInpData in SimInpDataObjs)
             {
                 // A change targets a DSK only when the row index is -1. With both indices set, the
                 // row setters are used.
                 bool isDSK = iDSKIndex != -1 && iRowIndex == -1;
                 int index = -1;
-                _positioningDataChanged = false;
                 #region Positioning - Position
                 if (!isAutoStarted && (ChangeType & PositioningChangeType.Position) == PositioningChangeType.Position)
                 {
@@ -148,7 +148,7 @@ namespace Components.UI.Switcher
                         index = iRowIndex;
                         PositionSetter = SimInpData.SetSourceABCDPositionByIndex;
                     }
-                    _positioningDataChanged = PositionSetter(index, positioning.Position.X, positioning.Position.Y);
+                    _positioningDataChanged |= PositionSetter(index, positioning.Position.X, positioning.Position.Y);
                 }
                 #endregion Positioning - Position
 
