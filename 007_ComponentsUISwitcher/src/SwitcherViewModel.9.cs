@@ -3,6 +3,7 @@ namespace Components.UI.Switcher {
 	using System;
 	using System.Collections.Concurrent;
 	using System.Collections.Generic;
+	using System.Globalization;
 	using System.Linq;
 	using System.Xml.Linq;
 	using System.Windows;
@@ -42,7 +43,7 @@ namespace Components.UI.Switcher {
 					// always zero. ZoomSpeed 1.5, PanX 0.25 and PanY -0.1 give
 					// "1.500,0.250,-0.100,0.000".
 					this.TheSwitcherPaneData.OutSimInpData.BKGDTBarSpeedStr =
-						string.Format("{0:0.000},{1:0.000},{2:0.000},0.000", e.ZoomSpeed, e.PanXSpeed, e.PanYSpeed);
+						string.Format(CultureInfo.InvariantCulture, "{0:0.000},{1:0.000},{2:0.000},0.000", e.ZoomSpeed, e.PanXSpeed, e.PanYSpeed);
 
 					// The second argument is the reciprocal of the zoom speed. For example,
 					// ZoomSpeed 0.5 gives 2.0 and 4.0 gives 0.25. With double arithmetic, a zoom
@@ -57,7 +58,7 @@ namespace Components.UI.Switcher {
 						// +0.9, and zero or below gives the negative value, so PanX 0.2 and PanY 0
 						// give "1.1,1.500,-0.900,0.000".
 						this.TheSwitcherPaneData.OutSimInpData.BKGDTBarBarrierStr =
-							string.Format("1.1,{0:0.000},{1:0.000},0.000", (e.PanXSpeed > 0.0 ? 1 : -1) * 1.5, (e.PanYSpeed > 0.0 ? 1 : -1) * 0.9);
+							string.Format(CultureInfo.InvariantCulture, "1.1,{0:0.000},{1:0.000},0.000", (e.PanXSpeed > 0.0 ? 1 : -1) * 1.5, (e.PanYSpeed > 0.0 ? 1 : -1) * 0.9);
 					}
 				}
 				SwitcherOutXmlMsg.FinishChanges();
