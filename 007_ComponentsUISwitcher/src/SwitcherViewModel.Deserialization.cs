@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -121,6 +122,11 @@ namespace Components.UI.Switcher
                         var PreviewSourceName_TempString = xeSimulatedInput.Attribute("preview_source").Value;
                         Column ColumnPreviewSource_TempColumn = _columnList.GetColumnByName(PreviewSourceName_TempString) ?? _columnList.GetColumnByInternalSwitcherModuleId(PreviewSourceName_TempString);
                         Column BlackInput_TempColumn = _columnList.GetColumnByName(Switcher.DefSourceBSource);
+                        if (ColumnPreviewSource_TempColumn != null &&
+                            ColumnPreviewSource_TempColumn.Type == ColumnType.RawDdr)
+                        {
+                            ColumnPreviewSource_TempColumn = _columnList.GetColumnByName(PreviewSourceName_TempString, ColumnType.DDR);
+                        }
                         if (ColumnPreviewSource_TempColumn == null && BlackInput_TempColumn != null)
                         {
                             if (Versioning.SaveSourceAsInputName)
@@ -651,15 +657,15 @@ namespace Components.UI.Switcher
                             // with four or more only ftb is read.
                             if ((countComas = _tempBarPosition.Value.ToCharArray().Count(ch => ch.Equals(','))) > 0) // New compound Values
                             {
-                                ftbPosition = Convert.ToDouble(_tempBarPosition.Value.Split(',')[0]);
+                                ftbPosition = Convert.ToDouble(_tempBarPosition.Value.Split(',')[0], CultureInfo.InvariantCulture);
 
                                 if (countComas == 1) // FTB + TBAR
-                                    tbarPosition = Convert.ToDouble(_tempBarPosition.Value.Split(',')[1]);
+                                    tbarPosition = Convert.ToDouble(_tempBarPosition.Value.Split(',')[1], CultureInfo.InvariantCulture);
                                 else if (countComas == 2 || countComas == 3)
                                 {
                                     // FTB + TBAR + AutoTBAR
-                                    tbarPosition = Convert.ToDouble(_tempBarPosition.Value.Split(',')[1]);
-                                    autoTbarPosition = Convert.ToDouble(_tempBarPosition.Value.Split(',')[2]);
+                                    tbarPosition = Convert.ToDouble(_tempBarPosition.Value.Split(',')[1], CultureInfo.InvariantCulture);
+                                    autoTbarPosition = Convert.ToDouble(_tempBarPosition.Value.Split(',')[2], CultureInfo.InvariantCulture);
                                 }
                             }
                             else // Original FTB Values going forward.
