@@ -30,6 +30,7 @@ namespace Components.UI.AudioMixer
     private List<InputPane> _InputPanes = new List<InputPane>();
     private List<OutputPane> _OutputPanes = new List<OutputPane>();
     private bool _IsLoaded = false;
+    private int _RefreshGeneration = 0;
 
     #endregion /Internal Privates
 
@@ -126,6 +127,7 @@ namespace Components.UI.AudioMixer
         _InputPanes.Clear();
         _OutputPanes.Clear();
         InternalInputCount = 0;
+        _RefreshGeneration++;
 
         for (int i = 0; i < InputsPanel.Items.Count; i++)
         {
@@ -141,10 +143,17 @@ namespace Components.UI.AudioMixer
             }
             else
             {
-              contentPresenter.Loaded += (sender, args) =>
+              var generation = _RefreshGeneration;
+              RoutedEventHandler onLoaded = null;
+              onLoaded = (sender, args) =>
               {
-                this.ProcessInputContentPresenter(index);
+                contentPresenter.Loaded -= onLoaded;
+                if (generation == _RefreshGeneration)
+                {
+                  this.ProcessInputContentPresenter(index);
+                }
               };
+              contentPresenter.Loaded += onLoaded;
             }
           }
         }
@@ -166,10 +175,17 @@ namespace Components.UI.AudioMixer
             }
             else
             {
-              contentPresenter.Loaded += (sender, args) =>
+              var generation = _RefreshGeneration;
+              RoutedEventHandler onLoaded = null;
+              onLoaded = (sender, args) =>
               {
-                this.ProcessOutputContentPresenter(index);
+                contentPresenter.Loaded -= onLoaded;
+                if (generation == _RefreshGeneration)
+                {
+                  this.ProcessOutputContentPresenter(index);
+                }
               };
+              contentPresenter.Loaded += onLoaded;
             }
           }
         }
@@ -225,8 +241,6 @@ namespace Components.UI.AudioMixer
 
     protected void OnSizeChanged(object sender, System.Windows.SizeChangedEventArgs e)
     {
-      RefreshPaneLists();
-
       // Setting Filter again makes the view re-run it with the new widths.
       CollectionViewSource.GetDefaultView(InputsPanel.Items).Filter = obj => FilterInputsForWidth(obj);
 
@@ -275,6 +289,9 @@ namespace Components.UI.AudioMixer
         dB_grid_Fader.Visibility = Visibility.Visible;
         dB_All_Markings.Visibility = Visibility.Visible;
       }
+
+      // Rebuilt after the checks above, which read the current pane lists.
+      RefreshPaneLists();
     }
 
     /// <summary>
