@@ -58,9 +58,8 @@ namespace Components.UI.RemoteStreaming.Controls
                 //try and restore this to a valid Recording rirectory
                 if (!Directory.Exists(textbox.Text))
                 {
-                    // Non-empty bad text falls back to the preset's current path, or to the
-                    // default when there is no preset. Empty text always goes to the default.
-                    textbox.Text = !string.IsNullOrEmpty(textbox.Text) ? dir : _default_path;
+                    // Any bad or empty text goes back to the default path.
+                    textbox.Text = _default_path;
                     DialogModel.OpenDialog(new MessageBox() { Message = "The selected file path is invalid; the default path has been restored." }, Application.Current.MainWindow);
                     return;
                 }
