@@ -722,8 +722,16 @@ namespace Components.UI.RemoteStreaming
                 {
                     try
                     {
-                        // Outputs are indexed before the loop below adds any, so this throws and
-                        // returns false if the channel's output does not exist yet.
+                        // The channel's output is created first if it does not exist yet.
+                        while (_switcherRecord.Outputs.Count <= controller.Index)
+                        {
+                            RecordOutput newOutput = _switcherRecord.AddDefaultItemToList("Outputs") as RecordOutput;
+                            if (newOutput != null)
+                            {
+                                newOutput.VideoOutputIndex = 0;
+                                newOutput.AudioOutputIndex = 0;
+                            }
+                        }
                         var data = _switcherRecord.Outputs[controller.Index];
                         // When the channel is already streaming, the codec settings are kept and
                         // only a muxer is added, because all muxers on an output share one encoder
@@ -914,14 +922,11 @@ namespace Components.UI.RemoteStreaming
                             {
                                 // delete the corresponding muxer in the GPUSwitcher output
                                 int j = 0;
-                                // Removes the first output muxer whose state is disabled or
-                                // running. That need not be the muxer disabled above, because the
-                                // search is by state and not by identity or filename. If none
+                                // Removes the output muxer that is the one disabled above. If none
                                 // match, j ends equal to Muxers.Count and nothing is removed.
                                 for (j = 0; j < data.Muxers.Count; ++j)
                                 {
-                                    if (data.Muxers[j].Status.State == e_codec_status.codec_disabled ||
-                                        data.Muxers[j].Status.State == e_codec_status.codec_running)
+                                    if (ReferenceEquals(data.Muxers[j], _StreamMuxers[itemIndex].Item1))
                                     {
                                         data.RemoveFromList(j, "Muxers");
                                         break;
@@ -999,13 +1004,11 @@ namespace Components.UI.RemoteStreaming
                                 {
                                     // delete the corresponding muxer in the GPUSwitcher output 
                                     int j = 0;
-                                    // The same state-based removal as for stream muxers. The first
-                                    // disabled or running entry goes, whichever preset it belongs
-                                    // to.
+                                    // The same removal as for stream muxers. Only the muxer
+                                    // disabled above is removed.
                                     for (j = 0; j < data.Muxers.Count; ++j)
                                     {
-                                        if (data.Muxers[j].Status.State == e_codec_status.codec_disabled ||
-                                            data.Muxers[j].Status.State == e_codec_status.codec_running)
+                                        if (ReferenceEquals(data.Muxers[j], _RecordMuxers[itemIndex].Item1))
                                         {
                                             data.RemoveFromList(j, "Muxers");
                                             break;
@@ -1124,11 +1127,11 @@ namespace Components.UI.RemoteStreaming
                 // if we're not restarting, see if there is anything going
                 // we don't want to show "streaming" if we're not
                 bool isStreaming = false;
-                // Only codec_starting counts as still going here. Muxers already in codec_running
-                // do not set isStreaming.
+                // Muxers in codec_starting or codec_running count as still going here.
                 foreach (var muxer in _StreamMuxers)
                 {
-                    if (muxer.Item1.Status.State == e_codec_status.codec_starting)
+                    if (muxer.Item1.Status.State == e_codec_status.codec_starting ||
+                        muxer.Item1.Status.State == e_codec_status.codec_running)
                     {
                         isStreaming = true;
                         break;
@@ -1136,7 +1139,8 @@ namespace Components.UI.RemoteStreaming
                 }
                 foreach (var muxer in _RecordMuxers)
                 {
-                    if (muxer.Item1.Status.State == e_codec_status.codec_starting)
+                    if (muxer.Item1.Status.State == e_codec_status.codec_starting ||
+                        muxer.Item1.Status.State == e_codec_status.codec_running)
                     {
                         isStreaming = true;
                         break;
