@@ -248,10 +248,13 @@ namespace Components.UI.RemoteStreaming.Plugins
             string streamstarturl = string.Empty, streamstopurl = string.Empty;
             string xmlPath = this.GetDownloadPath() + "\\" + m_defaultDownloadFilename;
 
-            // Any error while loading or parsing is swallowed. Fields not found stay empty, and
-            // the result still counts as success.
+            // An error while downloading, loading or parsing is reported as a failure. Fields not
+            // found stay empty.
             try
             {
+                if (e.Error != null)
+                    throw e.Error;
+
                 XElement xmlConfigFile = XElement.Load(xmlPath);
 
                 bool bParsed = false;
@@ -320,8 +323,10 @@ namespace Components.UI.RemoteStreaming.Plugins
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                bSucceeded = false;
+                Message = ex.Message;
             }
             finally
             {
