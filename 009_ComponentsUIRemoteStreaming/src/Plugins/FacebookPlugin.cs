@@ -533,7 +533,7 @@ namespace Components.UI.RemoteStreaming.Plugins
                                     // Keeps the previous selection when a channel of the same
                                     // name, ignoring case, is still listed; otherwise the profile
                                     // is selected.
-                                    connectionPreset.SelectedChannel = connectionPreset.PluginChannelCollection.Where(item => string.Compare(item.Name, currentSelectedChannel.Name, true) == 0).FirstOrDefault() ?? connectionPreset.PluginChannelCollection.FirstOrDefault();
+                                    connectionPreset.SelectedChannel = connectionPreset.PluginChannelCollection.Where(item => currentSelectedChannel != null && string.Compare(item.Name, currentSelectedChannel.Name, true) == 0).FirstOrDefault() ?? connectionPreset.PluginChannelCollection.FirstOrDefault();
                                 }
 
                                 // Cleared so that later refreshes skip the channel reload.
@@ -654,7 +654,10 @@ namespace Components.UI.RemoteStreaming.Plugins
                                     if (GetAccessToken(ref token, ref refreshTokenError))
                                     {
                                         Error = string.Empty;
-                                        preset.SelectedChannel.AccessToken = token;
+                                        // A page carries its own token, so it is looked up again
+                                        // from the new user token by the channel id.
+                                        var refreshedChannel = GetAccountList(token, ReadTopAccountInfo(token), ref refreshTokenError).FirstOrDefault(c => c.ID == preset.SelectedChannel.ID);
+                                        preset.SelectedChannel.AccessToken = refreshedChannel?.AccessToken ?? token;
                                         StreamingConfiguration.ApplyStreamConnectionChanges(preset);
                                         PostValues = string.Format("access_token={0}&privacy={{\"value\":{1}}}", preset.SelectedChannel.AccessToken, (preset.SelectableItem as FacebookSelectableItem)?.Value ?? "");
                                         if (!string.IsNullOrEmpty(preset.Title))
