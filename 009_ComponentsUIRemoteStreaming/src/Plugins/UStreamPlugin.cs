@@ -200,7 +200,7 @@ namespace Components.UI.RemoteStreaming.Plugins
                                                 // over broadcast_url: the first becomes primary, the
                                                 // second backup, e.g. "U" with key "K" gives
                                                 // "U?StreamingKey=K".
-                                                if (urls.Count() > 0)
+                                                if (urls != null && urls.Count() > 0)
                                                 {
                                                     sPrimaryURI = string.Format("{0}?StreamingKey={1}", urls[0].ToString(), sStreamingKey);
 
