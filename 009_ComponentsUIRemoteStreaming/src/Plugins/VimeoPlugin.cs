@@ -234,7 +234,9 @@ namespace Components.UI.RemoteStreaming.Plugins
                                                 Browser.BrowserProc.CloseMainWindow();
                                             }
 
-                                            code = coll.AllKeys.ToDictionary(k => k, k => coll[k])["code"];
+                                            code = string.Equals((coll["state"] ?? string.Empty).Split('?')[0], state, StringComparison.Ordinal)
+                                                ? coll.AllKeys.ToDictionary(k => k, k => coll[k])["code"]
+                                                : string.Empty;
 
                                             if (!string.IsNullOrEmpty(code) && code.Contains("?"))
                                             {
@@ -476,6 +478,7 @@ namespace Components.UI.RemoteStreaming.Plugins
                         errorMessage = "This account does not support live streaming.";
                     }
 
+                    preset.IsAuthenticated = true;
                     System.Threading.Thread thread = new System.Threading.Thread(() =>
                     {
                         List<PluginChannel> selectableChannels = GetVideoList(preset);
