@@ -111,6 +111,7 @@ namespace Components.UI.RemoteStreaming
 				Error = LocalizedString.GetStringResource("NothingToStreamPleaseCheckYourSelectedStreamSettings");
 				return false;
 			}
+			List<string> createdRecordFiles = new List<string>();
 			foreach (StreamConnectionPreset streamConnectionPreset in selectedItems2)
 			{
 				string text = streamConnectionPreset.GenerateBroadcastUrl();
@@ -126,14 +127,18 @@ namespace Components.UI.RemoteStreaming
 				{
 					text = text.Replace("file://", "");
 				}
-				// With several record targets, each file is created and then deleted below. This
+				// With several record targets, each file that does not exist yet is created and then deleted below. This
 				// checks that every resolved path can be written before anything starts, and
 				// leaves no empty files behind. Failures are ignored on purpose.
 				if (selectedItems2.Count > 1)
 				{
 					try
 					{
-						File.Create(text).Close();
+						if (!File.Exists(text))
+						{
+							File.Create(text).Close();
+							createdRecordFiles.Add(text);
+						}
 					}
 					catch
 					{
@@ -148,7 +153,7 @@ namespace Components.UI.RemoteStreaming
 				{
 					try
 					{
-						if (!string.IsNullOrEmpty(item.ResolvedRecordPath) && File.Exists(item.ResolvedRecordPath))
+						if (!string.IsNullOrEmpty(item.ResolvedRecordPath) && createdRecordFiles.Contains(item.ResolvedRecordPath) && File.Exists(item.ResolvedRecordPath))
 						{
 							File.Delete(item.ResolvedRecordPath);
 						}
