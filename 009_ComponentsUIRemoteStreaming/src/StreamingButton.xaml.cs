@@ -538,7 +538,7 @@ namespace Components.UI.RemoteStreaming
                 }
 
                 string TempFolder = Path.GetTempFileName();
-                var destPath = Path.Combine(TempFolder, FileName);
+                var destPath = Path.Combine(TempFolder, Path.GetFileName(FileName));
 
                 try
                 {
@@ -561,6 +561,20 @@ namespace Components.UI.RemoteStreaming
 
             _pluginDownloadClient.Dispose();
             _pluginDownloadClient = null;
+
+            if (e.Error != null && !e.Cancelled)
+            {
+                try
+                {
+                    File.Delete(pluginSetupPath);
+                }
+                catch
+                {
+
+                }
+                ShowPluginDownloadError();
+                return;
+            }
 
             if (File.Exists(pluginSetupPath))
             {
