@@ -80,7 +80,7 @@ namespace Components.UI.RemoteStreaming.ViewModels
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Value.GetHashCode();
         }
 
         /// <summary>
