@@ -75,7 +75,7 @@ namespace Components.UI.RemoteStreaming.ViewModels
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return SampleRate.GetHashCode();
         }
 
         public bool Equals(AudioSampleRate rateFormat)
