@@ -595,7 +595,7 @@ namespace Components.UI.RemoteStreaming.ViewModels
                 {
                     var prompt = new BrowserPrompt();
                     SystemSounds.Beep.Play();
-                    result = DialogModel.OpenDialog(prompt, Application.Current.MainWindow).DialogResult.Value;
+                    result = DialogModel.OpenDialog(prompt, Application.Current.MainWindow).DialogResult == true;
                 }
                 Plugin.DeleteAuthentication(this,result);
             }
