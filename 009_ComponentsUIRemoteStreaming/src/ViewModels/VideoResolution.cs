@@ -68,12 +68,12 @@ namespace Components.UI.RemoteStreaming.ViewModels
         }
         
         /// <summary>
-        /// The hash comes from the base object, not from Width and Height, so two equal resolutions
-        /// can give different hash codes.
+        /// The hash comes from Width and Height, so two equal resolutions
+        /// give the same hash code.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return unchecked((Width * 397) ^ Height);
 
         }
 
