@@ -456,7 +456,7 @@ namespace Components.UI.CG {
         private void Width_DragDelta(object sender, DragDeltaEventArgs e) {
             // The width follows each drag step. Left drags give a negative change and make the
             // line narrower.
-            this.Width += e.HorizontalChange;
+            this.Width = Math.Max(0, (double.IsNaN(this.Width) ? this.ActualWidth : this.Width) + e.HorizontalChange);
         }
 
         private void Width_DragCompleted(object sender, DragCompletedEventArgs e) {
