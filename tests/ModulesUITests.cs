@@ -364,5 +364,21 @@ namespace FrontEnd.Tests
             hub.TriggerShortcut("t6media_loop_mode_toggle", null, false);
             Assert.Equal(new[] { "auxout_select=20", "ddr1_loop_mode_toggle=True", "ddr2_loop_mode_toggle=True" }, got);
         }
+
+        // A strip's DSK row reads its rows' states under their names without the strip.
+        [Fact]
+        public void StripDskRowShowsTheSourceItsRowsShareOrNoneWhenTheyDiffer()
+        {
+            var hub = Hub.GetShortcuts();
+            new DskRowDelegate("strip8_tb1_dskrow");
+            hub.SetState("tb1_dsk1_select", "input3");
+            hub.SetState("tb1_dsk2_select", "input3");
+            hub.TriggerShortcut("strip8_tb1_dskrow_delegate", "strip8_tb1_dsk1|strip8_tb1_dsk2", false);
+            Assert.Equal("input3", hub.GetState("strip8_tb1_dskrow_select"));
+            hub.SetState("tb1_dsk2_select", "input4");
+            hub.TriggerShortcut("strip8_tb1_dskrow_delegate", "strip8_tb1_dsk1|strip8_tb1_dsk2", false);
+            Assert.Equal("", hub.GetState("strip8_tb1_dskrow_select"));
+        }
+
     }
 }

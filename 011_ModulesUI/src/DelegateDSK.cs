@@ -164,7 +164,7 @@ namespace Modules.UI
                             {
                                 val = ms_shortcuts.GetState(cuttedGeminiUpdate ?? local_val);
                             }
-                            else if (!val.Equals(ms_shortcuts.GetState(local_val)))
+                            else if (!val.Equals(ms_shortcuts.GetState(cuttedGeminiUpdate ?? local_val)))
                             {
                                 check_and = false;
                                 break;
