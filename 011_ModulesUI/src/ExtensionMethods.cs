@@ -126,7 +126,10 @@ namespace Modules.UI
 
         public GeminiSurface CloneMe()
         {
-            return (GeminiSurface)MemberwiseClone();
+            var clone = (GeminiSurface)MemberwiseClone();
+            clone._stripeBitmap1st = new Components.UI.Controls.Pair<string, StringBuilder>(_stripeBitmap1st.First, new StringBuilder(_stripeBitmap1st.Second.ToString()));
+            clone._stripeBitmap2nd = new Components.UI.Controls.Pair<string, StringBuilder>(_stripeBitmap2nd.First, new StringBuilder(_stripeBitmap2nd.Second.ToString()));
+            return clone;
         }
 
         /// <summary>
