@@ -280,6 +280,17 @@ namespace Modules.UI
 			{
 				if (disposing)
 				{
+					m_IsExiting = true;
+					_ThrottleTimer.Elapsed -= ProcessTimer;
+					_ThrottleTimer.Stop();
+					_ThrottleTimer.Dispose();
+					SessionHandler.GetSessionHandler().SaveForExit -= OnTCHDExit;
+					_MeDelegate.SelectionChanged -= _MeDelegate_SelectionChanged;
+					SelectionChanged -= OnSelectionChanged;
+					_ThrottleResetEvent.Set();
+					_ShutdownEvent.Set();
+					if (m_updateThread != null && m_updateThread != Thread.CurrentThread)
+						m_updateThread.Join();
 					_ThrottleResetEvent.Dispose();
 					_DeltaResetEvent.Dispose();
 					_ShutdownEvent.Dispose();
@@ -421,13 +432,13 @@ namespace Modules.UI
                         sb.Append(prefix).Append("_set_ptz_value");
                         double val = 0;
                         double valToBeConverted = Convert.ToDouble(e.Value);
-                        // 127 and 128 both count as centre, 255 becomes 128, and other values are
+                        // 127 and 128 both count as centre, 255 becomes 1, and other values are
                         // scaled by (v - 128) / 128. For example, 0 becomes -1 and 64 becomes
                         // -0.5.
                         if (valToBeConverted >= 127 && valToBeConverted <= 128)
                             val = 0;
                         else if (valToBeConverted == 255)
-                            val = 128;
+                            val = 1;
                         else
                             val = (valToBeConverted - 128) / 128;
                         ShortcutEventArgs evtArgs = new ShortcutEventArgs();
