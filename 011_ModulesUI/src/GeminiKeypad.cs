@@ -235,6 +235,7 @@ namespace Modules.UI
 			else
 			{
 				// Each digit before the third restarts the timeout window.
+				_KeypadTimeoutTimer.Stop();
 				_KeypadTimeoutTimer.Start();
 			}
 		}
@@ -286,6 +287,7 @@ namespace Modules.UI
 				if (recordState is Int32 && (Int32)recordState > 0)
 					digits += (Int32)Math.Pow(2, RecordIndex); // 2^9
 			}
+			Shortcuts.GetShortcuts().SetState(_Name + "_digit", digits);
 		}
 	}
 }
