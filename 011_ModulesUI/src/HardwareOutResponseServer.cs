@@ -68,7 +68,7 @@ namespace Modules.UI
                     // priority, not on the communications thread.
                     m_par.Dispatcher.BeginInvoke(DispatcherPriority.Background, (Action)(() =>
                     {
-                        RefreshRequested(this, EventArgs.Empty);
+                        RefreshRequested?.Invoke(this, EventArgs.Empty);
                     }));
 				}
 
