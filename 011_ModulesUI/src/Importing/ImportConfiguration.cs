@@ -813,8 +813,10 @@ namespace Modules.UI.Importing
 						if (indexOfMove < cIdx)
 							_ImportItemCollection.Move(cIdx, indexOfMove + 1);
 						else if (indexOfMove != cIdx)
-							_ImportItemCollection.Move(cIdx, indexOfMove);
+							_ImportItemCollection.Move(cIdx, indexOfMove--);
 					}
+					else
+						indexOfMove--;
 				});
 			}
 
@@ -831,11 +833,11 @@ namespace Modules.UI.Importing
 				{
 					int cIdx = _ImportItemCollection.IndexOf(cItem);
 
-					// Items below the target move to just after it and items above move to its
-					// slot. The loop stops as soon as a moved item sits on the target index
-					// itself.
+					// Items below the target move to just after the last item placed after it and
+					// items above move to its slot. The loop stops as soon as a moved item sits on
+					// the target index itself.
 					if (indexOfMove < cIdx)
-						_ImportItemCollection.Move(cIdx, indexOfMove + 1);
+						_ImportItemCollection.Move(cIdx, ++indexOfMove);
 					else if (indexOfMove != cIdx)
 						_ImportItemCollection.Move(cIdx, indexOfMove);
 					else
@@ -1227,6 +1229,7 @@ namespace Modules.UI.Importing
 
 			// Selection is cleared first. Removal from the bound collection is marshalled to the
 			// dispatcher captured in the static constructor, and the list is then saved.
+			lock (ImportSyncContext)
 			items.ForEach(item => { 
 				_SelectedItems.Remove(item);
 				item.IsSelected = false;
@@ -1505,13 +1508,16 @@ namespace Modules.UI.Importing
 
 										item.IsProcessing = false;
 
-										if (item.State != Services.Interfaces.Entities.ImportProcessingState.Corrupted)
+										if (item.State != Services.Interfaces.Entities.ImportProcessingState.Corrupted && item.State != Services.Interfaces.Entities.ImportProcessingState.Cancelled)
 											item.State = Services.Interfaces.Entities.ImportProcessingState.Complete;
 									}
 								}
 								catch
 								{
+									item.IsProcessing = false;
 
+									if (item.State == Services.Interfaces.Entities.ImportProcessingState.Processing)
+										item.State = Services.Interfaces.Entities.ImportProcessingState.Corrupted;
 								}
 
 								// Bin shortcuts fire only for items that actually reached
