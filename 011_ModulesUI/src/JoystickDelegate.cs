@@ -357,10 +357,18 @@ namespace Modules.UI
         {
             if( !_Disposed )
             {
-                // Only the wait handles are released here. The timer and the update thread are not
-                // stopped.
+                // The timer and the update thread are stopped before the wait handles are released.
                 if( disposing )
                 {
+                    SessionHandler.GetSessionHandler().SaveForExit -= OnTCHDExit;
+                    _ThrottleTimer.Elapsed -= ProcessTimer;
+                    _ThrottleTimer.Stop();
+                    _ThrottleTimer.Dispose();
+                    m_IsExiting = true;
+                    _ThrottleResetEvent.Set();
+                    _DeltaResetEvent.Set();
+                    if (m_updateThread != null && m_updateThread != Thread.CurrentThread)
+                        m_updateThread.Join();
                     _ThrottleResetEvent.Dispose();
                     _DeltaResetEvent.Dispose();
                 }
@@ -1033,12 +1041,11 @@ namespace Modules.UI
                             double norm_val = 0.0;
                             double e_value = Convert.ToDouble(e.Value);
                             // PTZ values for BFR and DDR are normalised about 128. Values 127..128
-                            // become 0, and for example 64 gives -0.5. 255 is sent as 128 rather
-                            // than about 1.0.
+                            // become 0, and for example 64 gives -0.5. 255 is sent as 1.0.
                             if (e_value >= 127 && e_value <= 128)
                                 norm_val = 0.0;
                             else if (e_value == 255)
-                                norm_val = 128;
+                                norm_val = 1.0;
                             else
                                 norm_val = (e_value - 128) / 128;
 
