@@ -209,6 +209,15 @@ namespace Modules.UI
             {
                 if (disposing)
                 {
+                    Components.UI.Config.SessionHandler.GetSessionHandler().SaveForExit -= new EventHandler(OnTCHDExit);
+                    _ThrottleTimer.Stop();
+                    _ThrottleTimer.Elapsed -= ProcessTimer;
+                    _ThrottleTimer.Dispose();
+                    m_IsExiting = true;
+                    _ShutdownEvent.Set();
+                    _ThrottleResetEvent.Set();
+                    if (m_updateThread != null && Thread.CurrentThread != m_updateThread)
+                        m_updateThread.Join();
                     _ThrottleResetEvent.Dispose();
                     _DeltaResetEvent.Dispose();
                     _ShutdownEvent.Dispose();
