@@ -380,5 +380,21 @@ namespace FrontEnd.Tests
             Assert.Equal("", hub.GetState("strip8_tb1_dskrow_select"));
         }
 
+        [Fact]
+        public void LoggedLaunchRunsAToolFromItsFolderThatWritesMuchOutput()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), tool = Path.Combine(dir, "chatty_tool");
+            Directory.CreateDirectory(dir);
+            Directory.CreateDirectory(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Logs"));
+            File.WriteAllText(tool, "#!/bin/sh\nhead -c 300000 /dev/zero | tr '\\0' x\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + tool).WaitForExit();
+            System.Activator.CreateInstance(typeof(LegacySourceNameFilter).Assembly.GetType("Modules.UI.LaunchExeAgent"), true);
+
+            var args = new Components.UI.Shortcuts.ShortcutEventArgs();
+            args.SetValue("file_path", tool);
+            var run = System.Threading.Tasks.Task.Run(() => Hub.GetShortcuts().TriggerShortcut("launch_and_log_exe", args));
+            Assert.True(run.Wait(20000));
+            Assert.Equal(0, Hub.GetShortcuts().GetState("launch_and_log_exe"));
+        }
     }
 }

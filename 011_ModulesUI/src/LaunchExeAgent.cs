@@ -91,13 +91,13 @@ namespace Modules.UI
             logWriter.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH':'mm':'ss"));
             Process proc = new Process();
             proc.StartInfo.WorkingDirectory = exeFileInfo.DirectoryName;
-            proc.StartInfo.FileName = exeFileInfo.Name;
+            proc.StartInfo.FileName = exeFileInfo.FullName;
             proc.StartInfo.Arguments = Environment.ExpandEnvironmentVariables(commandLine);
             proc.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
             proc.StartInfo.CreateNoWindow = true;
             proc.StartInfo.ErrorDialog = false;
-            // Redirection requires UseShellExecute to be false; only stderr is read, so stdout is
-            // redirected but never drained.
+            // Redirection requires UseShellExecute to be false; only stderr is logged, while stdout
+            // is read and discarded.
             proc.StartInfo.UseShellExecute = false;
             proc.StartInfo.RedirectStandardOutput = true;
             proc.StartInfo.RedirectStandardError = true;
@@ -106,6 +106,7 @@ namespace Modules.UI
             proc.Start();
             // Async reading must start after Start, or the call throws.
             proc.BeginErrorReadLine();
+            proc.BeginOutputReadLine();
             // Blocks the calling thread until the program exits, so the shortcut handler does not
             // return while it runs.
             proc.WaitForExit();
