@@ -192,7 +192,7 @@ namespace Modules.UI
         {
             var columns = ColumnList.GetColumnList();
 
-            string tag = string.Empty;
+            string tag = name;
             var ddr = FindName(name) as DDR.DDR;
 
             if (ddr != null)
