@@ -27,7 +27,7 @@ namespace Modules.UI.OutputConfig
             else if (oi.StreamingIndex.HasValue)
                 resourceKey = "StreamingTemplate";
 
-            System.Windows.DataTemplate ret = ele.TryFindResource(resourceKey) as System.Windows.DataTemplate;
+            System.Windows.DataTemplate ret = resourceKey == null ? null : ele.TryFindResource(resourceKey) as System.Windows.DataTemplate;
             // Falls back to the plain output template when no index matches or the resource is not
             // found.
             if (ret == null)
