@@ -1028,8 +1028,8 @@ namespace Modules.UI
             }
             // Position k in FollowSourceIndecies means "follow output k". A match returns the k-th
             // row that has an output index, unless referToFollowing is false.
-            var followSources = row.FollowSourceIndecies.Select(i => row.SourcesList[i]).ToList();
-            if (followSources.Contains(row.VideoSource))
+            var followSources = row.FollowSourceIndecies.Select(i => i > 0 ? row.SourcesList[i] : null).ToList();
+            if (row.VideoSource != null && followSources.Contains(row.VideoSource))
             {
                 followOutput = followSources.IndexOf(row.VideoSource);
                 if (referToFollowing)
