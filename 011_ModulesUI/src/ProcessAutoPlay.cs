@@ -346,7 +346,7 @@ namespace Modules.UI
                     }
                 }
 
-                if (ddrTransitionIndex != -1 && m_SwitcherViewModels.Count() != 0)
+                if (ddrTransitionIndex != -1 && m_SwitcherViewModels.Count() != 0 && allStates != null)
                 {
                     // A HashSet so that a panel reached through several matching states gets only
                     // one transition.
@@ -529,6 +529,10 @@ namespace Modules.UI
             // each time. Removing a handler that is not attached has no effect on the event.
             Enumerable.Range(0, _AutoCompleteCount).ForEach(justdo => DeSubscribeToAutoComplete(switModel));
             Enumerable.Range(0, _TakeCompleteCount).ForEach(justdo => DeSubscribeToTakeComplete(switModel));
+            foreach (var deferred in _deferAuto)
+                deferred.Clear();
+            foreach (var deferred in _deferTake)
+                deferred.Clear();
         }
         private void AutoFinished(object sender, SimulatedInputDataChangedEventArgs e)
         {
