@@ -359,10 +359,9 @@ namespace Modules.UI
             {
                 foreach (var surface in _lookupDictionary.Keys.Select(k => k.Surface).Distinct())
                 {
-                    // Only surfaces whose name starts with "cs450" take this branch. The flag
-                    // names do not match what they test.
-                    bool iscs850 = surface.StartsWith("cs450");
-                    bool iscs450 = false;
+                    // Only surfaces whose name starts with "cs850" or "cs450" take this branch.
+                    bool iscs850 = surface.StartsWith("cs850");
+                    bool iscs450 = surface.StartsWith("cs450");
                     bool istcs = surface.StartsWith("tcs");
 
                     if (iscs850 || iscs450)
