@@ -448,9 +448,9 @@ namespace Modules.UI
                                 var val = keyValuePair.Value;
                                 if (val.Count() != 0)
                                 {
-                                    // keyIndex must be below the list count, because ElementAt
-                                    // throws otherwise.
-                                    string state = val.ElementAt(keyIndex);
+                                    // A keyIndex at or past the list count gives null, which is
+                                    // skipped below.
+                                    string state = val.ElementAtOrDefault(keyIndex);
                                     {
                                         if ( !string.IsNullOrEmpty(state))
                                         {
