@@ -246,10 +246,10 @@ namespace Modules.UI
             }
             _connectedSurfaces.Remove(surfaceName);
 
-            if (gemini26.SurfaceName.Equals(surfaceName)) { gemini26.Connected = false; }
-            else if (gemini23.SurfaceName.Equals(surfaceName)) { gemini23.Connected = false; }
-            else if (gemini.SurfaceName.Equals(surfaceName)) { gemini.Connected = false; }
-            else if (geminijr.SurfaceName.Equals(surfaceName)) { geminijr.Connected = false; }
+            if (gemini26.SurfaceName.Equals(oldSurface)) { gemini26.Connected = false; }
+            else if (gemini23.SurfaceName.Equals(oldSurface)) { gemini23.Connected = false; }
+            else if (gemini.SurfaceName.Equals(oldSurface)) { gemini.Connected = false; }
+            else if (geminijr.SurfaceName.Equals(oldSurface)) { geminijr.Connected = false; }
 
             _connectedSurfacesByName.Remove(oldSurface);
             // The switcher is told "no gemini" only when the gemini entry is gone from the
