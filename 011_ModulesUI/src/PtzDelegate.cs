@@ -601,7 +601,7 @@ namespace Modules.UI
                         if (value >= 127 && value <= 128)
                             axis_value = 0;
                         else if (value == 255)
-                            axis_value = 128;
+                            axis_value = 1;
                         else
                             axis_value = (value - 128) / 128;
 
