@@ -46,7 +46,8 @@ namespace FrontEnd.Tests
             hub.TriggerShortcut("t9_rowtoggle_ac_select_color_group", 2, false);
             hub.SetState("t9_a_select_color_group", 2);
             hub.TriggerShortcut("t9_rowtoggle_ac_select_color_group", 2, false);
-            Assert.Equal(new[] { "a:2", "c:2", "a:-1", "c:-1" }, got);
+            // Only the row that already had the group clears it; the C row still gets it.
+            Assert.Equal(new[] { "a:2", "c:2", "a:-1", "c:2" }, got);
         }
 
         [Fact]

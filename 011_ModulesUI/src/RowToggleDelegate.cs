@@ -208,19 +208,18 @@ namespace Modules.UI
 						newName = newName.ReplaceFirst(prefix + "_", "");
 					}
 
+					var args = e.Clone();
+
 					if (newName.Contains("color_group"))
 					{
 						object currentState = Shortcuts.GetShortcuts().GetState(newName);
 						// Choosing the color group that is already active sends -1 instead.
-						// Because e itself is changed, every later option in this loop also gets
-						// -1.
+						// Only this option's args are changed; later options keep the chosen value.
 						if (currentState is Int32 && e.Value is Int32 && ((Int32)currentState == (Int32)e.Value))
 						{
-							e.Value = -1;
+							args.Value = -1;
 						}
 					}
-
-					var args = e.Clone();
 					args.ShortcutName = newName;
 					args.CreatedByDelegate = true;
 					e.Delegated = true;
