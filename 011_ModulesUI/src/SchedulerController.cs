@@ -426,6 +426,10 @@ namespace Modules.UI
                     Column col = sender as Column;
                     int index = col.ColumnIndex;
 
+                    var hw_item = HardwareItems.FirstOrDefault(item => item.Name == col.Id);
+                    if (hw_item != null)
+                        hw_item.Alias = col.CustomLongName;
+
                     xml.Add(new XElement("hardware",
                                         new XAttribute("index", index.ToString()),
                                         new XAttribute("name", col.CustomLongName)));
