@@ -847,7 +847,9 @@ namespace Modules.UI
 
 					// Composition bins and E-MEM act on one target only: the selected prefix that
 					// sorts first in ordinal order.
-					var first_option = group_list.First();
+					var first_option = group_list.FirstOrDefault();
+					if (first_option == null)
+						return;
 
 
 					var delegateShortcut = e.ShortcutName.ReplaceFirst(m_delegatePrefix, first_option);
@@ -870,7 +872,7 @@ namespace Modules.UI
 				}
 				else if (e.ShortcutName.EndsWith("_ac_switch_color_group") && e.Value != null)
 				{
-					var rowFlags = (int?)ms_shortcuts.GetState("virtualinputs_select_rowtoggle_acbd_delegate_flags");
+					var rowFlags = (int?)ms_shortcuts.GetState(Prefix + "_select_rowtoggle_acbd_delegate_flags");
 					if (rowFlags.HasValue)
 					{
 						foreach (var option in SelectedOptions)
@@ -897,7 +899,7 @@ namespace Modules.UI
 				}
 				else if (e.ShortcutName.EndsWith("_bd_switch_color_group") && e.Value != null)
 				{
-					var rowFlags = (int?)ms_shortcuts.GetState("virtualinputs_select_rowtoggle_acbd_delegate_flags");
+					var rowFlags = (int?)ms_shortcuts.GetState(Prefix + "_select_rowtoggle_acbd_delegate_flags");
 					if (rowFlags.HasValue)
 					{
 						foreach (var option in SelectedOptions)
