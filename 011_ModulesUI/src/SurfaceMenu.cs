@@ -532,7 +532,7 @@ namespace Modules.UI
 							_DisplayOffset = value;
 						}
 						// Scrolling past the end wraps to the first page.
-						if (_DisplayOffset >= Options.Count())
+						if (_DisplayOffset >= Options.Count() || _DisplayOffset < 0)
 							_DisplayOffset = 0;
 					}
 				}
