@@ -332,6 +332,20 @@ namespace FrontEnd.Tests
             Assert.False(service.ClearWatchFolder(dir));
         }
 
+        // A surface bank delegate's flags name two of its suffixes ("_transition_delegate_flags" and
+        // "_transition_delegate"); the bank gets them once.
+        [Fact]
+        public void Swit45TransitionFlagsReachTheSelectedBankOnce()
+        {
+            var hub = Hub.GetShortcuts();
+            new Swit45Delegate("t1swit", "t1swit_delegate");
+            int flags = 0;
+            hub.AttachToShortcut("v7_delegate_flags", (s, e) => flags++);
+            hub.TriggerShortcut("t1swit_delegate", "v7", false);
+            hub.TriggerShortcut("t1swit_transition_delegate_flags", 4L, false);
+            Assert.Equal(1, flags);
+        }
+
         [Fact]
         public void Lc11SecondJoystickMovesTheSecondKeyer()
         {

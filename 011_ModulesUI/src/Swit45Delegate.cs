@@ -306,6 +306,9 @@ namespace Modules.UI
                             ms_shortcuts.TriggerShortcut(shortcutName, args);
                         }
                     }
+                    // Only the first matching suffix is forwarded, so "_transition_delegate_flags"
+                    // is not forwarded again through "_transition_delegate".
+                    break;
                 }
                 else if(e.ShortcutName.Contains("_overlay_take") || e.ShortcutName.Contains("_overlay_auto")) { //Overlay Take / Auto Suffices Special Actions required for each Switcher
                     foreach (DelegateOption x in SelectedOptions) {
