@@ -599,7 +599,7 @@ namespace Modules.UI
                             {
                                 // Depends on DelegateManager having been set when the shortcuts
                                 // config was found.
-                                ProductSurfaceDelegate productSurfaceDel = m_par.DelegateManager.ProductSurfaceDelegate;
+                                ProductSurfaceDelegate productSurfaceDel = m_par.DelegateManager != null ? m_par.DelegateManager.ProductSurfaceDelegate : null;
                                 if (productSurfaceDel != null)
                                     productSurfaceDel.InitLookupDictionary(filename);
                                 break;
