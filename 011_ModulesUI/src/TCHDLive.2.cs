@@ -153,7 +153,7 @@ namespace Modules.UI
         }
         protected void ShowTCSPopup(object arg)
         {
-	        if (TheSelectorBarPopup != null && TheSelectorBarPopup.IsOpen)
+	        if (TheSelectorBarPopup != null && TheSelectorBarPopup.IsOpen && !"true".Equals(arg))
 	        {
 		        Task.Delay(333).ContinueWith(_ => NetUtilities.InvokeIfNecessary(() => TheSelectorBarPopup.IsOpen = false));
 	        }
@@ -162,7 +162,7 @@ namespace Modules.UI
             {
                 TheSelectorBarPopup = new PopupNonTopmost();
             }            
-            else if(TheSelectorBarPopup.IsOpen)
+            else if(TheSelectorBarPopup.IsOpen && !"true".Equals(arg))
             {
                 Task.Delay(333).ContinueWith(_ => NetUtilities.InvokeIfNecessary(() => TheSelectorBarPopup.IsOpen = false));
             }
