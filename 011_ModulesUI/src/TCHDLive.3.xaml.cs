@@ -345,8 +345,8 @@ namespace Modules.UI
 												foreach (var prevRECT in m_PreviewRECTS)
 												{
 													// Input handlers skip previews with no video source.
-													// The output handler below reads VideoSource without
-													// that check.
+													// The output handler below applies the same
+													// check.
 													if (prevRECT.VideoSource != null)
 													{
 														bool silenced = prevRECT.VideoSource.AudioType == FrameWork.Data.Switcher.display_settings.Types.video_source_type.Types.audio_source_enum.aux1 ||
@@ -374,6 +374,8 @@ namespace Modules.UI
 					{
 						foreach (var prevRECT in m_PreviewRECTS)
 						{
+							if (prevRECT.VideoSource == null) continue;
+
 							// For output-type previews, the audio row is mapped to a logical
 							// output id. That id may name an output stream or, failing that, an
 							// input stream, so both are checked against the changed index.
