@@ -365,10 +365,9 @@ namespace Modules.UI
                     e.Handled = true;
                 }
 
-                // This assignment replaces the e.Handled values set above. Escape, Tab and
-                // system-menu handling therefore count as handled only when a macro key combo also
-                // matches.
-                e.Handled = Macros.InputHandler.ProcessKeyCombo(e) > 0;
+                // A matched macro key combo marks the key handled. Escape, Tab and system-menu
+                // handling set above stay handled either way.
+                e.Handled = Macros.InputHandler.ProcessKeyCombo(e) > 0 || e.Handled;
             }
         }
 
@@ -476,9 +475,9 @@ namespace Modules.UI
                 e.Handled = true;
             }
 
-            // This assignment replaces the e.Handled values set above, so only a matched macro
-            // combo decides whether the key is handled.
-            e.Handled = Macros.InputHandler.ProcessKeyCombo(e) > 0;
+            // A matched macro combo marks the key handled, and the e.Handled values set above
+            // are kept.
+            e.Handled = Macros.InputHandler.ProcessKeyCombo(e) > 0 || e.Handled;
         }
 
         private void OnTriCasterKeyUp(object sender, KeyEventArgs e)
