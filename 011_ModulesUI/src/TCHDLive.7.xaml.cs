@@ -495,10 +495,9 @@ namespace Modules.UI
 			for (int i = 1;i < 13;i++)
 			{
 				string siteKey = String.Format("WebKey {0:00}", i);
-				if (!datalinkValues.Contains(siteKey))
+				if (!datalinkValues.Contains(siteKey) && !datalinkDefaults.ContainsKey(siteKey))
 				{
-					// Add throws if the session defaults already contain this WebKey while the
-					// data link does not.
+					// A WebKey already supplied by the session defaults keeps its saved value.
 					datalinkDefaults.Add(siteKey, "");
 				}
 			}
