@@ -23,7 +23,7 @@ namespace Modules.UI
             _itemHandler = new ObservableCollection<String>();
             // Uses the delegate options in upper case when there are any; otherwise it uses the
             // mixer inputs followed by three fixed entries.
-            if (TcsAudioDelegate.TCSptions.Count > 0)
+            if (TcsAudioDelegate.TCSptions != null && TcsAudioDelegate.TCSptions.Count > 0)
             {
                 foreach (string m_MaMe in TcsAudioDelegate.TCSptions)
                 {
