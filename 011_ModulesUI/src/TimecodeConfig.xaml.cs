@@ -96,9 +96,9 @@ namespace Modules.UI
       }
       FireEvent(ec);
       b = false;
-      // The four auto record and stream flags are loaded only when this setting is not "true";
+      // The four auto record and stream flags are loaded only when this setting is "true";
       // otherwise they stay false from the reset above.
-      if (!FrameWork.Versions.CLR.Access.Setting("/features/auto_record_and_stream").Equals("true")) {
+      if (FrameWork.Versions.CLR.Access.Setting("/features/auto_record_and_stream").Equals("true")) {
         bool.TryParse(sess.GetAttribute("rec_start_enabled", SESSION), out m_recStart);
         AutoRecordStart.IsChecked = m_recStart;
         bool.TryParse(sess.GetAttribute("rec_end_enabled", SESSION), out m_recEnd);
@@ -122,7 +122,7 @@ namespace Modules.UI
       sess.SetAttribute("subtract_enabled", Subtract12Checkbox.IsChecked.Value.ToString(), SESSION, false);
       // Same condition as in LoadTimecode, so the auto flags are saved under exactly the
       // conditions they are loaded.
-      if (!FrameWork.Versions.CLR.Access.Setting("/features/auto_record_and_stream").Equals("true")) {
+      if (FrameWork.Versions.CLR.Access.Setting("/features/auto_record_and_stream").Equals("true")) {
         sess.SetAttribute("rec_start_enabled", AutoRecordStart.IsChecked.Value.ToString(), SESSION, false);
         sess.SetAttribute("rec_end_enabled", AutoRecordEnd.IsChecked.Value.ToString(), SESSION, false);
         sess.SetAttribute("strm_start_enabled", AutoStreamStart.IsChecked.Value.ToString(), SESSION, false);
