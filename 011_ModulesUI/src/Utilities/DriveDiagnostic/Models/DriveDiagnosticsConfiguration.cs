@@ -107,6 +107,8 @@ namespace Modules.UI.Utilities.DriveDiagnostic.Models
 
             Task.Factory.StartNew(() =>
             {
+                try
+                {
                 // Pass 0 benchmarks 1080p60 and fills FHDStreams; pass 1 benchmarks 2160p60 and
                 // fills UHDStreams.
                 for (int i = 0; i < 2; i++)
@@ -154,6 +156,7 @@ namespace Modules.UI.Utilities.DriveDiagnostic.Models
 
                         // Standard output is read to the end first; it holds the XML result.
                         string xml = RunningProcess.StandardOutput.ReadToEnd();
+                        RunningProcess.WaitForExit();
                         if (RunningProcess.ExitCode != 0)
                             break;
 
@@ -185,6 +188,12 @@ namespace Modules.UI.Utilities.DriveDiagnostic.Models
 
                         RunningProcess = null;
                     }
+                }
+                }
+                catch (Exception ex)
+                {
+                    Trace.TraceError(ex.ToString());
+                    RunningProcess = null;
                 }
 
                 // Completion is marshalled back to the UI thread at Background priority, so
@@ -245,7 +254,7 @@ namespace Modules.UI.Utilities.DriveDiagnostic.Models
                 var fhd_streams = results.FHDStreams;
 
                 DiagnosticProperties.FHD60Results.RecordingTimeInfoText = string.Format("{0} hours and {1} minutes available to record", totalhours, totalminutes);
-                DiagnosticProperties.FHD60Results.RecordingTimeRatio = percentage_free * (float)(minutes_uhd.TotalSeconds / minutes_up.TotalSeconds * 0.5);
+                DiagnosticProperties.FHD60Results.RecordingTimeRatio = percentage_free * (float)(minutes_fhd.TotalSeconds / minutes_up.TotalSeconds * 0.5);
                 // Percentage of the configured recordings the drive sustains: 6 streams of 8 gives
                 // 75. Zero or negative counts give 0.
                 DiagnosticProperties.FHD60Results.StreamNumberRatio = fhd_streams <= 0 ? 0 : (float)fhd_streams / number_streams * 100;
