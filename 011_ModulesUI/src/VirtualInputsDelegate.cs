@@ -1019,9 +1019,8 @@ namespace Modules.UI
             else if (e.ShortcutName.EndsWith("_ac_switch_color_group") && e.Value != null)
             {
 
-                // Flag 1 sends the command to the A row and flag 2 to the C row. Because the first
-                // test also matches 3, the else branch only ever runs for flag 2, so flag 3
-                // reaches the A row alone.
+                // Flag 1 sends the command to the A row and flag 2 to the C row. Flag 3 reaches
+                // both rows.
                 int? flags = (int?)ms_shortcuts.GetState(_virtualinputs_select_rowtoggle_acbd_delegate_flags);
 
                 if (flags.HasValue)
@@ -1042,7 +1041,7 @@ namespace Modules.UI
                             ms_shortcuts.TriggerShortcut(shortcut, newEvent, ShortcutProcessing.NonInteractiveFIFO, e.IsLogged);
 
                         }
-                        else if (flags == 2 || flags == 3)
+                        if (flags == 2 || flags == 3)
                         {
                             shortcut = e.ShortcutName.ReplaceFirst(m_delegatePrefix, selectedOption.Prefix).Replace("ac", "c");
                             ShortcutEventArgs newEvent = e.Clone();
@@ -1070,7 +1069,7 @@ namespace Modules.UI
                         if (flags == 1 || flags == 3)
                         {
                             // Flag 1 targets the B row and flag 2 the D row. As on the A/C side,
-                            // flag 3 falls into the first branch only.
+                            // flag 3 reaches both rows.
                             shortcut = e.ShortcutName.ReplaceFirst(m_delegatePrefix, selectedOption.Prefix).Replace("bd", "b");
                             ShortcutEventArgs newEvent = e.Clone();
                             newEvent.ShortcutName = shortcut;
@@ -1079,7 +1078,7 @@ namespace Modules.UI
                             ms_shortcuts.TriggerShortcut(shortcut, newEvent, ShortcutProcessing.NonInteractiveFIFO, e.IsLogged);
 
                         }
-                        else if (flags == 2 || flags == 3)
+                        if (flags == 2 || flags == 3)
                         {
                             shortcut = e.ShortcutName.ReplaceFirst(m_delegatePrefix, selectedOption.Prefix).Replace("bd", "d");
                             ShortcutEventArgs newEvent = e.Clone();
@@ -1093,9 +1092,11 @@ namespace Modules.UI
             }
             else if (e.ShortcutName.EndsWith(_MixFXBinIndex) && e.Value != null)
             {
-                // This branch reads First() on the sorted selection without checking that it is
-                // non-empty, so it needs at least one selected channel.
+                // This branch reads First() on the sorted selection, so it needs at least one
+                // selected channel and does nothing without one.
                 List<string> selectedOptions = SelectedOptions.Select(delOpt => delOpt.Prefix).ToList();
+                if (selectedOptions.Count == 0)
+                    return;
                 selectedOptions.Sort();
                 string delegateOption = selectedOptions.First();
 
@@ -1141,6 +1142,7 @@ namespace Modules.UI
                             else
                                 shortcut = source + "_select_index";
                         }
+                        newEvent.ShortcutName = shortcut;
                         ms_shortcuts.TriggerShortcut(shortcut, newEvent, ShortcutProcessing.NonInteractiveFIFO, e.IsLogged);
                     }
                 }
@@ -1330,18 +1332,18 @@ namespace Modules.UI
                         }
 
                     }
-                    else if (stateFlag is long && rowtoggle_acStateFlag is int)
+                    else if (stateFlag is long && rowtoggle_acStateFlag is long)
                     {
                         int maMeSourceCount;
                         //Get from dictionary source count 
                         //check if {1,2} || {1 or 2 or 3}
                         if (m_DictSourceCountPerMaMe.TryGetValue(selectedOption.Prefix, out maMeSourceCount))
                         {
-                            if (m_DictSourceCountRowToggleABCD[maMeSourceCount].First.Contains((int)rowtoggle_acStateFlag))
+                            if (m_DictSourceCountRowToggleABCD[maMeSourceCount].First.Contains((long)rowtoggle_acStateFlag))
                             {
                                 // Later channels narrow the merged A/C value with a bitwise AND.
                                 // For example, flags 3 and 1 merge to 1.
-                                rowToggleACConflicts &= (int)rowtoggle_acStateFlag;
+                                rowToggleACConflicts &= (long)rowtoggle_acStateFlag;
                             }
                             else
                             {
@@ -1615,8 +1617,8 @@ namespace Modules.UI
         #region Follow Preview 
         private void HandleFollowPreviewChanged(object sender, ShortcutEventArgs e)
         {
-            // Only bool values change follow-preview. A null value throws at GetType().
-            if (e.Value.GetType() != typeof(bool))
+            // Only bool values change follow-preview. A null value is ignored.
+            if (e.Value == null || e.Value.GetType() != typeof(bool))
                 return;
 
             if (Prefix != "virtualinputs")
