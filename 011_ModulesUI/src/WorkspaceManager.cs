@@ -777,7 +777,10 @@ namespace Modules.UI
 			{
 				try
 				{
-					foreach (string item in (XamlReader.Load(new FileStream(uri.LocalPath, FileMode.Open)) as ResourceDictionary).Keys)
+					ResourceDictionary userDict;
+					using (var userStream = new FileStream(uri.LocalPath, FileMode.Open))
+						userDict = XamlReader.Load(userStream) as ResourceDictionary;
+					foreach (string item in userDict.Keys)
 					{
 						string wst = GetWorkspaceType(uri.LocalPath, item);
 						// A user template that declares a workspace type is listed only for
@@ -961,7 +964,7 @@ namespace Modules.UI
 		private void OnAppDesktopMenuItemChecked(object sender, RoutedEventArgs e)
 		{
 			MenuItem menuItem = sender as MenuItem;
-			if (menuItem == null || m_AppDesktopResourceDictionary == null)
+			if (menuItem == null || m_AppDesktopResourceDictionary == null || menuItem.Tag == null)
 				return;
 
 			if (m_IsSpoofingShortcuts)
@@ -1062,7 +1065,7 @@ namespace Modules.UI
 
 			// A stored index past the current slot count, for example 5 when only 3 slots exist,
 			// falls back to the first slot instead of indexing out of range.
-			if (slotIndex >= InterfaceSlots.Count)
+			if (slotIndex >= m_slots.Count)
 				slotIndex = 0;
 			// Checking the menu item raises OnSlotChecked, which selects the slot and loads its
 			// template; the app desktop item is checked after it so that it replaces the slot
