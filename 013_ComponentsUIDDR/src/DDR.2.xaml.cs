@@ -187,7 +187,7 @@ namespace Components.UI.DDR
 																																								   {
 																																									   "::"
 						                                                                                                                        }, StringSplitOptions.
-                                                                                                                                              RemoveEmptyEntries)[0])))
+                                                                                                                                              RemoveEmptyEntries).DefaultIfEmpty("-1").First())))
 					.Select(o => o.Clip)
 					.ToArray();
 				return indexes;
