@@ -683,10 +683,10 @@ namespace Components.UI.DDR
 			if ( e.Value != null )
 			{
 				if ( e.Value.GetType() == typeof( double ) || e.Value.GetType() == typeof( int ) )
-					newTime = (double)e.Value;
+					newTime = Convert.ToDouble( e.Value );
 
 				if ( e.Value.GetType() == typeof( string ) )
-					newTime = FixedConvert.ToDouble( (double)e.Value );
+					newTime = Convert.ToDouble( (string)e.Value, System.Globalization.CultureInfo.InvariantCulture );
 			}
 
 			if ( newTime.HasValue )
