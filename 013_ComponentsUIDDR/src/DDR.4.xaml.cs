@@ -406,6 +406,7 @@ namespace Components.UI.DDR
         private void ScrubBarFinishedScrubbing(object sender, EventArgs e) {
             scrubButtonMouseDown = false;
             _movingScrubbar = false;
+            _moveScrubEnded = DateTime.Now;
         }
         private void ScrubBar_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e) {
             if (Model != null) {
@@ -445,6 +446,7 @@ namespace Components.UI.DDR
 
         private void ScrubBar_MouseLeftButtonUp(object sender, MouseButtonEventArgs e) {
             _movingScrubbar = false;
+            _moveScrubEnded = DateTime.Now;
 
             if (Model != null) {
                 // Playback resumes on release only if it was playing before the scrub began.
