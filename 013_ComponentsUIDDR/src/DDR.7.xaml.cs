@@ -123,7 +123,7 @@ namespace Components.UI.DDR
                                 {
                                     clips.Add(this.Model.CurrentPreset.Clips[index]);
                                 }
-                                else if (index == -1)
+                                else if (index == -1 && this.Model.CurrentPreset.SelectedClip != null)
                                 {
                                     clips.Add(this.Model.CurrentPreset.SelectedClip);
                                 }
