@@ -307,7 +307,9 @@ namespace Components.UI.DDR
 				// list, then the selected clip if neither yields a clip.
 				if ( e.HasValue( "clip_tag" ) )
 				{
-					clips.Add( kp.Model.CurrentPreset.Clips.FirstOrDefault( x => x.Tag == e.GetValue( "clip_tag" ).ToString() ) );
+					ClipModel taggedClip = kp.Model.CurrentPreset.Clips.FirstOrDefault( x => x.Tag == e.GetValue( "clip_tag" ).ToString() );
+					if ( taggedClip != null )
+						clips.Add( taggedClip );
 				}
 				else if ( e.HasValue( "clip_index" ) )
 				{
