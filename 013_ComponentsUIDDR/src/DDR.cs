@@ -849,7 +849,7 @@ namespace Components.UI.DDR
 			UpdateTimeElipseUI(timeIn);
 			
 			ScrubBar.Value = timeIn;
-			int index = this.Model.PlayingPreset.Clips.IndexOf(this.Model.PlayingPreset.PlayingClip);
+			int index = Model != null && this.Model.PlayingPreset != null ? this.Model.PlayingPreset.Clips.IndexOf(this.Model.PlayingPreset.PlayingClip) : -1;
 			
 			ScrollToIndex(index);
 			NotifyPropertyChanged("Thumbnail");
