@@ -179,9 +179,12 @@ namespace Components.UI.DDR
                         WidePresetDockMouseHitWidth = 140;
         private int _presetDockHitWidth = 200;
         private BlockingCollection<string[]> _addFilesQueue = new BlockingCollection<string[]>();
+        private static int _liveInstanceCount = 0;
 
         public DDR()
         {
+            Interlocked.Increment(ref _liveInstanceCount);
+
             // Mandatory for Databinding
             DataContext = null;
 
@@ -375,14 +378,16 @@ namespace Components.UI.DDR
         }
 
         /// <summary>
-        /// The finalizer may run on the finalizer thread; CompleteAdding marks the shared static
-        /// queue as finished, which ends adding for every DDR, not only this one.
+        /// The finalizer may run on the finalizer thread; the shared static timer and queue are
+        /// only released when the last DDR instance is finalized.
         /// </summary>
         ~DDR()
         {
-            if (DisplayGeminiTimeCodeTimer != null)
+            bool lastInstance = Interlocked.Decrement(ref _liveInstanceCount) == 0;
+            if (lastInstance && DisplayGeminiTimeCodeTimer != null)
             {
                 DisplayGeminiTimeCodeTimer.Dispose();
+                DisplayGeminiTimeCodeTimer = null;
             }
             if (_lcdTimer != null)
             {
@@ -390,7 +395,7 @@ namespace Components.UI.DDR
                     _lcdTimer.Stop();
                 _lcdTimer = null;
             }
-            if (_lcdDisplayBlkColl != null)
+            if (lastInstance && _lcdDisplayBlkColl != null)
             {
                 _lcdDisplayBlkColl.CompleteAdding();
             }
