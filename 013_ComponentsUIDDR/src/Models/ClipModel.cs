@@ -762,6 +762,8 @@ namespace Components.UI.DDR.Models
 
                 if (string.IsNullOrEmpty(Tag))
                     args.SetValue("clip_index", Preset.Clips.IndexOf(this));
+                else
+                    args.SetValue("clip_tag", Tag);
 
                 args.SetValue("comment", value ?? string.Empty);
 
