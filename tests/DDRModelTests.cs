@@ -114,6 +114,15 @@ public class DDRModelTests
         Assert.Equal(2.0, preset.CurrentTime);
         Assert.Equal(10.0, preset.ProjectDuration);
         Assert.False(clip.IsPaused);
+
+        // A status without the file's time code moves the playlist time and keeps the clip's (the bare clip is
+        // given the ids list its initializer makes).
+        typeof(ClipModel).GetProperty("UsedIds", flags).SetValue(clip, new int[2]);
+        step.GetField("xml").SetValue(call, XElement.Parse("<heads_up_display file_id=\"" + clip.Id +
+            "\" project_time=\"30000000\" project_len=\"100000000\" speed_num=\"100\" />"));
+        step.GetMethod("<ReallyProcessXml>b__0", flags).Invoke(call, null);
+        Assert.Equal(3.0, preset.ProjectTime);
+        Assert.Equal(2.0, preset.CurrentTime);
     }
 
     // A folder with a 10 s QuickTime movie (its movie header only), a still and a sound, which no reader reads.

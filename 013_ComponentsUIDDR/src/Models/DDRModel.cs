@@ -3043,6 +3043,9 @@ namespace Components.UI.DDR.Models
                 return;
 
             preset = PlayingPreset;
+
+            if (preset == null)
+                return;
             
             if (string.IsNullOrEmpty(property) || property == "AutoPlayEnabled")
             {
@@ -3559,11 +3562,14 @@ namespace Components.UI.DDR.Models
                                                                ? 0
                                                                : FixedConvert.ToDouble(xml.Attribute("project_time").Value) / 10000000;
 
-                        currentTime =
-                            FixedConvert.ToDouble(xml.Attribute("file_tc").Value) / 10000000 -
+                        currentTime = xml.Attribute("file_tc") == null
+                            ? _model.PlayingPreset.CurrentTime
+                            : FixedConvert.ToDouble(xml.Attribute("file_tc").Value) / 10000000 -
                             ((newClip != null) ? newClip.StartTime : 0);
 
-                        _model.PlayingPreset.CurrentEmbeddedTime = FixedConvert.ToDouble(xml.Attribute("file_tc").Value) / 10000000;
+                        _model.PlayingPreset.CurrentEmbeddedTime = xml.Attribute("file_tc") == null
+                            ? _model.PlayingPreset.CurrentEmbeddedTime
+                            : FixedConvert.ToDouble(xml.Attribute("file_tc").Value) / 10000000;
 
                         // A clip change drops a pending end event for the clip whose end macro was
                         // set to be skipped.
@@ -3745,14 +3751,14 @@ namespace Components.UI.DDR.Models
                     DdrName = _model.ShortcutsPrefix,
                     ClipSecondsElapsed = clip == null ? 0 : Math.Round(currentTime - clip.ClipIn, 6),
                     ClipSecondsRemaining = clip == null ? 0 : Math.Round(clip.SafeClipOut - currentTime, 6),
-                    ClipEmbeddedTimecode = _model.PlayingPreset.CurrentEmbeddedTime,
+                    ClipEmbeddedTimecode = _model.PlayingPreset == null ? 0 : _model.PlayingPreset.CurrentEmbeddedTime,
                     ClipIn = clip == null ? 0 : Math.Round(clip.ClipIn, 6),
                     ClipOut = clip == null ? 0 : Math.Round(clip.SafeClipOut, 6),
                     FileDurationInSeconds = clip == null ? 0 : Math.Round(clip.Duration, 6),
                     ClipFrameRate = (clip == null ? SwitcherProperties.Framerate : clip.Framerate),
-                    PlaylistSecondsElapsed =
+                    PlaylistSecondsElapsed = _model.PlayingPreset == null ? 0 :
                         Math.Round(_model.PlayingPreset.ProjectTime, 6),
-                    PlaylistSecondsRemaining =
+                    PlaylistSecondsRemaining = _model.PlayingPreset == null ? 0 :
                         Math.Round(_model.PlayingPreset.ProjectDuration - _model.PlayingPreset.ProjectTime, 6),
                     DdrIndex = _model.DDRIndex,
                     ClipIndex = _model.PlayingClip == null ? -1 : _model.PlayingPreset.Clips.IndexOf(_model.PlayingClip),
