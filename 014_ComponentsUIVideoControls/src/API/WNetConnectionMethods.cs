@@ -125,7 +125,7 @@ namespace Components.UI.VideoControls.API
 
     #region DLL Imports
 
-    [DllImport("mpr.dll")]
+    [DllImport("mpr.dll", EntryPoint = "WNetUseConnection")]
     public static extern int WNetAddConnection3(
         IntPtr hWndOwner,
         NETRESOURCE lpNetResource,
@@ -183,8 +183,8 @@ namespace Components.UI.VideoControls.API
 
     /// <summary>
     /// Returns null on success, otherwise a message text. With promptUser, Windows asks for
-    /// credentials. Without it, stored credentials are used, and the mapping is saved in the user
-    /// profile so it comes back at the next logon.
+    /// credentials. Without it, the given username and password are used, and the mapping is saved
+    /// in the user profile so it comes back at the next logon.
     /// </summary>
     public static string ConnectToRemote(string remoteUNC, string mappedDrive, string username, string password, bool promptUser)
     {
@@ -197,7 +197,7 @@ namespace Components.UI.VideoControls.API
       if (promptUser)
         ret = WNetAddConnection3(IntPtr.Zero, nr, "", "", CONNECT_INTERACTIVE | CONNECT_PROMPT, null, null, null);
       else
-        ret = WNetAddConnection3(IntPtr.Zero, nr, null, null, CONNECT_CMD_SAVECRED | CONNECT_UPDATE_PROFILE, null, null, null);
+        ret = WNetAddConnection3(IntPtr.Zero, nr, password, username, CONNECT_CMD_SAVECRED | CONNECT_UPDATE_PROFILE, null, null, null);
 
       if (ret == 0) return null;
       return getErrorForNumber(ret);
