@@ -170,13 +170,15 @@ namespace Components.UI.VideoControls
             }
             // Begin(this) looks up the target names in this control's name scope, which is where
             // the transforms were registered.
-            opacityStoryboard.Begin(this);
-            pathStoryboard.Begin(this);
+            opacityStoryboard.Begin(this, true);
+            pathStoryboard.Begin(this, true);
         }
         public void StopBackgroundAnimations()
         {
-            pathStoryboard.Stop();
-            opacityStoryboard.Stop();
+            if (pathStoryboard == null || opacityStoryboard == null)
+                return;
+            pathStoryboard.Stop(this);
+            opacityStoryboard.Stop(this);
         }
 
         /// <summary>
