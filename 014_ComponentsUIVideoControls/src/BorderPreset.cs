@@ -46,10 +46,10 @@ namespace Components.UI.VideoControls
                 if (_filename == value) return;
                 // Any poll still running for the previous file is stopped first, so it cannot set
                 // IsLoading or HasError on the new one.
-                if (_isLoadingTimer != null)
+                var oldTimer = Interlocked.Exchange(ref _isLoadingTimer, null);
+                if (oldTimer != null)
                 {
-                    _isLoadingTimer.Dispose();
-                    _isLoadingTimer = null;
+                    oldTimer.Dispose();
                 }
                 IsLoading = false;
                 HasError = false;
@@ -193,10 +193,10 @@ namespace Components.UI.VideoControls
 
         public void CheckStream()
         {
-            if (_isLoadingTimer != null)
+            var oldTimer = Interlocked.Exchange(ref _isLoadingTimer, null);
+            if (oldTimer != null)
             {
-                _isLoadingTimer.Dispose();
-                _isLoadingTimer = null;
+                oldTimer.Dispose();
             }
             IsLoading = false;
             HasError = false;
@@ -213,16 +213,19 @@ namespace Components.UI.VideoControls
                 int loadTry = 0;
                 // One-shot timer re-armed on each miss, so ticks never overlap. It gives up after
                 // about sixteen seconds: a first tick at one second plus fifteen retries.
-                _isLoadingTimer = new Timer((wez) =>
+                Timer timer = null;
+                _isLoadingTimer = timer = new Timer((wez) =>
                 {
+                    if (_isLoadingTimer != timer) return;
                     if(FindStream(value))
                     {
-                        _isLoadingTimer.Dispose();
-                        _isLoadingTimer = null;
+                        if (Interlocked.CompareExchange(ref _isLoadingTimer, null, timer) != timer) return;
+                        timer.Dispose();
                         // The callback runs on a thread-pool thread, so the bound flags are set
                         // through the dispatcher.
                         NetUtilities.InvokeIfNecessary(() =>
                         {
+                            if (_isLoadingTimer != null || _filename != value) return;
                             IsLoading = false;
                         });
                     }
@@ -230,17 +233,19 @@ namespace Components.UI.VideoControls
                     {
                         if(++loadTry > 15)
                         {
-                            _isLoadingTimer.Dispose();
-                            _isLoadingTimer = null;
+                            if (Interlocked.CompareExchange(ref _isLoadingTimer, null, timer) != timer) return;
+                            timer.Dispose();
                             NetUtilities.InvokeIfNecessary(() =>
                             {
+                                if (_isLoadingTimer != null || _filename != value) return;
                                 IsLoading = false;
                                 HasError = true;
                             });
                         }
                         else
                         {
-                            _isLoadingTimer.Change(1000, Timeout.Infinite);
+                            try { timer.Change(1000, Timeout.Infinite); }
+                            catch (ObjectDisposedException) { }
                         }
                     }
                 }, null, 1000, Timeout.Infinite);
