@@ -147,7 +147,8 @@ namespace Components.UI.VideoControls
 
                         // ext still comes from the assigned path, not from a converted path, so
                         // title detection looks at the original extension. For an extension other
-                        // than these two, IsAnimated and HasLayers keep their earlier values.
+                        // than these two, IsAnimated and HasLayers go back to false. A .cgxml title
+                        // starts without layers too; loading its layer presets sets HasLayers again.
                         if (!string.IsNullOrEmpty(ext))
                         {
                             if (string.Compare(ext, ".cgxml", true) == 0)
@@ -156,6 +157,7 @@ namespace Components.UI.VideoControls
                                 // just above.
                                 IsTitle = true;
                                 IsAnimated = false;
+                                HasLayers = false;
                             }
                             else if (string.Compare(ext, ".livegfx", true) == 0)
                             {
@@ -166,6 +168,8 @@ namespace Components.UI.VideoControls
                             else
                             {
                                 IsTitle = false;
+                                IsAnimated = false;
+                                HasLayers = false;
                             }
                         }
 
