@@ -106,7 +106,7 @@ namespace Components.UI.VideoControls
                             // Searches subfolders recursively and matches extensions with the
                             // leading dot, ignoring case. Files found under two configured folders
                             // show up twice.
-                            files = new List<string>(Directory.EnumerateFiles(folder, "*", SearchOption.AllDirectories)
+                            files = new List<string>(EnumerateReadableFiles(folder)
                                 .Where(s => supportedExtensions.Contains(Path.GetExtension(s), System.StringComparer.CurrentCultureIgnoreCase)));
 
                             if (mediaFiles.ContainsKey(item))
@@ -124,6 +124,20 @@ namespace Components.UI.VideoControls
             }
 
             return mediaFiles;
+        }
+
+        private static List<string> EnumerateReadableFiles(string folder)
+        {
+            List<string> result = new List<string>(Directory.GetFiles(folder));
+            foreach (var sub in Directory.GetDirectories(folder))
+            {
+                try
+                {
+                    result.AddRange(EnumerateReadableFiles(sub));
+                }
+                catch (UnauthorizedAccessException) { }
+            }
+            return result;
         }
 
         private static Dictionary<DirectoryProperties.ShortcutType, List<string>> GetMediaList()
