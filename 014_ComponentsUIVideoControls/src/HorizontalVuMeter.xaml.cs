@@ -187,8 +187,8 @@ namespace Components.UI.VideoControls
             if (m_VUCover == null)
                 return;
             int other = Math.Abs(ind - 1);
-            // At silence the cover fills the whole bar, whichever channel is updated.
-            if (val <= -59.8)
+            // When both channels are at silence the cover fills the whole bar, whichever channel is updated.
+            if (val <= -59.8 && m_LastValues[other] <= -59.8)
             {
                 m_VUCover.SetVu(0, 1.0);
             }
