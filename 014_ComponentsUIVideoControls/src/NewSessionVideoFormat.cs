@@ -531,6 +531,8 @@ namespace Components.UI.VideoControls
                 actionToPerform = v => SelectedFormatPreset = _720p;
             if (SelectedFormatPreset == _720p30)
                 actionToPerform = v => SelectedFormatPreset = _720p30;
+            if (SelectedFormatPreset == _720p24)
+                actionToPerform = v => SelectedFormatPreset = _720p24;
             if (SelectedFormatPreset == _Sd43)
                 actionToPerform = v => SelectedFormatPreset = _Sd43;
             if (SelectedFormatPreset == _Sd)
@@ -553,6 +555,7 @@ namespace Components.UI.VideoControls
             _1080i = _Formats.Where(f => f.XRes == 1920 && f.YRes == 1080 && f.Interlaced && f.FramerateNumerator == 30000 && f.IsPal == isPal).FirstOrDefault();
             _720p = _Formats.Where(f => f.XRes == 1280 && f.YRes == 720 && !f.Interlaced && !f.IsPsF && f.FramerateNumerator == 60000 && f.IsPal == isPal).FirstOrDefault();
             _720p30 = _Formats.Where(f => f.XRes == 1280 && f.YRes == 720 && !f.Interlaced && !f.IsPsF && f.FramerateNumerator == 30000 && f.IsPal == isPal).FirstOrDefault();
+            _720p24 = _Formats.Where(f => f.XRes == 1280 && f.YRes == 720 && !f.Interlaced && !f.IsPsF && f.FramerateNumerator == 24000 && f.IsPal == isPal).FirstOrDefault();
             // SD height is 576 for PAL and 480 for NTSC. Progressive SD uses numerator 60000, and
             // interlaced SD uses 30000.
             _Sd43 = _Formats.Where(f =>
