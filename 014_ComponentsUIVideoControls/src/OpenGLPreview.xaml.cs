@@ -564,7 +564,7 @@ namespace Components.UI.VideoControls
                 return;
             }
 
-            if (VideoType == VideoSourceRoutedOutput)
+            if (VideoType == VideoSourceRoutedOutput || VideoType == VideoSourceHwOutput)
             {
                 // Without crosspoints the routed source cannot be resolved, so the renderer is
                 // given type 0, row 0.
