@@ -252,6 +252,10 @@ namespace Components.UI.VideoControls.PresetDock
         /// </summary>
         public int KeepPopupOpenMS { get; set; }
 
+        // Number of gear clicks whose StaysOpen restore has not yet run, and the value to restore.
+        private int pendingPopupRestores;
+        private bool savedStaysOpen;
+
         /// <summary>
         /// Called when gear button is clicked, regardless of the HasSnapshot property in the memory preset.
         /// </summary>
@@ -268,7 +272,8 @@ namespace Components.UI.VideoControls.PresetDock
                 // The prior StaysOpen value is captured so it can be restored afterwards; forcing
                 // it true keeps the enclosing popup from closing while the gear request is
                 // handled.
-                staysOpen = popup.StaysOpen;
+                staysOpen = pendingPopupRestores++ == 0 ? popup.StaysOpen : savedStaysOpen;
+                savedStaysOpen = staysOpen;
                 popup.StaysOpen = true;
             }
 
@@ -288,7 +293,7 @@ namespace Components.UI.VideoControls.PresetDock
                     System.Threading.Thread.Sleep(KeepPopupOpenMS);
                     // Popup is a dispatcher-bound object, so the restore is marshalled back to the
                     // UI thread rather than set from the pool thread.
-                    NetUtilities.InvokeIfNecessary(() => popup.StaysOpen = staysOpen);
+                    NetUtilities.InvokeIfNecessary(() => { if (--pendingPopupRestores == 0) popup.StaysOpen = savedStaysOpen; });
                 });
             }
         }
@@ -423,10 +428,11 @@ namespace Components.UI.VideoControls.PresetDock
                 // Keyboard.Focus is called as well as Focus so that typing goes straight into the
                 // box.
                 Keyboard.Focus(clickAwayTextBox);
-                // A new LostFocus handler is attached on every rename, and none is ever removed,
-                // so a box renamed three times carries three handlers that each call
-                // SpoofRenameShortcut for the captured preset.
-                clickAwayTextBox.LostFocus += (lostFocusSender, lostFocusArgs) => { Model.SpoofRenameShortcut(memPreset); };
+                // A LostFocus handler is attached on every rename and removes itself when it runs,
+                // so SpoofRenameShortcut is called once for the captured preset.
+                RoutedEventHandler onLostFocus = null;
+                onLostFocus = (lostFocusSender, lostFocusArgs) => { clickAwayTextBox.LostFocus -= onLostFocus; Model.SpoofRenameShortcut(memPreset); };
+                clickAwayTextBox.LostFocus += onLostFocus;
 
                 // The event is marked handled only when a text box was found; otherwise the click
                 // continues to route.
