@@ -538,7 +538,7 @@ namespace Components.UI.VideoControls.PresetDock
 
 		public void OnSelectPresetShortcut(object sender, ShortcutEventArgs e)
 		{
-			if (DontHandlePresetSelection)
+			if (DontHandlePresetSelection && e.ShortcutName == ShortcutsPrefix + "_select_preset")
 				return;
 
 			NetUtilities.InvokeIfNecessary(() =>
