@@ -81,13 +81,12 @@ namespace Components.UI.VideoControls
                 ObservableCollection<bool> channels = new ObservableCollection<bool>();
                 for (int j = 0; j < NumChannels; j++)
                 {
-                    channels.Add(false);
+                    channels.Add(i < 8 && j < 8 && ((Data >> ((i * 8) + j)) & 1) == 1);
                 }
                 _Bits.Add(channels);
                 _Bits.Last().CollectionChanged += OnCollectionChanged;
             }
-            // Data set before load is not yet applied to the new cells; they stay false until Data
-            // changes again.
+            // Data set before load is applied to the new cells as they are created.
             NotifyPropertyChanged("Bits");
         }
 
