@@ -83,6 +83,12 @@ namespace Components.UI.VideoControls.Verdi
         {
             try
             {
+                if (m_cutRgn != null)
+                    WindowManager.RemoveHole(m_cutRgn);
+                m_verdiDesktopWindow?.Close();
+                m_cutRgn = null;
+                m_verdiDesktopWindow = null;
+
                 var p = this.PointToScreen(new Point(0, 0));
                 // In interface mode the window is extended to cover the whole primary display,
                 // e.g. control at x=100 on a display at x=0 gives offsetX=-100.
