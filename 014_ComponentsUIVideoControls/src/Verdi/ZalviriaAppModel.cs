@@ -274,7 +274,11 @@ namespace Components.UI.VideoControls.Verdi
                     }
                     if (appWindow == IntPtr.Zero)
                     {
-                        process.Kill();
+                        try
+                        {
+                            process.Kill();
+                        }
+                        catch { }
                         IsRunning = false;
                         return;
                     }
