@@ -746,6 +746,7 @@ namespace Components.UI.VideoControls
         protected virtual void ProcessFramerateChanges()
         {
             this.NotifyPropertyChanged("Framerate");
+            this.NotifyPropertyChanged("ShortTag");
             if (this.FramerateChanged != null)
             {
                 this.FramerateChanged(this, EventArgs.Empty);
