@@ -61,9 +61,12 @@ namespace Components.UI.LiveStory
                 flag == DirectoryProperties.ShortcutType.ControlPanelImages ||
                 flag == DirectoryProperties.ShortcutType.Applications)
             {
-                // Throws when the setup registered no extensions for an accepted type, because
-                // this lookup is outside the try.
-                var extensions = CategoryExtensions[flag];
+                // Returns the empty list when the setup registered no extensions for an accepted type.
+                List<String> extensions;
+                if (!CategoryExtensions.TryGetValue(flag, out extensions))
+                {
+                    return filesToReturn;
+                }
 
                 try
                 {
