@@ -225,6 +225,8 @@ namespace Components.UI.LiveStory
             ShowDescription = string.Empty;
             Error = false;
             _comments.Clear();
+            ToolTipText.Clear();
+            StateErrors.Clear();
             _runList = new List<StateRun>();
             // The FlowDocument and everything added to it are created on the owning dispatcher,
             // while the parsing itself may run elsewhere.
@@ -307,7 +309,7 @@ namespace Components.UI.LiveStory
                     // first, let's find a dictionary of paragraphs, for quick run lookup
 
                     XElement commentsElement = xdoc.Root.Element(CommentElement);
-                    var paragraphs = from par in commentsElement.Descendants(ParagraphElement)
+                    var paragraphs = from par in (commentsElement != null ? commentsElement.Descendants(ParagraphElement) : Enumerable.Empty<XElement>())
                                      select new
                                      {
                                          par,
