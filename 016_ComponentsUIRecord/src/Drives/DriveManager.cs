@@ -50,6 +50,8 @@ namespace Components.UI.Record.Drives
 		
 		public DriveInfo[] AcceptableDrives { get; set; }
 		public bool[] DrivesStatus { get; set; }
+		long[] lastFreeSpace;
+		long[] lastTotalSize;
 
 		public event EventHandler DrivesChanged;
 
@@ -90,6 +92,7 @@ namespace Components.UI.Record.Drives
 		{
 			string[] knownDirs = DirectoryProperties.GetAllRecordDirectories(true)
 				.Select(x => string.IsNullOrEmpty(x) ? string.Empty : Path.GetPathRoot(x).ToLower())
+				.Where(x => !string.IsNullOrEmpty(x))
 				.ToArray();
 
 			string recordPath = DirectoryProperties.GetFirstDirectory(DirectoryProperties.ShortcutType.Input);
@@ -118,6 +121,8 @@ namespace Components.UI.Record.Drives
 					this.AcceptableDrives = new DriveInfo[] { new DriveInfo("c:") };
 
 				this.DrivesStatus = this.AcceptableDrives.Select(x => x.IsReady).ToArray();
+				this.lastFreeSpace = this.AcceptableDrives.Select((x, i) => this.DrivesStatus[i] ? x.AvailableFreeSpace : 0L).ToArray();
+				this.lastTotalSize = this.AcceptableDrives.Select((x, i) => this.DrivesStatus[i] ? x.TotalSize : 0L).ToArray();
 
 				foreach (var drive in AcceptableDrives)
 					GetDriveSpaceInfo(drive.Name);
@@ -138,14 +143,19 @@ namespace Components.UI.Record.Drives
 
 					newDriveInfo[i] = newItem;
 					this.DrivesStatus[i] = newStatus;
+					long newFree = newStatus ? newItem.AvailableFreeSpace : 0L;
+					long newTotal = newStatus ? newItem.TotalSize : 0L;
 					if (newStatus != oldStatus ||
 						(newStatus &&
-						(newItem.AvailableFreeSpace != item.AvailableFreeSpace ||
-						newItem.TotalSize != item.TotalSize)))
+						(newFree != this.lastFreeSpace[i] ||
+						newTotal != this.lastTotalSize[i])))
 					{
 						trigger = true;
 					}
+					this.lastFreeSpace[i] = newFree;
+					this.lastTotalSize[i] = newTotal;
 				}
+				this.AcceptableDrives = newDriveInfo;
 				if (trigger)
 					this.DrivesChanged?.Invoke(this, new EventArgs());
             }
@@ -223,7 +233,7 @@ namespace Components.UI.Record.Drives
 
 				Process perm = new Process();
 				perm.StartInfo.FileName = "Icacls.exe";
-				perm.StartInfo.Arguments = string.Format("\"{0}\" /grant Everyone:(OI)(CI)F /inheritance:e /T /C", Path.GetDirectoryName(StripQuotes(sourcePath)));
+				perm.StartInfo.Arguments = string.Format("\"{0}\" /grant \"{1}\\{2}:(OI)(CI)F\" /inheritance:e /T /C", Path.GetDirectoryName(StripQuotes(sourcePath)), Environment.UserDomainName, Environment.UserName);
 				perm.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 				perm.Start();
 			}
