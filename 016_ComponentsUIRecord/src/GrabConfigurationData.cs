@@ -706,7 +706,7 @@ namespace Components.UI.Record
                         }
                     }
                     return null;
-                }).Where(x => x != null).GroupBy(x => $"{x.Type.ToString()}{x.OutputIndex.ToString()}").Select(x => x.First()).ToArray();
+                }).Where(x => x != null).GroupBy(x => $"{x.Type.ToString()}{x.OutputIndex.ToString()}{x.Column?.Id}").Select(x => x.First()).ToArray();
             }
             else if (sources == null || sources.Length < 1)
             {
