@@ -323,6 +323,7 @@ namespace Components.UI.Record.Models
                     // Every setting below is written inside one ChangeBlock on the shared static
                     // record object. The whole group is then synchronised at once rather than
                     // field by field.
+                    lock (_switcherRecordLock)
                     using (var changeBlock = new Framework.UI.Video.RootViewModel.ChangeBlock(_switcherRecord))
                     {
                         // The apply-and-sync loop is bounded. It retries until ChangedAndSync
@@ -415,6 +416,7 @@ namespace Components.UI.Record.Models
         /// only through their LocalIndex into Outputs.
         /// </summary>
         private static Framework.UI.Video.HardwareCodecs.Switcher.Record _switcherRecord = new Framework.UI.Video.HardwareCodecs.Switcher.Record();
+        private static readonly object _switcherRecordLock = new object();
 
         public void StopRecording(bool force)
         {
