@@ -52,6 +52,7 @@ namespace Components.UI.Record.Models
       ChopState.Reset();
 
       TranscodingPresetCollection = new ObservableCollection<PresetConfiguration>();
+      UpdatePresetCollection();
 
       // The preset collection outlives the row, so this subscription keeps the row reachable and
       // updating until Dispose removes it.
@@ -221,7 +222,13 @@ namespace Components.UI.Record.Models
       {
         // A row marked IsAlwaysChecked can never be unchecked. Any assignment is forced to true.
         if (IsAlwaysChecked)
-          value = _isChecked = true;
+        {
+          if (_isChecked) return;
+          _isChecked = true;
+          OnPropertyChanged("IsChecked");
+          UpdateCanReplay();
+          return;
+        }
 
         if (value != _isChecked && Source != null)
         {
