@@ -17,6 +17,8 @@ namespace Components.UI.Record.Transcoding
 
         private static bool IsInitializing = false;
 
+        private static readonly object InitializeLock = new object();
+
         /// <summary>
         /// The event starts signalled, so the first Initialize does not block.
         /// </summary>
@@ -49,16 +51,19 @@ namespace Components.UI.Record.Transcoding
         {
             // Waiting first lets a concurrent initializer finish before the flags are checked.
             InitializedResetEvent.Wait();
-            if (IsInitialized || IsInitializing) return;
+            lock (InitializeLock)
+            {
+                if (IsInitialized || IsInitializing) return;
 
-            // The event is reset before the work so that other readers block until
-            // UpdateCollection completes.
-            InitializedResetEvent.Reset();
-            IsInitializing = true;
-            UpdateCollection();
-            IsInitialized = true;
-            IsInitializing = false;
-            InitializedResetEvent.Set();
+                // The event is reset before the work so that other readers block until
+                // UpdateCollection completes.
+                InitializedResetEvent.Reset();
+                IsInitializing = true;
+                UpdateCollection();
+                IsInitialized = true;
+                IsInitializing = false;
+                InitializedResetEvent.Set();
+            }
         }
 
         private static void UpdateCollection()
