@@ -212,6 +212,7 @@ namespace Framework.UI.Video.DataLink
 				m_dataLinkData.Sync();
 				do
 				{
+					dictionary = new Dictionary<string, string>(keysd);
 					FrameWork.Data.DataLink.settings.Builder data = m_dataLinkData.GetData();
 					for (int i = 0; i < data.DatabaseCount; i++)
 					{
