@@ -85,6 +85,7 @@ namespace Framework.UI.Video.Events
 			// callers must assign an ID.
 			if (!IsGloballyEnabled || !IsEnabled || ID == Guid.Empty || InstanceManager == null)
 			{
+				ClearTimer();
 				return false;
 			}
 			// Any pending delayed run is cancelled, so repeated calls within the window collapse
