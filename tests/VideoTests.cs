@@ -172,6 +172,23 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void AnAudioOutputLevelTheEngineChangesAgainReachesTheViewModel()
+        {
+            string name = "ext.output." + Guid.NewGuid();
+            var engine = new StateData<FrameWork.Data.Ext.Output.input_settings.Builder>(name, FrameWork.Data.Ext.Output.input_settings.CreateBuilder());
+            engine.GetData().AddAudioOutputs(FrameWork.Data.Ext.Output.input_settings.Types.audio_output_type.CreateBuilder().SetWindowsDeviceLevel(50));
+            Assert.True(engine.ChangedAndSync());
+
+            var outputs = new Framework.UI.Video.External.OutputSettings(name);
+            Assert.Equal(50, outputs.AudioOutputs[0].WindowsDeviceLevel);
+
+            engine.GetData().SetAudioOutputs(0, engine.GetData().GetAudioOutputs(0).ToBuilder().SetWindowsDeviceLevel(80));
+            Assert.True(engine.ChangedAndSync());
+            outputs.Sync();
+            Assert.Equal(80, outputs.AudioOutputs[0].WindowsDeviceLevel);
+        }
+
+        [Fact]
         public void TallyMacroReportsOnlyRealChanges()
         {
             var macro = new Framework.UI.Video.Events.InputTallyMacro();

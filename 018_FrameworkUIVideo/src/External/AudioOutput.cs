@@ -87,9 +87,8 @@ namespace Framework.UI.Video.External
 			}
 			set
 			{
-				// Only the first differing value is accepted; once set, later assignments are
-				// ignored for the life of this object.
-				if (!_HasSetWindowsDeviceLevel && _WindowsDeviceLevel != value)
+				// Every differing value is accepted; the flag records that a value has been set.
+				if (_WindowsDeviceLevel != value)
 				{
 					_WindowsDeviceLevel = value;
 					_HasSetWindowsDeviceLevel = true;
