@@ -153,6 +153,8 @@ namespace Framework.UI.Video
 		{
 			if (mevent == null) { return false; }
 
+			lock (_EventBatches)
+			{
 			// Try to add to existing EventBatch... return true on success.
 			bool result = false;
 			foreach (var batch in _EventBatches)
@@ -169,16 +171,20 @@ namespace Framework.UI.Video
 				_EventBatches.Add(batch);
 			}
 			return result;
+			}
 		}
 		
 		public bool RemoveWaitEvent(ManagedEvent mevent)
 		{
 			bool canceled = false;
+			lock (_EventBatches)
+			{
 			foreach (var batch in _EventBatches)
 			{
 				// Every batch is tried, so an event present in several batches is removed from all
 				// of them.
 				canceled = batch.RemoveWaitEvent(mevent) || canceled;
+			}
 			}
 			return canceled;
 		}
