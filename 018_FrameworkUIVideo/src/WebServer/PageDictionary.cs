@@ -121,7 +121,10 @@ namespace Framework.UI.Video.WebServer
 					};
 					//We want the tally sent immediately
 					if (url.Equals(TALLY))
+					{
 						onTick.Invoke(null, EventArgs.Empty);
+						return;
+					}
 				}
 
 				//Actually go off to UI timer
