@@ -424,14 +424,14 @@ namespace Components.UI.Ext.Controls
             for (int i = 0; i < InputSources.Count; i++)
             {
                 object item = InputSources.GetItemAt(i);
-                // Media entries are matched by Name alone, so the first media file with an equal
-                // name is the one removed.
+                // Media entries are matched by Name and Path, so files sharing a name stay apart.
                 if ((mItemToRemoved.Header.GetType() == item.GetType()) &&
                     (item is MediaFileModel))
                 {
                     var mItemName = (mItemToRemoved.Header as MediaFileModel)?.Name;
+                    var mItemPath = (mItemToRemoved.Header as MediaFileModel)?.Path;
 
-                    if ((item as MediaFileModel).Name.Equals(mItemName))
+                    if ((item as MediaFileModel).Name.Equals(mItemName) && string.Equals((item as MediaFileModel).Path, mItemPath))
                     {
                         // If the file being removed is the current source, the output switches to
                         // black first so a looping clip stops.
