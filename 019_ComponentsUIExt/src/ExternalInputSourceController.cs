@@ -144,7 +144,6 @@ namespace Components.UI.Ext
             // Runs first because AddSerializedSources, PopulateInitialOfflineSources and the
             // source view all read the shared list it creates.
             PopulateExternalInputSources();
-            LoadLatencySettings();
 
             // The priority entry stays null for audio and for indexes outside the priority list.
             // The force-low-bandwidth shortcut does nothing while it is null.
@@ -156,6 +155,9 @@ namespace Components.UI.Ext
             // Attached before the saved source is restored, so restoring a selection already runs
             // the full selection-change path.
             PropertyChanged += OnExternalInputSourceControllerPropertyChanged;
+            // Loaded after the handler is attached, so a restored delay is pushed to the network
+            // input control.
+            LoadLatencySettings();
             AddSerializedSources();
             // Reads the entry AddSerializedSources just appended, so it must run after it.
             PopulateInitialOfflineSources();
@@ -1263,7 +1265,17 @@ namespace Components.UI.Ext
                         }
                         else
                         {
-                            ForceSetToSilence(false);
+                            // Nothing is selected here, so the follow entry for this input is
+                            // selected directly.
+                            var followSources = m_ExtInputVM.ExtInSourceList.Where(x => x != null && x.GetType() == typeof(FollowInputModel) && x.IsFollow == true).ToList();
+                            for (var i = 0; i < followSources.Count; i++)
+                            {
+                                var followModel = followSources[i] as FollowInputModel;
+                                if (followModel.FollowingIndex == m_SwitcherIn)
+                                {
+                                    CurrentExternalSource = followModel;
+                                }
+                            }
                         }
                     }
                 }
@@ -1528,6 +1540,11 @@ namespace Components.UI.Ext
                 });
                 // Pads the shared list so the index can be assigned. The entry is replaced at its
                 // own position, so the other inputs' entries keep their slots.
+                if (indx < 0)
+                {
+                    m_ActiveNDISources.Add(obj);
+                    indx = m_ActiveNDISources.Count - 1;
+                }
                 while (m_ActiveNDISources.Count <= indx)
                 {
                     m_ActiveNDISources.Add(new SerializedObject());
@@ -1698,9 +1715,11 @@ namespace Components.UI.Ext
                     var xmlElement = new XElement(inputSelectedPageId);
                     var ndiXmlElement = new XElement(ndiSelectedPageId);
                     var ndiState = new StringBuilder("");
-                    // Indexes here are positions in the shared list, not switcher indexes.
+                    // Entries are labelled by their mapping index, not by their position in the
+                    // shared list.
                     for (var i = 0; i < m_ActiveNDISources.Count; ++i)
                     {
+                        var mappingIndex = m_ActiveNDISources[i].MappingIndex;
                         var currentSource = m_ActiveNDISources[i].Name;
                         var currentSourceType = m_ActiveNDISources[i].SrcType.ToString().ToLower();
                         var currentModelType = (m_ActiveNDISources[i].ModelType == ExtInModelType.Video) ? "video" : "audio";
@@ -1711,13 +1730,13 @@ namespace Components.UI.Ext
                             {
                                 ndiState.Append(";");
                             }
-                            ndiState.Append(i);
+                            ndiState.Append(mappingIndex);
                             ndiState.Append("|");
                             ndiState.Append(currentSource);
 
                             var selectedInput = new XElement("input_selection",
-                                new XAttribute("input_index", i),
-                                new XAttribute("input_name", "input" + (i + 1)),
+                                new XAttribute("input_index", mappingIndex),
+                                new XAttribute("input_name", "input" + (mappingIndex + 1)),
                                 new XAttribute("selected_source", currentSource),
                                 new XAttribute("source_type", currentSourceType)
                             );
@@ -1727,7 +1746,7 @@ namespace Components.UI.Ext
                                 && !String.Equals(currentSource, "Silence", StringComparison.OrdinalIgnoreCase))
                             {
                                 var ndiSelectedInput = new XElement("input_selection",
-                                    new XAttribute("input_index", i),
+                                    new XAttribute("input_index", mappingIndex),
                                     new XAttribute("selected_source", currentSource)
                                 );
                                 ndiXmlElement.Add(ndiSelectedInput);
@@ -2600,8 +2619,7 @@ namespace Components.UI.Ext
 		}
 
 		/// <summary>
-		/// Only the network input control is released. Event subscriptions on the shared view model
-		/// stay attached.
+		/// Releases the network input control and detaches the handlers from the shared view model.
 		/// </summary>
 		protected virtual void Dispose(bool disposing)
 		{
@@ -2609,6 +2627,14 @@ namespace Components.UI.Ext
 			{
 				if (disposing)
 				{
+					if (m_ExtInputVM != null)
+					{
+						m_ExtInputVM.NDISourceListUpdated -= OnNDISourceListUpdated;
+						m_ExtInputVM.NDISourceAppearedEvent -= DeserializedNDISourceAppearedEvent;
+						m_ExtInputVM.NDISourceOffline -= NDISourceOfflineEvent;
+						m_ExtInputVM.ExtInputSourceUpdated -= OnExtInputSourceUpdated;
+					}
+
 					if (m_NetworkInputControl != null)
 					{
 						m_NetworkInputControl.Dispose();
