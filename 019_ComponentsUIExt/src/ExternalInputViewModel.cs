@@ -100,8 +100,8 @@ namespace Components.UI.Ext
 		}
 
 		/// <summary>
-		/// The finder handle is native, so it is released here. Dispose suppresses this finalizer
-		/// without destroying the finder.
+		/// The finder handle is native, so it is released here. Dispose destroys the finder and
+		/// suppresses this finalizer.
 		/// </summary>
 		~ExternalInputViewModel()
 		{
@@ -239,12 +239,12 @@ namespace Components.UI.Ext
 						if (item.Type != ExternalSourceModel.TypeEnum.Disconnect && item.Type != ExternalSourceModel.TypeEnum.Silence)
 						{
 							m_ExtInSourceList.Remove(item);
+							flag = true;
 						}
 					}
 
-					// Listeners and the web page are updated only when at least one source other
-					// than this machine's own outputs was seen. A scan that only removes entries
-					// raises no event.
+					// Listeners and the web page are updated when at least one source other
+					// than this machine's own outputs was seen, or when entries were removed.
 					if (flag && this.NDISourceListUpdated != null)
 					{
                         FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput("The RSID has triggered", "RSID");
@@ -419,6 +419,14 @@ namespace Components.UI.Ext
                     {
                         m_PageDictionary.Dispose();
                         m_PageDictionary = null;
+                    }
+                }
+                lock (m_RemoteSourcesChangedLock)
+                {
+                    if (_NdiFind != IntPtr.Zero)
+                    {
+                        NDIlib.find_destroy(_NdiFind);
+                        _NdiFind = IntPtr.Zero;
                     }
                 }
                 _Disposed = true;
