@@ -422,12 +422,17 @@ namespace Components.UI.Ext
         private void HandleSelectedSourceChanged(InputSourceType srcType)
         {
             // GetSerializedObject returns a copy, and IndexOf finds the first equal entry; if no
-            // entry exists objIndex is -1, and the indexed write below throws.
+            // entry exists objIndex is -1, and an entry is appended for this output below.
             SerializedObject obj = GetSerializedObject();
             var objIndex = m_ActiveOutputSources.IndexOf(obj);
 
             if (m_input_num >= 0 && null != CurrentExternalSource)
             {
+                if (objIndex < 0)
+                {
+                    m_ActiveOutputSources.Add(obj);
+                    objIndex = m_ActiveOutputSources.Count - 1;
+                }
                 // Pads the shared list with empty entries until objIndex is a valid position; when
                 // objIndex is already valid this loop does nothing.
                 while (m_ActiveOutputSources.Count <= objIndex)
