@@ -241,6 +241,12 @@ namespace Components.UI.Ext
             {
                 do
                 {
+                    // This input starts from itself, so it follows nothing unless the new group
+                    // links it again.
+                    if (switcher_numinputs > input.SwitcherIn)
+                    {
+                        ColumnList.InputSettings.PhysicalInputs[input.SwitcherIn].VideoFromSource = -1;
+                    }
                     // The old group is rebuilt first so that inputs left behind get a new primary.
                     // The new group is then built to include this input.
                     setSrc(oldsrc);
