@@ -218,7 +218,7 @@ namespace Components.UI.Ext
                 Tuple<string, string> capQueryKey = new Tuple<string, string>(Name, URL);
                 // The first read starts the query and returns false until the reply arrives and
                 // the setter raises PropertyChanged. This check runs without a lock.
-                if (!m_QueriesRequested.ContainsKey(capQueryKey))
+                if (!m_QueriesRequested.TryGetValue(capQueryKey, out HashSet<NDISourceModel> requesters) || !requesters.Contains(this))
                 {
                     RequestCapabilities();
                 }
@@ -245,7 +245,7 @@ namespace Components.UI.Ext
                 }
 
                 Tuple<string, string> capQueryKey = new Tuple<string, string>(Name, URL);
-                if (!m_QueriesRequested.ContainsKey(capQueryKey))
+                if (!m_QueriesRequested.TryGetValue(capQueryKey, out HashSet<NDISourceModel> requesters) || !requesters.Contains(this))
                 {
                     RequestCapabilities();
                 }
@@ -272,7 +272,7 @@ namespace Components.UI.Ext
                 }
 
                 Tuple<string, string> capQueryKey = new Tuple<string, string>(Name, URL);
-                if (!m_QueriesRequested.ContainsKey(capQueryKey))
+                if (!m_QueriesRequested.TryGetValue(capQueryKey, out HashSet<NDISourceModel> requesters) || !requesters.Contains(this))
                 {
                     RequestCapabilities();
                 }
@@ -300,7 +300,7 @@ namespace Components.UI.Ext
                 }
 
                 Tuple<string, string> capQueryKey = new Tuple<string, string>(Name, URL);
-                if (!m_QueriesRequested.ContainsKey(capQueryKey))
+                if (!m_QueriesRequested.TryGetValue(capQueryKey, out HashSet<NDISourceModel> requesters) || !requesters.Contains(this))
                 {
                     RequestCapabilities();
                 }
@@ -394,7 +394,7 @@ namespace Components.UI.Ext
                 }
 
                 Tuple<string, string> capQueryKey = new Tuple<string, string>(Name, URL);
-                if (!m_QueriesRequested.ContainsKey(capQueryKey))
+                if (!m_QueriesRequested.TryGetValue(capQueryKey, out HashSet<NDISourceModel> requesters) || !requesters.Contains(this))
                 {
                     RequestCapabilities();
                 }
@@ -427,7 +427,7 @@ namespace Components.UI.Ext
 
             // Read without a lock; two threads may both see true, and the locked recheck inside
             // the task then keeps a single query.
-            bool createQuery = !m_CapQueries.ContainsKey(capQueryKey) && !m_QueriesRequested.ContainsKey(capQueryKey);
+            bool createQuery = !m_CapQueries.ContainsKey(capQueryKey);
             lock (m_QueriesRequestedLock)
             {
                 if (!m_QueriesRequested.ContainsKey(capQueryKey))
@@ -462,6 +462,14 @@ namespace Components.UI.Ext
                                         elem = XElement.Parse(Regex.Replace(xml, "&(?!(amp|apos|quot|lt|gt);)", @"&amp;"));
                                     }
 
+                                    // The models are copied under the lock they are added under, so a
+                                    // model that joins meanwhile does not break the loops below.
+                                    List<NDISourceModel> requesters;
+                                    lock (m_QueriesRequestedLock)
+                                    {
+                                        requesters = new List<NDISourceModel>(m_QueriesRequested[capQueryKey]);
+                                    }
+
                                     // Matches any root name containing "capabil", so variants of
                                     // the element name are accepted.
                                     if (elem.Name.LocalName.Contains("capabil"))
@@ -470,7 +478,7 @@ namespace Components.UI.Ext
                                         {
                                             m_CapabilitiesXmlDict[capQueryKey] = elem;
                                         }
-                                        foreach (NDISourceModel source in m_QueriesRequested[capQueryKey])
+                                        foreach (NDISourceModel source in requesters)
                                         {
                                             // assume a capabilities elem
                                             source.PTZ = string.Equals((string)elem.Attribute("ntk_ptz"), "true", StringComparison.OrdinalIgnoreCase);
@@ -518,11 +526,12 @@ namespace Components.UI.Ext
 
                                         // Marks the capabilities reply as received after a delay,
                                         // and disposes the query once product info has also
-                                        // arrived. These checks run without the query lock.
+                                        // arrived. These checks run under the query lock.
                                         Task.Delay(1000).ContinueWith((x) =>
                                         {
                                             try
                                             {
+                                                lock (m_CapQueryLock)
                                                 if (m_CapQueries.ContainsKey(capQueryKey))
                                                 {
                                                     m_CapQueries[capQueryKey].HasReceivedCapabilities = true;
@@ -540,7 +549,7 @@ namespace Components.UI.Ext
                                     {
                                         // Only product replies that have a model_name are applied;
                                         // others are ignored.
-                                        foreach (NDISourceModel source in m_QueriesRequested[capQueryKey])
+                                        foreach (NDISourceModel source in requesters)
                                         {
                                             source.NDIModelName = elem.Attribute("model_name").Value;
                                         }
@@ -549,6 +558,7 @@ namespace Components.UI.Ext
                                         {
                                             try
                                             {
+                                                lock (m_CapQueryLock)
                                                 if (m_CapQueries.ContainsKey(capQueryKey))
                                                 {
                                                     m_CapQueries[capQueryKey].HasReceivedNdiProductInfo = true;
@@ -573,6 +583,7 @@ namespace Components.UI.Ext
                             {
                                 try
                                 {
+                                    lock (m_CapQueryLock)
                                     if (m_CapQueries.ContainsKey(capQueryKey))
                                     {
                                         m_CapQueries[capQueryKey].Dispose();
