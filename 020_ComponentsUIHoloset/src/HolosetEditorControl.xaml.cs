@@ -722,11 +722,22 @@ namespace Components.UI.Holoset
                         // A missing file or a failed native load skips this round without updating
                         // the cached file names below. The same settings are then retried only
                         // when another change raises the flag.
-                        if (!File.Exists(_backgroundImageFileName)) 
-                            continue;
-                        IntPtr tempPtr = HolosetPreview.LoadCubeMapImage(_backgroundImageFileName, File.Exists(_backgroundAlphaImageFileName) ? _backgroundAlphaImageFileName : null, _maskInverted);
+                        IntPtr tempPtr = File.Exists(_backgroundImageFileName)
+                            ? HolosetPreview.LoadCubeMapImage(_backgroundImageFileName, File.Exists(_backgroundAlphaImageFileName) ? _backgroundAlphaImageFileName : null, _maskInverted)
+                            : IntPtr.Zero;
                         if (object.Equals(tempPtr, IntPtr.Zero))
+                        {
+                            if (!_settingsUpdated)
+                                NetUtilities.InvokeIfNecessary(() =>
+                                    {
+                                        Background_Controls_grid.IsEnabled = true;
+                                        loadingIndicator.Visibility = System.Windows.Visibility.Collapsed;
+
+                                        if (Application.Current != null && Application.Current.MainWindow != null)
+                                            Application.Current.MainWindow.Cursor = null;
+                                    });
                             continue;
+                        }
                         oldState = tempPtr;
                         _cubeMapResolution = HolosetPreview.CubeMapSize(oldState);
                         // unlock camera control
@@ -884,15 +895,26 @@ namespace Components.UI.Holoset
                 Application.Current.MainWindow.Cursor = Cursors.Wait;
             Task.Run(delegate()
             {
-                HolosetPreview.Compile(filename, thpan, thtilt, thzoom);
-                exportinprogress = false;
-                NetUtilities.InvokeIfNecessary(() => 
+                try
                 {
-                    ok.Close();
-                    this.IsHitTestVisible = true;
-                    this.Focusable = true;
-                    Application.Current.MainWindow.Cursor = null;
-                });
+                    lock (_holosetPreview)
+                        HolosetPreview.Compile(filename, thpan, thtilt, thzoom);
+                }
+                catch
+                {
+                    makeInstaller = false;
+                }
+                finally
+                {
+                    exportinprogress = false;
+                    NetUtilities.InvokeIfNecessary(() => 
+                    {
+                        ok.Close();
+                        this.IsHitTestVisible = true;
+                        this.Focusable = true;
+                        Application.Current.MainWindow.Cursor = null;
+                    });
+                }
                 // Installer creation runs after compiling when the export came from Create
                 // Installer, and the one-shot flag is then cleared.
                 if(makeInstaller)
