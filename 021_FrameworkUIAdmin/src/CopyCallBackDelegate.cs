@@ -8,8 +8,8 @@ namespace Framework.UI.Admin
         ulong BytesTransfered,
         ulong StreamSize,
         ulong StreamBytesTransfered,
-        ulong DwStreamNumber,
-        ulong dwCallbackReason,
+        uint DwStreamNumber,
+        uint dwCallbackReason,
         ulong hSourceFile,
         ulong hDestinationFile,
         ulong lpData
