@@ -85,9 +85,11 @@ namespace Framework.UI.Admin {
                 return;
             }
             base.DialogResult = true;
-            TemplatedDialog.DialogResult = true;
             if (TemplatedDialog != null)
+            {
+                TemplatedDialog.DialogResult = true;
                 TemplatedDialog.Close();
+            }
         }
 
         public bool HasValidEmail
