@@ -86,6 +86,7 @@ namespace Framework.UI.Admin
                 }
 
                 WmiProcess.Start();
+                WmiProcess.StandardInput.Close();
 
                 // Handler is attached after Start but before BeginOutputReadLine; no lines are
                 // delivered until that call, so none are lost. A null e.Data marks end of stream
@@ -427,6 +428,7 @@ namespace Framework.UI.Admin
                 }
 
                 WmiProcess.Start();
+                WmiProcess.StandardInput.Close();
                 WmiProcess.OutputDataReceived += (sender, e) => ExceptionLogger.PerformActionAndLogExceptions<String>(outputData =>
                 {
                     if (!string.IsNullOrEmpty(outputData))
