@@ -197,13 +197,15 @@ namespace Framework.UI.Admin
                             foreach (XAttribute xaAttributeCheck in xaProductCheck)
                             {
                                 // xaAtrributeCheck = e.g. key_name
+                                try
+                                {
                                 switch (xaAttributeCheck.Name.ToString())
                                 {
                                     case "key_name":
                                         // Attribute values are regex patterns made
-                                        // case-insensitive by "(?i)". A bad pattern throws and the
-                                        // outer catch stops all further matching, leaving the
-                                        // remaining entries flagged.
+                                        // case-insensitive by "(?i)". A bad pattern throws and is
+                                        // treated as no match for that entry, so matching of the
+                                        // remaining entries goes on.
                                         match = Regex.IsMatch(_AppList[i].Key_name, ("(?i)" + xaAttributeCheck.Value.ToString()));
                                         break;
                                     case "display_name":
@@ -221,6 +223,11 @@ namespace Framework.UI.Admin
                                     case "uninstall_string":
                                         match = Regex.IsMatch(_AppList[i].Uninstall_string, ("(?i)" + xaAttributeCheck.Value.ToString()));
                                         break;
+                                }
+                                }
+                                catch (ArgumentException)
+                                {
+                                    match = false;
                                 }
 
                                 // An unknown attribute name leaves match as it was, so a rule with
