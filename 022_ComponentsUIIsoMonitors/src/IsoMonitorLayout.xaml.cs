@@ -1828,6 +1828,8 @@ namespace Components.UI.IsoMonitors
                 // bus.
                 if (iso.IsoMonitorData.ScopeType == ScopeType.NotScope && iso.IsoMonitorData.BusFollowing == IsoBus.None && !string.IsNullOrEmpty(iso.IsoMonitorData.ImagePath) && File.Exists(iso.IsoMonitorData.ImagePath))
                 {
+                    iso.IsoMonitorData.IsoMode = IsoMode.Image;
+                    iso.ProcessSource();
                     iso.DisplayImage();
                 }
 
@@ -2449,11 +2451,11 @@ namespace Components.UI.IsoMonitors
                     {
                         if (OpenGLPreview != null)
                         {
-                            // In ScopePreview the actual stored preview column is shown. This
-                            // expects a column at m_storedPreviewIndex.
-                            if(IsoMonitorData.ScopeType == ScopeType.ScopePreview)
+                            // In ScopePreview the actual stored preview column is shown. With no
+                            // column at m_storedPreviewIndex yet, the PREVIEW input is shown.
+                            var column = IsoMonitorData.ScopeType == ScopeType.ScopePreview ? ColumnList.GetColumnList().GetColumn(m_storedPreviewIndex) : null;
+                            if(column != null)
                             {
-                                var column = ColumnList.GetColumnList().GetColumn(m_storedPreviewIndex);
                                 OpenGLPreview.Input = column.SwitcherInputNumber.Value;
                                 if (IsoMonitorData.ShowsMesClean && column.SwitcherType == Components.UI.Switcher.Interfaces.Constants.SwitcherType.Video)
                                 {
