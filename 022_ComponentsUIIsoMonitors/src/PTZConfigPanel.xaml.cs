@@ -84,9 +84,9 @@ namespace Components.UI.IsoMonitors
                 whitelist = whitelistS.ToLower().Split('|').ToList();
             }
 
-            // The whitelist filters only child protocols by lower-cased name; top-level protocols
+            // The whitelist filters only child protocols by lower-cased name, or id when unnamed; top-level protocols
             // are never filtered. With no setting, every child is kept.
-            var subprotocols = Model.Protocols.Where(p => !string.IsNullOrEmpty(p.Id) && p.ParentId == protocol.Id && (whitelist==null || whitelist.Contains(p.Name.ToLower()))).ToArray();
+            var subprotocols = Model.Protocols.Where(p => !string.IsNullOrEmpty(p.Id) && p.ParentId == protocol.Id && (whitelist==null || whitelist.Contains((string.IsNullOrEmpty(p.Name) ? p.Id : p.Name).ToLower()))).ToArray();
 
             // A protocol becomes a category only if it has kept children. One whose children were
             // all filtered out is added as a selectable leaf itself.
