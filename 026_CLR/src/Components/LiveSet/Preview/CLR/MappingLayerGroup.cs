@@ -598,7 +598,7 @@ namespace Components.LiveSet.Preview.CLR
                         (Layers[i] as ShadowMappingLayer).ShadowColorR = m_shadowR;
                         (Layers[i] as ShadowMappingLayer).ShadowColorG = m_shadowG;
                         (Layers[i] as ShadowMappingLayer).ShadowColorB = m_shadowB;
-                        (Layers[i] as ShadowMappingLayer).Alpha = m_shadowopacity;
+                        (Layers[i] as ShadowMappingLayer).Alpha = m_alpha * m_shadowopacity;
                         m_pc?.LoadProgress();
                     }
                 }
