@@ -38,7 +38,9 @@ namespace Framework.Publishing {
         }
 
         public static void Clear() {
-            _ImportItems.Clear();
+            lock (SyncObject) {
+                _ImportItems.Clear();
+            }
         }
 
         public static void Create(string fileLocation, string exportLocation) {
@@ -81,6 +83,7 @@ namespace Framework.Publishing {
                 return;
             }
 
+            lock (SyncObject)
             if (element.HasElements) {
                 // A snapshot is taken so items can be restored if parsing fails partway through.
                 List<ImportItem> importItemsHolder = new List<ImportItem>(_ImportItems);
