@@ -33,6 +33,11 @@ public class PublishingTests
         Assert.Equal(new[] { 10.0, 55.0 }, progress.OrderBy(p => p));
 
         Assert.True(plugin.Start(Helper("[100%]|Error: 00000000"), "", p => { }));
+
+        // Without a progress callback the error and link lines still count.
+        Assert.False(plugin.Start(Helper("link:http://localhost/v/2|Error: 0000002b"), "", null));
+        Assert.Equal(0x2bu, plugin.ErrCode);
+        Assert.Equal("link:http://localhost/v/2", plugin.Link);
     }
 
     [Fact]

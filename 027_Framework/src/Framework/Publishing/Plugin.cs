@@ -80,7 +80,7 @@ namespace Framework.Publishing {
                                 (outputData) => {
                                     // Output is ignored after Stop, so late lines cannot change
                                     // Link or ErrCode.
-                                    if (progressCallback != null && IsRunning) {
+                                    if (IsRunning) {
                                         string outputString = outputData;
 
                                         if (!string.IsNullOrEmpty(outputString)) {
@@ -90,7 +90,7 @@ namespace Framework.Publishing {
                                             ///[*] => progres where * is between 1 and 99
                                             ///[100] => finish                                        
                                             if (double.TryParse(outputString.Replace("[", "").Replace("%]", ""), out progress)) {
-                                                if (lastProgress != progress) {
+                                                if (lastProgress != progress && progressCallback != null) {
                                                     progressCallback.BeginInvoke(progress, progressCallback.EndInvoke, null);
                                                     lastProgress = progress;
                                                 }
