@@ -141,9 +141,10 @@ namespace Components.UI.Publishing.Controls
                 if (site != null)
                 {
                     UseWebAuthentication = site.Metadata.UseWebAuthentication;
-                    // This overwrites the result computed from UserName and Auth above, so for a
-                    // known site only the web sign-in rule decides.
-                    Auth_btn.IsEnabled = UseWebAuthentication && !string.IsNullOrEmpty(PresetName_tb.Text) && !Account.IsAuthenticated;
+                    // For a web sign-in site this overwrites the result computed from UserName and
+                    // Auth above, so only the web sign-in rule decides.
+                    if (UseWebAuthentication)
+                        Auth_btn.IsEnabled = UseWebAuthentication && !string.IsNullOrEmpty(PresetName_tb.Text) && !Account.IsAuthenticated;
 
                     // The legal links panel is turned on only for this one site identifier, and
                     // only on first load.
