@@ -42,6 +42,18 @@ namespace Components.UI.Publishing.Controls
             base.OnInitialized(e);
         }
 
+        private void ShowSMTPData(SMTPData shareData)
+        {
+            this.Host_tb.Text = shareData.Host;
+            this.Port_tb.Text = shareData.Port.ToString();
+            this.Sender_tb.Text = shareData.Sender;
+            this.Recipient_tb.Text = shareData.Recipient;
+            this.UseAuthentication_cb.IsChecked = shareData.UseAuthentication;
+            this.EnableSSL_cb.IsChecked = shareData.EnableSSL;
+            this.Username_tb.Text = shareData.Username;
+            this.Password_tb.Text = shareData.Password;
+        }
+
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
             // This handler detaches itself at the start, so the control events below are wired
@@ -57,15 +69,7 @@ namespace Components.UI.Publishing.Controls
 
                 if (!string.IsNullOrEmpty(this.Account.RemoteMediaLocation))
                 {
-                    SMTPData shareData = SMTPData.FromExportLocation(this.Account.RemoteMediaLocation);
-                    this.Host_tb.Text = shareData.Host;
-                    this.Port_tb.Text = shareData.Port.ToString();
-                    this.Sender_tb.Text = shareData.Sender;
-                    this.Recipient_tb.Text = shareData.Recipient;
-                    this.UseAuthentication_cb.IsChecked = shareData.UseAuthentication;
-                    this.EnableSSL_cb.IsChecked = shareData.EnableSSL;
-                    this.Username_tb.Text = shareData.Username;
-                    this.Password_tb.Text = shareData.Password;
+                    this.ShowSMTPData(SMTPData.FromExportLocation(this.Account.RemoteMediaLocation));
                     // Settings loaded from storage count as untested, so the button can be enabled
                     // for a fresh connection test.
                     this.Account.IsAuthenticated = false;
@@ -315,11 +319,31 @@ namespace Components.UI.Publishing.Controls
 
             if (e.NewValue != null && e.NewValue is Account)
             {
-                this.Account = e.NewValue as Account;
+                Account newAccount = e.NewValue as Account;
+                if (!string.IsNullOrEmpty(newAccount.RemoteMediaLocation))
+                {
+                    this.ShowSMTPData(SMTPData.FromExportLocation(newAccount.RemoteMediaLocation));
+                }
+                else
+                {
+                    // An account with no saved location starts from the same defaults as a new panel.
+                    this.Host_tb.Text = LocalizedString.GetStringResource("SmtpPeriodSomewherePeriodCom");
+                    this.Port_tb.Text = LocalizedString.GetStringResource("Num25");
+                    this.Sender_tb.Text = "noreply@mailer.example";
+                    this.Recipient_tb.Text = "recipient@somewhere.com";
+                    this.UseAuthentication_cb.IsChecked = false;
+                    this.EnableSSL_cb.IsChecked = false;
+                    this.Username_tb.Text = string.Empty;
+                    this.Password_tb.Text = string.Empty;
+                }
+
+                this.Account = newAccount;
                 this.Account.PropertyChanged += this.OnAccountPropertyChanged;
-                // On a context switch the button depends on the account's stored user name and
-                // credential rather than on the text boxes.
-                this.Authorization_btn.IsEnabled = !this.Account.IsAuthenticated && !string.IsNullOrEmpty(this.Account.UserName) && !string.IsNullOrEmpty(this.Account.Auth);
+                // On a context switch the button uses the same checks as when the panel loads.
+                bool configValid = !string.IsNullOrEmpty(this.Host_tb.Text) && !string.IsNullOrEmpty(this.Port_tb.Text);
+                bool SenderRecipientIsValid = !string.IsNullOrEmpty(this.Sender_tb.Text) && !string.IsNullOrEmpty(this.Recipient_tb.Text);
+                bool credentialsAreValid = (this.UseAuthentication_cb.IsChecked == true) ? !string.IsNullOrEmpty(this.Username_tb.Text) && !string.IsNullOrEmpty(this.Password_tb.Text) : true;
+                this.Authorization_btn.IsEnabled = !this.Account.IsAuthenticated && configValid && SenderRecipientIsValid && credentialsAreValid;
             }
         }
     }
