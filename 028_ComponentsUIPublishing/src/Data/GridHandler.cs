@@ -154,11 +154,10 @@ namespace Components.UI.Publishing.Data
 					_ShouldQueueCellWidth = value;
 				}
 
-				// Unlike the other widths, this one only notifies its own instance, not every
-				// registered handler.
+				// Like the other widths, this one notifies every registered handler.
 				if ( this.ForceNotifications || oldValue != this.ShouldQueueCellWidth )
 				{
-					this.NotifyPropertyChanged( "ShouldQueueCellWidth" );
+					this.TriggerPropertyChangedNotification( "ShouldQueueCellWidth" );
 				}
 			}
 		}
