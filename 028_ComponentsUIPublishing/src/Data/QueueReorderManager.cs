@@ -110,18 +110,18 @@ namespace Components.UI.Publishing.Data
 
         static void AddCollectionAboveItem(QueueItem item, List<QueueItem> collection)
         {
-            int pos = QueueManager.QueueItems.IndexOf(item) - 1;
-            if (pos < 0)
-            {
-                pos = 0;
-            }
+            int pos = 0;
 
             collection.Reverse();
 
             foreach (var i in collection)
             {
                 int oldPos = QueueManager.QueueItems.IndexOf(i);
-                int newPos = pos;
+                int newPos = QueueManager.QueueItems.IndexOf(item);
+                if (oldPos < newPos)
+                {
+                    newPos = Math.Max(newPos - 1, pos);
+                }
                 QueueManager.QueueItems.Move(oldPos, newPos);
             }
 
@@ -137,7 +137,11 @@ namespace Components.UI.Publishing.Data
             foreach (var i in collection)
             {
                 int oldPos = QueueManager.QueueItems.IndexOf(i);
-                int newPos = pos;
+                int newPos = QueueManager.QueueItems.IndexOf(item);
+                if (oldPos > newPos)
+                {
+                    newPos++;
+                }
                 QueueManager.QueueItems.Move(oldPos, newPos);
             }
 
