@@ -347,6 +347,21 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void DskRowReselectingAColorGroupClearsItOnlyWhereItIsActive()
+        {
+            var hub = Hub.GetShortcuts();
+            new DskRowDelegate("t2_dskrow");
+            var got = new List<string>();
+            hub.AttachToShortcut("t2_dsk1_select_color_group", (s, e) => got.Add("dsk1:" + e.Value));
+            hub.AttachToShortcut("t2_dsk2_select_color_group", (s, e) => got.Add("dsk2:" + e.Value));
+
+            hub.TriggerShortcut("t2_dskrow_delegate", "t2_dsk1|t2_dsk2", false);
+            hub.SetState("t2_dsk1_select_color_group", 3);
+            hub.TriggerShortcut("t2_dskrow_select_color_group", 3, false);
+            Assert.Equal(new[] { "dsk1:-1", "dsk2:3" }, got);
+        }
+
+        [Fact]
         public void Lc11SecondJoystickMovesTheSecondKeyer()
         {
             var hub = Hub.GetShortcuts();

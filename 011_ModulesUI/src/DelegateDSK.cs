@@ -212,17 +212,16 @@ namespace Modules.UI
                         shortcut = shortcut.ReplaceFirst(format + "_", "");
                     }
 
-                    // Pressing a color group that a target already has sends -1 instead; e.Value
-                    // is changed on the original, so later targets compare against the changed
-                    // value.
-                    if (shortcut.Contains("color_group"))
-                    {
-                        object val = Shortcuts.GetShortcuts().GetState(shortcut);
-                        if ((val is int) && (e.Value is int) && (int)val == (int)e.Value) e.Value = -1;
-                    }
                     // Each target gets its own clone marked CreatedByDelegate, while the original
                     // is flagged Delegated.
                     ShortcutEventArgs re = e.Clone();
+                    // Pressing a color group that a target already has sends -1 to that target
+                    // only; the original and later targets keep the chosen value.
+                    if (shortcut.Contains("color_group"))
+                    {
+                        object val = Shortcuts.GetShortcuts().GetState(shortcut);
+                        if ((val is int) && (e.Value is int) && (int)val == (int)e.Value) re.Value = -1;
+                    }
                     re.ShortcutName = shortcut;
                     re.CreatedByDelegate = true;
                     e.Delegated = true;
