@@ -866,7 +866,9 @@ namespace Modules.UI
 					    .Select(delOpt => delOpt.Prefix)
 					    .OrderBy(prefix => prefix);
 
-					var first_option = group_list.First();
+					var first_option = group_list.FirstOrDefault();
+					if (first_option == null)
+						return;
 
 					var mfxButtonIndex = e.ShortcutName.EndsWith("_background_select_fade") ? 0 : (int)e.Value;
 				}
@@ -929,7 +931,9 @@ namespace Modules.UI
 					    .Select(delOpt => delOpt.Prefix)
 					    .OrderBy(prefix => prefix);
 
-					var first_option = group_list.First();
+					var first_option = group_list.FirstOrDefault();
+					if (first_option == null)
+						return;
 
 					var shortcutName = string.Empty;
 					var shortcutArgs = e.Clone();
