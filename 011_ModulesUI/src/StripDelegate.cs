@@ -1175,13 +1175,13 @@ namespace Modules.UI
 							}
 						}
 					}
-					else if (instanceFlags is long && instanceChoice is int)
+					else if (instanceFlags is long && instanceChoice is long)
 					{
 						if (m_DictSourceCountPerMaMe.TryGetValue(option.Prefix, out int nSourceCount))
 						{
-							if (m_DictSourceCountRowToggleABCD[nSourceCount].First.Contains((int)instanceChoice))
+							if (m_DictSourceCountRowToggleABCD[nSourceCount].First.Contains((long)instanceChoice))
 							{
-								row_flags &= (int)instanceChoice;
+								row_flags &= (long)instanceChoice;
 							}
 							else
 							{
@@ -1235,13 +1235,13 @@ namespace Modules.UI
 							}
 						}
 					}
-					else if (instanceFlags is long && instanceChoice is int)
+					else if (instanceFlags is long && instanceChoice is long)
 					{
 						if (m_DictSourceCountPerMaMe.TryGetValue(option.Prefix, out int nSourceCount))
 						{
-							if (m_DictSourceCountRowToggleABCD[nSourceCount].First.Contains((int)instanceChoice))
+							if (m_DictSourceCountRowToggleABCD[nSourceCount].First.Contains((long)instanceChoice))
 							{
-								row_flags &= (int)instanceChoice;
+								row_flags &= (long)instanceChoice;
 							}
 							else
 							{
