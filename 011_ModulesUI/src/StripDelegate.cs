@@ -981,6 +981,7 @@ namespace Modules.UI
 								}
 							}
 
+							shortcutArgs.ShortcutName = shortcutName;
 							ms_shortcuts.TriggerShortcut(shortcutName, shortcutArgs, ShortcutProcessing.ByPass, e.IsLogged);
 						}
 					}
