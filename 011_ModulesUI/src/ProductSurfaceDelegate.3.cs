@@ -502,9 +502,9 @@ namespace Modules.UI
                     if (_lookupDictionary.TryGetValue(_surfBank, out columnList))
                     {
                         // The shortcut value is used as an index into the bank's column list.
-                        // ElementAt throws if the index is out of range.
+                        // An index out of range gives null, which finds no column.
                         int index = (int)e.Value;
-                        string nameId = columnList.ElementAt(index);
+                        string nameId = columnList.ElementAtOrDefault(index);
                         Column columnById = ColumnList.GetColumnList().GetColumnByName(nameId);
                         // Remote stream sources are skipped for still grabs.
                         if (columnById != null && columnById.Type != Components.UI.Switcher.Interfaces.Constants.ColumnType.RMTSTREAMSRC)
