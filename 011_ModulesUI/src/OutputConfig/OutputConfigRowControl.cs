@@ -346,8 +346,8 @@ namespace Modules.UI.OutputConfig
 					ConfigureColumnSourceMenu(combo.AddMenuItem(s.DisplayName, inputMenu, i), s);
 				}
 				else if (
-					(is_follower && celllinkIndices.Any(x => i == x)) // is a follower & index supported
-					|| (!is_follower && !celllinkIndices.Any(x => i == x) // not a follower & index unsupported
+					(is_follower && celllinkIndices.Any(x => x > 0 && i == x)) // is a follower & index supported
+					|| (!is_follower && !celllinkIndices.Any(x => x > 0 && i == x) // not a follower & index unsupported
 					))
 				{
 					// The web follow entry is offered only on output index 3.
