@@ -621,10 +621,13 @@ namespace Components.UI.VideoControls.PresetDock
                 this.IsTextBoxOpen = true;
                 text.Focus();
                 Keyboard.Focus(text);
-                text.LostFocus += (lostFocusSender, lostFocusArgs) =>
+                RoutedEventHandler onLostFocus = null;
+                onLostFocus = (lostFocusSender, lostFocusArgs) =>
                     {
+                        text.LostFocus -= onLostFocus;
                         this.Model.SpoofRenameShortcut(memPreset);
                     };
+                text.LostFocus += onLostFocus;
                 e.Handled = true;
             }
         }
