@@ -1458,6 +1458,8 @@ namespace Components.UI.IsoMonitors
             }
             else if (routeSource.Equals("image"))
             {
+                IsoMonitorData.IsoMode = IsoMode.Image;
+                ProcessSource();
                 DisplayImage();
             }
             else if (routeSource.Equals("scope_preview"))
