@@ -289,7 +289,7 @@ namespace Components.UI.DDR
 							continue;
 						if (index >= 0 && index < kp.Model.CurrentPreset.Clips.Count)
 							clips.Add(kp.Model.CurrentPreset.Clips[index]);
-						else if (index == -1)
+						else if (index == -1 && kp.Model.CurrentPreset.SelectedClip != null)
 							clips.Add(kp.Model.CurrentPreset.SelectedClip);
 					}
 				}
