@@ -103,9 +103,11 @@ namespace Framework.UI.Admin
 				}
 			}
 			base.DialogResult = true;
-			TemplatedDialog.DialogResult = true;
 			if (TemplatedDialog != null)
+			{
+				TemplatedDialog.DialogResult = true;
 				TemplatedDialog.Close();
+			}
 		}
 		public override void Close ()
 		{
@@ -115,9 +117,11 @@ namespace Framework.UI.Admin
 		public override void Cancel ()
 		{
 			base.DialogResult = false;
-			TemplatedDialog.DialogResult = false;
 			if ( TemplatedDialog != null )
+			{
+				TemplatedDialog.DialogResult = false;
 				TemplatedDialog.Close();
+			}
 		}
 
 		#endregion
