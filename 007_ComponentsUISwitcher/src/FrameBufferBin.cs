@@ -376,7 +376,7 @@ namespace Components.UI.Switcher
                             shortcuts.SetState("framebuffer_select", m_selectedBuffer);
                             foreach (KeyValuePair<Int32, FrameBufferItem> kv in m_fbItems)
                             {
-                                kv.Value.IsSelected = kv.Key == m_selectedBuffer;
+                                kv.Value.IsSelected = kv.Key == m_fbItems.Keys.ElementAt(m_selectedBuffer - 1);
                             }
 
                             // The trailing true is passed to the session store so the selection is
