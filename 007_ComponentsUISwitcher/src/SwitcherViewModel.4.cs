@@ -52,12 +52,12 @@ namespace Components.UI.Switcher
                     // X 0 and Y 0, and "0.5,,0.8" gives X 0 and Y 0.8.
                     double preview_set_X = (tbar_new_position.Value.Contains(',') && tbar_new_position.Value.Split(',').Count() > 1
                         && ControlsHelper.NotNullEmptyWhiteSpace(tbar_new_position.Value.Split(',')[1]))
-                        ? Convert.ToDouble(tbar_new_position.Value.Split(',')[1])
+                        ? Convert.ToDouble(tbar_new_position.Value.Split(',')[1], CultureInfo.InvariantCulture)
                         : 0;
 
                     double preview_set_Y = (tbar_new_position.Value.Contains(',') && tbar_new_position.Value.Split(',').Count() > 2
                         && ControlsHelper.NotNullEmptyWhiteSpace(tbar_new_position.Value.Split(',')[2]))
-                        ? Convert.ToDouble(tbar_new_position.Value.Split(',')[2])
+                        ? Convert.ToDouble(tbar_new_position.Value.Split(',')[2], CultureInfo.InvariantCulture)
                         : 0;
 
                     // Only the first LiveSet entry receives the preview, so LiveSet must hold at
