@@ -10,6 +10,7 @@ using Components.UI.Shortcuts;
 using Framework.UI;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading;
@@ -758,7 +759,7 @@ namespace Components.UI.Switcher
                     // For an animated move, the T-bar runs at this rate toward the new scale,
                     // which is set as the barrier.
                     SID.BKGDTBarSpeedDbl = axisTransitionRate;
-                    SID.BKGDTBarBarrierStr = e.NewScale.ToString();
+                    SID.BKGDTBarBarrierStr = e.NewScale.ToString(CultureInfo.InvariantCulture);
                     SID.BKGDTBarSmoothStr = "2.0";
                 }
 
@@ -793,7 +794,7 @@ namespace Components.UI.Switcher
                 {
                     // Position strings hold scale, X offset, Y offset and a fourth value that is
                     // always 0.000.
-                    string bkgdPosStr = string.Format("{0:0.000},{1:0.000},{2:0.000},0.000", e.NewScale, e.NewOffset.X, e.NewOffset.Y);
+                    string bkgdPosStr = string.Format(CultureInfo.InvariantCulture, "{0:0.000},{1:0.000},{2:0.000},0.000", e.NewScale, e.NewOffset.X, e.NewOffset.Y);
                     SID.BKGDTBarPositionStr = bkgdPosStr;
                     SID.BKGDTBarSpeedDbl = 0.0;
                     SID.BKGDTBarBarrierStr = "-1";
@@ -815,8 +816,8 @@ namespace Components.UI.Switcher
                 }
                 else
                 {
-                    string rateStr = string.Format("{0:0.000},{1:0.000},{2:0.000},0.000", rateZ, rateX, rateY);
-                    string bkgdPosStr = string.Format("{0:0.000},{1:0.000},{2:0.000},0.000", e.NewScale, e.NewOffset.X, e.NewOffset.Y);
+                    string rateStr = string.Format(CultureInfo.InvariantCulture, "{0:0.000},{1:0.000},{2:0.000},0.000", rateZ, rateX, rateY);
+                    string bkgdPosStr = string.Format(CultureInfo.InvariantCulture, "{0:0.000},{1:0.000},{2:0.000},0.000", e.NewScale, e.NewOffset.X, e.NewOffset.Y);
 
                     SID.BKGDTBarSpeedStr = rateStr;
                     SID.BKGDTBarBarrierStr = bkgdPosStr;
@@ -847,7 +848,7 @@ namespace Components.UI.Switcher
         {
             if(sid != null)
             {
-                string lsPosition = string.Format("{0:0.000},{1:0.000},{2:0.000},0.000", NewScale, NewOffsetX, NewOffsetY);
+                string lsPosition = string.Format(CultureInfo.InvariantCulture, "{0:0.000},{1:0.000},{2:0.000},0.000", NewScale, NewOffsetX, NewOffsetY);
                 if (ControlsHelper.NotEquals(sid.BKGDTBarPositionStr, lsPosition))
                 {
                     sid.BKGDTBarPositionStr = lsPosition;
