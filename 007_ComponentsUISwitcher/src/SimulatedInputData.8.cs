@@ -2,6 +2,7 @@ using Components.UI.Controls;
 using Components.UI.Controls.Utilities;
 using Components.UI.Switcher.Entities;
 using System;
+using System.Globalization;
 using System.Linq;
 using static Components.UI.Switcher.ProcessSourceChanges;
 
@@ -25,7 +26,7 @@ namespace Components.UI.Switcher
                     // The background position is kept as text, so the new number is compared by
                     // its string form. A value equal in number but written differently, such as
                     // "0.5" against "0.50", still counts as a change.
-                    if (String.CompareOrdinal(DynSimInp.tbar.position, TBarValue.Value.ToString ()) != 0)
+                    if (String.CompareOrdinal(DynSimInp.tbar.position, TBarValue.Value.ToString (CultureInfo.InvariantCulture)) != 0)
                     {
                         BeginChanges(Silent);
 
@@ -47,11 +48,11 @@ namespace Components.UI.Switcher
                         PreviousData.AddOrUpdate(eSimInpDataChanged.BkgdTBarPos, DynSimInp.tbar.position);                        
                         if (Silent)
                         {
-                            DynSimInp.tbar.positionSilent = TBarValue.Value.ToString();
+                            DynSimInp.tbar.positionSilent = TBarValue.Value.ToString(CultureInfo.InvariantCulture);
                         }
                         else
                         {
-                            DynSimInp.tbar.position = TBarValue.Value.ToString();
+                            DynSimInp.tbar.position = TBarValue.Value.ToString(CultureInfo.InvariantCulture);
                         }
                         FinishChanges(Silent);
 
@@ -291,12 +292,12 @@ namespace Components.UI.Switcher
                     if (DynSimInp.tbar.position.Contains(","))
                     {
                         //We grab the first ...
-                        return System.Convert.ToDouble(DynSimInp.tbar.position.Split(',')[0]);
+                        return System.Convert.ToDouble(DynSimInp.tbar.position.Split(',')[0], CultureInfo.InvariantCulture);
                     }
                     else
                     {
                         //Bug 12623
-                        return System.Convert.ToDouble(DynSimInp.tbar.position);
+                        return System.Convert.ToDouble(DynSimInp.tbar.position, CultureInfo.InvariantCulture);
                     }
                 }
                 else      // If the FD file has botched this element, return a value of 0
@@ -350,7 +351,7 @@ namespace Components.UI.Switcher
                     return;
                 }
 
-                var bSpeedDiff = (TBarValue.HasValue && TBarValue.HasValue) ? DynSimInp.tbar.speed.FastNotEquals(TBarValue.Value.ToString()) : false;   // only used for XML pre 1st GEN config
+                var bSpeedDiff = (TBarValue.HasValue && TBarValue.HasValue) ? DynSimInp.tbar.speed.FastNotEquals(TBarValue.Value.ToString(CultureInfo.InvariantCulture)) : false;   // only used for XML pre 1st GEN config
 
                 // A text speed is compared as text against the stored speed string.
                 var bStrSpeedDiff = !string.IsNullOrEmpty(strTBarValue) ? DynSimInp.tbar.speed.FastNotEquals(strTBarValue) : false;
@@ -378,12 +379,12 @@ namespace Components.UI.Switcher
                     {
                         // Text wins over the number when both are present. The number's string
                         // form is stored only when the text is null, empty or blank.
-                        DynSimInp.tbar.speedSilent = ControlsHelper.IsNullEmptyEmptySpace(strTBarValue) ? TBarValue.ToString()
+                        DynSimInp.tbar.speedSilent = ControlsHelper.IsNullEmptyEmptySpace(strTBarValue) ? Convert.ToString(TBarValue, CultureInfo.InvariantCulture)
                                                                                                 : strTBarValue;
                     }
                     else
                     {
-                        DynSimInp.tbar.speed = ControlsHelper.IsNullEmptyEmptySpace(strTBarValue) ? TBarValue.ToString()
+                        DynSimInp.tbar.speed = ControlsHelper.IsNullEmptyEmptySpace(strTBarValue) ? Convert.ToString(TBarValue, CultureInfo.InvariantCulture)
                                                                                                 : strTBarValue;
                     }
 
@@ -591,12 +592,12 @@ namespace Components.UI.Switcher
                 if (TBarValue.Contains(','))
                 {
                     //We grab the first ...
-                    return System.Convert.ToDouble(TBarValue.Split(',')[0]);
+                    return System.Convert.ToDouble(TBarValue.Split(',')[0], CultureInfo.InvariantCulture);
                 }
                 else
                 {
                     //Bug 12623
-                    return System.Convert.ToDouble(TBarValue);
+                    return System.Convert.ToDouble(TBarValue, CultureInfo.InvariantCulture);
                 }
             }
             else if (TBarName.Equals(eElements.dsk1)
