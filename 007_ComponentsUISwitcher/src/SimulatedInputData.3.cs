@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Framework.UI;
 using System.Linq;
 
@@ -547,14 +548,14 @@ namespace Components.UI.Switcher
 
         /// <summary>
         /// The first comma-separated part of the background position string is the Z value, parsed
-        /// with the current culture, so a string like "0.5,0.2,0.1" gives 0.5, 0.2 and 0.1 for Z, X
-        /// and Y.
+        /// with invariant-culture rules, so a string like "0.5,0.2,0.1" gives 0.5, 0.2 and 0.1 for
+        /// Z, X and Y.
         /// </summary>
         public double BKGD_Z_TBarPositionDbl
         {
             get
             {
-                return Convert.ToDouble(this.BKGDTBarPositionStr.Split(',')[0]);
+                return Convert.ToDouble(this.BKGDTBarPositionStr.Split(',')[0], CultureInfo.InvariantCulture);
             }
         }
 
@@ -568,7 +569,7 @@ namespace Components.UI.Switcher
                     return 0;
                 }
 
-                return Convert.ToDouble(this.BKGDTBarPositionStr.Split(',')[1]);
+                return Convert.ToDouble(this.BKGDTBarPositionStr.Split(',')[1], CultureInfo.InvariantCulture);
             }
         }
 
@@ -582,7 +583,7 @@ namespace Components.UI.Switcher
                     return 0;
                 }
 
-                return Convert.ToDouble(this.BKGDTBarPositionStr.Split(',')[2]);
+                return Convert.ToDouble(this.BKGDTBarPositionStr.Split(',')[2], CultureInfo.InvariantCulture);
             }
         }
 
