@@ -824,9 +824,9 @@ namespace Components.UI.Switcher
                 TBarValue = DynSimInp.tbar.barrier.ToString();
                 if (!TBarValue.Contains(','))
                 {
-                    return Convert.ToDouble(DynSimInp.tbar.barrier);
+                    return Convert.ToDouble(DynSimInp.tbar.barrier, CultureInfo.InvariantCulture);
                 }
-                return Convert.ToDouble(TBarValue.Split(',')[0]);
+                return Convert.ToDouble(TBarValue.Split(',')[0], CultureInfo.InvariantCulture);
             }
             else if (TBarName.Equals(eElements.dsk1) && DynSimInp.overlay.Count > 0)
             {
