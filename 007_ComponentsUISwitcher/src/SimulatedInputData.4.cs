@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using Components.UI.Controls;
@@ -33,12 +34,12 @@ namespace Components.UI.Switcher
 			double ratio;
 			// Only the first field is parsed and used as the ratio; later fields matter only for
 			// their count. A non-numeric first field returns false and changes nothing.
-			if (!double.TryParse(value.Split(',')[0], out ratio))
+			if (!double.TryParse(value.Split(',')[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out ratio))
 				return false;
 			// The sign of the speed is dropped and the smaller of |speed| and the ratio is
 			// repeated across all fields, joined with ",". Speed -0.5 with "0.8,0.8,0.8" gives 0.5
 			// three times; speed 2 gives 0.8 three times.
-			value2 = ControlsHelper.RepeatStringWithStrAppended(Math.Min(Math.Abs(speed.Value), ratio).ToString(), repeat, ",", true);
+			value2 = ControlsHelper.RepeatStringWithStrAppended(Math.Min(Math.Abs(speed.Value), ratio).ToString(CultureInfo.InvariantCulture), repeat, ",", true);
 			SetTBarSmooth(eElements.bkgd, value2);
 			return true;
 
