@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows;
@@ -604,17 +605,17 @@ namespace Components.UI.Switcher
                         {
                             // In look-ahead preview, the overlay bar position always comes from
                             // this instance. Otherwise, only outgoing XML takes it from the twin.
-                            sLookAheadPreview = DynSimInp.overlay[overlay.Index].tbar.position.ToString();
+                            sLookAheadPreview = DynSimInp.overlay[overlay.Index].tbar.position.ToString(CultureInfo.InvariantCulture);
                         }
                         else
                         {
                             if (XMLDirection == ProcessSourceChanges.xml_direction.Outgoing)
                             {
-                                sLookAheadPreview = Twin.DynSimInp.overlay[overlay.Index].tbar.position.ToString();
+                                sLookAheadPreview = Twin.DynSimInp.overlay[overlay.Index].tbar.position.ToString(CultureInfo.InvariantCulture);
                             }
                             else
                             {
-                                sLookAheadPreview = DynSimInp.overlay[overlay.Index].tbar.position.ToString();
+                                sLookAheadPreview = DynSimInp.overlay[overlay.Index].tbar.position.ToString(CultureInfo.InvariantCulture);
                             }
                         }
 
