@@ -17,6 +17,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
@@ -234,8 +235,8 @@ namespace Components.UI.Switcher
                 // other mode they are ignored.
                 if (this.TheSwitcherPaneData.SwitcherPaneMode == SwitcherConfigurationMode.Dsk)
                 {
-                    Double spd = Convert.ToDouble(currentTBarSpeed.Contains(",") == true ? currentTBarSpeed.Split(',')[0] : currentTBarSpeed);
-                    Double pspd = Convert.ToDouble(prevTBarSpeed.Contains(",") == true ? prevTBarSpeed.Split(',')[0] : prevTBarSpeed);
+                    Double spd = Convert.ToDouble(currentTBarSpeed.Contains(",") == true ? currentTBarSpeed.Split(',')[0] : currentTBarSpeed, CultureInfo.InvariantCulture);
+                    Double pspd = Convert.ToDouble(prevTBarSpeed.Contains(",") == true ? prevTBarSpeed.Split(',')[0] : prevTBarSpeed, CultureInfo.InvariantCulture);
 
                     // This trace is written only when bPrintAutoPlay is set.
                     Trace.WriteLineIf(Switcher.bPrintAutoPlay, spd, DateTime.Now.ToString("HH:mm:ss") + " ---> TBarSpeed");
