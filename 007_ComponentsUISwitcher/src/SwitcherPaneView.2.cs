@@ -13,6 +13,7 @@ using FrameWork.Win32Utilities;
 using Processing.Text;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows;
@@ -123,7 +124,7 @@ namespace Components.UI.Switcher
                         if (bkgdTBarData.IsNOTNullOrEmptyOrEmptySpace())
                         {
                             //BkgdTBarPos takes two vals(Off and On positions)
-                            double newVal = Convert.ToDouble(bkgdTBarData.Split(',')[0]);
+                            double newVal = Convert.ToDouble(bkgdTBarData.Split(',')[0], CultureInfo.InvariantCulture);
 
                             BKGDTBarChanged(newVal);
 
@@ -191,8 +192,8 @@ namespace Components.UI.Switcher
                         {
                             // New = (0,10) || (0,0)
                             // Old = (10,0) || (10,10)
-                            double newVal1 = Convert.ToDouble(newVal.Contains(",") ? newVal.Split(',')[0] : newVal); //0
-                            double prevval1 = Convert.ToDouble(prevval.Contains(",") ? prevval.Split(',')[0] : prevval); //10
+                            double newVal1 = Convert.ToDouble(newVal.Contains(",") ? newVal.Split(',')[0] : newVal, CultureInfo.InvariantCulture); //0
+                            double prevval1 = Convert.ToDouble(prevval.Contains(",") ? prevval.Split(',')[0] : prevval, CultureInfo.InvariantCulture); //10
 
                             //new = 0, old != 0 --> Cut Refresh
                             if ( newVal1 == 0 && prevval1 != 0)
