@@ -516,7 +516,7 @@ namespace Components.UI.Switcher.Models
                         {
                             double result = 1;
 
-                            if (double.TryParse(x.Attribute("seconds").Value.ToString(), out result))
+                            if (FixedConvert.ToDoubleTry(x.Attribute("seconds").Value.ToString(), out result))
                                 Transition.Duration = result;
                         }
                     }
