@@ -137,6 +137,7 @@ namespace Components.UI.RemoteStreaming
                 return false;
             InStart = true;
             string items = string.Empty;
+            List<string> createdRecordFiles = new List<string>();
 
             foreach (var recordItem in selectedRecordItems)
             {
@@ -159,12 +160,16 @@ namespace Components.UI.RemoteStreaming
                 {
                     filename = filename.Replace("file://", "");
                 }
-                // create asset file
+                // create asset file, unless a file of that name is already there
                 if (selectedRecordItems.Count > 1)
                 {
                     try
                     {
-                        System.IO.File.Create(filename).Close();
+                        if (!System.IO.File.Exists(filename))
+                        {
+                            System.IO.File.Create(filename).Close();
+                            createdRecordFiles.Add(filename);
+                        }
                     }
                     catch
                     {
@@ -189,7 +194,7 @@ namespace Components.UI.RemoteStreaming
                 {
                     try
                     {
-                        if (!string.IsNullOrEmpty(recordItem.ResolvedRecordPath) && System.IO.File.Exists(recordItem.ResolvedRecordPath))
+                        if (!string.IsNullOrEmpty(recordItem.ResolvedRecordPath) && createdRecordFiles.Contains(recordItem.ResolvedRecordPath) && System.IO.File.Exists(recordItem.ResolvedRecordPath))
                         {
                             System.IO.File.Delete(recordItem.ResolvedRecordPath);
                         }
