@@ -318,7 +318,9 @@ namespace Components.UI.RemoteStreaming.Plugins
                                         }
 
                                         var dict = coll.AllKeys.ToDictionary(k => k, k => coll[k]);
-                                        code = dict["code"];
+                                        code = string.Equals((coll["state"] ?? string.Empty).Split('?')[0], nonce, StringComparison.Ordinal)
+                                            ? dict["code"]
+                                            : string.Empty;
                                         break;
                                     }
                                 }
