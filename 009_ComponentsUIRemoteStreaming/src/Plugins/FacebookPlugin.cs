@@ -496,7 +496,7 @@ namespace Components.UI.RemoteStreaming.Plugins
                 var accntResponse = ReadTopAccountInfo(preset.AuthToken);
                 if (!string.IsNullOrEmpty(accntResponse))
                 {
-
+                    preset.IsAuthenticated = true;
                     var t = new Thread(() =>
                     {
                         List<PluginChannel> selectableChannels = new List<PluginChannel>();
@@ -556,7 +556,8 @@ namespace Components.UI.RemoteStreaming.Plugins
                 }
             }
 
-            // Checked on return, whether or not a worker was started above.
+            // Checked on return. A worker started above has set the flag first, so only a failed
+            // read leads to a browser sign-in.
             if (!preset.IsAuthenticated)
             {
                 AuthenticatePreset(preset, callback);
