@@ -161,7 +161,7 @@ namespace Components.UI.RemoteCapture
             {
                 if (channel >= 0)
                 {
-                    if (_App.NDIRecorderList[channel].NDIRecordModel.CanRecord &&
+                    if (_App.NDIRecorderList[channel].NDIRecordModel?.CanRecord == true &&
                         _App.NDIRecorderList[channel].NDIRecordModel.RecordPath != string.Empty)
                     {
                         if (record)
@@ -179,7 +179,7 @@ namespace Components.UI.RemoteCapture
                 {
                     for (int ch = 0; ch < _App.NDIRecorderList.Count; ch++)
                     {
-                        if (_App.NDIRecorderList[ch].NDIRecordModel.CanRecord &&
+                        if (_App.NDIRecorderList[ch].NDIRecordModel?.CanRecord == true &&
                             _App.NDIRecorderList[ch].NDIRecordModel.RecordPath != string.Empty)
                         {
                             if (record)
