@@ -305,7 +305,7 @@ namespace Components.UI.Macros
 			// else already handled stops here.
 			if (!e.Handled || systemEventHandled)
 			{
-				e.Handled = Macros.InputHandler.ProcessKeyCombo(e) > 0;
+				e.Handled = Macros.InputHandler.ProcessKeyCombo(e) > 0 || e.Handled;
 			}
 		}
 
