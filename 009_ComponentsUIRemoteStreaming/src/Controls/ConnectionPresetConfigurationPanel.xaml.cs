@@ -52,8 +52,6 @@ namespace Components.UI.RemoteStreaming.Controls
             if (sender is TextBox)
             {
                 var textbox = sender as TextBox;
-                var preset = DataContext as StreamConnectionPreset;
-                var dir = preset != null ? preset.RecordPath : _default_path;
 
                 //try and restore this to a valid Recording rirectory
                 if (!Directory.Exists(textbox.Text))

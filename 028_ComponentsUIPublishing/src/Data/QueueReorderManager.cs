@@ -130,8 +130,6 @@ namespace Components.UI.Publishing.Data
 
         static void AddCollectionBelowItem(QueueItem item, List<QueueItem> collection)
         {
-            int pos = QueueManager.QueueItems.IndexOf(item);
-
             collection.Reverse();
 
             foreach (var i in collection)
