@@ -17,9 +17,9 @@ namespace Components.UI.Publishing
 		public Site Site { get; set; }
 		public String TitleDescriptor
 		{
-			// Unlike the file-copy dialog, this title has no null guard, so a dialog built without
-			// a Site cannot produce its title.
-			get { return String.Format( "Configure {0} Preset", Site.Name ); }
+			// This title has a null guard, so a dialog built without
+			// a Site can still produce its title.
+			get { return String.Format( "Configure {0} Preset", Site?.Name ); }
 			set { }
 		}
 
