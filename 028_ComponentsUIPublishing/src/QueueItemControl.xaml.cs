@@ -81,7 +81,7 @@ namespace Components.UI.Publishing
             TitleCell_tb.PreviewKeyDown += OnTextPreviewKeyDown;
             CommentCell_tb.PreviewKeyDown += OnTextPreviewKeyDown;
 
-            AccountManager.AccountsPropertyChanged += (object obj, EventArgs args) => { UpdateAccountItems(); };
+            AccountManager.AccountsPropertyChanged += OnAccountsPropertyChanged;
 
             PreviewDragEnter += OnDragEnter;
             PreviewDragLeave += OnDragLeave;
@@ -299,6 +299,10 @@ namespace Components.UI.Publishing
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
+            AccountManager.Accounts.CollectionChanged -= OnAccountCollectionChanged;
+            AccountManager.Accounts.CollectionChanged += OnAccountCollectionChanged;
+            AccountManager.AccountsPropertyChanged -= OnAccountsPropertyChanged;
+            AccountManager.AccountsPropertyChanged += OnAccountsPropertyChanged;
             if (DataContext != null)
             {
                 QueueItem data = DataContext as QueueItem;
@@ -374,6 +378,11 @@ namespace Components.UI.Publishing
         }
 
         private void OnDataInitialized(object sender, EventArgs e)
+        {
+            UpdateAccountItems();
+        }
+
+        private void OnAccountsPropertyChanged(object obj, EventArgs args)
         {
             UpdateAccountItems();
         }
@@ -869,6 +878,8 @@ namespace Components.UI.Publishing
 
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
+            AccountManager.Accounts.CollectionChanged -= OnAccountCollectionChanged;
+            AccountManager.AccountsPropertyChanged -= OnAccountsPropertyChanged;
             QueueItem data = DataContext as QueueItem;
             if (_publishWindow != null && data != null)
             {
