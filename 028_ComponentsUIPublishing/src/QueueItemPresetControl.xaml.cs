@@ -191,6 +191,7 @@ namespace Components.UI.Publishing
 					}
 
 					this.QueueItem.Accounts.CollectionChanged += OnAccountItemCollectionChanged;
+					this.UpdateSelectionValue();
 				}
 			}
 		}
