@@ -211,9 +211,9 @@ namespace Modules2.Replay.WPF
                 tallyFlags |= 1;
             if (networkTally.IsOnPreview)
                 tallyFlags |= 2;
-            // A state with all flags off is never stored from network tally events. Once this
-            // output leaves both program and preview, the earlier flags stay in place.
-            if ((m_TallyFlags != tallyFlags) && (tallyFlags !=0) )
+            // A state with all flags off is stored like any other, so leaving both program and
+            // preview clears the earlier flags.
+            if (m_TallyFlags != tallyFlags)
             {
                 bool notPlaying = (m_TallyFlags & 1) == 0;
                 bool autoPlay = SerializedSettings.Instance.AirPlayAutoPlay && notPlaying;
