@@ -218,12 +218,13 @@ namespace Modules2.Replay.WPF
 
             int i = 0, j = 0;
             // All device edits happen inside one change block; the do/while reapplies them until
-            // the owner accepts the block, so i and j restart from their last values only if
-            // ChangedAndSync fails.
+            // the owner accepts the block, and i and j restart from 0 on each attempt.
             using (var block = new RootViewModel.ChangeBlock(m_model.ExternalOutputDevices))
             {
                 do
                 {
+                    i = 0;
+                    j = 0;
                     foreach(VideoOutput videoOutput in Model.ExternalOutputDevices.VideoOutputs)
                     {
                         //Matrox + Card , Matrox Quadlink cards are ignored as they are used for genlocking the cards only
