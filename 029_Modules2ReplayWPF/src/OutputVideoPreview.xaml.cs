@@ -289,8 +289,9 @@ namespace Modules2.Replay.WPF
                     TbarSpeed.Visibility = System.Windows.Visibility.Collapsed;
 
                     int rec_state;
-                    double rec_last_start, rec_last_length;
-                    m_Models.Main.GetRecordingStatus(out rec_state, out rec_last_start, out rec_last_length);
+                    double rec_last_start, rec_last_length = 0;
+                    if (m_Models.Main != null)
+                        m_Models.Main.GetRecordingStatus(out rec_state, out rec_last_start, out rec_last_length);
                     // In live mode the recorded length is shown. The current item's rate is
                     // preferred, and the project rate is used when there is no HUD model.
                     double fr = (m_Models.Hud != null) ? m_Models.Hud.CurrentItemFrameRate : m_Models.ProjectFrameRate;
