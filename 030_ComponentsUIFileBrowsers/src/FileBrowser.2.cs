@@ -522,7 +522,7 @@ namespace Components.UI.FileBrowsers {
                             // The matching session folders are listed under the session name,
                             // restricted to the Capture, Import and Encodings subfolders. In every
                             // other case the folder is listed with all its subfolders.
-                            if ((specialCaseClipsSessionNameCheck | specialCaseClipsRecentCheck) &&  (!string.IsNullOrEmpty(CaptureClips)) && (AllRecordDirectories != null) && (CaptureClips.StartsWith(dir)))
+                            if (((specialCaseClipsSessionNameCheck && (theCat == DirectoryProperties.ShortcutType.Clips)) | specialCaseClipsRecentCheck) &&  (!string.IsNullOrEmpty(CaptureClips)) && (AllRecordDirectories != null) && (CaptureClips.StartsWith(dir)))
                             {
                                             AddSessionRecordings();
                                 var pf = new ProcessFolder(dir, TreeViewItemNameLevel.TopLevelFolderOnly,
