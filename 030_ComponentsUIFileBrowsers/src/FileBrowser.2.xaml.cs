@@ -193,10 +193,10 @@ namespace Components.UI.FileBrowsers {
                 else {
                     // An entry that already has file lists gets the shared key for custom or newly
                     // received items, or else its own folder path.
-                    if (isACustomRecording) {
-                        CTNFPE.AddFilePath(_custom);
-                    } else if (isANewlyReceived) {
+                    if (isANewlyReceived) {
                         CTNFPE.AddFilePath(_recent);
+                    } else if (isACustomRecording) {
+                        CTNFPE.AddFilePath(_custom);
                     } else {
                         CTNFPE.AddFilePath(dirSubLevel);
                     }
