@@ -53,7 +53,8 @@ namespace Components.UI.FileBrowsers
 		{
 
 			// Set before the prompt opens so that the Return key which confirms the dialog is not
-			// also taken by OK_Click as a confirm of the browser; OK_Click clears it again.
+			// also taken by OK_Click as a confirm of the browser; it stays set after the prompt
+			// only while that Return is still down, and OK_Click clears it again.
 			_ignoreEnter = true;
 			CustomizableDialog dialog = new CustomizableDialog()
 			{
@@ -239,6 +240,7 @@ namespace Components.UI.FileBrowsers
 			// Blocks until the prompt closes; the Delete handler above runs inside this modal
 			// loop.
 			dialog.ShowDialog();
+			_ignoreEnter = Keyboard.IsKeyDown(Key.Return);
 		}
 
 		private void TreeViewItemPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -368,12 +370,6 @@ namespace Components.UI.FileBrowsers
 
 		private void OK_Click(object sender, RoutedEventArgs e)
 		{
-			// Background work is stopped before the result is set so that scanning threads do not
-			// keep filling the collections of a closing window.
-			FileBrowserClosing?.Invoke(null, EventArgs.Empty);
-
-			CancelAllBlockingCollections();
-
 			// A Return that comes while the filter box has focus only applies the filter and must
 			// not confirm the dialog.
 			if (txtFilter.IsKeyboardFocused)
@@ -385,6 +381,11 @@ namespace Components.UI.FileBrowsers
 			}
 			if (!_ignoreEnter)
 			{
+				// Background work is stopped before the result is set so that scanning threads do
+				// not keep filling the collections of a closing window.
+				FileBrowserClosing?.Invoke(null, EventArgs.Empty);
+
+				CancelAllBlockingCollections();
 				if (DialogResult == null || !(bool)DialogResult)
 				{
 					try { DialogResult = true; } catch { }
