@@ -493,7 +493,14 @@ namespace Components.UI.FileBrowsers
 								// The entry for the old path is removed and a new one is added
 								// with the files remapped to the new folder, because
 								// TheFilesPerExpander is keyed by the folder path.
-								Directory.Move(fullpath, newPath);
+								try
+								{
+									Directory.Move(fullpath, newPath);
+								}
+								catch (IOException)
+								{
+									return;
+								}
 								exp.Header = ((TextBoxPopup)((Popup)zender).Child).txtbx.Text;
 								TheMotherList.TryRemove(ccc);
 
