@@ -48,7 +48,7 @@ namespace Components.UI.FileBrowsers
                 // selected path.
                 if ((e.MouseDevice.DirectlyOver is Image && ListBoxItemImagePath.Equals((string)((Image)e.MouseDevice.DirectlyOver).Tag)) ||
 
-                    (e.MouseDevice.DirectlyOver is Border && ((Border)e.MouseDevice.DirectlyOver).Name.Equals("Bd") && ListBoxItemImagePath.Equals(((FileIconSource)((ListBoxItem)((Border)e.MouseDevice.DirectlyOver).TemplatedParent).Content).Filename)) ||
+                    (e.MouseDevice.DirectlyOver is Border && ((Border)e.MouseDevice.DirectlyOver).Name.Equals("Bd") && ((Border)e.MouseDevice.DirectlyOver).TemplatedParent is ListBoxItem && ListBoxItemImagePath.Equals(((FileIconSource)((ListBoxItem)((Border)e.MouseDevice.DirectlyOver).TemplatedParent).Content).Filename)) ||
 
                     (e.MouseDevice.DirectlyOver is TextBlock && ListBoxItemImagePath.Equals((string)((TextBlock)e.MouseDevice.DirectlyOver).Tag)))
                 {
@@ -106,7 +106,7 @@ namespace Components.UI.FileBrowsers
                     {
                         ListBoxItemImagePath = (string)((Image)e.MouseDevice.DirectlyOver).Tag;
                     }
-                    else if (e.MouseDevice.DirectlyOver is Border && ((Border)e.MouseDevice.DirectlyOver).Name.Equals("Bd"))
+                    else if (e.MouseDevice.DirectlyOver is Border && ((Border)e.MouseDevice.DirectlyOver).Name.Equals("Bd") && ((Border)e.MouseDevice.DirectlyOver).TemplatedParent is ListBoxItem)
                     {
                         ListBoxItemImagePath = ((FileIconSource)((ListBoxItem)((Border)e.MouseDevice.DirectlyOver).TemplatedParent).Content).Filename;
                     }
