@@ -305,7 +305,7 @@ namespace Components.UI.FileBrowsers
                 CatTVINameFilesPerExpander existing = null;
                 if (LookUpMama() && LookUpMotherListByTreeViewItemName != null && LookUpMotherListByTreeViewItemName.Contains(SessionName))
                 {
-                    existing = LookUpMotherListByTreeViewItemName[SessionName].FirstOrDefault(item => item.TheCat == CurrentCategory);
+                    existing = LookUpMotherListByTreeViewItemName[SessionName].FirstOrDefault(item => item.TheCat == category);
                 }
                 if (existing == null)
                 {
@@ -394,11 +394,11 @@ namespace Components.UI.FileBrowsers
                         {
                             break;
                         }
-                        // Stops the whole sibling loop, not just this folder, on the first
-                        // ignorable directory.
+                        // Skips only this ignorable directory; its siblings are still
+                        // scanned.
                         if (IsIgnorable(Dir2ndLevel))
                         {
-                            break;
+                            continue;
                         }
                         // In a single folder session scan, the session's own Clips or Stills
                         // capture subfolders are skipped here; their files reach the Recent lists
