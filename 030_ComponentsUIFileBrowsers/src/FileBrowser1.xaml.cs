@@ -310,8 +310,8 @@ namespace Components.UI.FileBrowsers
                     {
                         var strExtension = Path.GetExtension(deletedFile.ToLower());
                         // For a .mov file, every file named "<name>.mov.*" in the same folder is
-                        // deleted. The .mov itself matches only if it is also caught by that
-                        // wildcard, and it is recorded as deleted even when a single delete fails.
+                        // deleted, then the .mov itself if it is still there; if that last delete
+                        // fails, the file is not recorded as deleted.
                         if (strExtension.Equals(".mov"))
                         {
                             var strSelectedFolder = Path.GetDirectoryName(deletedFile)!;
@@ -321,6 +321,7 @@ namespace Components.UI.FileBrowsers
                             {
                                 try { File.Delete(stru); } catch (Exception) { }
                             }
+                            if (File.Exists(deletedFile)) File.Delete(deletedFile);
                         }
                         else { File.Delete(deletedFile); }
 
