@@ -356,13 +356,20 @@ namespace Components.UI.FileBrowsers
                         GetScrollviewer(frm).CaptureMouse();
                         if (frm is ListBox)
                         {
-                            ((ListBox)frm).SelectedItems.Clear();
+                            ListBox lbFrm = ((ListBox)frm);
+                            if (lbFrm.SelectionMode == SelectionMode.Multiple || lbFrm.SelectionMode == SelectionMode.Extended)
+                            {
+                                lbFrm.SelectedItems.Clear();
+                            }
                         }
                         else
                         {
                             frm.FindAllCntrlsOfTypeTAndDoAction<ListBox>((lb) =>
                             {
-                                lb.SelectedItems.Clear();
+                                if (lb.SelectionMode == SelectionMode.Multiple || lb.SelectionMode == SelectionMode.Extended)
+                                {
+                                    lb.SelectedItems.Clear();
+                                }
                             });
                         }
 
@@ -556,7 +563,10 @@ namespace Components.UI.FileBrowsers
             }
             else
             {
-                Mouse.Capture(null);
+                if (Mouse.Captured != null && Mouse.Captured == GetScrollviewer(frm))
+                {
+                    Mouse.Capture(null);
+                }
             }
         }
 
