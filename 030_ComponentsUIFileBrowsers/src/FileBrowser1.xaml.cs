@@ -286,6 +286,7 @@ namespace Components.UI.FileBrowsers
                 });
             };
             _ = cd.ShowDialog();
+            _ignoreEnter = System.Windows.Input.Keyboard.IsKeyDown(System.Windows.Input.Key.Return);
 
         }
         private void RemoveLBSelectedItems()
