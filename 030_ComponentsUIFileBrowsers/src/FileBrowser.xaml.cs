@@ -461,7 +461,7 @@ namespace Components.UI.FileBrowsers
                                 }
                                 if (IsIgnorable(dir3rdLevel))
                                 {
-                                    break;
+                                    continue;
                                 }
                                 bool wasNull = CTNFPE == null;
                                 CTNFPE = ProcessFiles(TheCat, subTreeViewItemName, Categories, YeahProcessFiles, CTNFPE, dirTOPLevel, dir3rdLevel);
@@ -493,7 +493,7 @@ namespace Components.UI.FileBrowsers
                                         }
                                         if (IsIgnorable(dir4thLevel))
                                         {
-                                            break;
+                                            continue;
                                         }
                                         bool wasNull4th = CTNFPE == null;
                                         CTNFPE = ProcessFiles(TheCat, subTreeViewItemName, Categories, YeahProcessFiles, CTNFPE, dirTOPLevel, dir4thLevel);
