@@ -13,7 +13,7 @@ namespace Components.UI.Publishing
 		public Site Site { get; set; }
 		public String TitleDescriptor
 		{
-			get { return String.Format( "Configure {0} Preset", Site.Name ); }
+			get { return String.Format( "Configure {0} Preset", Site?.Name ); }
 			set { }
 		}
 

@@ -11,12 +11,9 @@ namespace Components.UI.Publishing
 	{
 		public Account Account { get; set; }
 		public Site Site { get; set; }
-		/// <summary>
-		/// There is no null guard here, so a dialog built without a Site cannot produce its title.
-		/// </summary>
 		public String TitleDescriptor
 		{
-			get { return String.Format( "Configure {0} Preset", Site.Name ); }
+			get { return String.Format( "Configure {0} Preset", Site?.Name ); }
 			set { }
 		}
 
