@@ -277,7 +277,7 @@ namespace FrontEnd.Tests
                 .Select(m => m.Groups[1].Value.ToLowerInvariant()).Distinct().ToList();
             Assert.NotEmpty(named);
 
-            string program = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "../../../../011_ModulesUI/bin/Debug/net48");
+            string program = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "../../../../Modules.UI/bin/Debug/net48");
             Assert.True(File.Exists(Path.Combine(program, "Components.UI.RemoteCapture.dll")));
             var keys = new List<string>();
             using (var reader = new ResourceReader(typeof(Components.UI.RemoteCapture.ShortcutManager).Assembly.GetManifestResourceStream("Components.UI.RemoteCapture.g.resources")))
