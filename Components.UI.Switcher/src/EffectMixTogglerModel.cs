@@ -410,18 +410,18 @@ namespace Components.UI.Switcher
 		{
 			try
 			{
-				Dictionary<string, object> dictionary = state.Value as Dictionary<string, object>;
-				if (dictionary != null && dictionary.ContainsKey("index") && dictionary.ContainsKey("filename"))
+				Dictionary<string, object> arguments = state.Value as Dictionary<string, object>;
+				if (arguments != null && arguments.ContainsKey("index") && arguments.ContainsKey("filename"))
 				{
-					int num = (int)dictionary["index"] + 1;
+					int slot = (int)arguments["index"] + 1;
 					// Only slots 2 and up take files. Cut and fade stay fixed.
-					if (num >= 2)
+					if (slot >= 2)
 					{
-						string text = (string)dictionary["filename"];
-						if (num >= 0 && num < CompPresets.Length && !string.IsNullOrEmpty(text) && File.Exists(text))
+						string filename = (string)arguments["filename"];
+						if (slot >= 0 && slot < CompPresets.Length && !string.IsNullOrEmpty(filename) && File.Exists(filename))
 						{
-							CompPresets[num].Filename = text;
-							if (PresetIndex == num)
+							CompPresets[slot].Filename = filename;
+							if (PresetIndex == slot)
 							{
 								// The change is applied at once only when the slot being edited is
 								// the selected one.
@@ -442,10 +442,10 @@ namespace Components.UI.Switcher
 			{
 				if (SwitcherIndex >= 1)
 				{
-					int num = (CompPresets == null) ? 0 : CompPresets.Length;
+					int count = (CompPresets == null) ? 0 : CompPresets.Length;
 					// Steps by the signed command value and clamps to the range 0..length-1. For
 					// example, 5 + 10 in nine slots gives 8.
-					PresetIndex = Math.Min(num - 1, Math.Max(0, PresetIndex + Convert.ToInt32(state.Value)));
+					PresetIndex = Math.Min(count - 1, Math.Max(0, PresetIndex + Convert.ToInt32(state.Value)));
 				}
 			}
 			catch
@@ -475,43 +475,43 @@ namespace Components.UI.Switcher
 		{
 			if (element != null)
 			{
-				XElement xElement = element.Element("switcher");
-				if (xElement != null)
+				XElement switcher = element.Element("switcher");
+				if (switcher != null)
 				{
 					string[] defaultPresets = DefaultPresets;
-					XElement[] array = (from x in xElement.Elements("item")
+					XElement[] items = (from x in switcher.Elements("item")
 					select x).ToArray();
-					int num2 = 0;
+					int skip = 0;
 					// Files before version 2 may begin with a fade entry, recognised by an empty,
-					// "fade" or directory-only first path. num2 = 1 skips that entry and shifts
+					// "fade" or directory-only first path. skip = 1 skips that entry and shifts
 					// preset_index by one.
-					int num3 = (element.Attribute("ver") == null) ? 0 : ((int)element.Attribute("ver"));
-					string text2 = (array.Length != 0 && array[0].Attribute("path") != null) ? array[0].Attribute("path").Value : null;
-					if (num3 < 2 && (string.IsNullOrEmpty(text2) || string.Compare(text2, "fade", ignoreCase: true) == 0 || string.IsNullOrEmpty(Path.GetFileName(text2))))
+					int version = (element.Attribute("ver") == null) ? 0 : ((int)element.Attribute("ver"));
+					string firstPath = (items.Length != 0 && items[0].Attribute("path") != null) ? items[0].Attribute("path").Value : null;
+					if (version < 2 && (string.IsNullOrEmpty(firstPath) || string.Compare(firstPath, "fade", ignoreCase: true) == 0 || string.IsNullOrEmpty(Path.GetFileName(firstPath))))
 					{
-						num2 = 1;
+						skip = 1;
 					}
 					// Item i fills slot i+2. A slot whose item lacks a path falls back to the
 					// default for that slot.
-					for (int i = 0; i < Math.Min(array.Length, CompPresets.Length - 2); i++)
+					for (int i = 0; i < Math.Min(items.Length, CompPresets.Length - 2); i++)
 					{
-						int num4 = i + 2;
-						int num5 = i + num2;
-						IBinDataItem binDataItem = CompPresets[num4];
-						if (num5 < array.Length && array[num5].Attribute("path") != null)
+						int slot = i + 2;
+						int itemIndex = i + skip;
+						IBinDataItem binDataItem = CompPresets[slot];
+						if (itemIndex < items.Length && items[itemIndex].Attribute("path") != null)
 						{
-							binDataItem.Filename = array[num5].Attribute("path").Value;
+							binDataItem.Filename = items[itemIndex].Attribute("path").Value;
 						}
-						else if (num4 < defaultPresets.Length)
+						else if (slot < defaultPresets.Length)
 						{
-							binDataItem.Filename = defaultPresets[num4];
+							binDataItem.Filename = defaultPresets[slot];
 						}
 					}
 					// Locked, so loading only records the index without loading the preset's file.
 					SuspendChanges();
 					try
 					{
-						PresetIndex = ((xElement.Attribute("preset_index") != null) ? ((int)xElement.Attribute("preset_index") + num2) : 0);
+						PresetIndex = ((switcher.Attribute("preset_index") != null) ? ((int)switcher.Attribute("preset_index") + skip) : 0);
 					}
 					finally
 					{
@@ -633,10 +633,10 @@ namespace Components.UI.Switcher
 			EffectMixTogglerModel effectMixTogglerModel = sender as EffectMixTogglerModel;
 			if (e.Property == SwitcherIndexProperty)
 			{
-				int num = (int)e.NewValue;
+				int switcherIndex = (int)e.NewValue;
 				// Switchers above 0 get the default presets and select slot 1. Switcher 0 is
 				// forced to Dsk mode.
-				if (num > 0)
+				if (switcherIndex > 0)
 				{
 					string[] defaultPresets = effectMixTogglerModel.DefaultPresets;
 					for (int i = 0; i < effectMixTogglerModel.CompPresets.Length; i++)
@@ -649,7 +649,7 @@ namespace Components.UI.Switcher
 					}
 					effectMixTogglerModel.PresetIndex = 1;
 				}
-				else if (num == 0)
+				else if (switcherIndex == 0)
 				{
 					effectMixTogglerModel.Mode = SwitcherConfigurationMode.Dsk;
 				}
