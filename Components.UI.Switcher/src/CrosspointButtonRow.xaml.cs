@@ -195,13 +195,13 @@ namespace Components.UI.Switcher
 
         public CrosspointButtonRow()
         {
-            // TryParse leaves num at 0 on failure, so an unparsable setting counts as no
+            // TryParse leaves outputs at 0 on failure, so an unparsable setting counts as no
             // crosspoint outputs.
             if (!string.IsNullOrWhiteSpace(numCrosspointOutsStr))
             {
-                int num;
-                int.TryParse(numCrosspointOutsStr, out num);
-                hasCrosspoint = (num > 0);
+                int outputs;
+                int.TryParse(numCrosspointOutsStr, out outputs);
+                hasCrosspoint = (outputs > 0);
             }
 
             this.InitializeComponent();

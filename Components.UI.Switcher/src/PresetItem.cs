@@ -76,12 +76,12 @@ namespace Components.UI.Switcher
 				}
 				// An empty filename shows the localized "Fade", and the literal "fade" is shown as
 				// "Fade".
-				string text = (string.IsNullOrEmpty(_filename) ? LocalizedString.GetStringResource("Fade") : Path.GetFileNameWithoutExtension(_filename));
-				if (text.Equals("fade") || string.IsNullOrEmpty(text))
+				string toolTip = (string.IsNullOrEmpty(_filename) ? LocalizedString.GetStringResource("Fade") : Path.GetFileNameWithoutExtension(_filename));
+				if (toolTip.Equals("fade") || string.IsNullOrEmpty(toolTip))
 				{
-					text = "Fade";
+					toolTip = "Fade";
 				}
-				return text;
+				return toolTip;
 			}
 			set
 			{

@@ -21,11 +21,11 @@ namespace Components.UI.Switcher
 		{
 			if (String.IsNullOrEmpty(value))
 				return false;
-			string value2 = value;
+			string smooth = value;
 			// Only a finite speed takes part in the capping below; the other cases hand the text
 			// on exactly as given.
 			if (!speed.HasValue || double.IsInfinity(speed.Value) || double.IsNaN(speed.Value)) {
-				SetTBarSmooth(eElements.bkgd, value2);
+				SetTBarSmooth(eElements.bkgd, smooth);
 				return true;
 			}
 			// One entry per comma-separated field, so the rewritten text keeps the same field
@@ -39,8 +39,8 @@ namespace Components.UI.Switcher
 			// The sign of the speed is dropped and the smaller of |speed| and the ratio is
 			// repeated across all fields, joined with ",". Speed -0.5 with "0.8,0.8,0.8" gives 0.5
 			// three times; speed 2 gives 0.8 three times.
-			value2 = ControlsHelper.RepeatStringWithStrAppended(Math.Min(Math.Abs(speed.Value), ratio).ToString(CultureInfo.InvariantCulture), repeat, ",", true);
-			SetTBarSmooth(eElements.bkgd, value2);
+			smooth = ControlsHelper.RepeatStringWithStrAppended(Math.Min(Math.Abs(speed.Value), ratio).ToString(CultureInfo.InvariantCulture), repeat, ",", true);
+			SetTBarSmooth(eElements.bkgd, smooth);
 			return true;
 
 		}

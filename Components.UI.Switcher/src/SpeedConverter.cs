@@ -20,7 +20,7 @@ namespace Components.UI.Switcher
 			// Inputs can come in any order and are matched by type. An explicit double speed wins
 			// over the DskModel's transition speed. With neither present, the result is null.
 			DskModel dskModel = Enumerable.FirstOrDefault(values, (object x) => x is DskModel) as DskModel;
-			object obj = Enumerable.FirstOrDefault(values, (object x) => x is DskModel.TransitionPreset);
+			object transitionPreset = Enumerable.FirstOrDefault(values, (object x) => x is DskModel.TransitionPreset);
 			double? speed = Enumerable.FirstOrDefault(values, (object x) => x is double?) as double?;
 			return speed ?? ((dskModel != null) ? new double?(dskModel.Transition.Speed) : ((double?)null));
 		}

@@ -1322,12 +1322,12 @@ namespace Components.UI.Switcher
             if (string.IsNullOrEmpty(ColumnName))
                 return;
 
-            int num = -1;
+            int columnNumber = -1;
             Column col = null;
             if (bUseSwitcherNum)
             {
-                if (int.TryParse(ColumnName, out num))
-                    col = TheColumnList.GetColumn(num);
+                if (int.TryParse(ColumnName, out columnNumber))
+                    col = TheColumnList.GetColumn(columnNumber);
                 else
                     col = TheColumnList.GetColumnByName(ColumnName);
 

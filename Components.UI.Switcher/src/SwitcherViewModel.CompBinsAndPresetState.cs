@@ -337,13 +337,13 @@ public sealed partial class SwitcherViewModel :
       return;
     cdi.IsSaving = true;
     CG.UI.VideoSourceType iVST = this.IsMain ? CG.UI.VideoSourceType.MainProgramOutput : (this.TheSwitcherPaneData.CompWithKeys ? CG.UI.VideoSourceType.SimulatedInput : CG.UI.VideoSourceType.SimulatedInputNoSwitcherAddIn);
-    int num = this.IsMain ? -1 : this.TheSwitcherPaneData.iSimulatedInputNumber;
+    int simInpNumber = this.IsMain ? -1 : this.TheSwitcherPaneData.iSimulatedInputNumber;
     string savedThumbFilename = cdi.SavedThumbFilename;
     // A maximum column count of 480 is passed to the snapshot.
     int? nMaxColumnCount = new int?(480);
     TeeManager.SingletonInstance.TakeSnapshot(
         (Thumbnail.VideoSourceType) iVST, 
-        num, 
+        simInpNumber, 
         savedThumbFilename,
         null,
         nMaxColumnCount,
