@@ -268,8 +268,7 @@ namespace Components.UI.Switcher
 			get
 			{
 				string prefix = ShortcutsService.GetShortcutName(this);
-				XElement root = new XElement("Commands");
-				return root;
+				return new XElement("Commands");
 			}
 		}
 

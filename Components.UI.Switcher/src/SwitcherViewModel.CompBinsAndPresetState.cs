@@ -97,7 +97,7 @@ public sealed partial class SwitcherViewModel :
                 // no macro shortcut, no state broadcast and no memory preset deletion.
                 if (!TheSwitcherPaneData.IsLoadingPreset && !IsTakingFromPreGalvavik && !IsSendingToPreGalvavik && !IsPreparingToSendPreGalvavik)
                 {
-                  ShortcutEventArgs deleteArgs = new ShortcutEventArgs() { ShortcutName = ShortcutPrefix + "_delete_compbin", Value = (object)compDataItem.Index };
+                  ShortcutEventArgs deleteArgs = new ShortcutEventArgs() { ShortcutName = ShortcutPrefix + "_delete_compbin", Value = compDataItem.Index };
                   shortCuts.SendShortcutToMacro(ShortcutPrefix + "_delete_compbin", deleteArgs);
                   int compBinIndex = compDataItem.Index - 1;
                   shortCuts.ReferCommandToStateListeners("clear_comp", new Dictionary<string, string>()
@@ -149,11 +149,11 @@ public sealed partial class SwitcherViewModel :
 
   internal void LoadExtraData4CompBinAliases(XElement xeDeserialize)
   {
-    if (xeDeserialize != null && xeDeserialize.Element((XName) "extra_data") != null)
+    if (xeDeserialize != null && xeDeserialize.Element("extra_data") != null)
     {
-      if (xeDeserialize.Element((XName) "extra_data").Attribute((XName) "CompBinAliases") != null)
+      if (xeDeserialize.Element("extra_data").Attribute("CompBinAliases") != null)
       {
-        string str = xeDeserialize.Element((XName) "extra_data").Attribute((XName) "CompBinAliases").Value;
+        string str = xeDeserialize.Element("extra_data").Attribute("CompBinAliases").Value;
         // Aliases are applied only when the value contains '|', and they are matched to slots by
         // position. "A|B|" gives three entries, the third empty, and entries beyond the slot count
         // are ignored.
@@ -172,20 +172,20 @@ public sealed partial class SwitcherViewModel :
             }
           });
       }
-      if (xeDeserialize.Element((XName) "extra_data").Attribute((XName) "CompBinSpeed") != null)
+      if (xeDeserialize.Element("extra_data").Attribute("CompBinSpeed") != null)
       {
         double result = 0.0;
         // A value that does not parse falls back to 1.0 in Dsk mode and 5.0 otherwise.
-        if (double.TryParse(xeDeserialize.Element((XName) "extra_data").Attribute((XName) "CompBinSpeed").Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))
+        if (double.TryParse(xeDeserialize.Element("extra_data").Attribute("CompBinSpeed").Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))
           TheSwitcherPaneData.CompSpeed.Value = result;
         else
           TheSwitcherPaneData.CompSpeed.Value = SwitcherPaneMode == SwitcherConfigurationMode.Dsk ? 1.0 : 5.0;
       }
-      if (xeDeserialize.Element((XName) "extra_data").Attribute((XName) "CompSpeedApplyToDSKs") != null)
+      if (xeDeserialize.Element("extra_data").Attribute("CompSpeedApplyToDSKs") != null)
       {
         bool result = false;
         // A failed TryParse leaves result false, so an unreadable value clears the flag.
-        if (bool.TryParse(xeDeserialize.Element((XName) "extra_data").Attribute((XName) "CompSpeedApplyToDSKs").Value, out result))
+        if (bool.TryParse(xeDeserialize.Element("extra_data").Attribute("CompSpeedApplyToDSKs").Value, out result))
           TheSwitcherPaneData.CompSpeedApplyToDSKs = result;
         else
           TheSwitcherPaneData.CompSpeedApplyToDSKs = result;
@@ -193,10 +193,10 @@ public sealed partial class SwitcherViewModel :
       // The prefix before the first '_' is replaced by this switcher's name, so delegates saved
       // under another switcher name apply here. The value must contain '_', otherwise Substring
       // throws.
-      if (xeDeserialize.Element((XName) "extra_data").Attribute((XName) "TransDelegates") != null)
+      if (xeDeserialize.Element("extra_data").Attribute("TransDelegates") != null)
       {
         string CSVKeyIndexes = string.Empty;
-        CSVKeyIndexes = xeDeserialize.Element((XName) "extra_data").Attribute((XName) "TransDelegates").Value;
+        CSVKeyIndexes = xeDeserialize.Element("extra_data").Attribute("TransDelegates").Value;
         if (CSVKeyIndexes.Contains<char>('|'))
         {
           string oldValue = CSVKeyIndexes.Substring(0, CSVKeyIndexes.IndexOf('_'));
@@ -206,7 +206,7 @@ public sealed partial class SwitcherViewModel :
         else
           CSVKeyIndexes = SwitcherName.ToString() + CSVKeyIndexes.Substring(CSVKeyIndexes.IndexOf('_'));
         string shortcutName = SwitcherName.ToString() + "_delegate";
-        shortCuts.TriggerShortcut(shortcutName, new ShortcutEventArgs(shortcutName, (object) CSVKeyIndexes), false);
+        shortCuts.TriggerShortcut(shortcutName, new ShortcutEventArgs(shortcutName, CSVKeyIndexes), false);
       }
     }
   }
@@ -418,7 +418,7 @@ public sealed partial class SwitcherViewModel :
           try
           {
             TargetDirectory.Length = 0;
-            TargetDirectory.Append(Path.Combine(Path.GetDirectoryName(compDataItem.SavedThumbFilename), "Preset" + (object) MemPresetIndex));
+            TargetDirectory.Append(Path.Combine(Path.GetDirectoryName(compDataItem.SavedThumbFilename), "Preset" + MemPresetIndex));
             if (!Directory.Exists(TargetDirectory.ToString()))
               Directory.CreateDirectory(TargetDirectory.ToString());
             SourceSavedThumbFilename.Append(Path.Combine(TargetDirectory.ToString(), Path.GetFileName(compDataItem.SavedThumbFilename)));
@@ -475,7 +475,7 @@ public sealed partial class SwitcherViewModel :
       SourceSavedThumbFilename.Length = 0;
       SourceSavedXmlFilename.Length = 0;
       SourceDirectory.Length = 0;
-      SourceDirectory.Append(Path.Combine(Path.GetDirectoryName(cdi.SavedThumbFilename), "Preset" + (object) MemPresetIndex));
+      SourceDirectory.Append(Path.Combine(Path.GetDirectoryName(cdi.SavedThumbFilename), "Preset" + MemPresetIndex));
       SourceSavedThumbFilename.Append(Path.Combine(SourceDirectory.ToString(), Path.GetFileName(cdi.SavedThumbFilename)));
       SourceSavedXmlFilename.Append(Path.Combine(SourceDirectory.ToString(), Path.GetFileName(cdi.SavedXmlFilename)));
       if (!File.Exists(SourceSavedThumbFilename.ToString()) || new FileInfo(SourceSavedThumbFilename.ToString()).Length == 0L || (!File.Exists(SourceSavedXmlFilename.ToString()) || new FileInfo(SourceSavedXmlFilename.ToString()).Length == 0L))
@@ -502,7 +502,7 @@ public sealed partial class SwitcherViewModel :
     // sends nothing.
     if (this.TheSwitcherPaneData.CompSpeed.Value == speed)
       return;
-    this.shortCuts.TriggerShortcut(this.TheSwitcherPaneData.SwitcherName + "_comp_speed", (object) speed);
+    this.shortCuts.TriggerShortcut(this.TheSwitcherPaneData.SwitcherName + "_comp_speed", speed);
   }
 
   [SuppressMessage("Microsoft.Performance", "CA1822: Mark members as static", Justification = "Used as a ShortcutEventHandler.")]
@@ -540,7 +540,7 @@ public sealed partial class SwitcherViewModel :
     SimulatedInputData.SaveSourceAsInputName SaveAsInputName = SimulatedInputData.SaveSourceAsInputName.No,
     bool UpdateCompDataItemsInfo = true)
   {
-    XElement presetState = (XElement) null;
+    XElement presetState = null;
     try
     {
       // Errors are logged and null is returned to the caller.
@@ -566,8 +566,8 @@ public sealed partial class SwitcherViewModel :
     SimulatedInputData.SaveSourceAsInputName SaveAsInputName = SimulatedInputData.SaveSourceAsInputName.No,
     bool UpateCompDataItemsInfo = true)
   {
-    XElement presetState = (XElement) null;
-    XElement dsKsSavedState = new XElement((XName) "dsks");
+    XElement presetState = null;
+    XElement dsKsSavedState = new XElement("dsks");
     this.GetDSKsSavedState(dsKsSavedState, SwitcherViewModel.GetDSKStateFrom.Switcher);
     // Nothing is built when no DSK state was captured, and null is returned. Element 0 is the
     // background, element 1 is DSK1, and elements 2 to 4 are optional DSKs; at least two elements
@@ -575,13 +575,13 @@ public sealed partial class SwitcherViewModel :
     if (dsKsSavedState.HasElements)
     {
       // The same preset_index of 1 is attached to every dsk element.
-      XAttribute xattr = new XAttribute((XName) "preset_index", (object) 1);
+      XAttribute xattr = new XAttribute("preset_index", 1);
       XElement fxmixAmPrSt = new XElement(this.TheSwitcherPaneData.FXMIXModel.SaveState());
       XElement XEBackground = dsKsSavedState.Elements().ElementAt<XElement>(0);
       XElement XEDSK1 = dsKsSavedState.Elements().ElementAt<XElement>(1);
-      XElement XEDSK2 = dsKsSavedState.Elements().Count<XElement>() <= 2 ? (XElement) null : new XElement((XName) "dsk2", (object) xattr, (object) dsKsSavedState.Elements().ElementAt<XElement>(2));
-      XElement XEDSK3 = dsKsSavedState.Elements().Count<XElement>() <= 3 ? (XElement) null : new XElement((XName) "dsk3", (object) xattr, (object) dsKsSavedState.Elements().ElementAt<XElement>(3));
-      XElement XEDSK4 = dsKsSavedState.Elements().Count<XElement>() <= 4 ? (XElement) null : new XElement((XName) "dsk4", (object) xattr, (object) dsKsSavedState.Elements().ElementAt<XElement>(4));
+      XElement XEDSK2 = dsKsSavedState.Elements().Count<XElement>() <= 2 ? null : new XElement("dsk2", xattr, dsKsSavedState.Elements().ElementAt<XElement>(2));
+      XElement XEDSK3 = dsKsSavedState.Elements().Count<XElement>() <= 3 ? null : new XElement("dsk3", xattr, dsKsSavedState.Elements().ElementAt<XElement>(3));
+      XElement XEDSK4 = dsKsSavedState.Elements().Count<XElement>() <= 4 ? null : new XElement("dsk4", xattr, dsKsSavedState.Elements().ElementAt<XElement>(4));
       if (this.TheSwitcherPaneData == null)
         return presetState;
       // While a composition is starting, the cached state is reused instead of being rebuilt. Note
@@ -592,54 +592,54 @@ public sealed partial class SwitcherViewModel :
       }
       else
       {
-        XAttribute Name = new XAttribute((XName) "Name", (object) (this.TheSwitcherPaneData.PresetNametag ?? string.Empty));
+        XAttribute Name = new XAttribute("Name", (this.TheSwitcherPaneData.PresetNametag ?? string.Empty));
         XElement XESRO = this.SerializeRowOptions();
-        XElement XEAux = new XElement((XName) "siminp", (object) this.GetSimInpXML2Serialize(SaveAsInputName));
+        XElement XEAux = new XElement("siminp", this.GetSimInpXML2Serialize(SaveAsInputName));
         // LINQ to XML skips null content, so DSK elements that were not captured are simply absent
         // from the preset.
-        presetState = new XElement((XName) "preset", (object) Name, new object[9]
+        presetState = new XElement("preset", Name, new object[9]
         {
-          (object) new XElement((XName) "configmode", (object) this.SwitcherPaneMode),
-          (object) fxmixAmPrSt,
-          (object) new XElement((XName) "bkgd", (object) XEBackground),
-          (object) new XElement((XName) "dsk1", (object) xattr, (object) XEDSK1),
-          (object) XEDSK2,
-          (object) XEDSK3,
-          (object) XEDSK4,
-          (object) XESRO,
-          (object) XEAux
+          new XElement("configmode", this.SwitcherPaneMode),
+          fxmixAmPrSt,
+          new XElement("bkgd", XEBackground),
+          new XElement("dsk1", xattr, XEDSK1),
+          XEDSK2,
+          XEDSK3,
+          XEDSK4,
+          XESRO,
+          XEAux
         });
       }
-      XElement presetStateWithInfo = (XElement) null;
+      XElement presetStateWithInfo = null;
       if (this.TheSwitcherPaneData.SaveUIExtraInfo == null)
       {
-        presetStateWithInfo = new XElement((XName) "extra_data");
+        presetStateWithInfo = new XElement("extra_data");
         // When no preset dock names are set, "1|2|3|4|5" is written.
-        presetStateWithInfo.Add((object) new XElement((XName) "presetdock_preset_names", (object) new XAttribute((XName) "preset_names", (object) (this.TheSwitcherPaneData.PresetDockPresetNames ?? "1|2|3|4|5"))));
+        presetStateWithInfo.Add(new XElement("presetdock_preset_names", new XAttribute("preset_names", (this.TheSwitcherPaneData.PresetDockPresetNames ?? "1|2|3|4|5"))));
         if (UpateCompDataItemsInfo)
         {
           XElement compDataItems = this.CreateXECompDataItems();
-          presetStateWithInfo.Add((object) compDataItems);
+          presetStateWithInfo.Add(compDataItems);
         }
       }
       else
         presetStateWithInfo = this.TheSwitcherPaneData.SaveUIExtraInfo(UpateCompDataItemsInfo);
       // Any existing extra_data is replaced so that the element never holds two. A cached state is
       // modified in place here.
-      if (presetState.Element((XName) "extra_data") != null)
-        presetState.Element((XName) "extra_data").ReplaceWith((object) presetStateWithInfo);
+      if (presetState.Element("extra_data") != null)
+        presetState.Element("extra_data").ReplaceWith(presetStateWithInfo);
       else
-        presetState.Add((object) presetStateWithInfo);
-      presetStateWithInfo.Add((object) new XAttribute((XName) "SourcesCount", (object) this.TheSwitcherPaneData.SourcesCount));
+        presetState.Add(presetStateWithInfo);
+      presetStateWithInfo.Add(new XAttribute("SourcesCount", this.TheSwitcherPaneData.SourcesCount));
       // These attributes are written only outside undo/redo, shortcut saving and preset-change
       // signalling. With three slots named A, empty and C, CompBinAliases is "A||C".
       if (!SwitcherViewModel.Undoing && !SwitcherViewModel.Redoing && !SwitcherViewModel.IsUndoRedoSavingAll && !SwitcherViewModel.IsPreparing4UndoRedoSave && !this._isShortCutSaving && !this._isPresetChanged)
-        presetStateWithInfo.Add((object) new XAttribute((XName) "TransDelegates", (object) this.GetPipedSelectedDelegates()), (object) new XAttribute((XName) "CompBinAliases", (object) string.Join("|", this.TheSwitcherPaneData.CompDataItems.Select<CompDataItem, string>((Func<CompDataItem, string>) (compbin => compbin.Alias)))), (object) new XAttribute((XName) "CompBinSpeed", (object) this.TheSwitcherPaneData.CompSpeed.Value), (object) new XAttribute((XName) "CompSpeedApplyToDSKs", (object) this.TheSwitcherPaneData.CompSpeedApplyToDSKs));
+        presetStateWithInfo.Add(new XAttribute("TransDelegates", this.GetPipedSelectedDelegates()), new XAttribute("CompBinAliases", string.Join("|", this.TheSwitcherPaneData.CompDataItems.Select<CompDataItem, string>((Func<CompDataItem, string>) (compbin => compbin.Alias)))), new XAttribute("CompBinSpeed", this.TheSwitcherPaneData.CompSpeed.Value), new XAttribute("CompSpeedApplyToDSKs", this.TheSwitcherPaneData.CompSpeedApplyToDSKs));
     }
     return presetState;
   }
 
-  internal XElement CreateXECompDataItems() => (XElement) null;
+  internal XElement CreateXECompDataItems() => null;
 
   internal XElement RetrieveSessionXml()
   {
@@ -647,7 +647,7 @@ public sealed partial class SwitcherViewModel :
     XElement xmlElement = SessionHandler.GetSessionHandler().GetXmlElement(sElementName);
     // A session element that is missing or has no children is replaced by a freshly saved session.
     if (xmlElement == null || !xmlElement.HasElements)
-      xmlElement = new XElement((XName) sElementName, (object) this.SaveSession(SwitcherViewModel.IsNewPreset.Yes, SimulatedInputData.SaveSourceAsInputName.Yes));
+      xmlElement = new XElement(sElementName, this.SaveSession(SwitcherViewModel.IsNewPreset.Yes, SimulatedInputData.SaveSourceAsInputName.Yes));
     return xmlElement;
   }
 
