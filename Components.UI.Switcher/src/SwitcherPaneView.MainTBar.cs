@@ -221,9 +221,9 @@ namespace Components.UI.Switcher
                 }
                 double movement = 0;
                 // Scales pixels to T-bar units. One full range takes 3 bar heights when MediaPane
-                // is 0 and 2 otherwise. For example, a 200 px bar with div 3 and a range of 0..1,
+                // is Visible and 2 otherwise. For example, a 200 px bar with div 3 and a range of 0..1,
                 // dragged 60 px, gives 60 / 600 * 1 = 0.1.
-                int div = (int)Switcher.MediaPane == 0 ? 3 : 2;
+                int div = Switcher.MediaPane == Visibility.Visible ? 3 : 2;
                 movement = verticalMovement / (Main_TBar.ActualHeight * div) * (Main_TBar.Maximum - Main_TBar.Minimum);
 
                 // The begin and finish shortcuts bracket every update made in SetTBarValue, so

@@ -184,7 +184,7 @@ namespace Components.UI.Switcher
                 // The transition counts as a cut when its length in frames is two or less. For
                 // example, 0.05 s at 30 fps is 1.5 frames, so it is a cut. This reads DSKs[0], so
                 // the DSK list must not be empty here.
-                bool IsSpeedCUT = TheSwitcherPaneData.DSKs[0].Transition.Speed * SwitcherProperties.Framerate <= 2.0;
+                bool IsSpeedCUT = TheSwitcherPaneData.DSKs[0].Transition.Speed * SwitcherProperties.Framerate <= DoCutIfLessThanOrEqualToFrames;
 
                 // A cut fires the take shortcut instead of driving the T-bar. That covers an
                 // infinite speed, a zero or negative speed while the bar is already at the top, an
@@ -411,7 +411,7 @@ namespace Components.UI.Switcher
 
                 // Layers beyond the DSK list have no model, so they never count as a speed cut.
                 DskModel DSKModel = LayerIndex < TheSwitcherPaneData.DSKs.Count ? TheSwitcherPaneData.DSKs[LayerIndex] : null;
-                bool IsSpeedCUT = DSKModel != null ? DSKModel.Transition.Speed * SwitcherProperties.Framerate <= 2.0 : false;
+                bool IsSpeedCUT = DSKModel != null ? DSKModel.Transition.Speed * SwitcherProperties.Framerate <= DoCutIfLessThanOrEqualToFrames : false;
                 if (double.IsInfinity(calcSpeed) || IsCUT || IsSpeedCUT)
                 {
                     shortCuts.TriggerShortcut(strDSKPrefix + "_take", new ShortcutEventArgs()

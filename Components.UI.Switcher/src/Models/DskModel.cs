@@ -2158,11 +2158,11 @@ namespace Components.UI.Switcher.Models
 
         /// <summary>
         /// Any out-of-range value is coerced to 0 (Cut), not clamped to the nearest end. For
-        /// example, setting 9 or -1 gives Cut. The bound 9 matches PRESETS_COUNT.
+        /// example, setting 9 or -1 gives Cut.
         /// </summary>
         private static object DP_PresetIndexCoerce(DependencyObject d, object value)
         {
-            if ((int)value < 0 || ((int)value) >= 9)
+            if ((int)value < 0 || ((int)value) >= PRESETS_COUNT)
                 return 0;
 
             return value;
