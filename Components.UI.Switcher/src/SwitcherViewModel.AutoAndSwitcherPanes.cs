@@ -846,7 +846,7 @@ namespace Components.UI.Switcher
                     }
                 }
 
-                //80066-8: Remove USK/DSK 3 and 4 from the main delegate in Express mode.
+                // Remove USK/DSK 3 and 4 from the main delegate in Express mode.
                 mainDelState = mainDelState.Replace("main_dsk3", String.Empty);
                 mainDelState = mainDelState.Replace("main_dsk4", String.Empty);
                 // Trimming '|' removes separators left at either end by the removals. An interior
