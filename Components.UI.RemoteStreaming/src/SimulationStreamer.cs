@@ -104,18 +104,18 @@ namespace Components.UI.RemoteStreaming
 			_error = string.Empty;
 			Error = string.Empty;
 			_controller = controller;
-			List<StreamConnectionPreset> selectedItems = controller.GetSelectedItems(eItemType.StreamItems);
-			List<StreamConnectionPreset> selectedItems2 = controller.GetSelectedItems(eItemType.RecordItems);
-			if (selectedItems.Count == 0 && selectedItems2.Count == 0)
+			List<StreamConnectionPreset> selectedStreamItems = controller.GetSelectedItems(eItemType.StreamItems);
+			List<StreamConnectionPreset> selectedRecordItems = controller.GetSelectedItems(eItemType.RecordItems);
+			if (selectedStreamItems.Count == 0 && selectedRecordItems.Count == 0)
 			{
 				Error = LocalizedString.GetStringResource("NothingToStreamPleaseCheckYourSelectedStreamSettings");
 				return false;
 			}
 			List<string> createdRecordFiles = new List<string>();
-			foreach (StreamConnectionPreset streamConnectionPreset in selectedItems2)
+			foreach (StreamConnectionPreset streamConnectionPreset in selectedRecordItems)
 			{
-				string text = streamConnectionPreset.GenerateBroadcastUrl();
-				if (text == "#ERROR#")
+				string recordPath = streamConnectionPreset.GenerateBroadcastUrl();
+				if (recordPath == "#ERROR#")
 				{
 					streamConnectionPreset.ResolvedRecordPath = string.Empty;
 					Error = LocalizedString.GetStringResource("RecordFilenameIsInvalid");
@@ -123,33 +123,33 @@ namespace Components.UI.RemoteStreaming
 					// held before. The cleanup loop still runs before the error is returned.
 					break;
 				}
-				if (text.StartsWith("file://"))
+				if (recordPath.StartsWith("file://"))
 				{
-					text = text.Replace("file://", "");
+					recordPath = recordPath.Replace("file://", "");
 				}
 				// With several record targets, each file that does not exist yet is created and then deleted below. This
 				// checks that every resolved path can be written before anything starts, and
 				// leaves no empty files behind. Failures are ignored on purpose.
-				if (selectedItems2.Count > 1)
+				if (selectedRecordItems.Count > 1)
 				{
 					try
 					{
-						if (!File.Exists(text))
+						if (!File.Exists(recordPath))
 						{
-							File.Create(text).Close();
-							createdRecordFiles.Add(text);
+							File.Create(recordPath).Close();
+							createdRecordFiles.Add(recordPath);
 						}
 					}
 					catch
 					{
 					}
 				}
-				Utilities.FrameworkDebugOutput($"record file: {text}", "STREAM" + controller.Index);
-				streamConnectionPreset.ResolvedRecordPath = text;
+				Utilities.FrameworkDebugOutput($"record file: {recordPath}", "STREAM" + controller.Index);
+				streamConnectionPreset.ResolvedRecordPath = recordPath;
 			}
-			if (selectedItems2.Count > 1)
+			if (selectedRecordItems.Count > 1)
 			{
-				foreach (StreamConnectionPreset item in selectedItems2)
+				foreach (StreamConnectionPreset item in selectedRecordItems)
 				{
 					try
 					{
@@ -167,7 +167,7 @@ namespace Components.UI.RemoteStreaming
 			{
 				return false;
 			}
-			if (selectedItems.Count > 0)
+			if (selectedStreamItems.Count > 0)
 			{
 				if (!File.Exists(applicationPath))
 				{
@@ -241,7 +241,7 @@ namespace Components.UI.RemoteStreaming
 			}));
 			// A record-only session needs no encoder process. It reports success once the response
 			// has been sent.
-			if (selectedItems.Count == 0)
+			if (selectedStreamItems.Count == 0)
 			{
 				return true;
 			}
@@ -296,17 +296,17 @@ namespace Components.UI.RemoteStreaming
 		{
 			Utilities.FrameworkDebugOutput("StopStreaming - restart = " + restart.ToString(), "STREAM" + controller.Index);
 			IsEncoding = false;
-			bool flag = false;
+			bool isRunning = false;
 			try
 			{
 				// HasExited throws if the process was never started, so any exception counts as
 				// "not running".
-				flag = (_process != null && !_process.HasExited);
+				isRunning = (_process != null && !_process.HasExited);
 			}
 			catch
 			{
 			}
-			if (flag)
+			if (isRunning)
 			{
 				// Sending 'q' on standard input asks the encoder to finish and close its output
 				// cleanly. It is killed only if it is still running after the wait.
@@ -318,12 +318,12 @@ namespace Components.UI.RemoteStreaming
 			}
 			try
 			{
-				flag = (_process != null && !_process.HasExited);
+				isRunning = (_process != null && !_process.HasExited);
 			}
 			catch
 			{
 			}
-			if (flag)
+			if (isRunning)
 			{
 				Utilities.FrameworkDebugOutput("StopStreaming - ffmpeg did not exit.", "STREAM" + controller.Index);
 				_process.Kill();
@@ -410,8 +410,8 @@ namespace Components.UI.RemoteStreaming
 									{
 										_error = dataArgs.Data.Substring(0, Math.Min(dataArgs.Data.Length, 250));
 									}
-									string stringResource = LocalizedString.GetStringResource("StreamingChannel");
-									_error = $"{stringResource} {_controller.Index + 1}: {_error}";
+									string channelLabel = LocalizedString.GetStringResource("StreamingChannel");
+									_error = $"{channelLabel} {_controller.Index + 1}: {_error}";
 									
 									// encoder error: stop streaming
 									Thread thread = new Thread(delegate ()
@@ -444,21 +444,21 @@ namespace Components.UI.RemoteStreaming
 			// stream_connected_offset.
 			ffmpeg_start_time = controller.Timecode.OffsetTime;
 			stream_connected_offset = 0.0;
-			bool flag = false;
+			bool isRunning = false;
 			try
 			{
-				flag = (_process != null && !_process.HasExited);
+				isRunning = (_process != null && !_process.HasExited);
 			}
 			catch
 			{
 			}
 			// A process that failed to start, or that exited at once, is reported as a launch
 			// failure. StopStreaming is then called with restart set to false.
-			if (!flag)
+			if (!isRunning)
 			{
 				Error = LocalizedString.GetStringResource("UnableToLaunchRTMPProcess");
-				string stringResource2 = LocalizedString.GetStringResource("StreamingChannel");
-				string message = $"{stringResource2} {controller.Index + 1}: {Error}";
+				string channelLabel = LocalizedString.GetStringResource("StreamingChannel");
+				string message = $"{channelLabel} {controller.Index + 1}: {Error}";
 				NotificationSystem.Instance.AddMessage(message, PriorityLevel.Very_High);
 				StopStreaming(controller, false);
 			}

@@ -36,9 +36,9 @@ namespace Components.UI.RemoteStreaming
             double framesPerSecond = (int)values[1] == 0 ? SwitcherProperties.Framerate : (double)(int)values[1] / (int)values[2];
 
             double seconds = TimeCodeUtilities.ConvertFramesToSeconds(frames, framesPerSecond);
-            string text = TimeCodeUtilities.ConvertSecondsToString(seconds, framesPerSecond);
+            string timeText = TimeCodeUtilities.ConvertSecondsToString(seconds, framesPerSecond);
 
-            return TimeCodeUtilities.TrimTimeString(text);
+            return TimeCodeUtilities.TrimTimeString(timeText);
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
