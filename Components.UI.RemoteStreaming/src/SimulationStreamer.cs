@@ -314,7 +314,7 @@ namespace Components.UI.RemoteStreaming
 				{
 					_process.StandardInput.Write('q');
 				}
-				_process.WaitForExit(5000);
+				_process.WaitForExit(FFMPEG_EXIT_TIMEOUT);
 			}
 			try
 			{
