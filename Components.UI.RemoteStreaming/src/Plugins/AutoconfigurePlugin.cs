@@ -157,8 +157,7 @@ namespace Components.UI.RemoteStreaming.Plugins
 
             if (cookie_container != null)
             {
-                Plugin.CookieAwareWebClient client1 = new Plugin.CookieAwareWebClient(cookie_container);
-                webClient = client1;
+                webClient = new Plugin.CookieAwareWebClient(cookie_container);
             }
             else
             {
