@@ -105,22 +105,22 @@ namespace Framework.UI.Video.DataLink
 				// Null input comes back as empty, while whitespace input is returned unchanged.
 				return srcString ?? string.Empty;
 			}
-			string text = srcString;
-			List<string> list = FindKeys(srcString);
-			if (list.Count < 1)
+			string finalString = srcString;
+			List<string> keys = FindKeys(srcString);
+			if (keys.Count < 1)
 			{
-				return text;
+				return finalString;
 			}
-			foreach (string item in list)
+			foreach (string item in keys)
 			{
 				string value = GetValue(item);
 				string oldValue = "%" + item + "%";
-				text = text.Replace(oldValue, value);
+				finalString = finalString.Replace(oldValue, value);
 			}
 			// Runs after substitution, so a "%%" produced inside a substituted value is also
 			// collapsed.
-			text = text.Replace("%%", "%");
-			return text;
+			finalString = finalString.Replace("%%", "%");
+			return finalString;
 		}
 
 		/// <summary>
@@ -143,22 +143,22 @@ namespace Framework.UI.Video.DataLink
 					key_value_type.Builder builder = new key_value_type.Builder();
 					builder.Key = key;
 					builder.Value = value;
-					int num = -1;
+					int index = -1;
 					for (int i = 0; i < data.DatabaseCount; i++)
 					{
 						if (data.DatabaseList[i].Key == key)
 						{
-							num = i;
+							index = i;
 							break;
 						}
 					}
-					if (num < 0)
+					if (index < 0)
 					{
 						data.AddDatabase(builder);
 					}
 					else
 					{
-						data.SetDatabase(num, builder);
+						data.SetDatabase(index, builder);
 					}
 				}
 				while (!m_dataLinkData.ChangedAndSync());
@@ -178,10 +178,10 @@ namespace Framework.UI.Video.DataLink
 					return;
 				}
 				m_dataLinkData.Sync();
-				int num = 0;
+				int attempts = 0;
 				do
 				{
-					num++;
+					attempts++;
 					FrameWork.Data.DataLink.settings.Builder data = m_dataLinkData.GetData();
 					for (int i = 0; i < data.DatabaseCount; i++)
 					{
@@ -193,7 +193,7 @@ namespace Framework.UI.Video.DataLink
 						}
 					}
 				}
-				while (num < 3 && !m_dataLinkData.ChangedAndSync());
+				while (attempts < 3 && !m_dataLinkData.ChangedAndSync());
 			}
 			ProcessDataLinkChange();
 		}
@@ -208,33 +208,33 @@ namespace Framework.UI.Video.DataLink
 			{
 				// Works on a copy so that removing matched keys leaves the caller's dictionary
 				// untouched.
-				Dictionary<string, string> dictionary = new Dictionary<string, string>(keysd);
+				Dictionary<string, string> unmatchedKeys = new Dictionary<string, string>(keysd);
 				m_dataLinkData.Sync();
 				do
 				{
-					dictionary = new Dictionary<string, string>(keysd);
+					unmatchedKeys = new Dictionary<string, string>(keysd);
 					FrameWork.Data.DataLink.settings.Builder data = m_dataLinkData.GetData();
 					for (int i = 0; i < data.DatabaseCount; i++)
 					{
 						string key = data.DatabaseList[i].Key;
-						if (dictionary.Keys.Contains(key))
+						if (unmatchedKeys.Keys.Contains(key))
 						{
-							string value = dictionary[key];
+							string value = unmatchedKeys[key];
 							key_value_type.Builder builder = new key_value_type.Builder();
 							builder.Key = key;
 							builder.Value = value;
 							data.SetDatabase(i, builder);
-							dictionary.Remove(key);
+							unmatchedKeys.Remove(key);
 						}
 					}
-					foreach (KeyValuePair<string, string> item in dictionary)
+					foreach (KeyValuePair<string, string> item in unmatchedKeys)
 					{
 						if (!string.IsNullOrWhiteSpace(item.Key))
 						{
-							key_value_type.Builder builder2 = new key_value_type.Builder();
-							builder2.Key = item.Key;
-							builder2.Value = item.Value;
-							data.AddDatabase(builder2);
+							key_value_type.Builder builder = new key_value_type.Builder();
+							builder.Key = item.Key;
+							builder.Value = item.Value;
+							data.AddDatabase(builder);
 						}
 					}
 				}
@@ -307,8 +307,8 @@ namespace Framework.UI.Video.DataLink
 		/// </summary>
 		private List<string> FindKeys(string srcString)
 		{
-			List<string> list = new List<string>();
-			bool flag = false;
+			List<string> keys = new List<string>();
+			bool inKey = false;
 			StringBuilder stringBuilder = new StringBuilder();
 			string text = srcString;
 			for (int i = 0; i < text.Length; i++)
@@ -316,26 +316,26 @@ namespace Framework.UI.Video.DataLink
 				char c = text[i];
 				if (c == '%')
 				{
-					if (!flag)
+					if (!inKey)
 					{
-						flag = true;
+						inKey = true;
 						stringBuilder = new StringBuilder();
 					}
 					else
 					{
-						flag = false;
+						inKey = false;
 						if (stringBuilder.Length > 0)
 						{
-							list.Add(stringBuilder.ToString());
+							keys.Add(stringBuilder.ToString());
 						}
 					}
 				}
-				else if (flag)
+				else if (inKey)
 				{
 					stringBuilder.Append(c);
 				}
 			}
-			return list;
+			return keys;
 		}
 
 		/// <summary>
@@ -365,26 +365,26 @@ namespace Framework.UI.Video.DataLink
 						{
 							continue;
 						}
-						string text = m_DataLinkCache[dataLink.Key];
+						string oldValue = m_DataLinkCache[dataLink.Key];
 						m_DataLinkCache[dataLink.Key] = dataLink.Value;
-						if (text != dataLink.Value && this.Handler != null)
+						if (oldValue != dataLink.Value && this.Handler != null)
 						{
-							this.Handler(this, new DataLinkChangeEventArgs(dataLink.Key, text, dataLink.Value));
+							this.Handler(this, new DataLinkChangeEventArgs(dataLink.Key, oldValue, dataLink.Value));
 						}
 						if (m_DataLinkChangeEvents.ContainsKey(dataLink.Key))
 						{
-							m_DataLinkChangeEvents[dataLink.Key].TriggerChange(dataLink.Key, text, dataLink.Value);
+							m_DataLinkChangeEvents[dataLink.Key].TriggerChange(dataLink.Key, oldValue, dataLink.Value);
 						}
 					}
 				}
 				foreach (string key in m_DataLinkCache.Keys.Except(m_dataLinkData.GetData().DatabaseList.Select(x => x.Key)).ToList())
 				{
-					string text = m_DataLinkCache[key];
+					string oldValue = m_DataLinkCache[key];
 					m_DataLinkCache.Remove(key);
-					this.Handler?.Invoke(this, new DataLinkChangeEventArgs(key, text, null));
+					this.Handler?.Invoke(this, new DataLinkChangeEventArgs(key, oldValue, null));
 					if (m_DataLinkChangeEvents.ContainsKey(key))
 					{
-						m_DataLinkChangeEvents[key].TriggerChange(key, text, null);
+						m_DataLinkChangeEvents[key].TriggerChange(key, oldValue, null);
 					}
 				}
 			}

@@ -92,23 +92,23 @@ namespace Framework.UI.Video.Events
 			// into one.
 			ClearTimer();
 			bool result = false;
-			string text = string.IsNullOrEmpty(Name) ? "Event" : Name;
-			TimeSpan timeSpan = DateTime.Now.Subtract(m_LastEventTime);
-			TimeSpan timeSpan2 = TimeSpan.FromMilliseconds(MinimumDelayBetweenTriggers);
+			string eventName = string.IsNullOrEmpty(Name) ? "Event" : Name;
+			TimeSpan sinceLastEvent = DateTime.Now.Subtract(m_LastEventTime);
+			TimeSpan minimumDelay = TimeSpan.FromMilliseconds(MinimumDelayBetweenTriggers);
 			// For example, a 500 ms delay with a call at 200 ms schedules a retry a full 500 ms
 			// later, not after the remaining 300 ms.
-			if (MinimumDelayBetweenTriggers == 0 || timeSpan >= timeSpan2)
+			if (MinimumDelayBetweenTriggers == 0 || sinceLastEvent >= minimumDelay)
 			{
-				DebugOut.FrameworkDebugOutput($"Running {text}", "MEVENT");
+				DebugOut.FrameworkDebugOutput($"Running {eventName}", "MEVENT");
 				result = InstanceManager.TriggerEvent(this, "macros", false);
 				m_LastEventTime = DateTime.Now;
 			}
 			else
 			{
-				DebugOut.FrameworkDebugOutput($"Delaying {text}", "MEVENT");
+				DebugOut.FrameworkDebugOutput($"Delaying {eventName}", "MEVENT");
 				m_DelayEvent = new DispatcherTimer(DispatcherPriority.Normal)
 				{
-					Interval = timeSpan2
+					Interval = minimumDelay
 				};
 				m_DelayEvent.Tick += ProcessDelayEvent;
 				m_DelayEvent.Start();
@@ -121,8 +121,8 @@ namespace Framework.UI.Video.Events
 		/// </summary>
 		private void ProcessDelayEvent(object sender, EventArgs e)
 		{
-			string text = string.IsNullOrEmpty(Name) ? "Event" : Name;
-			DebugOut.FrameworkDebugOutput($"Triggered From {text} Delay", "MEVENT");
+			string eventName = string.IsNullOrEmpty(Name) ? "Event" : Name;
+			DebugOut.FrameworkDebugOutput($"Triggered From {eventName} Delay", "MEVENT");
 			Execute();
 		}
 
