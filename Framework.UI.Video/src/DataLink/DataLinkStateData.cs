@@ -310,10 +310,9 @@ namespace Framework.UI.Video.DataLink
 			List<string> keys = new List<string>();
 			bool inKey = false;
 			StringBuilder stringBuilder = new StringBuilder();
-			string text = srcString;
-			for (int i = 0; i < text.Length; i++)
+			for (int i = 0; i < srcString.Length; i++)
 			{
-				char c = text[i];
+				char c = srcString[i];
 				if (c == '%')
 				{
 					if (!inKey)
