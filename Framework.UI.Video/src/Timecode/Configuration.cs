@@ -41,7 +41,7 @@ namespace Framework.UI.Video.Timecode
 		/// Without a name, the binding is matched by the property name.
 		/// </summary>
 		[VmBinding]
-		[Fc4Default(Fc4Default.DefaultType.UseCustomDefault, (e_timecode_source)2)]
+		[Fc4Default(Fc4Default.DefaultType.UseCustomDefault, e_timecode_source.system_time)]
 		public e_timecode_source Source
 		{
 			get { return _source; }
