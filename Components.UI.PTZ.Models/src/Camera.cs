@@ -119,11 +119,11 @@ namespace Components.UI.PTZ.Models
         public void SetShortcutPrefix(string col_name)
         {
             ShortcutPrefix = "ptz_" + col_name + "_";
-            MemPresetDockModels = new VideoControls.PresetDock.MemPresetDockModel[1];
+            MemPresetDockModels = new VideoControls.PresetDock.MemPresetDockModel[Config.NUM_PRESET_PAGES];
             for (int page = 0; page < MemPresetDockModels.Length; ++page)
             {
                 var model = new VideoControls.PresetDock.MemPresetDockModel(ShortcutPrefix.TrimEnd('_'), string.Empty,
-                    16, (index, name) => new MemPreset(16 * page + index, name, this)
+                    Config.NUM_PRESETS_PER_PAGE, (index, name) => new MemPreset(Config.NUM_PRESETS_PER_PAGE * page + index, name, this)
                 );
                 model.MemPresetGearRequest += (sender, e) =>
                 {
@@ -914,12 +914,12 @@ namespace Components.UI.PTZ.Models
 
             // Preset n maps to page n / 16 and slot n % 16. Example: n = 20 gives page 1, which is
             // past the single page, so no snapshot is taken.
-            if (n / 16 < MemPresetDockModels.Length)
+            if (n / Config.NUM_PRESETS_PER_PAGE < MemPresetDockModels.Length)
             {
-                var model = MemPresetDockModels[n / 16];
+                var model = MemPresetDockModels[n / Config.NUM_PRESETS_PER_PAGE];
                 if (model != null)
                 {
-                    var preset = model.MemPresets[n % 16] as MemPreset;
+                    var preset = model.MemPresets[n % Config.NUM_PRESETS_PER_PAGE] as MemPreset;
                     if (preset != null)
                         preset.SaveSnapshot();
                 }
@@ -1794,7 +1794,7 @@ namespace Components.UI.PTZ.Models
                         // goes to 15.
                         _presetCycleTimer.Change(3000, Timeout.Infinite);
                         PresetCyclingIndex += Convert.ToInt32(state.Value);
-                        if (PresetCyclingIndex >= 16)
+                        if (PresetCyclingIndex >= Config.NUM_PRESETS_PER_PAGE)
                             PresetCyclingIndex = 0;
                         if (PresetCyclingIndex < 0)
                             PresetCyclingIndex = 15;
@@ -1857,8 +1857,8 @@ namespace Components.UI.PTZ.Models
 
             // The index is clamped to the presets of the one page, 0..15.
             int selected_preset = Math.Max(0, Math.Min(15, _selectedPresetIndex));
-            int page = selected_preset / 16;
-            int idx = selected_preset % 16;
+            int page = selected_preset / Config.NUM_PRESETS_PER_PAGE;
+            int idx = selected_preset % Config.NUM_PRESETS_PER_PAGE;
             var selected_mem_preset = MemPresetDockModels?[page]?.MemPresets?[idx] as MemPreset;
 
             // When triggered by a preset edit, the data link is only updated if that preset is the
@@ -1955,7 +1955,7 @@ namespace Components.UI.PTZ.Models
                     MemPresetDockModels[0].MemPresets.Select((preset, index) => new XElement("preset",
                         new XAttribute("index", index),
                         new XAttribute("thumbnail", (preset != null) ? GetExistingThumbnailPath(preset.DefaultThumbUri) : string.Empty))) :
-                    Enumerable.Range(0, 16).Select((index) => new XElement("preset",
+                    Enumerable.Range(0, Config.NUM_PRESETS_PER_PAGE).Select((index) => new XElement("preset",
                         new XAttribute("index", index),
                         new XAttribute("thumbnail", string.Empty)))
             );
