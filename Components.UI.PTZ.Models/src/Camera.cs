@@ -1072,7 +1072,7 @@ namespace Components.UI.PTZ.Models
             }
             else
             {
-                SendCommand(command_enum.WB_SET, (int)value);
+                SendCommand(command_enum.WB_SET, value);
             }
         }
         public void AWBExecute()
