@@ -251,7 +251,6 @@ namespace Modules2.Replay.WPF
                 output.Playlist = playlist;
                 output.ActiveMode = OutputModel.Mode.ePlaylist;
                 
-                // Ticket #1791
                 playa.Recue(true);
             }
         }
@@ -442,7 +441,6 @@ namespace Modules2.Replay.WPF
                 output.Playlist = playlist;
                 output.ActiveMode = OutputModel.Mode.ePlaylist;
 
-                // Ticket #1791
                 playa.Recue(true);
             }
         }

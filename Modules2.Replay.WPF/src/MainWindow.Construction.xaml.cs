@@ -34,7 +34,7 @@ using Components.UI.Ext;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 using InputConfigViewModel = Components.UI.Ext.ExtInputConfigViewModel;
 
-// TEMPORARILY DISABLE COMPILER WARNINGS UNTIL DEVELOPERS CAN ENABLE THEM AGAIN, SEE NV-5618
+// TEMPORARILY DISABLE COMPILER WARNINGS UNTIL DEVELOPERS CAN ENABLE THEM AGAIN
 #pragma warning disable CA1416
 #pragma warning disable CS0649
 #pragma warning disable CS0169
@@ -46,7 +46,7 @@ namespace Modules2.Replay.WPF
     public partial class MainWindow : Window, INotifyPropertyChanged, ControlsHelper.IHasSwitcherHwnd
     {
         // We're holding off making updates to the spreadsheet until after setting a new frame rate -
-        // see Bug: #12665 - InvalidOperationException when switching clip due to mouse focus events.
+        // InvalidOperationException when switching clip due to mouse focus events.
         readonly TimeSpan m_DeferredPlaybackRefreshTimeOut = TimeSpan.FromMilliseconds(500);
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -238,15 +238,11 @@ namespace Modules2.Replay.WPF
         // Store web page shortcut pages and button location
         PageDictionary m_shortcut_pgDic = new PageDictionary();
 
-        // DIS-17980
         // Needed for web server
         string m_MachineUrl = string.Empty;
-        // DIS-17980 End
 
-        // PROD-3129
         // The Window's Product Name, used by the title bar.
         string m_ProductName = string.Empty;
-        // PROD-3129 End
 
         public MainWindow(int no_inputs, Components.UI.Config.Config2.Show show)
         {
@@ -576,7 +572,6 @@ namespace Modules2.Replay.WPF
             return m_main_model.Output(m_main_model.ActiveOutput).Clips;
         }
 
-        // FC-2984
         public PlaylistModel GetCurrentPlaylistModel()
         {
             return m_main_model.Output(m_main_model.ActiveOutput).Playlist;
@@ -592,7 +587,6 @@ namespace Modules2.Replay.WPF
         /// </summary>
         public void AddSelectedClipsToPlaylist()
         {
-            // FC-2984
             PlaylistModel pm = GetCurrentPlaylistModel();
             if (pm == null) return;
 
@@ -641,9 +635,7 @@ namespace Modules2.Replay.WPF
             }
         }
 
-        // DIS-17980
         public string MachineUrl { get => m_MachineUrl; set { if (m_MachineUrl == value) return; m_MachineUrl = value; } }
-        // DIS-17980 end
 
         public Popup PublishPopup => Publish_Popup;
 
