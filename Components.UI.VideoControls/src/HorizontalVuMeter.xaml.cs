@@ -29,7 +29,7 @@ namespace Components.UI.VideoControls
 
         public static readonly DependencyProperty IsGrayscaleProperty =
         DependencyProperty.Register("IsGrayscale", typeof(bool), typeof(HorizontalVuMeter),
-        new PropertyMetadata((bool)(false), OnIsGrayscaleChanged));
+        new PropertyMetadata(false, OnIsGrayscaleChanged));
 
         Grid m_VU;
         VUVisual m_VUCover;
