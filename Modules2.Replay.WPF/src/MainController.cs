@@ -1356,8 +1356,7 @@ namespace Modules2.Replay.WPF
         private string GetMatroxOutputAudioFormatName(audio_settings_type audio_settings)
         {
             int channels = (audio_settings!=null ? audio_settings.NoChannels : 4);
-            string strAudioFormatname = string.Format("{0}ch Audio", channels);
-            return strAudioFormatname;
+            return string.Format("{0}ch Audio", channels);
         }
 
         List<MatroxOutputConfig> m_matroxOutputConfigList = null;

@@ -93,7 +93,7 @@ namespace Modules2.Replay.WPF
         /// </summary>
         public static readonly DependencyProperty RenderClipAnglePreviewsProperty =
                     DependencyProperty.Register("RenderClipAnglePreviews", typeof(bool), typeof(MainWindow),
-                    new UIPropertyMetadata((object)true, new PropertyChangedCallback(OnRenderClipAnglePreviewsChanged)));
+                    new UIPropertyMetadata(true, new PropertyChangedCallback(OnRenderClipAnglePreviewsChanged)));
 
         public bool RenderClipAnglePreviews
         {
