@@ -371,8 +371,7 @@ namespace Components.UI.Record
 
 		public IRecordRow[] GetOutputRecorders()
 		{
-		    var orrs = NDIOutputRecordRows;
-		    return orrs;
+		    return NDIOutputRecordRows;
 		}
 
 		public IConfiguresAudioOutputs AudioMixer
@@ -2019,11 +2018,11 @@ namespace Components.UI.Record
 						    // "gain2" is preferred; older "gain" is read only when it is missing.
 						    if (my_ser.Attribute("gain2") != null)
 						    {
-							    item.Gain = (double)(double)my_ser.Attribute("gain2");
+							    item.Gain = (double)my_ser.Attribute("gain2");
 						    }
 						    else if (my_ser.Attribute("gain") != null)
 						    {
-							    item.Gain = (double)(double)my_ser.Attribute("gain");
+							    item.Gain = (double)my_ser.Attribute("gain");
 						    }
 						    if (my_ser.Attribute("agc") != null)
 						    {
