@@ -265,10 +265,10 @@ namespace Components.UI.FileBrowsers
             cd.Height = 150;
             cd.Owner = this;
             cd.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-            var cap = DisplayManager.PrimaryDisplay.CurrentDisplayMode;
+            var displayMode = DisplayManager.PrimaryDisplay.CurrentDisplayMode;
             // The dialog is limited to 70% of the primary display height; for example, on a
             // 1080-pixel display the limit is 756.
-            cd.MaxHeight = cap.Height - cap.Height * .3;
+            cd.MaxHeight = displayMode.Height - displayMode.Height * .3;
             cd.Button_2.Click += (zender, ee) =>
             {
                 RemoveLBSelectedItems();
@@ -293,10 +293,10 @@ namespace Components.UI.FileBrowsers
         {
             var ListOfFilesThatWereActuallyDeleted = new List<string>();
 
-            var IsTrue = false;
+            var AllItemsWereSelected = false;
             // This records, before anything changes, whether every list box had all of its items
             // selected; if so, the controls are fully reset at the end.
-            IsTrue = _listOfExpanders!.TrueForAll(ex => (ex.Content as ListBox).Items.Count == (ex.Content as ListBox).SelectedItems.Count);
+            AllItemsWereSelected = _listOfExpanders!.TrueForAll(ex => (ex.Content as ListBox).Items.Count == (ex.Content as ListBox).SelectedItems.Count);
             var WorkListOfExpanders = _listOfExpanders!.Where(ex => (ex.Content as ListBox).SelectedItems.Count > 0).Select(Ex => Ex.Content as ListBox).ToList();
             foreach (var tb in WorkListOfExpanders)
                 tb.SelectedItems.Cast<FileIconSource>().All(listboxitems => { _listOfDeletedFiles!.Add(listboxitems.Filename); return true; });
@@ -360,33 +360,33 @@ namespace Components.UI.FileBrowsers
             // entries are not removed.
             var FilesFailedToDelete = _listOfDeletedFiles.Except(ListOfFilesThatWereActuallyDeleted).ToList();
 
-            var Listungulated = _listOfExpanders!.Where(ex => (ex.Content as ListBox).SelectedItems.Count > 0).Select(Ex => Ex.Content as ListBox).ToList();
-            for (var i = 0; i < Listungulated.Count; ++i)
+            var ListBoxesWithSelection = _listOfExpanders!.Where(ex => (ex.Content as ListBox).SelectedItems.Count > 0).Select(Ex => Ex.Content as ListBox).ToList();
+            for (var i = 0; i < ListBoxesWithSelection.Count; ++i)
             {
-                var lst = Listungulated[i].SelectedItems.Cast<FileIconSource>().ToList();
-                var lb = Listungulated[i].ItemsSource as ThreadSafeObservableCollection<FileIconSource>;
+                var lst = ListBoxesWithSelection[i].SelectedItems.Cast<FileIconSource>().ToList();
+                var lb = ListBoxesWithSelection[i].ItemsSource as ThreadSafeObservableCollection<FileIconSource>;
                 foreach (var WBUS in lst)
                 {
                     if (!FilesFailedToDelete.Any(filepath => filepath.Equals(WBUS.Filename)))
                     {
                         if (!lb!.IsDisposed)
                             lb.Remove(WBUS);
-                        var ves1 = Path.GetDirectoryName(WBUS.Filename);
+                        var FileFolder = Path.GetDirectoryName(WBUS.Filename);
                         // A file counts as a capture when its parent folder is named _capture. A
                         // stills file under both "\\Stills\\" and "\\Capture\\" is checked one
                         // level further up.
-                        var ves1Capture = Path.GetFileName(ves1).Equals(_capture);
+                        var IsCaptureFolder = Path.GetFileName(FileFolder).Equals(_capture);
 
                         // The lookup key suffix is a space followed by the lower-case drive
                         // letter. For example, "E:\\x\\a.mov" gives " e".
                         var CurrentRoot = $" {(Path.GetPathRoot(WBUS.Filename))!.First().ToString().ToLower()}";
 
-                        if (ves1.Contains("\\Stills\\") && ves1.Contains("\\Capture\\"))
+                        if (FileFolder.Contains("\\Stills\\") && FileFolder.Contains("\\Capture\\"))
                         {
-                            ves1 = Path.GetDirectoryName(ves1);
-                            ves1Capture = Path.GetFileName(ves1!).Equals(_capture);
+                            FileFolder = Path.GetDirectoryName(FileFolder);
+                            IsCaptureFolder = Path.GetFileName(FileFolder!).Equals(_capture);
                         }
-                        if (ves1.IsNOTNullOrEmptyOrEmptySpace() && ves1Capture && (LookUpMotherListByTreeViewItemName != null) && LookUpMotherListByTreeViewItemName.Contains(CurrentTreeViewItemName!))
+                        if (FileFolder.IsNOTNullOrEmptyOrEmptySpace() && IsCaptureFolder && (LookUpMotherListByTreeViewItemName != null) && LookUpMotherListByTreeViewItemName.Contains(CurrentTreeViewItemName!))
                         {
                             CatTVINameFilesPerExpander? ccc = LookUpMotherListByTreeViewItemName[CurrentTreeViewItemName!]!.FirstOrDefault(ccc => ccc!.TheCat == CurrentCategory);
                             if (ccc != null && ccc.TheFilesPerExpander != null)
@@ -395,9 +395,9 @@ namespace Components.UI.FileBrowsers
                                 // The root-suffixed key is tried first, then the bare folder key.
                                 // Only when the file is removed from the index is it also removed
                                 // from the recording-grab lists.
-                                if (v.TryGetValue(ves1 + CurrentRoot, out HashSet<string>? vv) && vv!.Any(filePath => filePath.Equals(WBUS.Filename)))
+                                if (v.TryGetValue(FileFolder + CurrentRoot, out HashSet<string>? vv) && vv!.Any(filePath => filePath.Equals(WBUS.Filename)))
                                 {
-                                    if (v[ves1 + CurrentRoot].Remove(WBUS.Filename))
+                                    if (v[FileFolder + CurrentRoot].Remove(WBUS.Filename))
                                     {
                                         FileIconSource? wbusFound = null;
                                         if (null != _listOfRecordingsGrabWBUSL)
@@ -416,9 +416,9 @@ namespace Components.UI.FileBrowsers
                                         }
                                     }
                                 }
-                                else if (v.TryGetValue(ves1!, out HashSet<string>? vvv) && vvv!.Any(filePath => filePath.Equals(WBUS.Filename)))
+                                else if (v.TryGetValue(FileFolder!, out HashSet<string>? vvv) && vvv!.Any(filePath => filePath.Equals(WBUS.Filename)))
                                 {
-                                    if (v[ves1!].Remove(WBUS.Filename))
+                                    if (v[FileFolder!].Remove(WBUS.Filename))
                                     {
                                         FileIconSource? wbusFound = null;
                                         if (null != _listOfRecordingsGrabWBUSL)
@@ -439,15 +439,15 @@ namespace Components.UI.FileBrowsers
                     }
                 }
                 // The selection is cleared even for list boxes whose files were not all deleted.
-                Listungulated[i].SelectedItem = null;
+                ListBoxesWithSelection[i].SelectedItem = null;
 
             }
-            Listungulated.Clear();
-            Listungulated = null;
+            ListBoxesWithSelection.Clear();
+            ListBoxesWithSelection = null;
 
             _listOfDeletedFiles!.Clear();
             _listOfSelectedItems!.Clear();
-            if (IsTrue) ClearControls(true, true);
+            if (AllItemsWereSelected) ClearControls(true, true);
         }
         private bool RenameFile(string strFilePath, string strNewFileName)
         {

@@ -172,8 +172,8 @@ namespace Components.UI.FileBrowsers
 
                             // The container is stored rather than the data item because the Shift
                             // logic compares and extends ListBoxItem instances.
-                            ListBoxItem lbx3 = lbx.ItemContainerGenerator.ContainerFromItem(wbus) as ListBoxItem;
-                            _dictSelectedListBoxIndex.Add(lbx, new List<ListBoxItem>() { lbx3 });
+                            ListBoxItem container = lbx.ItemContainerGenerator.ContainerFromItem(wbus) as ListBoxItem;
+                            _dictSelectedListBoxIndex.Add(lbx, new List<ListBoxItem>() { container });
 
                             // Reselecting is deferred so it runs after the clearing above and
                             // after the list box finishes its own mouse handling, which would

@@ -253,11 +253,11 @@ namespace Components.UI.FileBrowsers
                     {
                         if (LookUpMotherListByTreeViewItemName.Contains(strToRemove))
                         {
-                            var ccqq = LookUpMotherListByTreeViewItemName[strToRemove].FirstOrDefault((ccc) => {
+                            var addedMediaEntry = LookUpMotherListByTreeViewItemName[strToRemove].FirstOrDefault((ccc) => {
                                 return ccc.TheCat == DirectoryProperties.ShortcutType.CategoryAddedMedia;
                             });
-                            if (ccqq != null)
-                                TheMotherList.TryRemove(ccqq);
+                            if (addedMediaEntry != null)
+                                TheMotherList.TryRemove(addedMediaEntry);
                             // Rebuilds the lookup after removing the entry from the list, so a
                             // later name lookup does not return the removed group.
                             LookUpMama();

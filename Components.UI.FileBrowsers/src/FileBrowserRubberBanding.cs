@@ -435,12 +435,12 @@ namespace Components.UI.FileBrowsers
                 // the ScrollViewer to test the edges.
                 System.Drawing.Point se = System.Windows.Forms.Cursor.Position;
                 Point mousePosition = new Point(se.X, se.Y);
-                ScrollViewer sv1 = GetScrollviewer(frm);
+                ScrollViewer scrollViewer = GetScrollviewer(frm);
 
-                if (sv1 != null)
+                if (scrollViewer != null)
                 {
-                    sv1.PanningMode = PanningMode.VerticalOnly;
-                    mousePosition = e.GetPosition(sv1);
+                    scrollViewer.PanningMode = PanningMode.VerticalOnly;
+                    mousePosition = e.GetPosition(scrollViewer);
                     double distance = 0;
 
                     // Past an edge with room left to scroll, the view scrolls by the overshoot
@@ -448,38 +448,38 @@ namespace Components.UI.FileBrowsers
                     // = -10 gives distance 12, so the view scrolls up 12 and the cursor moves down
                     // 12. Bottom: Y = ActualHeight + 10 gives 10 + 2 + 2 = 14. Each scroll raises
                     // ScrollChanged, which shifts the anchors.
-                    if ((mousePosition.Y < 0) && (sv1.VerticalOffset != 0))
+                    if ((mousePosition.Y < 0) && (scrollViewer.VerticalOffset != 0))
                     {
                         distance = -mousePosition.Y + 2;
                         se.Y = se.Y + (int)distance;
-                        sv1.ScrollToVerticalOffset(sv1.VerticalOffset - distance);
-                        sv1.UpdateLayout();
+                        scrollViewer.ScrollToVerticalOffset(scrollViewer.VerticalOffset - distance);
+                        scrollViewer.UpdateLayout();
                     }
 
                     // A non-zero VerticalOffset - ScrollableHeight means the view is not yet at
                     // the bottom.
-                    if ((mousePosition.Y > sv1.ActualHeight) && (sv1.VerticalOffset - sv1.ScrollableHeight != 0))
+                    if ((mousePosition.Y > scrollViewer.ActualHeight) && (scrollViewer.VerticalOffset - scrollViewer.ScrollableHeight != 0))
                     {
-                        distance = mousePosition.Y + 2 - sv1.ActualHeight + 2;
+                        distance = mousePosition.Y + 2 - scrollViewer.ActualHeight + 2;
                         se.Y = se.Y - (int)distance;
-                        sv1.ScrollToVerticalOffset(sv1.VerticalOffset + distance);
-                        sv1.UpdateLayout();
+                        scrollViewer.ScrollToVerticalOffset(scrollViewer.VerticalOffset + distance);
+                        scrollViewer.UpdateLayout();
                     }
 
-                    if ((mousePosition.X < 0) && (sv1.HorizontalOffset != 0))
+                    if ((mousePosition.X < 0) && (scrollViewer.HorizontalOffset != 0))
                     {
                         distance = -mousePosition.X + 2;
                         se.X = se.X + (int)distance;
-                        sv1.ScrollToHorizontalOffset(sv1.HorizontalOffset - distance);
-                        sv1.UpdateLayout();
+                        scrollViewer.ScrollToHorizontalOffset(scrollViewer.HorizontalOffset - distance);
+                        scrollViewer.UpdateLayout();
                     }
 
-                    if ((mousePosition.X > sv1.ActualWidth) && (sv1.HorizontalOffset - sv1.ScrollableWidth != 0))
+                    if ((mousePosition.X > scrollViewer.ActualWidth) && (scrollViewer.HorizontalOffset - scrollViewer.ScrollableWidth != 0))
                     {
-                        distance = mousePosition.X + 2 - sv1.ActualWidth + 2;
+                        distance = mousePosition.X + 2 - scrollViewer.ActualWidth + 2;
                         se.X = se.X - (int)distance;
-                        sv1.ScrollToHorizontalOffset(sv1.HorizontalOffset + distance);
-                        sv1.UpdateLayout();
+                        scrollViewer.ScrollToHorizontalOffset(scrollViewer.HorizontalOffset + distance);
+                        scrollViewer.UpdateLayout();
                     }
 
                     // distance keeps the value from the last edge that scrolled, so the cursor is

@@ -526,15 +526,15 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
             {
                 StringBuilder
                     lSb = new StringBuilder(UserHandler.GetUserHandler().GetAttribute("ListOfScrollViewerPos", NameSpaceWithParentName));
-                var mxx = -1;
+                var key = -1;
                 // Scroll positions are stored as "key~offset|" pairs, for example "0~120.5|3~0|";
                 // the trailing empty entry is skipped by the IsNullOrEmpty test.
                 foreach (var s in lSb.ToString().Split('|'))
                 {
                     // Dictionary.Add throws on a duplicate key, so a stored string that repeats a
                     // key breaks this setup.
-                    if (!string.IsNullOrEmpty(s) && int.TryParse(s.Split('~')[0], out mxx))
-                        fb.ListOfScrollViewerPos.Add(mxx, FixedConvert.ToDouble(s.Split('~')[1])); //Key is the categorycount and value is the offset.
+                    if (!string.IsNullOrEmpty(s) && int.TryParse(s.Split('~')[0], out key))
+                        fb.ListOfScrollViewerPos.Add(key, FixedConvert.ToDouble(s.Split('~')[1])); //Key is the categorycount and value is the offset.
                 }
             }
 
@@ -1511,11 +1511,11 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
             {
                 StringBuilder
                     lSb = new StringBuilder(UserHandler.GetUserHandler().GetAttribute("ListOfScrollViewerPos", NameSpaceWithParentName));
-                var mxx = -1;
+                var key = -1;
                 foreach (var s in lSb.ToString().Split('|'))
                 {
-                    if (!string.IsNullOrEmpty(s) && int.TryParse(s.Split('~')[0], out mxx))
-                        dictScrollViewerPos.Add(mxx, FixedConvert.ToDouble(s.Split('~')[1])); //Key is the categorycount and value is the offset.
+                    if (!string.IsNullOrEmpty(s) && int.TryParse(s.Split('~')[0], out key))
+                        dictScrollViewerPos.Add(key, FixedConvert.ToDouble(s.Split('~')[1])); //Key is the categorycount and value is the offset.
                 }
             }
 
@@ -1572,10 +1572,10 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
                     fb.SessionClips = DirectoryProperties.GetFirstDirectory(ShortcutType.Video);
                     //We need to setup RecentFiles
                     fb.ListRecentFolders = new QueueSizeLimited<string>(5);
-                    var xxSxx = UserHandler.GetUserHandler().GetAttribute("MediaBrowserRecentFolders", NameSpace);
-                    if (!string.IsNullOrEmpty(xxSxx))
+                    var recentFolders = UserHandler.GetUserHandler().GetAttribute("MediaBrowserRecentFolders", NameSpace);
+                    if (!string.IsNullOrEmpty(recentFolders))
                     {
-                        foreach (var recFolder in xxSxx.Split('|'))
+                        foreach (var recFolder in recentFolders.Split('|'))
                         {
                             if (!string.IsNullOrEmpty(recFolder))
                             {
@@ -1641,11 +1641,11 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
                     bool processNewReceived = false;
                     Action<object, EventArgs> RecentFileChangedAction = (sender, e) =>
                     {
-                        var txs = sender as IFileNotificationService;
+                        var notificationService = sender as IFileNotificationService;
 
                         // This handler can fire from the service after the dialog closes; it is
                         // detached after ShowDialog.
-                        if (txs != null && fb != null) //fb isn't null when IsDisposed -- precaution
+                        if (notificationService != null && fb != null) //fb isn't null when IsDisposed -- precaution
                         {
                             if (fb.NewlyReceivedClips == null)
                             {
@@ -1658,11 +1658,11 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
                             }
 
                             var lSwitcherClips =
-                                txs.GetRecentlyChangedFiles().Count(recent => recent.IsClip);
+                                notificationService.GetRecentlyChangedFiles().Count(recent => recent.IsClip);
                             
                             var lSwitcherStills =
-                                txs.GetRecentlyChangedFiles().Count(recent => !recent.IsClip);
-                            foreach (var lRecentFile in txs.GetRecentlyChangedFiles())
+                                notificationService.GetRecentlyChangedFiles().Count(recent => !recent.IsClip);
+                            foreach (var lRecentFile in notificationService.GetRecentlyChangedFiles())
                             {
                                 if (lRecentFile.IsClip)
                                 {
