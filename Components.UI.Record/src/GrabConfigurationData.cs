@@ -591,8 +591,8 @@ namespace Components.UI.Record
                     // With no saved configuration, one playlist column is preselected: the second
                     // on OverDrive and the first otherwise. The choice is clamped to the last
                     // column when there is only one.
-                    var num = System.Math.Min(ColumnCollection.Count - 1, Access.ProductType() == ProductType.OverDrive ? 1 : 0);
-                    UpdateCurrentSelected(ColumnCollection[num], true);
+                    var columnIndex = System.Math.Min(ColumnCollection.Count - 1, Access.ProductType() == ProductType.OverDrive ? 1 : 0);
+                    UpdateCurrentSelected(ColumnCollection[columnIndex], true);
                 }
 
                 // Saving is enabled here even when nothing was stored, so the defaults are written

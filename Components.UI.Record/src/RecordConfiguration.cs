@@ -542,7 +542,7 @@ namespace Components.UI.Record
 			}
 			try
 			{
-				var rt = new Element(typeof(RecordConfiguration).Namespace + ".RecordConfig",
+				var root = new Element(typeof(RecordConfiguration).Namespace + ".RecordConfig",
 					new Attribute("add_to_share", AddToExport),
 					new Attribute("replay_ddr", ReplayDdr ?? String.Empty),
 					new Attribute("clip_duration", FixedConvert.ToString(AddClipDurationSlider.Seconds)),
@@ -589,12 +589,12 @@ namespace Components.UI.Record
 						recorder.Add(new XElement("options", options));
 					recorders.Add(recorder);
 				}
-				rt.Add(recorders);
+				root.Add(recorders);
 				// The cache is refreshed so that rows rebuilt later start from what was just
 				// saved.
 				_recordRowsSerialization = recorders.Elements("recorder").ToArray();
 
-				SessionHandler.GetSessionHandler().SetXmlElement(rt, false);
+				SessionHandler.GetSessionHandler().SetXmlElement(root, false);
 			}
 			catch
 			{
@@ -703,12 +703,12 @@ namespace Components.UI.Record
 					if (replayItem.Recorder == null)
 						continue;
 
-					var axh = replayItem.Recorder.AudioName ?? string.Empty;
-					if (AudioMixer.VuLookup.ContainsKey(axh))
+					var audioName = replayItem.Recorder.AudioName ?? string.Empty;
+					if (AudioMixer.VuLookup.ContainsKey(audioName))
 					{
 						// The louder of the two channels, converted from dB to a ratio, is scaled
 						// by the row gain.
-						var val = AudioUtilities.DBToRatio(Math.Max(AudioMixer.VuLookup[axh].Item1, AudioMixer.VuLookup[axh].Item2));
+						var val = AudioUtilities.DBToRatio(Math.Max(AudioMixer.VuLookup[audioName].Item1, AudioMixer.VuLookup[audioName].Item2));
 						replayItem.VULevel = val;
 						val = val * replayItem.Gain;
 						if (replayItem.Index == 0)
@@ -793,13 +793,13 @@ namespace Components.UI.Record
 			var aliasFinal = !string.IsNullOrEmpty(base_name) && base_name.Contains("%") ? _dataProvider.GetFinalString(base_name) : Path.GetFileNameWithoutExtension(filename);
 
 			var shortcuts = Shortcuts.Shortcuts.GetShortcuts();
-			var sea1 = new ShortcutEventArgs();
-			sea1.SetValue("filename", filename);
-			sea1.SetValue("inpoint", clipIn);
-			if (chopOut != null) sea1.SetValue("outpoint", chopOut.Value);
-			if (!string.IsNullOrEmpty(aliasFinal)) sea1.SetValue("title", aliasFinal);
-			if (!string.IsNullOrEmpty(comment)) sea1.SetValue("comment", comment);
-			if (AddToExport) shortcuts.TriggerShortcut("share_add", sea1, false);
+			var sea = new ShortcutEventArgs();
+			sea.SetValue("filename", filename);
+			sea.SetValue("inpoint", clipIn);
+			if (chopOut != null) sea.SetValue("outpoint", chopOut.Value);
+			if (!string.IsNullOrEmpty(aliasFinal)) sea.SetValue("title", aliasFinal);
+			if (!string.IsNullOrEmpty(comment)) sea.SetValue("comment", comment);
+			if (AddToExport) shortcuts.TriggerShortcut("share_add", sea, false);
 
 
 			if (!string.IsNullOrEmpty(ReplayDdr))
@@ -1510,12 +1510,12 @@ namespace Components.UI.Record
 								{
 									return;
 								}
-								var sour = row.Recorder.Sources.FirstOrDefault(s => string.Compare(value, s.Name, true) == 0);
-								if (sour == null)
+								var matchingSource = row.Recorder.Sources.FirstOrDefault(s => string.Compare(value, s.Name, true) == 0);
+								if (matchingSource == null)
 								{
 									return;
 								}
-								row.SourceIndex = row.Recorder.Sources.IndexOf(sour);
+								row.SourceIndex = row.Recorder.Sources.IndexOf(matchingSource);
 							}
 							break;
 						case "folder":
@@ -1883,11 +1883,11 @@ namespace Components.UI.Record
 			// that OnRecordSettingShortcut accepts, so it can be replayed.
 			if (server_log_data != null)
 			{
-				var args1 = new ShortcutEventArgs();
-				args1.ShortcutName = "record_setting";
-				args1.SetValue("setting", string.Format("row_{0}_{1}", row.Index + 1, lwr));
-				args1.SetValue("value", server_log_data);
-				Shortcuts.Shortcuts.GetShortcuts().SendShortcutToMacro(args1.ShortcutName, args1);
+				var args = new ShortcutEventArgs();
+				args.ShortcutName = "record_setting";
+				args.SetValue("setting", string.Format("row_{0}_{1}", row.Index + 1, lwr));
+				args.SetValue("value", server_log_data);
+				Shortcuts.Shortcuts.GetShortcuts().SendShortcutToMacro(args.ShortcutName, args);
 			}
 
 
