@@ -89,10 +89,10 @@ namespace Components.UI.VideoControls
         static HorizontalVuMeter()
         {
             // VUValue
-            PropertyMetadata MinMaxChannelMetaData = new PropertyMetadata(20.0);
-            MaximumProperty = DependencyProperty.Register("Maximum", typeof(double), typeof(HorizontalVuMeter), MinMaxChannelMetaData);
-            PropertyMetadata MinMaxChannelMetaData2 = new PropertyMetadata(-60.0);
-            MinimumProperty = DependencyProperty.Register("Minimum", typeof(double), typeof(HorizontalVuMeter), MinMaxChannelMetaData2);
+            PropertyMetadata MaximumMetaData = new PropertyMetadata(20.0);
+            MaximumProperty = DependencyProperty.Register("Maximum", typeof(double), typeof(HorizontalVuMeter), MaximumMetaData);
+            PropertyMetadata MinimumMetaData = new PropertyMetadata(-60.0);
+            MinimumProperty = DependencyProperty.Register("Minimum", typeof(double), typeof(HorizontalVuMeter), MinimumMetaData);
 
             PropertyMetadata VU1ValueMetaData = new PropertyMetadata(-60.0, OnVUValueChanged);
             VU1ValueProperty = DependencyProperty.Register("VU1Value", typeof(double), typeof(HorizontalVuMeter), VU1ValueMetaData);

@@ -41,14 +41,14 @@ namespace Components.UI.VideoControls
         private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             ObservableCollection<bool> collection = sender as ObservableCollection<bool>;
-            int index1 = Bits.IndexOf(collection);
-            int index2 = e.NewStartingIndex;
+            int row = Bits.IndexOf(collection);
+            int column = e.NewStartingIndex;
             // Row i, column j maps to bit i*8+j; for example row 2, column 3 is bit 19. Only eight
             // columns per row fit, so NumChannels above 8 would overlap rows.
-            UInt64 mask = ((UInt64)1ul << ((index1 * 8) + index2));
+            UInt64 mask = ((UInt64)1ul << ((row * 8) + column));
             // Writing Data calls OnDataChanged, which writes cells back only where they differ, so
             // the round trip stops there.
-            if (collection[index2])
+            if (collection[column])
                 Data |= mask;
             else
                 Data &= ~mask;
