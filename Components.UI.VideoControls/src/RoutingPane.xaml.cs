@@ -45,7 +45,7 @@ namespace Components.UI.VideoControls
             int column = e.NewStartingIndex;
             // Row i, column j maps to bit i*8+j; for example row 2, column 3 is bit 19. Only eight
             // columns per row fit, so NumChannels above 8 would overlap rows.
-            UInt64 mask = ((UInt64)1ul << ((row * 8) + column));
+            UInt64 mask = (1ul << ((row * 8) + column));
             // Writing Data calls OnDataChanged, which writes cells back only where they differ, so
             // the round trip stops there.
             if (collection[column])

@@ -179,7 +179,7 @@ namespace Components.UI.VideoControls.PresetDock
 
                     _emptyBitmap.BeginInit();
                     _emptyBitmap.UriSource = new Uri(EmptyThumbUri);
-                    _emptyBitmap.DecodePixelHeight = (int)(8);
+                    _emptyBitmap.DecodePixelHeight = 8;
                     _emptyBitmap.CacheOption = BitmapCacheOption.OnLoad;
                     _emptyBitmap.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
                     _emptyBitmap.EndInit();
@@ -261,7 +261,7 @@ namespace Components.UI.VideoControls.PresetDock
                 {
                     retVal.BeginInit();
                     retVal.UriSource = new Uri(uriString);
-                    retVal.DecodePixelHeight = (int)(90);
+                    retVal.DecodePixelHeight = 90;
                     // OnLoad together with IgnoreImageCache reads the file right away and keeps no
                     // lock on it, so LoadDefaultThumb and Clear can delete it and a new image on
                     // disk shows up.
