@@ -1435,11 +1435,11 @@ namespace Components.UI.Record
 				var index = 0;
 				if (e.HasValue("row_index"))
 				{
-					index = int.Parse(((object)e.GetValue("row_index")).ToString());
+					index = int.Parse(e.GetValue("row_index").ToString());
 				}
 				if (index >= 0 && index < ISORecordRows.Length)
 				{
-					ISORecordRows[index].BaseName = ((object)e.GetValue("filename")).ToString();
+					ISORecordRows[index].BaseName = e.GetValue("filename").ToString();
 					Serialize(forced: true);
 				}
 			}
