@@ -189,7 +189,7 @@ public class DDRModelTests
         typeof(DDRModel).GetField("_nle_dest_name", flags).SetValue(ddr, "playback:command");
         var engine = new EngineStandInTests.Inbox();
 
-        // As the player adds files (DDR.3 AddFiles): the list is held back while the loader reads each clip's
+        // As the player adds files (DDR.ClipEditing.xaml.cs AddFiles): the list is held back while the loader reads each clip's
         // info (its UI-thread step run as InvokeIfNecessary runs it with no application) and goes out after.
         preset.Loading = true;
         foreach (var clip in clips)
@@ -216,7 +216,7 @@ public class DDRModelTests
         // A clip with a kind (here read back from a session) keeps it.
         clips[4].Type = DirectoryProperties.ShortcutType.Stream;
 
-        // As the player adds files (DDR.3 AddFilesInternal): the preset has the loader read the new clips' info.
+        // As the player adds files (DDR.ClipEditing.xaml.cs AddFilesInternal): the preset has the loader read the new clips' info.
         foreach (var clip in clips)
             LoadInfo(clip);
         Assert.Equal(new[] { DirectoryProperties.ShortcutType.Play, DirectoryProperties.ShortcutType.Still, DirectoryProperties.ShortcutType.Audio,

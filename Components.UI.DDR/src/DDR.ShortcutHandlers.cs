@@ -12,8 +12,8 @@ namespace Components.UI.DDR
 	public partial class DDR
 	{
 		/// <summary>
-		/// Attaches the deck's handlers (DDR.8.xaml.cs ShortcutHandlers, the deck's own handlers, and
-		/// the handler bodies of DDR.7.xaml.cs ConnectShortcuts) to the "&lt;prefix&gt;_*" shortcuts. The names are the deck's shortcut names that
+		/// Attaches the deck's handlers (DDR.ShortcutHandlerMethods.xaml.cs ShortcutHandlers, the deck's own handlers, and
+		/// the handler bodies of DDR.OtherVersionShortcuts.xaml.cs ConnectShortcuts) to the "&lt;prefix&gt;_*" shortcuts. The names are the deck's shortcut names that
 		/// Modules.UI's LegacySourceNameFilter forwards and that this deck sends to macros.
 		/// </summary>
 		public void AttachHandlersToShortcuts()

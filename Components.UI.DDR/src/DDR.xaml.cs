@@ -593,7 +593,7 @@ namespace Components.UI.DDR
         public static bool GeminiConnected = false;
         public static bool showMe = true;
 
-        // Members below come from DDR.2.xaml.cs, whose AttachHandlersToShortcuts is another program's (see the csproj).
+        // Members below come from DDR.OtherProgramShortcuts.xaml.cs, whose AttachHandlersToShortcuts is another program's (see the csproj).
 		private void DDRIncSimInpDataChanged(object sender, SimulatedInputDataChangedEventArgs e)
 		{
 			SimulatedInputData simInpData = sender as SimulatedInputData;
