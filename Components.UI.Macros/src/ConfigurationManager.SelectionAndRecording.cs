@@ -97,27 +97,27 @@ public sealed partial class ConfigurationManager
             return;
         }
 
-        double num = currentOffset;
+        double targetIndex = currentOffset;
         // The index of the last selected item in the open folder is used to detect whether the
         // view's top offset already points at the selection.
-        int num2 = ((SelectedItems.Count > 0) ? SelectedFolder.Children.IndexOf(SelectedItems.Last()) : 0);
-        if (LastSelectedItem == null || num2 == -1)
+        int lastSelectedIndex = ((SelectedItems.Count > 0) ? SelectedFolder.Children.IndexOf(SelectedItems.Last()) : 0);
+        if (LastSelectedItem == null || lastSelectedIndex == -1)
         {
-            num2 = 0;
+            lastSelectedIndex = 0;
         }
-        else if (num == num2)
+        else if (targetIndex == lastSelectedIndex)
         {
             // If the top of the view is already selected, step back one page. For example, offset
             // 20 and page 10 select index 10, and a negative result is clamped to 0.
-            num -= pageSize;
+            targetIndex -= pageSize;
         }
 
-        if (num < 0.0)
+        if (targetIndex < 0.0)
         {
-            num = 0.0;
+            targetIndex = 0.0;
         }
 
-        Select(SelectedFolder.Children.ElementAt((int)num));
+        Select(SelectedFolder.Children.ElementAt((int)targetIndex));
     }
 
     public static void SelectNextPage(double currentOffset, double pageSize)
@@ -127,26 +127,26 @@ public sealed partial class ConfigurationManager
             return;
         }
 
-        double num = currentOffset + pageSize;
-        int num2 = ((SelectedItems.Count > 0) ? SelectedFolder.Children.IndexOf(SelectedItems.Last()) : 0);
-        if (LastSelectedItem == null || num2 == -1)
+        double targetIndex = currentOffset + pageSize;
+        int lastSelectedIndex = ((SelectedItems.Count > 0) ? SelectedFolder.Children.IndexOf(SelectedItems.Last()) : 0);
+        if (LastSelectedItem == null || lastSelectedIndex == -1)
         {
             // With no usable last selection, paging starts again from the first child.
-            num = 0.0;
+            targetIndex = 0.0;
         }
-        else if (num == num2)
+        else if (targetIndex == lastSelectedIndex)
         {
             // If the selected item already sits at the page boundary, another page is skipped. For
             // example, offset 0, page 10 and selection 10 give index 20, capped to the last child.
-            num += pageSize;
+            targetIndex += pageSize;
         }
 
-        if (num >= SelectedFolder.Children.Count)
+        if (targetIndex >= SelectedFolder.Children.Count)
         {
-            num = SelectedFolder.Children.Count - 1;
+            targetIndex = SelectedFolder.Children.Count - 1;
         }
 
-        Select(SelectedFolder.Children.ElementAt((int)num));
+        Select(SelectedFolder.Children.ElementAt((int)targetIndex));
     }
 
     public static void PlayByName(string name)
@@ -200,11 +200,11 @@ public sealed partial class ConfigurationManager
                 }
                 else
                 {
-                    foreach (MacroController child2 in hiddenController.Children)
+                    foreach (MacroController child in hiddenController.Children)
                     {
-                        if (child2.Name == name)
+                        if (child.Name == name)
                         {
-                            macroController = child2;
+                            macroController = child;
                             break;
                         }
                     }
@@ -272,95 +272,95 @@ public sealed partial class ConfigurationManager
         // IsUpdating stops re-entry, because setting toolbar properties below can call back into
         // this method; a nested call returns at once and the outer call finishes the work.
         IsUpdating = true;
-        List<MacroController> list = null;
-        object obj = SyncObject;
+        List<MacroController> selection = null;
+        object syncObject = SyncObject;
         bool lockTaken = false;
         try
         {
             // The selection is copied under SyncObject so the rest of the method reads a snapshot
             // that cannot change while the toolbar is rebuilt from it.
-            Monitor.Enter(obj, ref lockTaken);
-            list = new List<MacroController>(SelectedItems);
+            Monitor.Enter(syncObject, ref lockTaken);
+            selection = new List<MacroController>(SelectedItems);
         }
         finally
         {
             if (lockTaken)
             {
-                Monitor.Exit(obj);
+                Monitor.Exit(syncObject);
             }
         }
 
         TransportController.Reset();
-        if (list.Count > 0)
+        if (selection.Count > 0)
         {
-            string text = string.Empty;
-            string userFriendlyValue = string.Empty;
-            string userFriendlyValue2 = string.Empty;
-            string userFriendlyValue3 = string.Empty;
-            string userFriendlyValue4 = string.Empty;
-            GestureType gestureType = GestureType.None;
-            GestureType type = GestureType.None;
-            GestureType type2 = GestureType.None;
-            GestureType type3 = GestureType.None;
-            bool? flag = false;
-            bool? flag2 = false;
-            bool? flag3 = false;
-            bool? flag4 = false;
-            bool? flag5 = false;
-            bool? flag6 = false;
-            bool? flag7 = false;
-            bool flag8 = false;
-            bool flag9 = false;
-            bool flag10 = false;
-            bool flag11 = false;
-            bool flag12 = false;
-            bool flag13 = false;
-            bool flag14 = false;
-            bool flag15 = false;
-            MacroController macroController = list[0];
-            userFriendlyValue = macroController.PrimaryGesture.UserFriendlyValue;
-            userFriendlyValue2 = macroController.SecondaryGesture.UserFriendlyValue;
-            userFriendlyValue3 = macroController.AlternateGesture.UserFriendlyValue;
-            userFriendlyValue4 = macroController.SecondAlternateGesture.UserFriendlyValue;
-            gestureType = macroController.PrimaryGesture.Type;
-            type = macroController.SecondaryGesture.Type;
-            type2 = macroController.AlternateGesture.Type;
-            type3 = macroController.SecondAlternateGesture.Type;
-            flag = macroController.IsLooped;
-            flag2 = macroController.IsPlaying;
+            string playspeedText = string.Empty;
+            string primaryGestureText = string.Empty;
+            string secondaryGestureText = string.Empty;
+            string alternateGestureText = string.Empty;
+            string secondAlternateGestureText = string.Empty;
+            GestureType primaryGestureType = GestureType.None;
+            GestureType secondaryGestureType = GestureType.None;
+            GestureType alternateGestureType = GestureType.None;
+            GestureType secondAlternateGestureType = GestureType.None;
+            bool? isLooped = false;
+            bool? isPlaying = false;
+            bool? isRecording = false;
+            bool? primaryConflicted = false;
+            bool? secondaryConflicted = false;
+            bool? alternateConflicted = false;
+            bool? secondAlternateConflicted = false;
+            bool canPlay = false;
+            bool canRecord = false;
+            bool canLoop = false;
+            bool anyWritable = false;
+            bool canSetGesture = false;
+            bool canSetSecondaryGesture = false;
+            bool canSetAlternateGesture = false;
+            bool canSetSecondAlternateGesture = false;
+            MacroController macroController = selection[0];
+            primaryGestureText = macroController.PrimaryGesture.UserFriendlyValue;
+            secondaryGestureText = macroController.SecondaryGesture.UserFriendlyValue;
+            alternateGestureText = macroController.AlternateGesture.UserFriendlyValue;
+            secondAlternateGestureText = macroController.SecondAlternateGesture.UserFriendlyValue;
+            primaryGestureType = macroController.PrimaryGesture.Type;
+            secondaryGestureType = macroController.SecondaryGesture.Type;
+            alternateGestureType = macroController.AlternateGesture.Type;
+            secondAlternateGestureType = macroController.SecondAlternateGesture.Type;
+            isLooped = macroController.IsLooped;
+            isPlaying = macroController.IsPlaying;
             // Recording stays available while a recording runs so it can be stopped, but a new one
             // can only start with exactly one recordable item selected.
-            flag9 = IsRecording || ((macroController.CanRecord && SelectedItems.Count == 1) ? true : false);
-            flag3 = IsRecording;
-            flag4 = macroController.IsPrimaryConflicted;
-            flag5 = macroController.IsSecondaryConflicted;
-            flag6 = macroController.IsAlternateConflicted;
-            flag7 = macroController.IsSecondAlternateConflicted;
-            flag8 = macroController.CanPlay;
+            canRecord = IsRecording || ((macroController.CanRecord && SelectedItems.Count == 1) ? true : false);
+            isRecording = IsRecording;
+            primaryConflicted = macroController.IsPrimaryConflicted;
+            secondaryConflicted = macroController.IsSecondaryConflicted;
+            alternateConflicted = macroController.IsAlternateConflicted;
+            secondAlternateConflicted = macroController.IsSecondAlternateConflicted;
+            canPlay = macroController.CanPlay;
             // Looping is only offered for macros with a positive speed, so snapshot (-1) items
             // cannot loop.
-            flag10 = macroController.Type == ElementType.Macro && macroController.Playspeed > 0.0;
-            flag11 = !macroController.IsReadOnly;
-            flag12 = macroController.Type == ElementType.Macro;
-            flag13 = macroController.Type == ElementType.Macro;
-            flag14 = macroController.Type == ElementType.Macro;
-            flag15 = macroController.Type == ElementType.Macro;
+            canLoop = macroController.Type == ElementType.Macro && macroController.Playspeed > 0.0;
+            anyWritable = !macroController.IsReadOnly;
+            canSetGesture = macroController.Type == ElementType.Macro;
+            canSetSecondaryGesture = macroController.Type == ElementType.Macro;
+            canSetAlternateGesture = macroController.Type == ElementType.Macro;
+            canSetSecondAlternateGesture = macroController.Type == ElementType.Macro;
             // NaN means the item has no speed (no text shown), and -1 means snapshot playback; any
             // other value is shown as a whole percent, so 87.6 shows as "87%".
             if (double.IsNaN(macroController.Playspeed))
             {
-                text = null;
+                playspeedText = null;
             }
             else if (macroController.Playspeed == -1.0)
             {
-                text = Strings.Snapshot;
+                playspeedText = Strings.Snapshot;
             }
             else
             {
-                text = $"{(int)macroController.Playspeed}%";
+                playspeedText = $"{(int)macroController.Playspeed}%";
             }
 
-            foreach (MacroController item in list)
+            foreach (MacroController item in selection)
             {
                 if (item == macroController)
                 {
@@ -369,148 +369,148 @@ public sealed partial class ConfigurationManager
 
                 // The capability flags are an OR across the selection: one playable or writable
                 // item enables the button for all of them.
-                string text2 = string.Empty;
-                if (!flag8 && item.CanPlay)
+                string itemPlayspeedText = string.Empty;
+                if (!canPlay && item.CanPlay)
                 {
-                    flag8 = true;
+                    canPlay = true;
                 }
 
-                if (!flag10 && !double.IsNaN(item.Playspeed) && item.Playspeed > 0.0)
+                if (!canLoop && !double.IsNaN(item.Playspeed) && item.Playspeed > 0.0)
                 {
-                    flag10 = true;
+                    canLoop = true;
                 }
 
-                if (!flag11 && !item.IsReadOnly)
+                if (!anyWritable && !item.IsReadOnly)
                 {
-                    flag11 = true;
+                    anyWritable = true;
                 }
 
-                if (!flag12 && item.Type == ElementType.Macro)
+                if (!canSetGesture && item.Type == ElementType.Macro)
                 {
-                    flag12 = true;
+                    canSetGesture = true;
                 }
 
-                if (!flag13 && item.Type == ElementType.Macro)
+                if (!canSetSecondaryGesture && item.Type == ElementType.Macro)
                 {
-                    flag13 = true;
+                    canSetSecondaryGesture = true;
                 }
 
-                if (!flag14 && item.Type == ElementType.Macro)
+                if (!canSetAlternateGesture && item.Type == ElementType.Macro)
                 {
-                    flag14 = true;
+                    canSetAlternateGesture = true;
                 }
 
-                if (!flag15 && item.Type == ElementType.Macro)
+                if (!canSetSecondAlternateGesture && item.Type == ElementType.Macro)
                 {
-                    flag15 = true;
+                    canSetSecondAlternateGesture = true;
                 }
 
                 // Each tri-state value starts from the first item and turns null once any other
                 // item differs, so null means "mixed". For example, two items looped and one not
                 // gives null, and the loop button is then shown as set.
-                bool? flag16 = flag;
-                bool? flag17 = item.IsLooped;
-                if (!(flag16.GetValueOrDefault() == flag17.GetValueOrDefault() && flag16.HasValue == flag17.HasValue))
+                bool? selectionLooped = isLooped;
+                bool? itemLooped = item.IsLooped;
+                if (!(selectionLooped.GetValueOrDefault() == itemLooped.GetValueOrDefault() && selectionLooped.HasValue == itemLooped.HasValue))
                 {
-                    flag = null;
+                    isLooped = null;
                 }
 
-                bool? flag18 = flag2;
-                bool? flag19 = item.IsPlaying;
-                if (!(flag18.GetValueOrDefault() == flag19.GetValueOrDefault() && flag18.HasValue == flag19.HasValue))
+                bool? selectionPlaying = isPlaying;
+                bool? itemPlaying = item.IsPlaying;
+                if (!(selectionPlaying.GetValueOrDefault() == itemPlaying.GetValueOrDefault() && selectionPlaying.HasValue == itemPlaying.HasValue))
                 {
-                    flag2 = null;
+                    isPlaying = null;
                 }
 
-                bool? flag20 = flag4;
-                bool? flag21 = item.PrimaryGesture.IsConflicted;
-                if (!(flag20.GetValueOrDefault() == flag21.GetValueOrDefault() && flag20.HasValue == flag21.HasValue))
+                bool? selectionPrimaryConflicted = primaryConflicted;
+                bool? itemPrimaryConflicted = item.PrimaryGesture.IsConflicted;
+                if (!(selectionPrimaryConflicted.GetValueOrDefault() == itemPrimaryConflicted.GetValueOrDefault() && selectionPrimaryConflicted.HasValue == itemPrimaryConflicted.HasValue))
                 {
-                    flag4 = null;
+                    primaryConflicted = null;
                 }
 
-                bool? flag22 = flag5;
-                bool? flag23 = item.SecondaryGesture.IsConflicted;
-                if (!(flag22.GetValueOrDefault() == flag23.GetValueOrDefault() && flag22.HasValue == flag23.HasValue))
+                bool? selectionSecondaryConflicted = secondaryConflicted;
+                bool? itemSecondaryConflicted = item.SecondaryGesture.IsConflicted;
+                if (!(selectionSecondaryConflicted.GetValueOrDefault() == itemSecondaryConflicted.GetValueOrDefault() && selectionSecondaryConflicted.HasValue == itemSecondaryConflicted.HasValue))
                 {
-                    flag5 = null;
+                    secondaryConflicted = null;
                 }
 
-                bool? flag24 = flag6;
-                bool? flag25 = item.AlternateGesture.IsConflicted;
-                if (!(flag24.GetValueOrDefault() == flag25.GetValueOrDefault() && flag24.HasValue == flag25.HasValue))
+                bool? selectionAlternateConflicted = alternateConflicted;
+                bool? itemAlternateConflicted = item.AlternateGesture.IsConflicted;
+                if (!(selectionAlternateConflicted.GetValueOrDefault() == itemAlternateConflicted.GetValueOrDefault() && selectionAlternateConflicted.HasValue == itemAlternateConflicted.HasValue))
                 {
-                    flag6 = null;
+                    alternateConflicted = null;
                 }
 
-                bool? flag26 = flag7;
-                bool? flag27 = item.SecondAlternateGesture.IsConflicted;
-                if (!(flag26.GetValueOrDefault() == flag27.GetValueOrDefault() && flag26.HasValue == flag27.HasValue))
+                bool? selectionSecondAlternateConflicted = secondAlternateConflicted;
+                bool? itemSecondAlternateConflicted = item.SecondAlternateGesture.IsConflicted;
+                if (!(selectionSecondAlternateConflicted.GetValueOrDefault() == itemSecondAlternateConflicted.GetValueOrDefault() && selectionSecondAlternateConflicted.HasValue == itemSecondAlternateConflicted.HasValue))
                 {
-                    flag7 = null;
+                    secondAlternateConflicted = null;
                 }
 
                 if (double.IsNaN(item.Playspeed))
                 {
-                    text2 = null;
+                    itemPlayspeedText = null;
                 }
                 else if (item.Playspeed == -1.0)
                 {
-                    text2 = Strings.Snapshot;
+                    itemPlayspeedText = Strings.Snapshot;
                 }
                 else
                 {
-                    text2 = $"{(int)item.Playspeed}%";
+                    itemPlayspeedText = $"{(int)item.Playspeed}%";
                 }
 
                 // The speed text stays set only if every item formats to the same string. For
                 // example, 100% and 50% give null, and the speed control is then disabled through
                 // CanChangePlayspeed.
-                if (text != null && text2 != text)
+                if (playspeedText != null && itemPlayspeedText != playspeedText)
                 {
-                    text = null;
+                    playspeedText = null;
                 }
 
                 // "None" is the marker for both "no gesture" and "gestures differ", so the text
                 // box stays blank unless every selected item has the same value.
-                if (userFriendlyValue != "None" && item.PrimaryGesture.UserFriendlyValue != userFriendlyValue)
+                if (primaryGestureText != "None" && item.PrimaryGesture.UserFriendlyValue != primaryGestureText)
                 {
-                    userFriendlyValue = "None";
+                    primaryGestureText = "None";
                 }
 
-                if (gestureType != GestureType.None && item.PrimaryGesture.Type != gestureType)
+                if (primaryGestureType != GestureType.None && item.PrimaryGesture.Type != primaryGestureType)
                 {
-                    gestureType = GestureType.None;
+                    primaryGestureType = GestureType.None;
                 }
 
-                if (userFriendlyValue2 != "None" && item.SecondaryGesture.UserFriendlyValue != userFriendlyValue2)
+                if (secondaryGestureText != "None" && item.SecondaryGesture.UserFriendlyValue != secondaryGestureText)
                 {
-                    userFriendlyValue2 = "None";
+                    secondaryGestureText = "None";
                 }
 
-                if (type != GestureType.None && item.SecondaryGesture.Type != type)
+                if (secondaryGestureType != GestureType.None && item.SecondaryGesture.Type != secondaryGestureType)
                 {
-                    type = GestureType.None;
+                    secondaryGestureType = GestureType.None;
                 }
 
-                if (userFriendlyValue3 != "None" && item.AlternateGesture.UserFriendlyValue != userFriendlyValue3)
+                if (alternateGestureText != "None" && item.AlternateGesture.UserFriendlyValue != alternateGestureText)
                 {
-                    userFriendlyValue3 = "None";
+                    alternateGestureText = "None";
                 }
 
-                if (type2 != GestureType.None && item.AlternateGesture.Type != type2)
+                if (alternateGestureType != GestureType.None && item.AlternateGesture.Type != alternateGestureType)
                 {
-                    type2 = GestureType.None;
+                    alternateGestureType = GestureType.None;
                 }
 
-                if (userFriendlyValue4 != "None" && item.SecondAlternateGesture.UserFriendlyValue != userFriendlyValue4)
+                if (secondAlternateGestureText != "None" && item.SecondAlternateGesture.UserFriendlyValue != secondAlternateGestureText)
                 {
-                    userFriendlyValue4 = "None";
+                    secondAlternateGestureText = "None";
                 }
 
-                if (type3 != GestureType.None && item.SecondAlternateGesture.Type != type3)
+                if (secondAlternateGestureType != GestureType.None && item.SecondAlternateGesture.Type != secondAlternateGestureType)
                 {
-                    type3 = GestureType.None;
+                    secondAlternateGestureType = GestureType.None;
                 }
             }
 
@@ -519,25 +519,25 @@ public sealed partial class ConfigurationManager
             TransportController.HasAlternateLearnError = false;
             TransportController.HasSecondAlternateLearnError = false;
             TransportController controller = TransportController;
-            bool? flag28 = flag;
-            bool flag29 = false;
+            bool? state = isLooped;
+            bool expected = false;
             // Only a definite false turns the button off, so a mixed (null) selection shows as
             // looped.
-            controller.IsLooped = !(flag28.GetValueOrDefault() == flag29 & flag28.HasValue);
+            controller.IsLooped = !(state.GetValueOrDefault() == expected & state.HasValue);
             TransportController.IsPaused = false;
             TransportController controller2 = TransportController;
-            flag28 = flag2;
-            flag29 = false;
-            controller2.IsPlaying = !(flag28.GetValueOrDefault() == flag29 & flag28.HasValue);
+            state = isPlaying;
+            expected = false;
+            controller2.IsPlaying = !(state.GetValueOrDefault() == expected & state.HasValue);
             TransportController controller3 = TransportController;
             bool isPrimaryConflicted;
             // A conflict marker only shows when all selected items share the same gesture;
             // otherwise the slot counts as "None" and is never shown as conflicted.
-            if (!(userFriendlyValue == "None"))
+            if (!(primaryGestureText == "None"))
             {
-                flag28 = flag4;
-                flag29 = false;
-                isPrimaryConflicted = !(flag28.GetValueOrDefault() == flag29 & flag28.HasValue);
+                state = primaryConflicted;
+                expected = false;
+                isPrimaryConflicted = !(state.GetValueOrDefault() == expected & state.HasValue);
             }
             else
             {
@@ -547,11 +547,11 @@ public sealed partial class ConfigurationManager
             controller3.IsPrimaryConflicted = isPrimaryConflicted;
             TransportController controller4 = TransportController;
             bool isSecondaryConflicted;
-            if (!(userFriendlyValue2 == "None"))
+            if (!(secondaryGestureText == "None"))
             {
-                flag28 = flag5;
-                flag29 = false;
-                isSecondaryConflicted = !(flag28.GetValueOrDefault() == flag29 & flag28.HasValue);
+                state = secondaryConflicted;
+                expected = false;
+                isSecondaryConflicted = !(state.GetValueOrDefault() == expected & state.HasValue);
             }
             else
             {
@@ -561,11 +561,11 @@ public sealed partial class ConfigurationManager
             controller4.IsSecondaryConflicted = isSecondaryConflicted;
             TransportController controller5 = TransportController;
             bool isAlternateConflicted;
-            if (!(userFriendlyValue3 == "None"))
+            if (!(alternateGestureText == "None"))
             {
-                flag28 = flag6;
-                flag29 = false;
-                isAlternateConflicted = !(flag28.GetValueOrDefault() == flag29 & flag28.HasValue);
+                state = alternateConflicted;
+                expected = false;
+                isAlternateConflicted = !(state.GetValueOrDefault() == expected & state.HasValue);
             }
             else
             {
@@ -575,11 +575,11 @@ public sealed partial class ConfigurationManager
             controller5.IsAlternateConflicted = isAlternateConflicted;
             TransportController controller6 = TransportController;
             bool isSecondAlternateConflicted;
-            if (!(userFriendlyValue4 == "None"))
+            if (!(secondAlternateGestureText == "None"))
             {
-                flag28 = flag7;
-                flag29 = false;
-                isSecondAlternateConflicted = !(flag28.GetValueOrDefault() == flag29 & flag28.HasValue);
+                state = secondAlternateConflicted;
+                expected = false;
+                isSecondAlternateConflicted = !(state.GetValueOrDefault() == expected & state.HasValue);
             }
             else
             {
@@ -588,36 +588,36 @@ public sealed partial class ConfigurationManager
 
             controller6.IsSecondAlternateConflicted = isSecondAlternateConflicted;
             TransportController controller7 = TransportController;
-            flag28 = flag3;
-            flag29 = true;
-            controller7.IsRecording = flag28.GetValueOrDefault() == flag29 & flag28.HasValue;
+            state = isRecording;
+            expected = true;
+            controller7.IsRecording = state.GetValueOrDefault() == expected & state.HasValue;
             TransportController.IsStopped = false;
             // Speed can only change when some item is writable and all items agree on a speed
             // text.
-            TransportController.CanChangePlayspeed = flag11 && !string.IsNullOrEmpty(text);
+            TransportController.CanChangePlayspeed = anyWritable && !string.IsNullOrEmpty(playspeedText);
             TransportController.CanCreateNewFolder = true;
             // A new macro needs a target folder whose type is not the enum's default value.
             TransportController.CanCreateNewMacro = ((SelectedFolder != null && SelectedFolder.Type != default(ElementType)) ? true : false);
-            TransportController.CanEdit = list.Count == 1 && !list[0].IsReadOnly && list[0].Type == ElementType.Macro && !list[0].IsPlaying;
-            TransportController.CanLoop = flag10;
+            TransportController.CanEdit = selection.Count == 1 && !selection[0].IsReadOnly && selection[0].Type == ElementType.Macro && !selection[0].IsPlaying;
+            TransportController.CanLoop = canLoop;
             TransportController.CanPaste = false;
-            TransportController.CanPlay = flag8;
-            TransportController.CanRecord = flag9;
-            TransportController.CanSetGesture = flag12;
-            TransportController.CanSetSecondaryGesture = flag13;
-            TransportController.CanSetAlternateGesture = flag14;
-            TransportController.CanSetSecondAlternateGesture = flag15;
+            TransportController.CanPlay = canPlay;
+            TransportController.CanRecord = canRecord;
+            TransportController.CanSetGesture = canSetGesture;
+            TransportController.CanSetSecondaryGesture = canSetSecondaryGesture;
+            TransportController.CanSetAlternateGesture = canSetAlternateGesture;
+            TransportController.CanSetSecondAlternateGesture = canSetSecondAlternateGesture;
             TransportController controller8 = TransportController;
             bool canStop;
-            flag28 = flag2;
-            flag29 = false;
+            state = isPlaying;
+            expected = false;
             // Stop is enabled while anything plays or records, and also when either state is mixed
             // (null).
-            if (flag28.GetValueOrDefault() == flag29 & flag28.HasValue)
+            if (state.GetValueOrDefault() == expected & state.HasValue)
             {
-                flag28 = flag3;
-                flag29 = false;
-                canStop = !(flag28.GetValueOrDefault() == flag29 & flag28.HasValue);
+                state = isRecording;
+                expected = false;
+                canStop = !(state.GetValueOrDefault() == expected & state.HasValue);
             }
             else
             {
@@ -625,15 +625,15 @@ public sealed partial class ConfigurationManager
             }
 
             controller8.CanStop = canStop;
-            TransportController.GestureText = ((userFriendlyValue == "None") ? string.Empty : userFriendlyValue);
-            TransportController.SecondaryGestureText = ((userFriendlyValue2 == "None") ? string.Empty : userFriendlyValue2);
-            TransportController.AlternateGestureText = ((userFriendlyValue3 == "None") ? string.Empty : userFriendlyValue3);
-            TransportController.SecondAlternateGestureText = ((userFriendlyValue4 == "None") ? string.Empty : userFriendlyValue4);
-            TransportController.GestureType = gestureType;
-            TransportController.SecondaryGestureType = type;
-            TransportController.AlternateGestureType = type2;
-            TransportController.SecondAlternateGestureType = type3;
-            TransportController.Playspeed = text;
+            TransportController.GestureText = ((primaryGestureText == "None") ? string.Empty : primaryGestureText);
+            TransportController.SecondaryGestureText = ((secondaryGestureText == "None") ? string.Empty : secondaryGestureText);
+            TransportController.AlternateGestureText = ((alternateGestureText == "None") ? string.Empty : alternateGestureText);
+            TransportController.SecondAlternateGestureText = ((secondAlternateGestureText == "None") ? string.Empty : secondAlternateGestureText);
+            TransportController.GestureType = primaryGestureType;
+            TransportController.SecondaryGestureType = secondaryGestureType;
+            TransportController.AlternateGestureType = alternateGestureType;
+            TransportController.SecondAlternateGestureType = secondAlternateGestureType;
+            TransportController.Playspeed = playspeedText;
         }
         else if (IsRecording)
         {
@@ -739,7 +739,7 @@ public sealed partial class ConfigurationManager
         }
 
         IgnoreNameChanges = true;
-        int num = -1;
+        int copyNumber = -1;
         if (SelectedFolder != null)
         {
             int index = -1;
@@ -749,11 +749,11 @@ public sealed partial class ConfigurationManager
                 if (!child.IsDisabled && !child.IsReadOnly && child.IsSelected)
                 {
                     // The post-increment numbers duplicates: the first selected child gets the
-                    // plain name and later ones get "name (1)", "name (2)" and so on, because num
+                    // plain name and later ones get "name (1)", "name (2)" and so on, because copyNumber
                     // runs from -1 to 0 to 1.
-                    if (num++ >= 0)
+                    if (copyNumber++ >= 0)
                     {
-                        child.Name = $"{name} ({num})";
+                        child.Name = $"{name} ({copyNumber})";
                     }
                     else
                     {
@@ -790,13 +790,13 @@ public sealed partial class ConfigurationManager
         MacroController macroController = Find(id);
         if (macroController != null && !macroController.IsReadOnly && macroController.Type != ElementType.SessionFolder)
         {
-            MacroController macroController2 = FindParent(macroController);
+            MacroController parent = FindParent(macroController);
             if (macroController.Name != name)
             {
                 macroController.Name = name;
-                if (macroController2 != null)
+                if (parent != null)
                 {
-                    macroController2.SortChildren();
+                    parent.SortChildren();
                 }
                 else
                 {
@@ -893,10 +893,10 @@ public sealed partial class ConfigurationManager
         // the offset.
         if (ScrollRequest != null && SelectedFolder != null && SelectedFolder.Children.Count > 0)
         {
-            int num = SelectedFolder.Children.Count();
-            if (SelectedFolder.Children.IndexOf(controller) == num - 1)
+            int childCount = SelectedFolder.Children.Count();
+            if (SelectedFolder.Children.IndexOf(controller) == childCount - 1)
             {
-                ScrollRequest.Invoke((double)num, EventArgs.Empty);
+                ScrollRequest.Invoke((double)childCount, EventArgs.Empty);
             }
         }
 
@@ -938,25 +938,25 @@ public sealed partial class ConfigurationManager
                         if (LastSelectedItem != null && SelectedFolder?.Children.Count > 0)
                         {
                             ObservableCollection<MacroController> children = SelectedFolder.Children;
-                            int num2 = children.IndexOf(LastSelectedItem);
-                            int num3 = children.IndexOf(controller);
-                            if (num2 > num3)
+                            int anchorIndex = children.IndexOf(LastSelectedItem);
+                            int clickedIndex = children.IndexOf(controller);
+                            if (anchorIndex > clickedIndex)
                             {
-                                for (int num4 = num2; num4 >= num3; num4--)
+                                for (int i = anchorIndex; i >= clickedIndex; i--)
                                 {
-                                    if (children.Count > num4)
+                                    if (children.Count > i)
                                     {
-                                        ForceSelect(children[num4], false);
+                                        ForceSelect(children[i], false);
                                     }
                                 }
                             }
                             else
                             {
-                                for (int num5 = num2; num5 <= num3; num5++)
+                                for (int i = anchorIndex; i <= clickedIndex; i++)
                                 {
-                                    if (children.Count > num5)
+                                    if (children.Count > i)
                                     {
-                                        ForceSelect(children[num5], false);
+                                        ForceSelect(children[i], false);
                                     }
                                 }
                             }
@@ -1038,16 +1038,16 @@ public sealed partial class ConfigurationManager
             {
                 if (LastSelectedItem.Type == ElementType.Macro)
                 {
-                    MacroController macroController2 = FindParent(LastSelectedItem);
-                    if (macroController2 != null)
+                    MacroController parent = FindParent(LastSelectedItem);
+                    if (parent != null)
                     {
-                        if (!macroController2.IsReadOnly)
+                        if (!parent.IsReadOnly)
                         {
-                            macroController2.Children.Add(macroController);
-                            macroController.IsParentDisabled = macroController2.IsDisabled;
-                            if (!macroController2.IsExpanded)
+                            parent.Children.Add(macroController);
+                            macroController.IsParentDisabled = parent.IsDisabled;
+                            if (!parent.IsExpanded)
                             {
-                                macroController2.Expand();
+                                parent.Expand();
                             }
                         }
                         else
@@ -1304,9 +1304,9 @@ public sealed partial class ConfigurationManager
             else
             {
                 controller.AllowDrops = false;
-                foreach (MacroController child2 in controller.Children)
+                foreach (MacroController child in controller.Children)
                 {
-                    child2.AllowDrops = false;
+                    child.AllowDrops = false;
                 }
             }
         }
