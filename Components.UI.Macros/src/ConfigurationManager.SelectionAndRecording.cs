@@ -408,44 +408,38 @@ public sealed partial class ConfigurationManager
                 // Each tri-state value starts from the first item and turns null once any other
                 // item differs, so null means "mixed". For example, two items looped and one not
                 // gives null, and the loop button is then shown as set.
-                bool? selectionLooped = isLooped;
                 bool? itemLooped = item.IsLooped;
-                if (!(selectionLooped.GetValueOrDefault() == itemLooped.GetValueOrDefault() && selectionLooped.HasValue == itemLooped.HasValue))
+                if (!(isLooped.GetValueOrDefault() == itemLooped.GetValueOrDefault() && isLooped.HasValue == itemLooped.HasValue))
                 {
                     isLooped = null;
                 }
 
-                bool? selectionPlaying = isPlaying;
                 bool? itemPlaying = item.IsPlaying;
-                if (!(selectionPlaying.GetValueOrDefault() == itemPlaying.GetValueOrDefault() && selectionPlaying.HasValue == itemPlaying.HasValue))
+                if (!(isPlaying.GetValueOrDefault() == itemPlaying.GetValueOrDefault() && isPlaying.HasValue == itemPlaying.HasValue))
                 {
                     isPlaying = null;
                 }
 
-                bool? selectionPrimaryConflicted = primaryConflicted;
                 bool? itemPrimaryConflicted = item.PrimaryGesture.IsConflicted;
-                if (!(selectionPrimaryConflicted.GetValueOrDefault() == itemPrimaryConflicted.GetValueOrDefault() && selectionPrimaryConflicted.HasValue == itemPrimaryConflicted.HasValue))
+                if (!(primaryConflicted.GetValueOrDefault() == itemPrimaryConflicted.GetValueOrDefault() && primaryConflicted.HasValue == itemPrimaryConflicted.HasValue))
                 {
                     primaryConflicted = null;
                 }
 
-                bool? selectionSecondaryConflicted = secondaryConflicted;
                 bool? itemSecondaryConflicted = item.SecondaryGesture.IsConflicted;
-                if (!(selectionSecondaryConflicted.GetValueOrDefault() == itemSecondaryConflicted.GetValueOrDefault() && selectionSecondaryConflicted.HasValue == itemSecondaryConflicted.HasValue))
+                if (!(secondaryConflicted.GetValueOrDefault() == itemSecondaryConflicted.GetValueOrDefault() && secondaryConflicted.HasValue == itemSecondaryConflicted.HasValue))
                 {
                     secondaryConflicted = null;
                 }
 
-                bool? selectionAlternateConflicted = alternateConflicted;
                 bool? itemAlternateConflicted = item.AlternateGesture.IsConflicted;
-                if (!(selectionAlternateConflicted.GetValueOrDefault() == itemAlternateConflicted.GetValueOrDefault() && selectionAlternateConflicted.HasValue == itemAlternateConflicted.HasValue))
+                if (!(alternateConflicted.GetValueOrDefault() == itemAlternateConflicted.GetValueOrDefault() && alternateConflicted.HasValue == itemAlternateConflicted.HasValue))
                 {
                     alternateConflicted = null;
                 }
 
-                bool? selectionSecondAlternateConflicted = secondAlternateConflicted;
                 bool? itemSecondAlternateConflicted = item.SecondAlternateGesture.IsConflicted;
-                if (!(selectionSecondAlternateConflicted.GetValueOrDefault() == itemSecondAlternateConflicted.GetValueOrDefault() && selectionSecondAlternateConflicted.HasValue == itemSecondAlternateConflicted.HasValue))
+                if (!(secondAlternateConflicted.GetValueOrDefault() == itemSecondAlternateConflicted.GetValueOrDefault() && secondAlternateConflicted.HasValue == itemSecondAlternateConflicted.HasValue))
                 {
                     secondAlternateConflicted = null;
                 }
@@ -518,79 +512,58 @@ public sealed partial class ConfigurationManager
             TransportController.HasSecondaryLearnError = false;
             TransportController.HasAlternateLearnError = false;
             TransportController.HasSecondAlternateLearnError = false;
-            TransportController controller = TransportController;
-            bool? state = isLooped;
-            bool expected = false;
             // Only a definite false turns the button off, so a mixed (null) selection shows as
             // looped.
-            controller.IsLooped = !(state.GetValueOrDefault() == expected & state.HasValue);
+            TransportController.IsLooped = !(isLooped.GetValueOrDefault() == false & isLooped.HasValue);
             TransportController.IsPaused = false;
-            TransportController controller2 = TransportController;
-            state = isPlaying;
-            expected = false;
-            controller2.IsPlaying = !(state.GetValueOrDefault() == expected & state.HasValue);
-            TransportController controller3 = TransportController;
+            TransportController.IsPlaying = !(isPlaying.GetValueOrDefault() == false & isPlaying.HasValue);
             bool isPrimaryConflicted;
             // A conflict marker only shows when all selected items share the same gesture;
             // otherwise the slot counts as "None" and is never shown as conflicted.
             if (!(primaryGestureText == "None"))
             {
-                state = primaryConflicted;
-                expected = false;
-                isPrimaryConflicted = !(state.GetValueOrDefault() == expected & state.HasValue);
+                isPrimaryConflicted = !(primaryConflicted.GetValueOrDefault() == false & primaryConflicted.HasValue);
             }
             else
             {
                 isPrimaryConflicted = false;
             }
 
-            controller3.IsPrimaryConflicted = isPrimaryConflicted;
-            TransportController controller4 = TransportController;
+            TransportController.IsPrimaryConflicted = isPrimaryConflicted;
             bool isSecondaryConflicted;
             if (!(secondaryGestureText == "None"))
             {
-                state = secondaryConflicted;
-                expected = false;
-                isSecondaryConflicted = !(state.GetValueOrDefault() == expected & state.HasValue);
+                isSecondaryConflicted = !(secondaryConflicted.GetValueOrDefault() == false & secondaryConflicted.HasValue);
             }
             else
             {
                 isSecondaryConflicted = false;
             }
 
-            controller4.IsSecondaryConflicted = isSecondaryConflicted;
-            TransportController controller5 = TransportController;
+            TransportController.IsSecondaryConflicted = isSecondaryConflicted;
             bool isAlternateConflicted;
             if (!(alternateGestureText == "None"))
             {
-                state = alternateConflicted;
-                expected = false;
-                isAlternateConflicted = !(state.GetValueOrDefault() == expected & state.HasValue);
+                isAlternateConflicted = !(alternateConflicted.GetValueOrDefault() == false & alternateConflicted.HasValue);
             }
             else
             {
                 isAlternateConflicted = false;
             }
 
-            controller5.IsAlternateConflicted = isAlternateConflicted;
-            TransportController controller6 = TransportController;
+            TransportController.IsAlternateConflicted = isAlternateConflicted;
             bool isSecondAlternateConflicted;
             if (!(secondAlternateGestureText == "None"))
             {
-                state = secondAlternateConflicted;
-                expected = false;
-                isSecondAlternateConflicted = !(state.GetValueOrDefault() == expected & state.HasValue);
+                isSecondAlternateConflicted = !(secondAlternateConflicted.GetValueOrDefault() == false & secondAlternateConflicted.HasValue);
             }
             else
             {
                 isSecondAlternateConflicted = false;
             }
 
-            controller6.IsSecondAlternateConflicted = isSecondAlternateConflicted;
-            TransportController controller7 = TransportController;
-            state = isRecording;
-            expected = true;
-            controller7.IsRecording = state.GetValueOrDefault() == expected & state.HasValue;
+            TransportController.IsSecondAlternateConflicted = isSecondAlternateConflicted;
+            TransportController.IsRecording = isRecording.GetValueOrDefault() == true & isRecording.HasValue;
             TransportController.IsStopped = false;
             // Speed can only change when some item is writable and all items agree on a speed
             // text.
@@ -607,24 +580,19 @@ public sealed partial class ConfigurationManager
             TransportController.CanSetSecondaryGesture = canSetSecondaryGesture;
             TransportController.CanSetAlternateGesture = canSetAlternateGesture;
             TransportController.CanSetSecondAlternateGesture = canSetSecondAlternateGesture;
-            TransportController controller8 = TransportController;
             bool canStop;
-            state = isPlaying;
-            expected = false;
             // Stop is enabled while anything plays or records, and also when either state is mixed
             // (null).
-            if (state.GetValueOrDefault() == expected & state.HasValue)
+            if (isPlaying.GetValueOrDefault() == false & isPlaying.HasValue)
             {
-                state = isRecording;
-                expected = false;
-                canStop = !(state.GetValueOrDefault() == expected & state.HasValue);
+                canStop = !(isRecording.GetValueOrDefault() == false & isRecording.HasValue);
             }
             else
             {
                 canStop = true;
             }
 
-            controller8.CanStop = canStop;
+            TransportController.CanStop = canStop;
             TransportController.GestureText = ((primaryGestureText == "None") ? string.Empty : primaryGestureText);
             TransportController.SecondaryGestureText = ((secondaryGestureText == "None") ? string.Empty : secondaryGestureText);
             TransportController.AlternateGestureText = ((alternateGestureText == "None") ? string.Empty : alternateGestureText);
@@ -1082,8 +1050,7 @@ public sealed partial class ConfigurationManager
             ClearSelections();
             if (ScrollRequest != null)
             {
-                int positionalOffsetIndex = GetPositionalOffsetIndex(macroController);
-                ScrollRequest(positionalOffsetIndex * 21.0, EventArgs.Empty);
+                ScrollRequest(GetPositionalOffsetIndex(macroController) * 21.0, EventArgs.Empty);
             }
 
             macroController.Select();

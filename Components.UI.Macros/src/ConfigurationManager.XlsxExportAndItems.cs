@@ -192,7 +192,7 @@ namespace Components.UI.Macros
                                 // Time since the last event
                                 double timecode = Math.Max(0, currentEntry.TimeCode - lastRecordedTime);
                                 lastRecordedTime = currentEntry.TimeCode;
-                                commandTime = string.Format("{0:0.0####}", Math.Round((double)timecode / 1000.0, 5));
+                                commandTime = string.Format("{0:0.0####}", Math.Round(timecode / 1000.0, 5));
                             }
 
                             colData.Add(commandTime);
