@@ -49,24 +49,24 @@ namespace Components.UI.DDR
 
 			internal void SelectClipIndex( object sender, ShortcutEventArgs e )
 			                                  {
-				if ( kp.Model == null || kp.Model.CurrentPreset == null )
+				if ( owner.Model == null || owner.Model.CurrentPreset == null )
 					return;
 
 				// A negative value counts back from the end: -1 selects the last clip, and -count
 				// selects the first. The non-negative branch below rejects these values, so only
 				// one branch applies.
-				if ( e.Value is int && ( int )e.Value < 0 && kp.Model.CurrentPreset.Clips.Count >= Math.Abs( ( int )e.Value ) )
-					kp.Model.CurrentPreset.SelectedClipIndex = kp.Model.CurrentPreset.Clips.Count + ( int )e.Value;
+				if ( e.Value is int && ( int )e.Value < 0 && owner.Model.CurrentPreset.Clips.Count >= Math.Abs( ( int )e.Value ) )
+					owner.Model.CurrentPreset.SelectedClipIndex = owner.Model.CurrentPreset.Clips.Count + ( int )e.Value;
 
 				int index = 0;
 
-				if ( ShortcutEventArgs.GetValueAsInteger( e, ref index ) && index >= 0 && index < kp.Model.CurrentPreset.Clips.Count )
+				if ( ShortcutEventArgs.GetValueAsInteger( e, ref index ) && index >= 0 && index < owner.Model.CurrentPreset.Clips.Count )
 				{
-					kp.Model.CurrentPreset.SelectedClipIndex = index;
+					owner.Model.CurrentPreset.SelectedClipIndex = index;
 				} }
 			internal void SelectClipsByIndex( object sender, ShortcutEventArgs e )
 			                                  {
-				if ( kp.Model == null || kp.Model.CurrentPreset == null )
+				if ( owner.Model == null || owner.Model.CurrentPreset == null )
 					return;
 
 				List<ClipModel> list = new List<ClipModel>();
@@ -75,7 +75,7 @@ namespace Components.UI.DDR
 				// indices split on '|' or ','.
 				if ( e.Value is string && "-1".Equals( ( string )e.Value ) )
 				{
-					foreach ( ClipModel c in kp.Model.CurrentPreset.Clips )
+					foreach ( ClipModel c in owner.Model.CurrentPreset.Clips )
 						list.Add( c );
 				}
 				else if ( !( e.Value is string ) || !Equals(( string )e.Value, "-2" ) )
@@ -86,7 +86,7 @@ namespace Components.UI.DDR
 						indices = ( ( string )e.Value ).Split( new char[] { '|', ',' }, StringSplitOptions.RemoveEmptyEntries );
 
 					// Extended mode is needed so SelectItems can hold more than one clip.
-					kp.MyListBox.SelectionMode = SelectionMode.Extended;
+					owner.MyListBox.SelectionMode = SelectionMode.Extended;
 
 					foreach ( string idx in indices )
 					{
@@ -96,21 +96,21 @@ namespace Components.UI.DDR
 						// check.
 						int.TryParse( idx, out index );
 
-						if ( index >= 0 && index < kp.Model.CurrentPreset.Clips.Count )
-							list.Add( kp.Model.CurrentPreset.Clips[ index ] );
+						if ( index >= 0 && index < owner.Model.CurrentPreset.Clips.Count )
+							list.Add( owner.Model.CurrentPreset.Clips[ index ] );
 					}
 				}
 
-				kp.MyListBox.SelectItems( list );
+				owner.MyListBox.SelectItems( list );
 
-				kp.UpdateSelectionState(); }
+				owner.UpdateSelectionState(); }
 			internal void ClearSelection( object sender, ShortcutEventArgs e )
-			                                  {    kp.MyListBox.SelectItems( null ); kp.UpdateSelectionState(); }
+			                                  {    owner.MyListBox.SelectItems( null ); owner.UpdateSelectionState(); }
 			internal void SelectAll( object sender, ShortcutEventArgs e )
-			                                  {     kp.MyListBox.SelectAll(); kp.UpdateSelectionState(); }
+			                                  {     owner.MyListBox.SelectAll(); owner.UpdateSelectionState(); }
 			internal void SelectClipsByTag( object sender, ShortcutEventArgs e )
 			                                  {
-				if ( kp.Model == null || kp.Model.CurrentPreset == null )
+				if ( owner.Model == null || owner.Model.CurrentPreset == null )
 					return;
 
 				List<ClipModel> list = new List<ClipModel>();
@@ -120,7 +120,7 @@ namespace Components.UI.DDR
 				if ( e.Value is string && !string.IsNullOrEmpty( ( string )e.Value ) )
 					tags = ( ( string )e.Value ).Split( new char[] { '|' } );
 
-				kp.MyListBox.SelectionMode = SelectionMode.Extended;
+				owner.MyListBox.SelectionMode = SelectionMode.Extended;
 
 				// Empty tags are skipped. Each tag adds every clip carrying it, so one tag can
 				// select several clips.
@@ -128,33 +128,33 @@ namespace Components.UI.DDR
 				{
 					if ( !string.IsNullOrEmpty( tag ) )
 					{
-						for ( int i = 0; i < kp.Model.CurrentPreset.Clips.Count; i++ )
+						for ( int i = 0; i < owner.Model.CurrentPreset.Clips.Count; i++ )
 						{
-							if ( kp.Model.CurrentPreset.Clips[ i ].Tag == tag )
-								list.Add( kp.Model.CurrentPreset.Clips[ i ] );
+							if ( owner.Model.CurrentPreset.Clips[ i ].Tag == tag )
+								list.Add( owner.Model.CurrentPreset.Clips[ i ] );
 						}
 					}
 				}
 
-				kp.MyListBox.SelectItems( list );
-				kp.UpdateSelectionState(); }
+				owner.MyListBox.SelectItems( list );
+				owner.UpdateSelectionState(); }
 
 			internal void PlayClipIndex( object sender, ShortcutEventArgs e )
 			                                  {
-				if ( kp.Model == null || kp.Model.PlayingPreset == null )
+				if ( owner.Model == null || owner.Model.PlayingPreset == null )
 					return;
 
 				int index = 0;
 
 				// A negative index plays the last clip. An index past the end does nothing.
-				if ( ShortcutEventArgs.GetValueAsInteger( e, ref index ) && index < kp.Model.PlayingPreset.Clips.Count && kp.Model.PlayingPreset.Clips.Count > 0 )
+				if ( ShortcutEventArgs.GetValueAsInteger( e, ref index ) && index < owner.Model.PlayingPreset.Clips.Count && owner.Model.PlayingPreset.Clips.Count > 0 )
 				{
 					if ( index < 0 )
-						index = kp.Model.PlayingPreset.Clips.Count - 1;
+						index = owner.Model.PlayingPreset.Clips.Count - 1;
 
-					kp.Model.PlayingPreset.SelectedClipIndex = index;
+					owner.Model.PlayingPreset.SelectedClipIndex = index;
 
-					kp.Model.Play( kp.Model.PlayingPreset.SelectedClip );
+					owner.Model.Play( owner.Model.PlayingPreset.SelectedClip );
 				} }
 			internal void CopyClips( object sender, ShortcutEventArgs e )
 			                                  {
@@ -162,7 +162,7 @@ namespace Components.UI.DDR
 				{
 					// Bit 1 of an int value is passed as the flag to CopyItems. Any other value
 					// type passes false.
-					kp.CopyItems( e.Value is int && ( ( int )e.Value & 1 ) == 1 );
+					owner.CopyItems( e.Value is int && ( ( int )e.Value & 1 ) == 1 );
 				}
 				catch { } }
 			internal void PasteClips( object sender, ShortcutEventArgs e )
@@ -175,21 +175,21 @@ namespace Components.UI.DDR
 				switch( e.Value as int? )
 				{
 					case -1 :  index = 0; break;
-					case -2 :  index =  kp.Model != null && kp.Model.CurrentPreset != null ? kp.Model.CurrentPreset.Clips.Count : 10000000; break;
+					case -2 :  index =  owner.Model != null && owner.Model.CurrentPreset != null ? owner.Model.CurrentPreset.Clips.Count : 10000000; break;
 					case -3 :  index = null; break;
 					default :  break;
 				}
 
-				kp.PasteItems( index ); }
+				owner.PasteItems( index ); }
 			internal void ShareSelectedClips( object sender, ShortcutEventArgs e )
 			                                  {
-				if ( kp.Model == null || kp.Model.CurrentPreset == null )
+				if ( owner.Model == null || owner.Model.CurrentPreset == null )
 					return;
 
 				Components.UI.Shortcuts.Shortcuts session = Components.UI.Shortcuts.Shortcuts.GetShortcuts();
 				SessionHandler.GetSessionHandler().GetSessionName();
 
-				foreach ( ClipModel clip in kp.MyListBox.SelectedItems )
+				foreach ( ClipModel clip in owner.MyListBox.SelectedItems )
 				{
 					// An out point of 0 is sent as -1 to share_add.
 					double clipOut = clip.ClipOut;
@@ -212,7 +212,7 @@ namespace Components.UI.DDR
 				} }
 			internal void AssignToFrameBuffer( object sender, ShortcutEventArgs e )
 			                                  {
-				if ( kp.Model == null || kp.Model.CurrentPreset == null )
+				if ( owner.Model == null || owner.Model.CurrentPreset == null )
 					return;
 
 				// Only an int buffer_number is accepted.
@@ -233,9 +233,9 @@ namespace Components.UI.DDR
 					{
 						string tag = e.GetValue( "clip_tag" ) as string;
 
-						for ( int indx = 0; indx < kp.Model.CurrentPreset.Clips.Count; indx++ )
+						for ( int indx = 0; indx < owner.Model.CurrentPreset.Clips.Count; indx++ )
 						{
-							if ( kp.Model.CurrentPreset.Clips[ indx ] != null && kp.Model.CurrentPreset.Clips[ indx ].Tag == tag )
+							if ( owner.Model.CurrentPreset.Clips[ indx ] != null && owner.Model.CurrentPreset.Clips[ indx ].Tag == tag )
 							{
 								index = indx;
 								indexOrTagFound = true;
@@ -252,8 +252,8 @@ namespace Components.UI.DDR
 
 					ClipModel clipModel = null;
 
-					if ( index > -1 && index < kp.Model.CurrentPreset.Clips.Count )
-						clipModel = kp.Model.CurrentPreset.Clips[ index ];
+					if ( index > -1 && index < owner.Model.CurrentPreset.Clips.Count )
+						clipModel = owner.Model.CurrentPreset.Clips[ index ];
 
 					// Only clips whose file exists are sent to the frame buffer.
 					if ( clipModel != null && clipModel.FileExists )
@@ -269,37 +269,37 @@ namespace Components.UI.DDR
 				} }
 			internal void SetAutoPlaySwitcherIndex( object sender, ShortcutEventArgs e )
 			                                  {
-				if ( kp.Model == null || kp.Model.PlayingPreset == null )
+				if ( owner.Model == null || owner.Model.PlayingPreset == null )
 					return;
 
-				kp.Model.PlayingPreset.AutoPlaySwitcherIndex = Convert.ToInt32( e.Value ); }
+				owner.Model.PlayingPreset.AutoPlaySwitcherIndex = Convert.ToInt32( e.Value ); }
 			internal void SetAutoPlayInTransitionType( object sender, ShortcutEventArgs e )
 			                                  {
-				if ( kp.Model == null || kp.Model.PlayingPreset == null )
+				if ( owner.Model == null || owner.Model.PlayingPreset == null )
 					return;
 
-				kp.Model.PlayingPreset.AutoPlayInTransitionType = ( FrameWork.Data.DDR.all_ddrs.Types.ddr_type.Types.preset_type.Types.autoplay_transition_type_enum ) Convert.ToInt32( e.Value ); }
+				owner.Model.PlayingPreset.AutoPlayInTransitionType = ( FrameWork.Data.DDR.all_ddrs.Types.ddr_type.Types.preset_type.Types.autoplay_transition_type_enum ) Convert.ToInt32( e.Value ); }
 			internal void SetAutoPlayInTransitionIndex( object sender, ShortcutEventArgs e )
 			                                  {
-				if ( kp.Model == null || kp.Model.PlayingPreset == null )
+				if ( owner.Model == null || owner.Model.PlayingPreset == null )
 					return;
 
-				kp.Model.PlayingPreset.AutoPlayInSelectedTransitionIndex = Convert.ToInt32( e.Value ); }
+				owner.Model.PlayingPreset.AutoPlayInSelectedTransitionIndex = Convert.ToInt32( e.Value ); }
 			internal void SetAutoPlayOutTransitionType( object sender, ShortcutEventArgs e )
 			                                  {
-				if ( kp.Model == null || kp.Model.PlayingPreset == null )
+				if ( owner.Model == null || owner.Model.PlayingPreset == null )
 					return;
 
-				kp.Model.PlayingPreset.AutoPlayOutTransitionType = ( FrameWork.Data.DDR.all_ddrs.Types.ddr_type.Types.preset_type.Types.autoplay_transition_type_enum ) Convert.ToInt32( e.Value ); }
+				owner.Model.PlayingPreset.AutoPlayOutTransitionType = ( FrameWork.Data.DDR.all_ddrs.Types.ddr_type.Types.preset_type.Types.autoplay_transition_type_enum ) Convert.ToInt32( e.Value ); }
 			internal void SetAutoPlayOutTransitionIndex( object sender, ShortcutEventArgs e )
 			                                  {
-				if ( kp.Model == null || kp.Model.PlayingPreset == null )
+				if ( owner.Model == null || owner.Model.PlayingPreset == null )
 					return;
 
-				kp.Model.PlayingPreset.AutoPlayOutSelectedTransitionIndex = Convert.ToInt32( e.Value ); }
+				owner.Model.PlayingPreset.AutoPlayOutSelectedTransitionIndex = Convert.ToInt32( e.Value ); }
 			internal void ApplyAudioLevel( ShortcutEventArgs e, bool db )
 			                                  {
-				if ( kp.Model == null || kp.Model.CurrentPreset == null )
+				if ( owner.Model == null || owner.Model.CurrentPreset == null )
 					return;
 				List<ClipModel> clips = new List<ClipModel>();
 
@@ -307,7 +307,7 @@ namespace Components.UI.DDR
 				// list, then the selected clip if neither yields a clip.
 				if ( e.HasValue( "clip_tag" ) )
 				{
-					ClipModel taggedClip = kp.Model.CurrentPreset.Clips.FirstOrDefault( x => x.Tag == e.GetValue( "clip_tag" ).ToString() );
+					ClipModel taggedClip = owner.Model.CurrentPreset.Clips.FirstOrDefault( x => x.Tag == e.GetValue( "clip_tag" ).ToString() );
 					if ( taggedClip != null )
 						clips.Add( taggedClip );
 				}
@@ -331,14 +331,14 @@ namespace Components.UI.DDR
 						{
 							int index = -1;
 
-							if ( int.TryParse( idx, out index ) && index >= 0 && index < kp.Model.CurrentPreset.Clips.Count )
-								clips.Add( kp.Model.CurrentPreset.Clips[ index ] );
+							if ( int.TryParse( idx, out index ) && index >= 0 && index < owner.Model.CurrentPreset.Clips.Count )
+								clips.Add( owner.Model.CurrentPreset.Clips[ index ] );
 						}
 					}
 				}
 
-				if ( clips.Count == 0 && kp.Model.CurrentPreset.SelectedClip != null )
-					clips.Add( kp.Model.CurrentPreset.SelectedClip );
+				if ( clips.Count == 0 && owner.Model.CurrentPreset.SelectedClip != null )
+					clips.Add( owner.Model.CurrentPreset.SelectedClip );
 
 				// When db is true, the level is converted with DBToRatio. Otherwise it is stored
 				// as a ratio directly.
@@ -348,16 +348,16 @@ namespace Components.UI.DDR
 			                                  {    SetAudioLevel(                   e, true ); }
 			internal void SelectPreset( object sender, ShortcutEventArgs e )
 			                                  {
-				if (kp.Model == null) return;
+				if (owner.Model == null) return;
 				// A request carrying an "index" value is ignored here. A value of -1 selects the
 				// last preset.
 				if (e.HasValue("index")) return;
 				int id = Convert.ToInt32(e.Value);
-				if (id == -1) id = kp.Model.Presets.Count - 1;
+				if (id == -1) id = owner.Model.Presets.Count - 1;
 
-				if (id >= 0 && id < kp.Model.Presets.Count)
+				if (id >= 0 && id < owner.Model.Presets.Count)
 				{
-					kp.Model.SelectedPresetIndex = id;
+					owner.Model.SelectedPresetIndex = id;
 				} }
 			/// <summary>
 			/// A preset counts as ready only when it is not loading, its clip info is loaded, and
@@ -365,13 +365,13 @@ namespace Components.UI.DDR
 			/// false.
 			/// </summary>
 			internal bool IsPresetReady( object time )
-			                                  { return !kp.Model.CurrentPreset.Loading && kp.Model.CurrentPreset.ClipsInfoLoaded && ( DateTime.Now - ( DateTime )time ).TotalMilliseconds >= 80; }
+			                                  { return !owner.Model.CurrentPreset.Loading && owner.Model.CurrentPreset.ClipsInfoLoaded && ( DateTime.Now - ( DateTime )time ).TotalMilliseconds >= 80; }
 			internal void ToggleSingleClip( object sender, ShortcutEventArgs e )
 			                                  {
-				if ( kp.Model == null || kp.Model.CurrentPreset == null )
+				if ( owner.Model == null || owner.Model.CurrentPreset == null )
 					return;
 
-				bool value = kp.Model.CurrentPreset.SingleClipEnabled;
+				bool value = owner.Model.CurrentPreset.SingleClipEnabled;
 
 				// A null value toggles the flag. Any other value is converted to bool and set.
 				if (e.Value == null)
@@ -383,16 +383,16 @@ namespace Components.UI.DDR
 					value = Convert.ToBoolean(e.Value);
 				}
 
-				kp.Model.CurrentPreset.SingleClipEnabled = value; }
+				owner.Model.CurrentPreset.SingleClipEnabled = value; }
 			internal void ToggleMultipleClips( object sender, ShortcutEventArgs e )
 			                                  {
-				if ( kp.Model == null || kp.Model.CurrentPreset == null )
+				if ( owner.Model == null || owner.Model.CurrentPreset == null )
 					return;
 
 				// This works as the inverse of ToggleSingleClip. A true value means multiple
 				// clips, so SingleClipEnabled is stored as false. A null value flips the current
 				// mode.
-				bool value = !kp.Model.CurrentPreset.SingleClipEnabled;
+				bool value = !owner.Model.CurrentPreset.SingleClipEnabled;
 
 				if ( e.Value == null )
 				{
@@ -403,13 +403,13 @@ namespace Components.UI.DDR
 					value = Convert.ToBoolean( e.Value );
 				}
 
-				kp.Model.CurrentPreset.SingleClipEnabled = !value; }
+				owner.Model.CurrentPreset.SingleClipEnabled = !value; }
 			internal void ToggleAutoPlay( object sender, ShortcutEventArgs e )
 			                                  {
-				if ( kp.Model == null || kp.Model.CurrentPreset == null )
+				if ( owner.Model == null || owner.Model.CurrentPreset == null )
 					return;
 
-				bool value = kp.Model.CurrentPreset.AutoPlayEnabled;
+				bool value = owner.Model.CurrentPreset.AutoPlayEnabled;
 
 				if (e.Value == null)
 				{
@@ -420,13 +420,13 @@ namespace Components.UI.DDR
 					value = Convert.ToBoolean(e.Value);
 				}
 
-				kp.Model.CurrentPreset.AutoPlayEnabled = value; }
+				owner.Model.CurrentPreset.AutoPlayEnabled = value; }
 			internal void ToggleLoop( object sender, ShortcutEventArgs e )
 			                                  {
-				if ( kp.Model == null || kp.Model.CurrentPreset == null )
+				if ( owner.Model == null || owner.Model.CurrentPreset == null )
 					return;
 
-				bool value = kp.Model.CurrentPreset.LoopEnabled;
+				bool value = owner.Model.CurrentPreset.LoopEnabled;
 
 				if (e.Value == null)
 				{
@@ -437,17 +437,17 @@ namespace Components.UI.DDR
 					value = Convert.ToBoolean(e.Value);
 				}
 
-				kp.Model.CurrentPreset.LoopEnabled = value; }
+				owner.Model.CurrentPreset.LoopEnabled = value; }
 
 			internal void CopyPreset( object sender, ShortcutEventArgs e )
 			                                  {
-				if (kp.Model == null) return;
+				if (owner.Model == null) return;
 				try
 				{
 					int index = Convert.ToInt32(e.Value);
 					// An invalid index throws, and the empty catch swallows the exception, so
 					// nothing is copied.
-					Clipboard.SetDataObject(kp.CreatePresetObjectData(kp.Model.Presets[index]));
+					Clipboard.SetDataObject(owner.CreatePresetObjectData(owner.Model.Presets[index]));
 				}
 				catch
 				{
@@ -455,7 +455,7 @@ namespace Components.UI.DDR
 			}
 			internal void PastePreset( object sender, ShortcutEventArgs e )
 			                                  {
-				if (kp.Model == null) return;
+				if (owner.Model == null) return;
 				try
 				{
 					int index = Convert.ToInt32(e.Value);
@@ -468,29 +468,29 @@ namespace Components.UI.DDR
 							DDRItemsPanel wrapPanel = null;
 							// The wrap panel is held only when pasting into the selected preset,
 							// so it does not rearrange while the preset's clips are replaced.
-							if (index == kp.Model.SelectedPresetIndex)
+							if (index == owner.Model.SelectedPresetIndex)
 							{
-								wrapPanel = kp.GetWrapPanel();
+								wrapPanel = owner.GetWrapPanel();
 							}
 
 							if (wrapPanel != null)
 							{
 								wrapPanel.HoldOn = true;
 							}
-							dataObject.SetToPreset(kp.Model, kp.Model.Presets[index], delegate
+							dataObject.SetToPreset(owner.Model, owner.Model.Presets[index], delegate
 							{
 								// The completion callback can arrive off the UI thread. Display
 								// indices, panel release and the thumbnail are handled on the UI
 								// thread.
 								NetUtilities.InvokeIfNecessary((Action)(() =>
 								{
-									kp.Model.Presets[index].UpdateDisplayIndices();
+									owner.Model.Presets[index].UpdateDisplayIndices();
 
 									if (wrapPanel != null)
 									{
 										wrapPanel.HoldOn = false;
 										wrapPanel.Arrange();
-										kp.GenerateThumbnailForPreset(kp.Preset_Dock.SelectedPreset);
+										owner.GenerateThumbnailForPreset(owner.Preset_Dock.SelectedPreset);
 									}
 								}));
 							});
@@ -503,7 +503,7 @@ namespace Components.UI.DDR
 			}
 			internal void RemoveClips( object sender, ShortcutEventArgs e )
 			                                  {
-				if (kp.Model == null) return;
+				if (owner.Model == null) return;
 				try
 				{
 					int[] presetIndices = e.HasValue("playlists") ? ((string)e.GetValue("playlists")).Split(new []{ ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => int.Parse(x)).ToArray() : new int[] { };
@@ -512,18 +512,18 @@ namespace Components.UI.DDR
 					string[] itemIndices = ((e.HasValue("index") ? e.GetValue("index").ToString() : string.Empty) + (e.HasValue("indices") ? "," + e.GetValue("indices") : string.Empty)).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
 					//If current is passed in then insure that the current Playlist is also getting modified
-					if (e.HasValue("current") && e.GetValue("current") is bool && kp.Model.Presets.IndexOf(kp.Model.CurrentPreset) >= 0 && (bool)e.GetValue("current") && !presetIndices.Contains(kp.Model.Presets.IndexOf(kp.Model.CurrentPreset)))
+					if (e.HasValue("current") && e.GetValue("current") is bool && owner.Model.Presets.IndexOf(owner.Model.CurrentPreset) >= 0 && (bool)e.GetValue("current") && !presetIndices.Contains(owner.Model.Presets.IndexOf(owner.Model.CurrentPreset)))
 					{
-						presetIndices = presetIndices.Union(new int[] {kp.Model.Presets.IndexOf(kp.Model.CurrentPreset)}).ToArray();
+						presetIndices = presetIndices.Union(new int[] {owner.Model.Presets.IndexOf(owner.Model.CurrentPreset)}).ToArray();
 					}
 
 					foreach (int presetIndex in presetIndices)
 					{
 						List<ClipModel> clips = new List<ClipModel>();
 
-						if (presetIndex >= 0 && presetIndex < kp.Model.Presets.Count)
+						if (presetIndex >= 0 && presetIndex < owner.Model.Presets.Count)
 						{
-							PresetModel preset = kp.Model.Presets[presetIndex];
+							PresetModel preset = owner.Model.Presets[presetIndex];
 
 							foreach (string itemIndex in itemIndices)
 							{
@@ -544,9 +544,9 @@ namespace Components.UI.DDR
 							}
 
 							//The current Playlist is always referred to as the lock for UI lock
-							if (preset == kp.Model.CurrentPreset)
+							if (preset == owner.Model.CurrentPreset)
 							{
-								kp.RemoveItems(clips.ToArray());
+								owner.RemoveItems(clips.ToArray());
 							}
 							else
 							{
@@ -572,34 +572,34 @@ namespace Components.UI.DDR
 			/// Caches the selection so RemoveCachedClips can remove those clips later, even if the
 			/// selection changes in between.
 			/// </summary>
-			internal void CacheSelectedClips( object c, ShortcutEventArgs d )
-			                                  {    kp._cachedItems = kp.MyListBox.SelectedItems.Cast<ClipModel>().ToArray(); }
-			internal void RemoveCachedClips( object c, ShortcutEventArgs d )
-			                                  {    kp.RemoveCurrentlyCachedClips(); }
-			internal void AddFadeTransitions( object c, ShortcutEventArgs d )
+			internal void CacheSelectedClips( object sender, ShortcutEventArgs e )
+			                                  {    owner._cachedItems = owner.MyListBox.SelectedItems.Cast<ClipModel>().ToArray(); }
+			internal void RemoveCachedClips( object sender, ShortcutEventArgs e )
+			                                  {    owner.RemoveCurrentlyCachedClips(); }
+			internal void AddFadeTransitions( object sender, ShortcutEventArgs e )
 			                                  {
-				if ( kp.Model == null || kp.Model.CurrentPreset == null || kp.SelectedItems == null )
+				if ( owner.Model == null || owner.Model.CurrentPreset == null || owner.SelectedItems == null )
 					return;
 
 				// Transition clips are excluded, so fades are added only after real clips.
-				ClipModel[] items = kp.SelectedItems.Where(clip => !clip.IsTransition ).ToArray();
+				ClipModel[] items = owner.SelectedItems.Where(clip => !clip.IsTransition ).ToArray();
 
 				if (items.Length == 0)
 					return;
 
 				// Each insertion point is found from the clip's live position plus one. Clips are
 				// located by reference, so positions stay correct as transitions are inserted.
-				kp.AddTransitions(i => kp.Model.CurrentPreset.Clips.IndexOf(items[i]) + 1, items.Length, false, "fade"); }
+				owner.AddTransitions(i => owner.Model.CurrentPreset.Clips.IndexOf(items[i]) + 1, items.Length, false, "fade"); }
 			internal void SetClipsSpeed( object sender, ShortcutEventArgs e )
 			                                  {
 				try
 				{
-					kp.SetClipsSpeed(FixedConvert.ToDouble(e.Value));
+					owner.SetClipsSpeed(FixedConvert.ToDouble(e.Value));
 				}
 				catch { } }
 			internal void TranscodeClip( object sender, ShortcutEventArgs e )
 			                                  {
-				if ( kp.Model == null || kp.Model.CurrentPreset == null || kp.SelectedItems == null )
+				if ( owner.Model == null || owner.Model.CurrentPreset == null || owner.SelectedItems == null )
 					return;
 
 				string path = e.Value as string;
@@ -608,7 +608,7 @@ namespace Components.UI.DDR
 
 				// Paths are compared case-insensitively, and only the first matching clip is
 				// transcoded.
-				ClipModel clip = kp.Model.CurrentPreset.Clips.FirstOrDefault( x => string.Compare( x.Path, path, true ) == 0 );
+				ClipModel clip = owner.Model.CurrentPreset.Clips.FirstOrDefault( x => string.Compare( x.Path, path, true ) == 0 );
 				if ( clip != null )
 					Transcoder.Instance.Add( clip );
 			}

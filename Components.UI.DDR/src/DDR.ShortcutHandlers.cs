@@ -22,7 +22,7 @@ namespace Components.UI.DDR
 			if (Model == null)
 				return;
 
-			var kp = new ShortcutHandlers { kp = this };
+			var handlers = new ShortcutHandlers { owner = this };
 
 			Model.AttachToShortcut(prefix + "_play",									TransportPlay);
 			Model.AttachToShortcut(prefix + "_stop",									TransportStop);
@@ -65,47 +65,47 @@ namespace Components.UI.DDR
 			Model.AttachToShortcut(prefix + "_select_file",								SelectFileFromShortcut);
 			Model.AttachToShortcut(prefix + "_remove_currently_selected_clips",			(sender, e) => RemoveSelectedClips());
 			Model.AttachToShortcut(prefix + "_show_on_switcher",						AutoPlayButtonClicked);
-			Model.AttachToShortcut(prefix + "_set_clip_tag",							(sender, e) => kp.SetClipProperty(e, "clip_tag", (clip, value) => clip.Tag = value as string));
+			Model.AttachToShortcut(prefix + "_set_clip_tag",							(sender, e) => handlers.SetClipProperty(e, "clip_tag", (clip, value) => clip.Tag = value as string));
 			Model.AttachToShortcut(prefix + "_select_angle",							SelectAngleHandler);
 			Model.AttachToShortcut(prefix + "_select_angle_index_delta",				SelectAngleIndexDeltaHandler);
 
-			Model.AttachToShortcut(prefix + "_select_clip",								kp.SelectClipIndex);
-			Model.AttachToShortcut(prefix + "_select_clips",							kp.SelectClipsByIndex);
-			Model.AttachToShortcut(prefix + "_deselect_clips",							kp.ClearSelection);
-			Model.AttachToShortcut(prefix + "_selectall_clips",							kp.SelectAll);
-			Model.AttachToShortcut(prefix + "_select_clips_by_tag",						kp.SelectClipsByTag);
-			Model.AttachToShortcut(prefix + "_move_playhead_to_clip",					kp.PlayClipIndex);
-			Model.AttachToShortcut(prefix + "_copy_selected",							kp.CopyClips);
-			Model.AttachToShortcut(prefix + "_paste_selected",							kp.PasteClips);
-			Model.AttachToShortcut(prefix + "_publish_selected_clips",					kp.ShareSelectedClips);
-			Model.AttachToShortcut(prefix + "_send_to_framebuffer",						kp.AssignToFrameBuffer);
-			Model.AttachToShortcut(prefix + "_cache_currently_selected_clips",			kp.CacheSelectedClips);
-			Model.AttachToShortcut(prefix + "_remove_currently_cached_clips",			kp.RemoveCachedClips);
-			Model.AttachToShortcut(prefix + "_remove_from_playlist",					kp.RemoveClips);
-			Model.AttachToShortcut(prefix + "_set_fade_transition_to_currently_selected_clips", kp.AddFadeTransitions);
-			Model.AttachToShortcut(prefix + "_set_clip_speed",							kp.SetClipsSpeed);
+			Model.AttachToShortcut(prefix + "_select_clip",								handlers.SelectClipIndex);
+			Model.AttachToShortcut(prefix + "_select_clips",							handlers.SelectClipsByIndex);
+			Model.AttachToShortcut(prefix + "_deselect_clips",							handlers.ClearSelection);
+			Model.AttachToShortcut(prefix + "_selectall_clips",							handlers.SelectAll);
+			Model.AttachToShortcut(prefix + "_select_clips_by_tag",						handlers.SelectClipsByTag);
+			Model.AttachToShortcut(prefix + "_move_playhead_to_clip",					handlers.PlayClipIndex);
+			Model.AttachToShortcut(prefix + "_copy_selected",							handlers.CopyClips);
+			Model.AttachToShortcut(prefix + "_paste_selected",							handlers.PasteClips);
+			Model.AttachToShortcut(prefix + "_publish_selected_clips",					handlers.ShareSelectedClips);
+			Model.AttachToShortcut(prefix + "_send_to_framebuffer",						handlers.AssignToFrameBuffer);
+			Model.AttachToShortcut(prefix + "_cache_currently_selected_clips",			handlers.CacheSelectedClips);
+			Model.AttachToShortcut(prefix + "_remove_currently_cached_clips",			handlers.RemoveCachedClips);
+			Model.AttachToShortcut(prefix + "_remove_from_playlist",					handlers.RemoveClips);
+			Model.AttachToShortcut(prefix + "_set_fade_transition_to_currently_selected_clips", handlers.AddFadeTransitions);
+			Model.AttachToShortcut(prefix + "_set_clip_speed",							handlers.SetClipsSpeed);
 			Model.AttachToShortcut(prefix + "_transcode_selected",						TranscodeClick);
-			Model.AttachToShortcut(prefix + "_transcode_file",							kp.TranscodeClip);
-			Model.AttachToShortcut(prefix + "_set_clip_alias",							kp.SetAlias);
-			Model.AttachToShortcut(prefix + "_set_clip_comment",						kp.SetComment);
+			Model.AttachToShortcut(prefix + "_transcode_file",							handlers.TranscodeClip);
+			Model.AttachToShortcut(prefix + "_set_clip_alias",							handlers.SetAlias);
+			Model.AttachToShortcut(prefix + "_set_clip_comment",						handlers.SetComment);
 			Model.AttachToShortcut(prefix + "_select_angle_index",						SelectAngleIndexHandler);
 
-			Model.AttachToShortcut(prefix + "_set_show_on_switcher_index",				kp.SetAutoPlaySwitcherIndex);
-			Model.AttachToShortcut(prefix + "_set_show_on_switcher_in_transition_type",	kp.SetAutoPlayInTransitionType);
-			Model.AttachToShortcut(prefix + "_set_show_on_switcher_in_transition_index",	kp.SetAutoPlayInTransitionIndex);
-			Model.AttachToShortcut(prefix + "_set_show_on_switcher_out_transition_type",	kp.SetAutoPlayOutTransitionType);
-			Model.AttachToShortcut(prefix + "_set_show_on_switcher_out_transition_index", kp.SetAutoPlayOutTransitionIndex);
-			Model.AttachToShortcut(prefix + "_set_audio_level",							(sender, e) => kp.SetAudioLevel(e, false));
-			Model.AttachToShortcut(prefix + "_set_audio_level_db",						kp.SetAudioLevelDb);
+			Model.AttachToShortcut(prefix + "_set_show_on_switcher_index",				handlers.SetAutoPlaySwitcherIndex);
+			Model.AttachToShortcut(prefix + "_set_show_on_switcher_in_transition_type",	handlers.SetAutoPlayInTransitionType);
+			Model.AttachToShortcut(prefix + "_set_show_on_switcher_in_transition_index",	handlers.SetAutoPlayInTransitionIndex);
+			Model.AttachToShortcut(prefix + "_set_show_on_switcher_out_transition_type",	handlers.SetAutoPlayOutTransitionType);
+			Model.AttachToShortcut(prefix + "_set_show_on_switcher_out_transition_index", handlers.SetAutoPlayOutTransitionIndex);
+			Model.AttachToShortcut(prefix + "_set_audio_level",							(sender, e) => handlers.SetAudioLevel(e, false));
+			Model.AttachToShortcut(prefix + "_set_audio_level_db",						handlers.SetAudioLevelDb);
 
 			// The preset change is checked as done once the new preset has loaded its clips.
-			Model.AttachToShortcut(prefix + "_select_preset",							kp.SelectPreset, kp.IsPresetReady, () => DateTime.Now, 1000);
-			Model.AttachToShortcut(prefix + "_single_mode_toggle",						kp.ToggleSingleClip);
-			Model.AttachToShortcut(prefix + "_playlist_mode_toggle",					kp.ToggleMultipleClips);
-			Model.AttachToShortcut(prefix + "_autoplay_mode_toggle",					kp.ToggleAutoPlay);
-			Model.AttachToShortcut(prefix + "_loop_mode_toggle",						kp.ToggleLoop);
-			Model.AttachToShortcut(prefix + "_copy_preset",								kp.CopyPreset);
-			Model.AttachToShortcut(prefix + "_paste_preset",							kp.PastePreset);
+			Model.AttachToShortcut(prefix + "_select_preset",							handlers.SelectPreset, handlers.IsPresetReady, () => DateTime.Now, 1000);
+			Model.AttachToShortcut(prefix + "_single_mode_toggle",						handlers.ToggleSingleClip);
+			Model.AttachToShortcut(prefix + "_playlist_mode_toggle",					handlers.ToggleMultipleClips);
+			Model.AttachToShortcut(prefix + "_autoplay_mode_toggle",					handlers.ToggleAutoPlay);
+			Model.AttachToShortcut(prefix + "_loop_mode_toggle",						handlers.ToggleLoop);
+			Model.AttachToShortcut(prefix + "_copy_preset",								handlers.CopyPreset);
+			Model.AttachToShortcut(prefix + "_paste_preset",							handlers.PastePreset);
 		}
 
 		/// <summary>
@@ -261,7 +261,7 @@ namespace Components.UI.DDR
 
 		private sealed partial class ShortcutHandlers
 		{
-			internal DDR kp;
+			internal DDR owner;
 
 			internal void SetAudioLevel(ShortcutEventArgs e, bool db)
 			{
@@ -275,7 +275,7 @@ namespace Components.UI.DDR
 			/// </summary>
 			internal void SetClipProperty(ShortcutEventArgs args, string fieldName, Action<ClipModel, object> Set)
 			{
-				if (kp.Model == null || kp.Model.CurrentPreset == null || Set == null)
+				if (owner.Model == null || owner.Model.CurrentPreset == null || Set == null)
 					return;
 
 				var clips = new List<ClipModel>();
@@ -287,10 +287,10 @@ namespace Components.UI.DDR
 						int index;
 						if (!int.TryParse(v, out index))
 							continue;
-						if (index >= 0 && index < kp.Model.CurrentPreset.Clips.Count)
-							clips.Add(kp.Model.CurrentPreset.Clips[index]);
-						else if (index == -1 && kp.Model.CurrentPreset.SelectedClip != null)
-							clips.Add(kp.Model.CurrentPreset.SelectedClip);
+						if (index >= 0 && index < owner.Model.CurrentPreset.Clips.Count)
+							clips.Add(owner.Model.CurrentPreset.Clips[index]);
+						else if (index == -1 && owner.Model.CurrentPreset.SelectedClip != null)
+							clips.Add(owner.Model.CurrentPreset.SelectedClip);
 					}
 				}
 
