@@ -52,7 +52,7 @@ namespace Components.UI.DDR
         /// Persists the countdown state of the main timecode display as a session attribute keyed
         /// by the lower-cased control name, so several decks keep separate settings.
         /// </summary>
-        private void eh(object save_sender, EventArgs save_args)
+        private void SaveCountdownState(object save_sender, EventArgs save_args)
         {
             SessionHandler.GetSessionHandler().SetAttribute(this.Name.ToLower() + "_is_countdown",
                 TheTimeCodeDisplay.IsCountdown.ToString(),

@@ -250,9 +250,9 @@ namespace Components.UI.DDR
 			}
 			else if (e.PropertyName == "SelectedOffEvent")
 			{
-				foreach (ClipModel clipModel2 in selectedItems)
+				foreach (ClipModel clipModel in selectedItems)
 				{
-					clipModel2.StopMacroName = this.EventTriggers_Popup.SelectedOffEvent;
+					clipModel.StopMacroName = this.EventTriggers_Popup.SelectedOffEvent;
 				}
 			}
 		}
