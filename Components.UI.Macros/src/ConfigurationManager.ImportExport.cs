@@ -432,22 +432,22 @@ namespace Components.UI.Macros
 
                 if (string.Compare(lastFormat, "xdm", true) == 0)
                 {
-                    sfd.FilterIndex = 1;
+                    sfd.FilterIndex = (int)ExportFileFormat.Xdm;
                     sfd.DefaultExt = "xdm";
                 }
                 else if (string.Compare(lastFormat, "xlsx", true) == 0)
                 {
-                    sfd.FilterIndex = 2;
+                    sfd.FilterIndex = (int)ExportFileFormat.Xlsx;
                     sfd.DefaultExt = "xlsx";
                 }
                 else if (string.Compare(lastFormat, "json", true) == 0)
                 {
-                    sfd.FilterIndex = 3;
+                    sfd.FilterIndex = (int)ExportFileFormat.Json;
                     sfd.DefaultExt = "json";
                 }
                 else if (string.Compare(lastFormat, "js", true) == 0)
                 {
-                    sfd.FilterIndex = 4;
+                    sfd.FilterIndex = (int)ExportFileFormat.JavaScript;
                     sfd.DefaultExt = "js";
                 }
                 else
@@ -476,7 +476,7 @@ namespace Components.UI.Macros
                 // preselected one.
                 switch (sfd.FilterIndex)
                 {
-                    case 1:
+                    case (int)ExportFileFormat.Xdm:
                         // Create a new XML document with a version and header element.
                         var macroXml = new XElement("header", new XAttribute("type", "text"), new XAttribute("ver", "1.1"));
 
@@ -537,7 +537,7 @@ namespace Components.UI.Macros
 
                         break;
 
-                    case 2:
+                    case (int)ExportFileFormat.Xlsx:
                         SessionHandler.GetSessionHandler().SetAttribute("LastExportFormat", "xlsx", "CommandEditor_Settings", true);
                         // The spreadsheet gets only the folder's direct children. The JSON and
                         // JavaScript branches pass each child through GatherExportControllers
@@ -545,7 +545,7 @@ namespace Components.UI.Macros
                         ExportXlsx(sfd.FileName, SelectedFolder.Children.ToList());
                         break;
 
-                    case 3:
+                    case (int)ExportFileFormat.Json:
                         {
                             SessionHandler.GetSessionHandler().SetAttribute("LastExportFormat", "json", "CommandEditor_Settings", true);
                             List<MacroController> macroControllers = new List<MacroController>();
@@ -561,7 +561,7 @@ namespace Components.UI.Macros
                         }
                         break;
                     
-                    case 4:
+                    case (int)ExportFileFormat.JavaScript:
                         {
                             SessionHandler.GetSessionHandler().SetAttribute("LastExportFormat", "js", "CommandEditor_Settings", true);
                             List<MacroController> macroControllers = new List<MacroController>();
@@ -634,22 +634,22 @@ namespace Components.UI.Macros
 
                 if (string.Compare(lastFormat, "xdm", true) == 0)
                 {
-                    sfd.FilterIndex = 1;
+                    sfd.FilterIndex = (int)ExportFileFormat.Xdm;
                     sfd.DefaultExt = "xdm";
                 }
                 else if (string.Compare(lastFormat, "xlsx", true) == 0)
                 {
-                    sfd.FilterIndex = 2;
+                    sfd.FilterIndex = (int)ExportFileFormat.Xlsx;
                     sfd.DefaultExt = "xlsx";
                 }
                 else if (string.Compare(lastFormat, "json", true) == 0)
                 {
-                    sfd.FilterIndex = 3;
+                    sfd.FilterIndex = (int)ExportFileFormat.Json;
                     sfd.DefaultExt = "json";
                 }
                 else if (string.Compare(lastFormat, "js", true) == 0)
                 {
-                    sfd.FilterIndex = 4;
+                    sfd.FilterIndex = (int)ExportFileFormat.JavaScript;
                     sfd.DefaultExt = "js";
                 }
                 else
@@ -674,7 +674,7 @@ namespace Components.UI.Macros
 
                 switch (sfd.FilterIndex)
                 {
-                    case 1:
+                    case (int)ExportFileFormat.Xdm:
                         SessionHandler.GetSessionHandler().SetAttribute("LastExportFormat", "xdm", "CommandEditor_Settings", true);
 
                         // Create a new XML document with a version and header element.
@@ -724,11 +724,11 @@ namespace Components.UI.Macros
                         File.WriteAllText(sfd.FileName, macroXml.ToString(), Encoding.UTF8);
                         break;
 
-                    case 2:
+                    case (int)ExportFileFormat.Xlsx:
                         SessionHandler.GetSessionHandler().SetAttribute("LastExportFormat", "xlsx", "CommandEditor_Settings", true);
                         ExportXlsx(sfd.FileName, SelectedItems.ToList());
                         break;
-                    case 3:
+                    case (int)ExportFileFormat.Json:
                         {
                             SessionHandler.GetSessionHandler().SetAttribute("LastExportFormat", "json", "CommandEditor_Settings", true);
                             List<MacroController> macroControllers = new List<MacroController>();
@@ -741,7 +741,7 @@ namespace Components.UI.Macros
                         }
                         break;
 
-                    case 4:
+                    case (int)ExportFileFormat.JavaScript:
                         {
                             SessionHandler.GetSessionHandler().SetAttribute("LastExportFormat", "js", "CommandEditor_Settings", true);
                             List<MacroController> macroControllers = new List<MacroController>();
