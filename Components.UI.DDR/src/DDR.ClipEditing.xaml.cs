@@ -671,7 +671,7 @@ namespace Components.UI.DDR
 				return;
 
 			// The slider works in decibels; AudioLevel is set to the converted ratio.
-			double ratio = AudioUtilities.DBToRatio((double)slider.Value);
+			double ratio = AudioUtilities.DBToRatio(slider.Value);
 
 			AdjustAudioOnSelected( ratio );
 		}

@@ -1466,21 +1466,21 @@ namespace Components.UI.DDR.Models
             }
 
             var recording = e.HasValue("recording") && e.GetValue("recording") is bool && ((bool)e.GetValue("recording"));
-            var commentTxt = e.HasValue("comment") ? ((object)e.GetValue("comment")).ToString() : "";
-            var alias = e.HasValue("alias") ? ((object)e.GetValue("alias")).ToString() : "";
-            var tag = e.HasValue("clip_tag") ? ((object)e.GetValue("clip_tag")).ToString() : "";
+            var commentTxt = e.HasValue("comment") ? e.GetValue("comment").ToString() : "";
+            var alias = e.HasValue("alias") ? e.GetValue("alias").ToString() : "";
+            var tag = e.HasValue("clip_tag") ? e.GetValue("clip_tag").ToString() : "";
             // "playlists" is a comma list of preset indices; out-of-range indices are dropped, but
             // a non-numeric entry makes int.Parse throw.
             var presets = (!e.HasValue("playlists") || !(e.GetValue("playlists") is string))
                 ? new PresetModel[0]
-                : (((object)e.GetValue("playlists")).ToString())
+                : (e.GetValue("playlists").ToString())
                     .Split(',')
                     .Select(x => int.Parse(x))
                     .Where(x => x >= 0 && x < Presets.Count)
                     .Select(x => Presets[x])
                     .ToArray();
 
-            if (e.HasValue("current") && e.GetValue("current") is bool && (bool)(object)e.GetValue("current") &&
+            if (e.HasValue("current") && e.GetValue("current") is bool && (bool)e.GetValue("current") &&
                  !presets.Contains(CurrentPreset))
                 presets = presets.Union(new[] { CurrentPreset }).ToArray();
 
@@ -1572,7 +1572,7 @@ namespace Components.UI.DDR.Models
 
             if (recording)
             {
-                var thumbnailPath = e.HasValue("thumbnail_path") ? ((object)e.GetValue("thumbnail_path")).ToString() : null;
+                var thumbnailPath = e.HasValue("thumbnail_path") ? e.GetValue("thumbnail_path").ToString() : null;
                 ThumbnailGenerator.Instance.AddDeferedThumbnail(clips.ToArray(), thumbnailPath);
             }
         }
