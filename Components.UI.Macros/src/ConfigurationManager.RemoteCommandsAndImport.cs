@@ -525,7 +525,7 @@ namespace Components.UI.Macros
         {
             // A null controller, or one with the default element type, is ignored and nothing is
             // saved.
-            if (controller == null || controller.Type == default(ElementType))
+            if (controller == null || controller.Type == ElementType.None)
             {
                 return;
             }

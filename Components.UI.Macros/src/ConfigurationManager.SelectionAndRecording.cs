@@ -570,7 +570,7 @@ public sealed partial class ConfigurationManager
             TransportController.CanChangePlayspeed = anyWritable && !string.IsNullOrEmpty(playspeedText);
             TransportController.CanCreateNewFolder = true;
             // A new macro needs a target folder whose type is not the enum's default value.
-            TransportController.CanCreateNewMacro = ((SelectedFolder != null && SelectedFolder.Type != default(ElementType)) ? true : false);
+            TransportController.CanCreateNewMacro = ((SelectedFolder != null && SelectedFolder.Type != ElementType.None) ? true : false);
             TransportController.CanEdit = selection.Count == 1 && !selection[0].IsReadOnly && selection[0].Type == ElementType.Macro && !selection[0].IsPlaying;
             TransportController.CanLoop = canLoop;
             TransportController.CanPaste = false;
