@@ -29,7 +29,6 @@ namespace Framework.UI.Admin
         }
 
 
-        //RCP-73296
         public override string Name { get { return "3PXD4800"; } }       // must match Name in C:\ProgramData\FXText3D\CommonInternal\Version\products.xml
         /// <summary>
         /// Name is looked up in products.xml, so renaming it here alone breaks that match.
@@ -67,11 +66,11 @@ namespace Framework.UI.Admin
         public override bool SupportsProgressiveSd { get { return false; } }
         public override bool SupportsNtscJ { get { return true; } }
 
-        public override string ProductID { get { return "48"; } }                   //RCP-73296
-        public override string UpdateVersion { get { return "70"; } }               //RCP-73296
-        public override string UpdateLevel { get { return "1"; } }                 //RCP-73296
-        public override int MinimumResX { get { return 1600; } }                   //RCP-73499
-        public override int MinimumResY { get { return 1050; } }                   //RCP-73499
+        public override string ProductID { get { return "48"; } }
+        public override string UpdateVersion { get { return "70"; } }
+        public override string UpdateLevel { get { return "1"; } }
+        public override int MinimumResX { get { return 1600; } }
+        public override int MinimumResY { get { return 1050; } }
         public override bool SupportsKvm { get { return false; } }
 
         /// <summary>
@@ -110,7 +109,6 @@ namespace Framework.UI.Admin
         public override bool SupportsInterlacedSd { get { return true; } }
         public override bool SupportsProgressiveSd { get { return false; } }
 
-        //RCP-73510 - Grenada - 3Play 830 - Low Resolution/Res4K settings do not meet expectations
         public override int MinimumResX { get { return 1440; } }
 
         public override string LauncherScriptPath { get { return "XML/XD BoilerPlate.xml"; } }
@@ -177,7 +175,6 @@ namespace Framework.UI.Admin
             var sess = Components.UI.Config.Config2.Show.Load(sessionPath, sessionName);
             if (sess == null)
             {
-                //RCP-75451
                 if (m_PrimaryDrives.Count > 0)
                 {
                     sess = Components.UI.Config.Config2.Show.New(sessionPath, sessionName, m_PrimaryDrives, m_BackupDrives, m_dedicated_thumb_drive_name);
@@ -353,7 +350,6 @@ namespace Framework.UI.Admin
         /// </summary>
         public override bool CreateNewSession(string sessionPath, string sessionName)
         {
-            //RCP-75451
             if (m_PrimaryDrives.Count > 0)
             {
                 GuessDedicatedThumbnailDrive();
@@ -408,7 +404,6 @@ namespace Framework.UI.Admin
             return sess.ValidateDrives();
         }
 
-        //RCP-72940         [TECH DEBT] :: REGRESSION :: 3Play :: UX Ingest Refactor :: 3Play install drives are not properly detected by 3Play timed tasks framework
         public override bool CanUseMultidrive()
         {
             return true;
@@ -465,7 +460,6 @@ namespace Framework.UI.Admin
         /// </summary>
         private void GuessDedicatedThumbnailDrive()
         {
-            //RCP-75451
             m_dedicated_thumb_drive_name = "";
             if (m_BackupDrives.Count == 0)
             {
@@ -566,12 +560,12 @@ namespace Framework.UI.Admin
         /// changes all three at once.
         /// </summary>
         private string _Present_is_this_then_change = "??";
-        public override string ProductID { get { return _Present_is_this_then_change; } }                   //RCP-73296
+        public override string ProductID { get { return _Present_is_this_then_change; } }
 
-        public override string UpdateVersion { get { return _Present_is_this_then_change; } }               //RCP-73296
-        public override string UpdateLevel { get { return _Present_is_this_then_change; } }                 //RCP-73296
-        public override int MinimumResX { get { return 1600; } }                   //RCP-73499
-        public override int MinimumResY { get { return 1050; } }                   //RCP-73499
+        public override string UpdateVersion { get { return _Present_is_this_then_change; } }
+        public override string UpdateLevel { get { return _Present_is_this_then_change; } }
+        public override int MinimumResX { get { return 1600; } }
+        public override int MinimumResY { get { return 1050; } }
         public override bool SupportsKvm { get { return true; } }
 
         public override bool EnablePremiumAccessInLauncher { get { return true; } }
@@ -663,12 +657,12 @@ namespace Framework.UI.Admin
         public override bool SupportsHevc { get { return true; } }
 
         private string _Present_is_this_then_change = "??";
-        public override string ProductID { get { return _Present_is_this_then_change; } }                   //RCP-73296
+        public override string ProductID { get { return _Present_is_this_then_change; } }
 
-        public override string UpdateVersion { get { return _Present_is_this_then_change; } }               //RCP-73296
-        public override string UpdateLevel { get { return _Present_is_this_then_change; } }                 //RCP-73296
-        public override int MinimumResX { get { return 1600; } }                   //RCP-73499
-        public override int MinimumResY { get { return 1050; } }                   //RCP-73499
+        public override string UpdateVersion { get { return _Present_is_this_then_change; } }
+        public override string UpdateLevel { get { return _Present_is_this_then_change; } }
+        public override int MinimumResX { get { return 1600; } }
+        public override int MinimumResY { get { return 1050; } }
         public override bool SupportsKvm { get { return true; } }
 
         public override bool EnablePremiumAccessInLauncher { get { return true; } }
@@ -761,12 +755,12 @@ namespace Framework.UI.Admin
         public override bool SupportsHevc { get { return true; } }
 
         private string _Present_is_this_then_change = "??";
-        public override string ProductID { get { return _Present_is_this_then_change; } }                   //RCP-73296
+        public override string ProductID { get { return _Present_is_this_then_change; } }
 
-        public override string UpdateVersion { get { return _Present_is_this_then_change; } }               //RCP-73296
-        public override string UpdateLevel { get { return _Present_is_this_then_change; } }                 //RCP-73296
-        public override int MinimumResX { get { return 1600; } }                   //RCP-73499
-        public override int MinimumResY { get { return 1050; } }                   //RCP-73499
+        public override string UpdateVersion { get { return _Present_is_this_then_change; } }
+        public override string UpdateLevel { get { return _Present_is_this_then_change; } }
+        public override int MinimumResX { get { return 1600; } }
+        public override int MinimumResY { get { return 1050; } }
         public override bool SupportsKvm { get { return true; } }
 
         public override bool EnablePremiumAccessInLauncher { get { return true; } }
@@ -861,12 +855,12 @@ namespace Framework.UI.Admin
         public override bool SupportsHevc { get { return true; } }
 
         private string _Present_is_this_then_change = "??";
-        public override string ProductID { get { return _Present_is_this_then_change; } }                   //RCP-73296
+        public override string ProductID { get { return _Present_is_this_then_change; } }
 
-        public override string UpdateVersion { get { return _Present_is_this_then_change; } }               //RCP-73296
-        public override string UpdateLevel { get { return _Present_is_this_then_change; } }                 //RCP-73296
-        public override int MinimumResX { get { return 1600; } }                   //RCP-73499
-        public override int MinimumResY { get { return 1050; } }                   //RCP-73499
+        public override string UpdateVersion { get { return _Present_is_this_then_change; } }
+        public override string UpdateLevel { get { return _Present_is_this_then_change; } }
+        public override int MinimumResX { get { return 1600; } }
+        public override int MinimumResY { get { return 1050; } }
         public override bool SupportsKvm { get { return true; } }
 
         public override bool EnablePremiumAccessInLauncher { get { return true; } }
@@ -961,13 +955,13 @@ namespace Framework.UI.Admin
         /// ProductID and UpdateVersion share this value; UpdateLevel is separate.
         /// </summary>
         private string _Present_is_this_then_change = "XX";
-        public override string ProductID { get { return _Present_is_this_then_change; } }           //RCP-73296
+        public override string ProductID { get { return _Present_is_this_then_change; } }
 
-        public override string UpdateVersion { get { return _Present_is_this_then_change; } }               //RCP-73296
-        public override string UpdateLevel { get { return "??"; } }                 //RCP-73296
+        public override string UpdateVersion { get { return _Present_is_this_then_change; } }
+        public override string UpdateLevel { get { return "??"; } }
         
-        public override int MinimumResX { get { return 1600; } }                   //RCP-73499
-        public override int MinimumResY { get { return 1050; } }                   //RCP-73499
+        public override int MinimumResX { get { return 1600; } }
+        public override int MinimumResY { get { return 1050; } }
         public override bool SupportsKvm { get { return true; } }
 
         public override bool SupportsHevc { get { return true; } }
