@@ -327,9 +327,9 @@ namespace Framework.UI.Admin
 
             // The launcher file is overwritten in place without an XML declaration. It was read
             // fully and closed first, so reading and writing do not share a handle.
-            System.Xml.XmlWriterSettings settings2 = new System.Xml.XmlWriterSettings();
-            settings2.OmitXmlDeclaration = true;
-            using (var writer = System.Xml.XmlWriter.Create(launcherPath, settings2))
+            System.Xml.XmlWriterSettings writerSettings = new System.Xml.XmlWriterSettings();
+            writerSettings.OmitXmlDeclaration = true;
+            using (var writer = System.Xml.XmlWriter.Create(launcherPath, writerSettings))
             {
                doc.Save(writer);
             }
