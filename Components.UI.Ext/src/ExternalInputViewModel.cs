@@ -140,23 +140,23 @@ namespace Components.UI.Ext
 			{
 				if (!m_NDISourceListFreeze && _NdiFind != IntPtr.Zero)
 				{
-					uint num = 0u;
+					uint sourceCount = 0u;
 					int size = Marshal.SizeOf(typeof(NDIlib.source_t));
-					IntPtr ptr = NDIlib.find_get_current_sources(_NdiFind, ref num);
+					IntPtr ptr = NDIlib.find_get_current_sources(_NdiFind, ref sourceCount);
 					// Insertion point for new network sources: they go after the always-online
 					// inputs, then the external capture and media entries, so they stay grouped
 					// after local inputs. Example: 2 always-online, 3 capture, 1 media gives index
 					// 6.
-					int num3 = m_NumInputsAlwaysOnline;
-					num3 += m_ExtInSourceList.Where((ExternalSourceModel x) => x != null && x.InputSourceType == InputSourceType.ExtSource && !x.IsFollow).ToList().Count;
-					num3 += m_ExtInSourceList.Where(x => x != null && x.InputSourceType == InputSourceType.MediaSource && !x.IsFollow).ToList().Count;
-					bool flag = false;
+					int networkSourcesEnd = m_NumInputsAlwaysOnline;
+					networkSourcesEnd += m_ExtInSourceList.Where((ExternalSourceModel x) => x != null && x.InputSourceType == InputSourceType.ExtSource && !x.IsFollow).ToList().Count;
+					networkSourcesEnd += m_ExtInSourceList.Where(x => x != null && x.InputSourceType == InputSourceType.MediaSource && !x.IsFollow).ToList().Count;
+					bool notifyListeners = false;
 					List<ExternalSourceModel> sourcesFoundInNewList = new List<ExternalSourceModel>();
 					// Moving cursor: each new source goes right after the last one placed, and a
 					// source already in the list moves the cursor past its own position, so
 					// discovery order is kept within the group.
-					int num4 = num3;
-					for (int i = 0; i < num; i++)
+					int insertIndex = networkSourcesEnd;
+					for (int i = 0; i < sourceCount; i++)
 					{
 						NDIlib.source_t structure = (NDIlib.source_t)Marshal.PtrToStructure(IntPtr.Add(ptr, i * size), typeof(NDIlib.source_t));
 						string sourceName = Utf8.Utf8ToString(structure.p_ndi_name, default(uint?));
@@ -183,22 +183,22 @@ namespace Components.UI.Ext
                                 ndiSourceModel.DisplayItemLabel = Regex.Match(ndiSourceModel.Label, pattern).Value.Replace("[", "").Replace("]", "").Replace("(", "").Replace(")", "");
                                 // When the cursor is past the end, the source is appended and the
                                 // cursor is reset to the new count, so later sources also append.
-                                if (num4 < m_ExtInSourceList.Count)
+                                if (insertIndex < m_ExtInSourceList.Count)
                                 {
-                                    m_ExtInSourceList.Insert(num4, ndiSourceModel);
-                                    num4++;
+                                    m_ExtInSourceList.Insert(insertIndex, ndiSourceModel);
+                                    insertIndex++;
                                 }
                                 else
                                 {
                                     m_ExtInSourceList.Add(ndiSourceModel);
-                                    num4 = m_ExtInSourceList.Count();
+                                    insertIndex = m_ExtInSourceList.Count();
                                 }
 
                                 sourcesFoundInNewList.Add(ndiSourceModel);
                             }
                             else
                             {
-                                num4 = m_ExtInSourceList.IndexOf(externalSourceModel) + 1;
+                                insertIndex = m_ExtInSourceList.IndexOf(externalSourceModel) + 1;
                                 sourcesFoundInNewList.Add(externalSourceModel);
                             }
 
@@ -225,8 +225,8 @@ namespace Components.UI.Ext
                                     }
                                 }
                             }
-			                num3++;
-			                flag = true;
+			                networkSourcesEnd++;
+			                notifyListeners = true;
 			            }
 					}
 			        
@@ -239,13 +239,13 @@ namespace Components.UI.Ext
 						if (item.Type != ExternalSourceModel.TypeEnum.Disconnect && item.Type != ExternalSourceModel.TypeEnum.Silence)
 						{
 							m_ExtInSourceList.Remove(item);
-							flag = true;
+							notifyListeners = true;
 						}
 					}
 
 					// Listeners and the web page are updated when at least one source other
 					// than this machine's own outputs was seen, or when entries were removed.
-					if (flag && this.NDISourceListUpdated != null)
+					if (notifyListeners && this.NDISourceListUpdated != null)
 					{
                         FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput("The RSID has triggered", "RSID");
 						this.NDISourceListUpdated(this, EventArgs.Empty);

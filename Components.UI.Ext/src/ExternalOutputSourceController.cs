@@ -719,15 +719,15 @@ namespace Components.UI.Ext
             {
                 if (SaveName.ToLower().StartsWith("aux") || SaveName.ToLower().Equals("master",StringComparison.OrdinalIgnoreCase))
                 {
-                    int num;
+                    int auxNumber;
                     if (audioSources.Count == 1)
                     {
                         sourceInfo.Name = audioSources[0];
                         sourceInfo.SrcType = InputSourceType.ExtSource;
                     }
-                    else if (SaveName.ToLower().StartsWith("aux") && Int32.TryParse(SaveName.Substring(3), out num) && audioSources.Count > num)
+                    else if (SaveName.ToLower().StartsWith("aux") && Int32.TryParse(SaveName.Substring(3), out auxNumber) && audioSources.Count > auxNumber)
                     {
-                        sourceInfo.Name = audioSources[num];
+                        sourceInfo.Name = audioSources[auxNumber];
                         sourceInfo.SrcType = InputSourceType.ExtSource;
                     }
                     else if (SaveName.ToLower().Equals("master", StringComparison.OrdinalIgnoreCase))

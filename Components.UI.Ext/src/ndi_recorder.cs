@@ -399,9 +399,9 @@ namespace Components.UI.Ext
                             {
                                 try
                                 {
-                                    var num = (int)xe.Attribute("no_frames");
-                                    if (num != _NDIRecorderModel.NumFramesWritten)
-                                        _NDIRecorderModel.NumFramesWritten = num;
+                                    var framesWritten = (int)xe.Attribute("no_frames");
+                                    if (framesWritten != _NDIRecorderModel.NumFramesWritten)
+                                        _NDIRecorderModel.NumFramesWritten = framesWritten;
                                 }
                                 catch { }
                             }
