@@ -178,12 +178,12 @@ namespace Components.UI.IsoMonitors
                 {
                     if (crosspointItem != null && !string.IsNullOrEmpty(crosspointItem.InternalName))
                     {
-                        int num = -1;
+                        int crosspointNumber = -1;
                         // Only the digits of the name are parsed, and rows are zero-based. For
                         // example, "crosspoint3" gives 3 and binds to row 2.
-                        if (Int32.TryParse(new String(crosspointItem.InternalName.ToCharArray().Where(c => char.IsDigit(c)).ToArray()), out num))
+                        if (Int32.TryParse(new String(crosspointItem.InternalName.ToCharArray().Where(c => char.IsDigit(c)).ToArray()), out crosspointNumber))
                         {
-                            var row = _Crosspoints.GetRow(num - 1);
+                            var row = _Crosspoints.GetRow(crosspointNumber - 1);
                             if (row != null)
                             {
                                 var binding = new Binding("DisplayName");
