@@ -112,15 +112,15 @@ namespace Components.UI.AudioMixer
 
 			public override void ProcessXml(Xml p_msg)
 			{
-				XElement xelement = XElement.Parse(p_msg.GetDataString());
-				string localName = xelement.Name.LocalName;
+				XElement message = XElement.Parse(p_msg.GetDataString());
+				string localName = message.Name.LocalName;
 				if (StringComparer.OrdinalIgnoreCase.Equals(localName, "refresh"))
 				{
 					this.m_AudioMixer4.SendAllLevels(true);
 					this.m_AudioMixer4.SendVuMergeXml();
 					return;
 				}
-				if (xelement.Name == "remove_vu_client")
+				if (message.Name == "remove_vu_client")
 				{
 					object vuClientsLockObject = this.m_VuClientsLockObject;
 					lock (vuClientsLockObject)
@@ -130,8 +130,8 @@ namespace Components.UI.AudioMixer
 						Queue<AudioMixer4.AudioMixer4Server.VuClient> queue = new Queue<AudioMixer4.AudioMixer4Server.VuClient>();
 						foreach (AudioMixer4.AudioMixer4Server.VuClient vuClient in this.m_VuClients)
 						{
-							XAttribute xattribute = xelement.Attribute("name");
-							if (xattribute != null && vuClient.Name.Equals(xattribute.Value))
+							XAttribute nameAttribute = message.Attribute("name");
+							if (nameAttribute != null && vuClient.Name.Equals(nameAttribute.Value))
 							{
 								queue.Enqueue(vuClient);
 							}
@@ -142,35 +142,35 @@ namespace Components.UI.AudioMixer
 						}
 					}
 				}
-				if (xelement.Name == "new_vu_client")
+				if (message.Name == "new_vu_client")
 				{
 					object vuClientsLockObject2 = this.m_VuClientsLockObject;
 					lock (vuClientsLockObject2)
 					{
-						bool flag = false;
-						XAttribute xattribute2 = xelement.Attribute("name");
-						if (xattribute2 != null)
+						bool alreadyRegistered = false;
+						XAttribute nameAttribute = message.Attribute("name");
+						if (nameAttribute != null)
 						{
 							using (List<AudioMixer4.AudioMixer4Server.VuClient>.Enumerator enumerator = this.m_VuClients.GetEnumerator())
 							{
 								while (enumerator.MoveNext())
 								{
-									if (enumerator.Current.Name == xattribute2.Value)
+									if (enumerator.Current.Name == nameAttribute.Value)
 									{
-										flag = true;
+										alreadyRegistered = true;
 										break;
 									}
 								}
 							}
 							// Re-registering an existing name does not duplicate it, but the audio
 							// list is still sent again.
-							if (!flag)
+							if (!alreadyRegistered)
 							{
-								this.m_VuClients.Add(new AudioMixer4.AudioMixer4Server.VuClient(xattribute2.Value));
+								this.m_VuClients.Add(new AudioMixer4.AudioMixer4Server.VuClient(nameAttribute.Value));
 							}
 							using (Xml xml = new Xml(this.m_AudioMixer4.GetAudioList().ToString()))
 							{
-								xml.Send(xattribute2.Value);
+								xml.Send(nameAttribute.Value);
 							}
 						}
 					}
@@ -182,7 +182,7 @@ namespace Components.UI.AudioMixer
 				using (Xml xml = new Xml(cmd))
 				{
 					xml.GetDataString();
-					List<AudioMixer4.AudioMixer4Server.VuClient> list = new List<AudioMixer4.AudioMixer4Server.VuClient>();
+					List<AudioMixer4.AudioMixer4Server.VuClient> failedClients = new List<AudioMixer4.AudioMixer4Server.VuClient>();
 					lock (this.m_VuClientsLockObject)
 					{
 						foreach (AudioMixer4.AudioMixer4Server.VuClient vuClient in this.m_VuClients)
@@ -199,10 +199,10 @@ namespace Components.UI.AudioMixer
 							// resets the count.
 							if (vuClient.NumFailures > 1)
 							{
-								list.Add(vuClient);
+								failedClients.Add(vuClient);
 							}
 						}
-						foreach (AudioMixer4.AudioMixer4Server.VuClient item in list)
+						foreach (AudioMixer4.AudioMixer4Server.VuClient item in failedClients)
 						{
 							this.m_VuClients.Remove(item);
 						}
@@ -594,7 +594,7 @@ namespace Components.UI.AudioMixer
 		{
 			this._AudioMixerXml = audioMixerConfig;
 			this._AudioMixerConfiguration.GrowToAtLeast("Presets", 9);
-			List<Preset> list = new List<Preset>
+			List<Preset> presets = new List<Preset>
 			{
 				this._AudioMixerConfiguration.DefaultPreset,
 				this._AudioMixerConfiguration.ActivePreset
@@ -602,125 +602,125 @@ namespace Components.UI.AudioMixer
 			this.m_ExtInputAudioSourceControllerList = extInputAudioSourceControllerList;
 			this.m_ExtOutputAudioSourceControllerList = extOutputAudioSourceControllerList;
 			this._InputResponseServer = (string)audioMixerConfig.Attribute("input_response_server");
-			XElement xelement = audioMixerConfig.Element("command_servers");
-			XElement xelement2 = audioMixerConfig.Element("input_config");
-			XElement xelement3 = audioMixerConfig.Element("logical_output_config");
-			XElement xelement4 = audioMixerConfig.Element("physical_inputs");
-			XElement xelement5 = audioMixerConfig.Element("physical_output_config");
+			XElement commandServersElement = audioMixerConfig.Element("command_servers");
+			XElement inputConfigElement = audioMixerConfig.Element("input_config");
+			XElement logicalOutputConfigElement = audioMixerConfig.Element("logical_output_config");
+			XElement physicalInputsElement = audioMixerConfig.Element("physical_inputs");
+			XElement physicalOutputConfigElement = audioMixerConfig.Element("physical_output_config");
 			// A missing or unreadable num_channels keeps the default of 4.
 			int numChannels;
 			if (int.TryParse((string)audioMixerConfig.Attribute("num_channels"), out numChannels)) AudioMixer4._NumChannels = numChannels;
-			if (xelement5 != null)
+			if (physicalOutputConfigElement != null)
 			{
-				foreach (XElement xelement6 in xelement5.Elements("physical_audio_output"))
+				foreach (XElement outputElement in physicalOutputConfigElement.Elements("physical_audio_output"))
 				{
-					string text = (string)xelement6.Attribute("minus_talkshow_direct");
+					string minusTalkShowDirectText = (string)outputElement.Attribute("minus_talkshow_direct");
 					// A physical output that is not tied to a talk-show-direct source uses -1.
-					int num = -1;
-					if (!int.TryParse(text, out num))
+					int minusTalkShowDirect = -1;
+					if (!int.TryParse(minusTalkShowDirectText, out minusTalkShowDirect))
 					{
-						num = -1;
+						minusTalkShowDirect = -1;
 					}
 					this._PhysicalOutputs.Add(new PhysicalOutput
 					{
-						Id = (string)xelement6.Attribute("id"),
-						Index = int.Parse((string)xelement6.Attribute("index")),
-						LogicalSource = (string)xelement6.Attribute("logical_source"),
-						SecondaryOutputSlider = (string)xelement6.Attribute("secondary_output_slider"),
-						IsConfigurable = "true".Equals((string)xelement6.Attribute("is_configurable"), StringComparison.OrdinalIgnoreCase),
-						UsesSolo = (xelement6.Attribute("uses_solo") != null && string.Equals((string)xelement6.Attribute("uses_solo"), "true", StringComparison.OrdinalIgnoreCase)),
-						MinusTalkShowDirect = num
+						Id = (string)outputElement.Attribute("id"),
+						Index = int.Parse((string)outputElement.Attribute("index")),
+						LogicalSource = (string)outputElement.Attribute("logical_source"),
+						SecondaryOutputSlider = (string)outputElement.Attribute("secondary_output_slider"),
+						IsConfigurable = "true".Equals((string)outputElement.Attribute("is_configurable"), StringComparison.OrdinalIgnoreCase),
+						UsesSolo = (outputElement.Attribute("uses_solo") != null && string.Equals((string)outputElement.Attribute("uses_solo"), "true", StringComparison.OrdinalIgnoreCase)),
+						MinusTalkShowDirect = minusTalkShowDirect
 					});
 				}
 			}
-			if (xelement4 != null)
+			if (physicalInputsElement != null)
 			{
-				foreach (XElement xelement7 in xelement4.Elements("input"))
+				foreach (XElement inputElement in physicalInputsElement.Elements("input"))
 				{
-					int num2 = -1;
-					int.TryParse((string)xelement7.Attribute("audiomixer_vu_index"), out num2);
-					string text2 = (string)xelement7.Attribute("id");
+					int vuIndex = -1;
+					int.TryParse((string)inputElement.Attribute("audiomixer_vu_index"), out vuIndex);
+					string inputId = (string)inputElement.Attribute("id");
 					// Only inputs with an id and a non-negative VU index get a meter lookup.
-					if (!string.IsNullOrEmpty(text2) && num2 >= 0)
+					if (!string.IsNullOrEmpty(inputId) && vuIndex >= 0)
 					{
-						this.PhysicalInputVuIndices[text2] = num2;
+						this.PhysicalInputVuIndices[inputId] = vuIndex;
 					}
 				}
 			}
-			if (xelement != null)
+			if (commandServersElement != null)
 			{
-				foreach (XElement xelement8 in xelement.Elements("command_server"))
+				foreach (XElement serverElement in commandServersElement.Elements("command_server"))
 				{
-					this._CommandServers[(string)xelement8.Attribute("name")] = (string)xelement8.Attribute("destination");
+					this._CommandServers[(string)serverElement.Attribute("name")] = (string)serverElement.Attribute("destination");
 				}
 			}
 			this._ColumnListSource = new ColumnListSource();
-			if (xelement2 != null)
+			if (inputConfigElement != null)
 			{
-				bool flag = FrameWork.Versions.CLR.Access.Setting("/features/enable_noise_gate").Equals("true");
-				int num3 = 0;
+				bool noiseGateEnabled = FrameWork.Versions.CLR.Access.Setting("/features/enable_noise_gate").Equals("true");
+				int inputIndex = 0;
 				// Only the first launch mutes inputs whose ids start with "input". After that the
 				// session flag stays set.
 				string attribute = SessionHandler.GetSessionHandler().GetAttribute("is_not_first_launch");
-				bool flag2 = false;
+				bool isNotFirstLaunch = false;
 				if (!string.IsNullOrEmpty(attribute) && attribute.Equals("true", StringComparison.OrdinalIgnoreCase))
 				{
-					flag2 = true;
+					isNotFirstLaunch = true;
 				}
-				if (!flag2)
+				if (!isNotFirstLaunch)
 				{
 					SessionHandler.GetSessionHandler().SetAttribute("is_not_first_launch", true.ToString(), false);
 				}
-				foreach (XElement xelement9 in xelement2.Elements("audio_input"))
+				foreach (XElement audioInputElement in inputConfigElement.Elements("audio_input"))
 				{
-					if (xelement9.HasAttribute("index") && int.TryParse((string)xelement9.Attribute("index"), out num3))
+					if (audioInputElement.HasAttribute("index") && int.TryParse((string)audioInputElement.Attribute("index"), out inputIndex))
 					{
 						// Every input is initialised identically in both the default and the
 						// active preset.
-						foreach (Preset preset in list)
+						foreach (Preset preset in presets)
 						{
 							// GrowToAtLeast reports whether the slot was new, and only new slots
 							// get the noise-gate defaults below.
-							bool flag3 = preset.GrowToAtLeast("Inputs", num3 + 1);
-							InputStream inputToInit = preset.Inputs[num3];
-							preset.Inputs[num3].Id = (string)xelement9.Attribute("id");
-							preset.Inputs[num3].ShortcutsPrefix = ((string)xelement9.Attribute("id")).ToLower();
-							preset.Inputs[num3].Index = num3;
-							preset.Inputs[num3].RequestAudioConfig += new EventHandler<AudioConfigRequestEventArgs>(this.OnRequestAudioConfig);
-							preset.Inputs[num3].ClearAllSolosButThis += new EventHandler<ClearSoloEventArgs>(this.OnClearAllSolosButThis);
-							preset.Inputs[num3].MacroData.ThresholdChanged += new EventHandler(this.OnMacroThresholdChanged);
-							preset.Inputs[num3].MacroData.IsEnabledGlobally = true;
+							bool isNewSlot = preset.GrowToAtLeast("Inputs", inputIndex + 1);
+							InputStream inputToInit = preset.Inputs[inputIndex];
+							preset.Inputs[inputIndex].Id = (string)audioInputElement.Attribute("id");
+							preset.Inputs[inputIndex].ShortcutsPrefix = ((string)audioInputElement.Attribute("id")).ToLower();
+							preset.Inputs[inputIndex].Index = inputIndex;
+							preset.Inputs[inputIndex].RequestAudioConfig += new EventHandler<AudioConfigRequestEventArgs>(this.OnRequestAudioConfig);
+							preset.Inputs[inputIndex].ClearAllSolosButThis += new EventHandler<ClearSoloEventArgs>(this.OnClearAllSolosButThis);
+							preset.Inputs[inputIndex].MacroData.ThresholdChanged += new EventHandler(this.OnMacroThresholdChanged);
+							preset.Inputs[inputIndex].MacroData.IsEnabledGlobally = true;
 							// Each preset's input listens to focus changes. Handlers are attached
 							// again for every preset in the list.
-							this.m_FocusServer.ActiveInputs.CollectionChanged += preset.Inputs[num3].OnActiveInputsChanged;
-							preset.Inputs[num3].IsIpSource = "true".Equals((string)xelement9.Attribute("ip_source"), StringComparison.OrdinalIgnoreCase);
-							preset.Inputs[num3].SetDefault("Pan0", -100);
-							preset.Inputs[num3].SetDefault("Pan1", 100);
-							if (!flag2 && preset.Inputs[num3].Id.StartsWith("input", StringComparison.OrdinalIgnoreCase))
+							this.m_FocusServer.ActiveInputs.CollectionChanged += preset.Inputs[inputIndex].OnActiveInputsChanged;
+							preset.Inputs[inputIndex].IsIpSource = "true".Equals((string)audioInputElement.Attribute("ip_source"), StringComparison.OrdinalIgnoreCase);
+							preset.Inputs[inputIndex].SetDefault("Pan0", -100);
+							preset.Inputs[inputIndex].SetDefault("Pan1", 100);
+							if (!isNotFirstLaunch && preset.Inputs[inputIndex].Id.StartsWith("input", StringComparison.OrdinalIgnoreCase))
 							{
-								preset.Inputs[num3].Mute = true;
+								preset.Inputs[inputIndex].Mute = true;
 							}
-							preset.Inputs[num3].ConfigExternalInputSourceController = (from controller in this.m_ExtInputAudioSourceControllerList
-								where controller.SwitcherIn == num3
+							preset.Inputs[inputIndex].ConfigExternalInputSourceController = (from controller in this.m_ExtInputAudioSourceControllerList
+								where controller.SwitcherIn == inputIndex
 								select controller).FirstOrDefault<ExternalInputSourceController>();
-							string a = (string)xelement9.Attribute("internal_only");
-							if (!string.IsNullOrEmpty(a) && string.Equals(a, "true", StringComparison.OrdinalIgnoreCase))
+							string internalOnly = (string)audioInputElement.Attribute("internal_only");
+							if (!string.IsNullOrEmpty(internalOnly) && string.Equals(internalOnly, "true", StringComparison.OrdinalIgnoreCase))
 							{
-								preset.Inputs[num3].InputType = FrameWork.Data.AudioMixer.ui_configuration.Types.input_type.INTERNAL_ONLY;
+								preset.Inputs[inputIndex].InputType = FrameWork.Data.AudioMixer.ui_configuration.Types.input_type.INTERNAL_ONLY;
 							}
 							else
 							{
-								string a2 = (string)xelement9.Attribute("is_talkback");
-								if (!string.IsNullOrEmpty(a2) && string.Equals(a2, "true", StringComparison.OrdinalIgnoreCase))
+								string isTalkback = (string)audioInputElement.Attribute("is_talkback");
+								if (!string.IsNullOrEmpty(isTalkback) && string.Equals(isTalkback, "true", StringComparison.OrdinalIgnoreCase))
 								{
-									preset.Inputs[num3].InputType = FrameWork.Data.AudioMixer.ui_configuration.Types.input_type.TALKBACK;
+									preset.Inputs[inputIndex].InputType = FrameWork.Data.AudioMixer.ui_configuration.Types.input_type.TALKBACK;
 								}
 								else
 								{
-									preset.Inputs[num3].InputType = FrameWork.Data.AudioMixer.ui_configuration.Types.input_type.PROGRAM;
+									preset.Inputs[inputIndex].InputType = FrameWork.Data.AudioMixer.ui_configuration.Types.input_type.PROGRAM;
 								}
 							}
-							preset.Inputs[num3].DisplayNameChanged += delegate(object sender, EventArgs args)
+							preset.Inputs[inputIndex].DisplayNameChanged += delegate(object sender, EventArgs args)
 							{
 								if (this.DisplayNamesChanged != null)
 								{
@@ -731,23 +731,23 @@ namespace Components.UI.AudioMixer
 									this.UpdatePage("audiomixer", this.GetAudioList().ToString());
 								});
 							};
-							if (flag3 && flag && preset.Inputs[num3].InputType != FrameWork.Data.AudioMixer.ui_configuration.Types.input_type.TALKBACK)
+							if (isNewSlot && noiseGateEnabled && preset.Inputs[inputIndex].InputType != FrameWork.Data.AudioMixer.ui_configuration.Types.input_type.TALKBACK)
 							{
-								preset.Inputs[num3].IsNoiseGateEnabled = true;
-								preset.Inputs[num3].FaderLevelDb = -60f;
+								preset.Inputs[inputIndex].IsNoiseGateEnabled = true;
+								preset.Inputs[inputIndex].FaderLevelDb = -60f;
 							}
-							string text3 = (string)xelement9.Attribute("display_name") ?? "";
+							string displayName = (string)audioInputElement.Attribute("display_name") ?? "";
 							// The configured display name applies only when the preset has none,
 							// so names the user has set survive.
-							if (string.IsNullOrEmpty(preset.Inputs[num3].DisplayName))
+							if (string.IsNullOrEmpty(preset.Inputs[inputIndex].DisplayName))
 							{
-								preset.Inputs[num3].DisplayName = LocalizedString.GetStringResourceIfInsideCurlies(text3);
+								preset.Inputs[inputIndex].DisplayName = LocalizedString.GetStringResourceIfInsideCurlies(displayName);
 							}
 							// Audio bins push their name to the column. Other non-IP inputs take
 							// their name from the column and follow later renames of it.
-							if (preset.Inputs[num3].IsAudioBin)
+							if (preset.Inputs[inputIndex].IsAudioBin)
 							{
-								Column columnByName = ColumnList.GetColumnList().GetColumnByName(preset.Inputs[num3].Id);
+								Column columnByName = ColumnList.GetColumnList().GetColumnByName(preset.Inputs[inputIndex].Id);
 								if (columnByName != null)
 								{
 									columnByName.CustomLongName = inputToInit.DisplayName;
@@ -760,76 +760,76 @@ namespace Components.UI.AudioMixer
 									};
 								}
 							}
-							else if (!preset.Inputs[num3].IsIpSource)
+							else if (!preset.Inputs[inputIndex].IsIpSource)
 							{
-								Column columnByName2 = ColumnList.GetColumnList().GetColumnByName(preset.Inputs[num3].Id);
-								if (columnByName2 != null)
+								Column columnByName = ColumnList.GetColumnList().GetColumnByName(preset.Inputs[inputIndex].Id);
+								if (columnByName != null)
 								{
-									inputToInit.DisplayName = columnByName2.CustomLongName;
-									columnByName2.PropertyChanged += delegate(object s, PropertyChangedEventArgs args)
+									inputToInit.DisplayName = columnByName.CustomLongName;
+									columnByName.PropertyChanged += delegate(object s, PropertyChangedEventArgs args)
 									{
 										if (args.PropertyName == "CustomLongName")
 										{
-											inputToInit.DisplayName = columnByName2.CustomLongName;
+											inputToInit.DisplayName = columnByName.CustomLongName;
 										}
 									};
 								}
 							}
-							if (xelement9.HasAttribute("follows_video"))
+							if (audioInputElement.HasAttribute("follows_video"))
 							{
 								int displayGroup;
-								if (int.TryParse((string)xelement9.Attribute("follows_video"), out displayGroup))
+								if (int.TryParse((string)audioInputElement.Attribute("follows_video"), out displayGroup))
 								{
-									preset.Inputs[num3].SourceIndex = displayGroup;
+									preset.Inputs[inputIndex].SourceIndex = displayGroup;
 								}
 							}
-							foreach (XElement xelement10 in xelement9.Elements("audio_input"))
+							foreach (XElement slaveElement in audioInputElement.Elements("audio_input"))
 							{
-								int item;
-								if (int.TryParse((string)xelement10.Attribute("index"), out item) && !preset.Inputs[num3].SlaveIndicies.Contains(item))
+								int slaveIndex;
+								if (int.TryParse((string)slaveElement.Attribute("index"), out slaveIndex) && !preset.Inputs[inputIndex].SlaveIndicies.Contains(slaveIndex))
 								{
-									preset.Inputs[num3].SlaveIndicies.Add(item);
+									preset.Inputs[inputIndex].SlaveIndicies.Add(slaveIndex);
 								}
 							}
 						}
 					}
 				}
-				foreach (Preset preset2 in list)
+				foreach (Preset preset in presets)
 				{
 					// Trims the input list to the last parsed index + 1, so the config must list
 					// inputs with the highest index last.
-					while (preset2.Inputs.Count > num3 + 1)
+					while (preset.Inputs.Count > inputIndex + 1)
 					{
-						preset2.RemoveFromList(preset2.Inputs.Count - 1, "Inputs");
+						preset.RemoveFromList(preset.Inputs.Count - 1, "Inputs");
 					}
 				}
 			}
-			if (xelement3 != null)
+			if (logicalOutputConfigElement != null)
 			{
-				int num4 = 0;
-				foreach (XElement xelement11 in xelement3.Elements("audio_output"))
+				int outputIndex = 0;
+				foreach (XElement audioOutputElement in logicalOutputConfigElement.Elements("audio_output"))
 				{
-					if (xelement11.HasAttribute("index") && int.TryParse((string)xelement11.Attribute("index"), out num4))
+					if (audioOutputElement.HasAttribute("index") && int.TryParse((string)audioOutputElement.Attribute("index"), out outputIndex))
 					{
-						foreach (Preset preset3 in list)
+						foreach (Preset preset in presets)
 						{
-							preset3.GrowToAtLeast("Outputs", num4 + 1);
+							preset.GrowToAtLeast("Outputs", outputIndex + 1);
 							// A slot whose stored Id differs from the config is reset to defaults,
 							// so settings are not carried over to a different output.
-							if (!string.IsNullOrWhiteSpace(preset3.Outputs[num4].Id) && !string.Equals(preset3.Outputs[num4].Id, (string)xelement11.Attribute("id"), StringComparison.OrdinalIgnoreCase))
+							if (!string.IsNullOrWhiteSpace(preset.Outputs[outputIndex].Id) && !string.Equals(preset.Outputs[outputIndex].Id, (string)audioOutputElement.Attribute("id"), StringComparison.OrdinalIgnoreCase))
 							{
-								preset3.Outputs[num4].RestoreDefaults(false);
+								preset.Outputs[outputIndex].RestoreDefaults(false);
 							}
-							preset3.Outputs[num4].ShortcutsPrefix = ((string)xelement11.Attribute("id")).ToLower();
-							preset3.Outputs[num4].Id = (string)xelement11.Attribute("id");
-							if (string.Equals((string)xelement11.Attribute("hide_ui"), "true", StringComparison.OrdinalIgnoreCase))
+							preset.Outputs[outputIndex].ShortcutsPrefix = ((string)audioOutputElement.Attribute("id")).ToLower();
+							preset.Outputs[outputIndex].Id = (string)audioOutputElement.Attribute("id");
+							if (string.Equals((string)audioOutputElement.Attribute("hide_ui"), "true", StringComparison.OrdinalIgnoreCase))
 							{
-								preset3.Outputs[num4].HideUi = true;
+								preset.Outputs[outputIndex].HideUi = true;
 							}
-							if (string.Equals((string)xelement11.Attribute("supports_agc"), "true", StringComparison.OrdinalIgnoreCase))
+							if (string.Equals((string)audioOutputElement.Attribute("supports_agc"), "true", StringComparison.OrdinalIgnoreCase))
 							{
-								preset3.Outputs[num4].SupportsAgc = true;
-								preset3.Outputs[num4].AgcSettingChanged += delegate(object s, EventArgs e)
+								preset.Outputs[outputIndex].SupportsAgc = true;
+								preset.Outputs[outputIndex].AgcSettingChanged += delegate(object s, EventArgs e)
 								{
 									if (this.AgcSettingChanged != null)
 									{
@@ -837,43 +837,43 @@ namespace Components.UI.AudioMixer
 									}
 								};
 							}
-							preset3.Outputs[num4].Index = num4;
-							preset3.Outputs[num4].RequestAudioConfig += new EventHandler<AudioConfigRequestEventArgs>(this.OnRequestAudioConfig);
-							preset3.Outputs[num4].ClearAllSolosButThis += new EventHandler<ClearSoloEventArgs>(this.OnClearAllSolosButThis);
-							if (string.Equals((string)xelement11.Attribute("has_adv_config"), "false", StringComparison.OrdinalIgnoreCase))
+							preset.Outputs[outputIndex].Index = outputIndex;
+							preset.Outputs[outputIndex].RequestAudioConfig += new EventHandler<AudioConfigRequestEventArgs>(this.OnRequestAudioConfig);
+							preset.Outputs[outputIndex].ClearAllSolosButThis += new EventHandler<ClearSoloEventArgs>(this.OnClearAllSolosButThis);
+							if (string.Equals((string)audioOutputElement.Attribute("has_adv_config"), "false", StringComparison.OrdinalIgnoreCase))
 							{
-								preset3.Outputs[num4].HasAdvConfig = false;
+								preset.Outputs[outputIndex].HasAdvConfig = false;
 							}
-							string text4 = (string)xelement11.Attribute("display_name");
-							preset3.Outputs[num4].DisplayName = LocalizedString.GetStringResourceIfInsideCurlies(text4);
-							if (AudioMixer4.RoutingMatrixLogicalOutputs.Contains(preset3.Outputs[num4].Id) && preset3.Outputs[num4].Id.StartsWith("aux"))
+							string displayName = (string)audioOutputElement.Attribute("display_name");
+							preset.Outputs[outputIndex].DisplayName = LocalizedString.GetStringResourceIfInsideCurlies(displayName);
+							if (AudioMixer4.RoutingMatrixLogicalOutputs.Contains(preset.Outputs[outputIndex].Id) && preset.Outputs[outputIndex].Id.StartsWith("aux"))
 							{
-								string s = new string((from c in preset3.Outputs[num4].Id
+								string auxDigits = new string((from c in preset.Outputs[outputIndex].Id
 									where char.IsDigit(c)
 									select c).ToArray<char>());
-								int num5 = -1;
-								if (int.TryParse(s, out num5))
+								int auxNumber = -1;
+								if (int.TryParse(auxDigits, out auxNumber))
 								{
 									// Aux labels are 0-based. For example, "aux2" writes
 									// AuxLabels[1], and the list is padded with empty strings as
 									// needed.
-									num5--;
-									while (AudioMixer4.AuxLabels.Count <= num5)
+									auxNumber--;
+									while (AudioMixer4.AuxLabels.Count <= auxNumber)
 									{
 										AudioMixer4.AuxLabels.Add("");
 									}
-									AudioMixer4.AuxLabels[num5] = preset3.Outputs[num4].DisplayName;
+									AudioMixer4.AuxLabels[auxNumber] = preset.Outputs[outputIndex].DisplayName;
 								}
 							}
 						}
 					}
 				}
-				foreach (Preset preset4 in list)
+				foreach (Preset preset in presets)
 				{
 					// Same trimming rule as for inputs: the last parsed index sets the count.
-					while (preset4.Outputs.Count > num4 + 1)
+					while (preset.Outputs.Count > outputIndex + 1)
 					{
-						preset4.RemoveFromList(preset4.Outputs.Count - 1, "Outputs");
+						preset.RemoveFromList(preset.Outputs.Count - 1, "Outputs");
 					}
 				}
 			}
@@ -943,23 +943,23 @@ namespace Components.UI.AudioMixer
 		private void OnMemPresetChanged(object sender, MemPresetChangedEventArgs e)
 		{
 			AudioMixer4 @this = this;
-			XElement xelement = new XElement("audio_bins");
+			XElement binsElement = new XElement("audio_bins");
 			foreach (MemPreset memPreset in this._MemPresetDockModel.MemPresets)
 			{
-				XElement xelement2 = new XElement("audio_bin");
-				xelement2.SetAttributeValue("thumbnail", memPreset.HasFile ? "" : memPreset.SavedThumbFilename);
-				xelement2.SetAttributeValue("name", memPreset.DisplayName);
-				string value = "";
+				XElement binElement = new XElement("audio_bin");
+				binElement.SetAttributeValue("thumbnail", memPreset.HasFile ? "" : memPreset.SavedThumbFilename);
+				binElement.SetAttributeValue("name", memPreset.DisplayName);
+				string action = "";
 				// Only the bin named by the event shows an action. A null event or a negative
 				// index marks none.
 				if (e != null && e.MemPresetIndex >= 0 && e.MemPresetIndex == this._MemPresetDockModel.MemPresets.IndexOf(memPreset))
 				{
-					value = e.MemPresetChangeType.ToFriendlyString();
+					action = e.MemPresetChangeType.ToFriendlyString();
 				}
-				xelement2.SetAttributeValue("action", value);
-				xelement.Add(xelement2);
+				binElement.SetAttributeValue("action", action);
+				binsElement.Add(binElement);
 			}
-			@this.UpdatePage("audio_bins", xelement.ToString());
+			@this.UpdatePage("audio_bins", binsElement.ToString());
 		}
 
 		private void OnMemPresetSave(object sender, MemPresetEventArgs e)
@@ -1030,13 +1030,13 @@ namespace Components.UI.AudioMixer
 			}
 			if (e.ClearType != ClearSoloEventArgs.ClearSoloType.ClearInputOnly)
 			{
-				using (List<OutputStream>.Enumerator enumerator2 = this._AudioMixerConfiguration.ActivePreset.Outputs.GetEnumerator())
+				using (List<OutputStream>.Enumerator enumerator = this._AudioMixerConfiguration.ActivePreset.Outputs.GetEnumerator())
 				{
-					while (enumerator2.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						if (enumerator2.Current != sender)
+						if (enumerator.Current != sender)
 						{
-							enumerator2.Current.Solo = false;
+							enumerator.Current.Solo = false;
 						}
 					}
 				}
@@ -1050,63 +1050,63 @@ namespace Components.UI.AudioMixer
 
 		public XElement GetSaveXml()
 		{
-			XElement xelement = new XElement("audiomixer4");
+			XElement mixerElement = new XElement("audiomixer4");
 			using (List<IBuilderLite>.Enumerator enumerator = this._AudioMixerConfiguration.ActivePreset.GetData().GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
 					// Each protobuf builder is stored as one hex "buffer" element, in GetData
 					// order.
-					string value = AudioMixer4.ByteArrayToString(enumerator.Current.WeakBuild().ToByteString().ToByteArray());
-					xelement.Add(new XElement("buffer", value));
+					string bufferHex = AudioMixer4.ByteArrayToString(enumerator.Current.WeakBuild().ToByteString().ToByteArray());
+					mixerElement.Add(new XElement("buffer", bufferHex));
 				}
 			}
-			int num = 0;
+			int controllerIndex = 0;
 			foreach (ExternalInputSourceController externalInputSourceController in this.m_ExtInputAudioSourceControllerList)
 			{
-				int num2 = -1;
+				int formatIndex = -1;
 				if (externalInputSourceController.CurrentExternalSource is ExternalInputModel)
 				{
 					Framework.UI.Video.External.Input audioInput = (externalInputSourceController.CurrentExternalSource as ExternalInputModel).CurrentAudioInput as Framework.UI.Video.External.Input;
 					if (audioInput != null)
 					{
-						num2 = audioInput.FormatNo;
+						formatIndex = audioInput.FormatNo;
 					}
 				}
 				// The index attribute is the controller's position in the list, and LoadFromXml
 				// uses it to find the controller again.
-				XElement xelement2 = new XElement("audio_source", new object[]
+				XElement sourceElement = new XElement("audio_source", new object[]
 				{
 					new XAttribute("name", externalInputSourceController.SelectedSourceDisplayName),
-					new XAttribute("index", num)
+					new XAttribute("index", controllerIndex)
 				});
-				if (num2 >= 0)
+				if (formatIndex >= 0)
 				{
-					xelement2.SetAttributeValue("format_index", num2);
+					sourceElement.SetAttributeValue("format_index", formatIndex);
 				}
-				xelement.Add(xelement2);
-				num++;
+				mixerElement.Add(sourceElement);
+				controllerIndex++;
 			}
-			return xelement;
+			return mixerElement;
 		}
 
 		public XElement GetDefaultXml()
 		{
-			XElement xelement = new XElement("audiomixer4");
+			XElement mixerElement = new XElement("audiomixer4");
 			using (List<IBuilderLite>.Enumerator enumerator = this._AudioMixerConfiguration.DefaultPreset.GetData().GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					string value = AudioMixer4.ByteArrayToString(enumerator.Current.WeakBuild().ToByteString().ToByteArray());
-					xelement.Add(new XElement("buffer", value));
+					string bufferHex = AudioMixer4.ByteArrayToString(enumerator.Current.WeakBuild().ToByteString().ToByteArray());
+					mixerElement.Add(new XElement("buffer", bufferHex));
 				}
 			}
-			return xelement;
+			return mixerElement;
 		}
 
-		public void LoadFromXml(XElement xelement)
+		public void LoadFromXml(XElement mixerXml)
 		{
-			if (xelement.Name != "audiomixer4")
+			if (mixerXml.Name != "audiomixer4")
 			{
 				return;
 			}
@@ -1116,26 +1116,26 @@ namespace Components.UI.AudioMixer
 			{
 				inputStream.SpoofChangesAsShortcuts = false;
 			}
-			using (List<OutputStream>.Enumerator enumerator2 = this._AudioMixerConfiguration.ActivePreset.Outputs.GetEnumerator())
+			using (List<OutputStream>.Enumerator enumerator = this._AudioMixerConfiguration.ActivePreset.Outputs.GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					enumerator2.Current.SpoofChangesAsShortcuts = false;
+					enumerator.Current.SpoofChangesAsShortcuts = false;
 				}
 			}
 			// Buffer i in the saved XML is loaded into data builder i, so the order must match
 			// GetSaveXml.
 			for (int i = 0; i < this._AudioMixerConfiguration.ActivePreset.GetData().Count<IBuilderLite>(); i++)
 			{
-				List<XElement> list = xelement.Elements("buffer").ToList<XElement>();
-				if (list.Count<XElement>() > i)
+				List<XElement> buffers = mixerXml.Elements("buffer").ToList<XElement>();
+				if (buffers.Count<XElement>() > i)
 				{
 					// Retries until the configuration accepts the change and syncs. m_RadioSilence
 					// keeps change handlers and shortcut echoes quiet while data is replaced.
 					do
 					{
 						List<IBuilderLite> data = this._AudioMixerConfiguration.ActivePreset.GetData();
-						ByteString byteString = ByteString.CopyFrom(AudioMixer4.StringToByteArray(list[i].Value));
+						ByteString byteString = ByteString.CopyFrom(AudioMixer4.StringToByteArray(buffers[i].Value));
 						data[i].WeakClear();
 						data[i].WeakMergeFrom(byteString);
 						this.m_RadioSilence = true;
@@ -1151,11 +1151,11 @@ namespace Components.UI.AudioMixer
 						InputStream inputStream = this._AudioMixerConfiguration.DefaultPreset.Inputs[jj];
 						if (inputStream.SlaveIndicies.Count > 0 && this._AudioMixerConfiguration.ActivePreset.Inputs.Count > jj && this._AudioMixerConfiguration.ActivePreset.Inputs[jj].Id == inputStream.Id)
 						{
-							foreach (int item in inputStream.SlaveIndicies)
+							foreach (int slaveIndex in inputStream.SlaveIndicies)
 							{
-								if (!this._AudioMixerConfiguration.ActivePreset.Inputs[jj].SlaveIndicies.Contains(item))
+								if (!this._AudioMixerConfiguration.ActivePreset.Inputs[jj].SlaveIndicies.Contains(slaveIndex))
 								{
-									this._AudioMixerConfiguration.ActivePreset.Inputs[jj].SlaveIndicies.Add(item);
+									this._AudioMixerConfiguration.ActivePreset.Inputs[jj].SlaveIndicies.Add(slaveIndex);
 								}
 							}
 						}
@@ -1169,20 +1169,20 @@ namespace Components.UI.AudioMixer
 					this.SendAllLevels(true);
 				}
 			}
-				foreach (XElement xelement2 in xelement.Elements("audio_source").ToList<XElement>())
+				foreach (XElement sourceElement in mixerXml.Elements("audio_source").ToList<XElement>())
 				{
-					if (xelement2.HasAttribute("name") && xelement2.HasAttribute("index"))
+					if (sourceElement.HasAttribute("name") && sourceElement.HasAttribute("index"))
 					{
-						string name = (string)xelement2.Attribute("name");
-						string s = (string)xelement2.Attribute("index");
-						string s2 = (string)xelement2.Attribute("format_index");
-						int num = -1;
-						int value = -1;
+						string name = (string)sourceElement.Attribute("name");
+						string indexText = (string)sourceElement.Attribute("index");
+						string formatIndexText = (string)sourceElement.Attribute("format_index");
+						int controllerIndex = -1;
+						int formatIndex = -1;
 						// Audio sources are matched by controller position and source name.
 						// Indexes out of range are ignored.
-						if (int.TryParse(s, out num) && num >= 0 && num < this.m_ExtInputAudioSourceControllerList.Count<ExternalInputSourceController>())
+						if (int.TryParse(indexText, out controllerIndex) && controllerIndex >= 0 && controllerIndex < this.m_ExtInputAudioSourceControllerList.Count<ExternalInputSourceController>())
 						{
-							foreach (ExternalSourceModel externalSourceModel in from src in this.m_ExtInputAudioSourceControllerList[num].ExternalSources
+							foreach (ExternalSourceModel externalSourceModel in from src in this.m_ExtInputAudioSourceControllerList[controllerIndex].ExternalSources
 								where src.Name == name
 								select src)
 							{
@@ -1190,13 +1190,13 @@ namespace Components.UI.AudioMixer
 								{
 									if (externalSourceModel != null)
 									{
-										this.m_ExtInputAudioSourceControllerList[num].CurrentExternalSource = externalSourceModel;
-										if (externalSourceModel is ExternalInputModel && int.TryParse(s2, out value))
+										this.m_ExtInputAudioSourceControllerList[controllerIndex].CurrentExternalSource = externalSourceModel;
+										if (externalSourceModel is ExternalInputModel && int.TryParse(formatIndexText, out formatIndex))
 										{
 											Framework.UI.Video.External.Input audioInput = (externalSourceModel as ExternalInputModel).CurrentAudioInput as Framework.UI.Video.External.Input;
 											if (audioInput != null)
 											{
-												audioInput.FormatNo = value;
+												audioInput.FormatNo = formatIndex;
 											}
 										}
 									}
@@ -1205,15 +1205,15 @@ namespace Components.UI.AudioMixer
 						}
 					}
 				}
-			foreach (InputStream inputStream2 in this._AudioMixerConfiguration.ActivePreset.Inputs)
+			foreach (InputStream inputStream in this._AudioMixerConfiguration.ActivePreset.Inputs)
 			{
-				inputStream2.SpoofChangesAsShortcuts = true;
+				inputStream.SpoofChangesAsShortcuts = true;
 			}
-			using (List<OutputStream>.Enumerator enumerator5 = this._AudioMixerConfiguration.ActivePreset.Outputs.GetEnumerator())
+			using (List<OutputStream>.Enumerator enumerator = this._AudioMixerConfiguration.ActivePreset.Outputs.GetEnumerator())
 			{
-				while (enumerator5.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					enumerator5.Current.SpoofChangesAsShortcuts = true;
+					enumerator.Current.SpoofChangesAsShortcuts = true;
 				}
 			}
 		}
@@ -1276,12 +1276,12 @@ namespace Components.UI.AudioMixer
 
 		private int GetSkypeIndex(ExternalInputSourceController extSourceController)
 		{
-			string text = null;
+			string callerName = null;
 			// A directly selected caller takes priority over one reached through a followed VOIP
 			// input.
 			if (extSourceController.SelectedSourceDisplayName.Contains("Skype TX Caller"))
 			{
-				text = extSourceController.SelectedSourceDisplayName;
+				callerName = extSourceController.SelectedSourceDisplayName;
 			}
 			if (extSourceController.CurrentExternalSource is FollowInputModel)
 			{
@@ -1289,16 +1289,16 @@ namespace Components.UI.AudioMixer
 				if (followInputModel.InputSourceType == InputSourceType.VOID_VOIP)
 				{
 					AudioInput audioInput = followInputModel.CurrentAudioInput as AudioInput;
-					if (text == null && audioInput != null && audioInput.Name.Contains("Skype TX Caller"))
+					if (callerName == null && audioInput != null && audioInput.Name.Contains("Skype TX Caller"))
 					{
-						text = audioInput.Name;
+						callerName = audioInput.Name;
 					}
 				}
 			}
 			int result = -1;
 			// Uses the first run of digits in the name, converted from 1-based to 0-based. For
 			// example, "Skype TX Caller 3" gives 2. Without digits the result is -1.
-			if (!string.IsNullOrEmpty(text) && int.TryParse(Regex.Match(text, "\\d+").Value, out result))
+			if (!string.IsNullOrEmpty(callerName) && int.TryParse(Regex.Match(callerName, "\\d+").Value, out result))
 			{
 				result--;
 			}
