@@ -1356,7 +1356,7 @@ namespace Components.UI.AudioMixer
 
 		public void SetAudioOutputs(params OutputAudioConfig2[] configs)
 		{
-			bool flag = false;
+			bool changed = false;
 			foreach (OutputAudioConfig2 cfg in configs)
 			{
 				PhysicalOutput physicalOutput = this._PhysicalOutputs.FirstOrDefault((PhysicalOutput phyOut) => phyOut.Id == cfg.PhysicalOutput);
@@ -1367,10 +1367,10 @@ namespace Components.UI.AudioMixer
 				if (physicalOutput != null && (outputStream != null || inputStream != null) && physicalOutput.LogicalSource != cfg.LogicalOutput)
 				{
 					physicalOutput.LogicalSource = cfg.LogicalOutput;
-					flag = true;
+					changed = true;
 				}
 			}
-			if (flag)
+			if (changed)
 			{
 				this.SendAllLevels(false);
 				Task.Run(delegate
@@ -1414,16 +1414,16 @@ namespace Components.UI.AudioMixer
 				for (int k = 0; k < this._PhysicalOutputs.Count; k++)
 				{
 					PhysicalOutput physicalOutput = this._PhysicalOutputs[k];
-					XElement xelement = new XElement("physical_output", new object[]
+					XElement physicalOutputElement = new XElement("physical_output", new object[]
 					{
 						new XAttribute("id", physicalOutput.Id.ToString()),
 						new XAttribute("logical_source", physicalOutput.LogicalSource)
 					});
 					if (physicalOutput.SecondaryOutputSlider != null)
 					{
-						xelement.Add(new XAttribute("secondary_logical_source", physicalOutput.SecondaryOutputSlider));
+						physicalOutputElement.Add(new XAttribute("secondary_logical_source", physicalOutput.SecondaryOutputSlider));
 					}
-					physical_outputList.Add(xelement);
+					physical_outputList.Add(physicalOutputElement);
 				}
 			});
 			return new XElement("audiomixer", new object[]
@@ -1482,57 +1482,57 @@ namespace Components.UI.AudioMixer
 
 		protected void SendAdvAudioSettings()
 		{
-			XElement xelement = new XElement("audiomixer_filtering");
-			XElement xelement2 = new XElement("audiomixer_compressor");
-			XElement xelement3 = new XElement("audiomixer_noise_gate");
+			XElement filteringElement = new XElement("audiomixer_filtering");
+			XElement compressorElement = new XElement("audiomixer_compressor");
+			XElement noiseGateElement = new XElement("audiomixer_noise_gate");
 			foreach (InputStream inputStream in this._AudioMixerConfiguration.ActivePreset.Inputs)
 			{
-				XElement xelement4 = new XElement("input", new object[]
+				XElement inputEqElement = new XElement("input", new object[]
 				{
 					new XAttribute("no", inputStream.Index),
 					new XAttribute("enabled", inputStream.Eq.IsEnabled)
 				});
-				xelement4.Add(inputStream.Eq.GetXmlElements());
-				xelement.Add(xelement4);
-				XElement xelement5 = new XElement("input", new object[]
+				inputEqElement.Add(inputStream.Eq.GetXmlElements());
+				filteringElement.Add(inputEqElement);
+				XElement inputCompressorElement = new XElement("input", new object[]
 				{
 					new XAttribute("no", inputStream.Index),
 					new XAttribute("enabled", inputStream.Compressor.IsEnabled)
 				});
-				xelement5.Add(inputStream.Compressor.GetXmlAttributes());
-				xelement2.Add(xelement5);
-				XElement content = new XElement("input", new object[]
+				inputCompressorElement.Add(inputStream.Compressor.GetXmlAttributes());
+				compressorElement.Add(inputCompressorElement);
+				XElement inputNoiseGateElement = new XElement("input", new object[]
 				{
 					new XAttribute("no", inputStream.Index),
 					new XAttribute("enabled", inputStream.IsNoiseGateEnabled),
 					new XAttribute("threshold", inputStream.NoiseGateThreshold)
 				});
-				xelement3.Add(content);
+				noiseGateElement.Add(inputNoiseGateElement);
 			}
 			foreach (PhysicalOutput physicalOutput in this._PhysicalOutputs)
 			{
 				OutputStream outputSource = this.GetOutputSource(physicalOutput);
 				if (outputSource != null)
 				{
-					XElement xelement6 = new XElement("output", new object[]
+					XElement outputEqElement = new XElement("output", new object[]
 					{
 						new XAttribute("no", physicalOutput.Index),
 						new XAttribute("enabled", outputSource.Eq.IsEnabled)
 					});
-					xelement6.Add(outputSource.Eq.GetXmlElements());
-					xelement.Add(xelement6);
-					XElement xelement7 = new XElement("output", new object[]
+					outputEqElement.Add(outputSource.Eq.GetXmlElements());
+					filteringElement.Add(outputEqElement);
+					XElement outputCompressorElement = new XElement("output", new object[]
 					{
 						new XAttribute("no", physicalOutput.Index),
 						new XAttribute("enabled", outputSource.Compressor.IsEnabled)
 					});
-					xelement7.Add(outputSource.Compressor.GetXmlAttributes());
-					xelement2.Add(xelement7);
+					outputCompressorElement.Add(outputSource.Compressor.GetXmlAttributes());
+					compressorElement.Add(outputCompressorElement);
 				}
 			}
-			this.SendXMLCommand(xelement.ToString());
-			this.SendXMLCommand(xelement2.ToString());
-			this.SendXMLCommand(xelement3.ToString());
+			this.SendXMLCommand(filteringElement.ToString());
+			this.SendXMLCommand(compressorElement.ToString());
+			this.SendXMLCommand(noiseGateElement.ToString());
 		}
 
 		public void SetVisibleSources(Dictionary<int, SourceFollowInfo> followInfoChanges)
@@ -1693,9 +1693,9 @@ namespace Components.UI.AudioMixer
 			}
 			// Two caches are kept: one honouring the mute button and one ignoring it. Both are
 			// indexed by [input, channel] and were sized at construction.
-			double?[,] array = checkMuteButton ? this._CachedInputChannelLevels : this._CachedInputChannelLevelsIgnoreMute;
-			double? num = array[inputIndex, channel];
-			if (num == null)
+			double?[,] cache = checkMuteButton ? this._CachedInputChannelLevels : this._CachedInputChannelLevelsIgnoreMute;
+			double? cachedLevel = cache[inputIndex, channel];
+			if (cachedLevel == null)
 			{
 				if (inputIndex >= this._AudioMixerConfiguration.ActivePreset.Inputs.Count)
 				{
@@ -1703,42 +1703,42 @@ namespace Components.UI.AudioMixer
 					return -59.8;
 				}
 				InputStream inputStream = this._AudioMixerConfiguration.ActivePreset.Inputs[inputIndex];
-				double num2 = inputStream.FaderLevelDb;
-				double num3 = 0.0;
+				double faderLevelDb = inputStream.FaderLevelDb;
+				double level = 0.0;
 				bool solo = inputStream.Solo;
-				bool flag = num2 < -59.8;
+				bool isSilent = faderLevelDb < -59.8;
 				if (checkMuteButton)
 				{
-					flag = (inputStream.Mute || num2 < -59.8);
+					isSilent = (inputStream.Mute || faderLevelDb < -59.8);
 				}
 				// Solo overrides mute and a fader below -59.8, so a soloed input is still heard.
-				if (!flag || solo)
+				if (!isSilent || solo)
 				{
-					double num4 = AudioUtilities.DBToRatio(num2);
-					double num5 = AudioUtilities.DBToRatio((double)inputStream.Gain[channel]);
-					double num6 = 1.0;
+					double faderRatio = AudioUtilities.DBToRatio(faderLevelDb);
+					double gainRatio = AudioUtilities.DBToRatio((double)inputStream.Gain[channel]);
+					double duckingRatio = 1.0;
 					if (!inputStream.Talk)
 					{
 						// Talk ducking: while any mic input has Talk on, every input that is not
 						// talking is reduced by 20 dB.
 						for (int i = 0; i < this.NumInputs; i++)
 						{
-							InputStream inputStream2 = this._AudioMixerConfiguration.ActivePreset.Inputs[i];
-							if (inputStream2.IsMic && inputStream2.Talk)
+							InputStream otherInput = this._AudioMixerConfiguration.ActivePreset.Inputs[i];
+							if (otherInput.IsMic && otherInput.Talk)
 							{
-								num6 = AudioUtilities.DBToRatio(-20.0);
+								duckingRatio = AudioUtilities.DBToRatio(-20.0);
 								break;
 							}
 						}
 					}
 					// Final ratio is fader x per-channel gain x ducking. Muted or silent inputs
 					// give 0.
-					num3 = num4 * num5 * num6;
+					level = faderRatio * gainRatio * duckingRatio;
 				}
-				array[inputIndex, channel] = new double?(num3);
-				num = new double?(num3);
+				cache[inputIndex, channel] = new double?(level);
+				cachedLevel = new double?(level);
 			}
-			return num.Value;
+			return cachedLevel.Value;
 		}
 
 		private double ConvertSpeedToSeconds(double speed)
@@ -1748,23 +1748,23 @@ namespace Components.UI.AudioMixer
 
 		private void SendVuMergeXml()
 		{
-			IEnumerable<InputStream> enumerable = from inp in this._AudioMixerConfiguration.ActivePreset.Inputs
+			IEnumerable<InputStream> mergedInputs = from inp in this._AudioMixerConfiguration.ActivePreset.Inputs
 				where inp.SlaveIndicies.Count<int>() > 0
 				select inp;
-			if (enumerable.Count<InputStream>() > 0)
+			if (mergedInputs.Count<InputStream>() > 0)
 			{
-				XElement xelement = new XElement("vu_meter_merge");
-				foreach (InputStream inputStream in enumerable)
+				XElement mergeElement = new XElement("vu_meter_merge");
+				foreach (InputStream inputStream in mergedInputs)
 				{
-					XElement content = new XElement("group", new object[]
+					XElement groupElement = new XElement("group", new object[]
 					{
 						new XElement("input", new XAttribute("no", inputStream.Index)),
 						from slaveIndex in inputStream.SlaveIndicies
 						select new XElement("input", new XAttribute("no", slaveIndex))
 					});
-					xelement.Add(content);
+					mergeElement.Add(groupElement);
 				}
-				this.SendXMLCommand(xelement.ToString());
+				this.SendXMLCommand(mergeElement.ToString());
 			}
 		}
 
@@ -1786,7 +1786,7 @@ namespace Components.UI.AudioMixer
 
 		private string GetAllThresholds()
 		{
-			XElement xelement = new XElement("audiomixer_automation");
+			XElement automationElement = new XElement("audiomixer_automation");
 			foreach (InputStream inputStream in this._AudioMixerConfiguration.ActivePreset.Inputs)
 			{
 				double macroThreshold = inputStream.MacroData.MacroThreshold;
@@ -1799,49 +1799,49 @@ namespace Components.UI.AudioMixer
 				{
 					faderLevelDb = -59.8;
 				}
-				xelement.Add(new XElement("automation", new object[]
+				automationElement.Add(new XElement("automation", new object[]
 				{
 					new XAttribute("no", inputStream.Index),
 					new XAttribute("threshold", AudioUtilities.DBToRatio(macroThreshold - faderLevelDb)),
 					new XAttribute("delay_ms", delayMs)
 				}));
 			}
-			return xelement.ToString();
+			return automationElement.ToString();
 		}
 
 		private string GetAllVuLevelsXML()
 		{
-			XElement xelement = new XElement("levels");
+			XElement levelsElement = new XElement("levels");
 			foreach (InputStream inputStream in this._AudioMixerConfiguration.ActivePreset.Inputs)
 			{
-				XElement xelement2 = new XElement("input", new XAttribute("num", inputStream.Index));
+				XElement inputElement = new XElement("input", new XAttribute("num", inputStream.Index));
 				for (int i = 0; i < AudioMixer4._NumChannels; i++)
 				{
 					// Switcher levels ignore the mute button. The mute state is sent separately
 					// per channel.
-					xelement2.Add(new XAttribute(string.Format("ch{0}", i.ToString()), this.GetInputChannelLevel(inputStream.Index, i, false)));
-					xelement2.Add(new XAttribute(string.Format("ch{0}_mute", i.ToString()), inputStream.GetIsSilent(false, true)));
+					inputElement.Add(new XAttribute(string.Format("ch{0}", i.ToString()), this.GetInputChannelLevel(inputStream.Index, i, false)));
+					inputElement.Add(new XAttribute(string.Format("ch{0}_mute", i.ToString()), inputStream.GetIsSilent(false, true)));
 				}
-				xelement.Add(xelement2);
+				levelsElement.Add(inputElement);
 			}
-			return xelement.ToString();
+			return levelsElement.ToString();
 		}
 
 		private StringBuilder GetAllMappingsXML()
 		{
-			List<int> list = new List<int>();
+			List<int> talkbackSources = new List<int>();
 			foreach (InputStream inputStream in this._AudioMixerConfiguration.ActivePreset.Inputs)
 			{
 				// Collects the talk-show-direct sources that are currently in talkback, for the
 				// mix-minus test further down.
 				if (inputStream.SkypeTalkback && inputStream.TalkShowDirectSource >= 0)
 				{
-					list.Add(inputStream.TalkShowDirectSource);
+					talkbackSources.Add(inputStream.TalkShowDirectSource);
 				}
 			}
 			StringBuilder stringBuilder = new StringBuilder("<audiomixer_mappings>");
 			string format = "\n  <mapping inputno=\"{0}\" inputchan=\"{1}\" outputno=\"{2}\" outputchan=\"{3}\" vol=\"{4}\" speed=\"{5}\" />";
-			foreach (InputStream inputStream2 in this._AudioMixerConfiguration.ActivePreset.Inputs)
+			foreach (InputStream inputStream in this._AudioMixerConfiguration.ActivePreset.Inputs)
 			{
 				foreach (PhysicalOutput physicalOutput in this._PhysicalOutputs)
 				{
@@ -1850,11 +1850,11 @@ namespace Components.UI.AudioMixer
 					OutputStream secondaryOutputSlider = this.GetSecondaryOutputSlider(physicalOutput);
 					if (inputSource != null)
 					{
-						if (inputStream2 == inputSource)
+						if (inputStream == inputSource)
 						{
 							for (int i = 0; i < AudioMixer4._NumChannels; i++)
 							{
-								double inputChannelLevel = this.GetInputChannelLevel(inputStream2.Index, i, false);
+								double inputChannelLevel = this.GetInputChannelLevel(inputStream.Index, i, false);
 								// Zero levels produce no mapping line. An absent mapping means
 								// silence for that crosspoint.
 								if (inputChannelLevel > 0.0)
@@ -1864,7 +1864,7 @@ namespace Components.UI.AudioMixer
 									// same value as AudioCutSpeed, giving a cut.
 									stringBuilder.AppendFormat(format, new object[]
 									{
-										inputStream2.Index.ToString(),
+										inputStream.Index.ToString(),
 										i.ToString(),
 										physicalOutput.Index.ToString(),
 										i.ToString(),
@@ -1873,14 +1873,14 @@ namespace Components.UI.AudioMixer
 									});
 									// Slave inputs get an identical mapping so that merged inputs
 									// move together.
-									using (IEnumerator<int> enumerator3 = inputStream2.SlaveIndicies.GetEnumerator())
+									using (IEnumerator<int> enumerator = inputStream.SlaveIndicies.GetEnumerator())
 									{
-										while (enumerator3.MoveNext())
+										while (enumerator.MoveNext())
 										{
-											int num = enumerator3.Current;
+											int slaveIndex = enumerator.Current;
 											stringBuilder.AppendFormat(format, new object[]
 											{
-												num,
+												slaveIndex,
 												i.ToString(),
 												physicalOutput.Index.ToString(),
 												i.ToString(),
@@ -1898,152 +1898,152 @@ namespace Components.UI.AudioMixer
 					{
 						OutputStream outputStream = outputSource;
 						bool usesSolo = physicalOutput.UsesSolo;
-						bool flag = false;
-						bool flag2 = false;
+						bool inputSoloPath = false;
+						bool outputSoloPath = false;
 						if (usesSolo)
 						{
-							IEnumerable<InputStream> source = from inp in this._AudioMixerConfiguration.ActivePreset.Inputs
+							IEnumerable<InputStream> talkbackSoloInputs = from inp in this._AudioMixerConfiguration.ActivePreset.Inputs
 								where inp.SkypeTalkback && inp.TalkShowDirectSource >= 0
 								select inp;
-							IEnumerable<OutputStream> source2 = from outp in this._AudioMixerConfiguration.ActivePreset.Outputs
+							IEnumerable<OutputStream> soloedOutputs = from outp in this._AudioMixerConfiguration.ActivePreset.Outputs
 								where outp.Solo
 								select outp;
-							IEnumerable<InputStream> source3 = from inp in this._AudioMixerConfiguration.ActivePreset.Inputs
+							IEnumerable<InputStream> soloedInputs = from inp in this._AudioMixerConfiguration.ActivePreset.Inputs
 								where inp.Solo
 								select inp;
 							// Solo precedence on outputs that use solo: talkback inputs with a
 							// talk-show-direct source win first. Soloed outputs come next, and
 							// then soloed inputs. Inputs outside the winning set are dropped from
 							// this output.
-							if (source.Count<InputStream>() > 0)
+							if (talkbackSoloInputs.Count<InputStream>() > 0)
 							{
-								if (!source.Contains(inputStream2))
+								if (!talkbackSoloInputs.Contains(inputStream))
 								{
 									continue;
 								}
-								flag = true;
+								inputSoloPath = true;
 							}
-							else if (source2.Count<OutputStream>() > 0)
+							else if (soloedOutputs.Count<OutputStream>() > 0)
 							{
 								// Only the first soloed output is monitored, and it replaces the
 								// configured logical source for this physical output.
-								outputStream = source2.First<OutputStream>();
-								flag2 = true;
+								outputStream = soloedOutputs.First<OutputStream>();
+								outputSoloPath = true;
 							}
-							else if (source3.Count<InputStream>() > 0)
+							else if (soloedInputs.Count<InputStream>() > 0)
 							{
-								if (!source3.Contains(inputStream2))
+								if (!soloedInputs.Contains(inputStream))
 								{
 									continue;
 								}
-								flag = true;
+								inputSoloPath = true;
 							}
 						}
-						bool flag3 = flag || flag2;
-						bool flag4 = false;
+						bool soloPath = inputSoloPath || outputSoloPath;
+						bool mixMinusExcluded = false;
 						// Mix-minus: a physical output tied to a talk-show-direct source must not
 						// hear that source back. When that source is currently in talkback, only
 						// talkback sources pass. Otherwise the matching source and talkback
 						// sources are excluded.
 						if (physicalOutput.MinusTalkShowDirect >= 0)
 						{
-							if (list.Exists((int p) => p == physicalOutput.MinusTalkShowDirect))
+							if (talkbackSources.Exists((int p) => p == physicalOutput.MinusTalkShowDirect))
 							{
-								flag4 = !inputStream2.IsTalkbackSource;
+								mixMinusExcluded = !inputStream.IsTalkbackSource;
 							}
 							else
 							{
-								flag4 = (physicalOutput.MinusTalkShowDirect == inputStream2.TalkShowDirectSource || inputStream2.IsTalkbackSource);
+								mixMinusExcluded = (physicalOutput.MinusTalkShowDirect == inputStream.TalkShowDirectSource || inputStream.IsTalkbackSource);
 							}
 						}
 						else
 						{
 							// With no mix-minus configured, talkback sources reach the output only
 							// through solo.
-							flag4 = (inputStream2.IsTalkbackSource && !flag);
+							mixMinusExcluded = (inputStream.IsTalkbackSource && !inputSoloPath);
 						}
-						if (!(outputStream.GetIsSilent(usesSolo, !flag3) || inputStream2.GetIsSilent(usesSolo, true) || flag4) && (secondaryOutputSlider == null || !secondaryOutputSlider.GetIsSilent(usesSolo, !flag3)))
+						if (!(outputStream.GetIsSilent(usesSolo, !soloPath) || inputStream.GetIsSilent(usesSolo, true) || mixMinusExcluded) && (secondaryOutputSlider == null || !secondaryOutputSlider.GetIsSilent(usesSolo, !soloPath)))
 						{
-							int num2 = AudioMixer4.RoutingMatrixLogicalOutputs.IndexOf(outputStream.Id);
-							ulong num3 = AudioMixer4.DefaultRoutingMatrix;
+							int routingIndex = AudioMixer4.RoutingMatrixLogicalOutputs.IndexOf(outputStream.Id);
+							ulong routingMask = AudioMixer4.DefaultRoutingMatrix;
 							// Per-input routing masks apply only to outputs in
 							// RoutingMatrixLogicalOutputs and never on solo paths. Everything else
 							// uses DefaultRoutingMatrix.
-							if (num2 >= 0 && num2 < inputStream2.RoutingMasks.Count && !flag)
+							if (routingIndex >= 0 && routingIndex < inputStream.RoutingMasks.Count && !inputSoloPath)
 							{
-								num3 = inputStream2.RoutingMasks[num2];
+								routingMask = inputStream.RoutingMasks[routingIndex];
 							}
 							// Each of the 64 mask bits is one crosspoint: bit k routes input
 							// channel k % 8 to output channel k / 8. Crosspoints beyond
 							// NumChannels are skipped.
 							for (int k = 0; k < 64; k++)
 							{
-								int num4 = k / 8;
-								int num5 = k % 8;
-								// C# precedence makes this (num3 >> (k - 8)) & 1. When the left
+								int outputChannel = k / 8;
+								int inputChannel = k % 8;
+								// C# precedence makes this (routingMask >> (k - 8)) & 1. When the left
 								// pan leaves hard left, input ch0 also feeds output ch1, provided
 								// ch0 is routed to output ch0 (bit k - 8 with k = 8 is bit 0).
-								bool flag5 = inputStream2.Pan0 > -100f && num5 == 0 && num4 == 1 && (num3 >> k - 8 & 1UL) == 1UL;
+								bool pan0Crossfeed = inputStream.Pan0 > -100f && inputChannel == 0 && outputChannel == 1 && (routingMask >> k - 8 & 1UL) == 1UL;
 								// This is the mirror of the line above. When the right pan leaves
 								// hard right, input ch1 also feeds output ch0, provided ch1 is
 								// routed to output ch1 (bit 9).
-								bool flag6 = inputStream2.Pan1 < 100f && num5 == 1 && num4 == 0 && (num3 >> k + 8 & 1UL) == 1UL;
-								if (((num3 >> k & 1UL) == 1UL || flag5 || flag6) && num4 < AudioMixer4._NumChannels && num5 < AudioMixer4._NumChannels)
+								bool pan1Crossfeed = inputStream.Pan1 < 100f && inputChannel == 1 && outputChannel == 0 && (routingMask >> k + 8 & 1UL) == 1UL;
+								if (((routingMask >> k & 1UL) == 1UL || pan0Crossfeed || pan1Crossfeed) && outputChannel < AudioMixer4._NumChannels && inputChannel < AudioMixer4._NumChannels)
 								{
 									// On a solo-driven path the output and secondary faders are
 									// bypassed (treated as 0 dB), except when the output is
 									// "phones".
-									bool flag7 = outputStream == null || (flag && outputStream.Id != "phones");
-									bool flag8 = secondaryOutputSlider == null || (flag && secondaryOutputSlider.Id != "phones");
-									double num6 = this.GetInputChannelLevel(inputStream2.Index, num5, true) * AudioUtilities.DBToRatio((double)(flag7 ? 0f : outputStream.FaderLevelDb)) * AudioUtilities.DBToRatio((double)(flag8 ? 0f : secondaryOutputSlider.FaderLevelDb));
-									if (flag5)
+									bool bypassOutputFader = outputStream == null || (inputSoloPath && outputStream.Id != "phones");
+									bool bypassSecondaryFader = secondaryOutputSlider == null || (inputSoloPath && secondaryOutputSlider.Id != "phones");
+									double level = this.GetInputChannelLevel(inputStream.Index, inputChannel, true) * AudioUtilities.DBToRatio((double)(bypassOutputFader ? 0f : outputStream.FaderLevelDb)) * AudioUtilities.DBToRatio((double)(bypassSecondaryFader ? 0f : secondaryOutputSlider.FaderLevelDb));
+									if (pan0Crossfeed)
 									{
-										num6 *= this.GetBalanceLevelModFromSliderValue(inputStream2.Pan0, false);
+										level *= this.GetBalanceLevelModFromSliderValue(inputStream.Pan0, false);
 									}
-									else if (flag6)
+									else if (pan1Crossfeed)
 									{
-										num6 *= this.GetBalanceLevelModFromSliderValue(inputStream2.Pan1, true);
+										level *= this.GetBalanceLevelModFromSliderValue(inputStream.Pan1, true);
 									}
-									else if (num5 == 0 && num4 == 0)
+									else if (inputChannel == 0 && outputChannel == 0)
 									{
-										num6 *= this.GetBalanceLevelModFromSliderValue(inputStream2.Pan0, true);
+										level *= this.GetBalanceLevelModFromSliderValue(inputStream.Pan0, true);
 									}
-									else if (num5 == 1 && num4 == 1)
+									else if (inputChannel == 1 && outputChannel == 1)
 									{
-										num6 *= this.GetBalanceLevelModFromSliderValue(inputStream2.Pan1, false);
+										level *= this.GetBalanceLevelModFromSliderValue(inputStream.Pan1, false);
 									}
 									// Fade-to-black scales every non-solo path by 1 - m_FtbValue.
 									// For example, an FTB value of 0.25 leaves 75 % of the level,
 									// and 1.0 silences the path. Solo and talkback-monitoring
 									// paths are exempt.
-									if (!flag3)
+									if (!soloPath)
 									{
-										num6 *= 1.0 - this.m_FtbValue;
+										level *= 1.0 - this.m_FtbValue;
 									}
-									if (num6 > 0.0)
+									if (level > 0.0)
 									{
 										stringBuilder.AppendFormat(format, new object[]
 										{
-											inputStream2.Index.ToString(),
-											num5.ToString(),
+											inputStream.Index.ToString(),
+											inputChannel.ToString(),
 											physicalOutput.Index.ToString(),
-											num4,
-											FixedConvert.ToString(num6),
-											FixedConvert.ToString(inputStream2.UnmutingForFollow ? (2.0 * num6) : 1000.0)
+											outputChannel,
+											FixedConvert.ToString(level),
+											FixedConvert.ToString(inputStream.UnmutingForFollow ? (2.0 * level) : 1000.0)
 										});
-										using (IEnumerator<int> enumerator6 = inputStream2.SlaveIndicies.GetEnumerator())
+										using (IEnumerator<int> enumerator = inputStream.SlaveIndicies.GetEnumerator())
 										{
-											while (enumerator6.MoveNext())
+											while (enumerator.MoveNext())
 											{
-												int num7 = enumerator6.Current;
+												int slaveIndex = enumerator.Current;
 												stringBuilder.AppendFormat(format, new object[]
 												{
-													num7.ToString(),
-													num5.ToString(),
+													slaveIndex.ToString(),
+													inputChannel.ToString(),
 													physicalOutput.Index.ToString(),
-													num4,
-													FixedConvert.ToString(num6),
-													FixedConvert.ToString(inputStream2.UnmutingForFollow ? (2.0 * num6) : 1000.0)
+													outputChannel,
+													FixedConvert.ToString(level),
+													FixedConvert.ToString(inputStream.UnmutingForFollow ? (2.0 * level) : 1000.0)
 												});
 											}
 											continue;
@@ -2057,9 +2057,9 @@ namespace Components.UI.AudioMixer
 			}
 			// UnmutingForFollow holds for one mapping pass only, so the fade speed is sent once
 			// and the following passes use cut speed.
-			foreach (InputStream inputStream3 in this._AudioMixerConfiguration.ActivePreset.Inputs)
+			foreach (InputStream inputStream in this._AudioMixerConfiguration.ActivePreset.Inputs)
 			{
-				inputStream3.UnmutingForFollow = false;
+				inputStream.UnmutingForFollow = false;
 			}
 			stringBuilder.Append("\n</audiomixer_mappings>");
 			return stringBuilder;
@@ -2071,7 +2071,7 @@ namespace Components.UI.AudioMixer
 			// 1.0, a hard pan (|val| > 99.9) cuts the other side to 0, and anything between is
 			// attenuated by |1 - cos(val/100 * pi/2)| * -80 dB. For example, val = 50 gives
 			// cos(pi/4) = 0.707 and about -23.4 dB on the opposite side.
-			double num = Math.Cos(val / 100.0 * 1.5707963267948966);
+			double cosine = Math.Cos(val / 100.0 * 1.5707963267948966);
 			if ((val > 0.0 && !left) || (val < 0.0 & left))
 			{
 				return 1.0;
@@ -2080,7 +2080,7 @@ namespace Components.UI.AudioMixer
 			{
 				return 0.0;
 			}
-			return AudioUtilities.DBToRatio(Math.Abs(1.0 - num) * -80.0);
+			return AudioUtilities.DBToRatio(Math.Abs(1.0 - cosine) * -80.0);
 		}
 
 		private double GetDoubleFromArgs(ShortcutEventArgs e)
@@ -2107,19 +2107,19 @@ namespace Components.UI.AudioMixer
 
 		private bool? GetBoolFromArgs(ShortcutEventArgs e)
 		{
-			bool value = false;
+			bool result = false;
 			if (e != null && e.Value != null)
 			{
 				if (e.Value is bool)
 				{
-					value = (bool)e.Value;
+					result = (bool)e.Value;
 				}
 				if (e.Value is string)
 				{
 					// An unparsable string gives false, not null.
-					bool.TryParse(e.Value as string, out value);
+					bool.TryParse(e.Value as string, out result);
 				}
-				return new bool?(value);
+				return new bool?(result);
 			}
 			return null;
 		}
@@ -2128,54 +2128,54 @@ namespace Components.UI.AudioMixer
 		{
 			// The value is a '|'-separated list of ids. Soloing outputs takes precedence, and
 			// inputs are only applied when no output is named.
-			string[] array = ((string)e.Value).Split(new char[]
+			string[] soloIds = ((string)e.Value).Split(new char[]
 			{
 				'|'
 			});
-			bool flag = false;
-			bool flag2 = false;
+			bool namesInput = false;
+			bool namesOutput = false;
 			foreach (InputStream inputStream in this._AudioMixerConfiguration.ActivePreset.Inputs)
 			{
-				if (array.Contains(inputStream.Id))
+				if (soloIds.Contains(inputStream.Id))
 				{
-					flag = true;
+					namesInput = true;
 				}
 			}
 			foreach (OutputStream outputStream in this._AudioMixerConfiguration.ActivePreset.Outputs)
 			{
-				if (array.Contains(outputStream.Id))
+				if (soloIds.Contains(outputStream.Id))
 				{
-					flag2 = true;
+					namesOutput = true;
 				}
 			}
-			if (flag2)
+			if (namesOutput)
 			{
-				foreach (OutputStream outputStream2 in this._AudioMixerConfiguration.ActivePreset.Outputs)
+				foreach (OutputStream outputStream in this._AudioMixerConfiguration.ActivePreset.Outputs)
 				{
-					outputStream2.Solo = array.Contains(outputStream2.Id);
+					outputStream.Solo = soloIds.Contains(outputStream.Id);
 				}
 			}
-			else if (flag)
+			else if (namesInput)
 			{
-				foreach (OutputStream outputStream3 in this._AudioMixerConfiguration.ActivePreset.Outputs)
+				foreach (OutputStream outputStream in this._AudioMixerConfiguration.ActivePreset.Outputs)
 				{
-					outputStream3.Solo = array.Contains(outputStream3.Id);
-					this.SetStateAndSpoof(outputStream3.Id.ToLower() + "_solo", outputStream3.Solo);
+					outputStream.Solo = soloIds.Contains(outputStream.Id);
+					this.SetStateAndSpoof(outputStream.Id.ToLower() + "_solo", outputStream.Solo);
 				}
 				for (int i = 0; i < this._AudioMixerConfiguration.ActivePreset.Inputs.Count<InputStream>(); i++)
 				{
-					InputStream inputStream2 = this._AudioMixerConfiguration.ActivePreset.Inputs[i];
+					InputStream inputStream = this._AudioMixerConfiguration.ActivePreset.Inputs[i];
 					// The state is spoofed only for inputs whose solo actually changed, to avoid
 					// echoing shortcuts.
-					if (inputStream2.Solo != array.Contains(inputStream2.Id))
+					if (inputStream.Solo != soloIds.Contains(inputStream.Id))
 					{
-						inputStream2.Solo = array.Contains(inputStream2.Id);
-						this.SetStateAndSpoof(inputStream2.Id.ToLower() + "_solo", inputStream2.Solo);
+						inputStream.Solo = soloIds.Contains(inputStream.Id);
+						this.SetStateAndSpoof(inputStream.Id.ToLower() + "_solo", inputStream.Solo);
 					}
 				}
 				this.SendSoloFlaggedState();
 			}
-			if (flag | flag2)
+			if (namesInput | namesOutput)
 			{
 				this.SendAllLevels(false);
 			}
@@ -2313,7 +2313,7 @@ namespace Components.UI.AudioMixer
 			if (this.m_Loaded && this.m_VuMeters.SyncNeeded())
 			{
 				this.m_VuMeters.Sync();
-				double[,] array = new double[this.NumInputs, AudioMixer4._NumChannels];
+				double[,] inputLevels = new double[this.NumInputs, AudioMixer4._NumChannels];
 				for (int inpIdx = 0; inpIdx < this.NumInputs; inpIdx++)
 				{
 					for (int i = 0; i < AudioMixer4._NumChannels; i++)
@@ -2322,98 +2322,98 @@ namespace Components.UI.AudioMixer
 						{
 							// The raw meter ratio is scaled by the input's own level ignoring
 							// mute, so the meter shows post-fader level.
-							array[inpIdx, i] = AudioUtilities.RatioToDB((double)this.m_VuMeters.GetData().InputList[inpIdx].GetLevel(i) * this.GetInputChannelLevel(inpIdx, i, false));
+							inputLevels[inpIdx, i] = AudioUtilities.RatioToDB((double)this.m_VuMeters.GetData().InputList[inpIdx].GetLevel(i) * this.GetInputChannelLevel(inpIdx, i, false));
 						}
 						else
 						{
-							array[inpIdx, i] = -59.8;
+							inputLevels[inpIdx, i] = -59.8;
 						}
 					}
-					this._AudioMixerConfiguration.ActivePreset.Inputs[inpIdx].Vu1Level = array[inpIdx, 0];
-					this._AudioMixerConfiguration.ActivePreset.Inputs[inpIdx].Vu2Level = array[inpIdx, 1];
-					this.VuLookup[this._AudioMixerConfiguration.ActivePreset.Inputs[inpIdx].Id] = new ValueTuple<double, double>(array[inpIdx, 0], array[inpIdx, 1]);
+					this._AudioMixerConfiguration.ActivePreset.Inputs[inpIdx].Vu1Level = inputLevels[inpIdx, 0];
+					this._AudioMixerConfiguration.ActivePreset.Inputs[inpIdx].Vu2Level = inputLevels[inpIdx, 1];
+					this.VuLookup[this._AudioMixerConfiguration.ActivePreset.Inputs[inpIdx].Id] = new ValueTuple<double, double>(inputLevels[inpIdx, 0], inputLevels[inpIdx, 1]);
 					foreach (PhysicalOutput physicalOutput in from phyOut in this._PhysicalOutputs
 						where phyOut.LogicalSource.Equals(this._AudioMixerConfiguration.ActivePreset.Inputs[inpIdx].Id, StringComparison.OrdinalIgnoreCase)
 						select phyOut)
 					{
-						this.VuLookup[physicalOutput.Id] = new ValueTuple<double, double>(array[inpIdx, 0], array[inpIdx, 1]);
+						this.VuLookup[physicalOutput.Id] = new ValueTuple<double, double>(inputLevels[inpIdx, 0], inputLevels[inpIdx, 1]);
 					}
 					for (int j = 0; j < AudioMixer4._NumChannels; j++)
 					{
-						this._AudioMixerConfiguration.ActivePreset.Inputs[inpIdx].GainVus[j] = array[inpIdx, j];
+						this._AudioMixerConfiguration.ActivePreset.Inputs[inpIdx].GainVus[j] = inputLevels[inpIdx, j];
 					}
 				}
-				double[,] array2 = new double[this.NumOutputs, AudioMixer4._NumChannels];
+				double[,] outputLevels = new double[this.NumOutputs, AudioMixer4._NumChannels];
 				for (int k = 0; k < this.NumOutputs; k++)
 				{
 					OutputStream output = this._AudioMixerConfiguration.ActivePreset.Outputs[k];
-					IEnumerable<PhysicalOutput> source = from phyOut in this._PhysicalOutputs
+					IEnumerable<PhysicalOutput> carryingOutputs = from phyOut in this._PhysicalOutputs
 						where this.GetOutputSource(phyOut) == output
 						select phyOut;
-					IEnumerable<PhysicalOutput> source2 = from phyOut in this._PhysicalOutputs
+					IEnumerable<PhysicalOutput> secondaryOutputs = from phyOut in this._PhysicalOutputs
 						where this.GetSecondaryOutputSlider(phyOut) == output
 						select phyOut;
 					// An output's meter is read from the first physical output that carries it, or
 					// else from one that uses it as a secondary slider. With neither, it reads
 					// -59.8.
-					PhysicalOutput physicalOutput2 = source.FirstOrDefault<PhysicalOutput>();
-					if (physicalOutput2 == null)
+					PhysicalOutput meterOutput = carryingOutputs.FirstOrDefault<PhysicalOutput>();
+					if (meterOutput == null)
 					{
-						physicalOutput2 = source2.FirstOrDefault<PhysicalOutput>();
+						meterOutput = secondaryOutputs.FirstOrDefault<PhysicalOutput>();
 					}
 					for (int l = 0; l < AudioMixer4._NumChannels; l++)
 					{
-						if (physicalOutput2 != null && this.m_VuMeters.GetData().OutputCount > physicalOutput2.Index && this.m_VuMeters.GetData().OutputList[physicalOutput2.Index].LevelCount > l)
+						if (meterOutput != null && this.m_VuMeters.GetData().OutputCount > meterOutput.Index && this.m_VuMeters.GetData().OutputList[meterOutput.Index].LevelCount > l)
 						{
-							array2[k, l] = AudioUtilities.RatioToDB((double)this.m_VuMeters.GetData().OutputList[physicalOutput2.Index].GetLevel(l));
+							outputLevels[k, l] = AudioUtilities.RatioToDB((double)this.m_VuMeters.GetData().OutputList[meterOutput.Index].GetLevel(l));
 						}
 						else
 						{
-							array2[k, l] = -59.8;
+							outputLevels[k, l] = -59.8;
 						}
 					}
-					this._AudioMixerConfiguration.ActivePreset.Outputs[k].Vu1Level = array2[k, 0];
-					this._AudioMixerConfiguration.ActivePreset.Outputs[k].Vu2Level = array2[k, 1];
+					this._AudioMixerConfiguration.ActivePreset.Outputs[k].Vu1Level = outputLevels[k, 0];
+					this._AudioMixerConfiguration.ActivePreset.Outputs[k].Vu2Level = outputLevels[k, 1];
 					if (FrameWork.Versions.CLR.Access.ProductType() == ProductType.H55_US && string.Equals(this._AudioMixerConfiguration.ActivePreset.Outputs[k].Id, "master", StringComparison.OrdinalIgnoreCase))
 					{
 						// Maps the louder master channel from about -60 dB onto 0..6 lamps, using
 						// floor((dB + 60) / 80 * 6) clamped at 0. For example, -20 dB gives
 						// floor(40 / 80 * 6) = 3.
-						int num = (int)Math.Max(Math.Floor((Math.Max(array2[k, 0], array2[k, 1]) - -60.0) / 80.0 * 6.0), 0.0);
-						if (num == 0 || this.m_LastVuFc3Update.AddMilliseconds(100.0) < DateTime.Now)
+						int topLamp = (int)Math.Max(Math.Floor((Math.Max(outputLevels[k, 0], outputLevels[k, 1]) - -60.0) / 80.0 * 6.0), 0.0);
+						if (topLamp == 0 || this.m_LastVuFc3Update.AddMilliseconds(100.0) < DateTime.Now)
 						{
-							int num2 = 0;
-							// Lights lamps 0..num as a bitmask. For example, num = 3 gives 1 + 2 +
+							int lampFlags = 0;
+							// Lights lamps 0..topLamp as a bitmask. For example, topLamp = 3 gives 1 + 2 +
 							// 4 + 8 = 15.
-							for (int m = num; m >= 0; m--)
+							for (int m = topLamp; m >= 0; m--)
 							{
-								num2 += (int)Math.Pow(2.0, (double)m);
+								lampFlags += (int)Math.Pow(2.0, (double)m);
 							}
-							Shortcuts.GetShortcuts().SetState("hlc_vu_light_flags", num2);
+							Shortcuts.GetShortcuts().SetState("hlc_vu_light_flags", lampFlags);
 						}
 					}
 					// Physical outputs that have a secondary slider keep their own lookup entry
 					// and are not overwritten with this output's level.
-					foreach (PhysicalOutput physicalOutput3 in from phyOut in source
+					foreach (PhysicalOutput physicalOutput in from phyOut in carryingOutputs
 						where this.GetSecondaryOutputSlider(phyOut) == null
 						select phyOut)
 					{
-						this.VuLookup[physicalOutput3.Id] = new ValueTuple<double, double>(array2[k, 0], array2[k, 1]);
+						this.VuLookup[physicalOutput.Id] = new ValueTuple<double, double>(outputLevels[k, 0], outputLevels[k, 1]);
 					}
-					this.VuLookup[output.Id] = new ValueTuple<double, double>(array2[k, 0], array2[k, 1]);
+					this.VuLookup[output.Id] = new ValueTuple<double, double>(outputLevels[k, 0], outputLevels[k, 1]);
 				}
-				foreach (string text in this.PhysicalInputVuIndices.Keys)
+				foreach (string inputId in this.PhysicalInputVuIndices.Keys)
 				{
-					int num3 = this.PhysicalInputVuIndices[text];
-					if (num3 >= 0 && this.m_VuMeters.GetData().InputCount > num3 && this.m_VuMeters.GetData().InputList[num3].LevelCount >= 1)
+					int vuIndex = this.PhysicalInputVuIndices[inputId];
+					if (vuIndex >= 0 && this.m_VuMeters.GetData().InputCount > vuIndex && this.m_VuMeters.GetData().InputList[vuIndex].LevelCount >= 1)
 					{
-						double num4 = AudioUtilities.RatioToDB((double)this.m_VuMeters.GetData().InputList[num3].GetLevel(0));
-						double value2 = num4;
-						if (this.m_VuMeters.GetData().InputList[num3].LevelCount >= 2)
+						double channel0Db = AudioUtilities.RatioToDB((double)this.m_VuMeters.GetData().InputList[vuIndex].GetLevel(0));
+						double channel1Db = channel0Db;
+						if (this.m_VuMeters.GetData().InputList[vuIndex].LevelCount >= 2)
 						{
-							value2 = AudioUtilities.RatioToDB((double)this.m_VuMeters.GetData().InputList[num3].GetLevel(1));
+							channel1Db = AudioUtilities.RatioToDB((double)this.m_VuMeters.GetData().InputList[vuIndex].GetLevel(1));
 						}
-						this.VuLookup[text] = new ValueTuple<double, double>(num4, value2);
+						this.VuLookup[inputId] = new ValueTuple<double, double>(channel0Db, channel1Db);
 					}
 				}
 				// Processed meter state is refreshed at most every 83 ms. The do/while retries
@@ -2423,38 +2423,38 @@ namespace Components.UI.AudioMixer
 					do
 					{
 						vu_meters.Builder builder = this.m_VuMetersProcessed.GetData();
-						for (int n = 0; n < array.GetLength(0); n++)
+						for (int n = 0; n < inputLevels.GetLength(0); n++)
 						{
-							vu_meters.Types.vu_level.Builder builder2 = new vu_meters.Types.vu_level.Builder();
-							builder2.IsMuted = this._AudioMixerConfiguration.ActivePreset.Inputs[n].IsSilent;
-							for (int num5 = 0; num5 < AudioMixer4._NumChannels; num5++)
+							vu_meters.Types.vu_level.Builder inputLevelBuilder = new vu_meters.Types.vu_level.Builder();
+							inputLevelBuilder.IsMuted = this._AudioMixerConfiguration.ActivePreset.Inputs[n].IsSilent;
+							for (int channel = 0; channel < AudioMixer4._NumChannels; channel++)
 							{
-								builder2.AddLevel((float)AudioUtilities.DBToRatio(array[n, num5]));
+								inputLevelBuilder.AddLevel((float)AudioUtilities.DBToRatio(inputLevels[n, channel]));
 							}
 							// Builder lists grow as needed and are never shrunk here.
 							if (builder.InputCount <= n)
 							{
-								builder.AddInput(builder2);
+								builder.AddInput(inputLevelBuilder);
 							}
 							else
 							{
-								builder.SetInput(n, builder2);
+								builder.SetInput(n, inputLevelBuilder);
 							}
 						}
-						for (int num6 = 0; num6 < array2.GetLength(0); num6++)
+						for (int outIdx = 0; outIdx < outputLevels.GetLength(0); outIdx++)
 						{
-							vu_meters.Types.vu_level.Builder builder3 = new vu_meters.Types.vu_level.Builder();
-							for (int num7 = 0; num7 < AudioMixer4._NumChannels; num7++)
+							vu_meters.Types.vu_level.Builder outputLevelBuilder = new vu_meters.Types.vu_level.Builder();
+							for (int channel = 0; channel < AudioMixer4._NumChannels; channel++)
 							{
-								builder3.AddLevel((float)AudioUtilities.DBToRatio(array2[num6, num7]));
+								outputLevelBuilder.AddLevel((float)AudioUtilities.DBToRatio(outputLevels[outIdx, channel]));
 							}
-							if (builder.OutputCount <= num6)
+							if (builder.OutputCount <= outIdx)
 							{
-								builder.AddOutput(builder3);
+								builder.AddOutput(outputLevelBuilder);
 							}
 							else
 							{
-								builder.SetOutput(num6, builder3);
+								builder.SetOutput(outIdx, outputLevelBuilder);
 							}
 						}
 					}
@@ -2465,61 +2465,61 @@ namespace Components.UI.AudioMixer
 				// are included.
 				if (this.m_LastVuFc3Update.AddMilliseconds(166.0) < DateTime.Now)
 				{
-					XElement xelement = new XElement("vus");
-					for (int num8 = 0; num8 < array.GetLength(0); num8++)
+					XElement vusElement = new XElement("vus");
+					for (int inpIdx = 0; inpIdx < inputLevels.GetLength(0); inpIdx++)
 					{
-						for (int num9 = 0; num9 < array.GetLength(1); num9++)
+						for (int channel = 0; channel < inputLevels.GetLength(1); channel++)
 						{
-							if (array[num8, num9] > -59.8)
+							if (inputLevels[inpIdx, channel] > -59.8)
 							{
-								bool isSilent = this._AudioMixerConfiguration.ActivePreset.Inputs[num8].IsSilent;
-								xelement.Add(new XElement("input_vu", new object[]
+								bool isSilent = this._AudioMixerConfiguration.ActivePreset.Inputs[inpIdx].IsSilent;
+								vusElement.Add(new XElement("input_vu", new object[]
 								{
-									new XAttribute("input", num8),
-									new XAttribute("name", this._AudioMixerConfiguration.ActivePreset.Inputs[num8].Id),
-									new XAttribute("display_name", this._AudioMixerConfiguration.ActivePreset.Inputs[num8].DisplayName),
-									new XAttribute("channel", num9),
+									new XAttribute("input", inpIdx),
+									new XAttribute("name", this._AudioMixerConfiguration.ActivePreset.Inputs[inpIdx].Id),
+									new XAttribute("display_name", this._AudioMixerConfiguration.ActivePreset.Inputs[inpIdx].DisplayName),
+									new XAttribute("channel", channel),
 									new XAttribute("is_muted", isSilent),
-									new XAttribute("level", array[num8, num9])
+									new XAttribute("level", inputLevels[inpIdx, channel])
 								}));
 							}
 						}
 					}
-					for (int num10 = 0; num10 < array2.GetLength(0); num10++)
+					for (int outIdx = 0; outIdx < outputLevels.GetLength(0); outIdx++)
 					{
-						for (int num11 = 0; num11 < array2.GetLength(1); num11++)
+						for (int channel = 0; channel < outputLevels.GetLength(1); channel++)
 						{
-							if (array2[num10, num11] > -59.8)
+							if (outputLevels[outIdx, channel] > -59.8)
 							{
-								bool isSilent2 = this._AudioMixerConfiguration.ActivePreset.Outputs[num10].IsSilent;
-								xelement.Add(new XElement("output_vu", new object[]
+								bool isSilent = this._AudioMixerConfiguration.ActivePreset.Outputs[outIdx].IsSilent;
+								vusElement.Add(new XElement("output_vu", new object[]
 								{
-									new XAttribute("output", num10),
-									new XAttribute("name", this._AudioMixerConfiguration.ActivePreset.Outputs[num10].Id),
-									new XAttribute("display_name", this._AudioMixerConfiguration.ActivePreset.Outputs[num10].DisplayName),
-									new XAttribute("channel", num11),
-									new XAttribute("is_muted", isSilent2),
-									new XAttribute("level", array2[num10, num11])
+									new XAttribute("output", outIdx),
+									new XAttribute("name", this._AudioMixerConfiguration.ActivePreset.Outputs[outIdx].Id),
+									new XAttribute("display_name", this._AudioMixerConfiguration.ActivePreset.Outputs[outIdx].DisplayName),
+									new XAttribute("channel", channel),
+									new XAttribute("is_muted", isSilent),
+									new XAttribute("level", outputLevels[outIdx, channel])
 								}));
 							}
 						}
 					}
-					for (int num12 = 0; num12 < array2.GetLength(0); num12++)
+					for (int outIdx = 0; outIdx < outputLevels.GetLength(0); outIdx++)
 					{
-						if (this._AudioMixerConfiguration.ActivePreset.Outputs[num12].Id == "master")
+						if (this._AudioMixerConfiguration.ActivePreset.Outputs[outIdx].Id == "master")
 						{
-							for (int num13 = 0; num13 < array2.GetLength(1); num13++)
+							for (int channel = 0; channel < outputLevels.GetLength(1); channel++)
 							{
-								if (array2[num12, num13] > -59.8)
+								if (outputLevels[outIdx, channel] > -59.8)
 								{
-									bool isSilent3 = this._AudioMixerConfiguration.ActivePreset.Outputs[num12].IsSilent;
-									xelement.Add(new XElement("master_vu", new object[]
+									bool isSilent = this._AudioMixerConfiguration.ActivePreset.Outputs[outIdx].IsSilent;
+									vusElement.Add(new XElement("master_vu", new object[]
 									{
-										new XAttribute("output", num12),
+										new XAttribute("output", outIdx),
 										new XAttribute("display_name", "Master"),
-										new XAttribute("channel", num13),
-										new XAttribute("is_muted", isSilent3),
-										new XAttribute("level", array2[num12, num13])
+										new XAttribute("channel", channel),
+										new XAttribute("is_muted", isSilent),
+										new XAttribute("level", outputLevels[outIdx, channel])
 									}));
 								}
 							}
@@ -2527,14 +2527,14 @@ namespace Components.UI.AudioMixer
 					}
 					// One empty message is still sent after activity stops, so clients clear their
 					// meters. Consecutive empty messages are skipped.
-					if (xelement.Elements().Count<XElement>() > 0 || !this.m_LastVuMessageWasEmpty)
+					if (vusElement.Elements().Count<XElement>() > 0 || !this.m_LastVuMessageWasEmpty)
 					{
 						object vuMessagesLockObject = this.m_VuMessagesLockObject;
 						lock (vuMessagesLockObject)
 						{
-							this.vuMessages.Enqueue(xelement.ToString());
+							this.vuMessages.Enqueue(vusElement.ToString());
 						}
-						this.m_LastVuMessageWasEmpty = (xelement.Elements().Count<XElement>() == 0);
+						this.m_LastVuMessageWasEmpty = (vusElement.Elements().Count<XElement>() == 0);
 					}
 					this.m_LastVuFc3Update = DateTime.Now;
 				}
@@ -2666,12 +2666,12 @@ namespace Components.UI.AudioMixer
 			// Expects an even-length hex string. An odd length makes Substring throw on the last
 			// pair.
 			int length = hex.Length;
-			byte[] array = new byte[length / 2];
+			byte[] bytes = new byte[length / 2];
 			for (int i = 0; i < length; i += 2)
 			{
-				array[i / 2] = Convert.ToByte(hex.Substring(i, 2), 16);
+				bytes[i / 2] = Convert.ToByte(hex.Substring(i, 2), 16);
 			}
-			return array;
+			return bytes;
 		}
 
 		protected void NotifyPropertyChanged(string property)
