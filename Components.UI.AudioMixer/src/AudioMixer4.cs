@@ -113,8 +113,7 @@ namespace Components.UI.AudioMixer
 			public override void ProcessXml(Xml p_msg)
 			{
 				XElement message = XElement.Parse(p_msg.GetDataString());
-				string localName = message.Name.LocalName;
-				if (StringComparer.OrdinalIgnoreCase.Equals(localName, "refresh"))
+				if (StringComparer.OrdinalIgnoreCase.Equals(message.Name.LocalName, "refresh"))
 				{
 					this.m_AudioMixer4.SendAllLevels(true);
 					this.m_AudioMixer4.SendVuMergeXml();
@@ -122,8 +121,7 @@ namespace Components.UI.AudioMixer
 				}
 				if (message.Name == "remove_vu_client")
 				{
-					object vuClientsLockObject = this.m_VuClientsLockObject;
-					lock (vuClientsLockObject)
+					lock (this.m_VuClientsLockObject)
 					{
 						// Matches are collected first, because the list cannot be changed while it
 						// is being enumerated.
@@ -144,8 +142,7 @@ namespace Components.UI.AudioMixer
 				}
 				if (message.Name == "new_vu_client")
 				{
-					object vuClientsLockObject2 = this.m_VuClientsLockObject;
-					lock (vuClientsLockObject2)
+					lock (this.m_VuClientsLockObject)
 					{
 						bool alreadyRegistered = false;
 						XAttribute nameAttribute = message.Attribute("name");
@@ -844,8 +841,7 @@ namespace Components.UI.AudioMixer
 							{
 								preset.Outputs[outputIndex].HasAdvConfig = false;
 							}
-							string displayName = (string)audioOutputElement.Attribute("display_name");
-							preset.Outputs[outputIndex].DisplayName = LocalizedString.GetStringResourceIfInsideCurlies(displayName);
+							preset.Outputs[outputIndex].DisplayName = LocalizedString.GetStringResourceIfInsideCurlies((string)audioOutputElement.Attribute("display_name"));
 							if (AudioMixer4.RoutingMatrixLogicalOutputs.Contains(preset.Outputs[outputIndex].Id) && preset.Outputs[outputIndex].Id.StartsWith("aux"))
 							{
 								string auxDigits = new string((from c in preset.Outputs[outputIndex].Id
@@ -1009,8 +1005,7 @@ namespace Components.UI.AudioMixer
 			{
 				return;
 			}
-			XElement xml = e.MemPreset.LoadXmlFromPreset();
-			@this.LoadFromXml(xml);
+			@this.LoadFromXml(e.MemPreset.LoadXmlFromPreset());
 		}
 
 		private void OnClearAllSolosButThis(object sender, ClearSoloEventArgs e)
@@ -1057,8 +1052,7 @@ namespace Components.UI.AudioMixer
 				{
 					// Each protobuf builder is stored as one hex "buffer" element, in GetData
 					// order.
-					string bufferHex = AudioMixer4.ByteArrayToString(enumerator.Current.WeakBuild().ToByteString().ToByteArray());
-					mixerElement.Add(new XElement("buffer", bufferHex));
+					mixerElement.Add(new XElement("buffer", AudioMixer4.ByteArrayToString(enumerator.Current.WeakBuild().ToByteString().ToByteArray())));
 				}
 			}
 			int controllerIndex = 0;
@@ -1097,8 +1091,7 @@ namespace Components.UI.AudioMixer
 			{
 				while (enumerator.MoveNext())
 				{
-					string bufferHex = AudioMixer4.ByteArrayToString(enumerator.Current.WeakBuild().ToByteString().ToByteArray());
-					mixerElement.Add(new XElement("buffer", bufferHex));
+					mixerElement.Add(new XElement("buffer", AudioMixer4.ByteArrayToString(enumerator.Current.WeakBuild().ToByteString().ToByteArray())));
 				}
 			}
 			return mixerElement;
@@ -1339,8 +1332,7 @@ namespace Components.UI.AudioMixer
 		{
 			for (int i = 0; i < configs.Count; i++)
 			{
-				OutputAudioConfig config = configs[i];
-				this.SetAudioOutput(i, config, false);
+				this.SetAudioOutput(i, configs[i], false);
 			}
 			this.SendAllLevels(false);
 		}
@@ -2529,8 +2521,7 @@ namespace Components.UI.AudioMixer
 					// meters. Consecutive empty messages are skipped.
 					if (vusElement.Elements().Count<XElement>() > 0 || !this.m_LastVuMessageWasEmpty)
 					{
-						object vuMessagesLockObject = this.m_VuMessagesLockObject;
-						lock (vuMessagesLockObject)
+						lock (this.m_VuMessagesLockObject)
 						{
 							this.vuMessages.Enqueue(vusElement.ToString());
 						}
@@ -2544,8 +2535,7 @@ namespace Components.UI.AudioMixer
 			if (this.vuMessages.Count > 0)
 			{
 				string cmd = null;
-				object vuMessagesLockObject2 = this.m_VuMessagesLockObject;
-				lock (vuMessagesLockObject2)
+				lock (this.m_VuMessagesLockObject)
 				{
 					cmd = this.vuMessages.Dequeue();
 				}
