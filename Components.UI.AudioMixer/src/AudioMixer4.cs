@@ -590,7 +590,7 @@ namespace Components.UI.AudioMixer
 		public AudioMixer4(XElement audioMixerConfig, List<ExternalInputSourceController> extInputAudioSourceControllerList, List<ExternalOutputSourceController> extOutputAudioSourceControllerList)
 		{
 			this._AudioMixerXml = audioMixerConfig;
-			this._AudioMixerConfiguration.GrowToAtLeast("Presets", 9);
+			this._AudioMixerConfiguration.GrowToAtLeast("Presets", AudioMixer4.NumPresets);
 			List<Preset> presets = new List<Preset>
 			{
 				this._AudioMixerConfiguration.DefaultPreset,
@@ -1594,7 +1594,7 @@ namespace Components.UI.AudioMixer
 			int emSize = 96;
 			// A fixed 320x180 image with the 1-based preset number centred on it. The directory is
 			// created if needed.
-			using (Bitmap bitmap = new Bitmap(320, 180))
+			using (Bitmap bitmap = new Bitmap(width, height))
 			{
 				using (Graphics graphics = Graphics.FromImage(bitmap))
 				{
@@ -1861,7 +1861,7 @@ namespace Components.UI.AudioMixer
 										physicalOutput.Index.ToString(),
 										i.ToString(),
 										FixedConvert.ToString(inputChannelLevel),
-										FixedConvert.ToString(inputSource.UnmutingForFollow ? (2.0 * inputChannelLevel) : 1000.0)
+										FixedConvert.ToString(inputSource.UnmutingForFollow ? (AudioMixer4.AutoFadeOnSpeed * inputChannelLevel) : AudioMixer4.AudioCutSpeed)
 									});
 									// Slave inputs get an identical mapping so that merged inputs
 									// move together.
@@ -1877,7 +1877,7 @@ namespace Components.UI.AudioMixer
 												physicalOutput.Index.ToString(),
 												i.ToString(),
 												FixedConvert.ToString(inputChannelLevel),
-												FixedConvert.ToString(inputSource.UnmutingForFollow ? (2.0 * inputChannelLevel) : 1000.0)
+												FixedConvert.ToString(inputSource.UnmutingForFollow ? (AudioMixer4.AutoFadeOnSpeed * inputChannelLevel) : AudioMixer4.AudioCutSpeed)
 											});
 										}
 										continue;
@@ -2021,7 +2021,7 @@ namespace Components.UI.AudioMixer
 											physicalOutput.Index.ToString(),
 											outputChannel,
 											FixedConvert.ToString(level),
-											FixedConvert.ToString(inputStream.UnmutingForFollow ? (2.0 * level) : 1000.0)
+											FixedConvert.ToString(inputStream.UnmutingForFollow ? (AudioMixer4.AutoFadeOnSpeed * level) : AudioMixer4.AudioCutSpeed)
 										});
 										using (IEnumerator<int> enumerator = inputStream.SlaveIndicies.GetEnumerator())
 										{
@@ -2035,7 +2035,7 @@ namespace Components.UI.AudioMixer
 													physicalOutput.Index.ToString(),
 													outputChannel,
 													FixedConvert.ToString(level),
-													FixedConvert.ToString(inputStream.UnmutingForFollow ? (2.0 * level) : 1000.0)
+													FixedConvert.ToString(inputStream.UnmutingForFollow ? (AudioMixer4.AutoFadeOnSpeed * level) : AudioMixer4.AudioCutSpeed)
 												});
 											}
 											continue;
@@ -2806,6 +2806,6 @@ namespace Components.UI.AudioMixer
 
 		public const int NumPresets = 9;
 
-		private MemPresetDockModel _MemPresetDockModel = new MemPresetDockModel("audiomixer4", "", 9, null, "audiomixer");
+		private MemPresetDockModel _MemPresetDockModel = new MemPresetDockModel("audiomixer4", "", AudioMixer4.NumPresets, null, "audiomixer");
 	}
 }
