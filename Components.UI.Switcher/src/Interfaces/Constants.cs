@@ -16,7 +16,7 @@ namespace Components.UI.Switcher.Interfaces.Constants
         NetInput = Network,
         VirtualInput,
         // The Gemini strips' M/E options (011 StripDelegate) and the M/E names and category (011
-        // ProductSurfaceDelegate, TCHD.live) name the M/E columns so.
+        // ProductSurfaceDelegate, TCHDLive.Constructor) name the M/E columns so.
         IN = VirtualInput, Mix = VirtualInput,
         FrameBuffer,
         FRAME_BUFFER = FrameBuffer,
