@@ -84,23 +84,23 @@ namespace Modules.UI
 
 		private void OnMePreviewToggle(object sender, ShortcutEventArgs e)
 		{
-			bool flag = false;
+			bool previewOn = false;
 			if (e.Value is string)
 			{
 				// An unparsable string leaves the flag false.
-				bool.TryParse((string)e.Value, out flag);
+				bool.TryParse((string)e.Value, out previewOn);
 			}
 			else if (e.Value is bool)
 			{
-				flag = (bool)e.Value;
+				previewOn = (bool)e.Value;
 			}
 			if (e.SenderName != null && e.SenderName.ToLower() == "external" && Components.UI.Shortcuts.Shortcuts.GetShortcuts().GetState("virtualinputs_me_preview_current") is bool)
 			{
 				// An "external" sender ignores the passed value and flips the current shared
 				// preview state instead, so repeated external triggers alternate on and off.
-				flag = !(bool)Components.UI.Shortcuts.Shortcuts.GetShortcuts().GetState("virtualinputs_me_preview_current");
+				previewOn = !(bool)Components.UI.Shortcuts.Shortcuts.GetShortcuts().GetState("virtualinputs_me_preview_current");
 			}
-			TopBarControl.MenuController.SetOption(MenuOption.TabsFollowAllDelegates, flag);
+			TopBarControl.MenuController.SetOption(MenuOption.TabsFollowAllDelegates, previewOn);
 		}
 
 		public void OnSwitcherLoaded()
@@ -113,16 +113,16 @@ namespace Modules.UI
 				
 				if (_isHLC100)
 				{
-					TheConfigPanel.ListOfDDRHLC.ForEach(delegate(Components.UI.DDR.DDR_HLC ddR)
+					TheConfigPanel.ListOfDDRHLC.ForEach(delegate(Components.UI.DDR.DDR_HLC ddr)
 					{
-						ddR.NearEndOfPlaylist += processAutoPlay.DDRNearEndOfPlaylist;
+						ddr.NearEndOfPlaylist += processAutoPlay.DDRNearEndOfPlaylist;
 					});
 				}
 				else
 				{
-					m_LowerTabPane.DdrList.Select((DdrData x) => x.Ddr).ForEach(delegate(Components.UI.DDR.DDR ddR)
+					m_LowerTabPane.DdrList.Select((DdrData x) => x.Ddr).ForEach(delegate(Components.UI.DDR.DDR ddr)
 					{
-						ddR.NearEndOfPlaylist += processAutoPlay.DDRNearEndOfPlaylist;
+						ddr.NearEndOfPlaylist += processAutoPlay.DDRNearEndOfPlaylist;
 					});
 				}
 				m_SwitcherLoaded = true;
@@ -170,12 +170,12 @@ namespace Modules.UI
 				progressBar = (((Control)ME_Pane_Collapser_Button).Template.FindName("SwitcherMem_Progress_B", (FrameworkElement)ME_Pane_Collapser_Button) as ProgressBar);
 				if (progressBar != null)
 				{
-					Binding binding2 = new Binding();
-					binding2.Path = new PropertyPath("Value");
-					binding2.Mode = BindingMode.OneWay;
-					binding2.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
-					binding2.Source = Switcher.GPUMemory2;
-					progressBar.SetBinding(RangeBase.ValueProperty, binding2);
+					Binding binding = new Binding();
+					binding.Path = new PropertyPath("Value");
+					binding.Mode = BindingMode.OneWay;
+					binding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+					binding.Source = Switcher.GPUMemory2;
+					progressBar.SetBinding(RangeBase.ValueProperty, binding);
 				}
 			}
 		}
@@ -213,9 +213,9 @@ namespace Modules.UI
 			global::Components.UI.Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut("surface_disconnected", OnSurfaceDisconnected);
 			global::Components.UI.Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut("display_version", OnDisplayVersion);
 			Components.UI.Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut("ext", ProcessExtShortcut);
-			List<Column> list = new List<Column>();
-			List<Column> list2 = new List<Column>();
-			List<Column> list3 = new List<Column>();
+			List<Column> bufferColumns = new List<Column>();
+			List<Column> ddrColumns = new List<Column>();
+			List<Column> ipColumns = new List<Column>();
 			if (columnList == null)
 			{
 				FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput("OnTCHDLoaded() has a null columnList", "STARTUP");
@@ -231,27 +231,27 @@ namespace Modules.UI
 			{
 				if (item != null && item.Type == Components.UI.Switcher.Interfaces.Constants.ColumnType.FB)
 				{
-					list.Add(item);
+					bufferColumns.Add(item);
 				}
 				if (item != null && item.Type == Components.UI.Switcher.Interfaces.Constants.ColumnType.Ddr)
 				{
-					list2.Add(item);
+					ddrColumns.Add(item);
 				}
 				if (item != null && item.IsIPSource)
 				{
-					list3.Add(item);
+					ipColumns.Add(item);
 				}
 			}
-			FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput(string.Format("OnTCHDLoaded() has {0} buffer columns", list.Count), "STARTUP");
-			FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput(string.Format("OnTCHDLoaded() has {0} ddr columns", list2.Count), "STARTUP");
-			FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput(string.Format("OnTCHDLoaded() has {0} input columns", list3.Count), "STARTUP");
-			for (int i = 0; i < list.Count; i++)
+			FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput(string.Format("OnTCHDLoaded() has {0} buffer columns", bufferColumns.Count), "STARTUP");
+			FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput(string.Format("OnTCHDLoaded() has {0} ddr columns", ddrColumns.Count), "STARTUP");
+			FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput(string.Format("OnTCHDLoaded() has {0} input columns", ipColumns.Count), "STARTUP");
+			for (int i = 0; i < bufferColumns.Count; i++)
 			{
 				// The loop variable is copied so each ShortNameChanged handler keeps its own
 				// position; the handler checks the bound again because the netout list may shrink
 				// or become null later.
 				int index = i;
-				Column frameBufferCol = list[index];
+				Column frameBufferCol = bufferColumns[index];
 				// Columns are matched to netout entries by position within their type; extra
 				// columns with no matching entry are skipped.
 				if (NetoutBfrInputs != null && index < NetoutBfrInputs.Count)
@@ -266,10 +266,10 @@ namespace Modules.UI
 					}
 				};
 			}
-			for (int j = 0; j < list2.Count; j++)
+			for (int j = 0; j < ddrColumns.Count; j++)
 			{
 				int index = j;
-				Column ddrCol = list2[index];
+				Column ddrCol = ddrColumns[index];
 				if (NetoutDdrInputs != null && index < NetoutDdrInputs.Count)
 				{
 					NetoutDdrInputs[index].Id = ddrCol.CustomShortName;
@@ -282,7 +282,7 @@ namespace Modules.UI
 					}
 				};
 			}
-			foreach (Column item in list3)
+			foreach (Column item in ipColumns)
 			{
 				// The Value is read without a null check, so an IP source column must carry a
 				// switcher input number. Number 0 gives shortcut "net1": the names are one-based
@@ -315,19 +315,19 @@ namespace Modules.UI
 			Components.UI.Services.Services.ShortcutsService shortcutsService = new Components.UI.Services.Services.ShortcutsService(Components.UI.Shortcuts.Shortcuts.GetShortcuts());
 			ServiceResolver.Register<IShortcutsService>(shortcutsService);
 			shortcutsService.RegisterProvider(this, true);
-			string attribute = SessionHandler.GetSessionHandler().GetAttribute("media_pane_height");
-			string attribute2 = SessionHandler.GetSessionHandler().GetAttribute("media_pane_collapsed");
-			string attribute3 = SessionHandler.GetSessionHandler().GetAttribute("me_pane_collapsed");
-			double result = 0.0;
-			bool result2 = true;
-			bool result3 = true;
-			if (!string.IsNullOrEmpty(attribute) && FixedConvert.ToDoubleTry(attribute, out result))
+			string mediaPaneHeightSetting = SessionHandler.GetSessionHandler().GetAttribute("media_pane_height");
+			string mediaPaneCollapsedSetting = SessionHandler.GetSessionHandler().GetAttribute("media_pane_collapsed");
+			string mePaneCollapsedSetting = SessionHandler.GetSessionHandler().GetAttribute("me_pane_collapsed");
+			double mediaPaneHeight = 0.0;
+			bool mePaneCollapsed = true;
+			bool mediaPaneCollapsed = true;
+			if (!string.IsNullOrEmpty(mediaPaneHeightSetting) && FixedConvert.ToDoubleTry(mediaPaneHeightSetting, out mediaPaneHeight))
 			{
 				// A saved height that is not below the tab's current height is dropped, and the
 				// current pane height is written back to the session in its place.
-				if (result < TCXDLiveTab.ActualHeight)
+				if (mediaPaneHeight < TCXDLiveTab.ActualHeight)
 				{
-					MediaPane.Height = result;
+					MediaPane.Height = mediaPaneHeight;
 				}
 				else
 				{
@@ -347,19 +347,19 @@ namespace Modules.UI
 			}
 			else
 			{
-				if (!string.IsNullOrEmpty(attribute3) && bool.TryParse(attribute3, out result2))
+				if (!string.IsNullOrEmpty(mePaneCollapsedSetting) && bool.TryParse(mePaneCollapsedSetting, out mePaneCollapsed))
 				{
-					MePane.Visibility = (result2 ? Visibility.Collapsed : Visibility.Visible);
-					ME_Pane_Collapser_Button.Visibility = (result2 ? Visibility.Collapsed : Visibility.Visible);
-					ME_Pane_Expander_Button.Visibility = (result2 ? Visibility.Visible : Visibility.Collapsed);
+					MePane.Visibility = (mePaneCollapsed ? Visibility.Collapsed : Visibility.Visible);
+					ME_Pane_Collapser_Button.Visibility = (mePaneCollapsed ? Visibility.Collapsed : Visibility.Visible);
+					ME_Pane_Expander_Button.Visibility = (mePaneCollapsed ? Visibility.Visible : Visibility.Collapsed);
 				}
-				if (!string.IsNullOrEmpty(attribute2) && bool.TryParse(attribute2, out result3))
+				if (!string.IsNullOrEmpty(mediaPaneCollapsedSetting) && bool.TryParse(mediaPaneCollapsedSetting, out mediaPaneCollapsed))
 				{
 					// When the media grid sits inside the ME tabs, the saved collapsed flag is not
 					// used; the main switcher area is hidden only if no tab selection was saved.
 					if (!MEPane_Tabs_grid.Children.Contains(Media_grid))
 					{
-						if (result3)
+						if (mediaPaneCollapsed)
 						{
 							HideMediaPane();
 						}
@@ -385,77 +385,77 @@ namespace Modules.UI
 					}
 				}
 			}
-			string attribute4 = SessionHandler.GetSessionHandler().GetAttribute("scopes_waveform_brightness");
-			string attribute5 = SessionHandler.GetSessionHandler().GetAttribute("scopes_waveform_show_source_video_colors");
-			string attribute6 = SessionHandler.GetSessionHandler().GetAttribute("scopes_waveform_color_r");
-			string attribute7 = SessionHandler.GetSessionHandler().GetAttribute("scopes_waveform_color_g");
-			string attribute8 = SessionHandler.GetSessionHandler().GetAttribute("scopes_waveform_color_b");
-			string attribute9 = SessionHandler.GetSessionHandler().GetAttribute("scopes_vectorscope_brightness");
-			string attribute10 = SessionHandler.GetSessionHandler().GetAttribute("scopes_vectorscope_show_source_video_colors");
-			string attribute11 = SessionHandler.GetSessionHandler().GetAttribute("scopes_vectorscope_color_r");
-			string attribute12 = SessionHandler.GetSessionHandler().GetAttribute("scopes_vectorscope_color_g");
-			string attribute13 = SessionHandler.GetSessionHandler().GetAttribute("scopes_vectorscope_color_b");
-			string attribute14 = SessionHandler.GetSessionHandler().GetAttribute("scopes_row_number");
-			string attribute15 = SessionHandler.GetSessionHandler().GetAttribute("scopes_source_type");
-			string attribute16 = SessionHandler.GetSessionHandler().GetAttribute("scopes_output_num");
-			float result4;
+			string waveformBrightness = SessionHandler.GetSessionHandler().GetAttribute("scopes_waveform_brightness");
+			string waveformShowSourceColors = SessionHandler.GetSessionHandler().GetAttribute("scopes_waveform_show_source_video_colors");
+			string waveformRed = SessionHandler.GetSessionHandler().GetAttribute("scopes_waveform_color_r");
+			string waveformGreen = SessionHandler.GetSessionHandler().GetAttribute("scopes_waveform_color_g");
+			string waveformBlue = SessionHandler.GetSessionHandler().GetAttribute("scopes_waveform_color_b");
+			string vectorscopeBrightness = SessionHandler.GetSessionHandler().GetAttribute("scopes_vectorscope_brightness");
+			string vectorscopeShowSourceColors = SessionHandler.GetSessionHandler().GetAttribute("scopes_vectorscope_show_source_video_colors");
+			string vectorscopeRed = SessionHandler.GetSessionHandler().GetAttribute("scopes_vectorscope_color_r");
+			string vectorscopeGreen = SessionHandler.GetSessionHandler().GetAttribute("scopes_vectorscope_color_g");
+			string vectorscopeBlue = SessionHandler.GetSessionHandler().GetAttribute("scopes_vectorscope_color_b");
+			string scopesRowNumber = SessionHandler.GetSessionHandler().GetAttribute("scopes_row_number");
+			string scopesSourceType = SessionHandler.GetSessionHandler().GetAttribute("scopes_source_type");
+			string scopesOutputNum = SessionHandler.GetSessionHandler().GetAttribute("scopes_output_num");
+			float floatValue;
 			// Each scope setting is applied only if it parses; a missing or bad value keeps the
 			// model's current value.
-			if (float.TryParse(attribute4, out result4))
+			if (float.TryParse(waveformBrightness, out floatValue))
 			{
-				_TcModel.DisplaySettings.Scopes.Waveform.Brightness = result4;
+				_TcModel.DisplaySettings.Scopes.Waveform.Brightness = floatValue;
 			}
-			bool result5;
-			if (bool.TryParse(attribute5, out result5))
+			bool boolValue;
+			if (bool.TryParse(waveformShowSourceColors, out boolValue))
 			{
-				_TcModel.DisplaySettings.Scopes.Waveform.ShowSourceVideoColors = result5;
+				_TcModel.DisplaySettings.Scopes.Waveform.ShowSourceVideoColors = boolValue;
 			}
-			if (float.TryParse(attribute6, out result4))
+			if (float.TryParse(waveformRed, out floatValue))
 			{
-				_TcModel.DisplaySettings.Scopes.Waveform.Color.Red = result4;
+				_TcModel.DisplaySettings.Scopes.Waveform.Color.Red = floatValue;
 			}
-			if (float.TryParse(attribute7, out result4))
+			if (float.TryParse(waveformGreen, out floatValue))
 			{
-				_TcModel.DisplaySettings.Scopes.Waveform.Color.Green = result4;
+				_TcModel.DisplaySettings.Scopes.Waveform.Color.Green = floatValue;
 			}
-			if (float.TryParse(attribute8, out result4))
+			if (float.TryParse(waveformBlue, out floatValue))
 			{
-				_TcModel.DisplaySettings.Scopes.Waveform.Color.Blue = result4;
+				_TcModel.DisplaySettings.Scopes.Waveform.Color.Blue = floatValue;
 			}
-			if (float.TryParse(attribute9, out result4))
+			if (float.TryParse(vectorscopeBrightness, out floatValue))
 			{
-				_TcModel.DisplaySettings.Scopes.Vectorscope.Brightness = result4;
+				_TcModel.DisplaySettings.Scopes.Vectorscope.Brightness = floatValue;
 			}
-			if (bool.TryParse(attribute10, out result5))
+			if (bool.TryParse(vectorscopeShowSourceColors, out boolValue))
 			{
-				_TcModel.DisplaySettings.Scopes.Vectorscope.ShowSourceVideoColors = result5;
+				_TcModel.DisplaySettings.Scopes.Vectorscope.ShowSourceVideoColors = boolValue;
 			}
-			if (float.TryParse(attribute11, out result4))
+			if (float.TryParse(vectorscopeRed, out floatValue))
 			{
-				_TcModel.DisplaySettings.Scopes.Vectorscope.Color.Red = result4;
+				_TcModel.DisplaySettings.Scopes.Vectorscope.Color.Red = floatValue;
 			}
-			if (float.TryParse(attribute12, out result4))
+			if (float.TryParse(vectorscopeGreen, out floatValue))
 			{
-				_TcModel.DisplaySettings.Scopes.Vectorscope.Color.Green = result4;
+				_TcModel.DisplaySettings.Scopes.Vectorscope.Color.Green = floatValue;
 			}
-			if (float.TryParse(attribute13, out result4))
+			if (float.TryParse(vectorscopeBlue, out floatValue))
 			{
-				_TcModel.DisplaySettings.Scopes.Vectorscope.Color.Blue = result4;
+				_TcModel.DisplaySettings.Scopes.Vectorscope.Color.Blue = floatValue;
 			}
-			int result6;
-			if (int.TryParse(attribute14, out result6))
+			int intValue;
+			if (int.TryParse(scopesRowNumber, out intValue))
 			{
-				_TcModel.DisplaySettings.Scopes.ScopesRowNumber = result6;
+				_TcModel.DisplaySettings.Scopes.ScopesRowNumber = intValue;
 			}
-			if (int.TryParse(attribute16, out result6))
+			if (int.TryParse(scopesOutputNum, out intValue))
 			{
-				_TcModel.DisplaySettings.Scopes.OutputNum = result6;
+				_TcModel.DisplaySettings.Scopes.OutputNum = intValue;
 			}
-			FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type.Types.scopes_source_enum result7;
+			FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type.Types.scopes_source_enum scopesSource;
 			// The source type name is matched ignoring case.
-			if (Enum.TryParse<FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type.Types.scopes_source_enum>(attribute15, true, out result7))
+			if (Enum.TryParse<FrameWork.Data.Switcher.display_settings.Types.scopes_visual_type.Types.scopes_source_enum>(scopesSourceType, true, out scopesSource))
 			{
-				_TcModel.DisplaySettings.Scopes.ScopesType = result7;
+				_TcModel.DisplaySettings.Scopes.ScopesType = scopesSource;
 			}
 			Components.UI.Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut("me_preview_index", OnMEIndexChanged);
 			Components.UI.Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut("web_preview_index", OnMEIndexChanged);
@@ -528,11 +528,11 @@ namespace Modules.UI
 			// Set before the later event hookups, so a re-entrant Loaded during them returns at
 			// the top.
 			m_Loaded = true;
-			foreach (var item2 in DelegateManager.DelegateList)
+			foreach (var shortcutDelegate in DelegateManager.DelegateList)
 			{
-				if (item2 is VirtualInputsDelegate || item2 is Swit45Delegate || item2 is TcsDelegate)
+				if (shortcutDelegate is VirtualInputsDelegate || shortcutDelegate is Swit45Delegate || shortcutDelegate is TcsDelegate)
 				{
-					item2.SelectionChanged += VirtualInputsDelegateSelectionChanged;
+					shortcutDelegate.SelectionChanged += VirtualInputsDelegateSelectionChanged;
 				}
 			}
 			Task.Run(delegate
@@ -553,24 +553,24 @@ namespace Modules.UI
 				});
 				// A move counts only when both the previous and the current parent handle are
 				// non-zero and they differ; the first tick just records the handle.
-				bool flag = _LastParentWindow != IntPtr.Zero && windowHandle != IntPtr.Zero && _LastParentWindow != windowHandle;
-				IntPtr intPtr = (IntPtr)_TcModel.DisplaySettings.SwitcherWindows.HwndPreviews;
+				bool parentMoved = _LastParentWindow != IntPtr.Zero && windowHandle != IntPtr.Zero && _LastParentWindow != windowHandle;
+				IntPtr previewsHwnd = (IntPtr)_TcModel.DisplaySettings.SwitcherWindows.HwndPreviews;
 				// Once a move is seen or the preview handle is set, the timer stops for good and
 				// the DDR list views are refreshed after a further 3 s delay.
-				if (flag || intPtr != IntPtr.Zero)
+				if (parentMoved || previewsHwnd != IntPtr.Zero)
 				{
 					timer.Stop();
 					Task.Delay(3000).ContinueWith(delegate
 					{
 						FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput("RefreshListView()", "OWNER");
-						foreach (Components.UI.DDR.DDR item3 in m_LowerTabPane.DdrList.Select((DdrData data) => data.Ddr))
+						foreach (Components.UI.DDR.DDR ddr in m_LowerTabPane.DdrList.Select((DdrData data) => data.Ddr))
 						{
-							item3.RefreshListView();
+							ddr.RefreshListView();
 						}
 					});
 				}
 				_LastParentWindow = windowHandle;
-				FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput(windowHandle.ToString() + " Switcher wind is: " + intPtr.ToString(), "OWNER");
+				FrameWork.Win32Utilities.Utilities.FrameworkDebugOutput(windowHandle.ToString() + " Switcher wind is: " + previewsHwnd.ToString(), "OWNER");
 			};
 			timer.Start();
 		}

@@ -51,17 +51,17 @@ namespace Modules.UI
 
 		private void SetupShowView()
 		{
-			IEnumerable<SimpleSwitcherPaneView> enumerable = Main_Switcher_Area.Children.OfType<SimpleSwitcherPaneView>();
-			if (enumerable.FirstOrDefault() != null)
+			IEnumerable<SimpleSwitcherPaneView> simpleViews = Main_Switcher_Area.Children.OfType<SimpleSwitcherPaneView>();
+			if (simpleViews.FirstOrDefault() != null)
 			{
 				// Only the first view of each switcher type is removed. The area is expected to
 				// hold at most one of each.
-				Main_Switcher_Area.Children.Remove(enumerable.FirstOrDefault());
+				Main_Switcher_Area.Children.Remove(simpleViews.FirstOrDefault());
 			}
-			IEnumerable<SwitcherPaneView> enumerable2 = Main_Switcher_Area.Children.OfType<SwitcherPaneView>();
-			if (enumerable2.FirstOrDefault() != null)
+			IEnumerable<SwitcherPaneView> switcherPaneViews = Main_Switcher_Area.Children.OfType<SwitcherPaneView>();
+			if (switcherPaneViews.FirstOrDefault() != null)
 			{
-				Main_Switcher_Area.Children.Remove(enumerable2.FirstOrDefault());
+				Main_Switcher_Area.Children.Remove(switcherPaneViews.FirstOrDefault());
 			}
 			if (_showTab == null)
 			{
@@ -130,15 +130,15 @@ namespace Modules.UI
 				switcherViewModel.TheSwitcherPaneData.IsExpressMode = false;
 				switcherViewModel.TheSwitcherPaneData.DaSwitcherViewType = SwitcherViewType.SWITCHER_PANE_VIEW;
 			}
-			IEnumerable<SimpleSwitcherPaneView> enumerable = Main_Switcher_Area.Children.OfType<SimpleSwitcherPaneView>();
-			if (enumerable.FirstOrDefault() != null)
+			IEnumerable<SimpleSwitcherPaneView> simpleViews = Main_Switcher_Area.Children.OfType<SimpleSwitcherPaneView>();
+			if (simpleViews.FirstOrDefault() != null)
 			{
-				Main_Switcher_Area.Children.Remove(enumerable.FirstOrDefault());
+				Main_Switcher_Area.Children.Remove(simpleViews.FirstOrDefault());
 			}
-			IEnumerable<ShowTab> enumerable2 = Main_Switcher_Area.Children.OfType<ShowTab>();
-			if (enumerable2.FirstOrDefault() != null)
+			IEnumerable<ShowTab> showTabs = Main_Switcher_Area.Children.OfType<ShowTab>();
+			if (showTabs.FirstOrDefault() != null)
 			{
-				Main_Switcher_Area.Children.Remove(enumerable2.FirstOrDefault());
+				Main_Switcher_Area.Children.Remove(showTabs.FirstOrDefault());
 			}
 			// A WPF element can have only one parent. This check keeps the pane from being added a
 			// second time when it is already showing.
@@ -203,15 +203,15 @@ namespace Modules.UI
 				// already reports the simple view when it is called.
 				switcherViewModel.SetEXPRESSDelegate("");
 			}
-			IEnumerable<SwitcherPaneView> enumerable = Main_Switcher_Area.Children.OfType<SwitcherPaneView>();
-			if (enumerable.FirstOrDefault() != null)
+			IEnumerable<SwitcherPaneView> switcherPaneViews = Main_Switcher_Area.Children.OfType<SwitcherPaneView>();
+			if (switcherPaneViews.FirstOrDefault() != null)
 			{
-				Main_Switcher_Area.Children.Remove(enumerable.FirstOrDefault());
+				Main_Switcher_Area.Children.Remove(switcherPaneViews.FirstOrDefault());
 			}
-			IEnumerable<ShowTab> enumerable2 = Main_Switcher_Area.Children.OfType<ShowTab>();
-			if (enumerable2.FirstOrDefault() != null)
+			IEnumerable<ShowTab> showTabs = Main_Switcher_Area.Children.OfType<ShowTab>();
+			if (showTabs.FirstOrDefault() != null)
 			{
-				Main_Switcher_Area.Children.Remove(enumerable2.FirstOrDefault());
+				Main_Switcher_Area.Children.Remove(showTabs.FirstOrDefault());
 			}
 			if (Main_Switcher_Area.Children.OfType<SimpleSwitcherPaneView>().Count() == 0)
 			{
@@ -225,25 +225,25 @@ namespace Modules.UI
 			{
 				return;
 			}
-			HLC100 hLC = null;
-			if (!(Switcher.ListOfISwitcherViewPane.Count != 0 && (hLC = (HLC100)Switcher.ListOfISwitcherViewPane.FirstOrDefault((ISwticherViewPane ISVP) => ISVP.TheSwitcherViewType == SwitcherViewType.HL100)) != null))
+			HLC100 hlc100 = null;
+			if (!(Switcher.ListOfISwitcherViewPane.Count != 0 && (hlc100 = (HLC100)Switcher.ListOfISwitcherViewPane.FirstOrDefault((ISwticherViewPane ISVP) => ISVP.TheSwitcherViewType == SwitcherViewType.HL100)) != null))
 			{
 				SolidColorBrush Row_A = (SolidColorBrush)new BrushConverter().ConvertFrom("#FF960000");
 				Row_A.Freeze();
-				hLC = new HLC100();
-				((HLC100)hLC).TitleEditOwner = this;
-				Switcher.ListOfISwitcherViewPane.Add(hLC);
-				Switcher.ListOfISwitcherView.Add(hLC);
-				((FrameworkElement)hLC).Name = "TheSwitcherPane";
-				HLC100.SetSwitcherName(hLC, eLayerPrefix.none);
-				HLC100.SetSwitcherPaneType(hLC, eSwitcherPaneType.NORMAL);
-				((HLC100)hLC).AllowedConfigurationModes = (SwitcherConfigurationMode)2;
-				ShortcutsManager.SetPrefix(hLC, "main");
-				ViewStateManager.SetName(hLC, "main_switcher");
-				((HLC100)hLC).VirtualInputIndex = 0;
-				HLC100.SetRowAForeground(hLC, Row_A);
-				((FrameworkElement)hLC).Margin = new Thickness(0.0, 0.0, 0.0, 0.0);
-				((FrameworkElement)hLC).HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch;
+				hlc100 = new HLC100();
+				((HLC100)hlc100).TitleEditOwner = this;
+				Switcher.ListOfISwitcherViewPane.Add(hlc100);
+				Switcher.ListOfISwitcherView.Add(hlc100);
+				((FrameworkElement)hlc100).Name = "TheSwitcherPane";
+				HLC100.SetSwitcherName(hlc100, eLayerPrefix.none);
+				HLC100.SetSwitcherPaneType(hlc100, eSwitcherPaneType.NORMAL);
+				((HLC100)hlc100).AllowedConfigurationModes = (SwitcherConfigurationMode)2;
+				ShortcutsManager.SetPrefix(hlc100, "main");
+				ViewStateManager.SetName(hlc100, "main_switcher");
+				((HLC100)hlc100).VirtualInputIndex = 0;
+				HLC100.SetRowAForeground(hlc100, Row_A);
+				((FrameworkElement)hlc100).Margin = new Thickness(0.0, 0.0, 0.0, 0.0);
+				((FrameworkElement)hlc100).HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch;
 			}
 			if (Switcher.ListOfTheSwitcherViewModels != null && Switcher.ListOfTheSwitcherViewModels.Count != 0)
 			{
@@ -255,19 +255,19 @@ namespace Modules.UI
 				switcherViewModel.TheSwitcherPaneData.IsExpressMode = true;
 				switcherViewModel.TheSwitcherPaneData.DaSwitcherViewType = SwitcherViewType.HL100;
 			}
-			IEnumerable<SwitcherPaneView> enumerable = Main_Switcher_Area.Children.OfType<SwitcherPaneView>();
-			if (enumerable.FirstOrDefault() != null)
+			IEnumerable<SwitcherPaneView> switcherPaneViews = Main_Switcher_Area.Children.OfType<SwitcherPaneView>();
+			if (switcherPaneViews.FirstOrDefault() != null)
 			{
-				Main_Switcher_Area.Children.Remove(enumerable.FirstOrDefault());
+				Main_Switcher_Area.Children.Remove(switcherPaneViews.FirstOrDefault());
 			}
-			IEnumerable<ShowTab> enumerable2 = Main_Switcher_Area.Children.OfType<ShowTab>();
-			if (enumerable2.FirstOrDefault() != null)
+			IEnumerable<ShowTab> showTabs = Main_Switcher_Area.Children.OfType<ShowTab>();
+			if (showTabs.FirstOrDefault() != null)
 			{
-				Main_Switcher_Area.Children.Remove(enumerable2.FirstOrDefault());
+				Main_Switcher_Area.Children.Remove(showTabs.FirstOrDefault());
 			}
 			if (Main_Switcher_Area.Children.OfType<HLC100>().Count() == 0)
 			{
-				Main_Switcher_Area.Children.Add(hLC);
+				Main_Switcher_Area.Children.Add(hlc100);
 			}
 		}
 
@@ -277,23 +277,23 @@ namespace Modules.UI
 			// that, only the iso monitor refresh below runs.
 			if (Access.ProductType() == (ProductType)28 && Switcher.bLoadedAllSwitcherPreset)
 			{
-				foreach (SwitcherViewModel listOfTheSwitcherViewModel in Switcher.ListOfTheSwitcherViewModels)
+				foreach (SwitcherViewModel switcherViewModel in Switcher.ListOfTheSwitcherViewModels)
 				{
-					int num;
+					int meIndex;
 					if (e.Value is int)
 					{
-						num = (int)e.Value;
+						meIndex = (int)e.Value;
 						// The shortcut value is compared one below VirtualInputIndex. A value of 0
 						// activates the view model with VirtualInputIndex 1, and a value of 2
 						// activates index 3. A non-int value leaves no view model matched, so all
 						// of them are reset.
-						if (listOfTheSwitcherViewModel.VirtualInputIndex == num + 1)
+						if (switcherViewModel.VirtualInputIndex == meIndex + 1)
 						{
-							listOfTheSwitcherViewModel.TheSwitcherPaneData.TcsActivatedSwitcherViewType = SwitcherViewType.TCS_ALWAYS_ACTIVATED;
+							switcherViewModel.TheSwitcherPaneData.TcsActivatedSwitcherViewType = SwitcherViewType.TCS_ALWAYS_ACTIVATED;
 							continue;
 						}
 					}
-					listOfTheSwitcherViewModel.TheSwitcherPaneData.TcsActivatedSwitcherViewType = default(SwitcherViewType);
+					switcherViewModel.TheSwitcherPaneData.TcsActivatedSwitcherViewType = default(SwitcherViewType);
 				}
 			}
 			// The iso monitor refresh is queued on the dispatcher, so it runs after this handler
@@ -358,10 +358,10 @@ namespace Modules.UI
 			// For example, a working area with Left 0 and Width 1920 and a panel 600 wide gives
 			// 960 - 300 = 660. The integer Width/2 drops the half, so a width of 1921 also gives
 			// 960.
-			double num = workingArea.Left + workingArea.Width / 2 - ((UIElement)TheWorkspacesProcampPanel).DesiredSize.Width / 2.0;
-			double num2 = workingArea.Top + workingArea.Height / 2 - ((UIElement)TheWorkspacesProcampPanel).DesiredSize.Height / 2.0;
+			double left = workingArea.Left + workingArea.Width / 2 - ((UIElement)TheWorkspacesProcampPanel).DesiredSize.Width / 2.0;
+			double top = workingArea.Top + workingArea.Height / 2 - ((UIElement)TheWorkspacesProcampPanel).DesiredSize.Height / 2.0;
 			((Popup)TheWorkspacesProcampPopup).Placement = PlacementMode.Absolute;
-			((Popup)TheWorkspacesProcampPopup).PlacementRectangle = new System.Windows.Rect(num, num2, 0.0, 0.0);
+			((Popup)TheWorkspacesProcampPopup).PlacementRectangle = new System.Windows.Rect(left, top, 0.0, 0.0);
 			((Popup)TheWorkspacesProcampPopup).IsOpen = true;
 			((Popup)TheWorkspacesProcampPopup).Closed -= FocusTriCasterWindowOnPopupClose;
 			((Popup)TheWorkspacesProcampPopup).Closed += FocusTriCasterWindowOnPopupClose;
@@ -400,15 +400,15 @@ namespace Modules.UI
 			else
 			{
 				// This runs when neither tab is selected. Only a stored value of 2 picks the
-				// simple tab. A missing, unparsable or any other value leaves num so that the
+				// simple tab. A missing, unparsable or any other value leaves tabIndex so that the
 				// standard tab is picked.
-				string text = SessionHandler.GetSessionHandler().GetAttribute("simple_tab_index");
-				int num = 0;
-				if (!string.IsNullOrEmpty(text))
+				string savedTabIndex = SessionHandler.GetSessionHandler().GetAttribute("simple_tab_index");
+				int tabIndex = 0;
+				if (!string.IsNullOrEmpty(savedTabIndex))
 				{
-					int.TryParse(text, out num);
+					int.TryParse(savedTabIndex, out tabIndex);
 				}
-				tabItem = ((num - 1 != 1) ? Standard_Tab : Simple_Tab);
+				tabItem = ((tabIndex - 1 != 1) ? Standard_Tab : Simple_Tab);
 			}
 			// With nothing selected, the tab must also be selected and its handler run, not just
 			// clicked.
@@ -427,8 +427,8 @@ namespace Modules.UI
 		private void ToggleMEsVisibility(object sender, RoutedEventArgs e)
 		{
 			// Only the Checked event shows the grid. Any other routed event hides it.
-			bool flag = e.RoutedEvent.Name.Equals("Checked");
-			MEPane_Tabs_grid.Visibility = ((!flag) ? Visibility.Collapsed : Visibility.Visible);
+			bool showMEs = e.RoutedEvent.Name.Equals("Checked");
+			MEPane_Tabs_grid.Visibility = ((!showMEs) ? Visibility.Collapsed : Visibility.Visible);
 			// The choice is saved only when _serializeOnExit is set. It is not saved while the
 			// application desktop is checked, so a layout forced by that mode never overwrites the
 			// user's saved setting.
@@ -438,34 +438,34 @@ namespace Modules.UI
 				{
 					if (!interfaceWorkspace.AppDesktopMenuItem.IsChecked)
 					{
-						SessionHandler.GetSessionHandler().SetAttribute("show_mes", flag.ToString(), serialize: true);
+						SessionHandler.GetSessionHandler().SetAttribute("show_mes", showMEs.ToString(), serialize: true);
 					}
 				}
 				else
 				{
-					SessionHandler.GetSessionHandler().SetAttribute("show_mes", flag.ToString(), serialize: true);
+					SessionHandler.GetSessionHandler().SetAttribute("show_mes", showMEs.ToString(), serialize: true);
 				}
 			}
 		}
 
 		private void ToggleMediaTabsVisibility(object sender, RoutedEventArgs e)
 		{
-			bool flag = e.RoutedEvent.Name.Equals("Checked");
-			Media_grid.Visibility = ((!flag) ? Visibility.Collapsed : Visibility.Visible);
+			bool showMediaTabs = e.RoutedEvent.Name.Equals("Checked");
+			Media_grid.Visibility = ((!showMediaTabs) ? Visibility.Collapsed : Visibility.Visible);
 			// The simple borders grid always follows the media grid's visibility.
-			SimpleBorders_grid.Visibility = ((!flag) ? Visibility.Collapsed : Visibility.Visible);
+			SimpleBorders_grid.Visibility = ((!showMediaTabs) ? Visibility.Collapsed : Visibility.Visible);
 			if (_serializeOnExit)
 			{
 				if (interfaceWorkspace != null && interfaceWorkspace.AppDesktopMenuItem != null)
 				{
 					if (!interfaceWorkspace.AppDesktopMenuItem.IsChecked)
 					{
-						SessionHandler.GetSessionHandler().SetAttribute("show_media_tabs", flag.ToString(), serialize: true);
+						SessionHandler.GetSessionHandler().SetAttribute("show_media_tabs", showMediaTabs.ToString(), serialize: true);
 					}
 				}
 				else
 				{
-					SessionHandler.GetSessionHandler().SetAttribute("show_media_tabs", flag.ToString(), serialize: true);
+					SessionHandler.GetSessionHandler().SetAttribute("show_media_tabs", showMediaTabs.ToString(), serialize: true);
 				}
 			}
 		}

@@ -373,40 +373,40 @@ namespace Modules.UI
           {
 
             pwm.Items.Add(new Separator());
-            MenuItem menuItem = new MenuItem { Header = LocalizedString.GetStringResource("ShowSwitcher") };
-            menuItem.IsCheckable = true;
-            menuItem.Click += ToggleSwitcherVisibility;
-            menuItem.SetBinding(MenuItem.IsCheckedProperty, new Binding()
+            MenuItem showSwitcherItem = new MenuItem { Header = LocalizedString.GetStringResource("ShowSwitcher") };
+            showSwitcherItem.IsCheckable = true;
+            showSwitcherItem.Click += ToggleSwitcherVisibility;
+            showSwitcherItem.SetBinding(MenuItem.IsCheckedProperty, new Binding()
             {
               Source = Main_Switcher_Area,
               Path = new PropertyPath("IsVisible"),
               Mode = BindingMode.OneWay
             });
-            pwm.Items.Add(menuItem);
+            pwm.Items.Add(showSwitcherItem);
 
-            MenuItem menuItem2 = new MenuItem { Header = LocalizedString.GetStringResource("ShowMEs") };
-            menuItem2.IsCheckable = true;
-            menuItem2.Checked += ToggleMEsVisibility;
-            menuItem2.Unchecked += ToggleMEsVisibility;
-            menuItem2.SetBinding(MenuItem.IsCheckedProperty, new Binding()
+            MenuItem showMEsItem = new MenuItem { Header = LocalizedString.GetStringResource("ShowMEs") };
+            showMEsItem.IsCheckable = true;
+            showMEsItem.Checked += ToggleMEsVisibility;
+            showMEsItem.Unchecked += ToggleMEsVisibility;
+            showMEsItem.SetBinding(MenuItem.IsCheckedProperty, new Binding()
             {
               Source = MEPane_Tabs_grid,
               Path = new PropertyPath("IsVisible"),
               Mode = BindingMode.OneWay
             });
-            pwm.Items.Add(menuItem2);
+            pwm.Items.Add(showMEsItem);
 
-            MenuItem menuItem3 = new MenuItem { Header = LocalizedString.GetStringResource("ShowMediaTabs") };
-            menuItem3.IsCheckable = true;
-            menuItem3.Checked += ToggleMediaTabsVisibility;
-            menuItem3.Unchecked += ToggleMediaTabsVisibility;
-            menuItem3.SetBinding(MenuItem.IsCheckedProperty, new Binding()
+            MenuItem showMediaTabsItem = new MenuItem { Header = LocalizedString.GetStringResource("ShowMediaTabs") };
+            showMediaTabsItem.IsCheckable = true;
+            showMediaTabsItem.Checked += ToggleMediaTabsVisibility;
+            showMediaTabsItem.Unchecked += ToggleMediaTabsVisibility;
+            showMediaTabsItem.SetBinding(MenuItem.IsCheckedProperty, new Binding()
             {
               Source = Media_grid,
               Path = new PropertyPath("IsVisible"),
               Mode = BindingMode.OneWay
             });
-            pwm.Items.Add(menuItem3);
+            pwm.Items.Add(showMediaTabsItem);
 
 
 
@@ -414,15 +414,15 @@ namespace Modules.UI
             // their Checked and Unchecked handlers are wired. That means restoring them also
             // toggles the panels.
             param = new Dictionary<MenuItem, string>();
-            param.Add(menuItem2, Components.UI.Config.SessionHandler.GetSessionHandler().GetAttribute("show_mes"));
-            param.Add(menuItem3, Components.UI.Config.SessionHandler.GetSessionHandler().GetAttribute("show_media_tabs"));
+            param.Add(showMEsItem, Components.UI.Config.SessionHandler.GetSessionHandler().GetAttribute("show_mes"));
+            param.Add(showMediaTabsItem, Components.UI.Config.SessionHandler.GetSessionHandler().GetAttribute("show_media_tabs"));
           }
           if (!FrameWork.Versions.CLR.Access.Setting("/features/dynamic_workspaces").Equals("false"))
           {
             pwm.Items.Add(new Separator());
-            MenuItem menuItem1 = new MenuItem { Header = LocalizedString.GetStringResource("DisplaySettingsEllipsis") };
-            menuItem1.Click += RequestDisplaySettingsDialog;
-            pwm.Items.Add(menuItem1);
+            MenuItem displaySettingsItem = new MenuItem { Header = LocalizedString.GetStringResource("DisplaySettingsEllipsis") };
+            displaySettingsItem.Click += RequestDisplaySettingsDialog;
+            pwm.Items.Add(displaySettingsItem);
           }
           if (productType == FrameWork.Versions.Base.CLR.ProductType.T9_TriCaster)
           {
@@ -430,9 +430,9 @@ namespace Modules.UI
             // the display-settings block above has already added one.
             if (FrameWork.Versions.CLR.Access.Setting("/features/dynamic_workspaces").Equals("false"))
               pwm.Items.Add(new Separator());
-            MenuItem menuItem1 = new MenuItem { Header = LocalizedString.GetStringResource("LEDDisplaysElipsis") };
-            menuItem1.Click += OnConfigureLEDDisplays;
-            pwm.Items.Add(menuItem1);
+            MenuItem ledDisplaysItem = new MenuItem { Header = LocalizedString.GetStringResource("LEDDisplaysElipsis") };
+            ledDisplaysItem.Click += OnConfigureLEDDisplays;
+            pwm.Items.Add(ledDisplaysItem);
           }
           Framework.UI.UnifiedDisplayManager.DisplayManager.DisplaySettingsChanged += OnDisplaySettingsChanged;
 
@@ -532,11 +532,11 @@ namespace Modules.UI
       Framework.UI.Video.Macros.MacrosWebInterface.Initialize();
 
 
-      string num = FrameWork.Versions.CLR.Access.Setting("/product/num_crosspoint_outputs");
+      string numXpSetting = FrameWork.Versions.CLR.Access.Setting("/product/num_crosspoint_outputs");
       int numXp = 0;
       // If the setting is missing or not a number, numXp stays 0. That hides the crosspoint tabs
       // below.
-      int.TryParse(num, out numXp);
+      int.TryParse(numXpSetting, out numXp);
 
       // There are eight output source labels, with MIX 1 to MIX 4 listed twice.
       _CrosspointModel = new Components.UI.Switcher.CrosspointModel(numXp, "Crosspoint", "OUT {0}", new List<string>()
