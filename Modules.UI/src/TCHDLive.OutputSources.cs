@@ -20,7 +20,7 @@ namespace Modules.UI
         }
 
         /// <summary>Once the saved workspaces are loaded, their monitors get each output's source.</summary>
-        private void rf()
+        private void SendOutputSourcesToMonitors()
         {
             foreach (var row in IndependentOutputRows())
                 foreach (var workspace in Workspaces)
@@ -29,14 +29,14 @@ namespace Modules.UI
         }
 
         /// <summary>The tee config gets each output's source.</summary>
-        private void ri()
+        private void SendOutputSourcesToTeeConfig()
         {
             foreach (var row in IndependentOutputRows())
                 m_TeeConfig.SetOutputSource(row.OutputIndex.Value, TheOutputConfigPanel.GetVideoSource(row));
         }
 
         /// <summary>Last in the startup, the previews get each output's source.</summary>
-        private void rl()
+        private void SendOutputSourcesToPreviews()
         {
             foreach (var row in IndependentOutputRows())
                 foreach (var rect in m_PreviewRECTS)

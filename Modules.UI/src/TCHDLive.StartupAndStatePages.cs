@@ -464,9 +464,9 @@ namespace Modules.UI
                 // If the output rows do not exist yet, the call waits for RowsCreated. Otherwise
                 // it runs immediately.
                 if (TheOutputConfigPanel.Rows == null)
-                    TheOutputConfigPanel.RowsCreated += (s, args) => { rf(); };
+                    TheOutputConfigPanel.RowsCreated += (s, args) => { SendOutputSourcesToMonitors(); };
                 else
-                    rf();
+                    SendOutputSourcesToMonitors();
             }
 
             if (m_LEDControl != null)
@@ -503,9 +503,9 @@ namespace Modules.UI
             if (TheOutputConfigPanel != null)
             {
                 if (TheOutputConfigPanel.Rows == null)
-                    TheOutputConfigPanel.RowsCreated += (s, args) => { ri(); };
+                    TheOutputConfigPanel.RowsCreated += (s, args) => { SendOutputSourcesToTeeConfig(); };
                 else
-                    ri();
+                    SendOutputSourcesToTeeConfig();
             }
 
             Config.Singleton.PageDictionary = _pgDict;
@@ -538,9 +538,9 @@ namespace Modules.UI
             if (TheOutputConfigPanel != null)
             {
                 if (TheOutputConfigPanel.Rows == null)
-                    TheOutputConfigPanel.RowsCreated += (s, args) => { rl(); };
+                    TheOutputConfigPanel.RowsCreated += (s, args) => { SendOutputSourcesToPreviews(); };
                 else
-                    rl();
+                    SendOutputSourcesToPreviews();
             }
             if (m_LEDControl != null)
                 m_LEDControl.SystemLoaded = true;
