@@ -1515,7 +1515,7 @@ namespace Modules.UI
                 {
                     // An unknown column id turns follow preview back on after a delay. This
                     // happens only after presets have loaded.
-                    Task.Delay(555).ContinueWith((x) => Delegate.ms_shortcuts.TriggerShortcut("follow_preview", (object)true));
+                    Task.Delay(555).ContinueWith((x) => Delegate.ms_shortcuts.TriggerShortcut("follow_preview", true));
                 }
             }
             // When the surface selects inputs itself, a manual ME or main DSK delegation does not
@@ -1568,11 +1568,11 @@ namespace Modules.UI
 
         private void SubscribeToNDISouceChanged(Camera camera)
         {
-            ((ViewModel)camera).PropertyChanged += NDISource_PropertyChanged;
+            camera.PropertyChanged += NDISource_PropertyChanged;
         }
         private void DeSubscribeToNDISouceChanged(Camera camera)
         {
-            ((ViewModel)camera).PropertyChanged -= NDISource_PropertyChanged;
+            camera.PropertyChanged -= NDISource_PropertyChanged;
         }
         private void NDISource_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {

@@ -496,7 +496,7 @@ namespace Modules.UI
 				TCHDLive tcRoot = ControlsHelper.FindSpecificParent<TCHDLive>(this);
 				// The previews window handle is used as the dialog owner, so the dialog sits with
 				// the switcher windows.
-				IntPtr ptr = (IntPtr)(long)tcRoot.TcModel.DisplaySettings.SwitcherWindows.HwndPreviews;
+				IntPtr ptr = (IntPtr)tcRoot.TcModel.DisplaySettings.SwitcherWindows.HwndPreviews;
 				DialogModel.OpenDialog(_AudioMixerDialog, Application.Current.MainWindow, ClickAwayMode.HonorParent, showCenteredOnParent: false, ownerHandle: ptr);
 
 				_AudioMixerDialog = null;

@@ -452,7 +452,7 @@ namespace Modules.UI
                     {
                         foreach (KeyValuePair<string, List<string>> GeminiLookupDictList in GetGeminiLookupDictList(strip_dskrow, b))
                         {
-                            List<string> availableSources = GeminiLookupDictList.Value as List<string>;
+                            List<string> availableSources = GeminiLookupDictList.Value;
 
                             // This is an assignment, not a comparison. It records whether b is the
                             // strip's current bank, and the outer loop uses it to stop.
@@ -483,7 +483,7 @@ namespace Modules.UI
                     foreach (KeyValuePair<string, List<string>> GeminiLookupDictList in GetGeminiLookupDictList(strip_dskrow, b))
                     {
 
-                        List<string> availableSources = GeminiLookupDictList.Value as List<string>;
+                        List<string> availableSources = GeminiLookupDictList.Value;
                         // Lookup lists hold lowercase ids, so the saved input is lowercased before
                         // it is searched for. The first bank whose list contains it decides which
                         // button is lit.
@@ -541,7 +541,7 @@ namespace Modules.UI
 
                     foreach (KeyValuePair<string, List<string>> GeminiLookupDictList in GetGeminiLookupDictList(sb.ToString(), bank))
                     {
-                        List<string> availableSources = GeminiLookupDictList.Value as List<string>;
+                        List<string> availableSources = GeminiLookupDictList.Value;
 
                         if (value.Value >= 0 && value.Value < availableSources.Count)
                         {
@@ -712,7 +712,7 @@ namespace Modules.UI
 
                     foreach (KeyValuePair<string, List<string>> GeminiLookupDictList in GetGeminiLookupDictList(sb.ToString(), bank))
                     {
-                        List<string> availableSources = GeminiLookupDictList.Value as List<string>;
+                        List<string> availableSources = GeminiLookupDictList.Value;
 
                         // The first bank, in order 1..3, where the pressed index fits in the list
                         // gives the clip. Later banks are not checked.
@@ -792,7 +792,7 @@ namespace Modules.UI
 
                     foreach (KeyValuePair<string, List<string>> GeminiLookupDictList in GetGeminiLookupDictList(sb.ToString(), bank))
                     {
-                        List<string> availableSources = GeminiLookupDictList.Value as List<string>;
+                        List<string> availableSources = GeminiLookupDictList.Value;
 
                         if (value.Value >= 0 && value.Value < availableSources.Count)
                         {

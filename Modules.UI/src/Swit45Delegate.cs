@@ -286,7 +286,7 @@ namespace Modules.UI
                                 if (lastDelegate != null && lastDelegate.Contains(overlayPrefix))
                                 {
                                     string shortcutOverlayName = shortcutName.Replace(overlaySelectSuffix, $"{overlayPrefix}_select");
-                                    ShortcutEventArgs args = e.Clone() as ShortcutEventArgs;
+                                    ShortcutEventArgs args = e.Clone();
                                     args.ShortcutName = shortcutOverlayName;
                                     // CreatedByDelegate marks the forwarded copies as produced
                                     // here rather than pressed on the surface.
@@ -300,7 +300,7 @@ namespace Modules.UI
 
                         } else
                         {
-                            ShortcutEventArgs args = e.Clone() as ShortcutEventArgs;
+                            ShortcutEventArgs args = e.Clone();
                             args.ShortcutName = shortcutName;
                             args.CreatedByDelegate = true;
                             ms_shortcuts.TriggerShortcut(shortcutName, args);
@@ -313,7 +313,7 @@ namespace Modules.UI
                 else if(e.ShortcutName.Contains("_overlay_take") || e.ShortcutName.Contains("_overlay_auto")) { //Overlay Take / Auto Suffices Special Actions required for each Switcher
                     foreach (DelegateOption x in SelectedOptions) {
                         string shortcutName = e.ShortcutName.ReplaceFirst(m_delegatePrefix, x.Prefix);
-                        ShortcutEventArgs args = e.Clone() as ShortcutEventArgs;
+                        ShortcutEventArgs args = e.Clone();
                         args.ShortcutName = shortcutName;
                         args.CreatedByDelegate = true;
                         ms_shortcuts.TriggerShortcut(shortcutName, args);

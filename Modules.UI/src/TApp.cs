@@ -61,7 +61,7 @@ namespace Modules.UI
             if (!string.IsNullOrEmpty(_palette))
             {
                 System.Windows.ResourceDictionary _dict =
-                    app.Resources.MergedDictionaries[0] as System.Windows.ResourceDictionary;
+                    app.Resources.MergedDictionaries[0];
                 // Only the first merged dictionary is swapped for the palette's
                 // Brushes-Shared.xaml; the palette setting is used as a folder name inside the
                 // Components.UI.Styles assembly.
@@ -73,9 +73,9 @@ namespace Modules.UI
             }
             app.Run();
             {
-                Components.UI.Config.SessionHandler sh = Components.UI.Config.SessionHandler.GetSessionHandler() as Components.UI.Config.SessionHandler;
+                Components.UI.Config.SessionHandler sh = Components.UI.Config.SessionHandler.GetSessionHandler();
                 if (!(sh is null)) sh.Dispose();
-                Components.UI.Config.UserHandler userHandler = Components.UI.Config.UserHandler.GetUserHandler() as Components.UI.Config.UserHandler;
+                Components.UI.Config.UserHandler userHandler = Components.UI.Config.UserHandler.GetUserHandler();
                 if (!(userHandler is null)) userHandler.Dispose();
             }
         }

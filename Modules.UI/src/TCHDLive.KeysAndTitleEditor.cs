@@ -77,7 +77,7 @@ namespace Modules.UI
         {
             var menuItem = sender as MenuItem;
 
-            (menuItem as FrameworkElement).FindSpecificParentOrTemplatedParentAndDoAction<Popup>(
+            menuItem.FindSpecificParentOrTemplatedParentAndDoAction<Popup>(
                 (pop) =>
                 {
                     // The Sound tab renames its audio column. Any other tile hides the context

@@ -156,7 +156,7 @@ namespace Modules.UI
 				// The template must be applied before FindName can locate the progress bar inside
 				// it; if it is still absent, that binding is skipped.
 				ME_Pane_Expander_Button.ApplyTemplate();
-				var progressBar = (((Control)ME_Pane_Expander_Button).Template.FindName("SwitcherMem_Progress_B", (FrameworkElement)ME_Pane_Expander_Button) as ProgressBar);
+				var progressBar = (ME_Pane_Expander_Button.Template.FindName("SwitcherMem_Progress_B", ME_Pane_Expander_Button) as ProgressBar);
 				if (progressBar != null)
 				{
 					Binding binding = new Binding();
@@ -167,7 +167,7 @@ namespace Modules.UI
 					progressBar.SetBinding(RangeBase.ValueProperty, binding);
 				}
 				ME_Pane_Collapser_Button.ApplyTemplate();
-				progressBar = (((Control)ME_Pane_Collapser_Button).Template.FindName("SwitcherMem_Progress_B", (FrameworkElement)ME_Pane_Collapser_Button) as ProgressBar);
+				progressBar = (ME_Pane_Collapser_Button.Template.FindName("SwitcherMem_Progress_B", ME_Pane_Collapser_Button) as ProgressBar);
 				if (progressBar != null)
 				{
 					Binding binding = new Binding();

@@ -132,8 +132,7 @@ namespace Modules.UI
 		#endregion // Shortcuts
 
 		public IntPtr GetSwitcherHandle() {
-			IntPtr hndl = (IntPtr)_TcModel.DisplaySettings.SwitcherWindows.HwndPreviews;
-			return hndl;
+			return (IntPtr)_TcModel.DisplaySettings.SwitcherWindows.HwndPreviews;
 		}
 		public IntPtr GetContainerHandle() {
 			return (IntPtr)_TcModel.DisplaySettings.SwitcherWindows.HwndContainer;

@@ -44,7 +44,7 @@ namespace Modules.UI
 				SessionHandler.m_SessionHandlerSingleton.SetAttribute("tcs_tab_selection", string.Empty, serialize: true);
 				ControlsHelper.ForEach(megaTabTabs.Keys, delegate (OnyxLowerTabItem tab)
 				{
-					((TabItem)tab).IsSelected = false;
+					tab.IsSelected = false;
 				});
 			}
 		}
@@ -102,19 +102,19 @@ namespace Modules.UI
 				// The new pane is inserted at index 0, which keeps the main pane first in the
 				// shared list. The simple and HLC100 panes are appended at the end instead.
 				Switcher.ListOfISwitcherViewPane.Insert(0, switcherPaneView);
-				((FrameworkElement)switcherPaneView).Name = "TheSwitcherPane";
+				switcherPaneView.Name = "TheSwitcherPane";
 				SwitcherPaneView.SetSwitcherName(switcherPaneView, eLayerPrefix.none);
 				SwitcherPaneView.SetSwitcherPaneType(switcherPaneView, eSwitcherPaneType.NORMAL);
 				switcherPaneView.AllowedConfigurationModes = (SwitcherConfigurationMode)2;
 				ShortcutsManager.SetPrefix(switcherPaneView, "main");
 				ViewStateManager.SetName(switcherPaneView, "main_switcher");
 				switcherPaneView.VirtualInputIndex = 0;
-				((Control)switcherPaneView).Foreground = (Brush)FindResource("UIForegroundTextHIBrush");
+				switcherPaneView.Foreground = (Brush)FindResource("UIForegroundTextHIBrush");
 				SwitcherPaneView.SetRowAForeground(switcherPaneView, Row_A);
 				SwitcherPaneView.SetRowBForeground(switcherPaneView, Row_B);
 				SwitcherPaneView.SetRowCForeground(switcherPaneView, Row_Pgm);
-				((FrameworkElement)switcherPaneView).Margin = new Thickness(0.0, 0.0, 0.0, 0.0);
-				((FrameworkElement)switcherPaneView).HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch;
+				switcherPaneView.Margin = new Thickness(0.0, 0.0, 0.0, 0.0);
+				switcherPaneView.HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch;
 			}
 			if (Switcher.ListOfTheSwitcherViewModels != null && Switcher.ListOfTheSwitcherViewModels.Count != 0)
 			{
@@ -162,7 +162,7 @@ namespace Modules.UI
 				simpleSwitcherPaneView = new SimpleSwitcherPaneView();
 				Switcher.ListOfISwitcherViewPane.Add(simpleSwitcherPaneView);
 				Switcher.ListOfISwitcherView.Add(simpleSwitcherPaneView);
-				((FrameworkElement)simpleSwitcherPaneView).Name = "TheSwitcherPane";
+				simpleSwitcherPaneView.Name = "TheSwitcherPane";
 				SimpleSwitcherPaneView.SetSwitcherName(simpleSwitcherPaneView, eLayerPrefix.none);
 				SimpleSwitcherPaneView.SetSwitcherPaneType(simpleSwitcherPaneView, eSwitcherPaneType.NORMAL);
 				simpleSwitcherPaneView.AllowedConfigurationModes = (SwitcherConfigurationMode)2;
@@ -170,8 +170,8 @@ namespace Modules.UI
 				ViewStateManager.SetName(simpleSwitcherPaneView, "main_switcher");
 				simpleSwitcherPaneView.VirtualInputIndex = 0;
 				SimpleSwitcherPaneView.SetRowAForeground(simpleSwitcherPaneView, RowA);
-				((FrameworkElement)simpleSwitcherPaneView).Margin = new Thickness(0.0, 0.0, 0.0, 0.0);
-				((FrameworkElement)simpleSwitcherPaneView).HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch;
+				simpleSwitcherPaneView.Margin = new Thickness(0.0, 0.0, 0.0, 0.0);
+				simpleSwitcherPaneView.HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch;
 			}
 			if (Switcher.ListOfTheSwitcherViewModels != null && Switcher.ListOfTheSwitcherViewModels.Count != 0)
 			{
@@ -231,19 +231,19 @@ namespace Modules.UI
 				SolidColorBrush Row_A = (SolidColorBrush)new BrushConverter().ConvertFrom("#FF960000");
 				Row_A.Freeze();
 				hlc100 = new HLC100();
-				((HLC100)hlc100).TitleEditOwner = this;
+				hlc100.TitleEditOwner = this;
 				Switcher.ListOfISwitcherViewPane.Add(hlc100);
 				Switcher.ListOfISwitcherView.Add(hlc100);
-				((FrameworkElement)hlc100).Name = "TheSwitcherPane";
+				hlc100.Name = "TheSwitcherPane";
 				HLC100.SetSwitcherName(hlc100, eLayerPrefix.none);
 				HLC100.SetSwitcherPaneType(hlc100, eSwitcherPaneType.NORMAL);
-				((HLC100)hlc100).AllowedConfigurationModes = (SwitcherConfigurationMode)2;
+				hlc100.AllowedConfigurationModes = (SwitcherConfigurationMode)2;
 				ShortcutsManager.SetPrefix(hlc100, "main");
 				ViewStateManager.SetName(hlc100, "main_switcher");
-				((HLC100)hlc100).VirtualInputIndex = 0;
+				hlc100.VirtualInputIndex = 0;
 				HLC100.SetRowAForeground(hlc100, Row_A);
-				((FrameworkElement)hlc100).Margin = new Thickness(0.0, 0.0, 0.0, 0.0);
-				((FrameworkElement)hlc100).HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch;
+				hlc100.Margin = new Thickness(0.0, 0.0, 0.0, 0.0);
+				hlc100.HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch;
 			}
 			if (Switcher.ListOfTheSwitcherViewModels != null && Switcher.ListOfTheSwitcherViewModels.Count != 0)
 			{
@@ -353,18 +353,18 @@ namespace Modules.UI
 		/// </summary>
 		private void RequestDisplaySettingsDialog(object sender, RoutedEventArgs e)
 		{
-			((UIElement)TheWorkspacesProcampPanel).Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+			TheWorkspacesProcampPanel.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
 			System.Drawing.Rectangle workingArea = Framework.UI.UnifiedDisplayManager.DisplayManager.PrimaryDisplay.WorkingArea;
 			// For example, a working area with Left 0 and Width 1920 and a panel 600 wide gives
 			// 960 - 300 = 660. The integer Width/2 drops the half, so a width of 1921 also gives
 			// 960.
-			double left = workingArea.Left + workingArea.Width / 2 - ((UIElement)TheWorkspacesProcampPanel).DesiredSize.Width / 2.0;
-			double top = workingArea.Top + workingArea.Height / 2 - ((UIElement)TheWorkspacesProcampPanel).DesiredSize.Height / 2.0;
-			((Popup)TheWorkspacesProcampPopup).Placement = PlacementMode.Absolute;
-			((Popup)TheWorkspacesProcampPopup).PlacementRectangle = new System.Windows.Rect(left, top, 0.0, 0.0);
-			((Popup)TheWorkspacesProcampPopup).IsOpen = true;
-			((Popup)TheWorkspacesProcampPopup).Closed -= FocusTriCasterWindowOnPopupClose;
-			((Popup)TheWorkspacesProcampPopup).Closed += FocusTriCasterWindowOnPopupClose;
+			double left = workingArea.Left + workingArea.Width / 2 - TheWorkspacesProcampPanel.DesiredSize.Width / 2.0;
+			double top = workingArea.Top + workingArea.Height / 2 - TheWorkspacesProcampPanel.DesiredSize.Height / 2.0;
+			TheWorkspacesProcampPopup.Placement = PlacementMode.Absolute;
+			TheWorkspacesProcampPopup.PlacementRectangle = new System.Windows.Rect(left, top, 0.0, 0.0);
+			TheWorkspacesProcampPopup.IsOpen = true;
+			TheWorkspacesProcampPopup.Closed -= FocusTriCasterWindowOnPopupClose;
+			TheWorkspacesProcampPopup.Closed += FocusTriCasterWindowOnPopupClose;
 		}
 
 		private void OnInterfaceApplicationDesktopSelected(object sender, EventArgs e)

@@ -96,7 +96,7 @@ namespace Modules.UI
             Buffers_Tab.PreviewMouseDown += Buffers_Tab_PreviewMouseDown_TCS;
             AudioMixer_Tab.PreviewMouseDown += AudioMixer_Tab_PreviewMouseDown_TCS;
             Simple_Tab.PreviewMouseDown += Simple_Tab_PreviewMouseDown_TCS;
-            ((FrameworkElement)Simple_Tab).Margin = new Thickness(0);
+            Simple_Tab.Margin = new Thickness(0);
             Main_Switcher_Area.IsVisibleChanged += Main_Switcher_Area_IsVisibleChanged_TCS;
             MediaPane.IsVisibleChanged += MediaPane_IsVisibleChanged_TCS;
             ME_Pane_Collapser_Button.IsVisibleChanged += ME_Pane_Collapser_Button_IsVisibleChanged_TCS;
@@ -286,7 +286,7 @@ namespace Modules.UI
         {
             // Simple_Tab is compared by Name rather than reference; only other tabs clear its
             // selection.
-            if (!((FrameworkElement)tab).Name.Equals(((FrameworkElement)Simple_Tab).Name))
+            if (!tab.Name.Equals(Simple_Tab.Name))
                 Simple_Tab.IsSelected = false;
             // Both tab controls are cleared so the mega tabs alone drive what is shown.
             MePane.ParentTabControl.SelectedIndex = -1;
@@ -310,11 +310,11 @@ namespace Modules.UI
                     // Exactly one mega tab stays selected; every other key is cleared so the row
                     // never shows two active tabs.
                     megaTabTabs.Keys.ForEach(Tab => { if (Tab == tab) tab.IsSelected = true; else Tab.IsSelected = false; });
-                    SessionHandler.m_SessionHandlerSingleton.SetAttribute("tcs_tab_selection", ((FrameworkElement)tab).Name, true);
+                    SessionHandler.m_SessionHandlerSingleton.SetAttribute("tcs_tab_selection", tab.Name, true);
                 }
             // Any tab other than Simple_Tab shows the media pane in place of the switcher area,
             // and the choice is saved so the next session restores the same layout.
-            if (!((FrameworkElement)tab).Name.Equals(((FrameworkElement)Simple_Tab).Name))
+            if (!tab.Name.Equals(Simple_Tab.Name))
             {
                 MediaPane.Visibility = Visibility.Visible;
                 Main_Switcher_Area.Visibility = Visibility.Collapsed;
@@ -394,7 +394,7 @@ namespace Modules.UI
                 Main_Switcher_Area.Visibility = Visibility.Visible;
                 SessionHandler.GetSessionHandler().SetAttribute("main_switcher_area_collapsed", "false", true);
                 SessionHandler.GetSessionHandler().SetAttribute("media_pane_collapsed", "true", true);
-                SessionHandler.m_SessionHandlerSingleton.SetAttribute("tcs_tab_selection", ((FrameworkElement)Simple_Tab).Name, true);
+                SessionHandler.m_SessionHandlerSingleton.SetAttribute("tcs_tab_selection", Simple_Tab.Name, true);
             }
         }
         internal void LoadSimpleTab()
@@ -463,7 +463,7 @@ namespace Modules.UI
                             // runs after the current click has been handled.
                             foreach (OnyxLowerTabItem TabKey in megaTabTabs.Keys)
                             {
-                                if (ControlsHelper.FastEquals(((FrameworkElement)TabKey).Name, tabName))
+                                if (ControlsHelper.FastEquals(TabKey.Name, tabName))
                                 {
                                     ParentTabControl_SimpleTabs.SelectedItem = TabKey;
                                     TabKey.IsSelected = true;
@@ -490,7 +490,7 @@ namespace Modules.UI
                     // session starts there, and the other mega tabs are unselected.
                     if (!String.IsNullOrEmpty(SessionHandler.m_SessionHandlerSingleton.GetAttribute("tcs_tab_selection")))
                     {
-                        SessionHandler.m_SessionHandlerSingleton.SetAttribute("tcs_tab_selection", ((FrameworkElement)Simple_Tab).Name, true);
+                        SessionHandler.m_SessionHandlerSingleton.SetAttribute("tcs_tab_selection", Simple_Tab.Name, true);
                         this.megaTabTabs.Keys.ForEach(tab => { if (tab != Simple_Tab) tab.IsSelected = false; });
                     }
                 }

@@ -657,7 +657,7 @@ namespace Modules.UI
                 {
                     m_IsoContextMenu = instance.FindResource("MonitorContextMenu") as IsoContextMenu;
                     if (m_IsoContextMenu != null) 
-                        m_IsoContextMenu.Crosspoints = (Components.UI.VideoControls.IHasCrosspointRows)_CrosspointModel;
+                        m_IsoContextMenu.Crosspoints = _CrosspointModel;
                 }
                 instance.IdleContextMenu = m_IsoContextMenu;
             } // end if (has_context_menus)
@@ -695,7 +695,7 @@ namespace Modules.UI
                 {
                     m_IsoContextMenu = instance.FindResource("MonitorContextMenu") as IsoContextMenu;
                     if (m_IsoContextMenu != null) 
-                        m_IsoContextMenu.Crosspoints = (Components.UI.VideoControls.IHasCrosspointRows)_CrosspointModel;
+                        m_IsoContextMenu.Crosspoints = _CrosspointModel;
                 }
                 instance.IdleContextMenu = m_IsoContextMenu;
             } // end if (has_context_menus)

@@ -89,7 +89,7 @@ namespace Modules.UI
                         if (vInActual.Equals("main"))
                         {
                             // Selecting main also turns on follow preview.
-                            m_ShortCuts.TriggerShortcut("follow_preview", (bool)true);
+                            m_ShortCuts.TriggerShortcut("follow_preview", true);
                         }
                     }
                 }
