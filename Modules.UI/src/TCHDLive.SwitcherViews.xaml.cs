@@ -39,7 +39,7 @@ namespace Modules.UI
 		{
 			// For this product type, choosing an ME tab clears the stored tab selection and
 			// deselects every mega tab, so only one tab group shows a selection.
-			if (Access.ProductType() == (ProductType)28 && e.AddedItems.Count != 0 && megaTabTabs.Count != 0)
+			if (Access.ProductType() == ProductType.Producer && e.AddedItems.Count != 0 && megaTabTabs.Count != 0)
 			{
 				SessionHandler.m_SessionHandlerSingleton.SetAttribute("tcs_tab_selection", string.Empty, serialize: true);
 				ControlsHelper.ForEach(megaTabTabs.Keys, delegate (OnyxLowerTabItem tab)
@@ -185,7 +185,7 @@ namespace Modules.UI
 				// For this product type, only the view model with VirtualInputIndex 0 is marked as
 				// showing the simple view. Every other view model is reset to the default view
 				// type.
-				if (Access.ProductType() == (ProductType)28)
+				if (Access.ProductType() == ProductType.Producer)
 				{
 					foreach (SwitcherViewModel current in Switcher.ListOfTheSwitcherViewModels)
 					{
@@ -275,7 +275,7 @@ namespace Modules.UI
 		{
 			// Activation flags are changed only after all switcher presets have loaded. Before
 			// that, only the iso monitor refresh below runs.
-			if (Access.ProductType() == (ProductType)28 && Switcher.bLoadedAllSwitcherPreset)
+			if (Access.ProductType() == ProductType.Producer && Switcher.bLoadedAllSwitcherPreset)
 			{
 				foreach (SwitcherViewModel switcherViewModel in Switcher.ListOfTheSwitcherViewModels)
 				{

@@ -335,7 +335,7 @@ namespace Modules.UI.OutputConfig
 					// virtual input
 					ConfigureColumnSourceMenu(combo.AddMenuItem(s.DisplayName, virtualInputMenu, i), s);
 				}
-				else if (!isStreamOrRecord && isCases && s.Column != null && (int)s.Column.Type == 256)
+				else if (!isStreamOrRecord && isCases && s.Column != null && s.Column.Type == ColumnType.DDR)
 				{
 					// media
 					ConfigureColumnSourceMenu(combo.AddMenuItem(s.DisplayName, mediaMenu, i), s);
