@@ -677,7 +677,7 @@ namespace Modules.UI
                         }
                         else
                         {
-                            // Fix number 16591 Click selects ddr from other lower tabcontrol
+                            // Click selects ddr from other lower tabcontrol
                             var rightActiveControl = TabControlRight.SelectedItem as OnyxLowerTabItem;
                             if (rightActiveControl != null)
                             {
@@ -732,7 +732,7 @@ namespace Modules.UI
                         }
                         else
                         {
-                            // Fix number 16591 Click selects ddr from other lower tabcontrol
+                            // Click selects ddr from other lower tabcontrol
                             var rightActiveControl = TabControlLeft.SelectedItem as OnyxLowerTabItem;
                             if (rightActiveControl != null)
                             {

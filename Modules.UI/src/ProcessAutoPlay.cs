@@ -522,7 +522,7 @@ namespace Modules.UI
                 }
             }
         }
-        //Bug CC-18049 Clear out any ShouldBeAuto Events in the Queue
+        //Clear out any ShouldBeAuto Events in the Queue
         private void ClearOutAutoTakeQueue(SwitcherViewModel switModel)
         {
             // Unsubscribes as many times as the shared counter records and brings it back to zero

@@ -353,7 +353,6 @@ namespace Modules.UI
 			}
 		}
 
-		// TD-104592
 		private void OnMEPaneShortcutTriggered(object sender, ShortcutEventArgs e) {
 			switch (e.ShortcutName)
 			{
@@ -486,7 +485,7 @@ namespace Modules.UI
 				datalinkDefaults.Add("Session Title Image", titleImagePath);
 			}
 
-			// TD-102485: Text/URL keys
+			// Text/URL keys
 			// Creates keys for websites only if needed; don't overwrite keys that already exist.
 			var datalinkValues = m_TCHDCommand.DataLinkState.GetCurrentKeys();
 			// Keys "WebKey 01" to "WebKey 12" are created empty only when the data link does not

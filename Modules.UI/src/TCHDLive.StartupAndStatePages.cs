@@ -83,7 +83,7 @@ namespace Modules.UI
         }
 
         /**
-         * Stuffing all the FC3 communication stuff into one function. Related to 83592 where startup blocks on
+         * Stuffing all the FC3 communication stuff into one function, as startup blocked on
          * initFC4Servers blocking on configuration
          */
         void InitFC3Servers()
