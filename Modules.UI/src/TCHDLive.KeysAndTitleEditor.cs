@@ -470,8 +470,8 @@ namespace Modules.UI
             else if (e.Key == Key.Tab)
             {
                 Switcher.TriggerSwitcherBank(Switcher.CurrentPage + 1);
-                var xx = (CrosspointPane) LogicalTreeHelper.FindLogicalNode(this, "CpPane1");
-                xx?.CpSwitchBanks();
+                var crosspointPane = (CrosspointPane) LogicalTreeHelper.FindLogicalNode(this, "CpPane1");
+                crosspointPane?.CpSwitchBanks();
                 e.Handled = true;
             }
 
