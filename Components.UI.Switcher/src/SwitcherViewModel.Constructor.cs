@@ -82,7 +82,7 @@ namespace Components.UI.Switcher {
             var producttype = FrameWork.Versions.CLR.Access.ProductType();
 
             TheSwitcherPaneData = new SwitcherPaneData {
-                IsHCL100 = producttype == (FrameWork.Versions.Base.CLR.ProductType)55
+                IsHCL100 = producttype == FrameWork.Versions.Base.CLR.ProductType.HCL100
             };
 
             SwitcherPaneType = eSPT;

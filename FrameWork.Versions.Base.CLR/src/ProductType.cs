@@ -2,7 +2,7 @@ namespace FrameWork.Versions.Base.CLR
 {
     /// <summary>
     /// Product models the program runs as; the first (0) is the model of a serial not yet
-    /// verified. Some callers compare against bare numbers (28 is Producer, 55 is HCL100), so
+    /// verified. Some callers compare against bare numbers, so
     /// the members keep their order.
     /// </summary>
     public enum ProductType

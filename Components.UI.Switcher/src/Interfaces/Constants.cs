@@ -8,7 +8,6 @@ namespace Components.UI.Switcher.Interfaces.Constants
         HardwareInput,
         Inputs = HardwareInput,
         RawDdr,
-        // The output config's media category (011) compares the media players' type with 256.
         DDR = 256,
         Dual_Ddr = DDR,
         PhysicalDdr,
