@@ -1,7 +1,7 @@
 namespace Components.UI.CG
 {
     /// <summary>
-    /// The window that opens the title editor (011 TCHDLive).
+    /// The window that opens the title editor (TCHDLive in Modules.UI).
     /// </summary>
     public interface ITitleEditOwner
     {
