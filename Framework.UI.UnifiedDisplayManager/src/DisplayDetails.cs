@@ -64,7 +64,7 @@ namespace Framework.UI.UnifiedDisplayManager
             var sourceMode = GetMode(GetPath(disp)).ModeInfo.SourceMode;
             // When ignoreDiscrepancy is set, the display's own DPI percentage is used, so 150
             // becomes a divisor of 1.5; otherwise the main window's measured ratio is used.
-            var dpiValue = ignoreDiscrepancy ? (float)(((float)disp.CurrentDPI.Value) / 100) : DisplayManager.DPIDiscrepancyCheck();
+            var dpiValue = ignoreDiscrepancy ? ((float)disp.CurrentDPI.Value) / 100 : DisplayManager.DPIDiscrepancyCheck();
             // Converts native pixels to scaled units, e.g. 3840x2160 at a divisor of 1.5 gives
             // 2560x1440.
             return new Size((sourceMode.Width/dpiValue), (sourceMode.Height/dpiValue));
