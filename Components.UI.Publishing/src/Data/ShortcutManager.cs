@@ -315,9 +315,9 @@ namespace Components.UI.Publishing.Data
                 string[] splitPresets = ((string)PresetNamesValue).Split('|');
                 foreach (string presetName in splitPresets)
                 {
-                    if (!string.IsNullOrEmpty((string)presetName))
+                    if (!string.IsNullOrEmpty(presetName))
                     {
-                        presetNames.Add((string)presetName);
+                        presetNames.Add(presetName);
                     }
                 }
             }
