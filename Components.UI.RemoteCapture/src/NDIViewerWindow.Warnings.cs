@@ -13,12 +13,12 @@ namespace Components.UI.RemoteCapture
         }
 
         /// <summary>
-        /// Warns that an input (num, or any input when num is -1) has no record folder and asks
+        /// Warns that an input (inputNum, or any input when inputNum is -1) has no record folder and asks
         /// whether to record the others anyway; true means go on.
         /// </summary>
-        public bool? ShowRecordPathNotSetWarningDialog(int num)
+        public bool? ShowRecordPathNotSetWarningDialog(int inputNum)
         {
-            string which = num < 0 ? "Some inputs have" : "Input " + (num + 1) + " has";
+            string which = inputNum < 0 ? "Some inputs have" : "Input " + (inputNum + 1) + " has";
             return MessageBox.Show(this, which + " no record folder set. Record the others anyway?", "Record Folder Not Set", MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes;
         }
     }

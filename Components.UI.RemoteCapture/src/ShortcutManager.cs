@@ -567,8 +567,8 @@ namespace Components.UI.RemoteCapture
                 if (_App.UsingNDIRecorder && !_App.NDIRecorderList.All(o => o.NDIRecordModel != null && o.NDIRecordModel.RecordPath != string.Empty)
                     && record.Value)
                 {
-                    bool? isYful = _Window.ShowRecordPathNotSetWarningDialog(-1);
-                    if (isYful == null || (bool)isYful)
+                    bool? recordAnyway = _Window.ShowRecordPathNotSetWarningDialog(-1);
+                    if (recordAnyway == null || (bool)recordAnyway)
                     {
                         StartStopRecording(record.Value);
                     }
