@@ -1607,13 +1607,13 @@ namespace Components.UI.Holoset
             }
             foreach (var file in files)
             {
-              string sub1 = Path.GetDirectoryName(file);
-              string sub2 = Path.GetFileNameWithoutExtension(System.IO.Path.GetDirectoryName(file));
-              string sub3 = Path.GetFileNameWithoutExtension(System.IO.Path.GetDirectoryName(sub1));
-              string sub4 = Path.GetFileNameWithoutExtension(file);
+              string folder = Path.GetDirectoryName(file);
+              string folderName = Path.GetFileNameWithoutExtension(System.IO.Path.GetDirectoryName(file));
+              string parentFolderName = Path.GetFileNameWithoutExtension(System.IO.Path.GetDirectoryName(folder));
+              string fileName = Path.GetFileNameWithoutExtension(file);
 
               MenuItem item = new MenuItem();
-              item.Header = sub3 + "\\" + sub2 + "\\" + sub4;
+              item.Header = parentFolderName + "\\" + folderName + "\\" + fileName;
               item.Tag = file;
 
               item.Click += RecentFile_Clicked;
