@@ -988,10 +988,10 @@ namespace Components.UI.Publishing
 
 							if (oldLast != null)
 							{
-								QueueItem item1 = QueueManager.SelectedItems.Where(sItem => { return sItem.IsCommentSelected || sItem.IsTitleSelected; }).FirstOrDefault();
+								QueueItem highlightedItem = QueueManager.SelectedItems.Where(sItem => { return sItem.IsCommentSelected || sItem.IsTitleSelected; }).FirstOrDefault();
 								// The title or comment column is kept across the page move; with
 								// no highlighted cell, title is chosen.
-								bool wasTitleSelected = item1 == null || item1.IsTitleSelected;
+								bool wasTitleSelected = highlightedItem == null || highlightedItem.IsTitleSelected;
 
 								if (Keyboard.Modifiers == ModifierKeys.None)
 								{
@@ -1031,8 +1031,8 @@ namespace Components.UI.Publishing
 
 							if (firstnext != null)
 							{
-								QueueItem item1 = QueueManager.SelectedItems.Where(sItem => { return sItem.IsCommentSelected || sItem.IsTitleSelected; }).FirstOrDefault();
-								bool wasTitleSelected = item1 == null || item1.IsTitleSelected;
+								QueueItem highlightedItem = QueueManager.SelectedItems.Where(sItem => { return sItem.IsCommentSelected || sItem.IsTitleSelected; }).FirstOrDefault();
+								bool wasTitleSelected = highlightedItem == null || highlightedItem.IsTitleSelected;
 
 								if (Keyboard.Modifiers == ModifierKeys.None)
 								{
