@@ -517,14 +517,14 @@ namespace Components.UI.LiveStory
                             s.TriggerShortcutNoLog(ddrString + "_remove_currently_selected_clips");
                         }
 
-                        ShortcutEventArgs sea2 = new ShortcutEventArgs();
-                        sea2.ShortcutName = ddrString + "_add_clip";
-                        sea2.SetValue("path", path);
-                        sea2.SetValue("tag", tag);
+                        ShortcutEventArgs addClipArgs = new ShortcutEventArgs();
+                        addClipArgs.ShortcutName = ddrString + "_add_clip";
+                        addClipArgs.SetValue("path", path);
+                        addClipArgs.SetValue("tag", tag);
                         // Clips are added without selecting them, so selection is set once per
                         // player at the end.
-                        sea2.SetValue("noselect", true);
-                        s.TriggerShortcutNoLog(sea2.ShortcutName, sea2);
+                        addClipArgs.SetValue("noselect", true);
+                        s.TriggerShortcutNoLog(addClipArgs.ShortcutName, addClipArgs);
                     }
                 }
             }
