@@ -108,9 +108,8 @@ namespace Components.UI.WindowedControls
             StackPanel buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right, Margin = new Thickness(8) };
             foreach (DialogActionType action in Enum.GetValues(typeof(DialogActionType)))
             {
-                DialogActionType a = action;
                 Button button = new Button { Content = action.ToString(), MinWidth = 75, Margin = new Thickness(4) };
-                button.Click += (s, e) => DialogActionEvent?.Invoke(this, a);
+                button.Click += (s, e) => DialogActionEvent?.Invoke(this, action);
                 buttons.Children.Add(button);
             }
             panel.Children.Add(buttons);
