@@ -100,8 +100,8 @@ namespace Components.UI.LiveStory {
 
         public void SetCommandList(PrompterLayoutUpdateEventArgs e) {
             // Both flags are cleared so the running loop skips buffer setup and shortcuts while
-            // the lists are rebuilt; the swapped local names still restore each flag to itself.
-            bool headings = _doComments, comments = _doHeadings;
+            // the lists are rebuilt.
+            bool comments = _doComments, headings = _doHeadings;
             _doComments = false;
             _doHeadings = false;
             lock (_cmdListLock) {
@@ -129,8 +129,8 @@ namespace Components.UI.LiveStory {
             _initialBufferMap = e.InitialBuffers;
 
             // restore command/heading state
-            _doComments = headings;
-            _doHeadings = comments;
+            _doComments = comments;
+            _doHeadings = headings;
         }
         /// <summary>
         /// One per engine, so one engine's Exit leaves the others' events alone.
