@@ -806,21 +806,20 @@ namespace Components.UI.Publishing
 			if(item != null)
 			{
 				int index = QueueManager.QueueItems.IndexOf(item);
-				// The list scrolls by item, so offsets and viewport are counted in rows. The names
-				// are swapped: maximum holds the viewport height and viewport the offset.
-				double maximum = ListBoxScrollViewer.ViewportHeight;
-				double viewport = ListBoxScrollViewer.VerticalOffset;
+				// The list scrolls by item, so offsets and viewport are counted in rows.
+				double viewportHeight = ListBoxScrollViewer.ViewportHeight;
+				double verticalOffset = ListBoxScrollViewer.VerticalOffset;
 
 				// A height that is not a multiple of 38 means the last row is only partly visible,
 				// so it is not counted. Example: offset 10, viewport 8, partial row gives visible
 				// rows 10 to 17.
-				if(ListBoxScrollViewer.ActualHeight % 38 != 0){maximum--;}
+				if(ListBoxScrollViewer.ActualHeight % 38 != 0){viewportHeight--;}
 				
 				if(index >= 0)
 				{
-					if(index < viewport || index > (viewport+maximum))
+					if(index < verticalOffset || index > (verticalOffset+viewportHeight))
 					{
-						if(index < viewport) 
+						if(index < verticalOffset) 
 						{
 							ListBoxScrollViewer.ScrollToVerticalOffset(index); 
 						}
@@ -828,7 +827,7 @@ namespace Components.UI.Publishing
 						{
 							// Scrolling to index minus the visible count leaves the item as the
 							// last visible row.
-							ListBoxScrollViewer.ScrollToVerticalOffset(index-maximum); 
+							ListBoxScrollViewer.ScrollToVerticalOffset(index-viewportHeight); 
 						}
 					}
 				}
