@@ -309,9 +309,9 @@ namespace Components.UI.LiveStory
         {            
             if (_ndiPrompter != null)
             {
-                // prevPlayState holds the incoming state. _ddrPlayStates[ddrIndex] still holds the
+                // newPlayState holds the incoming state. _ddrPlayStates[ddrIndex] still holds the
                 // old one until it is written further down.
-                var prevPlayState = playState;
+                var newPlayState = playState;
                 if (IsPlaying && DoComments) // only mess with _ndiPrompter if we are playing
                 {
                     // react to the video we are waiting for
@@ -319,13 +319,13 @@ namespace Components.UI.LiveStory
                     {
                         // Old true and new false means the awaited clip has just stopped.
                         // Scrolling resumes and the pause target is cleared.
-                        if (_ddrPlayStates[ddrIndex] == true && prevPlayState == false)
+                        if (_ddrPlayStates[ddrIndex] == true && newPlayState == false)
                         {
                             // resume playing
                             _ndiPrompter.IsPlaying = true;
                             DdrPauseIndex = -1;
                         }
-                        else if (_ddrPlayStates[ddrIndex] == false && prevPlayState == true)
+                        else if (_ddrPlayStates[ddrIndex] == false && newPlayState == true)
                         {
                             // stop playing
                             _ndiPrompter.IsPlaying = false;
@@ -334,7 +334,7 @@ namespace Components.UI.LiveStory
 
                     // A clip going from playing to stopped is reported to the automation engine.
                     // This happens only while playing with comments enabled.
-                    if (prevPlayState == false && _ddrPlayStates[ddrIndex] == true) // if this just stopped
+                    if (newPlayState == false && _ddrPlayStates[ddrIndex] == true) // if this just stopped
                     {
                         _automationEngine.OnDdrStopped(ddrIndex);
                     }
