@@ -66,12 +66,12 @@ namespace RemoteStream
         {
             if (String.Compare(element.Name.LocalName, "stream_input", true) == 0)
             {
-                int local = 0;
+                int index = 0;
                 if (element.Attribute("index") != null)
                 {
                     bool res = false;
-                    try { res = Int32.TryParse(element.Attribute("index").Value, out local); } catch { }
-                    if (res && local == InputNum)
+                    try { res = Int32.TryParse(element.Attribute("index").Value, out index); } catch { }
+                    if (res && index == InputNum)
                     {
                         if (element.Attribute("name") != null)
                         {
