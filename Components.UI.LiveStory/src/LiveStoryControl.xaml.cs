@@ -833,8 +833,8 @@ namespace Components.UI.LiveStory
 
       if (e.HasValue("auto") && e.GetValue("auto").GetType() == typeof(bool))
       {
-        bool a = (bool)e.GetValue("auto");
-        if (!a)
+        bool autoValue = (bool)e.GetValue("auto");
+        if (!autoValue)
         {
           auto = false;
         }
@@ -842,8 +842,8 @@ namespace Components.UI.LiveStory
 
       if (e.HasValue("on") && e.GetValue("on").GetType() == typeof(bool))
       {
-        bool a = (bool)e.GetValue("on");
-        if (!a)
+        bool onValue = (bool)e.GetValue("on");
+        if (!onValue)
         {
           goOn = false;
         }
@@ -953,8 +953,8 @@ namespace Components.UI.LiveStory
 
       if (e.HasValue("auto") && e.GetValue("auto").GetType() == typeof(bool))
       {
-        bool a = (bool)e.GetValue("auto");
-        if (!a)
+        bool autoValue = (bool)e.GetValue("auto");
+        if (!autoValue)
         {
           auto = false;
         }
