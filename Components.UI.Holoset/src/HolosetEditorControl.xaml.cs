@@ -1007,9 +1007,9 @@ namespace Components.UI.Holoset
 
             if (Path.IsPathRooted(filename))
             {                
-                var dirrr = Path.GetDirectoryName(filename);
-                if (!Directory.Exists(dirrr))
-                    Directory.CreateDirectory(dirrr);
+                var directory = Path.GetDirectoryName(filename);
+                if (!Directory.Exists(directory))
+                    Directory.CreateDirectory(directory);
             }
             File.WriteAllText(filename, xml.ToString());
 
