@@ -59,9 +59,9 @@ namespace PrisaDex.NdiGroupEditor
                 var devices = new List<NetworkDevice>();
                 // Items follow enum order, so each list position equals the enum value that
                 // DeviceIndex stores.
-                foreach (NetworkDeviceType foo in Enum.GetValues(typeof(NetworkDeviceType)).Cast<NetworkDeviceType>())
+                foreach (NetworkDeviceType deviceType in Enum.GetValues(typeof(NetworkDeviceType)).Cast<NetworkDeviceType>())
                 {
-                    devices.Add(new NetworkDevice(foo));
+                    devices.Add(new NetworkDevice(deviceType));
                 }
 
                 return devices;
@@ -372,13 +372,13 @@ namespace PrisaDex.NdiGroupEditor
                     var entropyPointer = Marshal.AllocHGlobal(storedEntropy.Length);
                     Marshal.Copy(storedEntropy, 0, entropyPointer, storedEntropy.Length);
                     var inBlob = new DATA_BLOB(dataPointer, retrieveEncryptedData.Length);
-                    var dpAddr = new DATA_BLOB(entropyPointer, storedEntropy.Length);
+                    var entropyBlob = new DATA_BLOB(entropyPointer, storedEntropy.Length);
                     var outBlob = new DATA_BLOB();
                     var ps = new CRYPTPROTECT_PROMPTSTRUCT();
 
                     // This flag must match the one used by CryptProtectData; with it, any account
                     // on the same machine can decrypt the value.
-                    var success = Crypto.CryptUnprotectData(ref inBlob, null, ref dpAddr, IntPtr.Zero, ref ps, CryptProtectFlags.CRYPTPROTECT_LOCAL_MACHINE, ref outBlob);
+                    var success = Crypto.CryptUnprotectData(ref inBlob, null, ref entropyBlob, IntPtr.Zero, ref ps, CryptProtectFlags.CRYPTPROTECT_LOCAL_MACHINE, ref outBlob);
                     var data = new byte[outBlob.cbData];
                     Marshal.Copy(outBlob.pbData, data, 0, outBlob.cbData);
                     var decryptedData = new Uri(Encoding.Default.GetString(data));
@@ -432,11 +432,11 @@ namespace PrisaDex.NdiGroupEditor
                     var entropyPointer = Marshal.AllocHGlobal(entropyBytes.Length);
                     Marshal.Copy(entropyBytes, 0, entropyPointer, entropyBytes.Length);
                     var inBlob = new DATA_BLOB(dataPointer, dataToEncrypt.Length);
-                    var dpAddr = new DATA_BLOB(entropyPointer, entropyBytes.Length);
+                    var entropyBlob = new DATA_BLOB(entropyPointer, entropyBytes.Length);
                     var outBlob = new DATA_BLOB();
                     var ps = new CRYPTPROTECT_PROMPTSTRUCT();
 
-                    var success = Crypto.CryptProtectData(ref inBlob, null, ref dpAddr, IntPtr.Zero, ref ps, CryptProtectFlags.CRYPTPROTECT_LOCAL_MACHINE, ref outBlob);
+                    var success = Crypto.CryptProtectData(ref inBlob, null, ref entropyBlob, IntPtr.Zero, ref ps, CryptProtectFlags.CRYPTPROTECT_LOCAL_MACHINE, ref outBlob);
                     var data = new byte[outBlob.cbData];
                     Marshal.Copy(outBlob.pbData, data, 0, outBlob.cbData);
                     var encryptedData = Convert.ToBase64String(data);
