@@ -463,9 +463,9 @@ namespace PrisaDex.NdiGroupEditor
 
             for (int i = 0; i < ndiGroupManager.OutputList.Count; i++)
             {
-                var receiveModel = ndiGroupManager.OutputList.ElementAt(i);
-                var group = receiveModel.Name;
-                var memo = receiveModel.Memo;
+                var outputModel = ndiGroupManager.OutputList.ElementAt(i);
+                var group = outputModel.Name;
+                var memo = outputModel.Memo;
 
                 // Each group name is followed by a comma, so Output groups "Public" and "Studio"
                 // give "Public,Studio,".
@@ -615,28 +615,28 @@ namespace PrisaDex.NdiGroupEditor
                 // Only a focused ListViewItem is handled; focus on any other element gives a null
                 // ancestor and nothing is removed.
                 var focused = FocusManager.GetFocusedElement(this);
-                var listItem = GetAncestorOfType<ListView>(focused as ListViewItem);
+                var listView = GetAncestorOfType<ListView>(focused as ListViewItem);
 
-                if (listItem == null)
+                if (listView == null)
                 {
                     return;
                 }
 
-                if (listItem.SelectedIndex > -1)
+                if (listView.SelectedIndex > -1)
                 {
                     // Names are matched in lower case against "outputListView", "receiveListView"
                     // and "networkListView".
-                    if (listItem.Name.Contains("output"))
+                    if (listView.Name.Contains("output"))
                     {
-                        ndiGroupManager.OutputList.RemoveAt(listItem.SelectedIndex);
+                        ndiGroupManager.OutputList.RemoveAt(listView.SelectedIndex);
                     }
-                    else if (listItem.Name.Contains("receive"))
+                    else if (listView.Name.Contains("receive"))
                     {
-                        ndiGroupManager.ReceiveList.RemoveAt(listItem.SelectedIndex);
+                        ndiGroupManager.ReceiveList.RemoveAt(listView.SelectedIndex);
                     }
-                    else if (listItem.Name.Contains("network"))
+                    else if (listView.Name.Contains("network"))
                     {
-                        ndiGroupManager.NetworkList.RemoveAt(listItem.SelectedIndex);
+                        ndiGroupManager.NetworkList.RemoveAt(listView.SelectedIndex);
                     }
                 }
             }
