@@ -893,12 +893,12 @@ namespace Components.UI.RemoteCapture
         {
             for (int i = 0; i < m_App.ExtOutputVideoSourceControllerList.Count; ++i)
             {
-                ExternalOutputSourceController extInputSrcController = m_App.ExtOutputVideoSourceControllerList[i];
+                ExternalOutputSourceController extOutputSrcController = m_App.ExtOutputVideoSourceControllerList[i];
 
-                ProcessOutputVideoSourceChanged(extInputSrcController);
+                ProcessOutputVideoSourceChanged(extOutputSrcController);
 
-                extInputSrcController.SelectedSourceChanged -= OnOutputVideoSourceChanged;
-                extInputSrcController.SelectedSourceChanged += OnOutputVideoSourceChanged;
+                extOutputSrcController.SelectedSourceChanged -= OnOutputVideoSourceChanged;
+                extOutputSrcController.SelectedSourceChanged += OnOutputVideoSourceChanged;
             }
         }
 
@@ -906,12 +906,12 @@ namespace Components.UI.RemoteCapture
         {
             for (int i = 0; i < m_App.ExtOutputAudioSourceControllerList.Count; ++i)
             {
-                ExternalOutputSourceController extInputSrcController = m_App.ExtOutputAudioSourceControllerList[i];
+                ExternalOutputSourceController extOutputSrcController = m_App.ExtOutputAudioSourceControllerList[i];
 
-                ProcessOutputAudioSourceChanged(extInputSrcController);
+                ProcessOutputAudioSourceChanged(extOutputSrcController);
 
-                extInputSrcController.SelectedSourceChanged -= OnOutputAudioSourceChanged;
-                extInputSrcController.SelectedSourceChanged += OnOutputAudioSourceChanged;
+                extOutputSrcController.SelectedSourceChanged -= OnOutputAudioSourceChanged;
+                extOutputSrcController.SelectedSourceChanged += OnOutputAudioSourceChanged;
             }
         }
 

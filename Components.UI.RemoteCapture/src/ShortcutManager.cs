@@ -298,8 +298,8 @@ namespace Components.UI.RemoteCapture
             channel = -1;
             if (string.IsNullOrEmpty(name)) { return false; }
 
-            string[] _name = name.Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
-            if(_name != null && _name.Length > 0) { name = _name[0]; }
+            string[] tokens = name.Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
+            if(tokens != null && tokens.Length > 0) { name = tokens[0]; }
 
             // The channel number is the digits that end the first token: "input12_play" gives 12.
             if (!int.TryParse(new string(name.Reverse().TakeWhile(char.IsDigit).Reverse().ToArray()), out int ch))
@@ -341,9 +341,9 @@ namespace Components.UI.RemoteCapture
                 if (inputStream == null) { return; }
                 // The gain index is the last underscore-separated token. For example,
                 // "input2_gain_1" gives index 1 on channel 1.
-                string var = e.ShortcutName.Split('_').Last();
+                string levelToken = e.ShortcutName.Split('_').Last();
                 int audioLevelId = -1;
-                if (!int.TryParse(var, out audioLevelId)) { return; }
+                if (!int.TryParse(levelToken, out audioLevelId)) { return; }
                 if (audioLevelId >=0 && audioLevelId < inputStream.AudioLevel.Count)
                 {
                     // change audio gain value is db
