@@ -706,14 +706,14 @@ namespace Components.UI.Holoset
                         // lock camera control
                         NetUtilities.InvokeIfNecessary(() =>
                             {
-                                bool temp = _loading;
+                                bool wasLoading = _loading;
                                 _loading = true;
                                 camer_x_fov_slidre.Value = _x_fov = 360;
                                 camer_y_fov_slidre.Value = _y_fov = 180;
                                 y_fov_auto_checkbox.IsChecked = true;
                                 cameraModeCombobox.SelectedValue = "1";
                                 _cameraMode = 1;
-                                _loading = temp;
+                                _loading = wasLoading;
                                 camer_x_fov_slidre.IsEnabled = cameraModeCombobox.IsEnabled = y_fov_auto_checkbox.IsEnabled = false;
                             });
                     }
@@ -745,11 +745,11 @@ namespace Components.UI.Holoset
                         {
                             // _loading is saved and restored rather than cleared, because this may
                             // run while a caller on the UI thread already holds it raised.
-                            bool temp = _loading;
+                            bool wasLoading = _loading;
                             _loading = true;
                             CalculateVFov();
                             camer_y_fov_slidre.Value = _y_fov;
-                            _loading = temp;
+                            _loading = wasLoading;
                             camer_x_fov_slidre.IsEnabled = cameraModeCombobox.IsEnabled = y_fov_auto_checkbox.IsEnabled = true;
                         });
                     }
