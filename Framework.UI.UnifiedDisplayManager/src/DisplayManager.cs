@@ -218,11 +218,11 @@ namespace Framework.UI.UnifiedDisplayManager
             if (CanUseUdm && GetPrimaryDisplay != null)
             {
                 wind.WindowStartupLocation = WindowStartupLocation.Manual;                
-                var xx = GetPrimaryDisplay.GetCurrentBoundsIgnoreDiscrepancy;
+                var bounds = GetPrimaryDisplay.GetCurrentBoundsIgnoreDiscrepancy;
                 // The offset is taken from the bounds in scaled units, while the origin is
                 // Screen.Bounds in device pixels.
-                wind.Left = GetPrimaryDisplay.Screen.Bounds.Left + (xx.Width / 2) - (wind.Width / 2);
-                wind.Top = GetPrimaryDisplay.Screen.Bounds.Top + (xx.Height / 2) - (wind.Height / 2);
+                wind.Left = GetPrimaryDisplay.Screen.Bounds.Left + (bounds.Width / 2) - (wind.Width / 2);
+                wind.Top = GetPrimaryDisplay.Screen.Bounds.Top + (bounds.Height / 2) - (wind.Height / 2);
             }
             else
             {
