@@ -21,54 +21,54 @@ namespace PrisaDex.NdiGroupEditor
         {
             get
             {
-                var SetIpv = "";
+                var ipSchema = "";
 
                 switch (_DeviceType)
                 {
                     // This switch and ToString list types separately. A new enum member needs an
                     // entry in each to get a schema and a name.
                     case NetworkDeviceType.ZennoNiaConnectSpark:
-                        SetIpv = "NDI-HX-NTK-ENC-V1";
+                        ipSchema = "NDI-HX-NTK-ENC-V1";
                         break;
 
                     case NetworkDeviceType.ZennoNiaPTZCamera:
-                        SetIpv = "NDI-HX-NTK-PTZ-V1";
+                        ipSchema = "NDI-HX-NTK-PTZ-V1";
                         break;
 
                     case NetworkDeviceType.PTZOpticsCamera:
-                        SetIpv = "NDI-HX-PTZO-PTZ-V1";
+                        ipSchema = "NDI-HX-PTZO-PTZ-V1";
                         break;
 
                     case NetworkDeviceType.LorvolinCamera:
-                        SetIpv = "NDI-HX-PANA-PTZ-V1";
+                        ipSchema = "NDI-HX-PANA-PTZ-V1";
                         break;
 
                     case NetworkDeviceType.LumensCamera:
-                        SetIpv = "NDI-HX-LMNS-PTZ-V1";
+                        ipSchema = "NDI-HX-LMNS-PTZ-V1";
                         break;
 
                     case NetworkDeviceType.MarshallCamera:
-                        SetIpv = "NDI-HX-MRSH-PTZ-V1";
+                        ipSchema = "NDI-HX-MRSH-PTZ-V1";
                         break;
 
                     case NetworkDeviceType.MulticamCamera:
-                        SetIpv = "NDI-HX-MCAM-PTZ-V1";
+                        ipSchema = "NDI-HX-MCAM-PTZ-V1";
                         break;
 
                     case NetworkDeviceType.BXBCamera:
-                        SetIpv = "NDI-HX-BXB-PTZ-V1";
+                        ipSchema = "NDI-HX-BXB-PTZ-V1";
                         break;
 
                     case NetworkDeviceType.SonyCamera:
-                        SetIpv = "NDI-HX-SONY-PTZ-V1";
+                        ipSchema = "NDI-HX-SONY-PTZ-V1";
                         break;
 
                     default:
-                        SetIpv = string.Empty;
+                        ipSchema = string.Empty;
                         break;
                 }
 
-                return SetIpv;
+                return ipSchema;
             }
         }
 
