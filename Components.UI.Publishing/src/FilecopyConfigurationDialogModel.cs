@@ -47,8 +47,7 @@ namespace Components.UI.Publishing
 		/// </summary>
 		public override object Clone()
 		{
-			FilecopyConfigurationDialogModel model = new(Site, Account);
-			return model;
+			return new FilecopyConfigurationDialogModel(Site, Account);
 		}
 		#endregion
 

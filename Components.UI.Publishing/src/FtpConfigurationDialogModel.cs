@@ -42,8 +42,7 @@ namespace Components.UI.Publishing
 		/// </summary>
 		public override object Clone()
 		{
-			FtpConfigurationDialogModel model = new( this.Site, this.Account );
-			return model;
+			return new FtpConfigurationDialogModel( this.Site, this.Account );
 		}
 		#endregion
 

@@ -36,8 +36,7 @@ namespace Components.UI.Publishing
 
 		public override Object Clone() 
 		{
-			PresetConfigurationDialogModel model = new( this.Site, this.Account, true );
-			return model;
+			return new PresetConfigurationDialogModel( this.Site, this.Account, true );
 		}
 		#endregion
 

@@ -36,8 +36,7 @@ namespace Components.UI.Publishing
 		/// </summary>
 		public override object Clone()
 		{
-			SMTPConfigurationDialogModel model = new(Site, Account);
-			return model;
+			return new SMTPConfigurationDialogModel(Site, Account);
 		}
 		#endregion
 
