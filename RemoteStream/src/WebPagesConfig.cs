@@ -630,8 +630,7 @@ namespace RemoteStream
         {
             // The element id uses PageIndex + 1, which must match the channel number wowza.js
             // targets for the embed to play.
-            Int32 _tEmbedNumber = (PageIndex + 1);
-            System.Windows.Forms.Clipboard.SetText("<div id=\"playerElement" + Convert.ToString(_tEmbedNumber) +"\" style=\"height: 100%;\"></div>\n<script type=\"text/javascript\" src=\"http://player.wowza.com/player/latest/wowzaplayer.min.js\"></script>\n<script type=\"text/javascript\" src=\"wowza.js\"></script>");
+            System.Windows.Forms.Clipboard.SetText("<div id=\"playerElement" + Convert.ToString(PageIndex + 1) +"\" style=\"height: 100%;\"></div>\n<script type=\"text/javascript\" src=\"http://player.wowza.com/player/latest/wowzaplayer.min.js\"></script>\n<script type=\"text/javascript\" src=\"wowza.js\"></script>");
         }
 
         public void Logo1Clear()
