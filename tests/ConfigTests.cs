@@ -94,7 +94,8 @@ public class ConfigTests
     [Fact]
     public void FolderKindsReadAsTheirNames()
     {
-        // As the browser finds a recording folder by its kind's name (030 FileBrowser.PanesAndContextMenus) and a player's kinds combine.
+        // As the browser finds a recording folder by its kind's name (FileBrowser.PanesAndContextMenus in
+        // Components.UI.FileBrowsers) and a player's kinds combine.
         Assert.Equal("LastRecOnSessionName", DirectoryProperties.ShortcutType.LastRecOnSessionName.ToString());
         Assert.Equal("Video, Still", (DirectoryProperties.ShortcutType.Video | DirectoryProperties.ShortcutType.Still).ToString());
         Assert.Equal("None", default(DirectoryProperties.ShortcutType).ToString());

@@ -57,8 +57,9 @@ public class EngineStandInTests
         Assembly.Load("EngineStandIn").GetType("EngineStandIn.Launcher").GetMethod("WriteConfiguration")
             .Invoke(null, new object[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "launcher.xml") });
 
-        // What the main window does with the record's folders (011 TCHDLive.StartupAndStatePages.cs InitFC3Servers), for the macros
-        // folder only: the record folders stay as the other tests (and the drive list's first look) find them.
+        // What the main window does with the record's folders (Modules.UI's TCHDLive.StartupAndStatePages.cs
+        // InitFC3Servers), for the macros folder only: the record folders stay as the other tests (and the drive list's
+        // first look) find them.
         using (var record = new StateData<configuration.Builder>("Launcher.configuration", configuration.CreateBuilder()))
             foreach (var pair in record.GetData().DirectoryPairList.Where(pair => pair.Tag == "macros"))
                 foreach (string path in pair.PathsList)
@@ -103,7 +104,7 @@ public class EngineStandInTests
             Task<object> standIn = Task.Run(() => main.Invoke(null, new object[] { new string[0] }));
             Assert.True(ui.Seen("config"));
 
-            // What the main window's clean-up for exit does (011 TCHDLive.ExitAndAudioMixer.xaml.cs).
+            // What the main window's clean-up for exit does (Modules.UI's TCHDLive.ExitAndAudioMixer.xaml.cs).
             using (var hide = new EventWaitHandle(false, EventResetMode.ManualReset, "ZennoNia_Hide_Launcher"))
                 hide.Set();
 

@@ -270,7 +270,8 @@ namespace FrontEnd.Tests
         [Fact]
         public void TheArtTheSourceModelsNameShipsBesideTheMainProgram()
         {
-            // 019's source models load these pack URIs in static fields, which the main window's constructor reaches.
+            // Components.UI.Ext's source models load these pack URIs in static fields, which the main window's
+            // constructor reaches.
             var ext = typeof(Components.UI.Ext.ExternalSourceModel).Assembly;
             byte[] image = File.ReadAllBytes(ext.Location);
             var named = new[] { 0, 1 }.SelectMany(o => Regex.Matches(Encoding.Unicode.GetString(image, o, image.Length - o), @"Components\.UI\.RemoteCapture;component/(Images/[A-Za-z0-9_]+\.(png|bmp))").Cast<Match>())

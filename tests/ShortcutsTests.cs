@@ -47,7 +47,7 @@ namespace FrontEnd.Tests
             Assert.Equal(1, requests);
         }
 
-        // A Gemini strip's bank holds eight names per LCD (011 ProductSurfaceDelegate); its M/E
+        // A Gemini strip's bank holds eight names per LCD (Modules.UI's ProductSurfaceDelegate); its M/E
         // list goes to every strip.
         [Fact]
         public void EachGeminiLcdShowsTheEightNamesAboveItsKeysAndTheMEListReachesEveryStrip()
@@ -111,7 +111,7 @@ namespace FrontEnd.Tests
             service.UpdateState(dsk, "take", true);
             Assert.Equal(true, Hub.GetShortcuts().GetState("svc_main_background_take"));
         }
-        // A keyer's set_transition (007 DskModel, the transition preset browse) is triggered with
+        // A keyer's set_transition (Components.UI.Switcher's DskModel, the transition preset browse) is triggered with
         // its named values (index, path) in a ShortcutEventArgs; the command gets those values.
         [Fact]
         public void CommandTriggeredWithNamedValuesGetsThem()
@@ -214,7 +214,8 @@ namespace FrontEnd.Tests
             Assert.Equal(-1, hub.GetState("tbd_select"));
         }
 
-        // What a filter (e.g. 011's ShortcutTranslator, which casts (int)args.Value and needs WPF to load) is handed.
+        // What a filter (e.g. Modules.UI's ShortcutTranslator, which casts (int)args.Value and needs WPF to load) is
+        // handed.
         private class SeenFilter : Components.UI.Shortcuts.Filter
         {
             public object Seen;

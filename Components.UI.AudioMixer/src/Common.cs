@@ -45,7 +45,7 @@ namespace Components.UI.AudioMixer
   public class AudioConfigChangedEventArgs
   {
     public enum StreamType { Output, Input, Unknown }
-    // The host's preview windows (011) wait for fader moves under these names; the streams
+    // The host's preview windows (Modules.UI) wait for fader moves under these names; the streams
     // raise every level change, fader moves included, as Levels.
     public enum ChangedType { AdvancedAudio, Delay, Levels, All, FaderLevel = Levels, FaderLevelSilentlyApplyToHardware = Levels }
     

@@ -18,7 +18,8 @@ namespace Components.UI.FileBrowsers
 
         /// <summary>
         /// The categories the browser lists and SetupCategoryExtensions registers: the media kinds the
-        /// extension handler knows, and the kinds the script's media names come from (015 MyMedia).
+        /// extension handler knows, and the kinds the script's media names come from
+        /// (Components.UI.LiveStory's MyMedia).
         /// </summary>
         private static readonly DirectoryProperties.ShortcutType[] MediaBrowserCategories =
         {

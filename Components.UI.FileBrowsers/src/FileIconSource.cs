@@ -72,7 +72,7 @@ namespace Components.UI.FileBrowsers
         /// <summary>
         /// Decodes the thumbnail at thumbnail width into IconImageSource (frozen, so any thread may
         /// make it): on NTFS, the stream of ThumbnailFile where the DDR keeps a clip's thumbnail
-        /// (013 DDRModel), when it has one; else ThumbnailFile itself (off NTFS the ".Thumbnail" file
+        /// (Components.UI.DDR's DDRModel), when it has one; else ThumbnailFile itself (off NTFS the ".Thumbnail" file
         /// the DDR writes beside the clip, a .png sidecar or the image). A missing file leaves the
         /// thumbnail empty; a file that is no image throws.
         /// </summary>

@@ -1,5 +1,5 @@
-// Stand-in for the network-video recorder program that 016's NDIStandaloneRecorder runs (Application.NDIRecording.x64.exe
-// beside Components.UI.Record.dll). It takes the arguments the recorder passes:
+// Stand-in for the network-video recorder program that Components.UI.Record's NDIStandaloneRecorder runs
+// (Application.NDIRecording.x64.exe beside Components.UI.Record.dll). It takes the arguments the recorder passes:
 //   -i <source> -o <file, no extension> [-u <url>] -fr_n <n> -fr_d <d> -newtek -no_channels <c> [-offset <ms>]
 // and writes <file>.mov (<file> (k).mov when that is taken): a QuickTime movie, its media data atom at once and its
 // movie atom (header, one video track whose time-to-sample table holds the frames) when the recording ends, so the

@@ -1,5 +1,5 @@
-// Stand-in for the engine's DDR players (the players 013's DDRModel drives) on "playback:command", one player
-// per output_idx: <playlist_update>/<playlist> (segments id, in, out in file seconds, spd_percent) and
+// Stand-in for the engine's DDR players (the players Components.UI.DDR's DDRModel drives) on "playback:command",
+// one player per output_idx: <playlist_update>/<playlist> (segments id, in, out in file seconds, spd_percent) and
 // <playback_update> (local_seek_id + local_seek_time, skip, speed_factor_num/den with loop, jump_delta). Each
 // player plays its segments from in to out, one after another (looping if told to), and reports its status to
 // "UI|preview|<output_idx>:command" ten times a second while it plays and once after each command:

@@ -1,4 +1,4 @@
-// Stand-in for the engine's replay players (the players 029 Modules2.Replay.WPF drives): one endpoint a
+// Stand-in for the engine's replay players (the players Modules2.Replay.WPF drives): one endpoint a
 // player, "replay_player|N:command" (load, seek, play_speed, loop), and the ganged endpoint "replay_player"
 // (play_speed, jog, skip for the players named). Each player plays the items it was told to load, from in
 // to out, one after another (looping if told to), and reports its status to

@@ -1,5 +1,5 @@
-// Stand-in for the publishing helper program that 027's Plugin runs (Publisher.exe beside the application).
-// It takes the arguments PublishingServices and Plugin.DeleteToken pass:
+// Stand-in for the publishing helper program that the Framework assembly's Plugin runs (Publisher.exe beside the
+// application). It takes the arguments PublishingServices and Plugin.DeleteToken pass:
 //   -mode Publish -site <site> -user <user> -file <file> -title <title> -comment <comment> -location <account's location>
 //   -mode DeleteToken -user <user> [-showbrowser]
 // Publish to an account whose location is a folder on this machine copies the file there, printing "[n%]" as it

@@ -141,8 +141,9 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
                                     {ShortcutType.LiveGFX, ExtensionHandler.FilterType.LiveGFX},
                                     {ShortcutType.LIVETRANS, ExtensionHandler.FilterType.LIVETRANS },
                                     {ShortcutType.Liveset, ExtensionHandler.FilterType.LIVESET },
-                                    // The script's media kinds (015 MyMedia): the filter of their name, the documents
-                                    // filter, else every extension (the fallback of the browser's own lookup below).
+                                    // The script's media kinds (Components.UI.LiveStory's MyMedia): the filter of their
+                                    // name, the documents filter, else every extension (the fallback of the browser's
+                                    // own lookup below).
                                     {ShortcutType.Images, ExtensionHandler.FilterType.Images}, {ShortcutType.Documents, ExtensionHandler.FilterType.SYSTEM_DOCUMENTS},
                                     {ShortcutType.Flash, ExtensionHandler.FilterType.SYSTEM_ALL}, {ShortcutType.CGMedia, ExtensionHandler.FilterType.SYSTEM_ALL},
                                     {ShortcutType.Media, ExtensionHandler.FilterType.SYSTEM_ALL}, {ShortcutType.Applications, ExtensionHandler.FilterType.SYSTEM_ALL},

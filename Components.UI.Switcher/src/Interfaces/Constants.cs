@@ -14,7 +14,7 @@ namespace Components.UI.Switcher.Interfaces.Constants
         Network,
         NetInput = Network,
         VirtualInput,
-        // The Gemini strips' M/E options (011 StripDelegate) and the M/E names and category (011
+        // The Gemini strips' M/E options (Modules.UI's StripDelegate) and the M/E names and category (Modules.UI's
         // ProductSurfaceDelegate, TCHDLive.Constructor) name the M/E columns so.
         IN = VirtualInput, Mix = VirtualInput,
         FrameBuffer,
@@ -63,35 +63,37 @@ namespace Components.UI.Switcher.Interfaces.Constants
         Matched,
         MatchedME,
         Count,
-        // Program and preview columns, which carry a PTZ camera's presets panel (022).
+        // Program and preview columns, which carry a PTZ camera's presets panel (Components.UI.IsoMonitors).
         PGM,
         PVW,
-        // The names the still grabber (016) gives the column types it grabs from.
+        // The names the still grabber (Components.UI.Record) gives the column types it grabs from.
         InputColumn = HardwareInput,
         MixEffectColumn = VirtualInput,
         FrameBufferColumn = FrameBuffer,
         DDRColumn = DDR,
-        // The audio mixer's follow list (008) names the audio column and frame buffers so.
+        // The audio mixer's follow list (Components.UI.AudioMixer) names the audio column and frame buffers so.
         AudioMixer = Audio,
         Framebuffer = FrameBuffer,
         // The main window's camera inputs (config panel, PTZ joystick inputs, LED ring) and the
-        // PTZ cameras' input columns (025) are the hardware inputs.
+        // PTZ cameras' input columns (Components.UI.PTZ.Models) are the hardware inputs.
         Source = HardwareInput,
         SOURCE = HardwareInput,
         input = HardwareInput,
-        // The output config's source list and its input category (011), the source changes' inputs (007),
-        // the main window's input count and a monitor's camera (022) name the hardware inputs so, and the
-        // main window counts them as Video for its SDI audio and its hardware tally rows (011).
+        // The output config's source list and its input category (Modules.UI), the source changes' inputs
+        // (Components.UI.Switcher), the main window's input count and a monitor's camera (Components.UI.IsoMonitors)
+        // name the hardware inputs so, and the main window counts them as Video for its SDI audio and its hardware
+        // tally rows (Modules.UI).
         Input = HardwareInput,
         None = HardwareInput,
         Video = HardwareInput,
-        // The output config's source list (011) takes the media players as Media and the M/Es as
+        // The output config's source list (Modules.UI) takes the media players as Media and the M/Es as
         // MultiWindow, and sends an M/E's clean feed for an OutputPane column.
         Media = DDR,
         MultiWindow = VirtualInput,
         OutputPane = VirtualInput,
         // The main window (its M/E ghost tabs, an M/E's config panel, the joystick's M/E delegate), the media
-        // players' autoplay rows (013) and a monitor's PTZ panel (022) name the M/Es so.
+        // players' autoplay rows (Components.UI.DDR) and a monitor's PTZ panel (Components.UI.IsoMonitors) name the
+        // M/Es so.
         ME = VirtualInput,
         Me = ME
     }
