@@ -25,7 +25,7 @@ namespace Components.UI.DDR
         /// </summary>
         protected override Size MeasureOverride(Size availableSize)
         {
-            //TR-63248:Grid Infinite when nested
+            //Grid Infinite when nested
             if (availableSize.Width == double.PositiveInfinity || availableSize.Height == double.PositiveInfinity) return Size.Empty;
             return this.Arrange(availableSize, true);
         }

@@ -296,7 +296,6 @@ namespace Components.UI.Switcher
                     }
                     else
                     {
-                        //Bug 12623
                         return System.Convert.ToDouble(DynSimInp.tbar.position, CultureInfo.InvariantCulture);
                     }
                 }
@@ -596,7 +595,6 @@ namespace Components.UI.Switcher
                 }
                 else
                 {
-                    //Bug 12623
                     return System.Convert.ToDouble(TBarValue, CultureInfo.InvariantCulture);
                 }
             }

@@ -348,7 +348,7 @@ namespace Components.UI.Switcher
                 {
                     xBkgdModel.IsDelegated = !sSenderModel.IsDelegated;
                 }
-                else if (xBkgdModel.IsHalfDelegated)  // Know one is delegated, in this case, initial delegate selection does occurr on Bkgd (UserStory # SW-16727)
+                else if (xBkgdModel.IsHalfDelegated)  // Know one is delegated, in this case, initial delegate selection does occurr on Bkgd
                 {
                     xBkgdModel.IsHalfDelegated = false;
                     xBkgdModel.IsDelegated = true;
