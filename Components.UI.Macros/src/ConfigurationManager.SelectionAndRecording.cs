@@ -92,7 +92,7 @@ public sealed partial class ConfigurationManager
 
     public static void SelectPreviousPage(double currentOffset, double pageSize)
     {
-        if (Controllers.Count == 0)
+        if (Controllers.Count == 0 || SelectedFolder == null || SelectedFolder.Children.Count == 0)
         {
             return;
         }
@@ -122,7 +122,7 @@ public sealed partial class ConfigurationManager
 
     public static void SelectNextPage(double currentOffset, double pageSize)
     {
-        if (Controllers.Count == 0 || SelectedFolder == null)
+        if (Controllers.Count == 0 || SelectedFolder == null || SelectedFolder.Children.Count == 0)
         {
             return;
         }
