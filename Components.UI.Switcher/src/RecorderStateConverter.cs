@@ -58,12 +58,11 @@ namespace Components.UI.Switcher
                         (outputRecorder != null && outputRecorder.Source != null && outputRecorder.Source.CanRecord && outputRecorder.InstantReplay);
                 }
 
-                // This test is the same as the CheckForReplay test.
                 if (CheckForIsRecording)
                 {
                     returnValue &=
-                        (inputRecorder != null && inputRecorder.Source != null && inputRecorder.Source.CanRecord && inputRecorder.InstantReplay) ||
-                        (outputRecorder != null && outputRecorder.Source != null && outputRecorder.Source.CanRecord && outputRecorder.InstantReplay);
+                        (inputRecorder != null && inputRecorder.Source != null && inputRecorder.Source.CanRecord && inputRecorder.IsRecording) ||
+                        (outputRecorder != null && outputRecorder.Source != null && outputRecorder.Source.CanRecord && outputRecorder.IsRecording);
                 }
 
             }

@@ -352,6 +352,14 @@ namespace Components.UI.Record.Models
       }
     }
 
+    public bool IsRecording
+    {
+      get
+      {
+        return Recorder != null && Recorder.IsRecording;
+      }
+    }
+
     public RecordTypeEnum RecordType { get; private set; }
 
     public int LocalIndex { get; private set; }

@@ -9,6 +9,7 @@ namespace Components.UI.Services.Interfaces.Services
     {
         bool IsChecked { get; }
         bool InstantReplay { get; }
+        bool IsRecording { get; }
         IRecordSource Source { get; }
     }
 }
