@@ -528,10 +528,9 @@ namespace Components.UI.Switcher
             set
             {
                 _isDsk1CompositeTransitionEnabled = value;
-                if (SwitModel != null && SwitModel.TheSwitcherPaneData.DSKs.Count > 0)
+                if (SwitModel != null && SwitModel.TheSwitcherPaneData.DSKs.Count > 1)
                 {
-                    // DSKs index 0 is the background, so overlay n is at index n. The guard Count
-                    // > 0 does not ensure that index 1 exists.
+                    // DSKs index 0 is the background, so overlay n is at index n.
                     int z = SwitModel.TheSwitcherPaneData.DSKs[1].Positioning.ZIndex;
                     // Re-applying the current layer priority lets the new composite-transition
                     // setting take effect at once.
@@ -549,7 +548,7 @@ namespace Components.UI.Switcher
             set
             {
                 _isDsk2CompositeTransitionEnabled = value;
-                if (SwitModel != null && SwitModel.TheSwitcherPaneData.DSKs.Count > 1)
+                if (SwitModel != null && SwitModel.TheSwitcherPaneData.DSKs.Count > 2)
                 {
                     var z = SwitModel.TheSwitcherPaneData.DSKs[2].Positioning.ZIndex;
                     SetDskLayerPriorityByIndex(2, z, true);
@@ -566,7 +565,7 @@ namespace Components.UI.Switcher
             set
             {
                 _isDsk3CompositeTransitionEnabled = value;
-                if (SwitModel != null && SwitModel.TheSwitcherPaneData.DSKs.Count > 2)
+                if (SwitModel != null && SwitModel.TheSwitcherPaneData.DSKs.Count > 3)
                 {
                     var z = SwitModel.TheSwitcherPaneData.DSKs[3].Positioning.ZIndex;
                     SetDskLayerPriorityByIndex(3, z, true);
@@ -583,7 +582,7 @@ namespace Components.UI.Switcher
             set
             {
                 _isDsk4CompositeTransitionEnabled = value;
-                if (SwitModel != null && SwitModel.TheSwitcherPaneData.DSKs.Count > 3)
+                if (SwitModel != null && SwitModel.TheSwitcherPaneData.DSKs.Count > 4)
                 {
                     var z = SwitModel.TheSwitcherPaneData.DSKs[4].Positioning.ZIndex;
                     SetDskLayerPriorityByIndex(4, z, true);
