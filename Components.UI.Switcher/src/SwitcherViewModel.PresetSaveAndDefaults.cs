@@ -648,10 +648,10 @@ namespace Components.UI.Switcher
                                                      xePos.Attribute("rotation_z")
                                                           .GetXAttrValueOrDefault(0.0)),
                                       new XAttribute("scaleV",
-                                                     xePos.Attribute("scale_x")
+                                                     xePos.Attribute("scale_y")
                                                           .GetXAttrValueOrDefault(1.0)),
                                       new XAttribute("scaleH",
-                                                     xePos.Attribute("scale_y")
+                                                     xePos.Attribute("scale_x")
                                                           .GetXAttrValueOrDefault(1.0)),
                                       new XAttribute("cropLeft",
                                                      xePos.Attribute("crop_left")
