@@ -534,10 +534,10 @@ namespace Modules.UI
 				DriveInfo[] taDrives = DriveInfo.GetDrives();
 
 				string ndriveletter = DirectoryProperties.GetDrive(DirectoryProperties.ShortcutType.Stills).ToLower();
-				driveIndexes.Add(FrameWork.Win32Utilities.Utilities.GetDriveNumber(ndriveletter[0]));
 
 				if (string.IsNullOrEmpty(ndriveletter))
 				    return;
+				driveIndexes.Add(FrameWork.Win32Utilities.Utilities.GetDriveNumber(ndriveletter[0]));
 
 				// The submenu is rebuilt on every hover, so drives that were inserted or removed
 				// since the last hover are reflected.
