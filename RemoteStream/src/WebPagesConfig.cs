@@ -301,8 +301,8 @@ namespace RemoteStream
                 bool found = false;
                 foreach (var page in newPageNames)
                 {
-                    // This comparison is case-sensitive, unlike the duplicate check above.
-                    if (String.Equals(Path.GetFileNameWithoutExtension(path), page))
+                    // Case is ignored, as in the duplicate check above.
+                    if (String.Equals(Path.GetFileNameWithoutExtension(path), page, StringComparison.OrdinalIgnoreCase))
                     {
                         found = true;
                     }
