@@ -139,29 +139,27 @@ namespace Components.UI.VideoControls.PresetDock
                 {
                     MemPresets[i].PresetSaveName = _SaveName;
                 }
+            }
 
-                // This block sits inside the loop, so the shortcuts are added and handlers
-                // attached once per preset slot.
-                if (_ShortcutsPrefix != null)
-                {
-                    // Add the shortcuts for Macro Recording which allows us to handle it when we are play back a macro.
-                    Shortcuts.Shortcuts.GetShortcuts().AddShortcut(_ShortcutsPrefix.ToLower() + "_save_to_emem", typeof(int), typeof(int));
-                    Shortcuts.Shortcuts.GetShortcuts().AddShortcut(_ShortcutsPrefix.ToLower() + "_load_from_emem", typeof(int), typeof(int));
-                    Shortcuts.Shortcuts.GetShortcuts().AddShortcut(_ShortcutsPrefix.ToLower() + "_restore_default_emem", typeof(int), typeof(int));
-                    Shortcuts.Shortcuts.GetShortcuts().AddShortcut(_ShortcutsPrefix.ToLower() + "_clear_emem", typeof(int), typeof(int));
-                    Shortcuts.Shortcuts.GetShortcuts().AddDynamicShortcut(_ShortcutsPrefix.ToLower() + "_import_emem");
-                    Shortcuts.Shortcuts.GetShortcuts().AddDynamicShortcut(_ShortcutsPrefix.ToLower() + "_export_emem");
-                    Shortcuts.Shortcuts.GetShortcuts().AddDynamicShortcut(_ShortcutsPrefix.ToLower() + "_rename_emem");
+            if (_ShortcutsPrefix != null)
+            {
+                // Add the shortcuts for Macro Recording which allows us to handle it when we are play back a macro.
+                Shortcuts.Shortcuts.GetShortcuts().AddShortcut(_ShortcutsPrefix.ToLower() + "_save_to_emem", typeof(int), typeof(int));
+                Shortcuts.Shortcuts.GetShortcuts().AddShortcut(_ShortcutsPrefix.ToLower() + "_load_from_emem", typeof(int), typeof(int));
+                Shortcuts.Shortcuts.GetShortcuts().AddShortcut(_ShortcutsPrefix.ToLower() + "_restore_default_emem", typeof(int), typeof(int));
+                Shortcuts.Shortcuts.GetShortcuts().AddShortcut(_ShortcutsPrefix.ToLower() + "_clear_emem", typeof(int), typeof(int));
+                Shortcuts.Shortcuts.GetShortcuts().AddDynamicShortcut(_ShortcutsPrefix.ToLower() + "_import_emem");
+                Shortcuts.Shortcuts.GetShortcuts().AddDynamicShortcut(_ShortcutsPrefix.ToLower() + "_export_emem");
+                Shortcuts.Shortcuts.GetShortcuts().AddDynamicShortcut(_ShortcutsPrefix.ToLower() + "_rename_emem");
 
-                    // For these, we will take in two parameters, the first will be the index (int), the second will be the source object.
-                    Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut(_ShortcutsPrefix.ToLower() + "_save_to_emem", HandleSaveShortcut);
-                    Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut(_ShortcutsPrefix.ToLower() + "_load_from_emem", HandleLoadShortcut);
-                    Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut(_ShortcutsPrefix.ToLower() + "_restore_default_emem", HandleRestoreShortcut);
-                    Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut(_ShortcutsPrefix.ToLower() + "_clear_emem", HandleClearShortcut);
-                    Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut(_ShortcutsPrefix.ToLower() + "_import_emem", HandleImportShortcut);
-                    Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut(_ShortcutsPrefix.ToLower() + "_export_emem", HandleExportShortcut);
-                    Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut(_ShortcutsPrefix.ToLower() + "_rename_emem", HandleRenameShortcut);
-                }
+                // For these, we will take in two parameters, the first will be the index (int), the second will be the source object.
+                Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut(_ShortcutsPrefix.ToLower() + "_save_to_emem", HandleSaveShortcut);
+                Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut(_ShortcutsPrefix.ToLower() + "_load_from_emem", HandleLoadShortcut);
+                Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut(_ShortcutsPrefix.ToLower() + "_restore_default_emem", HandleRestoreShortcut);
+                Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut(_ShortcutsPrefix.ToLower() + "_clear_emem", HandleClearShortcut);
+                Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut(_ShortcutsPrefix.ToLower() + "_import_emem", HandleImportShortcut);
+                Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut(_ShortcutsPrefix.ToLower() + "_export_emem", HandleExportShortcut);
+                Shortcuts.Shortcuts.GetShortcuts().AttachToShortcut(_ShortcutsPrefix.ToLower() + "_rename_emem", HandleRenameShortcut);
             }
         }
 
