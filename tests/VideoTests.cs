@@ -71,6 +71,9 @@ namespace FrontEnd.Tests
             root.Inputs[0].SourceNum = 9;
             engine.Sync();
             Assert.Equal(9, engine.GetData().InputsList[0].SourceNum);
+
+            // A view-model can also start from a record of its own, under the root's lock.
+            new ViewModel(engine.GetData(), root, null);
         }
 
         [Fact]

@@ -80,15 +80,17 @@ namespace Framework.UI.Video
 		/// </summary>
 		public ViewModel(IBuilderLite data, RootViewModel owner, ViewModel parent)
 		{
+			_owner = owner;
+			_parent = parent;
 			_buffers.Add(data);
 			_dataPropInfos[data.GetType()] = data.GetType().GetProperties();
 			SetNewData(null, data);
 			ConstructClassInfo();
-			_owner = owner;
-			_parent = parent;
 		}
 		public ViewModel(IList<IBuilderLite> dataObjects, RootViewModel owner, ViewModel parent)
 		{
+			_owner = owner;
+			_parent = parent;
 			int count = dataObjects.Count;
 			foreach (IBuilderLite b in dataObjects)
 			{
@@ -97,8 +99,6 @@ namespace Framework.UI.Video
 				SetNewData(null, b);
 			}
 			ConstructClassInfo();
-			_owner = owner;
-			_parent = parent;
 		}
 		public ViewModel(RootViewModel owner, ViewModel parent)
 		{
