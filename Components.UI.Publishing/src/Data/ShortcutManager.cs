@@ -125,20 +125,6 @@ namespace Components.UI.Publishing.Data
                                 item.MediaInfo.HasError = contentReader.HasError;
                                 item.MediaInfo.ClipDuration =
                                     ((contentReader.IsClip && outpoint >= inpoint && outpoint > 0) ? (outpoint - inpoint) : contentReader.Duration);
-                                if (presetNames.Count > 0)
-                                {
-                                    foreach (AccountInfo accountInfo in item.Accounts)
-                                    {
-                                        if (presetNames.Contains(accountInfo.PresetName))
-                                        {
-                                            accountInfo.IsSelected = true;
-                                        }
-                                        else
-                                        {
-                                            accountInfo.IsSelected = false;
-                                        }
-                                    }
-                                }
 
                                 List<Account> accountClipInfos = AccountManager.GetClipAccounts();
                                 List<Account> accountStillInfos = AccountManager.GetStillAccounts();
@@ -165,6 +151,20 @@ namespace Components.UI.Publishing.Data
                                             SiteID = accountInfo.SiteID
                                         };
                                         item.Accounts.Add(newItem);
+                                    }
+                                    if (presetNames.Count > 0)
+                                    {
+                                        foreach (AccountInfo accountInfo in item.Accounts)
+                                        {
+                                            if (presetNames.Contains(accountInfo.PresetName))
+                                            {
+                                                accountInfo.IsSelected = true;
+                                            }
+                                            else
+                                            {
+                                                accountInfo.IsSelected = false;
+                                            }
+                                        }
                                     }
                                 }
                                 else
