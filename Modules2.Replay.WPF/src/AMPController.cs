@@ -119,7 +119,7 @@ namespace Modules2.Replay.WPF
                     // Only the playlist this server filled answers with a stored time point. Any
                     // other playlist is reported as "P-name-id", which the Playlist cue can parse
                     // back.
-                    if (m_playlists.ContainsKey(outputIndex) && ioPlayList == m_playlists[outputIndex])
+                    if (m_playlists.ContainsKey(Controller.Playa(outputIndex).ID) && ioPlayList == m_playlists[Controller.Playa(outputIndex).ID])
                     {
                         String strAngle = string.Empty;
                         int angle = -1;
