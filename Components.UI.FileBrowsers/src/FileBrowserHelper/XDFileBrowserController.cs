@@ -1426,10 +1426,6 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
             if (framework == null) { return; } //early return: we should not be calling this function with null framework.
             if (_isFileBrowserOpen) { return; } //early return: yeah, we are INSIDE THE FILEBROWSER NOW, SO LETS NOT OPEN IT TWICE SIMULTANEOUSLY.
 
-            // The flag is static, so only one built-in browser can be open in the whole process;
-            // it is cleared in finally.
-            _isFileBrowserOpen = true; //variable is used to prevent the file browser from opening up simultaneously...
-
             //default: the framework is the mainwindow; we want to search the parent for the window.
             usercontrol = new System.Windows.FrameworkElement();
             Window
@@ -1539,6 +1535,9 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
                     ? usercontrol.Name
                     : string.Empty;
             var oldStaysOpen = false;
+            // The flag is static, so only one built-in browser can be open in the whole process;
+            // it is cleared in finally.
+            _isFileBrowserOpen = true; //variable is used to prevent the file browser from opening up simultaneously...
             try
             {
                 using (FileBrowser fb = new FileBrowser(strCurrentUserHandler, selectmode, flags, flagsWithCorrespondingPNG, SynchronizationContext.Current, pWin, pPopUp))
