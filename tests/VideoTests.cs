@@ -76,6 +76,22 @@ namespace FrontEnd.Tests
             new ViewModel(engine.GetData(), root, null);
         }
 
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static WeakReference DroppedStateData()
+        {
+            return new WeakReference(new VmStateData<TcConfig.Builder>("Timecode.Input.configuration." + Guid.NewGuid()));
+        }
+
+        // State data that nothing uses any more is finalized, which takes its event off the wait thread.
+        [Fact]
+        public void StateDataNoLongerUsedIsFinalized()
+        {
+            WeakReference dropped = DroppedStateData();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.False(dropped.IsAlive);
+        }
+
         [Fact]
         public void RestoreDefaultKeepsNewViewModelValue()
         {

@@ -46,8 +46,8 @@ namespace Framework.UI.Video
 		}
 
 		/// <summary>
-		/// Unregisters from the finalizer, so the wait thread keeps a reference to this object
-		/// until then.
+		/// Unregisters from the finalizer; the wait thread holds this object weakly, so the
+		/// finalizer runs once nothing else refers to it.
 		/// </summary>
 		~VmStateData()
 		{

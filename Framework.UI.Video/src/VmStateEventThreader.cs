@@ -80,7 +80,9 @@ namespace Framework.UI.Video
 					if (Events.Count >= MaxBatchSize || StateDataObjects.Count >= MaxBatchSize) { return false; }
 					if (Events.Contains(mevent)) { return true;	}
 					Events.Add(mevent);
-					StateDataObjects.Add(stateData);
+					// Held weakly, so a state data object that is no longer used can be finalized and
+					// remove its event.
+					StateDataObjects.Add(new WeakReference(stateData));
 					// Wakes the wait thread so it picks up the new event list.
 					NativeUtilities.SetEvent(CancelEvent);
 					return true;
@@ -131,10 +133,10 @@ namespace Framework.UI.Video
 					if (eventIndex < dataList.Count())
 					{
 						// Call the event specific callback with the provided state data object.
-						object stateDataObject = dataList[eventIndex];
+						object stateDataObject = ((WeakReference)dataList[eventIndex]).Target;
 						// Found by name through reflection, so any state object exposing
 						// TriggerDataChanged works.
-						MethodInfo methodInfo = stateDataObject.GetType().GetMethod("TriggerDataChanged");
+						MethodInfo methodInfo = stateDataObject?.GetType().GetMethod("TriggerDataChanged");
 						if (methodInfo != null) { methodInfo.Invoke(stateDataObject, new object[]{}); }
 					}
 				}
