@@ -102,6 +102,8 @@ namespace Components.UI.Switcher
 			{
 				posDsk = DynSimInp.overlay[3].position;
 			}
+			if (posDsk == null)
+				return bRet;
 
 			if (dCurScaleX.HasValue && posDsk.scale_x != dCurScaleX.Value)
 				return true;
