@@ -129,10 +129,10 @@ namespace Components.UI.Switcher
                         SourceIndexChanged(null, null);
                     }
 
-                    // Title mode builds a fresh frame buffer and reloads all NUMPRESETS slots.
-                    // Each model switch rebuilds the list from the session instead of keeping the
-                    // old items.
-                    if (IsTitlePip == true)
+                    // With a model, title mode builds a fresh frame buffer and reloads all
+                    // NUMPRESETS slots. Each model switch rebuilds the list from the session
+                    // instead of keeping the old items.
+                    if (IsTitlePip == true && _model != null)
                     {
                         AttachToShortcuts();
                         _frameBuffer = new StaticFrameBuffer(_model.BufferNumber);
@@ -254,7 +254,7 @@ namespace Components.UI.Switcher
 
         private void Setup_DSK_Sources()
         {
-            if (DesignerProperties.GetIsInDesignMode(this))
+            if (DesignerProperties.GetIsInDesignMode(this) || Model == null)
                 return;
 
             DSK_Control.SetupDSKSourcesStatic(DSK_Source_Combobox, ref _colorGroupsItemIndex, this, shortName: true
