@@ -125,6 +125,20 @@ public class RemoteStreamingTests
     }
 
     [Fact]
+    public void AnSrtPresetGoesToThePipeCommandLineWithoutRtmpOptions()
+    {
+        string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "streaming-" + Guid.NewGuid().ToString("N"))).FullName;
+        StreamController main = NewConfiguration(dir);
+        var preset = StreamConnectionPreset.CreatePreset(StreamingConfiguration.PluginCollection[0]);
+        StreamingConfiguration.ConnectionPresetCollection.Add(preset);
+        preset.BroadcastURL = "srt://live.example.com:9000";
+        preset.IsSelectedForMain = true;
+        main.ConnectionPresetCollection.Single(p => p.Identifier == preset.Identifier).IsSelected = true;
+
+        Assert.Equal(main.GenerateStreamCommandLine(preset) + "\"", main.GenerateStreamCommandLine("pipe"));
+    }
+
+    [Fact]
     public void FormatControllerIsMadeForAnNtscSession()
     {
         Components.UI.Config.SwitcherProperties.SetProperties(30000, 1001, 1920, 1080, false, 16, 9, 0, false, false, false);

@@ -583,6 +583,16 @@ namespace Components.UI.RemoteStreaming
                             retVal += url.Replace("file://", "");
                         }
                     }
+                    else if (url.StartsWith("srt://"))
+                    {
+                        if (bMultipleOutput)
+                        {
+                            // An SRT tee target declares the flv format the single output uses.
+                            retVal += "[f=flv]";
+                        }
+                        // SRT URLs are passed through unchanged, with no rtmp options.
+                        retVal += url;
+                    }
                     else
                     {
                         if (bMultipleOutput)
