@@ -1102,9 +1102,8 @@ namespace Components.UI.RemoteStreaming
         {
             if (plugin != null)
             {
-                // Expects at least two controllers, because indices 0 and 1 are read without a
-                // check.
-                bool canBeSelected = StreamControllerCollection[0].IsStreaming == false && StreamControllerCollection[1].IsStreaming == false;
+                // Channels 0 and 1 (Main and Aux) are read; with one channel there is no Aux.
+                bool canBeSelected = StreamControllerCollection[0].IsStreaming == false && (StreamControllerCollection.Count < 2 || StreamControllerCollection[1].IsStreaming == false);
                 StreamConnectionPreset connectionPreset = StreamConnectionPreset.CreatePreset(plugin, isSelected: canBeSelected);
                 connectionPreset.Name = plugin.Name;
                 connectionPreset.IsSelectedForMainChanged += OnConnectionPresetSelectedForMainChanged;
