@@ -196,7 +196,7 @@ namespace RemoteStream
         /// </summary>
         private void OnCurrentSourceControllerPropertyChanged(Object sender, PropertyChangedEventArgs e)
         {
-            if (String.Compare(e.PropertyName, "SelectedSourceDisplayName", true) == 0)
+            if (_StreamController != null && String.Compare(e.PropertyName, "SelectedSourceDisplayName", true) == 0)
             {
                 StreamController.InputSourceName = _CurrentSourceController.SelectedSourceDisplayName;
             }
