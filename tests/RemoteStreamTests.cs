@@ -100,6 +100,37 @@ public class RemoteStreamTests
         Assert.DoesNotContain("%", page);
     }
 
+    [Fact]
+    public void APageWithoutALogoHidesTheLogoOnlyOnItsOwnPage()
+    {
+        string js = WriteScript(new WebPageConfig { PageName = "one" }, new WebPageConfig { PageName = "two", Logo1Path = "missing.png" });
+        // The script every page loads: the line hiding the logo runs on page one (player element 1) only.
+        Assert.StartsWith("if (document.getElementById('playerElement1') != null", Assert.Single(js.Split('\n'), l => l.Contains("logo_img")));
+    }
+
+    [Fact]
+    public void APageTitleWithAQuoteAndALineBreakStaysOneScriptString()
+    {
+        string js = WriteScript(new WebPageConfig { PageName = "one", Title = "Say \"hi\"\nnow", Logo1Path = "missing.png" });
+        Assert.Contains("\"title\":\"Say \\\"hi\\\"\\nnow\",", js);
+    }
+
+    // Writes the pages from a bare template and gives back the shared player script.
+    private static string WriteScript(params WebPageConfig[] configs)
+    {
+        DirectoryProperties.SetProperties(DirectoryProperties.ShortcutType.DefaultApplicationData, Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+        string dir = DirectoryProperties.GetFirstDirectory(DirectoryProperties.ShortcutType.DefaultApplicationData);
+        Directory.CreateDirectory(Path.Combine(dir, "template"));
+        var pages = new WebPageConfigDialog();
+        foreach (var config in configs)
+            pages.Configs.Add(config);
+        File.WriteAllText(dir + @"template\mds-hosted-page.html", "%title%");
+        pages.WriteHtmlFiles();
+        // The folder is the other page tests' too: they must find no template.
+        File.Delete(dir + @"template\mds-hosted-page.html");
+        return File.ReadAllText(dir + "wowza.js");
+    }
+
     private static Framework.UI.Video.Network.Output.Output NewOutput()
     {
         var config = new Framework.UI.Video.Network.Output.Configuration("Network.Output.configuration." + Guid.NewGuid());

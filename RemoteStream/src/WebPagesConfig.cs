@@ -234,8 +234,8 @@ namespace RemoteStream
                 jsLines.Add(String.Format(@"	WowzaPlayer.create('playerElement{0}',", channelNumber));
                 jsLines.Add(@"	{");
                 jsLines.Add(String.Format(@"		""license"":""http://{0}/License.txt"",", localIP.ToString()));
-                jsLines.Add(String.Format(@"		""title"":""{0}"",", conf.Title));
-                jsLines.Add(String.Format(@"		""description"":""{0}"",", conf.Description));
+                jsLines.Add(String.Format(@"		""title"":{0},", Newtonsoft.Json.JsonConvert.ToString(conf.Title)));
+                jsLines.Add(String.Format(@"		""description"":{0},", Newtonsoft.Json.JsonConvert.ToString(conf.Description)));
                 jsLines.Add(String.Format(@"		""sourceURL"":""http://{0}:1935/live/Channel{1:d2}/playlist.m3u8?DVR"",", localIP.ToString(), channelNumber));
                 jsLines.Add(@"		""autoPlay"":false,");
                 jsLines.Add(@"		""volume"":""75"",");
@@ -248,10 +248,11 @@ namespace RemoteStream
                 jsLines.Add(@"}");
                 jsLines.Add(@"");
 
-                // A page with no logo gets a line in the script that hides the logo image element.
+                // A page with no logo gets a line in the script that hides the logo image element
+                // on that page only (the page holding its player element), where that image exists.
                 if (String.IsNullOrEmpty(conf.Logo1Path))
                 {
-                    jsLines.Add(@"document.getElementById(""logo_img"").style.display = ""none"";");
+                    jsLines.Add(String.Format(@"if (document.getElementById('playerElement{0}') != null && document.getElementById(""logo_img"") != null) document.getElementById(""logo_img"").style.display = ""none"";", channelNumber));
                 }
 
                 //////// Logo Files
