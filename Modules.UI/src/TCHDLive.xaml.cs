@@ -267,7 +267,7 @@ namespace Modules.UI
                 Window w = (element as Window);
                 if (w == null) return;
 
-                gtBlah = new Point(w.Left + w.Width, w.Top);
+                gtBlah = new Point(w.Left + w.Width - Left, w.Top - Top);
             }
             else
             {
