@@ -103,6 +103,15 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void A720WideSdFormatIsNotHD()
+        {
+            var pal = new VideoFormat { XRes = 720, YRes = 576 };
+            Assert.False(pal.IsHD);
+            Assert.Equal("ccir_601", pal.ColorSpace);
+            Assert.Equal(0, pal.AudioLatency);
+        }
+
+        [Fact]
         public void TeeConfigMapsIndexesAndRejectsThoseBeyondTheSlots()
         {
             var teeConfig = new TeeConfig();

@@ -269,14 +269,14 @@ namespace Components.UI.VideoControls
             }
         }
         /// <summary>
-        /// Only the width is tested: 720 counts as HD and 719 does not. ColorSpace and AudioLatency
-        /// both depend on this.
+        /// Only the height is tested: 720 lines count as HD and 719 do not. ColorSpace and
+        /// AudioLatency both depend on this.
         /// </summary>
         public bool IsHD
         {
             get
             {
-                return (this.XRes >= 720);
+                return (this.YRes >= 720);
             }
         }
         /// <summary>
