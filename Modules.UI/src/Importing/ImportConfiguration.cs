@@ -1295,7 +1295,7 @@ namespace Modules.UI.Importing
 							int AdditionalItemCount = item.AdditionalFiles.Count;
 
 							// Picks a free name and creates an empty placeholder there.
-							// PerformFileCopy deletes that placeholder before copying.
+							// PerformFileCopy copies over that placeholder, so the name stays taken.
 							exportLocation = CreateAutoIncrementedFile(exportLocation);
 
 							PerformFileCopy(item.FileLocation, exportLocation, item, item.IsSHQ);
@@ -1722,9 +1722,6 @@ namespace Modules.UI.Importing
 		private static void PerformFileCopy(string inputFileLocation, string exportLocation, ImportItem importItem, bool multipleSteps = false)
 		{
 			ImportItem item = importItem;
-
-			if (File.Exists(exportLocation))
-				File.Delete(exportLocation);
 
 			ManualResetEvent resetEvent = new ManualResetEvent(false);
 			Robocopy fileCopy = new Robocopy();
