@@ -244,8 +244,8 @@ namespace Framework.UI.UnifiedDisplayManager
                     {
                         float dpiValue = disp.CurrentDPI.Value / 100f;
                         wind.WindowStartupLocation = WindowStartupLocation.Manual;
-                        wind.Top = point.Y * dpiValue;
-                        wind.Left = point.X * dpiValue;
+                        wind.Top = point.Y * dpiValue - (wind.Height / 2);
+                        wind.Left = point.X * dpiValue - (wind.Width / 2);
                         return;
                     }
                 }
@@ -254,8 +254,8 @@ namespace Framework.UI.UnifiedDisplayManager
             {
                 float dpi = PrimaryDisplay.GetDPI();
                 wind.WindowStartupLocation = WindowStartupLocation.Manual;
-                wind.Top = point.Y * dpi;
-                wind.Left= point.X * dpi;
+                wind.Top = point.Y * dpi - (wind.Height / 2);
+                wind.Left= point.X * dpi - (wind.Width / 2);
             }
         }
         public static System.Windows.Point CoercePointToScreen(System.Windows.Point TargetPoint, double DesiredWidth, double DesiredHeight)
