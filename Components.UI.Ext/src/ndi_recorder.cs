@@ -436,13 +436,12 @@ namespace Components.UI.Ext
                         if (xe.Attribute("error") != null)
                         {
                             // A recorder error ends the recording, while a warning only notifies.
-                            // _NetworkOutput is used without a null check here.
-                            NotificationSystem.Instance.AddMessage("Error occured while recording " + _NetworkOutput.Id + " : " + xe.Attribute("error").Value, PriorityLevel.ERROR);
+                            NotificationSystem.Instance.AddMessage("Error occured while recording " + _NetworkOutput?.Id + " : " + xe.Attribute("error").Value, PriorityLevel.ERROR);
                             StopRecording();
                         }
                         else if (xe.Attribute("warning") != null)
                         {
-                            NotificationSystem.Instance.AddMessage("Warning occured while recording " + _NetworkOutput.Id + " : " + xe.Attribute("warning").Value, PriorityLevel.WARNING);
+                            NotificationSystem.Instance.AddMessage("Warning occured while recording " + _NetworkOutput?.Id + " : " + xe.Attribute("warning").Value, PriorityLevel.WARNING);
                         }
                         break;
                 }
@@ -479,10 +478,8 @@ namespace Components.UI.Ext
             if (_NDIRecorderModel.IsRecording)
             {
                 StopRecording();
+                _restartRecordingOnProcessEnd = true;
             }
-            // The flag is set even when not recording. A later process exit would then start a
-            // recording.
-            _restartRecordingOnProcessEnd = true;
         }
     }
 
