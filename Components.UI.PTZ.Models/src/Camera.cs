@@ -1174,8 +1174,8 @@ namespace Components.UI.PTZ.Models
             else
             {
                 // The two gains are scaled to percent and combined into one value. Example: rgain
-                // 0.5 and bgain 0.25 give 50 + (25 << 2) = 150.
-                SendCommand(command_enum.WB_GAIN, (int)(rgain * 100) + ((int)(bgain * 100) << 2));
+                // 0.5 and bgain 0.25 give 50 + (25 << 8) = 6450.
+                SendCommand(command_enum.WB_GAIN, (int)(rgain * 100) + ((int)(bgain * 100) << 8));
             }
         }
 
