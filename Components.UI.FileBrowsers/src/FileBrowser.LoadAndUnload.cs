@@ -380,11 +380,10 @@ namespace Components.UI.FileBrowsers
 
             this.PreviewKeyDown += (object sender, KeyEventArgs e) =>
             {
-                // Return is handled on both key down and key up, so OK_Click can be reached twice
-                // from one key press.
+                // Return confirms on key up only (below), so one key press reaches OK_Click once;
+                // its key down is only marked handled.
                 if (e.Key == Key.Return)
                 {
-                    OK_Click(this, null);
                     e.Handled = true;
                 }
             };
