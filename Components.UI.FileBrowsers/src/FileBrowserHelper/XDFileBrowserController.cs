@@ -1834,6 +1834,7 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
                                     OnFileBrowserFinished(new FileBrowserChangedEventArgs(TheList, String.Empty));
                                 }));
                             }
+                    }
 
                         if (pPopUp != null)
                         {
@@ -1851,7 +1852,6 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
 
                             });
                         }
-                    }
                     
 
                     if (fb != null)
