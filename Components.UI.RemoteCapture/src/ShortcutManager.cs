@@ -522,11 +522,12 @@ namespace Components.UI.RemoteCapture
 
         private void OnGrabChannelTriggered(object sender, ShortcutEventArgs e)
         {
+            if (_Window == null || _App == null) { return; }
             int channel = -1;
-            if (e.Value != null)
+            if (e.Value is int)
             {
-                // A non-null value is treated as a boxed int channel index, and the shortcut name
-                // is then ignored. Any other boxed type throws InvalidCastException.
+                // A boxed int value is the channel index, and the shortcut name is then ignored;
+                // any other value leaves the channel to the shortcut name.
                 channel = (int)e.Value;
             }
             else
