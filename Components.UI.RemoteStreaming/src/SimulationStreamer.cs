@@ -247,9 +247,9 @@ namespace Components.UI.RemoteStreaming
 			}
 			string command_line = controller.GenerateStreamCommandLine(Directory.GetCurrentDirectory() + "\\media\\clips\\balloonloop.mp4");
 			// Inserting -re makes the encoder read the looping clip at its native frame rate
-			// rather than as fast as it can decode. The replace hits every "-i" in the command
-			// line, not only the first one.
-			command_line = command_line.Replace("-i", "-re -i");
+			// rather than as fast as it can decode. Only the first "-i" option, the clip's, gets
+			// it; other options and text that start with "-i" are left as they are.
+			command_line = new System.Text.RegularExpressions.Regex(@"(?<=^|\s)-i(?=\s)").Replace(command_line, "-re -i", 1);
 			Utilities.FrameworkDebugOutput("commandline: " + command_line, "STREAM" + controller.Index);
 			LauchFFMPEG(command_line, controller);
 			// This is false when the process could not be started.
