@@ -625,9 +625,16 @@ namespace Modules2.Replay.WPF
 
                     case CueItemType.XML:
                         {
-                            // Parse throws on malformed XML. A root named "playlist" loads with
-                            // keep set to true.
-                            XElement el = XElement.Parse(item);
+                            // Malformed XML is skipped, like an item that cannot be found. A
+                            // root named "playlist" loads with keep set to true.
+                            XElement el = null;
+                            try
+                            {
+                                el = XElement.Parse(item);
+                            }
+                            catch (System.Xml.XmlException)
+                            {
+                            }
                             if (el != null)
                             {
                                 // Any other root name loads with keep set to false.
