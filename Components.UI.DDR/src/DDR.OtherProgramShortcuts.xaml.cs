@@ -437,6 +437,7 @@ namespace Components.UI.DDR
 				String[] values = shortcutEventArgs.Value.Split(',');
 				if (values.Length > 1)
 				{
+					integerValue = values.Length > 2 ? intText(values[2]) : 0;
 					Model.SetClipProperty(Model.GetClip(Convert.ToInt32(values[1]), Convert.ToInt32(values[0])), PresetModel.FieldAutoplayStart,
 						integerValue > 0 ? integerValue.ToString() : null);
 					if (values.Length > 2)
