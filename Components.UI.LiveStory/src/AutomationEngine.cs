@@ -300,7 +300,7 @@ namespace Components.UI.LiveStory {
                                     PerformHeadingAutomation();
                                 }
 
-                                if (haveNewCueName) {
+                                if (haveNewCueName && _currentDatalinkZone != null) {
                                     _DataLinkState.SetKeys(_currentDatalinkZone.DatalinkPairs);
                                 }
                             }
@@ -460,7 +460,7 @@ namespace Components.UI.LiveStory {
             // after 200 ticks.
             float progressIncrement = 50.0f / waitMs;
             while (_isPlaying && waitMs > 0) {
-                Thread.Sleep(50);
+                Monitor.Wait(_cmdListLock, 50);
                 waitMs -= 50;
                 eventArgs.ProgressValue += progressIncrement;
                 WaitProgress?.Invoke(this, eventArgs);
@@ -516,7 +516,7 @@ namespace Components.UI.LiveStory {
             if (runType.HasFlag(StateType.ShowSegment)) {
                 _segmentCueNames.Clear();
             }
-            if (runType.HasFlag(StateType.CueName) && _currentDatalinkZone.DatalinkPairs.ContainsKey("SCRIPT_CueName")) {
+            if (runType.HasFlag(StateType.CueName) && _currentDatalinkZone?.DatalinkPairs.ContainsKey("SCRIPT_CueName") == true) {
                 haveNewCueName = false;
                 string sCueName = _currentDatalinkZone.DatalinkPairs["SCRIPT_CueName"];
                 if (!string.IsNullOrWhiteSpace(sCueName)) {
