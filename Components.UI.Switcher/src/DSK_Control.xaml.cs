@@ -957,8 +957,8 @@ namespace Components.UI.Switcher
             if (Model.SourceIndex < 0 || Model.SourceIndex >= DskModel.SourceComboboxMapping.Length)
                 return;
 
-            // The lookup result is never used, so the title is only cleared here.
-            m_ColumnList.FirstOrDefault(x => x.Id.Equals(DskModel.SourceComboboxMapping[Model.SourceIndex], StringComparison.OrdinalIgnoreCase));
+            // A keyer's title is its source's long name; the background keeps the effect-name binding.
+            TitleTextBlock.Text = m_ColumnList.FirstOrDefault(x => x.Id.Equals(DskModel.SourceComboboxMapping[Model.SourceIndex], StringComparison.OrdinalIgnoreCase))?.CustomLongName;
         }
 
         internal static ObjectDataProvider _columnListSource;
