@@ -155,7 +155,7 @@ namespace Components.UI.FileBrowsers
 						}
 					}
 				}
-				else if (Directory.Exists(SourceKey) && ((new DirectoryInfo(SourceKey).Attributes & FileAttributes.ReadOnly) == 0))
+				else if (!Directory.Exists(TmpFolder) && Directory.Exists(SourceKey) && ((new DirectoryInfo(SourceKey).Attributes & FileAttributes.ReadOnly) == 0))
 				{
 
 					//Remove A Source Folder
