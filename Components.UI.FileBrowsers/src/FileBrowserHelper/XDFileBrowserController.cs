@@ -1000,14 +1000,13 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
             {
                 UserHandler.GetUserHandler().SetAttribute("Folder", fb.FolderName, NameSpaceWithParentName, false);
             }
-            // Size is written with the current culture's number format, but it is read back
-            // through FixedConvert.
-            UserHandler.GetUserHandler().SetAttribute("Size", fb.ActualWidth + "|" + fb.ActualHeight, NameSpaceWithParentName, false);
+            // Size is written through FixedConvert, as it is read back.
+            UserHandler.GetUserHandler().SetAttribute("Size", FixedConvert.ToString(fb.ActualWidth) + "|" + FixedConvert.ToString(fb.ActualHeight), NameSpaceWithParentName, false);
             UserHandler.GetUserHandler().SetAttribute("ContentVerticalOffset", FixedConvert.ToString(fb.scrollViewer1.ContentVerticalOffset), NameSpaceWithParentName, false);
             
-            // Every slot written last time is cleared first; after that only the Liveset
-            // directories are stored, so a shorter list leaves no old slots behind.
-            foreach (var lx in Enumerable.Range(0, fb.MediaLocationCount))
+            // When there are Liveset directories to store, every slot written last time is cleared
+            // first, so a shorter list leaves no old slots behind; otherwise the slots are kept.
+            foreach (var lx in Enumerable.Range(0, fb.DictCategoryMappedToDirectory.ContainsKey(ShortcutType.Liveset) ? fb.MediaLocationCount : 0))
             {
                     UserHandler.GetUserHandler().SetAttribute("MediaLocation" + lx, string.Empty, NameSpace, false);
             }
@@ -1026,7 +1025,7 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
                 lSb = new StringBuilder();
             foreach (var keyvalue in fb.ListOfScrollViewerPos)
             {
-                lSb.Append(keyvalue.Key + "~" + keyvalue.Value + "|");
+                lSb.Append(keyvalue.Key + "~" + FixedConvert.ToString(keyvalue.Value) + "|");
             }
             UserHandler.GetUserHandler().SetAttribute("ListOfScrollViewerPos", lSb.ToString(), NameSpaceWithParentName, false);
             lSb.Length = 0;
@@ -1866,14 +1865,14 @@ namespace Components.UI.FileBrowsers.FileBrowserHelper
                             UserHandler.GetUserHandler().SetAttribute("Folder", fb.FolderName, NameSpaceWithParentName,
                                 false);
                         }
-                        UserHandler.GetUserHandler().SetAttribute("Size", fb.ActualWidth + "|" + fb.ActualHeight,
+                        UserHandler.GetUserHandler().SetAttribute("Size", FixedConvert.ToString(fb.ActualWidth) + "|" + FixedConvert.ToString(fb.ActualHeight),
                             NameSpaceWithParentName, false);
                         UserHandler.GetUserHandler().SetAttribute("Location", fb.Left + "|" + fb.Top,
                             NameSpaceWithParentName, false);
                         UserHandler.GetUserHandler().SetAttribute("ContentVerticalOffset", FixedConvert.ToString(fb.scrollViewer1.ContentVerticalOffset), NameSpaceWithParentName, false);
                         
                         //if no media locations were added/modified, fb.ListMediaLocations.Count == 0...
-                        foreach (var lmx in Enumerable.Range(0, fb.MediaLocationCount))
+                        foreach (var lmx in Enumerable.Range(0, fb.DictCategoryMappedToDirectory.ContainsKey(ShortcutType.Liveset) ? fb.MediaLocationCount : 0))
                         {
                             UserHandler.GetUserHandler().SetAttribute("MediaLocation" + lmx, string.Empty,
                                 NameSpace, false);
