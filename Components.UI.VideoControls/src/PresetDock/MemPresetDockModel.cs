@@ -500,28 +500,28 @@ namespace Components.UI.VideoControls.PresetDock
         /// </summary>
         private void ImportPath(string path, MemPreset memPreset, bool wasMemPresetEmpty)
         {
-            var zip = new ZipFile(path);
-            var tempFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName());
-            System.IO.Directory.CreateDirectory(tempFolder);
-
-            foreach (ZipEntry entry in zip)
-            {
-                // Entries whose combined path resolves outside the temp folder (for example names
-                // containing "..\" or an absolute root) are skipped rather than extracted.
-                if (IsInsideFolder(tempFolder, entry.FileName))
-                {
-                    entry.Extract(tempFolder);
-                }
-            }
-
-            var sourceXmlFiles = Directory.GetFiles(tempFolder, "*.xml");
-            var sourceThumbFile = Directory.GetFiles(tempFolder, "*." + memPreset.ThumbExtension);
-            // The "*." pattern matches folder names with no extension, which is how ExportPath
-            // names the companion folder: the thumbnail file name without its extension.
-            var sourceThumbFolders = Directory.GetDirectories(tempFolder, "*.");
-
             try
             {
+                var zip = new ZipFile(path);
+                var tempFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName());
+                System.IO.Directory.CreateDirectory(tempFolder);
+
+                foreach (ZipEntry entry in zip)
+                {
+                    // Entries whose combined path resolves outside the temp folder (for example names
+                    // containing "..\" or an absolute root) are skipped rather than extracted.
+                    if (IsInsideFolder(tempFolder, entry.FileName))
+                    {
+                        entry.Extract(tempFolder);
+                    }
+                }
+
+                var sourceXmlFiles = Directory.GetFiles(tempFolder, "*.xml");
+                var sourceThumbFile = Directory.GetFiles(tempFolder, "*." + memPreset.ThumbExtension);
+                // The "*." pattern matches folder names with no extension, which is how ExportPath
+                // names the companion folder: the thumbnail file name without its extension.
+                var sourceThumbFolders = Directory.GetDirectories(tempFolder, "*.");
+
                 // With no xml in the archive nothing is copied, but the temp folder is still
                 // removed and both completion events still fire.
                 if (sourceXmlFiles.Count() > 0)
