@@ -42,6 +42,14 @@ namespace FrontEnd.Tests
             }
         }
 
+        public class TcRootEx : TcRoot
+        {
+            public TcRootEx(string fcName) : base(fcName) { }
+
+            [VmBinding("InputsList")]
+            public ThreadSafeObservableCollection<TcInput> Spares { get; set; }
+        }
+
         public class Probe : ViewModel<TcConfig.Builder>
         {
             public Probe(RootViewModel owner) : base(owner, null)
@@ -112,6 +120,28 @@ namespace FrontEnd.Tests
             Shortcuts.GetShortcuts().TriggerShortcut("video_probe2_level", "7");
             Shortcuts.GetShortcuts().TriggerShortcut("video_probe1_level", "42");
             Assert.Equal(42, probe.Level);
+        }
+
+        // A slave has the model's type or one derived from it, so it has every property the model binds.
+        [Fact]
+        public void ASlaveIsOfTheModelsTypeOrDerivedFromIt()
+        {
+            string name = "Timecode.Input.configuration." + Guid.NewGuid();
+            var root = new TcRoot(name);
+            var derived = new TcRootEx(name + ".b");
+            Assert.True(root.AddSlave(derived));
+            Assert.False(derived.AddSlave(new TcRoot(name + ".c")));
+        }
+
+        // A child taken out of its parent's list no longer follows the parent's shortcut prefix.
+        [Fact]
+        public void ARemovedChildNoLongerFollowsTheParentsPrefix()
+        {
+            var root = new TcRoot("Timecode.Input.configuration." + Guid.NewGuid());
+            var input = (TcInput)root.AddDefaultItemToList("Inputs");
+            root.Inputs.RemoveAt(0);
+            root.ShortcutsPrefix = "tc_root1_";
+            Assert.Null(input.ShortcutsPrefix);
         }
 
         [Fact]

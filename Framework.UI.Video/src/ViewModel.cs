@@ -52,6 +52,7 @@ namespace Framework.UI.Video
 		bool _RequiresSync;
 
 		protected ViewModel _parent;
+		private EventHandler _parentShortcutsPrefixChanged;
 		protected bool _isInitialized;
 
 		private static Dictionary<Type, VmClassInfo> _ClassInfo = new Dictionary<Type, VmClassInfo>();
@@ -179,7 +180,7 @@ namespace Framework.UI.Video
 					NotifyPropertyChanged("ShortcutsPrefix");
 					ProcessShortcutsPrefixChanged(_ShortcutsPrefix, null);
 				}
-				_parent.ShortcutsPrefixChanged += (sender, args) =>
+				_parent.ShortcutsPrefixChanged += _parentShortcutsPrefixChanged = (sender, args) =>
 				{
 					if (!_HasOwnShortcutsPrefix && ShortcutsPrefix != _parent.ShortcutsPrefix)
 					{
@@ -346,11 +347,11 @@ namespace Framework.UI.Video
 
 		public bool AddSlave(ViewModel slave)
 		{
-			// A slave must have this model's type or a base type of it, so that every bound
+			// A slave must have this model's type or a type derived from it, so that every bound
 			// property of this model exists on the slave. Nested view-models and list items are
 			// paired by position, up to the shorter list.
-			bool added = slave.GetType().IsAssignableFrom(GetType()) &&
-				!_slaves.Contains(slave) && this != slave;
+			if (!GetType().IsAssignableFrom(slave.GetType())) return false;
+			bool added = !_slaves.Contains(slave) && this != slave;
 			if (added)
 			{
 				_slaves.Add(slave);
@@ -1199,6 +1200,14 @@ namespace Framework.UI.Video
 
 		protected void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
+			// A child that has left the list stops following this model's shortcut prefix.
+			if (e.OldItems != null)
+			{
+				foreach (ViewModel vm in e.OldItems.OfType<ViewModel>().Where(old => !((IEnumerable)sender).Cast<object>().Any(o => o == old)))
+				{
+					ShortcutsPrefixChanged -= vm._parentShortcutsPrefixChanged;
+				}
+			}
 			ProcessCollectionChanged(sender, e);
 		}
 
